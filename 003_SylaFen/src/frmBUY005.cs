@@ -1,0 +1,1445 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Runtime.CompilerServices;
+using Dapper;
+using Microsoft.Data.SqlClient;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Microsoft.Win32;
+using SylaFen.Core;
+using SylaFen.Core.Data;
+using SylaFen.Core.Services;
+using SylaFen.Core.Models;
+using System;
+using System.Windows.Forms;
+
+
+namespace SylaFen;
+
+[global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated]
+public class frmBUY005 : Form
+{
+	private class SaleLine
+	{
+		public string ymd { get; set; }
+
+		public string custcd_110 { get; set; }
+
+		public string sangho_030 { get; set; }
+
+		public string junno_110 { get; set; }
+
+		public int? seq_110 { get; set; }
+
+		public string jpcd_110 { get; set; }
+
+		public string jpnm_020 { get; set; }
+
+		public string unit_020 { get; set; }
+
+		public string danwi_020 { get; set; }
+
+		public decimal? boxqty_110 { get; set; }
+
+		public decimal? eaqty_110 { get; set; }
+
+		public decimal? totqty_110 { get; set; }
+
+		public decimal? ibeaga_110 { get; set; }
+
+		public decimal? amt_110 { get; set; }
+
+		public decimal? vat_110 { get; set; }
+
+		public decimal? hap_110 { get; set; }
+
+		public string gubun_110 { get; set; }
+
+		public string vatgb_110 { get; set; }
+
+		public string memo_110 { get; set; }
+	}
+
+	private const string REG_ROOT = "SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY005";
+
+	private Dictionary<string, string> _buseMap = new Dictionary<string, string>();
+
+	private bool _formShown;
+
+	private IContainer components;
+
+	private ToolStrip _tsMain;
+
+	private ToolStripButton _btnSearch;
+
+	private ToolStripButton _btnPrint;
+
+	private ToolStripButton _btnExcel;
+
+	private ToolStripButton _btnPrintSetup;
+
+	private ToolStripButton _btnClose;
+
+	private Panel pnlSearch;
+
+	private TextBox _txtStYY;
+
+	private TextBox _txtStMM;
+
+	private TextBox _txtStDD;
+
+	private TextBox _txtEdYY;
+
+	private TextBox _txtEdMM;
+
+	private TextBox _txtEdDD;
+
+	private Button _btnStPick;
+
+	private Button _btnEdPick;
+
+	private ComboBox _cboBuseCd;
+
+	private ComboBox _cboVatGb;
+
+	private TextBox _txtCustNm;
+
+	private TextBox _txtCustCd;
+
+	private Button _btnPickCust;
+
+	private DataGridView _dgv;
+
+	private StatusStrip stBar;
+
+	private ToolStripStatusLabel lblStatus;
+
+	private ToolStrip tsMain
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _tsMain;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_tsMain = value;
+		}
+	}
+
+	private ToolStripButton btnSearch
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnSearch;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			// The handler is moved from the old button to the new one on every assignment, so
+			// replacing the control never leaves two subscriptions.
+			EventHandler value2 = btnSearch_Click;
+			ToolStripButton btnSearch = _btnSearch;
+			if (btnSearch != null)
+			{
+				btnSearch.Click -= value2;
+			}
+			_btnSearch = value;
+			btnSearch = _btnSearch;
+			if (btnSearch != null)
+			{
+				btnSearch.Click += value2;
+			}
+		}
+	}
+
+	private ToolStripButton btnPrint
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnPrint;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			EventHandler value2 = btnPrint_Click;
+			ToolStripButton btnPrint = _btnPrint;
+			if (btnPrint != null)
+			{
+				btnPrint.Click -= value2;
+			}
+			_btnPrint = value;
+			btnPrint = _btnPrint;
+			if (btnPrint != null)
+			{
+				btnPrint.Click += value2;
+			}
+		}
+	}
+
+	private ToolStripButton btnExcel
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnExcel;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			EventHandler value2 = btnExcel_Click;
+			ToolStripButton btnExcel = _btnExcel;
+			if (btnExcel != null)
+			{
+				btnExcel.Click -= value2;
+			}
+			_btnExcel = value;
+			btnExcel = _btnExcel;
+			if (btnExcel != null)
+			{
+				btnExcel.Click += value2;
+			}
+		}
+	}
+
+	private ToolStripButton btnPrintSetup
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnPrintSetup;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			EventHandler value2 = btnPrintSetup_Click;
+			ToolStripButton btnPrintSetup = _btnPrintSetup;
+			if (btnPrintSetup != null)
+			{
+				btnPrintSetup.Click -= value2;
+			}
+			_btnPrintSetup = value;
+			btnPrintSetup = _btnPrintSetup;
+			if (btnPrintSetup != null)
+			{
+				btnPrintSetup.Click += value2;
+			}
+		}
+	}
+
+	private ToolStripButton btnClose
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnClose;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			EventHandler value2 = btnClose_Click;
+			ToolStripButton btnClose = _btnClose;
+			if (btnClose != null)
+			{
+				btnClose.Click -= value2;
+			}
+			_btnClose = value;
+			btnClose = _btnClose;
+			if (btnClose != null)
+			{
+				btnClose.Click += value2;
+			}
+		}
+	}
+
+	private TextBox txtStYY
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtStYY;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtStYY = _txtStYY;
+			if (txtStYY != null)
+			{
+				((Control)txtStYY).KeyDown -= value2;
+				((Control)txtStYY).Enter -= value3;
+			}
+			_txtStYY = value;
+			txtStYY = _txtStYY;
+			if (txtStYY != null)
+			{
+				((Control)txtStYY).KeyDown += value2;
+				((Control)txtStYY).Enter += value3;
+			}
+		}
+	}
+
+	private TextBox txtStMM
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtStMM;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtStMM = _txtStMM;
+			if (txtStMM != null)
+			{
+				((Control)txtStMM).KeyDown -= value2;
+				((Control)txtStMM).Enter -= value3;
+			}
+			_txtStMM = value;
+			txtStMM = _txtStMM;
+			if (txtStMM != null)
+			{
+				((Control)txtStMM).KeyDown += value2;
+				((Control)txtStMM).Enter += value3;
+			}
+		}
+	}
+
+	private TextBox txtStDD
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtStDD;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtStDD = _txtStDD;
+			if (txtStDD != null)
+			{
+				((Control)txtStDD).KeyDown -= value2;
+				((Control)txtStDD).Enter -= value3;
+			}
+			_txtStDD = value;
+			txtStDD = _txtStDD;
+			if (txtStDD != null)
+			{
+				((Control)txtStDD).KeyDown += value2;
+				((Control)txtStDD).Enter += value3;
+			}
+		}
+	}
+
+	private TextBox txtEdYY
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtEdYY;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtEdYY = _txtEdYY;
+			if (txtEdYY != null)
+			{
+				((Control)txtEdYY).KeyDown -= value2;
+				((Control)txtEdYY).Enter -= value3;
+			}
+			_txtEdYY = value;
+			txtEdYY = _txtEdYY;
+			if (txtEdYY != null)
+			{
+				((Control)txtEdYY).KeyDown += value2;
+				((Control)txtEdYY).Enter += value3;
+			}
+		}
+	}
+
+	private TextBox txtEdMM
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtEdMM;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtEdMM = _txtEdMM;
+			if (txtEdMM != null)
+			{
+				((Control)txtEdMM).KeyDown -= value2;
+				((Control)txtEdMM).Enter -= value3;
+			}
+			_txtEdMM = value;
+			txtEdMM = _txtEdMM;
+			if (txtEdMM != null)
+			{
+				((Control)txtEdMM).KeyDown += value2;
+				((Control)txtEdMM).Enter += value3;
+			}
+		}
+	}
+
+	private TextBox txtEdDD
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtEdDD;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtEdDD = _txtEdDD;
+			if (txtEdDD != null)
+			{
+				((Control)txtEdDD).KeyDown -= value2;
+				((Control)txtEdDD).Enter -= value3;
+			}
+			_txtEdDD = value;
+			txtEdDD = _txtEdDD;
+			if (txtEdDD != null)
+			{
+				((Control)txtEdDD).KeyDown += value2;
+				((Control)txtEdDD).Enter += value3;
+			}
+		}
+	}
+
+	private Button btnStPick
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnStPick;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_btnStPick = value;
+		}
+	}
+
+	private Button btnEdPick
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnEdPick;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_btnEdPick = value;
+		}
+	}
+
+	private ComboBox cboBuseCd
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _cboBuseCd;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_cboBuseCd = value;
+		}
+	}
+
+	private ComboBox cboVatGb
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _cboVatGb;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_cboVatGb = value;
+		}
+	}
+
+	private TextBox txtCustNm
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtCustNm;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = txtCustNm_KeyDown;
+			EventHandler value3 = txtCustNm_TextChanged;
+			EventHandler value4 = txt_Enter;
+			TextBox txtCustNm = _txtCustNm;
+			if (txtCustNm != null)
+			{
+				((Control)txtCustNm).KeyDown -= value2;
+				((Control)txtCustNm).TextChanged -= value3;
+				((Control)txtCustNm).Enter -= value4;
+			}
+			_txtCustNm = value;
+			txtCustNm = _txtCustNm;
+			if (txtCustNm != null)
+			{
+				((Control)txtCustNm).KeyDown += value2;
+				((Control)txtCustNm).TextChanged += value3;
+				((Control)txtCustNm).Enter += value4;
+			}
+		}
+	}
+
+	private TextBox txtCustCd
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _txtCustCd;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			KeyEventHandler value2 = ymd_KeyDown;
+			EventHandler value3 = txt_Enter;
+			TextBox txtCustCd = _txtCustCd;
+			if (txtCustCd != null)
+			{
+				((Control)txtCustCd).KeyDown -= value2;
+				((Control)txtCustCd).Enter -= value3;
+			}
+			_txtCustCd = value;
+			txtCustCd = _txtCustCd;
+			if (txtCustCd != null)
+			{
+				((Control)txtCustCd).KeyDown += value2;
+				((Control)txtCustCd).Enter += value3;
+			}
+		}
+	}
+
+	private Button btnPickCust
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _btnPickCust;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			EventHandler value2 = btnPickCust_Click;
+			Button btnPickCust = _btnPickCust;
+			if (btnPickCust != null)
+			{
+				((Control)btnPickCust).Click -= value2;
+			}
+			_btnPickCust = value;
+			btnPickCust = _btnPickCust;
+			if (btnPickCust != null)
+			{
+				((Control)btnPickCust).Click += value2;
+			}
+		}
+	}
+
+	private DataGridView dgv
+	{
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		get
+		{
+			return _dgv;
+		}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		set
+		{
+			_dgv = value;
+		}
+	}
+
+	public frmBUY005()
+	{
+		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		((Control)this).Resize += new EventHandler(Form_Resize);
+		((Form)this).Load += new EventHandler(Form_Load);
+		((Form)this).Shown += new EventHandler(Form_Shown);
+		// InitializeComponent is empty; all controls are built in InitializeComponent_Impl.
+		// Assigning them through the properties is what attaches their event handlers.
+		InitializeComponent();
+		InitializeComponent_Impl();
+		// The group header needs the columns, so it must run after InitializeComponent_Impl has
+		// added them.
+		ApplyGridGroupHeader(dgv);
+	}
+
+	private void Form_Load(object sender, EventArgs e)
+	{
+		// Bounds are restored before the combos load, so they apply before the first show.
+		RestoreSettings();
+		LoadCombos();
+		InitDateInputs();
+	}
+
+	private void Form_Shown(object sender, EventArgs e)
+	{
+		_formShown = true;
+		((Control)txtCustNm).Focus();
+	}
+
+	private void Form_FormClosed(object sender, FormClosedEventArgs e)
+	{
+		// Settings are saved again on close, since moving the window without resizing does not
+		// raise Resize.
+		SaveSettings();
+		(MdiParent as frmMain)?.RemoveMenuTab("FRMBUY005");
+	}
+
+	private void Form_Resize(object sender, EventArgs e)
+	{
+		// Size and position are saved on every resize only after the form has been shown, so the
+		// restore in Load and the layout during construction do not overwrite the saved values.
+		// Minimized bounds are never stored.
+		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		{
+			SaveSettings();
+		}
+	}
+
+	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+	{
+		Keys val = keyData;
+		// Keys are compared as enum values; Escape and F6 both fall under F6, F9 prints, F10
+		// exports. F12 is shown on the setup button but is not handled here.
+		if (val <= Keys.F6)
+		{
+			if (val == Keys.Escape)
+			{
+				((Form)this).Close();
+				return true;
+			}
+			if (val == Keys.F6)
+			{
+				ProSearch();
+				return true;
+			}
+		}
+		else if (val != Keys.F9)
+		{
+			if (val == Keys.F10)
+			{
+				GridReportHelper.ExcelExportBuy005(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
+				return true;
+			}
+		}
+		else
+		{
+			GridReportHelper.PrintBuy005Report(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
+			return true;
+		}
+		return base.ProcessCmdKey(ref msg, keyData);
+	}
+
+	private void InitDateInputs()
+	{
+		DateTime now = DateTime.Now;
+		DateTime dateTime = new DateTime(now.Year, now.Month, 1);
+		((Control)txtStYY).Text = dateTime.ToString("yyyy");
+		((Control)txtStMM).Text = dateTime.ToString("MM");
+		((Control)txtStDD).Text = "01";
+		((Control)txtEdYY).Text = now.ToString("yyyy");
+		((Control)txtEdMM).Text = now.ToString("MM");
+		((Control)txtEdDD).Text = now.ToString("dd");
+	}
+
+	private void LoadCombos()
+	{
+		cboBuseCd.Items.Clear();
+		_buseMap.Clear();
+		cboBuseCd.Items.Add("");
+		// The blank first entry maps to an empty code, meaning no department filter.
+		_buseMap.Add("", "");
+		try
+		{
+			using (SqlConnection conn = DbHelper.GetMainConnection())
+			{
+				foreach (var item in conn.Query<(string, string)>("SELECT code_010, name_010 FROM WJ010  WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+				{
+					S = AppGlobals.SaupCd
+				}).AsList())
+				{
+					string item2 = (item.Item1 + " " + item.Item2).Trim();
+					cboBuseCd.Items.Add(item2);
+					// Duplicate display texts keep the first code, because Dictionary.Add would
+					// throw on a repeat key.
+					if (!_buseMap.ContainsKey(item2))
+					{
+						_buseMap.Add(item2, item.Item1);
+					}
+				}
+			}
+		}
+		catch (Exception ex)
+		{
+			// A query failure is logged and the department list is left with only the blank entry;
+			// the tax combo is still filled below.
+			ErrorLogger.Log("frmBUY005.LoadCombos", ex);
+		}
+		cboVatGb.Items.Clear();
+		ComboBox.ObjectCollection items = cboVatGb.Items;
+		object[] items2 = new string[3] { "", "과세", "면세" };
+		items.AddRange(items2);
+		((ListControl)cboBuseCd).SelectedIndex = 0;
+		((ListControl)cboVatGb).SelectedIndex = 0;
+	}
+
+	private string GetBuseCd()
+	{
+		string value = (((Control)cboBuseCd).Text ?? "").Trim();
+		if (value.Length == 0)
+		{
+			return "";
+		}
+		string value2;
+		if (_buseMap.TryGetValue(value, out value2))
+		{
+			return value2;
+		}
+		// The combo text is "code name"; when it is not in the map, everything before the first
+		// space is taken as the code. With no space, or a leading space, the whole text is
+		// returned.
+		int num = value.IndexOf(' ');
+		if (num <= 0)
+		{
+			return value;
+		}
+		return value.Substring(0, num);
+	}
+
+	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
+	{
+		Keys keyCode = e.KeyCode;
+		if (keyCode != Keys.Return)
+		{
+			if (keyCode == Keys.F1)
+			{
+				e.SuppressKeyPress = true;
+				e.Handled = true;
+				DoCustSearch();
+			}
+		}
+		else
+		{
+			e.SuppressKeyPress = true;
+			DoCustSearch();
+		}
+	}
+
+	private void txtCustNm_TextChanged(object sender, EventArgs e)
+	{
+		// Clearing the supplier name also clears the code, so the search no longer filters by a
+		// supplier whose name was erased.
+		if (((Control)txtCustNm).Text.Trim().Length == 0)
+		{
+			((Control)txtCustCd).Text = "";
+		}
+	}
+
+	private void btnPickCust_Click(object sender, EventArgs e)
+	{
+		DoCustSearch();
+	}
+
+	/// <summary>
+	/// An empty keyword does not open the search; it only returns focus. On a match, both code and
+	/// name are replaced with the chosen supplier.
+	/// </summary>
+	private void DoCustSearch()
+	{
+		string keyword = (((Control)txtCustNm).Text ?? "").Trim();
+		if (keyword.Length == 0)
+		{
+			((Control)txtCustNm).Focus();
+			return;
+		}
+		try
+		{
+			CustSearchResult custSearchResult = CustSearchHelper.Search(keyword, "매입처", "", this);
+			if (custSearchResult != null)
+			{
+				((Control)txtCustCd).Text = custSearchResult.CustCd;
+				((Control)txtCustNm).Text = custSearchResult.Sangho;
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorLogger.Log("frmBUY005.DoCustSearch", ex);
+		}
+	}
+
+	private void ProSearch()
+	{
+		// The date parts are joined without padding each part, so a one-digit month such as "3"
+		// makes a 7-character string that PadLeft turns into "02025 03..."-style misalignment.
+		// DateInputFormatter is relied on to keep the parts at full width.
+		string text = (((Control)txtStYY).Text + ((Control)txtStMM).Text + ((Control)txtStDD).Text).Trim().PadLeft(8, '0');
+		string text2 = (((Control)txtEdYY).Text + ((Control)txtEdMM).Text + ((Control)txtEdDD).Text).Trim().PadLeft(8, '0');
+		string buseCd = GetBuseCd();
+		string text3 = (((Control)cboVatGb).Text ?? "").Trim();
+		string text4 = (((Control)txtCustCd).Text ?? "").Trim();
+		string saup = AppGlobals.SaupCd;
+		try
+		{
+			this.Cursor = Cursors.WaitCursor;
+			((Control)dgv).SuspendLayout();
+			dgv.Rows.Clear();
+			var val = new LedgerQuery
+			{
+				Saup = saup,
+				StartYmd = text,
+				EndYmd = text2,
+				Buse = buseCd,
+				VatGb = text3,
+				CustCd = text4
+			};
+			// Reads through the API client when it is logged in, otherwise straight from the
+			// database through PurchaseService; both paths yield the same Rows list. The async
+			// call is blocked on with GetResult, so the UI thread waits until the rows arrive.
+			IReadOnlyList<PurchaseRow> readOnlyList = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
+			if (readOnlyList.Count == 0)
+			{
+				((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
+				MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				return;
+			}
+			string text5 = "";
+			string text6 = "";
+			string custName = "";
+			decimal[] src = new decimal[3];
+			decimal[] src2 = new decimal[3];
+			decimal[] src3 = new decimal[3];
+			foreach (PurchaseRow item in readOnlyList)
+			{
+				string ymd = item.ymd;
+				string custcd_ = item.custcd_110;
+				// Closes the supplier subtotal when either the supplier or the date changes, so
+				// one supplier's lines across two days get two subtotals. This must run before the
+				// day subtotal so that the last supplier's subtotal sits above its day's total.
+				// text6 empty means no line has been seen yet.
+				if (text6.Length > 0 && ((custcd_ ?? "") != (text6 ?? "") || (ymd ?? "") != (text5 ?? "")))
+				{
+					AddCustSubtotal(custName, src);
+					Array.Clear(src, 0, src.Length);
+				}
+				// The day subtotal is closed only on a date change, after the supplier subtotal of
+				// that day. The rows are assumed to arrive ordered by date and then supplier;
+				// unordered input would split groups into many small subtotals.
+				if (text5.Length > 0 && (ymd ?? "") != (text5 ?? ""))
+				{
+					AddDaySubtotal(text5, src2);
+					Array.Clear(src2, 0, src2.Length);
+				}
+				// The date, code and name columns are filled only on the first line of a new date
+				// or supplier, leaving repeats blank. Comparison is against the previous line, not
+				// against the current group.
+				bool flag = (ymd ?? "") != (text5 ?? "");
+				bool num = (custcd_ ?? "") != (text6 ?? "");
+				bool flag2 = (custcd_ ?? "") != (text6 ?? "");
+				string text7 = flag ? FormatYmdShort(ymd) : "";
+				string text8 = (num ? custcd_ : "");
+				string value = (flag2 ? (item.sangho_030 ?? "").Trim() : "");
+				string value2 = (item.junno_110 ?? "").Trim();
+				int? num2 = item.seq_110;
+				string text9 = num2.HasValue ? num2.Value.ToString() : "";
+				string text10 = (item.jpcd_110 ?? "").Trim();
+				string text11 = (item.jpnm_020 ?? "").Trim();
+				string text12 = (item.unit_020 ?? "").Trim();
+				string text13 = (item.danwi_020 ?? "").Trim();
+				string text14 = FmtN(item.boxqty_110);
+				string text15 = FmtN(item.eaqty_110);
+				string text16 = FmtN(item.totqty_110);
+				string text17 = FmtN(item.boxga_110);
+				string text18 = FmtN(item.ibeaga_110);
+				string text19 = FmtN(item.amt_110);
+				string text20 = FmtN(item.vat_110);
+				string text21 = FmtN(item.hap_110);
+				string text22 = (item.gubun_110 ?? "").Trim();
+				// Blank and "매입" are treated as the normal case and shown empty, so only
+				// exceptional kinds stand out.
+				string text23 = ((string.IsNullOrEmpty(text22) || text22 == "매입") ? "" : text22);
+				string text24 = (item.vatgb_110 ?? "").Trim();
+				// Likewise, blank and "과세" are shown empty, so only non-taxed lines show a value.
+				string text25 = ((string.IsNullOrEmpty(text24) || text24 == "과세") ? "" : text24);
+				string text26 = (item.memo_110 ?? "").Trim();
+				// The 20 values must match the 20 columns built in InitializeComponent_Impl in
+				// order; columns 3 and 4 (slip and sequence) are filled but hidden.
+				dgv.Rows.Add(new object[20]
+				{
+					text7, text8, value, value2, text9, text10, text11, text12, text13, text14,
+					text15, text16, text17, text18, text19, text20, text21, text23, text25, text26
+				});
+				// Null amounts count as zero. All three accumulators get the same values: src per
+				// supplier, src2 per day, src3 for the grand total.
+				decimal valueOrDefault = item.amt_110.GetValueOrDefault();
+				decimal valueOrDefault2 = item.vat_110.GetValueOrDefault();
+				decimal valueOrDefault3 = item.hap_110.GetValueOrDefault();
+				src[0] += valueOrDefault;
+				src[1] += valueOrDefault2;
+				src[2] += valueOrDefault3;
+				src2[0] += valueOrDefault;
+				src2[1] += valueOrDefault2;
+				src2[2] += valueOrDefault3;
+				src3[0] += valueOrDefault;
+				src3[1] += valueOrDefault2;
+				src3[2] += valueOrDefault3;
+				// The previous date, code and name are remembered for the group-change tests on
+				// the next line; custName is the name used in the pending supplier subtotal.
+				text5 = ymd;
+				text6 = custcd_;
+				custName = (item.sangho_030 ?? "").Trim();
+			}
+			// Flushes the last open groups after the loop, supplier first and then day, in the
+			// same order as inside the loop.
+			if (text6.Length > 0)
+			{
+				AddCustSubtotal(custName, src);
+			}
+			if (text5.Length > 0)
+			{
+				AddDaySubtotal(text5, src2);
+			}
+			// The status count covers every grid row, including subtotal and total rows, not only
+			// the purchase lines.
+			AddGrandTotal(src3);
+			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+		}
+		catch (Exception ex)
+		{
+			ErrorLogger.Log("frmBUY005.ProSearch", ex);
+			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+		}
+		finally
+		{
+			((Control)dgv).ResumeLayout();
+			this.Cursor = Cursors.Default;
+		}
+	}
+
+	private void AddCustSubtotal(string name, decimal[] sum)
+	{
+		// The three totals use separate row colours, and the day and grand totals are bold, so the
+		// kinds of total stay apart in the grid.
+		Color color = Color.FromArgb(232, 240, 252);
+		int index = dgv.Rows.Add("", "", "[거래처소계] " + name, "", "", "", "", "", "", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "소계", "", "");
+		DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
+		defaultCellStyle.BackColor = color;
+		defaultCellStyle.ForeColor = Color.Black;
+	}
+
+	private void AddDaySubtotal(string ymd, decimal[] sum)
+	{
+		Color color = Color.FromArgb(232, 246, 232);
+		int index = dgv.Rows.Add("[일계]", "", FormatYmdShort(ymd), "", "", "", "", "", "", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "일계", "", "");
+		DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
+		defaultCellStyle.BackColor = color;
+		defaultCellStyle.Font = global::SylaFen.AppFontManager.GridRowFont(FontStyle.Bold);
+		defaultCellStyle.ForeColor = Color.Black;
+	}
+
+	private void AddGrandTotal(decimal[] sum)
+	{
+		Color color = Color.FromArgb(255, 245, 220);
+		int index = dgv.Rows.Add("[합계]", "", "", "", "", "", "", "", "", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "합계", "", "");
+		DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
+		defaultCellStyle.BackColor = color;
+		defaultCellStyle.Font = global::SylaFen.AppFontManager.GridRowFont(FontStyle.Bold);
+		defaultCellStyle.ForeColor = Color.Black;
+	}
+
+	/// <summary>
+	/// A date of eight or more characters is shown as month-day from positions 5-8 (1-based), e.g.
+	/// "20250314" gives "03-14". Shorter or null input is returned unchanged.
+	/// </summary>
+	private static string FormatYmdShort(string ymd)
+	{
+		if (ymd == null || ymd.Length < 8)
+		{
+			return ymd;
+		}
+		return Strings.Mid(ymd, 5, 2) + "-" + Strings.Mid(ymd, 7, 2);
+	}
+
+	/// <summary>
+	/// Null and zero both show as blank, so empty cells and zero amounts look the same. Up to two
+	/// decimals are shown, e.g. 1234.5 gives "1,234.5".
+	/// </summary>
+	private static string FmtN(decimal? v)
+	{
+		if (v.HasValue && v != 0m)
+		{
+			return v.Value.ToString("#,##0.##");
+		}
+		return "";
+	}
+
+	private string BuildCond()
+	{
+		return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   세구분: {((Control)cboVatGb).Text}   매입처: {((Control)txtCustNm).Text} ]";
+	}
+
+	private string BuildPeriodStr()
+	{
+		string text = ((Control)txtStYY).Text.Trim();
+		string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
+		string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+		string text4 = ((Control)txtEdYY).Text.Trim();
+		string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
+		string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+	}
+
+	/// <summary>
+	/// Only non-empty filters appear in the print and Excel header; the supplier code is added in
+	/// brackets only when a supplier was picked.
+	/// </summary>
+	private string BuildCustDisplay()
+	{
+		string text = (((Control)txtCustNm).Text ?? "").Trim();
+		string text2 = (((Control)txtCustCd).Text ?? "").Trim();
+		string value = (((Control)cboBuseCd).Text ?? "").Trim();
+		string value2 = (((Control)cboVatGb).Text ?? "").Trim();
+		List<string> list = new List<string>();
+		if (text.Length > 0)
+		{
+			string item = ((text2.Length > 0) ? (text + " (" + text2 + ")") : text);
+			list.Add(item);
+		}
+		if (value.Length > 0)
+		{
+			list.Add("영업부서:" + value);
+		}
+		if (value2.Length > 0)
+		{
+			list.Add("세:" + value2);
+		}
+		return string.Join("   ", list);
+	}
+
+	private void btnSearch_Click(object sender, EventArgs e)
+	{
+		ProSearch();
+	}
+
+	private void btnPrint_Click(object sender, EventArgs e)
+	{
+		GridReportHelper.PrintBuy005Report(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
+	}
+
+	private void btnExcel_Click(object sender, EventArgs e)
+	{
+		GridReportHelper.ExcelExportBuy005(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
+	}
+
+	private void btnPrintSetup_Click(object sender, EventArgs e)
+	{
+		AppGlobals.ShowPrinterSetupDialog(this);
+	}
+
+	private void btnClose_Click(object sender, EventArgs e)
+	{
+		((Form)this).Close();
+	}
+
+	/// <summary>
+	/// Enter moves focus along the fixed order start date, end date, supplier name, supplier code.
+	/// Enter on the supplier code runs the search. txtCustNm handles its own Enter, so its entry in
+	/// the array is only reached through ymd_KeyDown if that handler is also attached.
+	/// </summary>
+	private void ymd_KeyDown(object sender, KeyEventArgs e)
+	{
+		if (e.KeyCode == Keys.Return)
+		{
+			e.SuppressKeyPress = true;
+			TextBox[] array = new TextBox[8] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
+			int num = 0;
+			int num2 = array.Length - 1;
+			for (int i = num; i <= num2; i++)
+			{
+				if (sender != array[i])
+				{
+					continue;
+				}
+				if (sender == txtCustCd)
+				{
+					ProSearch();
+				}
+				else if (i + 1 < array.Length)
+				{
+					((Control)array[i + 1]).Focus();
+					((TextBoxBase)array[i + 1]).SelectAll();
+				}
+				break;
+			}
+		}
+	}
+
+	private void txt_Enter(object sender, EventArgs e)
+	{
+		TextBox tb = sender as TextBox;
+		if (tb != null)
+		{
+			((Control)this).BeginInvoke((Action)delegate
+			{
+				((TextBoxBase)tb).SelectAll();
+			});
+		}
+	}
+
+	private void SaveSettings()
+	{
+		try
+		{
+			// CreateSubKey opens or creates the key, so the first save also creates it. All
+			// registry errors are swallowed by the empty catch, so a failed save never interrupts
+			// closing or resizing.
+			RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY005");
+			try
+			{
+				if (registryKey == null)
+				{
+					return;
+				}
+				registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+			}
+			finally
+			{
+				if (registryKey != null)
+				{
+					((IDisposable)registryKey).Dispose();
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	private void RestoreSettings()
+	{
+		try
+		{
+			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY005");
+			try
+			{
+				if (registryKey != null)
+				{
+					// Missing values fall back to 1500×800 at (60,60). Width and height are raised
+					// to the form's MinimumSize, but position is not checked against the visible
+					// screens.
+					int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+					int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+					int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+					int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+					((Form)this).SetBounds(num3, num4, Math.Max(num, ((Form)this).MinimumSize.Width), Math.Max(num2, ((Form)this).MinimumSize.Height));
+				}
+			}
+			finally
+			{
+				if (registryKey != null)
+				{
+					((IDisposable)registryKey).Dispose();
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	[DebuggerNonUserCode]
+	protected override void Dispose(bool disposing)
+	{
+		try
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+		}
+		finally
+		{
+			base.Dispose(disposing);
+		}
+	}
+
+	[DebuggerStepThrough]
+	private void InitializeComponent()
+	{
+	}
+
+	private void InitializeComponent_Impl()
+	{
+		tsMain = new ToolStrip();
+		btnSearch = new ToolStripButton();
+		btnPrint = new ToolStripButton();
+		btnExcel = new ToolStripButton();
+		btnPrintSetup = new ToolStripButton();
+		btnClose = new ToolStripButton();
+		pnlSearch = new Panel();
+		txtStYY = new TextBox();
+		txtStMM = new TextBox();
+		txtStDD = new TextBox();
+		txtEdYY = new TextBox();
+		txtEdMM = new TextBox();
+		txtEdDD = new TextBox();
+		btnStPick = new Button();
+		btnEdPick = new Button();
+		cboBuseCd = new ComboBox();
+		cboVatGb = new ComboBox();
+		txtCustNm = new TextBox();
+		txtCustCd = new TextBox();
+		btnPickCust = new Button();
+		dgv = new DataGridView();
+		stBar = new StatusStrip();
+		lblStatus = new ToolStripStatusLabel();
+		((Control)this).SuspendLayout();
+		((Form)this).Text = "일자별매입원장";
+		((Control)this).Tag = "FRMBUY005";
+		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
+		((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
+		((Form)this).MinimumSize = new Size(1400, 700);
+		((Form)this).KeyPreview = true;
+		((Control)this).Size = new Size(1500, 800);
+		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
+		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
+		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
+		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
+		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
+		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
+		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
+		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		{
+			(ToolStripItem)btnSearch,
+			(ToolStripItem)new ToolStripSeparator(),
+			(ToolStripItem)btnPrint,
+			(ToolStripItem)btnPrintSetup,
+			(ToolStripItem)btnExcel,
+			(ToolStripItem)new ToolStripSeparator(),
+			(ToolStripItem)btnClose
+		});
+		((Control)pnlSearch).Dock = DockStyle.Top;
+		((Control)pnlSearch).Height = 48;
+		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
+		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
+		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
+		cboVatGb.DropDownStyle = ComboBoxStyle.DropDownList;
+		SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 462, 1, 23, cboVatGb, 70);
+		SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 532, 1, 23, txtCustNm, txtCustCd, btnPickCust);
+		ConfigGrid(dgv);
+		((Control)dgv).Dock = DockStyle.Fill;
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("일자", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("코드", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("상호", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("전표", 80, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("순번", 45, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품번", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품명", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("규격", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("단위", 45, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("총수량", 60, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("공급가", 95, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("부가세", 85, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("금액", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("구분", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("과세", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
+		((DataGridViewBand)dgv.Columns[3]).Visible = false;
+		((DataGridViewBand)dgv.Columns[4]).Visible = false;
+		dgv.DefaultCellStyle.ForeColor = Color.Black;
+		foreach (DataGridViewColumn column in dgv.Columns)
+		{
+			// Programmatic sort mode stops header clicks from sorting, which would tear the
+			// subtotal rows away from the lines they sum.
+			column.SortMode = DataGridViewColumnSortMode.Programmatic;
+		}
+		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.SizingGrip = false;
+		((ToolStripItem)lblStatus).ForeColor = Color.White;
+		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
+		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.Spring = true;
+		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
+		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
+		((Control)this).Controls.Add((Control)dgv);
+		((Control)this).Controls.Add((Control)pnlSearch);
+		((Control)this).Controls.Add((Control)tsMain);
+		((Control)this).Controls.Add((Control)stBar);
+		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
+		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
+		((Control)this).ResumeLayout(false);
+		((Control)this).PerformLayout();
+	}
+
+	/// <summary>
+	/// Group headers are found by header text, not by index. A group is added only when its columns
+	/// are adjacent: box then piece, plus total quantity if it follows directly. When nothing
+	/// matches, any earlier header is detached.
+	/// </summary>
+	private static void ApplyGridGroupHeader(DataGridView g)
+	{
+		try
+		{
+			int boxIdx = -1;
+			int eaIdx = -1;
+			int totIdx = -1;
+			int unitBoxIdx = -1;
+			int unitEaIdx = -1;
+			foreach (DataGridViewColumn column in g.Columns)
+			{
+				string key = (column.HeaderText ?? "").Trim();
+				switch (key)
+				{
+				case "박스수":
+					boxIdx = ((DataGridViewBand)column).Index;
+					break;
+				case "낱개수":
+					eaIdx = ((DataGridViewBand)column).Index;
+					break;
+				case "총수량":
+				case "수량":
+					totIdx = ((DataGridViewBand)column).Index;
+					break;
+				case "박스가":
+					unitBoxIdx = ((DataGridViewBand)column).Index;
+					break;
+				case "낱개가":
+					unitEaIdx = ((DataGridViewBand)column).Index;
+					break;
+				}
+			}
+			List<(string, int[])> list = new List<(string, int[])>();
+			Dictionary<int, string> dictionary = new Dictionary<int, string>();
+			if (boxIdx >= 0 && eaIdx == boxIdx + 1)
+			{
+				bool flag = totIdx == eaIdx + 1;
+				list.Add(flag ? ("수량", new int[3] { boxIdx, eaIdx, totIdx }) : ("수량", new int[2] { boxIdx, eaIdx }));
+				dictionary[boxIdx] = "박스";
+				dictionary[eaIdx] = "낱개";
+				if (flag)
+				{
+					dictionary[totIdx] = "총수량";
+				}
+			}
+			if (unitBoxIdx >= 0 && unitEaIdx == unitBoxIdx + 1)
+			{
+				list.Add(("단가", new int[2] { unitBoxIdx, unitEaIdx }));
+				dictionary[unitBoxIdx] = "박스";
+				dictionary[unitEaIdx] = "낱개";
+			}
+			if (list.Count > 0)
+			{
+				GridGroupHeader.Attach(g, list, dictionary);
+			}
+			else
+			{
+				GridGroupHeader.Detach(g);
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorLogger.Log("frmBUY005.ApplyGridGroupHeader", ex);
+		}
+	}
+
+	private void ConfigGrid(DataGridView g)
+	{
+		g.BackgroundColor = Color.White;
+		g.BorderStyle = BorderStyle.None;
+		g.RowHeadersVisible = false;
+		g.AllowUserToAddRows = false;
+		g.AllowUserToDeleteRows = false;
+		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+		g.MultiSelect = false;
+		g.ReadOnly = true;
+		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.GridColor = Color.FromArgb(210, 215, 230);
+		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+		g.EnableHeadersVisualStyles = false;
+		g.ColumnHeadersHeight = 28;
+		g.RowTemplate.Height = 26;
+		DataGridViewCellStyle columnHeadersDefaultCellStyle = g.ColumnHeadersDefaultCellStyle;
+		columnHeadersDefaultCellStyle.BackColor = Color.FromArgb(51, 68, 100);
+		columnHeadersDefaultCellStyle.ForeColor = Color.White;
+		columnHeadersDefaultCellStyle.Font = global::SylaFen.AppFontManager.GridRowFont(FontStyle.Bold);
+		columnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+		g.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
+	}
+
+	private DataGridViewTextBoxColumn NewCol(string text, int width, ContentAlignment align)
+	{
+		DataGridViewContentAlignment alignment = DataGridViewContentAlignment.MiddleLeft;
+		switch (align)
+		{
+		case ContentAlignment.MiddleCenter:
+			alignment = DataGridViewContentAlignment.MiddleCenter;
+			break;
+		case ContentAlignment.MiddleRight:
+			alignment = DataGridViewContentAlignment.MiddleRight;
+			break;
+		}
+		DataGridViewTextBoxColumn obj = new DataGridViewTextBoxColumn
+		{
+			HeaderText = text,
+			Width = width
+		};
+		((DataGridViewBand)obj).DefaultCellStyle = new DataGridViewCellStyle
+		{
+			Alignment = alignment,
+			ForeColor = Color.Black
+		};
+		return obj;
+	}
+
+	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
+	{
+		((ToolStripItem)btn).Text = txt;
+		((ToolStripItem)btn).AutoSize = false;
+		((ToolStripItem)btn).Size = new Size(110, 36);
+		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
+		((ToolStripItem)btn).ForeColor = Color.White;
+		((ToolStripItem)btn).BackColor = bg;
+		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+	}
+}

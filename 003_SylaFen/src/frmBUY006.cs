@@ -1,0 +1,1452 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Dapper;
+using Microsoft.Data.SqlClient;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Microsoft.Win32;
+using SylaFen.Core.Data;
+using SylaFen.Core.Models;
+using SylaFen.Core.Services;
+
+namespace SylaFen;
+
+[DesignerGenerated]
+public class frmBUY006 : Form
+{
+    private const string REG_ROOT = "SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY006";
+
+    private bool _formShown;
+
+    private IContainer? components;
+
+    [field: AccessedThroughProperty("tsMain")]
+    private ToolStrip? _tsMain;
+
+    [field: AccessedThroughProperty("btnSearch")]
+    private ToolStripButton? _btnSearch;
+
+    [field: AccessedThroughProperty("btnPrint")]
+    private ToolStripButton? _btnPrint;
+
+    [field: AccessedThroughProperty("btnExcel")]
+    private ToolStripButton? _btnExcel;
+
+    [field: AccessedThroughProperty("btnPrintSetup")]
+    private ToolStripButton? _btnPrintSetup;
+
+    [field: AccessedThroughProperty("btnClose")]
+    private ToolStripButton? _btnClose;
+
+    private Panel pnlSearch;
+
+    [field: AccessedThroughProperty("txtStYY")]
+    private TextBox? _txtStYY;
+
+    [field: AccessedThroughProperty("txtStMM")]
+    private TextBox? _txtStMM;
+
+    [field: AccessedThroughProperty("txtStDD")]
+    private TextBox? _txtStDD;
+
+    [field: AccessedThroughProperty("txtEdYY")]
+    private TextBox? _txtEdYY;
+
+    [field: AccessedThroughProperty("txtEdMM")]
+    private TextBox? _txtEdMM;
+
+    [field: AccessedThroughProperty("txtEdDD")]
+    private TextBox? _txtEdDD;
+
+    [field: AccessedThroughProperty("btnStPick")]
+    private Button? _btnStPick;
+
+    [field: AccessedThroughProperty("btnEdPick")]
+    private Button? _btnEdPick;
+
+    [field: AccessedThroughProperty("cboBuseCd")]
+    private ComboBox? _cboBuseCd;
+
+    [field: AccessedThroughProperty("cboCarCd")]
+    private ComboBox? _cboCarCd;
+
+    [field: AccessedThroughProperty("cboOrGb")]
+    private ComboBox? _cboOrGb;
+
+    [field: AccessedThroughProperty("cboVatGb")]
+    private ComboBox? _cboVatGb;
+
+    [field: AccessedThroughProperty("txtCustNm")]
+    private TextBox? _txtCustNm;
+
+    [field: AccessedThroughProperty("txtCustCd")]
+    private TextBox? _txtCustCd;
+
+    [field: AccessedThroughProperty("btnPickCust")]
+    private Button? _btnPickCust;
+
+    [field: AccessedThroughProperty("txtJpNm")]
+    private TextBox? _txtJpNm;
+
+    [field: AccessedThroughProperty("txtJpCd")]
+    private TextBox? _txtJpCd;
+
+    [field: AccessedThroughProperty("btnPickJp")]
+    private Button? _btnPickJp;
+
+    [field: AccessedThroughProperty("dgv")]
+    private DataGridView? _dgv;
+
+    private StatusStrip stBar;
+
+    private ToolStripStatusLabel lblStatus;
+
+    private Dictionary<string, string> _buseMap = new Dictionary<string, string>();
+
+    private Dictionary<string, string> _carMap = new Dictionary<string, string>();
+
+    public frmBUY006()
+    {
+        this.InitializeComponent();
+        this.InitializeComponent_Impl();
+        // This must run after the columns exist. It finds the columns by header text, and with no
+        // matching columns it detaches the group header.
+        ApplyGridGroupHeader(dgv);
+        Load += Form_Load;
+        Shown += Form_Shown;
+        FormClosed += Form_FormClosed;
+        Resize += Form_Resize;
+    }
+
+    private void Form_Load(object? sender, EventArgs e)
+    {
+        RestoreSettings();
+        LoadCombos();
+        InitDateInputs();
+    }
+
+    private void Form_Shown(object? sender, EventArgs e)
+    {
+        _formShown = true;
+        ((Control)txtCustNm).Focus();
+    }
+
+    private void Form_FormClosed(object? sender, FormClosedEventArgs e)
+    {
+        // The settings save and the tab removal run only on close. The tag "FRMBUY006" must match
+        // the tag set in InitializeComponent_Impl.
+        SaveSettings();
+        (base.MdiParent as frmMain)?.RemoveMenuTab("FRMBUY006");
+    }
+
+    private void Form_Resize(object? sender, EventArgs e)
+    {
+        // Size and position are saved on each resize only after the form is first shown. This
+        // keeps the restore in Form_Load from being overwritten by layout done during startup.
+        // Minimised bounds are never saved.
+        if (_formShown && base.WindowState != FormWindowState.Minimized)
+        {
+            SaveSettings();
+        }
+    }
+
+    /// <summary>
+    /// Function keys work from any control because KeyPreview is on and this runs before child
+    /// controls see the key.
+    /// </summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        switch (keyData)
+        {
+            case Keys.F6:
+                ProSearch();
+                return true;
+            case Keys.F9:
+                GridReportHelper.PrintBuy006Report((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                return true;
+            case Keys.F10:
+                GridReportHelper.ExcelExportBuy006((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                return true;
+            case Keys.Escape:
+                ((Form)this).Close();
+                return true;
+            default:
+                return base.ProcessCmdKey(ref msg, keyData);
+        }
+    }
+
+    private void InitDateInputs()
+    {
+        DateTime now = DateTime.Now;
+        // The default range runs from the first of the current month to today.
+        DateTime dateTime = new DateTime(now.Year, now.Month, 1);
+        ((Control)txtStYY).Text = dateTime.ToString("yyyy");
+        ((Control)txtStMM).Text = dateTime.ToString("MM");
+        ((Control)txtStDD).Text = "01";
+        ((Control)txtEdYY).Text = now.ToString("yyyy");
+        ((Control)txtEdMM).Text = now.ToString("MM");
+        ((Control)txtEdDD).Text = now.ToString("dd");
+    }
+
+    private void LoadCombos()
+    {
+        ((ComboBox)cboBuseCd).Items.Clear();
+        _buseMap.Clear();
+        ((ComboBox)cboBuseCd).Items.Add("");
+        // The blank entry maps to an empty code, meaning no filter. Index 0 is selected at the
+        // end.
+        _buseMap.Add("", "");
+        ((ComboBox)cboCarCd).Items.Clear();
+        _carMap.Clear();
+        ((ComboBox)cboCarCd).Items.Add("");
+        _carMap.Add("", "");
+        ((ComboBox)cboOrGb).Items.Clear();
+        ((ComboBox)cboOrGb).Items.Add("");
+        try
+        {
+            using SqlConnection sqlConnection = DbHelper.GetMainConnection();
+            foreach (var item in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+            {
+                S = AppGlobals.SaupCd
+            }, null, buffered: true, null, null)))
+            {
+                // The display text is "code name". An empty name leaves just the code, because the
+                // string is trimmed.
+                string text = (item.Item1 + " " + item.Item2).Trim();
+                ((ComboBox)cboBuseCd).Items.Add(text);
+                // The first entry wins for duplicate display strings, so the map never throws on
+                // repeated rows. The combo still lists both entries.
+                if (!_buseMap.ContainsKey(text))
+                {
+                    _buseMap.Add(text, item.Item1);
+                }
+            }
+            foreach (var item2 in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+            {
+                S = AppGlobals.SaupCd
+            }, null, buffered: true, null, null)))
+            {
+                string text2 = (item2.Item1 + " " + item2.Item2).Trim();
+                ((ComboBox)cboCarCd).Items.Add(text2);
+                if (!_carMap.ContainsKey(text2))
+                {
+                    _carMap.Add(text2, item2.Item1);
+                }
+            }
+            // Only names are loaded for order type. The chosen name itself is sent as the filter
+            // value.
+            foreach (string item3 in SqlMapper.AsList(SqlMapper.Query<string>((IDbConnection)sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
+            {
+                S = AppGlobals.SaupCd
+            }, null, buffered: true, null, null)))
+            {
+                ((ComboBox)cboOrGb).Items.Add(item3);
+            }
+        }
+        catch (Exception ex)
+        {
+            // A database failure leaves the combos with only their blank entry. The tax-type list
+            // and the selection below still run.
+            ErrorLogger.Log("frmBUY006.LoadCombos", ex);
+        }
+        ((ComboBox)cboVatGb).Items.Clear();
+        ComboBox.ObjectCollection items = ((ComboBox)cboVatGb).Items;
+        // Tax type has fixed choices (blank, taxable, exempt), so it never depends on the
+        // database.
+        object[] items2 = new string[3] { "", "과세", "면세" };
+        items.AddRange(items2);
+        ((ListControl)cboBuseCd).SelectedIndex = 0;
+        ((ListControl)cboCarCd).SelectedIndex = 0;
+        ((ListControl)cboOrGb).SelectedIndex = 0;
+        ((ListControl)cboVatGb).SelectedIndex = 0;
+    }
+
+    private string GetBuseCd()
+    {
+        string text = (((Control)cboBuseCd).Text ?? "").Trim();
+        if (text.Length == 0)
+        {
+            return "";
+        }
+        // Known display strings map back to their stored code. Other text falls back to the part
+        // before the first space. Text with no space, or a leading space, is returned whole.
+        if (_buseMap.TryGetValue(text, out string text2))
+        {
+            return text2;
+        }
+        int num = text.IndexOf(' ');
+        if (num <= 0)
+        {
+            return text;
+        }
+        return text.Substring(0, num);
+    }
+
+    private string GetCarCd()
+    {
+        string text = (((Control)cboCarCd).Text ?? "").Trim();
+        if (text.Length == 0)
+        {
+            return "";
+        }
+        if (_carMap.TryGetValue(text, out string text2))
+        {
+            return text2;
+        }
+        int num = text.IndexOf(' ');
+        if (num <= 0)
+        {
+            return text;
+        }
+        return text.Substring(0, num);
+    }
+
+    private void txtCustNm_KeyDown(object? sender, KeyEventArgs e)
+    {
+        switch (e.KeyCode)
+        {
+            case Keys.Return:
+                e.SuppressKeyPress = true;
+                DoCustSearch();
+                break;
+            case Keys.F1:
+                e.SuppressKeyPress = true;
+                e.Handled = true;
+                DoCustSearch();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Clearing the name also clears the code. This stops a stale code from filtering the search
+    /// after the name is erased.
+    /// </summary>
+    private void txtCustNm_TextChanged(object? sender, EventArgs e)
+    {
+        if (((Control)txtCustNm).Text.Trim().Length == 0)
+        {
+            ((Control)txtCustCd).Text = "";
+        }
+    }
+
+    private void btnPickCust_Click(object? sender, EventArgs e)
+    {
+        DoCustSearch();
+    }
+
+    /// <summary>
+    /// An empty name only refocuses the box. The lookup dialog is never opened with blank text.
+    /// </summary>
+    private void DoCustSearch()
+    {
+        string text = (((Control)txtCustNm).Text ?? "").Trim();
+        if (text.Length == 0)
+        {
+            ((Control)txtCustNm).Focus();
+            return;
+        }
+        try
+        {
+            // A null result, such as a cancelled dialog, leaves both boxes unchanged.
+            CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "", this);
+            if (custSearchResult != null)
+            {
+                ((Control)txtCustCd).Text = custSearchResult.CustCd;
+                ((Control)txtCustNm).Text = custSearchResult.Sangho;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorLogger.Log("frmBUY006.DoCustSearch", ex);
+        }
+    }
+
+    private void txtJpNm_KeyDown(object? sender, KeyEventArgs e)
+    {
+        switch (e.KeyCode)
+        {
+            case Keys.Return:
+                e.SuppressKeyPress = true;
+                DoJepumSearch();
+                break;
+            case Keys.F1:
+                e.SuppressKeyPress = true;
+                e.Handled = true;
+                DoJepumSearch();
+                break;
+        }
+    }
+
+    private void txtJpNm_TextChanged(object? sender, EventArgs e)
+    {
+        if (((Control)txtJpNm).Text.Trim().Length == 0)
+        {
+            ((Control)txtJpCd).Text = "";
+        }
+    }
+
+    private void btnPickJp_Click(object? sender, EventArgs e)
+    {
+        DoJepumSearch();
+    }
+
+    private void DoJepumSearch()
+    {
+        string text = (((Control)txtJpNm).Text ?? "").Trim();
+        if (text.Length == 0)
+        {
+            ((Control)txtJpNm).Focus();
+            return;
+        }
+        try
+        {
+            JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this);
+            if (jepumSearchResult != null)
+            {
+                ((Control)txtJpCd).Text = jepumSearchResult.JpCd;
+                ((Control)txtJpNm).Text = jepumSearchResult.JpNm;
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorLogger.Log("frmBUY006.DoJepumSearch", ex);
+        }
+    }
+
+    private void ProSearch()
+    {
+        // The date parts are concatenated without padding each part. Only the whole string is
+        // left-padded to 8 characters. For example, "2024" + "3" + "5" becomes "0020245", not
+        // "20240305". Each part is relied on to already hold its full width.
+        string text = (((Control)txtStYY).Text + ((Control)txtStMM).Text + ((Control)txtStDD).Text).Trim().PadLeft(8, '0');
+        string text2 = (((Control)txtEdYY).Text + ((Control)txtEdMM).Text + ((Control)txtEdDD).Text).Trim().PadLeft(8, '0');
+        string buseCd = GetBuseCd();
+        string carCd = GetCarCd();
+        string text3 = (((Control)cboOrGb).Text ?? "").Trim();
+        string text4 = (((Control)cboVatGb).Text ?? "").Trim();
+        string text5 = (((Control)txtCustCd).Text ?? "").Trim();
+        string text6 = (((Control)txtJpCd).Text ?? "").Trim();
+        string saupCd = AppGlobals.SaupCd;
+        try
+        {
+            Cursor = Cursors.WaitCursor;
+            ((Control)dgv).SuspendLayout();
+            dgv.Rows.Clear();
+            LedgerQuery q = new LedgerQuery
+            {
+                Saup = saupCd,
+                StartYmd = text,
+                EndYmd = text2,
+                Buse = (buseCd.Length > 0 ? buseCd : null),
+                Car = (carCd.Length > 0 ? carCd : null),
+                Orgb = (text3.Length > 0 ? text3 : null),
+                VatGb = (text4.Length > 0 ? text4 : null),
+                CustCd = (text5.Length > 0 ? text5 : null),
+                JpCd = (text6.Length > 0 ? text6 : null)
+            };
+            // When an API session is logged in, the ledger comes from the API. The call blocks the
+            // UI thread until it completes. Otherwise the ledger is read directly from the
+            // database through the local service.
+            LedgerResult ledgerResult = (QuatafenApiClient.Instance.IsLoggedIn
+                ? QuatafenApiClient.Instance.GetPurchaseLedgerAsync(q).GetAwaiter().GetResult()
+                : new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetLedger(q));
+            // On an empty result this returns early. The finally block still resumes grid layout
+            // and restores the cursor.
+            if (ledgerResult.Rows.Count == 0)
+            {
+                ((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
+                MessageBox.Show("조회 데이터가 없습니다.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
+            string text7 = "";
+            string text8 = "";
+            // Both sum arrays use this slot order: 0 box qty, 1 each qty, 2 total qty, 3 supply
+            // amount, 4 VAT, 5 amount. AddSubtotal and AddGrandTotal read them in the same order.
+            decimal[] sum = new decimal[6];
+            decimal[] array = new decimal[6];
+            foreach (PurchaseRow row in ledgerResult.Rows)
+            {
+                string text9 = (row.jpcd_110 ?? "").Trim();
+                // A new product code closes the previous group. It only does so once a group
+                // exists, so the first row never emits an empty subtotal. This assumes rows arrive
+                // ordered by product code; an unsorted result splits one product into several
+                // subtotals.
+                if (text7.Length > 0 && text9 != text7)
+                {
+                    AddSubtotal(text8, sum);
+                    Array.Clear(sum, 0, sum.Length);
+                }
+                // The product code and name are shown only on the first row of each group. Later
+                // rows of the same product leave these two cells blank.
+                string text10 = ((text9 != text7) ? text9 : "");
+                string text11 = ((text9 != text7) ? (row.jpnm_020 ?? "").Trim() : "");
+                string ymd = FormatYmdShort(row.ymd);
+                string text12 = (row.gubun_110 ?? "").Trim();
+                // An empty order type, or the default purchase type, is shown blank. Only
+                // exceptional types appear in the column.
+                string text13 = ((!string.IsNullOrEmpty(text12) && !(text12 == "매입")) ? text12 : "");
+                string text14 = (row.vatgb_110 ?? "").Trim();
+                // An empty tax type, or the default taxable value, is shown blank, so only exempt
+                // or other types stand out.
+                string text15 = ((!string.IsNullOrEmpty(text14) && !(text14 == "과세")) ? text14 : "");
+                // This passes 18 values in column order. The grid has 17 columns from the array
+                // plus the memo column added separately.
+                dgv.Rows.Add(text10, text11, ymd, (row.custcd_110 ?? "").Trim(), (row.sangho_030 ?? "").Trim(), (row.unit_020 ?? "").Trim(), (row.danwi_020 ?? "").Trim(), FmtN(row.boxqty_110), FmtN(row.eaqty_110), FmtN(row.totqty_110), FmtN(row.boxga_110), FmtN(row.ibeaga_110), FmtN(row.amt_110), FmtN(row.vat_110), FmtN(row.hap_110), text13, text15, (row.memo_110 ?? "").Trim());
+                // Null amounts and quantities count as zero in the totals. They still display as
+                // blank through FmtN.
+                decimal valueOrDefault = row.amt_110.GetValueOrDefault();
+                decimal valueOrDefault2 = row.vat_110.GetValueOrDefault();
+                decimal valueOrDefault3 = row.hap_110.GetValueOrDefault();
+                decimal valueOrDefault4 = row.boxqty_110.GetValueOrDefault();
+                decimal valueOrDefault5 = row.eaqty_110.GetValueOrDefault();
+                decimal valueOrDefault6 = row.totqty_110.GetValueOrDefault();
+                sum[0] += valueOrDefault4;
+                sum[1] += valueOrDefault5;
+                sum[2] += valueOrDefault6;
+                sum[3] += valueOrDefault;
+                sum[4] += valueOrDefault2;
+                sum[5] += valueOrDefault3;
+                array[0] += valueOrDefault4;
+                array[1] += valueOrDefault5;
+                array[2] += valueOrDefault6;
+                array[3] += valueOrDefault;
+                array[4] += valueOrDefault2;
+                array[5] += valueOrDefault3;
+                // The previous code and name are updated after the row is added. The subtotal for
+                // the closing group therefore uses the last name seen for that product, not the
+                // next product's name.
+                text7 = text9;
+                text8 = (row.jpnm_020 ?? "").Trim();
+            }
+            // This flushes the final group, which no later code change can close. The guard only
+            // skips it when the last product code is empty.
+            if (text7.Length > 0)
+            {
+                AddSubtotal(text8, sum);
+            }
+            // The grand total is accumulated separately from the per-group sums. Clearing the sums
+            // at each group break does not affect it.
+            AddGrandTotal(array);
+            ((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+        }
+        catch (Exception ex)
+        {
+            ErrorLogger.Log("frmBUY006.ProSearch", ex);
+            MessageBox.Show("조회 오류: " + ex.Message, base.Text);
+        }
+        finally
+        {
+            ((Control)dgv).ResumeLayout();
+            Cursor = Cursors.Default;
+        }
+    }
+
+    private void AddSubtotal(string jpnm, decimal[] sum)
+    {
+        // Only 17 cells are passed, so the last (memo) column stays empty. The box-price cell is
+        // left blank because unit prices are not summed. The group-name and label columns carry
+        // the subtotal text.
+        int index = dgv.Rows.Add("", "[소계] " + jpnm, "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "소계", "", "");
+        DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
+        defaultCellStyle.BackColor = Color.FromArgb(232, 240, 252);
+        defaultCellStyle.ForeColor = Color.Black;
+    }
+
+    private void AddGrandTotal(decimal[] sum)
+    {
+        // This uses the same layout as AddSubtotal. The grand total differs only in label, colour
+        // and bold font.
+        int index = dgv.Rows.Add("", "[합계]", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "합계", "", "");
+        DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
+        defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
+        defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+        defaultCellStyle.ForeColor = Color.Black;
+    }
+
+    /// <summary>
+    /// The value is expected as yyyyMMdd, and only MM-dd is shown. For example, "20240305" becomes
+    /// "03-05". Null or shorter values are returned unchanged.
+    /// </summary>
+    private static string FormatYmdShort(string ymd)
+    {
+        if (ymd == null || ymd.Length < 8)
+        {
+            return ymd;
+        }
+        return Strings.Mid(ymd, 5, 2) + "-" + Strings.Mid(ymd, 7, 2);
+    }
+
+    /// <summary>
+    /// Zero and null both render as an empty cell. Up to two decimals are shown, so 1234.5 becomes
+    /// "1,234.5".
+    /// </summary>
+    private static string FmtN(decimal? v)
+    {
+        if (!v.HasValue || v.Value == 0m)
+        {
+            return "";
+        }
+        return v.Value.ToString("#,##0.##");
+    }
+
+    private string BuildCond()
+    {
+        return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   매입처: {((Control)txtCustNm).Text}   상품: {((Control)txtJpNm).Text} ]";
+    }
+
+    private string BuildPeriodStr()
+    {
+        string text = ((Control)txtStYY).Text.Trim();
+        string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
+        string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+        string text4 = ((Control)txtEdYY).Text.Trim();
+        string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
+        string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+        return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+    }
+
+    private string BuildCustDisplay()
+    {
+        List<string> list = new List<string>();
+        string text = (((Control)txtCustNm).Text ?? "").Trim();
+        string text2 = (((Control)txtCustCd).Text ?? "").Trim();
+        string text3 = (((Control)txtJpNm).Text ?? "").Trim();
+        string text4 = (((Control)cboBuseCd).Text ?? "").Trim();
+        string text5 = (((Control)cboCarCd).Text ?? "").Trim();
+        string text6 = (((Control)cboOrGb).Text ?? "").Trim();
+        string text7 = (((Control)cboVatGb).Text ?? "").Trim();
+        if (text.Length > 0)
+        {
+            list.Add((text2.Length > 0) ? $"매입처: {text} ({text2})" : ("매입처: " + text));
+        }
+        if (text3.Length > 0)
+        {
+            list.Add("상품: " + text3);
+        }
+        if (text4.Length > 0)
+        {
+            list.Add("영업부서: " + text4);
+        }
+        if (text5.Length > 0)
+        {
+            list.Add("배송부서: " + text5);
+        }
+        if (text6.Length > 0)
+        {
+            list.Add("주문: " + text6);
+        }
+        if (text7.Length > 0)
+        {
+            list.Add("세: " + text7);
+        }
+        return string.Join("   ", list);
+    }
+
+    private void btnSearch_Click(object? sender, EventArgs e)
+    {
+        ProSearch();
+    }
+
+    private void btnPrint_Click(object? sender, EventArgs e)
+    {
+        GridReportHelper.PrintBuy006Report(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+    }
+
+    private void btnExcel_Click(object? sender, EventArgs e)
+    {
+        GridReportHelper.ExcelExportBuy006(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+    }
+
+    private void btnPrintSetup_Click(object? sender, EventArgs e)
+    {
+        AppGlobals.ShowPrinterSetupDialog((Form)this);
+    }
+
+    private void btnClose_Click(object? sender, EventArgs e)
+    {
+        ((Form)this).Close();
+    }
+
+    private void ymd_KeyDown(object? sender, KeyEventArgs e)
+    {
+        if (e.KeyCode != Keys.Return)
+        {
+            return;
+        }
+        e.SuppressKeyPress = true;
+        // Enter moves focus along this order. Enter on a code box runs the search instead of
+        // moving on.
+        TextBox[] array = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
+        for (int i = 0; i <= array.Length - 1; i++)
+        {
+            if (sender == array[i])
+            {
+                if (sender == txtJpCd || sender == txtCustCd)
+                {
+                    ProSearch();
+                }
+                else if (i + 1 < array.Length)
+                {
+                    ((Control)array[i + 1]).Focus();
+                    array[i + 1].SelectAll();
+                }
+                break;
+            }
+        }
+    }
+
+    private void txt_Enter(object? sender, EventArgs e)
+    {
+        if (sender is TextBox tb)
+        {
+            ((Control)this).BeginInvoke((Action)delegate
+            {
+                tb.SelectAll();
+            });
+        }
+    }
+
+    private void SaveSettings()
+    {
+        // Registry errors are swallowed, so a failed save never blocks closing the form.
+        try
+        {
+            using RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY006");
+            if (registryKey != null)
+            {
+                registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+            }
+        }
+        catch
+        {
+        }
+    }
+
+    private void RestoreSettings()
+    {
+        try
+        {
+            using RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY006");
+            if (registryKey != null)
+            {
+                // Missing values fall back to 1500x800 at (60,60). Width and height never go below
+                // MinimumSize (1400x700).
+                int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+                int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+                int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+                int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+                ((Control)this).SetBounds(num3, num4, Math.Max(num, base.MinimumSize.Width), Math.Max(num2, base.MinimumSize.Height));
+            }
+        }
+        catch
+        {
+        }
+    }
+
+    private void InitializeComponent_Impl()
+    {
+        tsMain = new ToolStrip();
+        btnSearch = new ToolStripButton();
+        btnPrint = new ToolStripButton();
+        btnExcel = new ToolStripButton();
+        btnPrintSetup = new ToolStripButton();
+        btnClose = new ToolStripButton();
+        pnlSearch = new Panel();
+        txtStYY = new TextBox();
+        txtStMM = new TextBox();
+        txtStDD = new TextBox();
+        txtEdYY = new TextBox();
+        txtEdMM = new TextBox();
+        txtEdDD = new TextBox();
+        btnStPick = new Button();
+        btnEdPick = new Button();
+        cboBuseCd = new ComboBox();
+        cboCarCd = new ComboBox();
+        cboOrGb = new ComboBox();
+        cboVatGb = new ComboBox();
+        txtCustNm = new TextBox();
+        txtCustCd = new TextBox();
+        btnPickCust = new Button();
+        txtJpNm = new TextBox();
+        txtJpCd = new TextBox();
+        btnPickJp = new Button();
+        dgv = new DataGridView();
+        stBar = new StatusStrip();
+        lblStatus = new ToolStripStatusLabel();
+        ((Control)this).SuspendLayout();
+        ((Control)this).Text = "상품별매입원장";
+        ((Control)this).Tag = (object)"FRMBUY006";
+        ((Control)this).BackColor = Color.FromArgb(240, 242, 248);
+        ((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
+        ((Form)this).MinimumSize = new Size(1400, 700);
+        ((Form)this).KeyPreview = true;
+        ((Control)this).Size = new Size(1500, 800);
+        ((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
+        ((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
+        ((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+        SetTsBtn(btnSearch, "조회(F6)", System.Drawing.Color.FromArgb(0, 100, 180));
+        SetTsBtn(btnPrint, "인쇄(F9)", System.Drawing.Color.FromArgb(80, 90, 120));
+        SetTsBtn(btnExcel, "엑셀(F10)", System.Drawing.Color.FromArgb(0, 130, 80));
+        SetTsBtn(btnPrintSetup, "설정(F12)", System.Drawing.Color.FromArgb(80, 90, 120));
+        SetTsBtn(btnClose, "종료(ESC)", System.Drawing.Color.FromArgb(180, 60, 60));
+        ToolStripItemCollection items = ((ToolStrip)tsMain).Items;
+        // The toolbar order here differs from the F-key order: print, setup, then Excel.
+        ToolStripItem[] items2 = new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose };
+        items.AddRange(items2);
+        ((Control)pnlSearch).Dock = DockStyle.Top;
+        ((Control)pnlSearch).Height = 96;
+        ((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+        SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
+        cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
+        SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
+        cboCarCd.DropDownStyle = ComboBoxStyle.DropDownList;
+        SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 462, 1, 23, cboCarCd, 134);
+        cboOrGb.DropDownStyle = ComboBoxStyle.DropDownList;
+        SaleReportHelper.PlaceComboInline(pnlSearch, "주문구분", 596, 1, 23, cboOrGb, 134);
+        cboVatGb.DropDownStyle = ComboBoxStyle.DropDownList;
+        SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 730, 1, 23, cboVatGb, 70);
+        SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 0, 49, 71, txtCustNm, txtCustCd, btnPickCust, 200, 60);
+        SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 260, 49, 71, txtJpNm, txtJpCd, btnPickJp, 200, 60);
+        ConfigGrid(dgv);
+        ((Control)dgv).Dock = DockStyle.Fill;
+        DataGridView dataGridView = dgv;
+        DataGridViewColumn[] columns = new DataGridViewColumn[17]
+        {
+            NewCol("품번", 70, System.Drawing.ContentAlignment.MiddleLeft),
+            NewCol("품명", 200, System.Drawing.ContentAlignment.MiddleLeft),
+            NewCol("일자", 55, System.Drawing.ContentAlignment.MiddleCenter),
+            NewCol("코드", 70, System.Drawing.ContentAlignment.MiddleCenter),
+            NewCol("상호", 200, System.Drawing.ContentAlignment.MiddleLeft),
+            NewCol("규격", 75, System.Drawing.ContentAlignment.MiddleLeft),
+            NewCol("단위", 45, System.Drawing.ContentAlignment.MiddleCenter),
+            NewCol("박스수", 55, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("낱개수", 55, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("총수량", 60, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("박스가", 75, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("낱개가", 75, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("공급가", 95, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("부가세", 85, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("금액", 100, System.Drawing.ContentAlignment.MiddleRight),
+            NewCol("구분", 55, System.Drawing.ContentAlignment.MiddleCenter),
+            NewCol("과세", 55, System.Drawing.ContentAlignment.MiddleCenter)
+        };
+        dataGridView.Columns.AddRange(columns);
+        dgv.Columns.Add(NewCol("참고사항", 120, System.Drawing.ContentAlignment.MiddleLeft));
+        ((DataGridViewBand)dgv.Columns[3]).Visible = false;
+        ((DataGridViewBand)dgv.Columns[6]).Visible = false;
+        ((DataGridViewBand)dgv.Columns[16]).Visible = false;
+        dgv.DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
+        foreach (DataGridViewColumn column in (BaseCollection)dgv.Columns)
+        {
+            // Programmatic sort mode disables header-click sorting. Sorting would scatter the
+            // subtotal rows away from their groups.
+            column.SortMode = DataGridViewColumnSortMode.Programmatic;
+        }
+        ((ToolStrip)stBar).BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
+        stBar.SizingGrip = false;
+        ((ToolStripItem)lblStatus).ForeColor = System.Drawing.Color.White;
+        ((ToolStripItem)lblStatus).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        ((ToolStripItem)lblStatus).AutoSize = true;
+        lblStatus.Spring = true;
+        ((ToolStripItem)lblStatus).TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+        ((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
+        ((Control)this).Controls.Add((Control)(object)dgv);
+        ((Control)this).Controls.Add((Control)(object)pnlSearch);
+        ((Control)this).Controls.Add((Control)(object)tsMain);
+        ((Control)this).Controls.Add((Control)(object)stBar);
+        // Each date triple gets shared input formatting. This runs after the boxes are placed on
+        // the panel.
+        DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
+        DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
+        ((Control)this).ResumeLayout(false);
+        ((Control)this).PerformLayout();
+    }
+
+    private static void ApplyGridGroupHeader(DataGridView g)
+    {
+        try
+        {
+            int num = -1;
+            int num2 = -1;
+            int num3 = -1;
+            int num4 = -1;
+            int num5 = -1;
+            foreach (DataGridViewColumn column in (BaseCollection)g.Columns)
+            {
+                switch ((column.HeaderText ?? "").Trim())
+                {
+                    case "박스수":
+                        num = ((DataGridViewBand)column).Index;
+                        break;
+                    case "낱개수":
+                        num2 = ((DataGridViewBand)column).Index;
+                        break;
+                    case "총수량":
+                    case "수량":
+                        num3 = ((DataGridViewBand)column).Index;
+                        break;
+                    case "박스가":
+                        num4 = ((DataGridViewBand)column).Index;
+                        break;
+                    case "낱개가":
+                        num5 = ((DataGridViewBand)column).Index;
+                        break;
+                }
+            }
+            List<(string GroupName, int[] ColIndices)> list = new List<(string, int[])>();
+            Dictionary<int, string> dictionary = new Dictionary<int, string>();
+            // Box and each columns are grouped only when they are adjacent, because the header
+            // spans consecutive columns. Total qty joins the group only if it follows directly.
+            if (num >= 0 && num2 == num + 1)
+            {
+                bool flag = num3 == num2 + 1;
+                list.Add(("수량", (flag ? new int[3]
+                {
+                    num,
+                    num2,
+                    num3
+                } : new int[2]
+                {
+                    num,
+                    num2
+                })));
+                dictionary[num] = "박스";
+                dictionary[num2] = "낱개";
+                if (flag)
+                {
+                    dictionary[num3] = "총수량";
+                }
+            }
+            // Unit price columns are grouped only when box price is immediately followed by each
+            // price.
+            if (num4 >= 0 && num5 == num4 + 1)
+            {
+                list.Add(("단가", new int[2] { num4, num5 }));
+                dictionary[num4] = "박스";
+                dictionary[num5] = "낱개";
+            }
+            if (list.Count > 0)
+            {
+                GridGroupHeader.Attach(g, list, dictionary);
+            }
+            else
+            {
+                GridGroupHeader.Detach(g);
+            }
+        }
+        catch (Exception ex)
+        {
+            ErrorLogger.Log("frmBUY006.ApplyGridGroupHeader", ex);
+        }
+    }
+
+    private void ConfigGrid(DataGridView g)
+    {
+        g.BackgroundColor = System.Drawing.Color.White;
+        g.BorderStyle = BorderStyle.None;
+        g.RowHeadersVisible = false;
+        g.AllowUserToAddRows = false;
+        g.AllowUserToDeleteRows = false;
+        g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+        g.MultiSelect = false;
+        g.ReadOnly = true;
+        ((Control)g).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        g.GridColor = System.Drawing.Color.FromArgb(210, 215, 230);
+        g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+        g.EnableHeadersVisualStyles = false;
+        g.ColumnHeadersHeight = 28;
+        g.RowTemplate.Height = 26;
+        DataGridViewCellStyle columnHeadersDefaultCellStyle = g.ColumnHeadersDefaultCellStyle;
+        columnHeadersDefaultCellStyle.BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
+        columnHeadersDefaultCellStyle.ForeColor = System.Drawing.Color.White;
+        columnHeadersDefaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+        columnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+        g.AlternatingRowsDefaultCellStyle.BackColor = System.Drawing.Color.White;
+    }
+
+    /// <summary>
+    /// Only MiddleCenter and MiddleRight are mapped. Any other alignment becomes MiddleLeft.
+    /// </summary>
+    private DataGridViewTextBoxColumn NewCol(string text, int width, System.Drawing.ContentAlignment align)
+    {
+        DataGridViewContentAlignment value = DataGridViewContentAlignment.MiddleLeft;
+        switch (align)
+        {
+            case System.Drawing.ContentAlignment.MiddleCenter:
+                value = DataGridViewContentAlignment.MiddleCenter;
+                break;
+            case System.Drawing.ContentAlignment.MiddleRight:
+                value = DataGridViewContentAlignment.MiddleRight;
+                break;
+        }
+        return new DataGridViewTextBoxColumn
+        {
+            HeaderText = text,
+            Width = width,
+            DefaultCellStyle = new DataGridViewCellStyle
+            {
+                Alignment = value,
+                ForeColor = System.Drawing.Color.Black
+            }
+        };
+    }
+
+    /// <summary>
+    /// Buttons use a fixed 110x36 size with AutoSize off, so longer captions are clipped.
+    /// </summary>
+    private void SetTsBtn(ToolStripButton btn, string txt, System.Drawing.Color bg)
+    {
+        ((ToolStripItem)btn).Text = txt;
+        ((ToolStripItem)btn).AutoSize = false;
+        ((ToolStripItem)btn).Size = new Size(110, 36);
+        ((ToolStripItem)btn).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        ((ToolStripItem)btn).ForeColor = System.Drawing.Color.White;
+        ((ToolStripItem)btn).BackColor = bg;
+        ((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+    }
+
+    [DebuggerNonUserCode]
+    protected override void Dispose(bool disposing)
+    {
+        try
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+        }
+        finally
+        {
+            base.Dispose(disposing);
+        }
+    }
+
+    [DebuggerStepThrough]
+    private void InitializeComponent()
+    {
+    }
+
+    private ToolStrip tsMain
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _tsMain!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _tsMain = value; }
+    }
+
+    private ToolStripButton btnSearch
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnSearch!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            // The old control is unhooked before the swap, so reassigning the control never leaves
+            // duplicate click handlers.
+            if (_btnSearch != null)
+            {
+                _btnSearch.Click -= btnSearch_Click;
+            }
+            _btnSearch = value;
+            if (_btnSearch != null)
+            {
+                _btnSearch.Click += btnSearch_Click;
+            }
+        }
+    }
+
+    private ToolStripButton btnPrint
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnPrint!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnPrint != null)
+            {
+                _btnPrint.Click -= btnPrint_Click;
+            }
+            _btnPrint = value;
+            if (_btnPrint != null)
+            {
+                _btnPrint.Click += btnPrint_Click;
+            }
+        }
+    }
+
+    private ToolStripButton btnExcel
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnExcel!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnExcel != null)
+            {
+                _btnExcel.Click -= btnExcel_Click;
+            }
+            _btnExcel = value;
+            if (_btnExcel != null)
+            {
+                _btnExcel.Click += btnExcel_Click;
+            }
+        }
+    }
+
+    private ToolStripButton btnPrintSetup
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnPrintSetup!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnPrintSetup != null)
+            {
+                _btnPrintSetup.Click -= btnPrintSetup_Click;
+            }
+            _btnPrintSetup = value;
+            if (_btnPrintSetup != null)
+            {
+                _btnPrintSetup.Click += btnPrintSetup_Click;
+            }
+        }
+    }
+
+    private ToolStripButton btnClose
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnClose!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnClose != null)
+            {
+                _btnClose.Click -= btnClose_Click;
+            }
+            _btnClose = value;
+            if (_btnClose != null)
+            {
+                _btnClose.Click += btnClose_Click;
+            }
+        }
+    }
+
+    private TextBox txtStYY
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtStYY!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            // Date boxes share the Enter navigation and select-all handlers. Each one must appear
+            // in the ymd_KeyDown order array for Enter to move focus.
+            if (_txtStYY != null)
+            {
+                _txtStYY.KeyDown -= ymd_KeyDown;
+                _txtStYY.Enter -= txt_Enter;
+            }
+            _txtStYY = value;
+            if (_txtStYY != null)
+            {
+                _txtStYY.KeyDown += ymd_KeyDown;
+                _txtStYY.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtStMM
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtStMM!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtStMM != null)
+            {
+                _txtStMM.KeyDown -= ymd_KeyDown;
+                _txtStMM.Enter -= txt_Enter;
+            }
+            _txtStMM = value;
+            if (_txtStMM != null)
+            {
+                _txtStMM.KeyDown += ymd_KeyDown;
+                _txtStMM.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtStDD
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtStDD!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtStDD != null)
+            {
+                _txtStDD.KeyDown -= ymd_KeyDown;
+                _txtStDD.Enter -= txt_Enter;
+            }
+            _txtStDD = value;
+            if (_txtStDD != null)
+            {
+                _txtStDD.KeyDown += ymd_KeyDown;
+                _txtStDD.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtEdYY
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtEdYY!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtEdYY != null)
+            {
+                _txtEdYY.KeyDown -= ymd_KeyDown;
+                _txtEdYY.Enter -= txt_Enter;
+            }
+            _txtEdYY = value;
+            if (_txtEdYY != null)
+            {
+                _txtEdYY.KeyDown += ymd_KeyDown;
+                _txtEdYY.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtEdMM
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtEdMM!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtEdMM != null)
+            {
+                _txtEdMM.KeyDown -= ymd_KeyDown;
+                _txtEdMM.Enter -= txt_Enter;
+            }
+            _txtEdMM = value;
+            if (_txtEdMM != null)
+            {
+                _txtEdMM.KeyDown += ymd_KeyDown;
+                _txtEdMM.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtEdDD
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtEdDD!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtEdDD != null)
+            {
+                _txtEdDD.KeyDown -= ymd_KeyDown;
+                _txtEdDD.Enter -= txt_Enter;
+            }
+            _txtEdDD = value;
+            if (_txtEdDD != null)
+            {
+                _txtEdDD.KeyDown += ymd_KeyDown;
+                _txtEdDD.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private Button btnStPick
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnStPick!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _btnStPick = value; }
+    }
+
+    private Button btnEdPick
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnEdPick!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _btnEdPick = value; }
+    }
+
+    private ComboBox cboBuseCd
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _cboBuseCd!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _cboBuseCd = value; }
+    }
+
+    private ComboBox cboCarCd
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _cboCarCd!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _cboCarCd = value; }
+    }
+
+    private ComboBox cboOrGb
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _cboOrGb!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _cboOrGb = value; }
+    }
+
+    private ComboBox cboVatGb
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _cboVatGb!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _cboVatGb = value; }
+    }
+
+    private TextBox txtCustNm
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtCustNm!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtCustNm != null)
+            {
+                _txtCustNm.KeyDown -= txtCustNm_KeyDown;
+                _txtCustNm.TextChanged -= txtCustNm_TextChanged;
+                _txtCustNm.Enter -= txt_Enter;
+            }
+            _txtCustNm = value;
+            if (_txtCustNm != null)
+            {
+                _txtCustNm.KeyDown += txtCustNm_KeyDown;
+                _txtCustNm.TextChanged += txtCustNm_TextChanged;
+                _txtCustNm.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtCustCd
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtCustCd!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtCustCd != null)
+            {
+                _txtCustCd.KeyDown -= ymd_KeyDown;
+                _txtCustCd.Enter -= txt_Enter;
+            }
+            _txtCustCd = value;
+            if (_txtCustCd != null)
+            {
+                _txtCustCd.KeyDown += ymd_KeyDown;
+                _txtCustCd.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private Button btnPickCust
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnPickCust!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnPickCust != null)
+            {
+                _btnPickCust.Click -= btnPickCust_Click;
+            }
+            _btnPickCust = value;
+            if (_btnPickCust != null)
+            {
+                _btnPickCust.Click += btnPickCust_Click;
+            }
+        }
+    }
+
+    private TextBox txtJpNm
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtJpNm!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtJpNm != null)
+            {
+                _txtJpNm.KeyDown -= txtJpNm_KeyDown;
+                _txtJpNm.TextChanged -= txtJpNm_TextChanged;
+                _txtJpNm.Enter -= txt_Enter;
+            }
+            _txtJpNm = value;
+            if (_txtJpNm != null)
+            {
+                _txtJpNm.KeyDown += txtJpNm_KeyDown;
+                _txtJpNm.TextChanged += txtJpNm_TextChanged;
+                _txtJpNm.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private TextBox txtJpCd
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _txtJpCd!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_txtJpCd != null)
+            {
+                _txtJpCd.KeyDown -= ymd_KeyDown;
+                _txtJpCd.Enter -= txt_Enter;
+            }
+            _txtJpCd = value;
+            if (_txtJpCd != null)
+            {
+                _txtJpCd.KeyDown += ymd_KeyDown;
+                _txtJpCd.Enter += txt_Enter;
+            }
+        }
+    }
+
+    private Button btnPickJp
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _btnPickJp!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set
+        {
+            if (_btnPickJp != null)
+            {
+                _btnPickJp.Click -= btnPickJp_Click;
+            }
+            _btnPickJp = value;
+            if (_btnPickJp != null)
+            {
+                _btnPickJp.Click += btnPickJp_Click;
+            }
+        }
+    }
+
+    private DataGridView dgv
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        get { return _dgv!; }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        set { _dgv = value; }
+    }
+}

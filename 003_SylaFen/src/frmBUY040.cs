@@ -1,0 +1,965 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Text;
+using System.Windows.Forms;
+using Dapper;
+using Microsoft.Data.SqlClient;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using Microsoft.Win32;
+using SylaFen;
+
+namespace SylaFen;
+
+[DesignerGenerated]
+public class frmBUY040 : Form
+{
+	private class MisuRow
+	{
+		public string custcd { get; set; }
+
+		public string sangho { get; set; }
+
+		public string busecd { get; set; }
+
+		public string telno1 { get; set; }
+
+		public decimal? hunmisu { get; set; }
+	}
+
+	private const string REG_ROOT = "SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY040";
+
+	private bool _formShown;
+
+	private Dictionary<string, string> _buseMap;
+
+	private Dictionary<string, string> _carMap;
+
+	private IContainer components;
+
+	private ToolStrip _tsMain;
+
+	private ToolStripButton _btnSearch;
+
+	private ToolStripButton _btnPrint;
+
+	private ToolStripButton _btnExcel;
+
+	private ToolStripButton _btnPrintSetup;
+
+	private ToolStripButton _btnClose;
+
+	private Panel pnlSearch;
+
+	private TextBox _txtYY;
+
+	private TextBox _txtMM;
+
+	private TextBox _txtDD;
+
+	private Button _btnDatePick;
+
+	private ComboBox _cboBuseCd;
+
+	private ComboBox _cboCarCd;
+
+	private ComboBox _cboSearch;
+
+	private DataGridView _dgv;
+
+	private DataGridView _dgvHap;
+
+	private StatusStrip stBar;
+
+	private ToolStripStatusLabel lblStatus;
+
+	public frmBUY040()
+	{
+		_buseMap = new Dictionary<string, string>();
+		_carMap = new Dictionary<string, string>();
+		InitializeComponent();
+		InitializeComponent_Impl();
+		((Form)this).Load += Form_Load;
+		((Form)this).Shown += Form_Shown;
+		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		((Form)this).Resize += new EventHandler(Form_Resize);
+	}
+
+	private void Form_Load(object sender, EventArgs e)
+	{
+		RestoreSettings();
+		LoadCombos();
+		InitDate();
+	}
+
+	private void Form_Shown(object sender, EventArgs e)
+	{
+		_formShown = true;
+	}
+
+	private void Form_FormClosed(object sender, FormClosedEventArgs e)
+	{
+		SaveSettings();
+		((((Form)this).MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
+	}
+
+	private void Form_Resize(object sender, EventArgs e)
+	{
+		// Size is saved only after the form is first shown and not while minimized, so the restore
+		// step and minimized bounds never overwrite saved values.
+		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		{
+			SaveSettings();
+		}
+	}
+
+	/// <summary>
+	/// KeyPreview is on, so these keys work from any control in the form; they are handled here and
+	/// not passed on.
+	/// </summary>
+	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+	{
+		if (keyData == Keys.F6)
+		{
+			ProSearch();
+			return true;
+		}
+		if (keyData == Keys.F9)
+		{
+			GridReportHelper.PrintBuy040Report(this, dgv, dgvHap, "미지급현황(세무용)", BuildPeriodStr(), BuildOptStr());
+			return true;
+		}
+		if (keyData == Keys.F10)
+		{
+			GridReportHelper.ExcelExportBuy040(this, dgv, dgvHap, "미지급현황(세무용)", BuildPeriodStr(), BuildOptStr());
+			return true;
+		}
+		if (keyData == Keys.Escape)
+		{
+			((Form)this).Close();
+			return true;
+		}
+		return base.ProcessCmdKey(ref msg, keyData);
+	}
+
+	private void InitDate()
+	{
+		DateTime now = DateTime.Now;
+		((Control)txtYY).Text = now.ToString("yyyy");
+		((Control)txtMM).Text = now.ToString("MM");
+		((Control)txtDD).Text = now.ToString("dd");
+	}
+
+	private void LoadCombos()
+	{
+		cboBuseCd.Items.Clear();
+		_buseMap.Clear();
+		// The empty first entry means "all departments" and maps to an empty code, which disables
+		// the filter.
+		cboBuseCd.Items.Add("");
+		_buseMap.Add("", "");
+		cboCarCd.Items.Clear();
+		_carMap.Clear();
+		cboCarCd.Items.Add("");
+		_carMap.Add("", "");
+		try
+		{
+			SqlConnection val = DbHelper.GetMainConnection();
+			try
+			{
+				foreach (var item in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+				{
+					S = AppGlobals.SaupCd
+				}).AsList())
+				{
+					// Combo text is "code name" trimmed; a duplicate text keeps its first code in
+					// the map, though the item is still added to the list.
+					string text = (item.code_010 + " " + item.name_010).Trim();
+					cboBuseCd.Items.Add((object)text);
+					if (!_buseMap.ContainsKey(text))
+					{
+						_buseMap.Add(text, item.code_010);
+					}
+				}
+				foreach (var item2 in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+				{
+					S = AppGlobals.SaupCd
+				}).AsList())
+				{
+					string text2 = (item2.code_010 + " " + item2.name_010).Trim();
+					cboCarCd.Items.Add((object)text2);
+					if (!_carMap.ContainsKey(text2))
+					{
+						_carMap.Add(text2, item2.code_010);
+					}
+				}
+			}
+			finally
+			{
+				((IDisposable)val)?.Dispose();
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorLogger.Log("frmBUY040.LoadCombos", ex);
+		}
+		cboSearch.Items.Clear();
+		ComboBox.ObjectCollection items = cboSearch.Items;
+		object[] items2 = new string[2] { "", "미지급" };
+		items.AddRange(items2);
+		((ListControl)cboBuseCd).SelectedIndex = 0;
+		((ListControl)cboCarCd).SelectedIndex = 0;
+		((ListControl)cboSearch).SelectedIndex = 1;
+	}
+
+	private string GetBuseCd()
+	{
+		// Text from the combo is looked up in the map first; if it is missing, the code is taken
+		// as the part before the first space, or the whole text when there is no space.
+		string text = ((((Control)cboBuseCd).Text ?? "").Trim() ?? "");
+		if (text.Length == 0)
+		{
+			return "";
+		}
+		if (_buseMap.TryGetValue(text, out var value))
+		{
+			return value;
+		}
+		int num = text.IndexOf(' ');
+		if (num <= 0)
+		{
+			return text;
+		}
+		return (text.Substring(0, num) ?? "");
+	}
+
+	private string GetCarCd()
+	{
+		string text = ((((Control)cboCarCd).Text ?? "").Trim() ?? "");
+		if (text.Length == 0)
+		{
+			return "";
+		}
+		if (_carMap.TryGetValue(text, out var value))
+		{
+			return value;
+		}
+		int num = text.IndexOf(' ');
+		if (num <= 0)
+		{
+			return text;
+		}
+		return (text.Substring(0, num) ?? "");
+	}
+
+	private void ProSearch()
+	{
+		// The date text is YYYYMMDD with left zero padding to eight characters; the period runs
+		// from this date back to day "00" of the same month, e.g. 20240315 gives the range
+		// 20240300 to 20240315, so every row of that month up to the chosen day is summed.
+		string text = (((Control)txtYY).Text + ((Control)txtMM).Text + ((Control)txtDD).Text).Trim().PadLeft(8, '0');
+		// Day "00" sorts before any real day, so BETWEEN takes in the first of the month as well.
+		string val = (Strings.Mid(text, 1, 6) + "00").PadLeft(8, '0');
+		string buseCd = GetBuseCd();
+		string carCd = GetCarCd();
+		StringBuilder stringBuilder = new StringBuilder();
+		stringBuilder.Append("SELECT custcd, sangho, busecd, telno1, SUM(hunmisu) AS hunmisu FROM ( ");
+		stringBuilder.Append("  SELECT c.custcd_030 AS custcd, c.sangho_030 AS sangho, c.buse_030 AS busecd, c.telno1_030 AS telno1, ");
+		// Unpaid balance per purchase row is total plus the second added amount, less cash, card,
+		// bank, bill and discount; e.g. 1,000 + 100 - 300 - 0 - 200 - 0 - 50 = 550.
+		stringBuilder.Append("         (t.ibhap_320 + t.ibbphap_320 - t.ibcash_320 - t.ibcard_320 - t.ibbank_320 - t.ibbill_320 - t.ibhalin_320) AS hunmisu ");
+		stringBuilder.Append("    FROM WJ320 t INNER JOIN WJ030 c ON c.saup_030 = t.saup_320 AND c.custcd_030 = t.custcd_320 ");
+		stringBuilder.Append("   WHERE t.saup_320 = @S AND t.ymd_320 BETWEEN @GI AND @AC ");
+		// Only customers of the purchase-only or purchase-and-sales kinds are listed.
+		stringBuilder.Append("     AND c.custgb_030 IN ('매입처','매출입') ");
+		// The department filters are appended only when a code is chosen, so the unused @B or @CR
+		// parameters are passed but never referenced.
+		if (buseCd.Length > 0)
+		{
+			stringBuilder.Append("    AND c.buse_030 = @B ");
+		}
+		if (carCd.Length > 0)
+		{
+			stringBuilder.Append("    AND c.car_030  = @CR ");
+		}
+		stringBuilder.Append(") aa GROUP BY custcd, sangho, busecd, telno1 ");
+		// Index 1 is the "unpaid" option; with it, suppliers whose summed balance nets to zero are
+		// dropped, while index 0 keeps them.
+		if (((ListControl)cboSearch).SelectedIndex == 1)
+		{
+			stringBuilder.Append(" HAVING SUM(hunmisu) <> 0 ");
+		}
+		// Rows are ordered by department and then supplier code, though the department is not
+		// shown in the grid.
+		stringBuilder.Append(" ORDER BY busecd, custcd ASC");
+		try
+		{
+			((Control)this).Cursor = Cursors.WaitCursor;
+			((Control)dgv).SuspendLayout();
+			// Both grids are cleared before the query, so on no results or an error the old
+			// figures never stay on screen.
+			dgv.Rows.Clear();
+			((Control)dgvHap).SuspendLayout();
+			dgvHap.Rows.Clear();
+			SqlConnection mainConnection = DbHelper.GetMainConnection();
+			try
+			{
+				List<MisuRow> list = mainConnection.Query<MisuRow>(stringBuilder.ToString(), new
+				{
+					S = AppGlobals.SaupCd,
+					GI = val,
+					AC = text,
+					B = buseCd,
+					CR = carCd
+				}).AsList();
+				// An empty result returns early; the finally block still resumes layout and resets
+				// the cursor.
+				if (list.Count == 0)
+				{
+					((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
+					MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text);
+					return;
+				}
+				decimal num = default(decimal);
+				foreach (MisuRow item in list)
+				{
+					// A null sum counts as zero, both in the row and in the grand total.
+					decimal valueOrDefault = item.hunmisu.GetValueOrDefault(0m);
+					dgv.Rows.Add((item.custcd ?? "").Trim(), (item.sangho ?? "").Trim(), (item.telno1 ?? "").Trim(), FmtN(valueOrDefault));
+					num += valueOrDefault;
+				}
+				// The total grid always holds exactly one row after a successful search, which is
+				// why row 0 is styled below.
+				dgvHap.Rows.Add(FmtN(num));
+				((DataGridViewCell)dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell).Value = "합계";
+				DataGridViewCellStyle defaultCellStyle = ((DataGridViewBand)dgvHap.Rows[0]).DefaultCellStyle;
+				defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
+				defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+				defaultCellStyle.ForeColor = Color.Black;
+				((ToolStripItem)lblStatus).Text = $"  조회 완료 — 매입처 {dgv.Rows.Count:#,##0}곳";
+			}
+			finally
+			{
+				((IDisposable)mainConnection)?.Dispose();
+			}
+		}
+		catch (Exception ex)
+		{
+			ErrorLogger.Log("frmBUY040.ProSearch", ex);
+			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+		}
+		finally
+		{
+			((Control)dgv).ResumeLayout();
+			((Control)dgvHap).ResumeLayout();
+			((Control)this).Cursor = Cursors.Default;
+		}
+	}
+
+	private static string FmtN(decimal v)
+	{
+		// Zero is shown as an empty cell rather than "0", both for rows and for the grand total.
+		if (v == 0m)
+		{
+			return "";
+		}
+		// Up to two decimals are kept, and trailing zeros are dropped, e.g. 1234.5 becomes
+		// "1,234.5".
+		return v.ToString("#,##0.##");
+	}
+
+	private string BuildPeriodStr()
+	{
+		string text = ((Control)txtYY).Text.Trim();
+		// Month and day are padded to two digits for the printed period, e.g. 2024-03-05.
+		string text2 = ((Control)txtMM).Text.Trim().PadLeft(2, '0');
+		string text3 = ((Control)txtDD).Text.Trim().PadLeft(2, '0');
+		return $"{text}-{text2}-{text3}";
+	}
+
+	private string BuildOptStr()
+	{
+		List<string> list = new List<string>();
+		string text = (((Control)cboBuseCd).Text ?? "").Trim();
+		string text2 = (((Control)cboCarCd).Text ?? "").Trim();
+		string text3 = (((Control)cboSearch).Text ?? "").Trim();
+		if (text.Length > 0)
+		{
+			list.Add("영업부서:" + text);
+		}
+		if (text2.Length > 0)
+		{
+			list.Add("배송:" + text2);
+		}
+		if (text3.Length > 0)
+		{
+			list.Add("미지급조건:" + text3);
+		}
+		// Only filled options appear in the report heading, separated by three spaces.
+		return string.Join("   ", list);
+	}
+
+	private void btnSearch_Click(object s, EventArgs e)
+	{
+		ProSearch();
+	}
+
+	private void btnPrint_Click(object s, EventArgs e)
+	{
+		GridReportHelper.PrintBuy040Report(this, dgv, dgvHap, "미지급현황(세무용)", BuildPeriodStr(), BuildOptStr());
+	}
+
+	private void btnExcel_Click(object s, EventArgs e)
+	{
+		GridReportHelper.ExcelExportBuy040(this, dgv, dgvHap, "미지급현황(세무용)", BuildPeriodStr(), BuildOptStr());
+	}
+
+	private void btnPrintSetup_Click(object s, EventArgs e)
+	{
+		AppGlobals.ShowPrinterSetupDialog(this);
+	}
+
+	private void btnClose_Click(object s, EventArgs e)
+	{
+		((Form)this).Close();
+	}
+
+	private void ymd_KeyDown(object s, KeyEventArgs e)
+	{
+		if (e.KeyCode != Keys.Return)
+		{
+			return;
+		}
+		e.SuppressKeyPress = true;
+		// Enter moves focus from year to month to day and selects the text there; on the day box
+		// it stays put.
+		TextBox[] array = new TextBox[3] { txtYY, txtMM, txtDD };
+		int num = 0;
+		int num2 = array.Length - 1;
+		while (true)
+		{
+			if (num <= num2)
+			{
+				if (s != (object)array[num])
+				{
+					num++;
+					continue;
+				}
+				if (num + 1 < array.Length)
+				{
+					((Control)array[num + 1]).Focus();
+					((TextBoxBase)array[num + 1]).SelectAll();
+				}
+			}
+			break;
+		}
+	}
+
+	private void txt_Enter(object s, EventArgs e)
+	{
+		if ((object)(s as TextBox) is TextBox tb)
+		{
+			((Control)this).BeginInvoke((Action)delegate
+			{
+				((TextBoxBase)tb).SelectAll();
+			});
+		}
+	}
+
+	private void SaveSettings()
+	{
+		try
+		{
+			// CreateSubKey can return null, in which case nothing is saved.
+			RegistryKey val = Registry.CurrentUser.CreateSubKey(REG_ROOT);
+			if (val == null)
+			{
+				return;
+			}
+			try
+			{
+				val.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
+				val.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
+				val.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
+				val.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+			}
+			finally
+			{
+				((IDisposable)val)?.Dispose();
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	private void RestoreSettings()
+	{
+		try
+		{
+			RegistryKey val = Registry.CurrentUser.OpenSubKey(REG_ROOT);
+			if (val == null)
+			{
+				return;
+			}
+			try
+			{
+				((Form)this).SetBounds(Conversions.ToInteger(val.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(val.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(val.GetValue("FORM_WIDTH", 1100)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(val.GetValue("FORM_HEIGHT", 800)), ((Form)this).MinimumSize.Height));
+			}
+			finally
+			{
+				((IDisposable)val)?.Dispose();
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	private void InitializeComponent_Impl()
+	{
+		tsMain = new ToolStrip();
+		btnSearch = new ToolStripButton();
+		btnPrint = new ToolStripButton();
+		btnExcel = new ToolStripButton();
+		btnPrintSetup = new ToolStripButton();
+		btnClose = new ToolStripButton();
+		pnlSearch = new Panel();
+		txtYY = new TextBox();
+		txtMM = new TextBox();
+		txtDD = new TextBox();
+		btnDatePick = new Button();
+		cboBuseCd = new ComboBox();
+		cboCarCd = new ComboBox();
+		cboSearch = new ComboBox();
+		dgv = new DataGridView();
+		dgvHap = new DataGridView();
+		stBar = new StatusStrip();
+		lblStatus = new ToolStripStatusLabel();
+		((Control)this).SuspendLayout();
+		((Control)this).Text = "미지급현황(세무용)";
+		((Control)this).Tag = (object)"FRMBUY040";
+		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
+		((Form)this).AutoScaleMode = AutoScaleMode.None;
+		((Form)this).MinimumSize = new Size(1000, 700);
+		((Form)this).KeyPreview = true;
+		((Control)this).Size = new Size(1100, 800);
+		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
+		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
+		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)(object)new DarkRenderer();
+		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
+		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
+		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
+		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
+		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
+		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		{
+			(ToolStripItem)(object)btnSearch,
+			(ToolStripItem)new ToolStripSeparator(),
+			(ToolStripItem)(object)btnPrint,
+			(ToolStripItem)(object)btnPrintSetup,
+			(ToolStripItem)(object)btnExcel,
+			(ToolStripItem)new ToolStripSeparator(),
+			(ToolStripItem)(object)btnClose
+		});
+		((Control)pnlSearch).Dock = DockStyle.Top;
+		((Control)pnlSearch).Height = 48;
+		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		// Controls are placed inline on the search panel by horizontal offset, and the total grid
+		// starts at 558 to the right of them.
+		SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자", 0, 1, 23, txtYY, txtMM, txtDD, btnDatePick);
+		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
+		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 152, 1, 23, cboBuseCd, 134);
+		cboCarCd.DropDownStyle = ComboBoxStyle.DropDownList;
+		SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 286, 1, 23, cboCarCd, 134);
+		cboSearch.DropDownStyle = ComboBoxStyle.DropDownList;
+		SaleReportHelper.PlaceComboInline(pnlSearch, "미지급조건", 420, 1, 23, cboSearch, 134);
+		ConfigGrid(dgvHap);
+		((Control)dgvHap).Dock = DockStyle.None;
+		dgvHap.ScrollBars = ScrollBars.None;
+		dgvHap.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+		dgvHap.ColumnHeadersHeight = 22;
+		dgvHap.RowTemplate.Height = 22;
+		dgvHap.RowHeadersWidth = 60;
+		dgvHap.AllowUserToResizeRows = false;
+		((Control)dgvHap).SetBounds(558, 1, 282, 46);
+		dgvHap.Columns.Add(NewCol("미지급금", 218, ContentAlignment.MiddleRight));
+		foreach (DataGridViewColumn item2 in (BaseCollection)dgvHap.Columns)
+		{
+			item2.SortMode = DataGridViewColumnSortMode.NotSortable;
+			item2.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			((DataGridViewBand)item2).Resizable = DataGridViewTriState.False;
+		}
+		((Control)dgvHap).Anchor = AnchorStyles.Top | AnchorStyles.Right;
+		((Control)pnlSearch).Resize += delegate
+		{
+			((Control)dgvHap).Left = Math.Max(0, ((Control)pnlSearch).ClientSize.Width - ((Control)dgvHap).Width - 2);
+		};
+		((Control)pnlSearch).Controls.Add((Control)(object)dgvHap);
+		dgvHap.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
+		ConfigGrid(dgv);
+		((Control)dgv).Dock = DockStyle.Fill;
+		dgv.Columns.Add(NewCol("코드", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("상호", 300, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("전화번호", 140, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("미지급금", 170, ContentAlignment.MiddleRight));
+		dgv.DefaultCellStyle.ForeColor = Color.Black;
+		// Programmatic sort mode shows no header click sorting, so the row order from the query
+		// stays as it is.
+		foreach (object item3 in (BaseCollection)dgv.Columns)
+		{
+			((DataGridViewColumn)item3).SortMode = DataGridViewColumnSortMode.Programmatic;
+		}
+		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.SizingGrip = false;
+		((ToolStripItem)lblStatus).ForeColor = Color.White;
+		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
+		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.Spring = true;
+		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
+		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
+		((Control)this).Controls.Add((Control)(object)dgv);
+		((Control)this).Controls.Add((Control)(object)pnlSearch);
+		((Control)this).Controls.Add((Control)(object)tsMain);
+		((Control)this).Controls.Add((Control)(object)stBar);
+		DateInputFormatter.Attach(txtYY, txtMM, txtDD);
+		((Control)this).ResumeLayout(false);
+		((Control)this).PerformLayout();
+	}
+
+	private void ConfigGrid(DataGridView g)
+	{
+		g.BackgroundColor = Color.White;
+		g.BorderStyle = BorderStyle.None;
+		g.RowHeadersVisible = false;
+		g.AllowUserToAddRows = false;
+		g.AllowUserToDeleteRows = false;
+		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+		g.MultiSelect = false;
+		g.ReadOnly = true;
+		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.GridColor = Color.FromArgb(210, 215, 230);
+		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+		g.EnableHeadersVisualStyles = false;
+		g.ColumnHeadersHeight = 28;
+		g.RowTemplate.Height = 28;
+		DataGridViewCellStyle columnHeadersDefaultCellStyle = g.ColumnHeadersDefaultCellStyle;
+		columnHeadersDefaultCellStyle.BackColor = Color.FromArgb(51, 68, 100);
+		columnHeadersDefaultCellStyle.ForeColor = Color.White;
+		columnHeadersDefaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+		columnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+		g.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
+	}
+
+	private DataGridViewTextBoxColumn NewCol(string text, int width, ContentAlignment align)
+	{
+		// Alignments other than center and right fall back to middle left.
+		DataGridViewContentAlignment alignment = DataGridViewContentAlignment.MiddleLeft;
+		switch (align)
+		{
+		case ContentAlignment.MiddleCenter:
+			alignment = DataGridViewContentAlignment.MiddleCenter;
+			break;
+		case ContentAlignment.MiddleRight:
+			alignment = DataGridViewContentAlignment.MiddleRight;
+			break;
+		}
+		return new DataGridViewTextBoxColumn
+		{
+			HeaderText = text,
+			Width = width,
+			DefaultCellStyle = new DataGridViewCellStyle
+			{
+				Alignment = alignment,
+				ForeColor = Color.Black
+			}
+		};
+	}
+
+	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
+	{
+		((ToolStripItem)btn).Text = txt;
+		((ToolStripItem)btn).AutoSize = false;
+		((ToolStripItem)btn).Size = new Size(110, 36);
+		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
+		((ToolStripItem)btn).ForeColor = Color.White;
+		((ToolStripItem)btn).BackColor = bg;
+		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+	}
+
+	[DebuggerNonUserCode]
+	protected override void Dispose(bool disposing)
+	{
+		try
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+		}
+		finally
+		{
+			base.Dispose(disposing);
+		}
+	}
+
+	[DebuggerStepThrough]
+	private void InitializeComponent()
+	{
+	}
+
+	private ToolStrip tsMain
+	{
+		get
+		{
+			return _tsMain;
+		}
+		set
+		{
+			_tsMain = value;
+		}
+	}
+
+	private ToolStripButton btnSearch
+	{
+		get
+		{
+			return _btnSearch;
+		}
+		set
+		{
+			// Setting a control unhooks the handlers from the old instance before hooking the new
+			// one, so each event fires once.
+			if (_btnSearch != null)
+			{
+				((ToolStripItem)_btnSearch).Click -= btnSearch_Click;
+			}
+			_btnSearch = value;
+			if (_btnSearch != null)
+			{
+				((ToolStripItem)_btnSearch).Click += btnSearch_Click;
+			}
+		}
+	}
+
+	private ToolStripButton btnPrint
+	{
+		get
+		{
+			return _btnPrint;
+		}
+		set
+		{
+			if (_btnPrint != null)
+			{
+				((ToolStripItem)_btnPrint).Click -= btnPrint_Click;
+			}
+			_btnPrint = value;
+			if (_btnPrint != null)
+			{
+				((ToolStripItem)_btnPrint).Click += btnPrint_Click;
+			}
+		}
+	}
+
+	private ToolStripButton btnExcel
+	{
+		get
+		{
+			return _btnExcel;
+		}
+		set
+		{
+			if (_btnExcel != null)
+			{
+				((ToolStripItem)_btnExcel).Click -= btnExcel_Click;
+			}
+			_btnExcel = value;
+			if (_btnExcel != null)
+			{
+				((ToolStripItem)_btnExcel).Click += btnExcel_Click;
+			}
+		}
+	}
+
+	private ToolStripButton btnPrintSetup
+	{
+		get
+		{
+			return _btnPrintSetup;
+		}
+		set
+		{
+			if (_btnPrintSetup != null)
+			{
+				((ToolStripItem)_btnPrintSetup).Click -= btnPrintSetup_Click;
+			}
+			_btnPrintSetup = value;
+			if (_btnPrintSetup != null)
+			{
+				((ToolStripItem)_btnPrintSetup).Click += btnPrintSetup_Click;
+			}
+		}
+	}
+
+	private ToolStripButton btnClose
+	{
+		get
+		{
+			return _btnClose;
+		}
+		set
+		{
+			if (_btnClose != null)
+			{
+				((ToolStripItem)_btnClose).Click -= btnClose_Click;
+			}
+			_btnClose = value;
+			if (_btnClose != null)
+			{
+				((ToolStripItem)_btnClose).Click += btnClose_Click;
+			}
+		}
+	}
+
+	private TextBox txtYY
+	{
+		get
+		{
+			return _txtYY;
+		}
+		set
+		{
+			if (_txtYY != null)
+			{
+				((Control)_txtYY).KeyDown -= ymd_KeyDown;
+				((Control)_txtYY).Enter -= txt_Enter;
+			}
+			_txtYY = value;
+			if (_txtYY != null)
+			{
+				((Control)_txtYY).KeyDown += ymd_KeyDown;
+				((Control)_txtYY).Enter += txt_Enter;
+			}
+		}
+	}
+
+	private TextBox txtMM
+	{
+		get
+		{
+			return _txtMM;
+		}
+		set
+		{
+			if (_txtMM != null)
+			{
+				((Control)_txtMM).KeyDown -= ymd_KeyDown;
+				((Control)_txtMM).Enter -= txt_Enter;
+			}
+			_txtMM = value;
+			if (_txtMM != null)
+			{
+				((Control)_txtMM).KeyDown += ymd_KeyDown;
+				((Control)_txtMM).Enter += txt_Enter;
+			}
+		}
+	}
+
+	private TextBox txtDD
+	{
+		get
+		{
+			return _txtDD;
+		}
+		set
+		{
+			if (_txtDD != null)
+			{
+				((Control)_txtDD).KeyDown -= ymd_KeyDown;
+				((Control)_txtDD).Enter -= txt_Enter;
+			}
+			_txtDD = value;
+			if (_txtDD != null)
+			{
+				((Control)_txtDD).KeyDown += ymd_KeyDown;
+				((Control)_txtDD).Enter += txt_Enter;
+			}
+		}
+	}
+
+	private Button btnDatePick
+	{
+		get
+		{
+			return _btnDatePick;
+		}
+		set
+		{
+			_btnDatePick = value;
+		}
+	}
+
+	private ComboBox cboBuseCd
+	{
+		get
+		{
+			return _cboBuseCd;
+		}
+		set
+		{
+			_cboBuseCd = value;
+		}
+	}
+
+	private ComboBox cboCarCd
+	{
+		get
+		{
+			return _cboCarCd;
+		}
+		set
+		{
+			_cboCarCd = value;
+		}
+	}
+
+	private ComboBox cboSearch
+	{
+		get
+		{
+			return _cboSearch;
+		}
+		set
+		{
+			_cboSearch = value;
+		}
+	}
+
+	private DataGridView dgv
+	{
+		get
+		{
+			return _dgv;
+		}
+		set
+		{
+			_dgv = value;
+		}
+	}
+
+	private DataGridView dgvHap
+	{
+		get
+		{
+			return _dgvHap;
+		}
+		set
+		{
+			_dgvHap = value;
+		}
+	}
+}
