@@ -288,20 +288,20 @@ public class frmDELI009 : Form { }
 public class frmMOVE001 : Form { }
 public class frmMOVE002 : Form { }
 public class frmMOVE003 : Form { }
-public class frmSTOCK01 : Form { }
-public class frmSTOCK02 : Form { }
+public class frmSTOCK01 : Form { public frmSTOCK01(string progId) { } }
+public class frmSTOCK02 : Form { public frmSTOCK02(string progId) { } }
 public class frmSTOCK03 : Form { }
 public class frmSTOCK04 : Form { }
 public class frmSTOCK05 : Form { }
-public class frmSTOCK06 : Form { }
-public class frmSTOCK07 : Form { }
+public class frmSTOCK06 : Form { public frmSTOCK06(string progId) { } }
+public class frmSTOCK07 : Form { public frmSTOCK07(string progId) { } }
 public class frmSTOCK08 : Form { }
 public class frmSTOCK09 : Form { }
 public class frmSTOCK10 : Form { }
-public class frmSTOCK11 : Form { }
-public class frmSTOCK40 : Form { }
+public class frmSTOCK11 : Form { public frmSTOCK11(string progId) { } }
+public class frmSTOCK40 : Form { public frmSTOCK40(string progId) { } }
 public class frmSTOCKTT01 : Form { }
-public class frmSTOCKTT02 : Form { }
+public class frmSTOCKTT02 : Form { public frmSTOCKTT02(string progId) { } }
 public class frmSTOCKTT03 : Form { }
 public class frmSTOCKTT04 : Form { }
 public class frmSTOCKTT05 : Form { }
@@ -318,7 +318,7 @@ public class frmTOTCHUL17 : Form { }
 public class frmAS0001 : Form { }
 public class frmAS0018 : Form { }
 public class frmAS0020 : Form { }
-public class frmAS0021 : Form { }
+public class frmAS0021 : Form { public static bool HasNotice() => false; }
 public class frmAS0030 : Form { }
 public class frmAS0040 : Form { }
 public class frmAS0201 : Form { }
@@ -411,6 +411,10 @@ public class frmSEG2301 : Form { }
 public class frmSEG2302 : Form { }
 public class frmSEG2400 : Form { }
 public class frmSEG2401 : Form { }
+public class frmServerSetup : Form { }
+public class frmSetPass : Form { public frmSetPass(bool store) { } }
+public class frmSettings : Form { public Form? TargetForm { get; set; } }
+public class frmSYS001 : Form { }
 public class frmTEAM01 : Form { }
 public class frmTEAM02 : Form { }
 public class frmTEAM03 : Form { }

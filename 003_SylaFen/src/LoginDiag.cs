@@ -16,7 +16,7 @@ namespace SylaFen
         public const string TITLE = "접속 실패 - 원인 안내";
 
         // 인터넷 생존 확인용 - 평소 방화벽에 늘 허용되는 주소(통신사 DNS / 구글 DNS / 클라우드플레어)
-        private static readonly (string ip, int port)[] InternetProbes =
+        private static readonly (string ip, int port)[] InternetProbes = AppConfig.LoginProbes ?? new[]
         {
             ("168.126.63.1", 53),
             ("8.8.8.8", 53),

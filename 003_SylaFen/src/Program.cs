@@ -16,7 +16,6 @@ namespace SylaFen
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
 
             // 문자열 파라미터는 AnsiString 으로
             Dapper.SqlMapper.AddTypeMap(typeof(string), System.Data.DbType.AnsiString);
@@ -67,8 +66,7 @@ namespace SylaFen
                 if (Array.Exists(Environment.GetCommandLineArgs(),
                         a => string.Equals(a, "--noupdate", StringComparison.OrdinalIgnoreCase)))
                     return true;
-                var dir = (System.IO.Path.GetDirectoryName(Environment.ProcessPath
-                            ?? Application.ExecutablePath) ?? "") + System.IO.Path.DirectorySeparatorChar;
+                var dir = (System.IO.Path.GetDirectoryName(Application.ExecutablePath) ?? "") + System.IO.Path.DirectorySeparatorChar;
                 string sep = System.IO.Path.DirectorySeparatorChar.ToString();
                 return dir.IndexOf(sep + "bin" + sep + "Debug" + sep, StringComparison.OrdinalIgnoreCase) >= 0
                     || dir.IndexOf(sep + "bin" + sep + "Release" + sep, StringComparison.OrdinalIgnoreCase) >= 0;

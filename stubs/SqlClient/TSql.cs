@@ -27,6 +27,10 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
             (new Regex(@"\bCONVERT\s*\(\s*([A-Za-z]+\s*(\(\s*(\d+|MAX)\s*(,\s*\d+\s*)?\))?)\s*,", IC), "TSQL_CONVERT('$1',"),
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
+            (new Regex(@"('(?:[^']|'')*')\s*\+(?!\+)", IC), "$1 ||"),
+            (new Regex(@"(?<![+|])\+\s*('(?:[^']|'')*')", IC), "|| $1"),
+            (new Regex(@"\bCOL_LENGTH\s*\(\s*([^,()]+?)\s*,\s*([^,()]+?)\s*\)", IC), "(SELECT 1 FROM pragma_table_info($1) WHERE lower(name)=lower($2))"),
+            (new Regex(@"\bOBJECT_ID\s*\(\s*([^,()]+?)\s*(,\s*[^,()]+?\s*)?\)", IC), "(SELECT 1 FROM sqlite_master WHERE lower(name)=lower($1))"),
             (new Regex(@"\bOFFSET\s+(\S+)\s+ROWS?\s+FETCH\s+(NEXT|FIRST)\s+(\S+)\s+ROWS?\s+ONLY", IC), "LIMIT $3 OFFSET $1"),
         };
 
@@ -293,20 +297,39 @@ namespace Microsoft.Data.SqlClient
     }
 
     /// <summary>SQLite's reader, its values handed back as the column's declared type
-    /// (decimal for DECIMAL/MONEY, int for INT, ...); computed columns report object.</summary>
+    /// (decimal for DECIMAL/MONEY, int for INT, ...). A computed column takes its type from the
+    /// first row's value (numbers as decimal, as SQL Server's arithmetic on money columns gives),
+    /// and keeps it for the rows after: the first row is read ahead so that this holds before the
+    /// caller's first Read (Dapper builds its row mapper then). A column NULL in the first row reports object.</summary>
     internal class TSqlReader : DbDataReader
     {
         private readonly SqliteCommand? _cmd;
         private readonly SqliteDataReader _r;
-        private Type[] _types = Array.Empty<Type>();
+        private Type?[] _types = Array.Empty<Type?>();
+        private bool _onRow, _peeked;
 
         internal TSqlReader(SqliteCommand cmd, SqliteDataReader r) { _cmd = cmd; _r = r; Describe(); }
-        protected TSqlReader(TSqlReader other) { _cmd = other._cmd; _r = other._r; _types = other._types; }
 
         private void Describe()
         {
-            _types = new Type[_r.FieldCount];
-            for (int i = 0; i < _types.Length; i++) _types[i] = Declared(SafeTypeName(i));
+            _onRow = false;
+            _types = new Type?[_r.FieldCount];
+            for (int i = 0; i < _types.Length; i++)
+            {
+                var t = Declared(SafeTypeName(i));
+                _types[i] = t == typeof(object) ? null : t;
+            }
+            _peeked = true;
+            _onRow = _r.FieldCount > 0 && _r.Read();
+        }
+
+        private Type TypeOf(int i)
+        {
+            if (_types[i] != null) return _types[i]!;
+            if (!_onRow) return typeof(object);
+            object v = Raw(i);
+            if (v is DBNull) return typeof(object);
+            return _types[i] = v is long || v is double || v is int || v is decimal ? typeof(decimal) : v.GetType();
         }
 
         private string SafeTypeName(int i) { try { return _r.GetDataTypeName(i) ?? ""; } catch { return ""; } }
@@ -333,6 +356,7 @@ namespace Microsoft.Data.SqlClient
             catch (InvalidCastException) { return _r.GetString(i); }
         }
 
+        /// <summary>The first column of the current row, as ExecuteScalar hands it back.</summary>
         internal static object Normalize(SqliteDataReader r, int i)
         {
             var t = Declared(r.GetDataTypeName(i) ?? "");
@@ -359,8 +383,8 @@ namespace Microsoft.Data.SqlClient
             { return v; }
         }
 
-        public override object GetValue(int i) => Coerce(Raw(i), _types[i]);
-        public override Type GetFieldType(int i) => _types[i];
+        public override object GetValue(int i) => Coerce(Raw(i), TypeOf(i));
+        public override Type GetFieldType(int i) => TypeOf(i);
         public override string GetDataTypeName(int i) => SafeTypeName(i);
         public override int GetValues(object[] values)
         {
@@ -369,13 +393,17 @@ namespace Microsoft.Data.SqlClient
             return n;
         }
 
-        public override bool Read() => _r.Read();
+        public override bool Read()
+        {
+            if (_peeked) { _peeked = false; return _onRow; }
+            return _onRow = _r.Read();
+        }
         public override bool NextResult() { var ok = _r.NextResult(); if (ok) Describe(); return ok; }
         public override int FieldCount => _r.FieldCount;
         public override string GetName(int i) => _r.GetName(i);
         public override int GetOrdinal(string name) => _r.GetOrdinal(name);
         public override bool IsDBNull(int i) => _r.IsDBNull(i);
-        public override bool HasRows => _r.HasRows;
+        public override bool HasRows => _peeked ? _onRow : _r.HasRows;
         public override bool IsClosed => _r.IsClosed;
         public override int RecordsAffected => _r.RecordsAffected;
         public override int Depth => 0;
