@@ -9,6 +9,8 @@ CREATE TABLE LOG001 (custid_001 VARCHAR(20), ip_001 VARCHAR(50), comname_001 VAR
 -- main database: employees, business places, customers (store login), menus and rights
 CREATE TABLE SEP010 (saupgb VARCHAR(10), empcd VARCHAR(20), empnm VARCHAR(50), empsnm VARCHAR(50), password VARCHAR(50), sup VARCHAR(10), emp VARCHAR(10), act VARCHAR(10), mng VARCHAR(10), remark VARCHAR(200));
 CREATE TABLE WJ000 (code_000 VARCHAR(10), sangho_000 VARCHAR(100));
+-- WJ010: the code table (kind gubun_010: P 부서, C, M, L, S, O ...) that the database's lookup function fnGetSearch reads
+CREATE TABLE WJ010 (saup_010 VARCHAR(10), gubun_010 VARCHAR(20), code_010 VARCHAR(20), name_010 VARCHAR(100));
 CREATE TABLE WJ030 (saup_030 VARCHAR(10), custcd_030 VARCHAR(20), sangho_030 VARCHAR(100), pass_030 VARCHAR(50), stop_030 VARCHAR(10), slgb_030 VARCHAR(10), webuser_030 INT);
 CREATE TABLE WJ050 (saup_050 VARCHAR(10), sacd_050 VARCHAR(20), sanm_050 VARCHAR(50), buse_050 VARCHAR(20), saupcd_050 VARCHAR(20), cust_050 VARCHAR(20), ibgb_050 VARCHAR(10), slgb_050 VARCHAR(10), scope_050 DECIMAL(18,4));
 CREATE TABLE MENU010 (ccode1 VARCHAR(20), ccode2 VARCHAR(20), seq VARCHAR(10), ccdnm VARCHAR(100), ccdsnm VARCHAR(50), remark VARCHAR(100));

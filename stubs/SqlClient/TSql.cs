@@ -48,6 +48,42 @@ namespace Microsoft.Data.SqlClient
         {
             foreach (var (re, to) in Rules) sql = re.Replace(sql, to);
             sql = MoveTop(sql);
+            sql = RewriteCalls(sql, "fnGetSearch", a => a.Count != 3 ? null :
+                $"(CASE {a[1]} WHEN '상호' THEN (SELECT sangho_030 FROM WJ030 WHERE saup_030={a[0]} AND custcd_030={a[2]})" +
+                $" WHEN '사원명' THEN (SELECT sanm_050 FROM WJ050 WHERE saup_050={a[0]} AND sacd_050={a[2]})" +
+                $" ELSE (SELECT name_010 FROM WJ010 WHERE saup_010={a[0]} AND gubun_010={a[1]} AND code_010={a[2]}) END)");
+            return sql;
+        }
+
+        /// <summary>Replaces each call <c>name(args)</c> by what <paramref name="to"/> makes of its arguments
+        /// (split at top-level commas); a null answer leaves the call as it is.
+        /// The database's own lookup function fnGetSearch(saup, kind, code) is answered this way from the
+        /// code tables: WJ010 (code names by kind), WJ030 ('상호', customer name), WJ050 ('사원명', employee name).</summary>
+        private static string RewriteCalls(string sql, string name, Func<List<string>, string?> to)
+        {
+            var re = new Regex(@"\b" + name + @"\s*\(", IC);
+            int from = 0;
+            for (var m = re.Match(sql, from); m.Success; m = re.Match(sql, from))
+            {
+                var args = new List<string>();
+                int depth = 0, start = m.Index + m.Length, i = start;
+                bool quoted = false;
+                for (; i < sql.Length; i++)
+                {
+                    char c = sql[i];
+                    if (c == '\'') quoted = !quoted;
+                    if (quoted) continue;
+                    if (c == '(') depth++;
+                    else if (c == ')') { if (depth == 0) break; depth--; }
+                    else if (c == ',' && depth == 0) { args.Add(sql.Substring(start, i - start).Trim()); start = i + 1; }
+                }
+                if (i >= sql.Length) break;
+                args.Add(sql.Substring(start, i - start).Trim());
+                var repl = to(args);
+                if (repl == null) { from = i; continue; }
+                sql = sql.Substring(0, m.Index) + repl + sql.Substring(i + 1);
+                from = m.Index + repl.Length;
+            }
             return sql;
         }
 

@@ -1,0 +1,88 @@
+using System.Reflection;
+using Dapper;
+using Microsoft.Data.SqlClient;
+
+// WinForms under Mono is driven from one thread: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SylaFen.Tests;
+
+/// <summary>A fresh database folder per test class (SYLAFEN_DATA), the program's login state pointed at it,
+/// and small helpers to insert rows and drive forms as a user would.</summary>
+public static class TestDb
+{
+    /// <summary>New empty data folder: the stand-in makes SylaFenLogin.db / SylaFen.db from db/*.sql on first open.
+    /// Logs in as the seeded administrator's business place (saup 0001) without the login screen.</summary>
+    public static void Fresh()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "sylafen-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("SYLAFEN_DATA", dir);
+        Environment.SetEnvironmentVariable("SYLAFEN_LOGIN_PROBES", "127.0.0.1:9");
+        AppGlobals.ClearAll();
+        AppGlobals.IsStore = false;
+        AppGlobals.MainDbDataSource = "127.0.0.1";
+        AppGlobals.MainDbDatabase = "SylaFen";
+        AppGlobals.MainDbUid = "sa";
+        AppGlobals.SaupCd = "0001";
+        AppGlobals.EmpCd = "QUATAFEN";
+    }
+
+    public static int Exec(string sql, object? param = null)
+    {
+        using var cn = DbHelper.GetMainConnection();
+        return cn.Execute(sql, param);
+    }
+
+    public static T Scalar<T>(string sql, object? param = null)
+    {
+        using var cn = DbHelper.GetMainConnection();
+        return cn.ExecuteScalar<T>(sql, param);
+    }
+
+    /// <summary>Pumps the UI message loop until the condition holds (or the time runs out).</summary>
+    public static bool Until(Func<bool> cond, int ms = 10000)
+    {
+        if (SynchronizationContext.Current is not WindowsFormsSynchronizationContext)
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        var end = DateTime.Now.AddMilliseconds(ms);
+        while (!cond())
+        {
+            if (DateTime.Now > end) return false;
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        return true;
+    }
+
+    public static T Field<T>(object o, string name)
+        => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(o)!;
+
+    public static object? Call(object o, string name, params object[] args)
+        => o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(o, args);
+}
+
+/// <summary>Closes the message boxes a form shows while it runs, and keeps their texts.</summary>
+public sealed class MessageBoxCatcher : IDisposable
+{
+    public readonly List<string> Texts = new();
+    private readonly System.Windows.Forms.Timer _timer = new() { Interval = 50 };
+
+    public MessageBoxCatcher()
+    {
+        _timer.Tick += (_, _) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
+                Texts.Add(string.Join(" ", All(f).Select(c => c.Text)));
+                f.Close();
+            }
+        };
+        _timer.Start();
+    }
+
+    private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+    public void Dispose() { _timer.Stop(); _timer.Dispose(); }
+}
