@@ -17,7 +17,7 @@ public partial class SalesRepository
     /// Purchase tax-invoice quarter reads the "230" source through the shared quarterly builder.
     /// </summary>
     public Task<IReadOnlyList<InvoiceQuarterRow>> GetTaxInvoicePurchaseQuarterAsync(LedgerQuery q) =>
-        QuarterlyAsync(q, "230", purchase: true);
+        QuarterlyAsync(q, "230", isPurchase: true);
 
     public IReadOnlyList<InvoiceQuarterRow> GetTaxInvoicePurchaseQuarter(LedgerQuery q)
     {
@@ -28,7 +28,7 @@ public partial class SalesRepository
     /// Same shape as the tax-invoice purchase quarter, but for the "240" source.
     /// </summary>
     public Task<IReadOnlyList<InvoiceQuarterRow>> GetBillPurchaseQuarterAsync(LedgerQuery q) =>
-        QuarterlyAsync(q, "240", purchase: true);
+        QuarterlyAsync(q, "240", isPurchase: true);
 
     public IReadOnlyList<InvoiceQuarterRow> GetBillPurchaseQuarter(LedgerQuery q)
     {

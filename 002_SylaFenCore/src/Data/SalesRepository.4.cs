@@ -180,12 +180,13 @@ public partial class SalesRepository
         sb.Append(" FROM ( ");
         // The filter strings are passed by ref, so any change one builder makes is seen by every
         // later call; the call order therefore matters.
-        sb.Append(BuildMonthUnion("one",   "@D1", ref custF120, ref custF130, ref buseF) + " UNION ALL " +
-                  BuildAlbaUnion ("one",   "@D1", ref custF120, ref custF130, ref buseF) + " UNION ALL ");
-        sb.Append(BuildMonthUnion("two",   "@D2", ref custF120, ref custF130, ref buseF) + " UNION ALL " +
-                  BuildAlbaUnion ("two",   "@D2", ref custF120, ref custF130, ref buseF) + " UNION ALL ");
-        sb.Append(BuildMonthUnion("three", "@D3", ref custF120, ref custF130, ref buseF) + " UNION ALL " +
-                  BuildAlbaUnion ("three", "@D3", ref custF120, ref custF130, ref buseF));
+        var k = new SalesFilter(custF120, buseF, custF130);
+        sb.Append(SalesSlotSql("one",   "@D1", ref k) + " UNION ALL " +
+                  CollectionSlotSql("one",   "@D1", ref k) + " UNION ALL ");
+        sb.Append(SalesSlotSql("two",   "@D2", ref k) + " UNION ALL " +
+                  CollectionSlotSql("two",   "@D2", ref k) + " UNION ALL ");
+        sb.Append(SalesSlotSql("three", "@D3", ref k) + " UNION ALL " +
+                  CollectionSlotSql("three", "@D3", ref k));
         sb.Append(" ) AA GROUP BY custcd_120, sangho_030 ORDER BY custcd_120, sangho_030");
 
         await using var cn = new Microsoft.Data.SqlClient.SqlConnection(_db.GetMainConnectionString());

@@ -25,9 +25,10 @@ public partial class SalesRepository
         sb.Append(" FROM ( ");
         // Each month's subquery fills only its own suffix columns (one, two, three). After UNION
         // ALL, grouping by customer merges the three months into a single row per customer.
-        sb.Append(BuildTaxExemptSalesQuarterSql("one", "@D1", custF, buseF) + " UNION ALL "
-                + BuildTaxExemptSalesQuarterSql("two", "@D2", custF, buseF) + " UNION ALL "
-                + BuildTaxExemptSalesQuarterSql("three", "@D3", custF, buseF));
+        var k = new TaxSalesFilter(custF, buseF);
+        sb.Append(TaxSalesSlotSql("one", "@D1", ref k) + " UNION ALL "
+                + TaxSalesSlotSql("two", "@D2", ref k) + " UNION ALL "
+                + TaxSalesSlotSql("three", "@D3", ref k));
         sb.Append(" ) AA GROUP BY custcd, sangho ORDER BY custcd, sangho");
         await using var cn = new Microsoft.Data.SqlClient.SqlConnection(_db.GetMainConnectionString());
         var rows = await cn.QueryAsync<TaxExemptSalesSummaryRow>(sb.ToString(),
@@ -47,9 +48,10 @@ public partial class SalesRepository
         sb.Append("       SUM(vat_two) AS vat_two, SUM(amt_two) AS amt_two, SUM(card_two) AS card_two, SUM(bank_two) AS bank_two, ");
         sb.Append("       SUM(vat_three) AS vat_three, SUM(amt_three) AS amt_three, SUM(card_three) AS card_three, SUM(bank_three) AS bank_three ");
         sb.Append(" FROM ( ");
-        sb.Append(BuildTaxExemptBuyQuarterSql("one", "@D1", custF, buseF) + " UNION ALL "
-                + BuildTaxExemptBuyQuarterSql("two", "@D2", custF, buseF) + " UNION ALL "
-                + BuildTaxExemptBuyQuarterSql("three", "@D3", custF, buseF));
+        var k = new TaxPurchaseFilter(custF, buseF);
+        sb.Append(TaxPurchaseSlotSql("one", "@D1", ref k) + " UNION ALL "
+                + TaxPurchaseSlotSql("two", "@D2", ref k) + " UNION ALL "
+                + TaxPurchaseSlotSql("three", "@D3", ref k));
         sb.Append(" ) AA GROUP BY custcd, sangho ORDER BY custcd, sangho");
         await using var cn = new Microsoft.Data.SqlClient.SqlConnection(_db.GetMainConnectionString());
         var rows = await cn.QueryAsync<TaxExemptSalesSummaryRow>(sb.ToString(),

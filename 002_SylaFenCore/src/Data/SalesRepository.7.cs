@@ -88,16 +88,17 @@ public partial class SalesRepository
         => Task.Run(() => GetChulSectionSummaryAsync(q)).GetAwaiter().GetResult();
     public async Task<IReadOnlyList<ChulQtySummaryRow>> GetChulQtySummaryAsync(LedgerQuery q)
     {
-        // The two halves come from ChulSumSql with seq 1 and "<>" and seq 2 and "=", and they are
+        // The two halves come from MarketPurchaseSql with seq 1 and "<>" and seq 2 and "=", and they are
         // joined with UNION ALL, so rows are never merged across halves. The trailing ORDER BY
         // applies to the whole union and sorts on the seq and jpnm_020 output columns, so every
         // row of the first half comes before the second half.
-        string sql = ChulSumSql(1, "<>", q) + " UNION ALL " + ChulSumSql(2, "=", q)
+        var k = new MarketFilter(q);
+        string sql = MarketPurchaseSql(1, "<>", ref k) + " UNION ALL " + MarketPurchaseSql(2, "=", ref k)
                    + " ORDER BY seq, jpnm_020 ASC";
 
         using var cn = new SqlConnection(_db.GetMainConnectionString());
         var rows = await cn.QueryAsync<ChulQtySummaryRow>(sql,
-            new { S = q.Saup, YMD = q.Ymd, BUSE = q.Buse, C = q.CustCd, SORT = q.Sort1 });
+            new { S = q.Saup, Y = q.Ymd, B = q.Buse, C = q.CustCd, SORT = q.Sort1 });
         return rows.AsList();
     }
 

@@ -4,7 +4,7 @@ using SylaFen.Core.Models;
 
 namespace SylaFen.Core.Data;
 
-public class SalesRepository
+public partial class SalesRepository
 {
     private readonly IDbConnectionProvider _db;
 

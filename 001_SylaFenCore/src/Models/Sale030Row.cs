@@ -1,0 +1,19 @@
+namespace SylaFen.Core.Models;
+
+/// <summary>
+/// Row of CarSalesRepository.GetDistributionHistory2, SalesRepository.GetDistributionHistory2; its properties are the column aliases Dapper maps.
+/// </summary>
+public class Sale030Row
+{
+    public string? addr { get; set; }
+    public string? custtype { get; set; }
+    public string? custupte { get; set; }
+    public string? gubun_120 { get; set; }
+    public string? sangho { get; set; }
+    public string? taxno { get; set; }
+    public string? telno1 { get; set; }
+    public string? telno2 { get; set; }
+    public decimal? totqty_120 { get; set; }
+    public string? ymd { get; set; }
+    public string? zip1 { get; set; }
+}

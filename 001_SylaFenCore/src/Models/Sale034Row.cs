@@ -1,0 +1,30 @@
+namespace SylaFen.Core.Models;
+
+/// <summary>
+/// Row of SalesRepository.GetChangeLedger; its properties are the column aliases Dapper maps.
+/// </summary>
+public class Sale034Row
+{
+    public decimal? amt_120 { get; set; }
+    public string? custcd_120 { get; set; }
+    public string? danwi_020 { get; set; }
+    public string? gubun_120 { get; set; }
+    public decimal? hap_120 { get; set; }
+    public string? jpcd_120 { get; set; }
+    public string? jpnm_020 { get; set; }
+    public string? junno_120 { get; set; }
+    public string? memo_120 { get; set; }
+    public string? newseq_120 { get; set; }
+    public string? sangho_030 { get; set; }
+    public decimal? seq_120 { get; set; }
+    public decimal? sleaga1_120 { get; set; }
+    public decimal? sleaga_120 { get; set; }
+    public string? sys_insert { get; set; }
+    public string? sys_user { get; set; }
+    public decimal? totqty1_120 { get; set; }
+    public decimal? totqty_120 { get; set; }
+    public string? unit_020 { get; set; }
+    public decimal? vat_120 { get; set; }
+    public string? vatgb_120 { get; set; }
+    public string? ymd { get; set; }
+}

@@ -1,0 +1,26 @@
+namespace SylaFen.Core.Models;
+
+/// <summary>
+/// Row of CarSalesRepository.GetSaleLedger, SalesRepository.GetSaleLedger; its properties are the column aliases Dapper maps.
+/// </summary>
+public class SaleLedgerLine
+{
+    public decimal? amt_120 { get; set; }
+    public decimal? boxqty_120 { get; set; }
+    public string? danwi_020 { get; set; }
+    public decimal? eaqty_120 { get; set; }
+    public string? gubun_120 { get; set; }
+    public decimal? hap_120 { get; set; }
+    public string? jpcd_120 { get; set; }
+    public string? jpnm_020 { get; set; }
+    public string? junno_120 { get; set; }
+    public string? memo_120 { get; set; }
+    public decimal? seq_120 { get; set; }
+    public decimal? slboxga_120 { get; set; }
+    public decimal? sleaga_120 { get; set; }
+    public decimal? totqty_120 { get; set; }
+    public string? unit_020 { get; set; }
+    public decimal? vat_120 { get; set; }
+    public string? vatgb_120 { get; set; }
+    public string? ymd_120 { get; set; }
+}

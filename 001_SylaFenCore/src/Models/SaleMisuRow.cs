@@ -1,0 +1,17 @@
+namespace SylaFen.Core.Models;
+
+/// <summary>
+/// Row of CarPurchaseRepository.GetHqMisu, CarSalesRepository.GetMisu, SalesRepository.GetMisu, SalesRepository.GetMisuTax; its properties are the column aliases Dapper maps.
+/// </summary>
+public class SaleMisuRow
+{
+    public string? busecd { get; set; }
+    public string? busenm { get; set; }
+    public string? custcd { get; set; }
+    public decimal? hunmisu { get; set; }
+    public decimal? hunsale { get; set; }
+    public decimal? junmisu { get; set; }
+    public decimal? junsale { get; set; }
+    public string? sangho { get; set; }
+    public string? telno1 { get; set; }
+}

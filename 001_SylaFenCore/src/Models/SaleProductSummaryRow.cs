@@ -1,0 +1,19 @@
+namespace SylaFen.Core.Models;
+
+/// <summary>
+/// Row of SalesRepository.GetProductSummary; its properties are the column aliases Dapper maps.
+/// </summary>
+public class SaleProductSummaryRow
+{
+    public decimal? amt_120 { get; set; }
+    public decimal? cnt_020 { get; set; }
+    public string? danwi_020 { get; set; }
+    public string? gubun_120 { get; set; }
+    public decimal? hap_120 { get; set; }
+    public decimal? hapms_120 { get; set; }
+    public string? jpcd_120 { get; set; }
+    public string? jpnm_020 { get; set; }
+    public decimal? totqty_120 { get; set; }
+    public string? unit_020 { get; set; }
+    public decimal? vat_120 { get; set; }
+}
