@@ -429,7 +429,7 @@ public partial class GridReportHelper
         // LBuy adjusts the "매출처" label when isBuy is set. An empty or all-space custDisplay shows
         // the "전체" form.
         string subRight = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? LBuy("매출처 : 전체", isBuy) : LBuy("매출처 : ", isBuy) + custDisplay;
-        DoPrintSaleSummaryReport(owner, dgvDetail, dgvSummary, title, subLeft, subRight, landscape);
+        DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight, null, null, null, 20f, landscape);
     }
 
     /// <summary>SALE_003 일/월보 전용: 제목 아래 왼쪽=조회기간, 오른쪽=일/월보옵션. 강제 1줄(잘림 허용). 일자 왼쪽, 숫자 우측(필요 시 자동 줄바꿈).</summary>
@@ -447,8 +447,8 @@ public partial class GridReportHelper
         };
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 14f, useSmallFontIfNeeded: false, dontSplitHdrs: null,
-            hasCheckRows: false, centerAlignHdrs: new[] { "일자" });
+            detailRowH: 14f, landscape: false, leftHdrs: null,
+            addSeqCol: false, centerHdrs: new[] { "일자" });
     }
 
     /// <summary>SALE_007 월발생조회 전용: 제목 아래 왼쪽=조회년월일, 오른쪽=매출처. 품목별 묶음, 선 모두 표시. 일자(가운데), 상호(왼쪽), 품명·규격·BOX부터(오른쪽).</summary>
@@ -466,8 +466,8 @@ public partial class GridReportHelper
         string[] leftAlignHdrs = new[] { LBuy("상호", isBuy) };
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 16f, useSmallFontIfNeeded: false, dontSplitHdrs: leftAlignHdrs,
-            hasCheckRows: false, centerAlignHdrs: new[] { "일자" });
+            detailRowH: 16f, landscape: false, leftHdrs: leftAlignHdrs,
+            addSeqCol: false, centerHdrs: new[] { "일자" });
     }
 
     /// <summary>SALE_007 월발생조회 전용 엑셀(ClosedXML).</summary>
@@ -501,8 +501,8 @@ public partial class GridReportHelper
         // SALE_005 일자는 가운데: 출력 시 가운데 정렬 적용
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 16f, useSmallFontIfNeeded: false, dontSplitHdrs: dontSplitHdrs,
-            hasCheckRows: false, centerAlignHdrs: new[] { "일자" });
+            detailRowH: 16f, landscape: false, leftHdrs: dontSplitHdrs,
+            addSeqCol: false, centerHdrs: new[] { "일자" });
     }
 
     /// <summary>SALE_005 판매장별 전용 엑셀(ClosedXML). custDisplay null/빈 값이면 "전체".</summary>
@@ -531,8 +531,8 @@ public partial class GridReportHelper
         string[] dontSplitHdrs = new[] { "품명", LBuy("상호", isBuy), "규격" };
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 16f, useSmallFontIfNeeded: false, dontSplitHdrs: dontSplitHdrs,
-            hasCheckRows: false, centerAlignHdrs: new[] { "일자" });
+            detailRowH: 16f, landscape: false, leftHdrs: dontSplitHdrs,
+            addSeqCol: false, centerHdrs: new[] { "일자" });
     }
 
     /// <summary>SALE_006 품번별전표 전용 엑셀(ClosedXML).</summary>
@@ -561,8 +561,8 @@ public partial class GridReportHelper
         string[] dontSplitHdrs = new[] { "품명", "규격" };
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 16f, useSmallFontIfNeeded: false, dontSplitHdrs: dontSplitHdrs,
-            hasCheckRows: false, centerAlignHdrs: null);
+            detailRowH: 16f, landscape: false, leftHdrs: dontSplitHdrs,
+            addSeqCol: false, centerHdrs: null);
     }
 
     /// <summary>SALE_008 품번별판매 전용 엑셀(ClosedXML).</summary>
@@ -592,8 +592,8 @@ public partial class GridReportHelper
         string[] dontSplitHdrs = new[] { "품명", "규격" };
         DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, subLeft, subRight,
             rightAlign, rightAlign, colWidths,
-            fontSize: 16f, useSmallFontIfNeeded: false, dontSplitHdrs: dontSplitHdrs,
-            hasCheckRows: false, centerAlignHdrs: null);
+            detailRowH: 16f, landscape: false, leftHdrs: dontSplitHdrs,
+            addSeqCol: false, centerHdrs: null);
     }
 
     /// <summary>SALE_035 품번별순위 전용 엑셀(ClosedXML).</summary>

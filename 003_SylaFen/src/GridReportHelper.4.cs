@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ClosedXML.Excel;
 using Microsoft.Data.SqlClient;
 using Dapper;
-using SylaFen.Models;
 
 namespace SylaFen
 {

@@ -18,32 +18,27 @@ namespace SylaFen
         private bool _printAddSeqCol = true;
         private string _searchYmd = "";
 
-        /// <summary>매입 입고/수입명세(BUY040) 인쇄 — 매출(SALE040) 인쇄를 그룹 병합 역순으로 재사용.</summary>
+        /// <summary>매입 미지급현황(BUY040) 인쇄 — 매출(SALE040) 인쇄를 매입 용어로 재사용.</summary>
         public static void PrintBuy040Report(Form owner,
             DataGridView dgvDetail, DataGridView? dgvSummary,
             string title, string periodStr, string custDisplay)
         {
-            // The BUY040 print differs from SALE040 only in the group merge order, so layout
+            // The BUY040 print differs from SALE040 only in the purchase wording, so layout
             // changes made there also apply here.
             PrintSale040Report(owner, dgvDetail, dgvSummary,
-                title, periodStr, custDisplay, reverseGroupMerge: true);
+                title, periodStr, custDisplay, isBuy: true);
         }
 
-        /// <summary>매입 입고/수입명세(BUY040) 엑셀 — 매출(SALE040) 엑셀을 그룹 병합 역순으로 재사용.</summary>
+        /// <summary>매입 미지급현황(BUY040) 엑셀 — 매출(SALE040) 엑셀을 매입 용어로 재사용.</summary>
         public static void ExcelExportBuy040(Form owner,
             DataGridView dgvDetail, DataGridView? dgvSummary,
             string title, string periodStr, string custDisplay)
         {
-            // Shares the SALE040 export, with the group merge order reversed, so column and merge
+            // Shares the SALE040 export, in purchase wording, so column and merge
             // changes there carry over.
             ExcelExportSale040(owner, dgvDetail, dgvSummary,
-                title, periodStr, custDisplay, reverseGroupMerge: true);
+                title, periodStr, custDisplay, isBuy: true);
         }
-
-        /// <summary>
-        /// Column headers left out of SALE001 output when the caller gives no list of its own.
-        /// </summary>
-        private static readonly string[] Sale001DefaultExclude = new[] { "공급가", "부가세", "구분", "과세", "참고사항" };
 
         /// <summary>표준인쇄 1줄(밴드). Header=그룹헤더줄 / !Header=데이터줄</summary>
         public sealed class PrintBand

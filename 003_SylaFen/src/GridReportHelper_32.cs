@@ -567,7 +567,7 @@ namespace SylaFen
             PrintOrientationStore.Apply(doc, owner);
             PrintOrientationStore.RegisterGrid(doc, dgvDetail, HeadersOf(cols));
             doc.BeginPrint += helper.OnBeginPrintReset;
-            doc.PrintPage += helper.OnPrintPageSale002;
+            doc.PrintPage += helper.OnPrintPageSale001;
             try
             {
                 using (var preview = new PrintPreviewDialog())
@@ -587,7 +587,7 @@ namespace SylaFen
             }
             finally
             {
-                doc.PrintPage  -= helper.OnPrintPageSale002;
+                doc.PrintPage  -= helper.OnPrintPageSale001;
                 doc.BeginPrint -= helper.OnBeginPrintReset;
             }
         }
@@ -702,6 +702,45 @@ namespace SylaFen
             // ungroupable, so an empty slot always splits a span.
             foreach (var c in cols) { idxs.Add(c == null ? -1 : c.Index); texts.Add(c == null ? "" : c.HeaderText); }
             return BuildGroupHeader(dgv, idxs, texts, null);
+        }
+
+        /// <summary>열 폭 배열에서 각 열의 왼쪽 X(누적) — left 부터 시작.</summary>
+        private static float[] XsOf(float[] widths, float left)
+        {
+            var xs = new float[widths.Length];
+            float x = left;
+            for (int i = 0; i < widths.Length; i++) { xs[i] = x; x += widths[i]; }
+            return xs;
+        }
+
+        /// <summary>2단 헤더 칸의 영역: Band 0 = 위 줄(First..Last), Band 1 = 아래 줄, Band -1 = 두 줄 전체.</summary>
+        private static RectangleF GrpCellRect(GrpHdrCell c, float[] xs, float[] widths, float y, float h)
+        {
+            float x0 = xs[c.First];
+            float x1 = xs[c.Last] + widths[c.Last];
+            float half = h / 2f;
+            if (c.Band == 0) return new RectangleF(x0, y, x1 - x0, half);
+            if (c.Band == 1) return new RectangleF(x0, y + half, x1 - x0, h - half);
+            return new RectangleF(x0, y, x1 - x0, h);
+        }
+
+        /// <summary>엑셀 2단 헤더: row 에 Band 0(묶음 제목), row+1 에 Band 1, Band -1 은 두 행 병합.
+        /// cols[k] = 인쇄열 k 의 시트 열 번호, colSnap 이 있으면 칸의 끝 열은 colSnap 에서 읽는다.</summary>
+        private static void WriteGroupHeaderXl(ClosedXML.Excel.IXLWorksheet ws, int row, List<GrpHdrCell> cells, IList<int> cols,
+            Action<ClosedXML.Excel.IXLRange> style, IList<int> colSnap = null)
+        {
+            var ends = colSnap ?? cols;
+            foreach (var c in cells)
+            {
+                int c0 = cols[c.First];
+                int c1 = Math.Max(c0, ends[c.Last]);
+                int r0 = c.Band == 1 ? row + 1 : row;
+                int r1 = c.Band == 0 ? row : row + 1;
+                var rng = ws.Range(r0, c0, r1, c1);
+                if (r1 > r0 || c1 > c0) rng.Merge();
+                rng.FirstCell().Value = c.Text ?? "";
+                style?.Invoke(rng);
+            }
         }
     }
 }

@@ -405,7 +405,7 @@ public sealed class StmtFormSheet
 
         // Prices and amounts are printed only in Standard content mode. Quantities, names and
         // notes are printed in every mode.
-        bool pr = _mode == (int)SaleStmtBatch.ContentMode.Standard;
+        bool pr = _mode == 0;
         // 이 페이지 분량의 행 — 소계는 페이지 기준
         decimal t = 0, u = 0, w = 0;
         for (int i = 0; i < ls.Count; i++)
@@ -456,7 +456,7 @@ public sealed class StmtFormSheet
 
         // 합계 값은 마지막 페이지에만
         if (page >= nP - 1)
-            if (_mode != (int)SaleStmtBatch.ContentMode.Magam)
+            if (_mode != 2)
                 foreach (var tt in lay.Tots)
                 {
                     float r0 = tt.Row == 1 ? cp.Tot : cp.Tot2, r1 = tt.Row == 1 ? cp.Tot2 : cp.End;

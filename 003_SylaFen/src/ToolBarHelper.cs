@@ -3,7 +3,6 @@ using System.Drawing.Drawing2D;
 using System.Reflection;
 using Dapper;
 using Microsoft.Data.SqlClient;
-using SylaFen.Models;
 
 namespace SylaFen
 {

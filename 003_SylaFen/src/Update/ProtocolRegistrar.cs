@@ -18,7 +18,7 @@ namespace SylaFen.Update
         {
             try
             {
-                string exe = Environment.ProcessPath ?? Application.ExecutablePath;
+                string exe = Application.ExecutablePath;
                 string cmd = "\"" + exe + "\" \"%1\"";
 
                 using var root = Registry.CurrentUser.CreateSubKey(@"Software\Classes\" + Scheme);

@@ -24,7 +24,7 @@ namespace SylaFen.Update
         /// <summary>UI 스레드에서 호출한다. 성공 시 true(호출부는 프로그램을 종료해야 한다).</summary>
         public static bool DownloadVerifyAndSwap(UpdateManifest m)
         {
-            string exeDir = Path.GetDirectoryName(Environment.ProcessPath ?? Application.ExecutablePath)
+            string exeDir = Path.GetDirectoryName(Application.ExecutablePath)
                             ?? AppContext.BaseDirectory;
             string fileName = string.IsNullOrWhiteSpace(m.FileName) ? "SylaFen.exe" : Path.GetFileName(m.FileName);
             if (string.IsNullOrWhiteSpace(fileName) || fileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || fileName.Contains('%'))
@@ -61,7 +61,7 @@ namespace SylaFen.Update
             // 3) 교체 배치 실행 후 자신 종료
             try
             {
-                string bat = WriteSwapper(target, tempNew, Environment.ProcessId);
+                string bat = WriteSwapper(target, tempNew, Process.GetCurrentProcess().Id);
                 var psi = new ProcessStartInfo
                 {
                     FileName = "cmd.exe",
@@ -148,7 +148,7 @@ namespace SylaFen.Update
         {
             using var sha = SHA256.Create();
             using var fs = File.OpenRead(path);
-            return Convert.ToHexString(sha.ComputeHash(fs));
+            return BitConverter.ToString(sha.ComputeHash(fs)).Replace("-", "");
         }
 
         /// <summary>간단한 모달 진행창 — 다운로드 + (취소)</summary>
@@ -190,7 +190,7 @@ namespace SylaFen.Update
                     using var resp = await http.GetAsync(_m.Url, HttpCompletionOption.ResponseHeadersRead, _cts.Token);
                     resp.EnsureSuccessStatusCode();
                     long total = resp.Content.Headers.ContentLength ?? _m.SizeBytes;
-                    using (var src = await resp.Content.ReadAsStreamAsync(_cts.Token))
+                    using (var src = await resp.Content.ReadAsStreamAsync())
                     using (var dst = new FileStream(_dest, FileMode.Create, FileAccess.Write, FileShare.None))
                     {
                         var buf = new byte[81920];
@@ -198,7 +198,7 @@ namespace SylaFen.Update
                         int n;
                         while ((n = await src.ReadAsync(buf, _cts.Token)) > 0)
                         {
-                            await dst.WriteAsync(buf.AsMemory(0, n), _cts.Token);
+                            await dst.WriteAsync(buf, 0, n, _cts.Token);
                             read += n;
                             if (total > 0) SetProgress((int)(read * 100 / total), read, total);
                         }
