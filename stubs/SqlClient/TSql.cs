@@ -22,6 +22,7 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\bWITH\s*\(\s*NOLOCK\s*\)|\(\s*NOLOCK\s*\)", IC), ""),
             (new Regex(@"(\[dbo\]|\bdbo)\.", IC), ""),
             (new Regex(@"(?<![\w'])N'", IC), "'"),
+            (new Regex(@"\bISNULL\s*\(", IC), "IFNULL("),
             (new Regex(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", IC), "last_insert_rowid()"),
             (new Regex(@"@@ROWCOUNT\b", IC), "changes()"),
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
@@ -162,9 +163,6 @@ namespace Microsoft.Data.SqlClient
 
         [SqliteFunction(Name = "NEWID", Arguments = 0, FuncType = FunctionType.Scalar)]
         public sealed class NewId : SqliteFunction { public override object Invoke(object[] a) => Guid.NewGuid().ToString().ToUpperInvariant(); }
-
-        [SqliteFunction(Name = "ISNULL", Arguments = 2, FuncType = FunctionType.Scalar)]
-        public sealed class IsNull : SqliteFunction { public override object Invoke(object[] a) => Null(a[0]) ? a[1] : a[0]; }
 
         [SqliteFunction(Name = "LEN", Arguments = 1, FuncType = FunctionType.Scalar)]
         public sealed class Len : SqliteFunction { public override object Invoke(object[] a) => Null(a[0]) ? (object)DBNull.Value : (long)Str(a[0]).TrimEnd(' ').Length; }

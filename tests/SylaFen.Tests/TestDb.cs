@@ -75,7 +75,10 @@ public sealed class MessageBoxCatcher : IDisposable
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
-                Texts.Add(string.Join(" ", All(f).Select(c => c.Text)));
+                // Mono's message box paints its text from a private field rather than a label.
+                var fields = f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f) as string);
+                Texts.Add(string.Join(" ", All(f).Select(c => c.Text).Concat(fields).Append(f.Text)));
                 f.Close();
             }
         };
