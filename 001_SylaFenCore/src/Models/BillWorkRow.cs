@@ -10,7 +10,7 @@ public class BillWorkRow
     public string? custcd { get; set; }
     public decimal? danga { get; set; }
     public string? jpnm { get; set; }
-    public string? no_240 { get; set; }
+    public decimal? no_240 { get; set; }
     public string? sangho { get; set; }
     public string? trandoc { get; set; }
     public string? ymd { get; set; }

@@ -6,13 +6,13 @@ namespace SylaFen.Core.Models;
 public class Buy016Row
 {
     public string? custcd { get; set; }
-    public decimal? dang { get; set; }
-    public decimal? m1 { get; set; }
-    public decimal? m2 { get; set; }
-    public decimal? m3 { get; set; }
-    public decimal? mi1 { get; set; }
-    public decimal? mi2 { get; set; }
-    public decimal? mi3 { get; set; }
-    public decimal? midang { get; set; }
+    public decimal dang { get; set; }
+    public decimal m1 { get; set; }
+    public decimal m2 { get; set; }
+    public decimal m3 { get; set; }
+    public decimal mi1 { get; set; }
+    public decimal mi2 { get; set; }
+    public decimal mi3 { get; set; }
+    public decimal midang { get; set; }
     public string? sangho { get; set; }
 }

@@ -17,7 +17,7 @@ public class BuyLedgerLine
     public string? jpnm_020 { get; set; }
     public string? junno_110 { get; set; }
     public string? memo_110 { get; set; }
-    public decimal? seq_110 { get; set; }
+    public int? seq_110 { get; set; }
     public decimal? totqty_110 { get; set; }
     public string? unit_020 { get; set; }
     public decimal? vat_110 { get; set; }

@@ -6,7 +6,7 @@ namespace SylaFen.Core.Models;
 public class DailySaleRow
 {
     public string? custcd_030 { get; set; }
-    public decimal? sale { get; set; }
+    public decimal sale { get; set; }
     public string? sangho_030 { get; set; }
     public string? telno1_030 { get; set; }
     public string? telno2_030 { get; set; }

@@ -5,7 +5,7 @@ namespace SylaFen.Core.Models;
 /// </summary>
 public class GaClassHistRow
 {
-    public string? chk { get; set; }
+    public decimal? chk { get; set; }
     public string? s1 { get; set; }
     public string? s2 { get; set; }
     public string? s3 { get; set; }

@@ -15,8 +15,8 @@ public class InventoryLedgerRow
     public decimal? hunea { get; set; }
     public string? jpcd { get; set; }
     public string? jpnm { get; set; }
-    public string? junno { get; set; }
-    public string? seq { get; set; }
+    public decimal? junno { get; set; }
+    public decimal? seq { get; set; }
     public decimal? silsabox { get; set; }
     public decimal? silsaea { get; set; }
     public string? unit { get; set; }

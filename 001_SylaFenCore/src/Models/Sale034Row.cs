@@ -16,7 +16,7 @@ public class Sale034Row
     public string? memo_120 { get; set; }
     public string? newseq_120 { get; set; }
     public string? sangho_030 { get; set; }
-    public decimal? seq_120 { get; set; }
+    public int? seq_120 { get; set; }
     public decimal? sleaga1_120 { get; set; }
     public decimal? sleaga_120 { get; set; }
     public string? sys_insert { get; set; }

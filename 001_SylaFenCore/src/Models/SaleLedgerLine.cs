@@ -15,7 +15,7 @@ public class SaleLedgerLine
     public string? jpnm_020 { get; set; }
     public string? junno_120 { get; set; }
     public string? memo_120 { get; set; }
-    public decimal? seq_120 { get; set; }
+    public int? seq_120 { get; set; }
     public decimal? slboxga_120 { get; set; }
     public decimal? sleaga_120 { get; set; }
     public decimal? totqty_120 { get; set; }

@@ -17,7 +17,7 @@ public class SaleLineDaily
     public string? junno_120 { get; set; }
     public string? memo_120 { get; set; }
     public string? sangho_030 { get; set; }
-    public decimal? seq_120 { get; set; }
+    public int? seq_120 { get; set; }
     public decimal? slboxga_120 { get; set; }
     public decimal? sleaga_120 { get; set; }
     public string? unit_020 { get; set; }

@@ -18,7 +18,7 @@ public class SalesRow
     public string? junno_120 { get; set; }
     public string? memo_120 { get; set; }
     public string? sangho_030 { get; set; }
-    public decimal? seq_120 { get; set; }
+    public int? seq_120 { get; set; }
     public decimal? slboxga_120 { get; set; }
     public decimal? sleaga_120 { get; set; }
     public decimal? totqty_120 { get; set; }
@@ -26,4 +26,6 @@ public class SalesRow
     public decimal? vat_120 { get; set; }
     public string? vatgb_120 { get; set; }
     public string? ymd { get; set; }
+    /// <summary>The date column as the screens show it.</summary>
+    public string? YmdText => ymd;
 }

@@ -11,7 +11,7 @@ public class TaxInvoiceWorkRow
     public decimal? danga { get; set; }
     public decimal? hap { get; set; }
     public string? jpnm { get; set; }
-    public string? no_230 { get; set; }
+    public decimal? no_230 { get; set; }
     public string? sangho { get; set; }
     public decimal? vat { get; set; }
     public string? ymd { get; set; }
