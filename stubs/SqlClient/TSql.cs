@@ -27,6 +27,10 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
             (new Regex(@"\bCONVERT\s*\(\s*([A-Za-z]+\s*(\(\s*(\d+|MAX)\s*(,\s*\d+\s*)?\))?)\s*,", IC), "TSQL_CONVERT('$1',"),
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
+            (new Regex(@"('(?:[^']|'')*')\s*\+(?!\+)", IC), "$1 ||"),
+            (new Regex(@"(?<![+|])\+\s*('(?:[^']|'')*')", IC), "|| $1"),
+            (new Regex(@"\bCOL_LENGTH\s*\(\s*([^,()]+?)\s*,\s*([^,()]+?)\s*\)", IC), "(SELECT 1 FROM pragma_table_info($1) WHERE lower(name)=lower($2))"),
+            (new Regex(@"\bOBJECT_ID\s*\(\s*([^,()]+?)\s*(,\s*[^,()]+?\s*)?\)", IC), "(SELECT 1 FROM sqlite_master WHERE lower(name)=lower($1))"),
             (new Regex(@"\bOFFSET\s+(\S+)\s+ROWS?\s+FETCH\s+(NEXT|FIRST)\s+(\S+)\s+ROWS?\s+ONLY", IC), "LIMIT $3 OFFSET $1"),
         };
 
@@ -44,6 +48,42 @@ namespace Microsoft.Data.SqlClient
         {
             foreach (var (re, to) in Rules) sql = re.Replace(sql, to);
             sql = MoveTop(sql);
+            sql = RewriteCalls(sql, "fnGetSearch", a => a.Count != 3 ? null :
+                $"(CASE {a[1]} WHEN '상호' THEN (SELECT sangho_030 FROM WJ030 WHERE saup_030={a[0]} AND custcd_030={a[2]})" +
+                $" WHEN '사원명' THEN (SELECT sanm_050 FROM WJ050 WHERE saup_050={a[0]} AND sacd_050={a[2]})" +
+                $" ELSE (SELECT name_010 FROM WJ010 WHERE saup_010={a[0]} AND gubun_010={a[1]} AND code_010={a[2]}) END)");
+            return sql;
+        }
+
+        /// <summary>Replaces each call <c>name(args)</c> by what <paramref name="to"/> makes of its arguments
+        /// (split at top-level commas); a null answer leaves the call as it is.
+        /// The database's own lookup function fnGetSearch(saup, kind, code) is answered this way from the
+        /// code tables: WJ010 (code names by kind), WJ030 ('상호', customer name), WJ050 ('사원명', employee name).</summary>
+        private static string RewriteCalls(string sql, string name, Func<List<string>, string?> to)
+        {
+            var re = new Regex(@"\b" + name + @"\s*\(", IC);
+            int from = 0;
+            for (var m = re.Match(sql, from); m.Success; m = re.Match(sql, from))
+            {
+                var args = new List<string>();
+                int depth = 0, start = m.Index + m.Length, i = start;
+                bool quoted = false;
+                for (; i < sql.Length; i++)
+                {
+                    char c = sql[i];
+                    if (c == '\'') quoted = !quoted;
+                    if (quoted) continue;
+                    if (c == '(') depth++;
+                    else if (c == ')') { if (depth == 0) break; depth--; }
+                    else if (c == ',' && depth == 0) { args.Add(sql.Substring(start, i - start).Trim()); start = i + 1; }
+                }
+                if (i >= sql.Length) break;
+                args.Add(sql.Substring(start, i - start).Trim());
+                var repl = to(args);
+                if (repl == null) { from = i; continue; }
+                sql = sql.Substring(0, m.Index) + repl + sql.Substring(i + 1);
+                from = m.Index + repl.Length;
+            }
             return sql;
         }
 
@@ -293,20 +333,39 @@ namespace Microsoft.Data.SqlClient
     }
 
     /// <summary>SQLite's reader, its values handed back as the column's declared type
-    /// (decimal for DECIMAL/MONEY, int for INT, ...); computed columns report object.</summary>
+    /// (decimal for DECIMAL/MONEY, int for INT, ...). A computed column takes its type from the
+    /// first row's value (numbers as decimal, as SQL Server's arithmetic on money columns gives),
+    /// and keeps it for the rows after: the first row is read ahead so that this holds before the
+    /// caller's first Read (Dapper builds its row mapper then). A column NULL in the first row reports object.</summary>
     internal class TSqlReader : DbDataReader
     {
         private readonly SqliteCommand? _cmd;
         private readonly SqliteDataReader _r;
-        private Type[] _types = Array.Empty<Type>();
+        private Type?[] _types = Array.Empty<Type?>();
+        private bool _onRow, _peeked;
 
         internal TSqlReader(SqliteCommand cmd, SqliteDataReader r) { _cmd = cmd; _r = r; Describe(); }
-        protected TSqlReader(TSqlReader other) { _cmd = other._cmd; _r = other._r; _types = other._types; }
 
         private void Describe()
         {
-            _types = new Type[_r.FieldCount];
-            for (int i = 0; i < _types.Length; i++) _types[i] = Declared(SafeTypeName(i));
+            _onRow = false;
+            _types = new Type?[_r.FieldCount];
+            for (int i = 0; i < _types.Length; i++)
+            {
+                var t = Declared(SafeTypeName(i));
+                _types[i] = t == typeof(object) ? null : t;
+            }
+            _peeked = true;
+            _onRow = _r.FieldCount > 0 && _r.Read();
+        }
+
+        private Type TypeOf(int i)
+        {
+            if (_types[i] != null) return _types[i]!;
+            if (!_onRow) return typeof(object);
+            object v = Raw(i);
+            if (v is DBNull) return typeof(object);
+            return _types[i] = v is long || v is double || v is int || v is decimal ? typeof(decimal) : v.GetType();
         }
 
         private string SafeTypeName(int i) { try { return _r.GetDataTypeName(i) ?? ""; } catch { return ""; } }
@@ -333,6 +392,7 @@ namespace Microsoft.Data.SqlClient
             catch (InvalidCastException) { return _r.GetString(i); }
         }
 
+        /// <summary>The first column of the current row, as ExecuteScalar hands it back.</summary>
         internal static object Normalize(SqliteDataReader r, int i)
         {
             var t = Declared(r.GetDataTypeName(i) ?? "");
@@ -359,8 +419,8 @@ namespace Microsoft.Data.SqlClient
             { return v; }
         }
 
-        public override object GetValue(int i) => Coerce(Raw(i), _types[i]);
-        public override Type GetFieldType(int i) => _types[i];
+        public override object GetValue(int i) => Coerce(Raw(i), TypeOf(i));
+        public override Type GetFieldType(int i) => TypeOf(i);
         public override string GetDataTypeName(int i) => SafeTypeName(i);
         public override int GetValues(object[] values)
         {
@@ -369,13 +429,17 @@ namespace Microsoft.Data.SqlClient
             return n;
         }
 
-        public override bool Read() => _r.Read();
+        public override bool Read()
+        {
+            if (_peeked) { _peeked = false; return _onRow; }
+            return _onRow = _r.Read();
+        }
         public override bool NextResult() { var ok = _r.NextResult(); if (ok) Describe(); return ok; }
         public override int FieldCount => _r.FieldCount;
         public override string GetName(int i) => _r.GetName(i);
         public override int GetOrdinal(string name) => _r.GetOrdinal(name);
         public override bool IsDBNull(int i) => _r.IsDBNull(i);
-        public override bool HasRows => _r.HasRows;
+        public override bool HasRows => _peeked ? _onRow : _r.HasRows;
         public override bool IsClosed => _r.IsClosed;
         public override int RecordsAffected => _r.RecordsAffected;
         public override int Depth => 0;
