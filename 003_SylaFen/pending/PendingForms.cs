@@ -185,16 +185,13 @@ public class frmBUY016 : Form { }
 public class frmBUY017 : Form { }
 public class frmBUY018 : Form { }
 public class frmBUY019 : Form { }
-public class frmBUY020 : Form { }
 public class frmBUY021 : Form { }
 public class frmBUY022 : Form { }
 public class frmBUY026 : Form { }
-public class frmBUY027 : Form { }
 public class frmBUY040 : Form { }
 public class frmBUY12 : Form { }
 public class frmBUY320 : Form { }
 public class frmBUYE022 : Form { }
-public class frmIBGO320 : Form { }
 public class frmPBS001 : Form { }
 public class frmPBS002 : Form { }
 public class frmPBS003 : Form { }
@@ -242,9 +239,6 @@ public class frmSALE037 : Form { }
 public class frmSALE038 : Form { }
 public class frmSALE040 : Form { }
 public class frmSALE042 : Form { }
-public class frmSALE320 : Form { }
-public class frmTaxBatch_01 : Form { }
-public class frmTaxBatch_02 : Form { }
 public class frmTaxBatch_03 : Form { }
 public class frmTaxTrans_01 : Form { }
 public class frmTaxTrans_02 : Form { }
@@ -317,15 +311,12 @@ public class frmTOTCHUL17 : Form { }
 // part MISC
 public class frmAS0001 : Form { }
 public class frmAS0018 : Form { }
-public class frmAS0020 : Form { }
 public class frmAS0021 : Form { public static bool HasNotice() => false; }
 public class frmAS0030 : Form { }
 public class frmAS0040 : Form { }
 public class frmAS0201 : Form { }
 public class frmBUSE01 : Form { }
-public class frmBUSE02 : Form { }
 public class frmBUSE03 : Form { }
-public class frmBUSE04 : Form { }
 public class frmCUST01 : Form { }
 public class frmGA001 : Form { }
 public class frmGA002 : Form { }
@@ -359,11 +350,9 @@ public class frmJPLIST05 : Form { }
 public class frmJPLIST06 : Form { }
 public class frmJPLIST07 : Form { }
 public class frmJPLIST08 : Form { }
-public class frmJPLIST09 : Form { }
 public class frmJPLIST10 : Form { }
 public class frmJPLIST11 : Form { }
 public class frmJUM115 : Form { }
-public class frmJUM1151 : Form { }
 public class frmJUM1152 : Form { }
 public class frmMAGAM : Form { }
 public class frmORD1150 : Form { }
@@ -373,7 +362,6 @@ public class frmPRO002 : Form { }
 public class frmPRO003 : Form { }
 public class frmPRO004 : Form { }
 public class frmPRO005 : Form { }
-public class frmPRO006 : Form { }
 public class frmRecovery : Form { }
 public class frmSAWON001 : Form { }
 public class frmSAWON002 : Form { }
@@ -407,9 +395,6 @@ public class frmSEG016 : Form { }
 public class frmSEG017 : Form { }
 public class frmSEG018 : Form { }
 public class frmSEG2300 : Form { }
-public class frmSEG2301 : Form { }
-public class frmSEG2302 : Form { }
-public class frmSEG2400 : Form { }
 public class frmSEG2401 : Form { }
 public class frmServerSetup : Form { }
 public class frmSetPass : Form { public frmSetPass(bool store) { } }
@@ -418,7 +403,6 @@ public class frmSYS001 : Form { }
 public class frmTEAM01 : Form { }
 public class frmTEAM02 : Form { }
 public class frmTEAM03 : Form { }
-public class frmTEAM04 : Form { }
 public class frmTEL1200 : Form { }
 public class frmTEL1201 : Form { }
 public class frmTEL1202 : Form { }
@@ -429,4 +413,3 @@ public class menuSEP010 : Form { }
 public class menuSEP020 : Form { }
 public class menuZBD021 : Form { }
 public class menuZBD022 : Form { }
-public class menuZBM010 : Form { }
