@@ -9,7 +9,6 @@ using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
-using SylaFen.Forms.Modals;
 
 namespace SylaFen
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ClosedXML.Excel;
 using Dapper;
 using SylaFen.Core.Data;
-using SylaFen.Forms.SalesOrder.Helpers;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 

@@ -1,4 +1,4 @@
-using static SylaFen.Forms.Sale.SaleReportHelper;
+using static SylaFen.SaleReportHelper;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,7 +10,6 @@ using Dapper;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
-using SylaFen.Forms.Stock;
 
 namespace SylaFen
 {
@@ -569,7 +568,7 @@ namespace SylaFen
             Controls.Add(tsMain);
             Controls.Add(stBar);
 
-            SylaFen.Forms.Sale.DateInputFormatter.Attach(txtYY, txtMM, txtDD);
+            DateInputFormatter.Attach(txtYY, txtMM, txtDD);
 
             ResumeLayout(false);
             PerformLayout();
