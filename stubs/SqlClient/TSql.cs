@@ -24,6 +24,9 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"(?<![\w'])N'", IC), "'"),
             (new Regex(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", IC), "last_insert_rowid()"),
             (new Regex(@"@@ROWCOUNT\b", IC), "changes()"),
+            // needed by MoveRepository (frmMOVE001): ISNULL is an SQLite keyword (postfix "x ISNULL"), so a call
+            // ISNULL(a, b) does not parse; SQLite's IFNULL(a, b) is the same function
+            (new Regex(@"\bISNULL\s*\(", IC), "IFNULL("),
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
             (new Regex(@"\bCONVERT\s*\(\s*([A-Za-z]+\s*(\(\s*(\d+|MAX)\s*(,\s*\d+\s*)?\))?)\s*,", IC), "TSQL_CONVERT('$1',"),
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
