@@ -19,6 +19,9 @@ namespace Microsoft.Data.SqlClient
         private static readonly (Regex re, string to)[] Rules =
         {
             (new Regex(@"\bSET\s+NOCOUNT\s+(ON|OFF)\s*;?", IC), ""),
+            // needed by frmCHUL06 / SalesRepository.GetPurchaseBook: the string-aggregation idiom
+            // STUFF((SELECT 'sep' + x FROM ... FOR XML PATH('')), 1, n, '') is SQLite's (SELECT GROUP_CONCAT(x, 'sep') FROM ...)
+            (new Regex(@"\bSTUFF\s*\(\s*\(\s*SELECT\s+('(?:[^']|'')*')\s*\+\s*(.+?)\s+FROM\s+(.+?)\s+FOR\s+XML\s+PATH\s*\(\s*''\s*\)\s*\)\s*,\s*1\s*,\s*\d+\s*,\s*''\s*\)", IC | RegexOptions.Singleline), "(SELECT GROUP_CONCAT($2, $1) FROM $3)"),
             (new Regex(@"\bWITH\s*\(\s*NOLOCK\s*\)|\(\s*NOLOCK\s*\)", IC), ""),
             (new Regex(@"(\[dbo\]|\bdbo)\.", IC), ""),
             (new Regex(@"(?<![\w'])N'", IC), "'"),
@@ -168,6 +171,18 @@ namespace Microsoft.Data.SqlClient
 
         [SqliteFunction(Name = "ISNULL", Arguments = 2, FuncType = FunctionType.Scalar)]
         public sealed class IsNull : SqliteFunction { public override object Invoke(object[] a) => Null(a[0]) ? a[1] : a[0]; }
+
+        // needed by frmCHUL06 / SalesRepository.GetPurchaseBook: ROUND(x, n, f) with f <> 0 truncates instead of rounding
+        [SqliteFunction(Name = "ROUND", Arguments = 3, FuncType = FunctionType.Scalar)]
+        public sealed class Round3 : SqliteFunction
+        {
+            public override object Invoke(object[] a)
+            {
+                if (Null(a[0])) return DBNull.Value;
+                decimal x = Convert.ToDecimal(a[0], CultureInfo.InvariantCulture), p = (decimal)Math.Pow(10, Convert.ToInt32(a[1]));
+                return Null(a[2]) || Convert.ToInt32(a[2]) == 0 ? (double)(Math.Round(x * p, MidpointRounding.AwayFromZero) / p) : (double)(Math.Truncate(x * p) / p);
+            }
+        }
 
         [SqliteFunction(Name = "LEN", Arguments = 1, FuncType = FunctionType.Scalar)]
         public sealed class Len : SqliteFunction { public override object Invoke(object[] a) => Null(a[0]) ? (object)DBNull.Value : (long)Str(a[0]).TrimEnd(' ').Length; }
