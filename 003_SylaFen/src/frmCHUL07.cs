@@ -593,26 +593,26 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
         const int FH = 23;   // field height
 
         SaleReportHelper.PlaceDateInline(pnlSearch, "매출일",
-            x: 0, rowY: 1, fieldH: FH,
+            x: 0, hy: 1, vy: FH,
             txtEdYY, txtEdMM, txtEdDD, btnEdPick);
 
         SaleReportHelper.PlaceCustInline(pnlSearch, "매출처(시작)",
-            x: 152, rowY: 1, fieldH: FH,
+            x: 152, hy: 1, vy: FH,
             txtStCustNm, txtStCustCd, btnPickStCust,
-            nmWidth: 200, cdWidth: 60, trailingSep: false);
+            nmW: 200, cdW: 60);
 
         SaleReportHelper.PlaceCustInline(pnlSearch, "매출처(종료)",
-            x: 412, rowY: 1, fieldH: FH,
+            x: 412, hy: 1, vy: FH,
             txtEdCustNm, txtEdCustCd, btnPickEdCust,
-            nmWidth: 200, cdWidth: 60, trailingSep: false);
+            nmW: 200, cdW: 60);
 
         cboBuse.DropDownStyle   = ComboBoxStyle.DropDownList;
         SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서",
-            x: 672, rowY: 1, fieldH: FH, cboBuse, cboWidth: 134);
+            x: 672, hy: 1, vy: FH, cboBuse, w: 134);
 
         cboOrGb.DropDownStyle   = ComboBoxStyle.DropDownList;
         SaleReportHelper.PlaceComboInline(pnlSearch, "주문구분",
-            x: 806, rowY: 1, fieldH: FH, cboOrGb, cboWidth: 134);
+            x: 806, hy: 1, vy: FH, cboOrGb, w: 134);
 
         // ── Grid ──────────────────────────────────────────────
         ConfigGrid(dgv);

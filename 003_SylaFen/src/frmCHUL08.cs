@@ -999,20 +999,5 @@ namespace SylaFen
         // StatusStrip child
         private StatusStrip stBar;
         private ToolStripStatusLabel lblStatus;
-
-        private class DarkRenderer : ToolStripProfessionalRenderer
-        {
-            public DarkRenderer() : base(new DarkColors()) { }
-        }
-
-        private class DarkColors : ProfessionalColorTable
-        {
-            private static readonly Color C = Color.FromArgb(51, 68, 100);
-            public override Color ToolStripGradientBegin => C;
-            public override Color ToolStripGradientMiddle => C;
-            public override Color ToolStripGradientEnd    => C;
-            public override Color ToolStripBorder         => C;
-        }
-
     }
 }

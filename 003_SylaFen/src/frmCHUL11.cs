@@ -303,7 +303,7 @@ public partial class frmCHUL11 : Form
             this,
             dgv,
             title: "시장사입발주장",
-            conditionText: BuildCond());
+            condition: BuildCond());
     }
 
     private void DoExcel()

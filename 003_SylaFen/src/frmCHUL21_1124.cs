@@ -252,8 +252,8 @@ public class frmCHUL21_1124 : Form
     private void DoCustSearch()
     {
         var res = CustSearchHelper.Search(
-            kwSangho: S(txtCust.Text),
-            defaultCustArea: "매출처",
+            keyword: S(txtCust.Text),
+            custGb: "매출처",
             owner: this);
         // A cancelled lookup returns null and leaves both the name and the code as they were.
         if (res == null) return;

@@ -388,10 +388,10 @@ namespace SylaFen
             }
 
             GridReportHelper.PrintGrid(
-                ownerForm: this,
-                srcGrid: dgv,
+                owner: this,
+                dgv: dgv,
                 title: "배송부서사입품매입장",
-                conditionLine: BuildCond());
+                condition: BuildCond());
         }
 
         private void btnExcel_Click(object sender, EventArgs e)
@@ -403,10 +403,10 @@ namespace SylaFen
             }
 
             GridReportHelper.ExcelExport(
-                ownerForm: this,
-                srcGrid: dgv,
-                reportName: "배송부서사입품매입장 " + FmtYmd(StYmd()),
-                conditionLine: BuildCond());
+                owner: this,
+                dgv: dgv,
+                title: "배송부서사입품매입장 " + FmtYmd(StYmd()),
+                condition: BuildCond());
         }
 
         private void btnSettings_Click(object sender, EventArgs e)
