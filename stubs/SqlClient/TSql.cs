@@ -25,11 +25,9 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\bWITH\s*\(\s*NOLOCK\s*\)|\(\s*NOLOCK\s*\)", IC), ""),
             (new Regex(@"(\[dbo\]|\bdbo)\.", IC), ""),
             (new Regex(@"(?<![\w'])N'", IC), "'"),
+            (new Regex(@"\bISNULL\s*\(", IC), "IFNULL("),
             (new Regex(@"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", IC), "last_insert_rowid()"),
             (new Regex(@"@@ROWCOUNT\b", IC), "changes()"),
-            // needed by MoveRepository (frmMOVE001): ISNULL is an SQLite keyword (postfix "x ISNULL"), so a call
-            // ISNULL(a, b) does not parse; SQLite's IFNULL(a, b) is the same function
-            (new Regex(@"\bISNULL\s*\(", IC), "IFNULL("),
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
             (new Regex(@"\bCONVERT\s*\(\s*([A-Za-z]+\s*(\(\s*(\d+|MAX)\s*(,\s*\d+\s*)?\))?)\s*,", IC), "TSQL_CONVERT('$1',"),
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
@@ -168,9 +166,6 @@ namespace Microsoft.Data.SqlClient
 
         [SqliteFunction(Name = "NEWID", Arguments = 0, FuncType = FunctionType.Scalar)]
         public sealed class NewId : SqliteFunction { public override object Invoke(object[] a) => Guid.NewGuid().ToString().ToUpperInvariant(); }
-
-        [SqliteFunction(Name = "ISNULL", Arguments = 2, FuncType = FunctionType.Scalar)]
-        public sealed class IsNull : SqliteFunction { public override object Invoke(object[] a) => Null(a[0]) ? a[1] : a[0]; }
 
         // needed by frmCHUL06 / SalesRepository.GetPurchaseBook: ROUND(x, n, f) with f <> 0 truncates instead of rounding
         [SqliteFunction(Name = "ROUND", Arguments = 3, FuncType = FunctionType.Scalar)]
