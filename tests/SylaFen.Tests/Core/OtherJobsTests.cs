@@ -143,4 +143,55 @@ public class OtherJobsTests
         Assert.Equal(1000, r.OpeningBalance);
         Assert.Equal(440, Assert.Single(r.Rows).slhap);
     }
+
+    [Fact]
+    public void DeliverySupplierPurchase_ListsEachDaysQuantitiesPerItem()
+    {
+        TestDb.Exec("UPDATE WJ020 SET custcd_020='V1'");
+        TestDb.Exec("INSERT INTO WJ120 (ymd_120, custcd_120, jpcd_120, eaqty_120, totqty_120) VALUES ('20240305','C1','P1',2,2), ('20240305','C1','P1',3,3), ('20240305','C1','P2',0,5)");
+
+        var rows = new DeliveryService(new DeliveryRepository(Db)).GetDeliverySaupPurchase(new LedgerQuery { Saup = "0001", Ymd = "20240305" });
+
+        Assert.Equal(new[] { "P1", "P2" }, rows.Select(r => r.jpcd_120));
+        Assert.Equal("농장1", rows[0].sangho);
+        Assert.Equal("2.0/3.0", rows[0].qtyList);
+        Assert.Equal(5, rows[0].totQty);
+        Assert.Equal(0, rows[1].totQty);                                // lines without EA quantity are left out
+    }
+
+    [Fact]
+    public void LatestNotice_IsTheHighestSequence_AndNullWhenNone()
+    {
+        var svc = new AsInquiryService(new AsRepository(Db));
+        Assert.Null(svc.GetLatestNoticeTip());
+        TestDb.Exec("INSERT INTO AS020 (seq_020, tip_020) VALUES (1,'옛 공지'), (2,'새 공지')");
+        Assert.Equal("새 공지", svc.GetLatestNoticeTip());
+    }
+
+    [Fact]
+    public void CarHqPurchaseSummary_IsTheHeadOfficeAccountOfThisBusiness_MonthLineWorksOutTheBalance()
+    {
+        TestDb.Exec(@"INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slhap_320, slbphap_320, slcash_320, slcard_320, slbank_320, slbill_320, slhalin_320) VALUES
+            ('0001','C1','20240300',100,0,0,0,0,0,0), ('0001','C1','20240310',50,10,30,0,0,0,5), ('0001','V1','20240310',999,0,0,0,0,0,0)");
+
+        var r = new CarPurchaseService(new CarPurchaseRepository(Db)).GetSummary(new LedgerQuery { Saup = "0001", LogCust = "C1", StartYmd = "20240301", EndYmd = "20240331" });
+
+        var row = Assert.Single(r.Rows);
+        Assert.Equal("C1", row.custcd);
+        Assert.Equal(100 + 50 + 10 - 30 - 5, r.Monthly.hun);
+    }
+
+    [Fact]
+    public void Login_FindsTheMainDatabaseThroughLog000_AndChecksThePassword()
+    {
+        var svc = new LoginService("Server=127.0.0.1;Database=SylaFenLogin;User Id=sa;Password=;");      // the login database holding LOG000
+
+        var ok = svc.LoginAsync("SYLAFEN", "0001", "QUATAFEN", "admin").GetAwaiter().GetResult()!;
+        Assert.True(ok.Success, ok.Message);
+        Assert.True(ok.MainDbConnectionString!.Contains("Database=SylaFen;"));
+
+        var bad = svc.LoginAsync("SYLAFEN", "0001", "QUATAFEN", "nope").GetAwaiter().GetResult()!;
+        Assert.False(bad.Success);
+        Assert.Equal("사원번호와 비밀번호를 확인해 주십시오.", bad.Message);
+    }
 }
