@@ -14,7 +14,7 @@ public class Sale034Row
     public string? jpnm_020 { get; set; }
     public string? junno_120 { get; set; }
     public string? memo_120 { get; set; }
-    public string? newseq_120 { get; set; }
+    public int? newseq_120 { get; set; }
     public string? sangho_030 { get; set; }
     public int? seq_120 { get; set; }
     public decimal? sleaga1_120 { get; set; }

@@ -26,6 +26,6 @@ public class SalesRow
     public decimal? vat_120 { get; set; }
     public string? vatgb_120 { get; set; }
     public string? ymd { get; set; }
-    /// <summary>The date column as the screens show it.</summary>
-    public string? YmdText => ymd;
+    /// <summary>The date column as the screens show it: yyyy-MM-dd for an 8-digit ymd, else ymd as is.</summary>
+    public string? YmdText => ymd is { Length: 8 } d ? $"{d.Substring(0, 4)}-{d.Substring(4, 2)}-{d.Substring(6, 2)}" : ymd;
 }
