@@ -11,6 +11,10 @@ namespace SylaFen
     /// Enter/Esc 는 아니요, Y/N 키로 바로 선택.</summary>
     public static class DeleteConfirm
     {
+        /// <summary>기본 제목(삭제 확인)·예/아니요 삭제 확인창.</summary>
+        public static DialogResult Show(string text) =>
+            Show(text, "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+
         /// <summary>
         /// Keeps the MessageBox.Show shape and defaults to the second button; the dialog itself
         /// always makes No the default, whatever button is passed.
