@@ -14,9 +14,9 @@ namespace SylaFen
             if (dd != null) Hook(dd, 2, null);
         }
 
-        public static void AttachYY(TextBox yy) => Hook(yy, 4, null);
-        public static void AttachMM(TextBox mm) => Hook(mm, 2, null);
-        public static void AttachDD(TextBox dd) => Hook(dd, 2, null);
+        public static void AttachYY(params TextBox[] boxes) { foreach (var b in boxes) Hook(b, 4, null); }
+        public static void AttachMM(params TextBox[] boxes) { foreach (var b in boxes) Hook(b, 2, null); }
+        public static void AttachDD(params TextBox[] boxes) { foreach (var b in boxes) Hook(b, 2, null); }
 
         private static void Hook(TextBox tb, int len, TextBox? next)
         {
