@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 namespace SylaFen
 {
-    [DesignerGenerated()]
     public partial class frmDN0019 : System.Windows.Forms.Form
     {
         public void ProSave()

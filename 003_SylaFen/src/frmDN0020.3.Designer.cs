@@ -10,7 +10,6 @@ namespace SylaFen;
 public partial class frmDN0020 : Form
 {
     // === 담당구역 탭 ===
-    private readonly TextBox txtDsJp;
 
     private void SetupTabBarcode()
     {

@@ -40,7 +40,7 @@ namespace SylaFen
         private Control[] _navOrder;
         private bool _salePriceDirty;
         private const string SalePriceDirtyMsg = "특별단가가 변경되었습니다. [특별단가저장]을 눌러 저장하세요.";
-        private Timer _rowLoadTimer;
+        private System.Windows.Forms.Timer _rowLoadTimer;
         private bool _suppressRowLoad;
         private ComboBatch _comboBatch;
         private TextBox[] _rBoxArr;

@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using Dapper;
 namespace SylaFen
 {
-    [Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class frmDN00201 : Form
     {
         public void ProDelete()

@@ -4,7 +4,6 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace SylaFen
 {
-	[DesignerGenerated()]
 	public partial class frmDN00201 : Form
 	{
 		/// <summary>
@@ -491,6 +490,196 @@ namespace SylaFen
 		{
 			get { return _cboDsLotNm; }
 			set { _cboDsLotNm = value; }
+		}
+		private System.Windows.Forms.Button btnDangaSearch
+		{
+			get { return _btnDangaSearch; }
+			set
+			{
+				if (_btnDangaSearch != null) _btnDangaSearch.Click -= btnDangaSearch_Click;
+				_btnDangaSearch = value;
+				if (_btnDangaSearch != null) _btnDangaSearch.Click += btnDangaSearch_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDangaSave
+		{
+			get { return _btnDangaSave; }
+			set
+			{
+				if (_btnDangaSave != null) _btnDangaSave.Click -= btnDangaSave_Click;
+				_btnDangaSave = value;
+				if (_btnDangaSave != null) _btnDangaSave.Click += btnDangaSave_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDangaIlgwal
+		{
+			get { return _btnDangaIlgwal; }
+			set
+			{
+				if (_btnDangaIlgwal != null) _btnDangaIlgwal.Click -= btnDangaIlgwal_Click;
+				_btnDangaIlgwal = value;
+				if (_btnDangaIlgwal != null) _btnDangaIlgwal.Click += btnDangaIlgwal_Click;
+			}
+		}
+		private ComboBox cboSearchLotCd
+		{
+			get { return _cboSearchLotCd; }
+			set { _cboSearchLotCd = value; }
+		}
+		private ComboBox cboSearchLotNm
+		{
+			get { return _cboSearchLotNm; }
+			set { _cboSearchLotNm = value; }
+		}
+		private ComboBox cboSvDsCd
+		{
+			get { return _cboSvDsCd; }
+			set { _cboSvDsCd = value; }
+		}
+		private ComboBox cboSvDsNm
+		{
+			get { return _cboSvDsNm; }
+			set { _cboSvDsNm = value; }
+		}
+		private System.Windows.Forms.Button btnDsSearch
+		{
+			get { return _btnDsSearch; }
+			set
+			{
+				if (_btnDsSearch != null) _btnDsSearch.Click -= btnDsSearch_Click;
+				_btnDsSearch = value;
+				if (_btnDsSearch != null) _btnDsSearch.Click += btnDsSearch_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDsAll
+		{
+			get { return _btnDsAll; }
+			set
+			{
+				if (_btnDsAll != null) _btnDsAll.Click -= btnDsAll_Click;
+				_btnDsAll = value;
+				if (_btnDsAll != null) _btnDsAll.Click += btnDsAll_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDsRev
+		{
+			get { return _btnDsRev; }
+			set
+			{
+				if (_btnDsRev != null) _btnDsRev.Click -= btnDsRev_Click;
+				_btnDsRev = value;
+				if (_btnDsRev != null) _btnDsRev.Click += btnDsRev_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDsClear
+		{
+			get { return _btnDsClear; }
+			set
+			{
+				if (_btnDsClear != null) _btnDsClear.Click -= btnDsClear_Click;
+				_btnDsClear = value;
+				if (_btnDsClear != null) _btnDsClear.Click += btnDsClear_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDsIlgwal
+		{
+			get { return _btnDsIlgwal; }
+			set
+			{
+				if (_btnDsIlgwal != null) _btnDsIlgwal.Click -= btnDsIlgwal_Click;
+				_btnDsIlgwal = value;
+				if (_btnDsIlgwal != null) _btnDsIlgwal.Click += btnDsIlgwal_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnDsSave
+		{
+			get { return _btnDsSave; }
+			set
+			{
+				if (_btnDsSave != null) _btnDsSave.Click -= btnDsSave_Click;
+				_btnDsSave = value;
+				if (_btnDsSave != null) _btnDsSave.Click += btnDsSave_Click;
+			}
+		}
+		private ComboBox cboSearchLotCd1
+		{
+			get { return _cboSearchLotCd1; }
+			set { _cboSearchLotCd1 = value; }
+		}
+		private ComboBox cboSearchLotNm1
+		{
+			get { return _cboSearchLotNm1; }
+			set { _cboSearchLotNm1 = value; }
+		}
+		private ComboBox cboSearchLotCd2
+		{
+			get { return _cboSearchLotCd2; }
+			set { _cboSearchLotCd2 = value; }
+		}
+		private ComboBox cboSearchLotNm2
+		{
+			get { return _cboSearchLotNm2; }
+			set { _cboSearchLotNm2 = value; }
+		}
+		private System.Windows.Forms.Button btnLotSearch
+		{
+			get { return _btnLotSearch; }
+			set
+			{
+				if (_btnLotSearch != null) _btnLotSearch.Click -= btnLotSearch_Click;
+				_btnLotSearch = value;
+				if (_btnLotSearch != null) _btnLotSearch.Click += btnLotSearch_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnLotAll
+		{
+			get { return _btnLotAll; }
+			set
+			{
+				if (_btnLotAll != null) _btnLotAll.Click -= btnLotAll_Click;
+				_btnLotAll = value;
+				if (_btnLotAll != null) _btnLotAll.Click += btnLotAll_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnLotRev
+		{
+			get { return _btnLotRev; }
+			set
+			{
+				if (_btnLotRev != null) _btnLotRev.Click -= btnLotRev_Click;
+				_btnLotRev = value;
+				if (_btnLotRev != null) _btnLotRev.Click += btnLotRev_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnLotClear
+		{
+			get { return _btnLotClear; }
+			set
+			{
+				if (_btnLotClear != null) _btnLotClear.Click -= btnLotClear_Click;
+				_btnLotClear = value;
+				if (_btnLotClear != null) _btnLotClear.Click += btnLotClear_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnLotIlgwal
+		{
+			get { return _btnLotIlgwal; }
+			set
+			{
+				if (_btnLotIlgwal != null) _btnLotIlgwal.Click -= btnLotIlgwal_Click;
+				_btnLotIlgwal = value;
+				if (_btnLotIlgwal != null) _btnLotIlgwal.Click += btnLotIlgwal_Click;
+			}
+		}
+		private System.Windows.Forms.Button btnLotSave
+		{
+			get { return _btnLotSave; }
+			set
+			{
+				if (_btnLotSave != null) _btnLotSave.Click -= btnLotSave_Click;
+				_btnLotSave = value;
+				if (_btnLotSave != null) _btnLotSave.Click += btnLotSave_Click;
+			}
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace SylaFen
         private const string SalePriceDirtyMsg = "특별단가가 변경되었습니다. [특별단가저장]을 눌러 저장하세요.";
         private Control[] _navOrder;
         private bool _suppressRowLoad = false;
-        private Timer _rowLoadTimer;
+        private System.Windows.Forms.Timer _rowLoadTimer;
         private ComboBatch _comboBatch;
         private TextBox[] _rBoxArr;
         private TextBox[] _rByulArr;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 namespace SylaFen
 {
-    [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class frmDN0030 : System.Windows.Forms.Form
     {
         private void InitializeComponent_Impl()

@@ -112,7 +112,7 @@ public partial class frmDN0030 : Form
 
 	private TextBox txtOrderSeq;
 
-	private Timer _rowLoadTimer;
+	private System.Windows.Forms.Timer _rowLoadTimer;
 
 	/// <summary>
 	/// Set while the grid selection changes without the user, so the timer does not reload the
@@ -128,45 +128,26 @@ public partial class frmDN0030 : Form
 
 	private IContainer components;
 
-	private ToolStrip _tsMain;
 
-	private ToolStripButton _btnSearch;
 
-	private ToolStripButton _btnNew;
 
-	private ToolStripButton _btnSave;
 
-	private ToolStripButton _btnDelete;
 
-	private ToolStripButton _btnPrint;
 
-	private ToolStripButton _btnExcel;
 
-	private ToolStripButton _btnPrintSetup;
 
-	private ToolStripButton _btnClose;
 
 	private Panel pnlSearch;
 
-	private TextBox _txtMSearch;
 
-	private ComboBox _cboCustGbSearch;
 
-	private ComboBox _cboBucdSearch;
 
-	private ComboBox _cboBunmSearch;
 
-	private ComboBox _cboSearchCarCd;
 
-	private ComboBox _cboSearchCarNm;
 
-	private ComboBox _cboSearchSaCd;
 
-	private ComboBox _cboSearchSaNm;
 
-	private ComboBox _cboStopGb;
 
-	private ComboBox _cboCustMgGbSearch;
 
 	private Label lblCustMgS;
 
@@ -176,9 +157,7 @@ public partial class frmDN0030 : Form
 
 	private RadioButton optSortHolder;
 
-	private ComboBox _cboSearchCenterCd;
 
-	private ComboBox _cboSearchCenterNm;
 
 	private Label lblSearch;
 
@@ -196,7 +175,6 @@ public partial class frmDN0030 : Form
 
 	private Panel pnlRight;
 
-	private DataGridView _dgv;
 
 	private Splitter splitter;
 
@@ -212,7 +190,6 @@ public partial class frmDN0030 : Form
 
 	private TabPage tabExtra2;
 
-	private TextBox _txtCustCd;
 
 	private TextBox txtSangho;
 
@@ -222,9 +199,7 @@ public partial class frmDN0030 : Form
 
 	private TextBox txtName;
 
-	private ComboBox _cboCustGb;
 
-	private ComboBox _cboGubun;
 
 	private TextBox txtUpte;
 
@@ -254,49 +229,29 @@ public partial class frmDN0030 : Form
 
 	private TextBox txtAddr22;
 
-	private ComboBox _cboSLGB;
 
-	private ComboBox _cboIBGB;
 
-	private ComboBox _cboGBVAT;
 
-	private ComboBox _cboGBVAT1;
 
-	private ComboBox _cboMYUNG;
 
-	private ComboBox _cboCenterCd;
 
-	private ComboBox _cboCenterNm;
 
-	private ComboBox _cboBuseCd;
 
-	private ComboBox _cboBuseNm;
 
-	private ComboBox _cboSaCd;
 
-	private ComboBox _cboSaNm;
 
-	private ComboBox _cboGroupCd;
 
-	private ComboBox _cboGroupNm;
 
-	private ComboBox _cboStop;
 
-	private ComboBox _cboCarCd;
 
-	private ComboBox _cboCarNm;
 
-	private ComboBox _cboVat;
 
-	private ComboBox _cboDANWI;
 
 	private TextBox txtFmcode;
 
 	private TextBox txtHanKum;
 
-	private TextBox _cboBonCd;
 
-	private TextBox _txtBonNm;
 
 	private TextBox _txtSaUpCd;
 
