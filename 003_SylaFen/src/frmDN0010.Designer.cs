@@ -1315,7 +1315,6 @@ public class frmDN0010 : Form
         // ── Form ──────────────────────────────────────────────────────────────
         Text        = "관리항목";
         Name        = "frmDN0010";
-        this.MdiChildrenMinimizedAnchorBottom = false;
         StartPosition = FormStartPosition.Manual;
         AutoScaleMode = AutoScaleMode.None;
         MinimumSize   = new Size(800, 500);

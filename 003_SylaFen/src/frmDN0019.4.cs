@@ -1,4 +1,3 @@
-using dbconnect;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;

@@ -74,9 +74,9 @@ public partial class frmDN0020 : Form
         var btnGagam = new Button { Text = "단가가감", Size = new Size(72, 24), Location = new Point(4, 4), Font = font, FlatStyle = FlatStyle.Flat, BackColor = ltBlue, ForeColor = Color.White };
         btnGagam.Click += (s2, e2) => ApplyDangaGagam();
         pnlTop.Controls.Add(btnGagam);
-        txtBGa.Location = new Point(80, 4); txtBGa.Size = new Size(50, 24); txtBGa.Font = font; txtBGa.TextAlign = HorizontalAlignment.Right; txtBGa.PlaceholderText = "박스가";
+        txtBGa.Location = new Point(80, 4); txtBGa.Size = new Size(50, 24); txtBGa.Font = font; txtBGa.TextAlign = HorizontalAlignment.Right;
         pnlTop.Controls.Add(txtBGa);
-        txtGa.Location = new Point(130, 4); txtGa.Size = new Size(50, 24); txtGa.Font = font; txtGa.TextAlign = HorizontalAlignment.Right; txtGa.PlaceholderText = "낱개가";
+        txtGa.Location = new Point(130, 4); txtGa.Size = new Size(50, 24); txtGa.Font = font; txtGa.TextAlign = HorizontalAlignment.Right;
         txtGa.Visible = true; pnlTop.Controls.Add(txtGa);
 
         // 특별단가조회/저장 버튼을 위아래로 배치
@@ -92,9 +92,9 @@ public partial class frmDN0020 : Form
         var btnGagam2 = new Button { Text = "단가일괄", Size = new Size(72, 24), Location = new Point(4, 30), Font = font, FlatStyle = FlatStyle.Flat, BackColor = ltBlue, ForeColor = Color.White };
         btnGagam2.Click += (s2, e2) => btnDangaIlgwal_Click(s2, e2);
         pnlTop.Controls.Add(btnGagam2);
-        txtBoxGa.Location = new Point(80, 30); txtBoxGa.Size = new Size(50, 24); txtBoxGa.Font = font; txtBoxGa.TextAlign = HorizontalAlignment.Right; txtBoxGa.PlaceholderText = "박스가";
+        txtBoxGa.Location = new Point(80, 30); txtBoxGa.Size = new Size(50, 24); txtBoxGa.Font = font; txtBoxGa.TextAlign = HorizontalAlignment.Right;
         pnlTop.Controls.Add(txtBoxGa);
-        txtEaGa.Location = new Point(130, 30); txtEaGa.Size = new Size(50, 24); txtEaGa.Font = font; txtEaGa.TextAlign = HorizontalAlignment.Right; txtEaGa.PlaceholderText = "낱개가";
+        txtEaGa.Location = new Point(130, 30); txtEaGa.Size = new Size(50, 24); txtEaGa.Font = font; txtEaGa.TextAlign = HorizontalAlignment.Right;
         txtEaGa.Visible = true; pnlTop.Controls.Add(txtEaGa);
         // btnDangaIlgwal 은 숨김
         btnDangaIlgwal.Location = new Point(0, 0); btnDangaIlgwal.Size = new Size(0, 0); btnDangaIlgwal.Visible = false;

@@ -93,14 +93,12 @@ public partial class frmDN00201 : System.Windows.Forms.Form
             txtBGa.Size = new System.Drawing.Size(50, 24);
             txtBGa.Font = btnFont;
             txtBGa.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            txtBGa.PlaceholderText = "박스가";
             pc.Controls.Add(txtBGa);
 
             txtGa.Location = new System.Drawing.Point(130, 4);
             txtGa.Size = new System.Drawing.Size(50, 24);
             txtGa.Font = btnFont;
             txtGa.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            txtGa.PlaceholderText = "낱개가";
             txtGa.Visible = true;
             pc.Controls.Add(txtGa);
 
@@ -139,14 +137,12 @@ public partial class frmDN00201 : System.Windows.Forms.Form
             txtBoxGa.Size = new System.Drawing.Size(50, 24);
             txtBoxGa.Font = btnFont;
             txtBoxGa.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            txtBoxGa.PlaceholderText = "박스가";
             pc.Controls.Add(txtBoxGa);
 
             txtEaGa.Location = new System.Drawing.Point(130, 30);
             txtEaGa.Size = new System.Drawing.Size(50, 24);
             txtEaGa.Font = btnFont;
             txtEaGa.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            txtEaGa.PlaceholderText = "낱개가";
             txtEaGa.Visible = true;
             pc.Controls.Add(txtEaGa);
 

@@ -890,7 +890,6 @@ namespace SylaFen
                 tb.Location = new Point(bx, y); tb.Size = new Size(56, 24);
                 tb.Font = bf; tb.TextAlign = HorizontalAlignment.Right;
                 tb.BackColor = Color.White;
-                tb.PlaceholderText = hint;
                 host.Controls.Add(tb);
             }
 
