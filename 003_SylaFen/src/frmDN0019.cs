@@ -26,7 +26,7 @@ public partial class frmDN0019 : System.Windows.Forms.Form
     private System.Windows.Forms.Label lblFSort1;
     private System.Windows.Forms.Label lblFSort2;
     private System.Windows.Forms.Label lblFSort3;
-    private readonly bool _useBoxGa;
+    private bool _useBoxGa;
     private bool _codeInvalid;
     private Control[] _navOrder;
     private bool _salePriceDirty;

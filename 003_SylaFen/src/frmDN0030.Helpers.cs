@@ -10,7 +10,7 @@ namespace SylaFen
         /// Adds a header-style label 24 px high with a fixed font and colors, and returns it so the
         /// caller can keep a reference.
         /// </summary>
-        private static Label AddLbl(Control parent, string text, int x, int y, int w)
+        private Label AddLbl(Control parent, string text, int x, int y, int w)
         {
             var lbl = new Label
             {
@@ -132,6 +132,13 @@ namespace SylaFen
             if (MessageBox.Show("주문순번을 저장하시겠습니까?", "확인",
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 ProOrderSave();
+        }
+
+        // 프렌차이즈·웹주문 조회조건이 바뀌면 숨은 코드 콤보를 맞추고, 화면이 뜬 뒤라면 다시 조회한다.
+        private void RefreshSearch()
+        {
+            SyncComboIndex(cboSearchFrnNm, cboSearchFrnCd);
+            if (_formShown) ProSearch();
         }
     }
 }
