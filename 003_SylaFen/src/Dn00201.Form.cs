@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 using Microsoft.VisualBasic;
 using Dapper;
-using SylaFen.Controls;
 
 namespace SylaFen
 {

@@ -1,5 +1,4 @@
 using ClosedXML.Excel;
-using SylaFen.Data;
 using ExcelDataReader;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;

@@ -5,8 +5,6 @@ using System.Data;
 using System.Windows.Forms;
 using Dapper;
 using SylaFen.Contracts;
-using SylaFen.Contracts.Dtos.Dn0013;
-using SylaFen.Core.Service;
 
 namespace SylaFen;
 

@@ -8,7 +8,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using static System.Windows.Forms.LinkLabel;
-using SylaFen.Services;
 
 namespace SylaFen
 {
@@ -367,7 +366,7 @@ namespace SylaFen
                     return;
                 }
 
-                CustSearchResult r = CustSearchHelper.Search(kw, "매입처", "", owner: this, preDigitSaup: saup);
+                CustSearchResult r = CustSearchHelper.Search(kw, "매입처", "", owner: this, saup: saup);
                 // A null result leaves both boxes unchanged and focus where it is, which covers
                 // the case where the picker is dismissed.
                 if (r == null) return;

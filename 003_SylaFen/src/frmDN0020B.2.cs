@@ -3,7 +3,6 @@ using Dapper;
 using ClosedXML.Excel;
 using SylaFen.Contracts;
 using SylaFen.Core;
-using SylaFen.Models;
 
 namespace SylaFen
 {

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using global::Microsoft.VisualBasic.CompilerServices;
 using Dapper;
-using SylaFen.Services;
 namespace SylaFen
 {
     public partial class frmDN0020B : Form

@@ -288,7 +288,7 @@ namespace SylaFen
 
                 // 2차: 실제 검색화면 호출
                 var r = CustSearchHelper.Search(nm,
-                    gbn: "매입처", popBip: "", owner: this, sangUp: saup);
+                    custGb: "매입처", custStop: "", owner: this, saup: saup);
 
                 // A null result ends the method with both boxes left exactly as the user had them,
                 // so onOk is not called and focus is not moved.

@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using SylaFen.Infrastructure;
 
 namespace SylaFen;
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using SylaFen.Core.Data;
-using SylaFen.Core.UI;
 
 namespace SylaFen;
 

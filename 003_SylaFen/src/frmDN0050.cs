@@ -10,8 +10,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using SylaFen.Core.Native;
-using SylaFen.Contracts.Workflow.Native;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;

@@ -7,8 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
-using SylaFen.Handler;
-using SylaFen.Helpers;
 
 namespace SylaFen
 {
@@ -1046,10 +1044,8 @@ namespace SylaFen
                     txtCustNm.SelectAll();
                     return;
                 }
-                var result = SylaFen.Helpers.CustSearchHelper.Search(custNm, "매입처",
-                    "", this,
-                    callerCustCd: null, callerPgmId: null, callerSaup: null,
-                    allowNewCust: false);
+                var result = CustSearchHelper.Search(custNm, "매입처",
+                    "", this);
                 if (result == null) return;
 
                 txtCustCd.Text = result.CustCd;
@@ -1195,10 +1191,8 @@ namespace SylaFen
                     txtNewNm.SelectAll();
                     return;
                 }
-                var result = SylaFen.Helpers.CustSearchHelper.Search(custNm, "매입처",
-                    "", this,
-                    callerCustCd: null, callerPgmId: null, callerSaup: null,
-                    allowNewCust: false);
+                var result = CustSearchHelper.Search(custNm, "매입처",
+                    "", this);
                 if (result == null) return;
 
                 txtNewCd.Text = result.CustCd;
