@@ -6,7 +6,6 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace SylaFen;
 
-[DesignerGenerated()]
 public partial class frmDN1205 : Form
 {
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 namespace SylaFen
 {
-	[global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
 	public partial class frmDN1100 : Form
 	{
 		private void InitializeComponent_Impl()

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 namespace SylaFen
 {
-    [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class frmDN1150 : Form
     {
         private void InitializeComponent_Impl()

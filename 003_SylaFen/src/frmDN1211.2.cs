@@ -287,12 +287,6 @@ public partial class frmDN1211 : Form
         catch (Exception ex) { ErrorLogger.Log("frmDN1211.CheckFirstShip", ex); }
     }
 
-    private sealed class DangaResult
-    {
-        public decimal IbEaGa;
-        public decimal EaGa;
-    }
-
     private DangaResult LoadDanga(string custCd, string jpcd, string dangb)
     {
         var r = new DangaResult();

@@ -21,7 +21,7 @@ public partial class frmDN1211 : Form
     /// <summary>
     /// Every property is nullable so Dapper can map NULL columns without throwing.
     /// </summary>
-    private class HdrRow
+    private partial class HdrRow
 {
     public string? buse { get; set; }
     public int? chasu { get; set; }

@@ -17,14 +17,7 @@ namespace SylaFen
 public partial class frmDN2100 : System.Windows.Forms.Form
 {
 
-        // 상단
-        private System.Windows.Forms.TextBox txtYY { get; set; }
-        private System.Windows.Forms.TextBox txtMM { get; set; }
-        private System.Windows.Forms.TextBox txtDD { get; set; }
-        private System.Windows.Forms.ComboBox cboCust { get; set; }
-        // 합계
 
-        private System.Windows.Forms.TextBox _txtHAP;
 
         private System.Windows.Forms.TextBox txtHAP
         {
@@ -50,7 +43,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtVatGb;
 
         private System.Windows.Forms.TextBox txtVatGb
         {
@@ -67,7 +59,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtYul;
 
         private System.Windows.Forms.TextBox txtYul
         {
@@ -84,7 +75,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtMEMO;
 
         private System.Windows.Forms.TextBox txtMEMO
         {
@@ -110,7 +100,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.Button _btnAdd;
 
         private System.Windows.Forms.Button btnAdd
         {
@@ -136,7 +125,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.DataGridView _dgv;
 
         private System.Windows.Forms.DataGridView dgv
         {
@@ -161,7 +149,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
                 }
             }
         }
-        private System.Windows.Forms.TextBox _txtCash;
 
         private System.Windows.Forms.TextBox txtCash
         {
@@ -178,7 +165,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtCard;
 
         private System.Windows.Forms.TextBox txtCard
         {
@@ -195,7 +181,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtBank;
 
         private System.Windows.Forms.TextBox txtBank
         {
@@ -212,7 +197,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.TextBox _txtHAL;
 
         private System.Windows.Forms.TextBox txtHAL
         {
@@ -229,7 +213,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             }
         }
 
-        private System.Windows.Forms.Button _btnSugum;
 
         private System.Windows.Forms.Button btnSugum
         {
@@ -254,7 +237,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
                 }
             }
         }
-        private System.Windows.Forms.ToolStripStatusLabel lblStatus;
 
         /// <summary>
         /// Saves the quote as an .xlsx workbook and then offers to open it. The grid is checked
@@ -286,7 +268,6 @@ public partial class frmDN2100 : System.Windows.Forms.Form
         }
 
         // 그리드 컬럼 인덱스
-        private const int G_TOT = 10, G_DANGA = 11, G_AMT = 12, G_VAT = 13, G_HAP = 14, G_MEMO = 16, G_BOXGA = 17;
 
         // ══════════════════════════════════════════════════════════════
         // 견적서(매출) 출력 — 공급자 + 품목. 엑셀 저장/미리보기/인쇄
@@ -315,13 +296,7 @@ public partial class frmDN2100 : System.Windows.Forms.Form
             public decimal Cnt, Box, Ea, Tot, BoxGa, Danga, Amt, Vat, Hap;
             public string Memo = "";
         }
-        private QuoteSup _qSup; private List<QuoteLine> _qLines;
-        private decimal _qTotAmt, _qTotVat, _qTotHap;
-        private int _qPageIdx, _qTotalPages;
-        private const int QUOTE_LINES_PER_PAGE = 30;
 
-        private char _qtyRule;
-        private string _qCustNm, _qDateStr;
         /// <summary>
         /// A column of the quote: key, header text, width in Excel character units, whether it is
         /// numeric, and whether it is visible.
