@@ -144,9 +144,9 @@ public partial class frmDN1200 : Form
 		}
 		pnlSearch.Controls.AddRange(new Control[10] { txtBill, txtJunJango, txtIbAmt, txtIbVat, txtIbHap, txtCash, txtBank, txtCard, txtHal, txtHunJango });
 		AddHdr(pnlSearch, Notice1Title, 2, 73, 378);
-		StyleCbo(cboMemo, 2, 378, 95, ckSingle: true);
+		StyleCbo(cboMemo, 2, 378, 95, editable: true);
 		AddHdr(pnlSearch, Notice2Title, 380, 73, 378);
-		StyleCbo(cboMemo1, 380, 378, 95, ckSingle: true);
+		StyleCbo(cboMemo1, 380, 378, 95, editable: true);
 		if (NoticeAsTextBox)
 		{
 			_txtNotice1 = new TextBox();
@@ -258,11 +258,11 @@ public partial class frmDN1200 : Form
 		StyleFlatBtn(btnUnpubList, "미발행", 609, 143, 83);
 		pnlSearch.Controls.AddRange(new Control[6] { txtCustNm, txtCustCd, lblCustMg, btnPickCust, btnDealList, btnUnpubList });
 		AddHdr(pnlSearch, "전표", 692, 121, 50);
-		StyleCbo(cboJunNo, 692, 50, 143, ckSingle: true);
+		StyleCbo(cboJunNo, 692, 50, 143, editable: true);
 		cboJunNo.PreviewKeyDown -= cboJunNo_PreviewKeyDown;
 		cboJunNo.PreviewKeyDown += cboJunNo_PreviewKeyDown;
 		AddHdr(pnlSearch, "단가", 742, 121, 50);
-		StyleCbo(cboDanGb, 742, 50, 143, ckSingle: true);
+		StyleCbo(cboDanGb, 742, 50, 143, editable: true);
 		AddHdr(pnlSearch, "차수", 792, 121, 40);
 		StyleNum(cboChasu, 792, 40, 143);
 		cboChasu.ReadOnly = true;

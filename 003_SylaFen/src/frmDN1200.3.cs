@@ -258,7 +258,7 @@ public partial class frmDN1200 : Form
             _custVat = ""; _custDanwi = "";
             UpdateCustVatLabel();
             Notice1Ctl.Text = ""; Notice2Ctl.Text = "";
-            if (NoticeDefaultOnClear) LoadNotice(force: false);    // 안내문 기본값 표시(설정 시)
+            if (NoticeDefaultOnClear) LoadNotice(fillOnlyEmpty: false);    // 안내문 기본값 표시(설정 시)
             txtTelNo1.Text = ""; txtTelNo2.Text = ""; txtFaxNo.Text = ""; txtHanKum.Text = "";
             foreach (var t in new[] { txtBill, txtJunJango, txtIbAmt, txtIbVat, txtIbHap, txtCash, txtBank, txtCard, txtHal, txtHunJango })
                 t.Text = "";
@@ -366,13 +366,13 @@ public partial class frmDN1200 : Form
                 Notice2Ctl.Text = (memo.memo1 ?? "").Trim();
                 // If either notice box is empty after loading the slip's memo, the default notice
                 // is forced in.
-                if (Notice1Ctl.Text.Length == 0 || Notice2Ctl.Text.Length == 0) LoadNotice(force: true);  // 표시칸이 비면 안내문 기본값으로 채움
+                if (Notice1Ctl.Text.Length == 0 || Notice2Ctl.Text.Length == 0) LoadNotice(fillOnlyEmpty: true);  // 표시칸이 비면 안내문 기본값으로 채움
                 lblSysIns.Text = "최초입력 [" + (memo.sys_insert ?? "").Trim() + " " + (memo.sanm ?? "").Trim() + "]";
                 lblSysUpd.Text = "최종입력 [" + (memo.sys_update ?? "").Trim() + " " + (memo.lstsanm ?? "").Trim() + "]";
             }
             else
             {
-                LoadNotice(force: false);                             // 전표별 안내문이 없으면 기본값 표시(설정 시)
+                LoadNotice(fillOnlyEmpty: false);                             // 전표별 안내문이 없으면 기본값 표시(설정 시)
                 lblSysIns.Text = "최초입력 [" + AppGlobals.SaCD + " " + AppGlobals.SaNm + "]";
                 lblSysUpd.Text = "최종입력 [ ]";
             }

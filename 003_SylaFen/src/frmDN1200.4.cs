@@ -176,7 +176,7 @@ namespace SylaFen
                 string cust = txtCustCd.Text.Trim();
                 string mg = (lblCustMg.Text ?? "").Trim();
                 var result = SearchJepum(kw, cust, mg,
-                    (cboDanGb.Text ?? "").Trim(), openListOnMiss: true);
+                    (cboDanGb.Text ?? "").Trim(), true);
                 if (result == null)
                 {
                     ClearItemEntry();

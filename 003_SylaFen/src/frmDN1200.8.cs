@@ -599,9 +599,8 @@ namespace SylaFen
             // shown in cboJunNo; printing with the value read before the save could gather the
             // wrong voucher or none.
             junno = (int)Math.Round(Conversion.Val((cboJunNo.Text ?? "").Trim()));
-            // Setup work inside the gather step is skipped for receipts (NAP), matching the rule
-            // that a receipt never writes anything.
-            if (!GatherPrintData(acymd, custcd, junno, doSetup: !naponly)) return;
+            // Receipts (NAP) do not require the customer to be flagged '발행'.
+            if (!GatherPrintData(acymd, custcd, junno, requireBalhaeng: !naponly)) return;
 
             // An empty result means nothing was saved or found for this date, customer and
             // voucher; printing an empty sheet is refused instead.

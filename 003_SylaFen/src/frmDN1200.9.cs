@@ -336,6 +336,19 @@ namespace SylaFen
             fData.Dispose();
             formFont.Dispose();
             fTitle.Dispose();
+
+            // 열 → 좌표, 좌측/우측 정렬 값 (frmDN1200.11의 ColumnX/DrawAt/DrawRight)
+            float hin(int col) => left + col * charW;
+            void hio(int col, float y, string? txt, string? key)
+            {
+                var a = new CellContext { left = left, charW = charW, tn = tn, g = g, fData = fData, sf = sf };
+                DrawAt(col, y, txt, key, ref a);
+            }
+            void hip(int rightCol, float y, string? txt, string? key)
+            {
+                var a = new CellContext { left = left, charW = charW, tn = tn, g = g, fData = fData, sf = sf };
+                DrawRight(rightCol, y, txt, key, ref a);
+            }
         }
 
         private static string FmtQ(decimal v)

@@ -53,6 +53,37 @@ public partial class frmDN1211 : Form
     {
     }
 
+    private System.ComponentModel.IContainer components;
+    private ToolStrip _tsMain;
+    private ToolStripButton _btnNew, _btnSave, _btnDelete, _btnSearch, _btnPrint, _btnExcel, _btnPrintSetup, _btnClose;
+    private Panel pnlSearch;
+    private TextBox _txtYY, _txtMM, _txtDD, _txtCustNm, _txtCustCd;
+    private Button _btnPickCust, _btnDealList;
+    private ComboBox _cboJunNo;
+    private TextBox cboChasu;
+    private ComboBox _cboCenterCd, _cboBuseCd, _cboSaCd, _cboCarCd;
+    private TextBox _txtTelNo1, _txtTelNo2, _txtFaxNo;
+    private ComboBox _cboMemo, _cboDanGb;
+    private Label lblCustMg;
+    private TextBox _txtJpNm, _txtJpCd, _txtBar, _txtUnit, _txtDanwi, _txtLot;
+    private ComboBox _cboGubun, _cboDanwi;
+    private TextBox _txtCnt, _txtBoxQty, _txtEaQty, _txtTotQty, _txtIbGa, _txtEaGa, _txtAmt, _txtVat, _txtHap, _txtMemo;
+    private TextBox txtVatGb, txtHunBox, txtHunEa, txtIbAmt, txtIbVat, txtIbHap, txtJunJango, txtHunJango;
+    private TextBox _txtCash, _txtCard, _txtBank, _txtHal, txtBill, txtHanKum;
+    private ComboBox _cboPrnChk;
+    private Label lblSysIns, lblSysUpd;
+    private DataGridView _dgv;
+    private StatusStrip stBar;
+    private ToolStripStatusLabel lblStatus;
+
+    // 거래명세서 인쇄 상태 (frmDN1211.2.Designer.cs DoPrint/GatherPrintData/PrintPage)
+    private const int PRN_LINES_PER_PAGE = 15;
+    private Prn1211Party _prSup, _prBuy;
+    private System.Collections.Generic.List<Prn1211Line> _prLns;
+    private int _prJunno, _prPageIdx, _prTotalPages;
+    private bool _prDrawForm;
+    private decimal _prSlHap, _prHalin, _prJunAmt, _prIbGum, _prHunAmt;
+
     private System.Windows.Forms.ToolStrip tsMain
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
