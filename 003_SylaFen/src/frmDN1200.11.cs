@@ -22,7 +22,7 @@ public partial class frmDN1200 : Form
         // filter is passed only when Scope.HasFixCust is set, and the WJ1201 lookup only when
         // IsCar is true; otherwise both are null.
         return DealSearchHelper.Search(acYmd, this,
-            unpublishedOnly ? DealListKind.Unpublished : DealListKind.Dispatch,
+            unpublishedOnly ? DealListKind.Unpublished : DealListKind.All,
             "",
             Scope.Sacd,
             (Scope.HasFixCust) ? Scope.FixCustCd : null,
