@@ -301,7 +301,7 @@ namespace SylaFen
             // Unsaved grid edits are written back first so the printed lines match the stored
             // lines; with no visible rows nothing is saved.
             if (VisibleRowCount() > 0)
-                SaveGridCore110(pm: false);
+                SaveGridCore110(false);
             // The slip number is read again after the save, because saving can change the combo
             // text; the later queries and the print count then use the number actually stored.
             junno = (int)Math.Round(Conversion.Val(Strings.Trim(cboJunNo.Text)));

@@ -162,7 +162,7 @@ namespace SylaFen
             // 그리드 끝으로 스크롤 (새 줄이 보이게)
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore110(quiet: false))
+                if (SaveGridCore110(false))
                 {
                     lblStatus.Text = "  품목 저장됨";
                     ScrollToLastRow();

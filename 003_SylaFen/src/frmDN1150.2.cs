@@ -444,7 +444,7 @@ namespace SylaFen
                 e.SuppressKeyPress = true;
                 // Mode '2' checks both box and piece fields, mode '1' checks only the piece field;
                 // a true result leaves focus where it is.
-                if (txtOrBox.Visible ? QtyValidator.BlockIfEmpty(this, '2', txtOrBox, txtOrQty) : QtyValidator.BlockIfEmpty(this, '1', null, txtOrQty))
+                if (txtOrBox.Visible ? QtyValidator.BlockIfEmpty(this, '2', txtOrBox, txtOrQty, null) : QtyValidator.BlockIfEmpty(this, '1', null, txtOrQty, null))
                 {
                     return;
                 }

@@ -436,7 +436,7 @@ namespace SylaFen
             var c = new List<OCol>();
             // Excel widths are kept at 4 or more. When Enabled is false, the column is still
             // added, so the sheet always has these 9 columns.
-            void A(string k, string n, float xw, double w, bool nm, bool W) => c.Add(new OCol { Key = k, Name = n, Xw = xw, XlsW = Math.Max(w, 4.0), Num = nm, Enabled = W });
+            void A(string k, string n, float xw, double w, bool nm, bool W) => c.Add(new OCol { Key = k, Name = n, PrintW = xw, XlsW = Math.Max(w, 4.0), Num = nm, Enabled = W });
             A("seq", "순번", 22, 5, false, true);
             A("nm", "품명", 0, ib ? G_DANG_E : G_SO_E, false, true);
             A("unit", "규격", 78, 14, false, true);

@@ -251,7 +251,7 @@ namespace SylaFen
         // 발주서 표 열 정의  ─  인쇄 + 엑셀 공용
         //  PrintW = 인쇄 폭(pt), XlsW = 엑셀 폭, Num = 수치열
         // ============================================================
-        private sealed class OCol { public string Key, Name; public float PrintW; public double XlsW; public bool Num; }
+        private sealed class OCol { public string Key, Name; public float PrintW; public double XlsW; public bool Num, Enabled; }
 
         // ============================================================
         // 조회 결과 매핑용 (Dapper)

@@ -32,12 +32,8 @@ public partial class frmDN1150 : Form
             if (boxRow[k] is not null)
             {
                 boxRow[k].Visible = split;
-                boxRow[k].PlaceholderText = split ? "박스" : "";
-                eaRow2[k].PlaceholderText = split ? "낱개" : "";
             }
         }
-        if (txtOrBox is not null) txtOrBox.PlaceholderText = split ? "박스" : "";
-        if (txtOrQty is not null) txtOrQty.PlaceholderText = split ? "낱개" : "";
         Control[] barControls = new Control[2] { _hdBar, txtBar };
 
         foreach (Control barControl in barControls)
@@ -76,6 +72,21 @@ public partial class frmDN1150 : Form
             PlaceCenteredCells(_hdVat, 46, [(txtVatGb, 46)], ref x);
             PlaceCenteredCells(_hdMemo, 250, [(txtMEMO, 250)], ref x);
         }
+    }
+
+    // 머리글 한 칸(폭 w)을 x에 두고, 그 아래 입력칸들을 머리글 가운데에 이어 붙인다. x는 다음 칸 시작으로.
+    private static void PlaceCenteredCells(Label hdr, int w, (Control Ctl, int W)[] cells, ref int x)
+    {
+        if (hdr is not null) { hdr.SetBounds(x, hdr.Top, w, hdr.Height); hdr.Visible = true; }
+        int sum = 0;
+        foreach (var c in cells) sum += c.W;
+        int cx = x + Math.Max(0, (w - sum) / 2);
+        foreach (var c in cells)
+        {
+            if (c.Ctl is not null) { c.Ctl.SetBounds(cx, c.Ctl.Top, c.W, c.Ctl.Height); c.Ctl.Visible = true; }
+            cx += c.W;
+        }
+        x += w;
     }
 
     private static void SplitQty(decimal tot, decimal cnt, out decimal box, out decimal ea)

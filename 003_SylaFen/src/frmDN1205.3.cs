@@ -139,7 +139,7 @@ public partial class frmDN1205 : Form
             dgv.Rows.Remove(dgv.CurrentRow);
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore(confirm: false))
+                if (SaveGridCore(false))
                 {
                     RecalcGridTotals();
                     lblStatus.Text = "  품목 삭제됨";
@@ -252,7 +252,7 @@ public partial class frmDN1205 : Form
             RecalcGridTotals();
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore(confirm: false))
+                if (SaveGridCore(false))
                 {
                     lblStatus.Text = "  수정 반영됨";
                 }

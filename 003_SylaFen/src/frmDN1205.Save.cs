@@ -101,8 +101,8 @@ public partial class frmDN1205 : Form
                 { inb = 0; cash = 0; misu = 0; card = 0; }
 
                 // 원가/재고금액 — 상품단가 재조회
-                ReadIbGa(cn, tx, jp, ref pInb, ref pInbVat, ref pGa);
-                CalcIb(pInb, totqty, vat == "과세", ref ibga, ref iga, ref issga);
+                ReadIbGa(cn, tx, jp, out pInb, out pInbVat, out pGa);
+                CalcIb(pInb, totqty, vat == "과세", out ibga, out iga, out issga);
                 // Cost is zeroed again after CalcIb, because CalcIb recomputes it from the unit
                 // cost whatever the line type.
                 if (gubname == "미송" || gubname == "샘플") { ibga = 0; iga = 0; issga = 0; }

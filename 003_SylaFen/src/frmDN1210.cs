@@ -101,7 +101,7 @@ namespace SylaFen
                 RunMirrorProcs(cn, acymd, center, "2");
                 MirrorLog(cn, acymd, junno, "ProSave_0000");
             }
-            catch (System.Exception ex) { Core.Utils.ErrorLogger.Log("frmDN1210.MirrorSave", ex); }
+            catch (System.Exception ex) { ErrorLogger.Log("frmDN1210.MirrorSave", ex); }
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace SylaFen
                 RunMirrorProcs(cn, acymd, center, "2");
                 MirrorLog(cn, acymd, junno, "ProDelete_0000");
             }
-            catch (System.Exception ex) { Core.Utils.ErrorLogger.Log("frmDN1210.MirrorDelete", ex); }
+            catch (System.Exception ex) { ErrorLogger.Log("frmDN1210.MirrorDelete", ex); }
         }
 
         private void UpsertMirror1201(SqlConnection cn, SqlTransaction tx, string acymd, int junno,
@@ -183,7 +183,7 @@ namespace SylaFen
  EXEC pg_WJ030_ymd @S,@G,@C,@U; EXEC pg_WJ120_buse @S,'2',@Y,@C,@U;",
                     new { S = MIRROR_SAUP, Y = acymd, Ce = center, C = MIRROR_CUST, G = gubun, U = AppGlobals.EmpCd });
             }
-            catch (System.Exception ex) { Core.Utils.ErrorLogger.Log("frmDN1210.RunMirrorProcs", ex); }
+            catch (System.Exception ex) { ErrorLogger.Log("frmDN1210.RunMirrorProcs", ex); }
         }
 
         /// <summary>

@@ -236,20 +236,20 @@ public partial class frmDN2100 : Form
         // ★ 아이템 슬롯 초기화
         _itemSlots.Clear();
         _itemSlots.Add(new LayoutSlot(h2, txtJEPUM, 200, 3f)); // 품명 (넓은폭 + 신축)
-        _itemSlots.Add(new LayoutSlot(null, txtJpCd, 80)); // 품번(숨김)
+        _itemSlots.Add(new LayoutSlot(null, txtJpCd, 80, 0f)); // 품번(숨김)
         _itemSlots.Add(new LayoutSlot(h4, txtUNIT, 90, 1f)); // 규격  (신축)
-        _itemSlots.Add(new LayoutSlot(h5, cboDANWI, 60)); // 단위
-        _itemSlots.Add(new LayoutSlot(h6, txtCnt, 46)); // 입수
-        _itemSlots.Add(new LayoutSlot(h7, txtBoxQty, 56)); // 박스수
-        _itemSlots.Add(new LayoutSlot(h8, txtEaQty, 56)); // 낱개수
-        _itemSlots.Add(new LayoutSlot(h9, txtTotQty, 60)); // 총수량
+        _itemSlots.Add(new LayoutSlot(h5, cboDANWI, 60, 0f)); // 단위
+        _itemSlots.Add(new LayoutSlot(h6, txtCnt, 46, 0f)); // 입수
+        _itemSlots.Add(new LayoutSlot(h7, txtBoxQty, 56, 0f)); // 박스수
+        _itemSlots.Add(new LayoutSlot(h8, txtEaQty, 56, 0f)); // 낱개수
+        _itemSlots.Add(new LayoutSlot(h9, txtTotQty, 60, 0f)); // 총수량
         _itemSlots.Add(new LayoutSlot(h10, txtBoxGa, 76, 1f)); // 박스가 (신축)
         _itemSlots.Add(new LayoutSlot(h11, txtEaGa, 76, 1f)); // 낱개가  (신축)
-        _itemSlots.Add(new LayoutSlot(h13, txtYul, 56)); // 이익율
+        _itemSlots.Add(new LayoutSlot(h13, txtYul, 56, 0f)); // 이익율
         _itemSlots.Add(new LayoutSlot(h14, txtAMT, 90, 1f)); // 공급가  (신축)
         _itemSlots.Add(new LayoutSlot(h15, txtVAT, 80, 1f)); // 부가세  (신축)
         _itemSlots.Add(new LayoutSlot(h16, txtHAP, 90, 1f)); // 금액  (신축 ★)
-        _itemSlots.Add(new LayoutSlot(h17, txtVatGb, 50)); // 과세
+        _itemSlots.Add(new LayoutSlot(h17, txtVatGb, 50, 0f)); // 과세
 
         // 보조 입력 컨트롤 (일부 숨김)
         StyleTb(txtJpCd, 202, 23, 80); txtJpCd.ReadOnly = true; txtJpCd.TabStop = false;

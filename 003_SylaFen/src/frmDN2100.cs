@@ -282,7 +282,7 @@ public partial class frmDN2100 : Form
     }
 
     /// <summary>현재 수량 필드에서 앞/뒤로 보이는 수량 필드로 포커스 이동</summary>
-    private void FocusQtyNext(Control from, bool back)
+    private void FocusQtyNext(Control from, bool back = false)
     {
         // Focus moves in the order box qty, unit qty, total qty, box price, unit price, skipping
         // hidden fields. Past either end it goes to the item name or the total.

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
+using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 
 namespace SylaFen;
