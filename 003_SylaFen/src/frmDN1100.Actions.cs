@@ -6,7 +6,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using static SylaFen.DbHelper;
-using static SylaFen.AppUtil;
 using SylaFen.Core;
 
 namespace SylaFen;

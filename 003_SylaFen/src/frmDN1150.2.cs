@@ -9,8 +9,6 @@ using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using SylaFen.Contracts.Services;
-using SylaFen.Forms.Common;
 
 // 입고의뢰서(발주서). Port of VB6 frmDN1150.
 namespace SylaFen

@@ -4,8 +4,6 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Globalization;
 using System.Windows.Forms;
-using SylaFen.Data;
-using SylaFen.Utils;
 using Microsoft.Win32;
 using Dapper;
 

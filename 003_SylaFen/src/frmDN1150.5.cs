@@ -10,8 +10,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32.SafeHandles;
 using ClosedXML.Excel;
 using ExcelDataReader;
-using SylaFen.Data;
-using SylaFen.Models;
 
 
 namespace SylaFen

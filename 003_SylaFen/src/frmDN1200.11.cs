@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;
-using static SylaFen.DevInfo;
-using static SylaFen.CommonProcs;
 using SylaFen.Core;
 
 namespace SylaFen;

@@ -9,8 +9,6 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 using SylaFen.Core.Data;
-using SylaFen.Win.Helpers;
-using SylaFen.Win.Services;
 
 namespace SylaFen;
 

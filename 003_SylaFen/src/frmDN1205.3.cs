@@ -5,10 +5,7 @@ using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SylaFen.Data;
-using SylaFen.Data.Util;
 using SylaFen.Models.Sales;
-using SylaFen.Reports;
 
 
 namespace SylaFen;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
-using SylaFen.Helpers;
 
 namespace SylaFen;
 

@@ -7,9 +7,6 @@ using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;
 using SylaFen.Core;
-using SylaFen.Core.Abstractions;
-using SylaFen.Core.BizLogic;
-using SylaFen.Core.Reports;
 
 namespace SylaFen;
 

@@ -1,4 +1,3 @@
-using SylaFen.UI;
 
 namespace SylaFen;
 
