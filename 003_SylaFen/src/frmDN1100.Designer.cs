@@ -366,7 +366,7 @@ namespace SylaFen
                 // F5 공통 상품 검색: 담당자 필터 없음.
                 string custMg = useCustMg ? (lblCustMg.Text ?? "").Trim() : "";
                 result = JepumSearchHelper.Search(kw, txtCustCd.Text.Trim(), "매입처", custMg, "전체",
-                    (cboDanGb.Text ?? "").Trim(), this, openOnMiss: false);
+                    (cboDanGb.Text ?? "").Trim(), this, false);
                 if (result != null)
                 {
                     var gr = dgv.Rows[rowIndex];

@@ -5,7 +5,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SylaFen.Models.Sales;
 
 
 namespace SylaFen;

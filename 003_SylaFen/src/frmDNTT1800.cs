@@ -486,9 +486,7 @@ namespace SylaFen
             if (txt.Length == 0) return;
             try
             {
-                // VB ProJpSearch: modPubVar.b2 로 재고 보유 상품만 조회 — 완제품(jpgubun=2) + 현재고 있는 분류의 반제품(jpgubun=1)
-                var r = JepumSearchHelper.Search(jpNm: txt, sOption1: "                                    2  11 1 23456789 1",
-                                                 owner: this, matchFull: false);
+                var r = JepumSearchHelper.Search(txt, "", "", "", "", "", this, false);
                 if (r == null) { ClearEntry(); txtJpNm.Focus(); return; }
 
                 // 위치(팔레트) 는 상품의 고유 속성 — 현재 선택한 라인과 다르면 입력 거부 (VB ajikcd 체크)
