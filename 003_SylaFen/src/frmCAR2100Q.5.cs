@@ -509,6 +509,86 @@ namespace SylaFen
 				if (this._txtVAT != null) this._txtVAT.KeyDown += this.txtVAT_KeyDown;
 			}
 		}
+		private TextBox txtHAP
+		{
+			get { return this._txtHAP; }
+			set
+			{
+				if (this._txtHAP != null) this._txtHAP.KeyDown -= this.txtHAP_KeyDown;
+				this._txtHAP = value;
+				if (this._txtHAP != null) this._txtHAP.KeyDown += this.txtHAP_KeyDown;
+			}
+		}
+		private TextBox txtVatGb
+		{
+			get { return this._txtVatGb; }
+			set { this._txtVatGb = value; }
+		}
+		private TextBox txtYul
+		{
+			get { return this._txtYul; }
+			set { this._txtYul = value; }
+		}
+		private TextBox txtMEMO
+		{
+			get { return this._txtMEMO; }
+			set
+			{
+				if (this._txtMEMO != null) this._txtMEMO.KeyDown -= this.txtMEMO_KeyDown;
+				this._txtMEMO = value;
+				if (this._txtMEMO != null) this._txtMEMO.KeyDown += this.txtMEMO_KeyDown;
+			}
+		}
+		private Button btnAdd
+		{
+			get { return this._btnAdd; }
+			set
+			{
+				if (this._btnAdd != null) this._btnAdd.Click -= this.btnAdd_Click;
+				this._btnAdd = value;
+				if (this._btnAdd != null) this._btnAdd.Click += this.btnAdd_Click;
+			}
+		}
+		private DataGridView dgv
+		{
+			get { return this._dgv; }
+			set
+			{
+				if (this._dgv != null) this._dgv.KeyDown -= this.dgv_KeyDown;
+				this._dgv = value;
+				if (this._dgv != null) this._dgv.KeyDown += this.dgv_KeyDown;
+			}
+		}
+		private TextBox txtCash
+		{
+			get { return this._txtCash; }
+			set { this._txtCash = value; }
+		}
+		private TextBox txtCard
+		{
+			get { return this._txtCard; }
+			set { this._txtCard = value; }
+		}
+		private TextBox txtBank
+		{
+			get { return this._txtBank; }
+			set { this._txtBank = value; }
+		}
+		private TextBox txtHAL
+		{
+			get { return this._txtHAL; }
+			set { this._txtHAL = value; }
+		}
+		private Button btnSugum
+		{
+			get { return this._btnSugum; }
+			set
+			{
+				if (this._btnSugum != null) this._btnSugum.Click -= this.btnSugum_Click;
+				this._btnSugum = value;
+				if (this._btnSugum != null) this._btnSugum.Click += this.btnSugum_Click;
+			}
+		}
 		#endregion
 	}
 }

@@ -21,6 +21,37 @@ namespace SylaFen
     {
         #region 견적서
 
+        /// <summary>견적서 공급자(CAR000) — 인쇄/엑셀 머리.</summary>
+        private sealed class QuoteSup { public string TaxNo = "", Sangho = "", Name = "", Addr = "", Upte = "", Jong = "", Tel = "", Fax = ""; }
+        /// <summary>CAR000 조회 행.</summary>
+        private sealed class QuoteSupRow
+        {
+            public string TaxNo { get; set; } = "";
+            public string Sangho { get; set; } = "";
+            public string Name { get; set; } = "";
+            public string Addr1 { get; set; } = "";
+            public string Addr2 { get; set; } = "";
+            public string Upte { get; set; } = "";
+            public string Jong { get; set; } = "";
+            public string Tel { get; set; } = "";
+            public string Fax { get; set; } = "";
+        }
+        /// <summary>그리드 한 줄에서 옮긴 견적서 한 줄.</summary>
+        private sealed class QuoteLine
+        {
+            public int Seq;
+            public string Jpnm = "", Unit = "", Danwi = "";
+            public decimal Cnt, Box, Ea, Tot, BoxGa, Danga, Amt, Vat, Hap;
+            public string Memo = "";
+        }
+        /// <summary>견적서 출력 열 — 키, 머리글, 엑셀 폭, 숫자 여부, 표시 여부.</summary>
+        private sealed class QCol
+        {
+            public string Key = "", Name = "";
+            public float W;
+            public bool Num, On;
+        }
+
         /// <summary>
         /// 인쇄와 엑셀을 같은 열 체계로 출력한다 — 수량 규칙에 따라 박스수·총수량·박스가 열의 On이 정해진다.
         /// </summary>

@@ -7,7 +7,6 @@ using Microsoft.Data.SqlClient;
 
 namespace SylaFen
 {
-    [Microsoft.VisualBasic.CompilerServices.DesignerGenerated]
     public partial class frmCAR2100Q : Form
     {
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCAR2100Q";
@@ -55,47 +54,9 @@ namespace SylaFen
         private const int G_MEMO = 16;
         private const int G_BOXGA = 17;
 
-        private System.ComponentModel.IContainer components;
-        private ToolStrip _tsMain;
-        private ToolStripButton _btnSearch;
-        private ToolStripButton _btnNew;
-        private ToolStripButton _btnSave;
-        private ToolStripButton _btnDelete;
-        private ToolStripButton _btnTukga;
-        private ToolStripButton _btnPrint;
-        private ToolStripButton _btnExcel;
-        private ToolStripButton _btnSettings;
-        private ToolStripButton _btnClose;
         private Panel pnlHdr;
-        private TextBox _txtYY;
-        private TextBox _txtMM;
-        private TextBox _txtDD;
-        private ComboBox _cboCust;
-        private ComboBox _cboCode;
-        private Button _btnPickCust;
-        private ComboBox _cboDanGb;
-        private ComboBox _cboJUNNO;
-        private ComboBox _cboCENTER;
-        private ComboBox _cboBuse;
-        private ComboBox _cboSacd;
         private Label lblCustMg;
         private TextBox txtHanKum;
-        private TextBox _txtJpCd;
-        private TextBox _txtJEPUM;
-        private Button _btnPickJp;
-        private TextBox _txtUNIT;
-        private TextBox _txtJpDanwi;
-        private ComboBox _cboDANWI;
-        private ComboBox _cboGUBUN;
-        private TextBox _txtCnt;
-        private TextBox _txtBoxQty;
-        private TextBox _txtEaQty;
-        private TextBox _txtTotQty;
-        private TextBox _txtIBGa;
-        private TextBox _txtBoxGa;
-        private TextBox _txtEaGa;
-        private TextBox _txtAMT;
-        private TextBox _txtVAT;
         private TextBox _txtHAP;
         private TextBox _txtVatGb;
         private TextBox _txtYul;
