@@ -267,6 +267,105 @@ namespace SylaFen
             catch (Exception ex) { ErrorLogger.Log("frmCAR2100Q.DoQuotePrint", ex); MessageBox.Show("미리보기 오류: " + ex.Message, Text); }
         }
 
+        /// <summary>견적서 한 쪽 — 엑셀과 같은 구성(타이틀·일자·견적처·공급자·표), 쪽당 QUOTE_LINES_PER_PAGE 줄, 마지막 쪽에 견적합계.</summary>
+        private void Quote_PrintPage(object sender, PrintPageEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            g.ScaleTransform(_qScale, _qScale);
+            Rectangle m = e.MarginBounds;
+            float x0 = m.Left, y = m.Top, w = m.Width;
+            using var fTitle = new Font("굴림", 20f, FontStyle.Bold);
+            using var fBold = new Font("굴림", 10f, FontStyle.Bold);
+            using var fText = new Font("굴림", 9f);
+            using var fCust = new Font("굴림", 13f, FontStyle.Bold);
+            var center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+            var left = new StringFormat { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+            var right = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
+
+            g.DrawString("견  적  서", fTitle, Brushes.Black, new RectangleF(x0, y, w, 40), center); y += 48;
+            g.DrawString("견적일자  " + _qDateStr, fBold, Brushes.Black, new RectangleF(x0, y, w / 2, 20), left);
+            g.DrawString($"{_qPageIdx + 1} / {_qTotalPages}", fText, Brushes.Black, new RectangleF(x0 + w / 2, y, w / 2, 20), right); y += 22;
+            g.DrawString(_qCustNm + " 귀중", fCust, Brushes.Black, new RectangleF(x0, y, w, 26), left); y += 32;
+
+            // 공급자
+            float rh = 20, lw = 90, half = w / 2;
+            void Sup(string l1, string v1, string l2, string v2)
+            {
+                g.FillRectangle(Brushes.Lavender, x0, y, lw, rh); g.DrawRectangle(Pens.Gray, x0, y, lw, rh);
+                g.DrawString(l1, fBold, Brushes.Black, new RectangleF(x0, y, lw, rh), center);
+                float vw = (l2 == null ? w : half) - lw;
+                g.DrawRectangle(Pens.Gray, x0 + lw, y, vw, rh);
+                g.DrawString(v1 ?? "", fText, Brushes.Black, new RectangleF(x0 + lw + 4, y, vw - 4, rh), left);
+                if (l2 != null)
+                {
+                    g.FillRectangle(Brushes.Lavender, x0 + half, y, lw, rh); g.DrawRectangle(Pens.Gray, x0 + half, y, lw, rh);
+                    g.DrawString(l2, fBold, Brushes.Black, new RectangleF(x0 + half, y, lw, rh), center);
+                    g.DrawRectangle(Pens.Gray, x0 + half + lw, y, half - lw, rh);
+                    g.DrawString(v2 ?? "", fText, Brushes.Black, new RectangleF(x0 + half + lw + 4, y, half - lw - 4, rh), left);
+                }
+                y += rh;
+            }
+            g.DrawString("공 급 자", fBold, Brushes.Black, new RectangleF(x0, y, w, rh), center); y += rh;
+            Sup("사업자 번호", _qSup.TaxNo, "공급자 상호", _qSup.Sangho);
+            Sup("업태", _qSup.Upte, "종목", _qSup.Jong);
+            Sup("전 화 번 호", _qSup.Tel, "팩스", _qSup.Fax);
+            Sup("주소", _qSup.Addr, null, null);
+            y += 8;
+            g.DrawString("VAT 포함단가", fText, Brushes.Black, new RectangleF(x0, y, w, 18), right); y += 20;
+
+            // 표 — 표시(On) 열만, 엑셀 폭 비율로 나눔
+            var cols = QuoteCols().FindAll(c => c.On);
+            float tw = 0; foreach (var c in cols) tw += c.W;
+            var cx = new float[cols.Count + 1]; cx[0] = x0;
+            for (int i = 0; i < cols.Count; i++) cx[i + 1] = cx[i] + w * cols[i].W / tw;
+            float th = 22;
+            for (int i = 0; i < cols.Count; i++)
+            {
+                var rc = new RectangleF(cx[i], y, cx[i + 1] - cx[i], th);
+                g.FillRectangle(Brushes.LightSteelBlue, rc); g.DrawRectangle(Pens.Black, rc.X, rc.Y, rc.Width, rc.Height);
+                g.DrawString(cols[i].Name, fBold, Brushes.Black, rc, center);
+            }
+            y += th;
+            int start = _qPageIdx * QUOTE_LINES_PER_PAGE;
+            int end = Math.Min(start + QUOTE_LINES_PER_PAGE, _qLines.Count);
+            for (int n = start; n < end; n++)
+            {
+                var l = _qLines[n];
+                for (int i = 0; i < cols.Count; i++)
+                {
+                    var rc = new RectangleF(cx[i], y, cx[i + 1] - cx[i], th);
+                    g.DrawRectangle(Pens.Gray, rc.X, rc.Y, rc.Width, rc.Height);
+                    object v = QVal(cols[i], l);
+                    string s;
+                    if (cols[i].Num)
+                    {
+                        decimal d = Convert.ToDecimal(v);
+                        s = d == 0m && (cols[i].Key == "box" || cols[i].Key == "ea") ? "" : d.ToString(d == Math.Truncate(d) ? "#,##0" : "#,##0.##");
+                    }
+                    else s = Convert.ToString(v);
+                    var fmt = cols[i].Num ? right : (cols[i].Key == "nm" || cols[i].Key == "memo" || cols[i].Key == "unit" ? left : center);
+                    g.DrawString(s, fText, Brushes.Black, new RectangleF(rc.X + 2, rc.Y, rc.Width - 4, rc.Height), fmt);
+                }
+                y += th;
+            }
+
+            _qPageIdx++;
+            e.HasMorePages = _qPageIdx < _qTotalPages;
+            if (!e.HasMorePages)
+            {
+                // 마지막 쪽: 견적합계(금액 열) + 안내 문구
+                int hapIdx = cols.FindIndex(c => c.Key == "hap"); if (hapIdx < 0) hapIdx = cols.Count - 1;
+                var lab = new RectangleF(x0, y, cx[hapIdx] - x0, th);
+                var val = new RectangleF(cx[hapIdx], y, cx[cols.Count] - cx[hapIdx], th);
+                g.FillRectangle(Brushes.GhostWhite, x0, y, w, th); g.DrawRectangle(Pens.Black, x0, y, w, th);
+                g.DrawString("견적합계", fBold, Brushes.Black, lab, center);
+                g.DrawString(_qTotHap.ToString("#,##0"), fBold, Brushes.Black, new RectangleF(val.X, val.Y, cx[hapIdx + 1] - cx[hapIdx] - 2, th), right);
+                y += th + 10;
+                g.DrawString("상기 품목은 시장 사정에 따라 다소 변경 될 수 있으며 단가는 작성일 기준입니다.", fText, Brushes.Black, x0, y); y += 16;
+                g.DrawString("상기 품목외 식재료에 관한 모든 제품이 구비되어 있습니다.", fText, Brushes.Black, x0, y);
+            }
+        }
+
         /// <summary>화면 그리드 + 공급자 정보를 읽어 _qSup/_qLines에 담는다(인쇄·엑셀 공용).</summary>
         private bool GatherQuoteData()
         {

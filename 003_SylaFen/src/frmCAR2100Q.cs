@@ -84,6 +84,8 @@ namespace SylaFen
         private int _qPageIdx;
         private int _qTotalPages;
         private const int QUOTE_LINES_PER_PAGE = 30;
+        private static readonly Font _lblFont = new Font("굴림", 9f, FontStyle.Bold);
+        private static readonly Font _tbFont = new Font("굴림", 10f, FontStyle.Bold);
         private const float _qScale = 1f;
         private string _qCustNm = "";
         private string _qDateStr = "";
@@ -582,6 +584,43 @@ namespace SylaFen
                 { txtBoxQty.Focus(); txtBoxQty.SelectAll(); }   // BOX 기준 → 박스수량
             }
             catch (Exception ex) { ErrorLogger.Log("frmCAR2100Q.DoJepumSearch", ex); }
+        }
+        /// <summary>CAR030 견적처 한 건 (LoadCarCust).</summary>
+        private sealed class CarCustRow
+        {
+            public string custcd_030 { get; set; }
+            public string sangho_030 { get; set; }
+            public string slgb_030 { get; set; }
+            public string center_030 { get; set; }
+            public string custmg_030 { get; set; }
+            public string vat_030 { get; set; }
+            public string danwi_030 { get; set; }
+            public string sacd_030 { get; set; }
+            public string buse_030 { get; set; }
+            public decimal? hankum_030 { get; set; }
+        }
+
+        /// <summary>CAR260 견적 명세 한 줄 + 품목(WJ020) (ProSearch).</summary>
+        private sealed class QuoteRow
+        {
+            public string jpcd_260 { get; set; }
+            public string eabarcode_020 { get; set; }
+            public string jpnm_020 { get; set; }
+            public string unit_020 { get; set; }
+            public string danwi_020 { get; set; }
+            public string gubun_260 { get; set; }
+            public string danwi_260 { get; set; }
+            public decimal? cnt_260 { get; set; }
+            public decimal? boxqty_260 { get; set; }
+            public decimal? eaqty_260 { get; set; }
+            public decimal? totqty_260 { get; set; }
+            public decimal? slboxga_260 { get; set; }
+            public decimal? sleaga_260 { get; set; }
+            public decimal? amt_260 { get; set; }
+            public decimal? vat_260 { get; set; }
+            public decimal? hap_260 { get; set; }
+            public string vatgb_260 { get; set; }
+            public string memo_260 { get; set; }
         }
     }
 }

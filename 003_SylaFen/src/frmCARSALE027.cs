@@ -124,7 +124,7 @@ namespace SylaFen
                 // leaves the combo with whatever items were added before the error.
                 cboBuse.SelectedIndex = 0;
             }
-            catch (Exception ex) { Core.Infrastructure.ErrorLogger.Log("frmCARSALE027.LoadFilterCombos", ex); }
+            catch (Exception ex) { ErrorLogger.Log("frmCARSALE027.LoadFilterCombos", ex); }
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace SylaFen
                 // so the condition line shows the resolved name.
                 _custCd = r.Code; txtCode.Text = r.Code; txtCust.Text = r.Name; ProSearch();
             }
-            catch (Exception ex) { Core.Infrastructure.ErrorLogger.Log("frmCARSALE027.txtCust", ex); }
+            catch (Exception ex) { ErrorLogger.Log("frmCARSALE027.txtCust", ex); }
         }
         private void txtCust_TextChanged(object sender, EventArgs e)
         {
@@ -335,7 +335,7 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                Core.Infrastructure.ErrorLogger.Log("frmCARSALE027.ProSearch", ex);
+                ErrorLogger.Log("frmCARSALE027.ProSearch", ex);
                 MessageBox.Show("조회 오류: " + ex.Message, Text);
             }
             finally { Cursor = Cursors.Default; }
