@@ -9,7 +9,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 using SylaFen.Contracts;
 using SylaFen.Core;
-using SylaFen.Rules;
 
 namespace SylaFen
 {

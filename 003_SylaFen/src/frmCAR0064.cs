@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
-using SylaFen.Core.Theme;
 
 namespace SylaFen;
 
@@ -458,7 +457,7 @@ public class frmCAR0064 : Form
 
         try
         {
-            var hit = CarCustSearchHelper.SearchSales(key, autoSelectSingle: true);
+            var hit = CarCustSearchHelper.SearchSales(key);
             if (hit is null)
             {
                 txtStCustNm.Focus();
@@ -949,7 +948,6 @@ public class frmCAR0064 : Form
         {
             tb.Location = new Point(bx, y); tb.Size = new Size(56, 24);
             tb.Font = bf; tb.TextAlign = HorizontalAlignment.Right; tb.BackColor = Color.White;
-            tb.PlaceholderText = hint;  // 배경글 표시
             host.Controls.Add(tb);
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Dapper;
-using SylaFen.Data;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;
 

@@ -1,3 +1,6 @@
+using Dapper;
+using Microsoft.Data.SqlClient;
+
 namespace SylaFen;
 
 /// <summary>

@@ -51,17 +51,17 @@ namespace SylaFen
             }
         }
 
-        private readonly CarYmdBox dtpYmd = new CarYmdBox("", autoWidth: true);   // 조회 기준일 (PB dtp1 — 매입일)
+        private readonly CarYmdBox dtpYmd = new CarYmdBox("");   // 조회 기준일 (PB dtp1 — 매입일)
         private readonly DataGridView dgvHap = new DataGridView();              // PB uo_docking.dw_sel = d_1260b_hap (2행 상단 집계)
 
         private void DoPrint()
         {
             // 명세(dgv) + 상단 집계(dgvHap) 한 장.
-            GridReportHelper.PrintSale001Report(this, dgv, dgvHap, Text, $"{dtpYmd.Value:yyyy-MM-dd}", CustDisplay(), isCustomer: false, true);
+            GridReportHelper.PrintSale001Report(this, dgv, dgvHap, Text, $"{dtpYmd.Value:yyyy-MM-dd}", CustDisplay(), false, true);
         }
         private void DoExcel()
         {
-            GridReportHelper.ExcelExportSale001(this, dgv, dgvHap, Text, $"{dtpYmd.Value:yyyy-MM-dd}", CustDisplay(), isCustomer: true);
+            GridReportHelper.ExcelExportSale001(this, dgv, dgvHap, Text, $"{dtpYmd.Value:yyyy-MM-dd}", CustDisplay(), true);
         }
         /// <summary>
         /// The result is "name (code)" when both are present, otherwise whichever one is non-empty.

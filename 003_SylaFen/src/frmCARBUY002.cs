@@ -40,7 +40,7 @@ namespace SylaFen
  WHERE t.saup_320 = @S AND t.custcd_320 = @C
    AND t.ymd_320 >= @G AND t.ymd_320 <= @ED";
 
-        private readonly CarYmdBox dtpSt = new CarYmdBox("St", autoWidth: true), dtpEd = new CarYmdBox("Ed", autoWidth: true);
+        private readonly CarYmdBox dtpSt = new CarYmdBox("St"), dtpEd = new CarYmdBox("Ed");
 
         protected override void BuildFilters(Panel p)
         {

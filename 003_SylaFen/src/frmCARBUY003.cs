@@ -11,7 +11,7 @@ namespace SylaFen
     {
         public frmCARBUY003() : base("frmCARBUY003", "본사일별집계(차량)") { }
 
-        private readonly CarYmdBox dtpSt = new CarYmdBox("St", autoWidth: true), dtpEd = new CarYmdBox("Ed", autoWidth: true);
+        private readonly CarYmdBox dtpSt = new CarYmdBox("St"), dtpEd = new CarYmdBox("Ed");
 
         protected override void BuildFilters(Panel p)
         {

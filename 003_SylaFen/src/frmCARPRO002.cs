@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
-using SylaFen.CarUi;
-using SylaFen.UnifiedReport;
 
 namespace SylaFen
 {

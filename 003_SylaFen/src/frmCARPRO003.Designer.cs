@@ -30,7 +30,7 @@ public class frmCARPRO003 : Form
     private ToolStripStatusLabel lblStatus;
 
     private bool _canSearch = true, _canPrint = true, _canExcel = true;
-    private readonly CarYmdBox dtpSt = new("St", selectAllOnEnter: true), dtpEd = new("Ed", selectAllOnEnter: true);
+    private readonly CarYmdBox dtpSt = new("St"), dtpEd = new("Ed");
 
     /// <summary>조회 결과 행 — Dapper 가 SELECT 컬럼 별칭 이름으로 매핑한다.</summary>
     private class LineRow

@@ -188,7 +188,7 @@ namespace SylaFen
                 }
 
                 // 2) 건수 무관 검색팝업 표시
-                CarCustResult? sel = CarCustSearchHelper.SearchSales(kw, forced: true);
+                CarCustResult? sel = CarCustSearchHelper.SearchSales(kw);
 
                 if (sel == null)
                 {
@@ -369,7 +369,7 @@ namespace SylaFen
             {
                 // 메인 DB 에서 slboxga_120 조회
                 var map = new Dictionary<string, decimal?>(StringComparer.Ordinal);
-                using (var _conn = SylaFen.Core.Data.DbHelper.GetMainConnection())
+                using (var _conn = DbHelper.GetMainConnection())
                 {
                     // A second query reads slboxga_120 straight from the main database by saup,
                     // customer and date range. This happens even when the ledger lines came from
@@ -620,15 +620,15 @@ namespace SylaFen
             pnlSearch.BackColor = SaleReportHelper.PanelBg;
 
             // 기간 + 매출처 한 줄
-            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, y: 23,
+            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, 1, 23,
                 txtStYY, txtStMM, txtStDD,
                 txtEdYY, txtEdMM, txtEdDD,
                 btnStPick, btnEdPick);
             SaleReportHelper.PlaceCustInline(pnlSearch, "매출처",
-                328, y: 23, txtCustNm, txtCustCd, btnPickCust, codeW: 60);
+                328, 1, 23, txtCustNm, txtCustCd, btnPickCust, cdW: 60);
 
             // 매출액 요약 패널 (VB lblGubun)
-            _sum = SaleSumPanel.Place(pnlSearch, 588, y: 23).Accent();
+            _sum = SaleSumPanel.Place(pnlSearch, 588, 1, 23).Accent();
 
             pnlSearch.Height = 48;
 

@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Dapper;
-using SylaFen.Core.Helpers;
 using Microsoft.Win32;
 using SylaFen.Core.Data;
-using SylaFen.Models;
 using ClosedXML.Excel;
 using SylaFen.Core.Models;
 
@@ -87,16 +85,14 @@ namespace SylaFen
                 case Keys.F9:
                     if (btnPrint.Available)
                         GridReportHelper.PrintSale006Report(this, dgv,
-                            beforeReport: null, title: "상품별매출원장",
-                            period: BuildPeriodStr(), custInfo: BuildCustDisplay(),
-                            landscape: false);
+                            null, "상품별매출원장",
+                            BuildPeriodStr(), BuildCustDisplay());
                     return true;
                 case Keys.F10:
                     if (btnExcel.Available)
                         GridReportHelper.ExcelExportSale006(this, dgv,
-                            beforeReport: null, title: "상품별매출원장",
-                            period: BuildPeriodStr(), custInfo: BuildCustDisplay(),
-                            landscape: false);
+                            null, "상품별매출원장",
+                            BuildPeriodStr(), BuildCustDisplay());
                     return true;
                 case Keys.Escape:
                     Close();
@@ -526,17 +522,15 @@ namespace SylaFen
         private void btnPrint_Click(object sender, EventArgs e)
         {
             GridReportHelper.PrintSale006Report(this, dgv,
-                beforeReport: null, title: "상품별매출원장",
-                period: BuildPeriodStr(), custInfo: BuildCustDisplay(),
-                landscape: false);
+                null, "상품별매출원장",
+                BuildPeriodStr(), BuildCustDisplay());
         }
 
         private void btnExcel_Click(object sender, EventArgs e)
         {
             GridReportHelper.ExcelExportSale006(this, dgv,
-                beforeReport: null, title: "상품별매출원장",
-                period: BuildPeriodStr(), custInfo: BuildCustDisplay(),
-                landscape: false);
+                null, "상품별매출원장",
+                BuildPeriodStr(), BuildCustDisplay());
         }
 
         private void btnPrintSetup_Click(object sender, EventArgs e)
@@ -701,10 +695,10 @@ namespace SylaFen
             // 행 2: 매출처 / 상품 — SaleReportHelper 헬퍼 재사용
             SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 0, 49, 71,
                 txtCustNm, txtCustCd, btnPickCust,
-                nmWidth: 200, cdWidth: 60, codeFirst: false);
+                nmW: 200, cdW: 60);
             SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 260, 49, 71,
                 txtJpNm, txtJpCd, btnPickJp,
-                nmWidth: 200, cdWidth: 60, codeFirst: false);
+                nmW: 200, cdW: 60);
 
             // _sum is created here. ProSearch still null-checks it before each use.
             _sum = SaleSumPanel.Place(pnlSearch, 532, 1, 23, 115).Accent();

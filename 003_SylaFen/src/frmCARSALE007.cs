@@ -2,7 +2,6 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using Dapper;
 using SylaFen.Core.Data;
-using SylaFen.Core.Helpers;
 using SylaFen.Core.Models;
 using static SylaFen.Core.Helpers.CarSearchHelpers;
 

@@ -271,8 +271,8 @@ namespace SylaFen
                     decimal hapms_row = r.hapms_120 ?? 0;
                     // The raw gubun_120 is passed here, not the blanked display value, so the
                     // panel can still group by the plain sales category.
-                    _sum?.Add(r.gubun_120, taxGb: "면세", amount: hapms_row);
-                    _sum?.Add(r.gubun_120, taxGb: "과세", amount: hap - hapms_row);
+                    _sum?.Add(r.gubun_120, "면세", hapms_row);
+                    _sum?.Add(r.gubun_120, "과세", hap - hapms_row);
                 }
 
                 // The totals row leaves the quantity and average-price cells blank. Only the three
@@ -489,7 +489,7 @@ namespace SylaFen
             SaleReportHelper.PlaceComboInline(pnlSearch, "과세", xRow3 + 134, 1, 23, cboVatGb, 70);
 
             // The sum panel is placed right after the two combos: 328 + 134 + 70 = 532.
-            _sum = SaleSumPanel.Place(pnlSearch, xRow3 + 134 + 70, 1, 23, inputW: 115).Accent();
+            _sum = SaleSumPanel.Place(pnlSearch, xRow3 + 134 + 70, 1, 23, w: 115).Accent();
 
             pnlSearch.Height = 96;
 

@@ -10,7 +10,6 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using SylaFen.Core;
 using SylaFen.Core.Models;
-using SylaFen.Services;
 
 namespace SylaFen
 {

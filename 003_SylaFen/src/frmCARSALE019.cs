@@ -172,7 +172,7 @@ namespace SylaFen
             // On a null result, the code and name are both cleared and focus returns to the name
             // box. A successful pick overwrites the typed text with the customer's registered
             // name.
-            var r = CarCustSearchHelper.SearchSales(text, addNew: true);
+            var r = CarCustSearchHelper.SearchSales(text);
             if (r == null)
             { _custCd = ""; txtCustCd.Text = ""; txtCustNm.Text = ""; txtCustNm.Focus(); return; }
             _custCd = r.Code; txtCustCd.Text = r.Code; txtCustNm.Text = r.Name;

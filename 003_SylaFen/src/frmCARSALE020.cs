@@ -177,7 +177,7 @@ public class frmCARSALE020 : Form
         ["코드"] = 55, ["상호"] = 130, ["매출액"] = 125, ["미수"] = 125,
     };
     private string BuildCond() => $"조회월 : {txtYY.Text}-{txtMM.Text}   (● 매출발생  ▲ 수금발생  ◎ 매출+수금발생)";
-    private void DoPrint() => GridReportHelper.PrintGrid(this, dgv, Text, BuildCond(), colWidthByName: PrintWidths());
+    private void DoPrint() => GridReportHelper.PrintGrid(this, dgv, Text, BuildCond(), printWidths: PrintWidths());
     private void DoExcel() => GridReportHelper.ExcelExport(this, dgv, Text, BuildCond());
 
     private void btnSearch_Click(object sender, EventArgs e) => ProSearch();

@@ -129,7 +129,7 @@ namespace SylaFen
 
             try
             {
-                var result = CarCustSearchHelper.SearchSales(gongjak, buySale: true);
+                var result = CarCustSearchHelper.SearchSales(gongjak);
                 if (result is null)
                 {
                     MessageBox.Show("등록된 매출처가 아닙니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -151,7 +151,7 @@ public class frmCARSEG006 : CarReportBase
         g.Columns.Add(CarFormHelper.ColTxt("상호", 180, true, R));
         g.Columns.Add(CarFormHelper.ColTxt("대표자", 80, true, R));
         g.Columns.Add(CarFormHelper.ColTxt("사업자번호", 110, true, L));
-        QuarterSumGrid.AddColumns(g, detail: false,
+        QuarterSumGrid.AddColumns(g, false,
             (h, w, a) => CarFormHelper.ColTxt(h, w, true, a));
     }
 
@@ -226,7 +226,7 @@ public class frmCARSEG006 : CarReportBase
                 decimal a2 = d.m2amt ?? 0, v2 = d.m2vat ?? 0;
                 decimal a3 = d.m3amt ?? 0, v3 = d.m3vat ?? 0;
 
-                QuarterSumGrid.AddCust(dgv, detail: false, cnt,
+                QuarterSumGrid.AddCust(dgv, false, cnt,
                     (d.custcd ?? "").Trim(), (d.sangho ?? "").Trim(), (d.name ?? "").Trim(), (d.taxno ?? "").Trim(),
                     a1, v1, a2, v2, a3, v3);
                 // Running totals follow exactly what was added to the grid, so the total row

@@ -6,7 +6,6 @@ using Microsoft.Data.SqlClient;
 using Dapper;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
-using SylaFen.Core.Data.Xe;
 using SylaFen.Core.Services;
 
 namespace SylaFen

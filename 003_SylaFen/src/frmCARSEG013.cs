@@ -4,7 +4,6 @@ using System.Drawing;
 using Microsoft.VisualBasic;
 using System.Windows.Forms;
 using Dapper;
-using SylaFen.Forms;
 
 namespace SylaFen;
 
@@ -47,7 +46,7 @@ public class frmCARSEG013 : CarReportBase
 
         // 년월
         txtYY = new TextBox(); txtMM = new TextBox(); btnCal = new Button();
-        SaleReportHelper.PlaceMonthInline(p, "년월", hdrLeft: 2, rowTop: 1, rowH: 23, txtYY, txtMM, btnCal);
+        SaleReportHelper.PlaceMonthInline(p, "년월", 2, 1, 23, txtYY, txtMM, btnCal);
         var today = DateTime.Today;
         txtYY.Text = today.ToString("yyyy");
         txtMM.Text = today.ToString("MM");

@@ -158,7 +158,7 @@ namespace SylaFen
             };
 
             // ---- 상태줄 ----
-            stBar = CarFormHelper.MakeStatusBar(out lblStatus);
+            stBar = CarFormHelper.MakeStatusBar(ref lblStatus);
 
             Controls.Add(dgv);
             Controls.Add(pnlTop);
