@@ -3,7 +3,6 @@ using Microsoft.Data.SqlClient;
 using Dapper;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
-using static SylaFen.Core.Helpers.CarSearchHelpers;
 
 namespace SylaFen;
 
