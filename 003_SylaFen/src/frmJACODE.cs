@@ -11,7 +11,6 @@ using Dapper;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 using SylaFen.Core;
-using QuatafenClient.Infrastructure.Data;
 
 namespace SylaFen;
 

@@ -416,41 +416,41 @@ namespace SylaFen
         }
 
         // ─── Field declarations ────────────────────────────────────────────
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("tsMain")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("tsMain")]
         private System.Windows.Forms.ToolStrip _tsMain;
         private System.Windows.Forms.ToolStrip tsMain { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._tsMain; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { this._tsMain = value; } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnSearch")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnSearch")]
         private System.Windows.Forms.ToolStripButton _btnSearch;
         private System.Windows.Forms.ToolStripButton btnSearch { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnSearch; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnSearch != null) { _btnSearch.Click -= btnSearch_Click; } this._btnSearch = value; if (_btnSearch != null) { _btnSearch.Click += btnSearch_Click; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnPrint")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnPrint")]
         private System.Windows.Forms.ToolStripButton _btnPrint;
         private System.Windows.Forms.ToolStripButton btnPrint { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnPrint; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnPrint != null) { _btnPrint.Click -= btnPrint_Click; } this._btnPrint = value; if (_btnPrint != null) { _btnPrint.Click += btnPrint_Click; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnExcel")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnExcel")]
         private System.Windows.Forms.ToolStripButton _btnExcel;
         private System.Windows.Forms.ToolStripButton btnExcel { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnExcel; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnExcel != null) { _btnExcel.Click -= btnExcel_Click; } this._btnExcel = value; if (_btnExcel != null) { _btnExcel.Click += btnExcel_Click; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnPrintSetup")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnPrintSetup")]
         private System.Windows.Forms.ToolStripButton _btnPrintSetup;
         private System.Windows.Forms.ToolStripButton btnPrintSetup { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnPrintSetup; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnPrintSetup != null) { _btnPrintSetup.Click -= btnPrintSetup_Click; } this._btnPrintSetup = value; if (_btnPrintSetup != null) { _btnPrintSetup.Click += btnPrintSetup_Click; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnClose")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnClose")]
         private System.Windows.Forms.ToolStripButton _btnClose;
         private System.Windows.Forms.ToolStripButton btnClose { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnClose; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnClose != null) { _btnClose.Click -= btnClose_Click; } this._btnClose = value; if (_btnClose != null) { _btnClose.Click += btnClose_Click; } } }
 
         private System.Windows.Forms.Panel pnlTop;
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("txtYY")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("txtYY")]
         private System.Windows.Forms.TextBox _txtYY;
         private System.Windows.Forms.TextBox txtYY { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._txtYY; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_txtYY != null) { _txtYY.KeyDown -= txtYY_KeyDown; } this._txtYY = value; if (_txtYY != null) { _txtYY.KeyDown += txtYY_KeyDown; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("txtMM")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("txtMM")]
         private System.Windows.Forms.TextBox _txtMM;
         private System.Windows.Forms.TextBox txtMM { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._txtMM; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_txtMM != null) { _txtMM.KeyDown -= txtMM_KeyDown; } this._txtMM = value; if (_txtMM != null) { _txtMM.KeyDown += txtMM_KeyDown; } } }
 
-        [global::Microsoft.VisualBasic.CompilerServices.AccessedThroughProperty("btnCal")]
+        [global::System.Runtime.CompilerServices.AccessedThroughProperty("btnCal")]
         private System.Windows.Forms.Button _btnCal;
         private System.Windows.Forms.Button btnCal { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] get { return this._btnCal; } [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)] set { if (_btnCal != null) { _btnCal.Click -= btnCal_Click; } this._btnCal = value; if (_btnCal != null) { _btnCal.Click += btnCal_Click; } } }
 

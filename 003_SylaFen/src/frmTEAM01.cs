@@ -11,7 +11,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
 using System.Drawing.Printing;
 using SylaFen;
-using classLibrary1;
 
 namespace SylaFen;
 

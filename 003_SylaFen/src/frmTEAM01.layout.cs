@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using classLibrary1;
 using ClosedXML.Excel;
 using Dapper;
 using Microsoft.Data.SqlClient;
