@@ -4,11 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Dapper;
 using Microsoft.Win32;
-using SylaFen.Core.Grid;
-using SylaFen.Core.ErrorHandling;
-using SylaFen.Core.Grid;
-using SylaFen.Core.Db;
-using SylaFen.Core.Config;
 
 namespace SylaFen;
 

@@ -11,9 +11,7 @@ using Microsoft.Win32;
 using SylaFen.Contracts;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
-using SylaFen.Core.Reports;
 using SylaFen.Core.Services;
-using SylaFen.UI;
 
 namespace SylaFen
 {

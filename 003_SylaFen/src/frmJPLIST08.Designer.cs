@@ -9,7 +9,6 @@ using System.Linq;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
-using SylaFen.Core.Status;
 using System.Windows.Forms;
 
 namespace SylaFen;

@@ -12,10 +12,8 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using SylaFen.Core;
 using SylaFen.Core.Data;
-using SylaFen.Core.MagamjP;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
-using SylaFen.Core.Validation;
 
 [DesignerGenerated()]
 public class frmSEG008 : Form

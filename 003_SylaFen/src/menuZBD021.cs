@@ -12,7 +12,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Win32;
-using SylaFen.WinForms.Common;
 
 namespace SylaFen
 {
