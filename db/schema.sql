@@ -19,4 +19,152 @@
 -- part CHULSTOCK
 
 -- part MISC
-
+CREATE TABLE AS0201 (
+  chk_0201 DECIMAL(18,4),
+  chkymd_0201 VARCHAR(10),
+  gongchk_0201 DECIMAL(18,4),
+  sacd_0201 NVARCHAR(200),
+  saup_0201 NVARCHAR(200),
+  seq_0201 DECIMAL(18,4),
+  sys_delete VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_user VARCHAR(50)
+);
+CREATE TABLE ORD115 (
+  amt_115 DECIMAL(18,4),
+  boxga_115 DECIMAL(18,4),
+  boxqty_115 DECIMAL(18,4),
+  buse_115 NVARCHAR(200),
+  center_115 NVARCHAR(200),
+  chasu_115 DECIMAL(18,4),
+  chk_115 DECIMAL(18,4),
+  custcd_115 NVARCHAR(200),
+  dangbox_115 DECIMAL(18,4),
+  dangea_115 DECIMAL(18,4),
+  danwi_115 NVARCHAR(200),
+  dno_115 DECIMAL(18,4),
+  eaga_115 DECIMAL(18,4),
+  eaqty_115 DECIMAL(18,4),
+  gubun_115 NVARCHAR(200),
+  hap_115 DECIMAL(18,4),
+  hunbox_115 DECIMAL(18,4),
+  hunea_115 DECIMAL(18,4),
+  ibamt_115 DECIMAL(18,4),
+  ibboxga_115 DECIMAL(18,4),
+  ibeaga_115 DECIMAL(18,4),
+  ibhap_115 DECIMAL(18,4),
+  ibvat_115 DECIMAL(18,4),
+  inymd_115 VARCHAR(10),
+  jpcd_115 NVARCHAR(200),
+  junbox_115 DECIMAL(18,4),
+  junea_115 DECIMAL(18,4),
+  junno_115 DECIMAL(18,4),
+  memo_115 NVARCHAR(200),
+  orbox_115 DECIMAL(18,4),
+  orea_115 DECIMAL(18,4),
+  sacd_115 NVARCHAR(200),
+  saup_115 NVARCHAR(200),
+  seq_115 DECIMAL(18,4),
+  sobox_115 DECIMAL(18,4),
+  soea_115 DECIMAL(18,4),
+  stno_115 DECIMAL(18,4),
+  vat_115 DECIMAL(18,4),
+  vatgb_115 NVARCHAR(200),
+  ymd_115 VARCHAR(10),
+  sys_delete VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_user VARCHAR(50)
+);
+CREATE TABLE ORD1151 (
+  chasu_1151 DECIMAL(18,4),
+  custcd_1151 NVARCHAR(200),
+  item_1151 DECIMAL(18,4),
+  junno_1151 DECIMAL(18,4),
+  kum_1151 DECIMAL(18,4),
+  memo_1151 NVARCHAR(200),
+  order_1151 DECIMAL(18,4),
+  ormemo_1151 NVARCHAR(200),
+  sale_1151 DECIMAL(18,4),
+  saup_1151 NVARCHAR(200),
+  ymd_1151 VARCHAR(10),
+  sys_delete VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_user VARCHAR(50)
+);
+CREATE TABLE TELORD140 (
+  addr_140 NVARCHAR(200),
+  custcd_140 NVARCHAR(200),
+  halin_140 DECIMAL(18,4),
+  hap_140 DECIMAL(18,4),
+  junno_140 DECIMAL(18,4),
+  kum_140 DECIMAL(18,4),
+  memo_140 NVARCHAR(200),
+  name_140 NVARCHAR(200),
+  saup_140 NVARCHAR(200),
+  telno1_140 NVARCHAR(200),
+  telno2_140 NVARCHAR(200),
+  ymd_140 VARCHAR(10),
+  sys_user VARCHAR(50)
+);
+CREATE TABLE TELORD150 (
+  addr_150 NVARCHAR(200),
+  custcd_150 NVARCHAR(200),
+  junno_150 DECIMAL(18,4),
+  memo0_150 NVARCHAR(200),
+  memo1_150 NVARCHAR(200),
+  memo2_150 NVARCHAR(200),
+  memo3_150 NVARCHAR(200),
+  memo4_150 NVARCHAR(200),
+  memo5_150 NVARCHAR(200),
+  name_150 NVARCHAR(200),
+  telno1_150 NVARCHAR(200),
+  telno2_150 NVARCHAR(200),
+  ymd_150 VARCHAR(10)
+);
+CREATE TABLE TELORD120 (
+  saup_120 NVARCHAR(200),
+  ymd_120 VARCHAR(10),
+  custcd_120 NVARCHAR(200),
+  junno_120 DECIMAL(18,4),
+  seq_120 DECIMAL(18,4),
+  gubun_120 NVARCHAR(200),
+  jpcd_120 NVARCHAR(200),
+  jpnm_120 NVARCHAR(200),
+  danwi_120 NVARCHAR(200),
+  boxqty_120 DECIMAL(18,4),
+  eaqty_120 DECIMAL(18,4),
+  slboxga_120 DECIMAL(18,4),
+  sleaga_120 DECIMAL(18,4),
+  hap_120 DECIMAL(18,4),
+  sys_user VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_delete VARCHAR(50)
+);
+CREATE TABLE WJ035 (
+  saup_035 NVARCHAR(20),
+  custcd_035 NVARCHAR(20),
+  telno_035 NVARCHAR(50),
+  stop_035 NVARCHAR(10),
+  sys_user VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_delete VARCHAR(50)
+);
+CREATE TABLE PC010 (
+  gubun_010 NVARCHAR(20),
+  pcname_010 NVARCHAR(100),
+  pcip_010 NVARCHAR(50),
+  port_010 NVARCHAR(20)
+);
+CREATE TABLE PC020 (
+  time_020 VARCHAR(30),
+  telno_020 NVARCHAR(50),
+  custcd_020 NVARCHAR(20),
+  sangho_020 NVARCHAR(100),
+  gubun_020 NVARCHAR(20),
+  sys_insert VARCHAR(50)
+);
