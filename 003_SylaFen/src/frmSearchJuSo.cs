@@ -222,7 +222,7 @@ namespace SylaFen
 
                 string confmKey = GetApiKey();
                 string url =
-                    $"https://business.juso.go.kr/addrlink/addrLinkApi.do?" +
+                    $"{GetApiUrl()}?" +
                     $"confmKey={confmKey}&currentPage={_pageNum}&countPerPage={PER_PAGE}" +
                     $"&keyword={Uri.EscapeDataString(keyword)}&resultType=json";
 
@@ -291,6 +291,26 @@ namespace SylaFen
                 lblInfo.Text = "결과 파싱 오류";
 				ErrorLogger.Log("frmSearchJuSo.ParseResult", ex);
             }
+        }
+
+        private const string DEFAULT_API_URL = "https://business.juso.go.kr/addrlink/addrLinkApi.do";
+
+        /// <summary>
+        /// 주소 API 주소: 환경변수 SYLAFEN_JUSO_URL, 없으면 레지스트리 CONN\JUSO_API_URL, 없으면 기본 주소.
+        /// </summary>
+        private static string GetApiUrl()
+        {
+            string env = Environment.GetEnvironmentVariable("SYLAFEN_JUSO_URL");
+            if (!string.IsNullOrWhiteSpace(env)) return env.Trim();
+            try
+            {
+                using var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\QUATAFEN\CONN");
+                var val = key?.GetValue("JUSO_API_URL");
+                if (val != null && val.ToString().Trim().Length > 0)
+                    return val.ToString().Trim();
+            }
+            catch { }
+            return DEFAULT_API_URL;
         }
 
         private static string GetApiKey()
