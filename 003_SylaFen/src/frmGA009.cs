@@ -90,8 +90,8 @@ public class frmGA009 : Form
         if (FixLogCust)
         {
             FillLogCust();
-            FixCustInputs.Lock(txtStCustNm, txtStCustCd);
-            FixCustInputs.Lock(txtEdCustNm, txtEdCustCd);
+            FixCustInputs.Lock(txtStCustNm, txtStCustCd, btnStCust);
+            FixCustInputs.Lock(txtEdCustNm, txtEdCustCd, btnEdCust);
         }
     }
 

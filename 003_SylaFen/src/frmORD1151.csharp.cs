@@ -355,7 +355,7 @@ namespace SylaFen
 		private void Form_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			SaveSettings();
-			frmMain frmMain = base.MdiParent as frmMain;
+			var frmMain = base.MdiParent as SylaFen.frmMain;
 			frmMain?.RemoveMenuTab("FRMORD1151");
 		}
 

@@ -199,7 +199,7 @@ public class frmSEG005 : Form
         string ym1 = m1.ToString("yyyyMM"), ym2 = m2.ToString("yyyyMM"), ym3 = m3.ToString("yyyyMM");
         // Headers are rewritten before the query so the month columns match ym1..ym3 even when the
         // query later fails or returns no rows.
-        QuarterSumGrid.SetHeaders(dgv, showTotals: true, m1, m2, m3);
+        QuarterSumGrid.SetHeaders(dgv, split: true, m1, m2, m3);
 
         try
         {
@@ -237,13 +237,13 @@ public class frmSEG005 : Form
                 // Null amounts or VAT count as zero, both in the customer row and in the running
                 // totals, so a month with no invoices shows 0 rather than blank.
                 decimal a1 = r.m1amt ?? 0, v1 = r.m1vat ?? 0, a2 = r.m2amt ?? 0, v2 = r.m2vat ?? 0, a3 = r.m3amt ?? 0, v3 = r.m3vat ?? 0;
-                QuarterSumGrid.AddCust(dgv, showTotals: true, n++, (r.custcd ?? "").Trim(), (r.sangho ?? "").Trim(), (r.name ?? "").Trim(), (r.taxno ?? "").Trim(), a1, v1, a2, v2, a3, v3);
+                QuarterSumGrid.AddCust(dgv, split: true, n++, (r.custcd ?? "").Trim(), (r.sangho ?? "").Trim(), (r.name ?? "").Trim(), (r.taxno ?? "").Trim(), a1, v1, a2, v2, a3, v3);
                 t1a += a1; t1v += v1; t2a += a2; t2v += v2; t3a += a3; t3v += v3;
             }
 
             // The grand total row is added only when at least one customer row exists, so an empty
             // result leaves the grid with no rows and triggers the no-data message below.
-            if (n > 0) QuarterSumGrid.AddTotal(dgv, showTotals: true, t1a, t1v, t2a, t2v, t3a, t3v);
+            if (n > 0) QuarterSumGrid.AddTotal(dgv, split: true, t1a, t1v, t2a, t2v, t3a, t3v);
             lblStatus.Text = $"  조회 완료 — {ym1}~{ym3}   {n}건";
             // Rows.Count is checked instead of n; with n > 0 there is always a total row, so the
             // warning appears only on an empty result.
@@ -426,7 +426,7 @@ public class frmSEG005 : Form
         dgv.Columns.Add(NewCol("사업자번호", 110, ContentAlignment.MiddleCenter));
 
         // 동적 컬럼(월별 총매출·부가세 + 합계) 추가
-        QuarterSumGrid.AddColumns(dgv, showTotals: true, (h, w, a) => NewCol(h, w, a == DataGridViewContentAlignment.MiddleRight ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter));
+        QuarterSumGrid.AddColumns(dgv, split: true, (h, w, a) => NewCol(h, w, a == DataGridViewContentAlignment.MiddleRight ? ContentAlignment.MiddleRight : ContentAlignment.MiddleCenter));
 
         // ── 상태바 ──
         stBar.BackColor = Color.FromArgb(51, 68, 100);

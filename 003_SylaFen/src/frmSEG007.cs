@@ -164,7 +164,7 @@ public partial class frmSEG007 : Form
         string ym3 = target.ToString("yyyyMM");
 
         // 열 헤더 갱신
-        QuarterSumGrid.SetHeaders(dgv, cust: true, m2, m1, target);
+        QuarterSumGrid.SetHeaders(dgv, split: true, m2, m1, target);
 
         try
         {
@@ -203,7 +203,7 @@ public partial class frmSEG007 : Form
 
                 // rowI counts only the supplier rows. The status line reports it, and it decides
                 // whether a total row is added.
-                QuarterSumGrid.AddCust(dgv, cust: true, rowI++,
+                QuarterSumGrid.AddCust(dgv, split: true, rowI++,
                     (r.custcd ?? "").Trim(), (r.sangho ?? "").Trim(), (r.name ?? "").Trim(), (r.taxno ?? "").Trim(),
                     a1, v1, a2, v2, a3, v3);
                 tA1 += a1; tV1 += v1; tA2 += a2; tV2 += v2; tA3 += a3; tV3 += v3;
@@ -214,7 +214,7 @@ public partial class frmSEG007 : Form
             // result leaves the grid with no rows at all. The no-data message below depends on
             // that.
             if (rowI > 0)
-                QuarterSumGrid.AddTotal(dgv, cust: true, tA1, tV1, tA2, tV2, tA3, tV3);
+                QuarterSumGrid.AddTotal(dgv, split: true, tA1, tV1, tA2, tV2, tA3, tV3);
 
             lblStatus.Text = $"  조회 완료 — {ym1}~{ym3}   {rowI}건";
             // This check uses the row count of the grid, not rowI. It is zero only when no total
@@ -390,7 +390,7 @@ public partial class frmSEG007 : Form
         dgv.Columns.Add(NewCol("사업자번호", 110, ContentAlignment.MiddleCenter));
         // The month columns map the grid's right alignment to ContentAlignment so that NewCol can
         // map it back. Any other alignment becomes centered.
-        QuarterSumGrid.AddColumns(dgv, cust: true, (h, w, a) =>
+        QuarterSumGrid.AddColumns(dgv, split: true, (h, w, a) =>
             NewCol(h, w, a == DataGridViewContentAlignment.MiddleRight
                 ? ContentAlignment.MiddleRight
                 : ContentAlignment.MiddleCenter));

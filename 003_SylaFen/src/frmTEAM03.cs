@@ -148,7 +148,7 @@ public partial class frmTEAM03 : Form
 		{
 			// SelectAll is deferred because the mouse click that gives focus would otherwise reset
 			// the selection right after Enter.
-			BeginInvoke(delegate
+			BeginInvoke((MethodInvoker)delegate
 			{
 				tb.SelectAll();
 			});

@@ -1,3 +1,5 @@
+using Dapper;
+
 namespace SylaFen
 {
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
