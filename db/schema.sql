@@ -182,3 +182,18 @@ CREATE TABLE PC020 (
   gubun_020 NVARCHAR(20),
   sys_insert VARCHAR(50)
 );
+CREATE TABLE WJ009 (
+  code_009 NVARCHAR(20),
+  name_009 NVARCHAR(100)
+);
+CREATE TABLE WJ960 (
+  saup_960 NVARCHAR(20),
+  ymd_960 VARCHAR(10),
+  daymagam_960 INT,
+  magam_960 INT,
+  sijang_960 INT,
+  sys_user VARCHAR(50),
+  sys_insert VARCHAR(50),
+  sys_update VARCHAR(50),
+  sys_delete VARCHAR(50)
+);
