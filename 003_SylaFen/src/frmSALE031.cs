@@ -423,8 +423,8 @@ namespace SylaFen
             // into 0, which this check rejects.
             if (y < 1900 || m < 1 || m > 12 || d < 1 || d > 31) { MessageBox.Show("일자를 확인하세요.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning); txtYY.Focus(); return; }
 
-            // The previous-month stock key uses day "00", so for y=2024, m=3 it is "20240300"; it
-            // sorts before every real day of the month, so it cannot collide with a dated row.
+            // The carry-over key uses day "00", so for y=2024, m=3 it is "20240300"; it sorts
+            // before every real day of the month, so it cannot collide with a dated row.
             string giYmd = $"{y:0000}{m:00}00";  // 월 이월(잔고 기준일)
             string start = $"{y:0000}{m:00}01";
             string end = $"{y:0000}{m:00}{d:00}";
