@@ -4,8 +4,6 @@ using Microsoft.Win32;
 using Microsoft.VisualBasic.CompilerServices;
 using SylaFen.Core.Services;
 using SylaFen.Core.Data;
-using NewLogger = SylaFen.Core.Logging.Logger;
-using LogLevel  = SylaFen.Core.Logging.LogLevel;
 namespace SylaFen;
 
 [DesignerGenerated]

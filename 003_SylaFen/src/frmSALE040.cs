@@ -9,7 +9,6 @@ using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
 using CoreSalesService = SylaFen.Core.Services.SalesService;
-using CoreSalesScope = SylaFen.Core.Security.SalesScope;
 
 namespace SylaFen
 {
