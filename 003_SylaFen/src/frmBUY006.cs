@@ -453,7 +453,7 @@ public class frmBUY006 : Form
             // When an API session is logged in, the ledger comes from the API. The call blocks the
             // UI thread until it completes. Otherwise the ledger is read directly from the
             // database through the local service.
-            LedgerResult ledgerResult = (QuatafenApiClient.Instance.IsLoggedIn
+            PurchaseResult ledgerResult = (QuatafenApiClient.Instance.IsLoggedIn
                 ? QuatafenApiClient.Instance.GetPurchaseLedgerAsync(q).GetAwaiter().GetResult()
                 : new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetLedger(q));
             // On an empty result this returns early. The finally block still resumes grid layout

@@ -8,7 +8,6 @@ using Dapper;
 using Microsoft.Win32;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
-using SylaFen.Core.Printing;
 using SylaFen.Core.Services;
 using SylaFen.Helpers;
 

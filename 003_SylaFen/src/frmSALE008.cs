@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
-using SylaFen.Core.Util;
 namespace SylaFen
 {
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]

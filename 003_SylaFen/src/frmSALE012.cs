@@ -522,7 +522,7 @@ public class frmSALE012 : Form
 		{
 			// Selection is deferred with BeginInvoke because a mouse click that gives focus would
 			// otherwise reset the caret and undo SelectAll.
-			BeginInvoke(delegate { tb.SelectAll(); });
+			BeginInvoke(new Action(delegate { tb.SelectAll(); }));
 		}
 	}
 

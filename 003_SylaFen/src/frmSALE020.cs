@@ -287,7 +287,7 @@ namespace SylaFen {
                     // The status-bar totals add only the rows actually shown, so they can differ
                     // from the sum of the whole totals set.
                     totHap += t.hap; totMisu += t.misu;
-                    Array.Clear(marks);
+                    Array.Clear(marks, 0, marks.Length);
                 }
 
                 // Repeats the zeroing done at the declaration. The local function above captures

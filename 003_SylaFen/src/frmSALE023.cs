@@ -2,11 +2,9 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using SylaFen.Core.Biz;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
-using SylaFen.Report;
 
 namespace SylaFen;
 

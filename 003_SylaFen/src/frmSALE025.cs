@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using SylaFen.Core.Services;
-using SylaFen.Core.Presentation;
 
 namespace SylaFen
 {

@@ -126,7 +126,7 @@ namespace SylaFen
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE040.LoadCombos", ex); }
             cboSearch.Items.Clear();
-            cboSearch.Items.AddRange("", "미수");
+            cboSearch.Items.AddRange(new object[] { "", "미수" });
             // These selections sit after the catch, so they still run when the database load
             // fails.
             cboBuseCd.SelectedIndex = 0;
