@@ -51,7 +51,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 140, 'FRMDN0023', '소분류', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 150, 'FRMDN0025', '행사등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 160, 'FRMDN0026', '행사관리(박스)', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 170, 'FRMDN0027', 'FRMDN0027', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 170, 'FRMDN0027', '행사박스단가조회', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 180, 'FRMDN0030', '거래처등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 190, 'FRMDN0050', '사용자등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('A', '1', 200, 'FRMDN0051', 'FRMDN0051', 'O', 'Y', 'Y');
@@ -446,7 +446,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 440, 'FRMDN1211', '매출등록(총수량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 450, 'FRMDN2000', '경비기초등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 460, 'FRMDN2001', 'FRMDN2001', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 470, 'FRMDN2011', 'FRMDN2011', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 470, 'FRMDN2011', '경비장부', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 480, 'FRMDN2012', '계정별집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 490, 'FRMDN2013', '계좌원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '2', 140, 'FRMGA001', 'FRMGA001', 'O', 'Y', 'Y');
