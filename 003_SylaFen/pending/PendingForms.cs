@@ -5,25 +5,16 @@ namespace SylaFen;
 
 // part DN0
 public class frmDN0000 : Form { }
-public class frmDN0009 : Form { }
-public class frmDN0010 : Form { }
 public class frmDN0019 : Form { }
 public class frmDN0020 : Form { }
-public class frmDN0020B : Form { }
-public class frmDN0021 : Form { }
-public class frmDN0022 : Form { }
-public class frmDN0023 : Form { }
 public class frmDN0025 : Form { }
 public class frmDN0026 : Form { }
-public class frmDN0027 : Form { }
 public class frmDN0030 : Form { }
 public class frmDN0050 : Form { }
-public class frmDN0062 : Form { }
 public class frmDN0064 : Form { }
 public class frmDN0070 : Form { }
 public class frmDN0071 : Form { }
 public class frmDN0099 : Form { }
-public class frmDN0211 : Form { }
 
 // part DN1
 public class frmDN1100 : Form { }

@@ -551,13 +551,13 @@ namespace SylaFen
             if (keyword.Length == 0) { ProSearch(); return; }
 
             var res = JepumSearchHelper.Search(
-                initialKeyword: keyword,
-                custCd:         "",
-                usedGb:         "매출처",
-                accttype:       "",        // 단일 상품 검색 → 적송취급구분 필터 없음
-                deltype:        "",        // 단일 상품 검색 → 불량자재 필터 없음
-                prcGb:          "B",       // 단일 상품 검색 → 보류 상품 포함
-                owner:          this);
+                keyword,
+                "",
+                "매출처",
+                "",        // 단일 상품 검색 → 적송취급구분 필터 없음
+                "",        // 단일 상품 검색 → 불량자재 필터 없음
+                "B",       // 단일 상품 검색 → 보류 상품 포함
+                this);
 
             if (res == null)
             {

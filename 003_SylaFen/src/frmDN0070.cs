@@ -937,10 +937,10 @@ namespace SylaFen
 
             try
             {
-                // The search result must be an existing product, because allowNewProduct is false.
+                // The search result must be an existing product, because openListOnMiss is false.
                 // A cancelled search selects the keyword so it can be typed over.
                 var res = JepumSearchHelper.Search(
-                    kw, "", "매입처", "", "", "B", this, allowNewProduct: false);
+                    kw, "", "매입처", "", "", "B", this, openListOnMiss: false);
                 if (res == null)
                 {
                     txtJEPUM.SelectAll();
