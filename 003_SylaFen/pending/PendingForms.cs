@@ -68,7 +68,6 @@ public class frmCAR0061 : Form { }
 public class frmCAR0064 : Form { }
 public class frmCAR04 : Form { }
 public class frmCAR05 : Form { }
-public class frmCAR1150 : Form { }
 public class frmCAR1151 : Form { }
 public class frmCAR1200 : Form { }
 public class frmCAR1207 : Form { }
@@ -76,7 +75,6 @@ public class frmCAR1400 : Form { }
 public class frmCAR2100Q : Form { }
 public class frmCAR2102Q : Form { }
 public class frmCAR2300 : Form { }
-public class frmCAR2400 : Form { }
 public class frmCARBUY001 : Form { }
 public class frmCARBUY002 : Form { }
 public class frmCARBUY003 : Form { }
@@ -98,7 +96,6 @@ public class frmCARPRO002 : Form { }
 public class frmCARPRO003 : Form { }
 public class frmCARPRO004 : Form { }
 public class frmCARPRO005 : Form { }
-public class frmCARRECOVERY : Form { }
 public class frmCARSALE001 : Form { }
 public class frmCARSALE002 : Form { }
 public class frmCARSALE003 : Form { }
@@ -129,8 +126,6 @@ public class frmCARSALE027 : Form { }
 public class frmCARSALE028 : Form { }
 public class frmCARSALE029 : Form { }
 public class frmCARSALE030 : Form { }
-public class frmCARSALE031 : Form { }
-public class frmCARSALE320 : Form { }
 public class frmCARSEG003 : Form { }
 public class frmCARSEG004 : Form { }
 public class frmCARSEG005 : Form { }
@@ -140,7 +135,6 @@ public class frmCARSEG012 : Form { }
 public class frmCARSEG013 : Form { }
 public class frmCARSEG014 : Form { }
 public class frmCARSEG016 : Form { }
-public class frmCARTAXBATCH_01 : Form { }
 public class frmCARTAXBATCH_02 : Form { }
 public class frmCARTAXTRANS_01 : Form { }
 public class frmCARTAXTRANS_02 : Form { }

@@ -942,7 +942,7 @@ public class frmMain : Form
             case "FRMCARJPLIST11": childForm = new frmCARJPLIST11(); break;
             case "FRMCAR1200": childForm = new frmCAR1200(); break;
             case "FRMCAR1400": childForm = new frmCAR1400(); break;
-            case "FRMCAR1150": childForm = new frmCAR1150(); break;
+            case "FRMCAR1150": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMCAR1151": childForm = new frmCAR1151(); break;
             case "FRMCAR1207": childForm = new frmCAR1207(); break;
             case "FRMCAR04": childForm = new frmCAR04(); break;
@@ -983,8 +983,8 @@ public class frmMain : Form
             case "FRMCARSALE028": childForm = new frmCARSALE028(); break;
             case "FRMCARSALE029": childForm = new frmCARSALE029(); break;
             case "FRMCARSALE030": childForm = new frmCARSALE030(); break;
-            case "FRMCARSALE031": childForm = new frmCARSALE031(); break;
-            case "FRMCARSALE320": childForm = new frmCARSALE320(); break;
+            case "FRMCARSALE031": childForm = new frmPlaceholder(progId, progNm); break;
+            case "FRMCARSALE320": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMCARPRO001": childForm = new frmCARPRO001(); break;
             case "FRMCARPRO002": childForm = new frmCARPRO002(); break;
             case "FRMCARPRO003": childForm = new frmCARPRO003(); break;
@@ -1000,8 +1000,8 @@ public class frmMain : Form
             case "FRMCARSEG014": childForm = new frmCARSEG014(); break;
             case "FRMCARSEG016": childForm = new frmCARSEG016(); break;
             case "FRMCAR2300": childForm = new frmCAR2300(); break;
-            case "FRMCAR2400": childForm = new frmCAR2400(); break;
-            case "FRMCARTAXBATCH_01": childForm = new frmCARTAXBATCH_01(); break;
+            case "FRMCAR2400": childForm = new frmPlaceholder(progId, progNm); break;
+            case "FRMCARTAXBATCH_01": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMCARTAXBATCH_02": childForm = new frmCARTAXBATCH_02(); break;
             case "FRMCARTAXTRANS_01": childForm = new frmCARTAXTRANS_01(); break;
             case "FRMCARTAXTRANS_02": childForm = new frmCARTAXTRANS_02(); break;
@@ -1016,7 +1016,7 @@ public class frmMain : Form
             case "FRMCARBUY009": childForm = new frmCARBUY009(); break;
             case "FRMCARBUY010": childForm = new frmCARBUY010(); break;
             case "FRMCARMAGAM": childForm = new frmCARMAGAM(); break;
-            case "FRMCARRECOVERY": childForm = new frmCARRECOVERY(); break;
+            case "FRMCARRECOVERY": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMPS001": childForm = new frmPlaceholder(progId, "키셋팅"); break;
             case "FRMPS002": childForm = new frmPlaceholder(progId, "포스DB설정"); break;
             case "FRMPRTAS_01": childForm = new frmPlaceholder(progId, "접속현황"); break;
