@@ -13,7 +13,7 @@ public class LoginTests : IDisposable
     }
 
     /// <summary>Types the four boxes and presses 시작; returns the message boxes shown and the main window if one opened.</summary>
-    private static (List<string> messages, frmMain? main) Login(string empCd, string pwd)
+    internal static (List<string> messages, frmMain? main) Login(string empCd, string pwd)
     {
         var login = new frmLogin();
         login.Show();
@@ -86,5 +86,21 @@ public class LoginTests : IDisposable
 
         Assert.Null(main);
         Assert.Contains(messages, t => t.Contains("프로그램 권한이 없습니다."));
+    }
+
+    [Fact]
+    public void MenuOpensEachScreenOnce_AndNotADisabledOne()
+    {
+        TestDb.Exec("UPDATE MENU020 SET menuyn='N', prodyn='N' WHERE progid='FRMDN0018'");
+        var (_, main) = Login("QUATAFEN", "admin");
+
+        main!.OpenMenuForm("FRMDN0011", "부서사업장정보");
+        main.OpenMenuForm("frmdn0011 ", "부서사업장정보");
+        main.OpenMenuForm("FRMDN0018", "상품정보(박스가)");
+        TestDb.Until(() => false, 300);
+
+        var child = Assert.Single(main.MdiChildren);
+        Assert.IsType<frmPlaceholder>(child);
+        Assert.Equal("FRMDN0011", child.Tag);
     }
 }
