@@ -1,0 +1,47 @@
+namespace SylaFen.Tests.DN0;
+
+/// <summary>The product screens (상품등록 FRMDN0020B, FRMDN0019, FRMDN0020): a new product gets the next code,
+/// is saved, and the search by name lists it; the code and barcode rules they share.</summary>
+public class ProductScreensTests : IDisposable
+{
+    public ProductScreensTests()
+    {
+        TestDb.Fresh();
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, cnt_020, stop_020, boxbarcode_020) VALUES ('A0099', '사과', 10, '거래', '8800001')");
+    }
+
+    public void Dispose() => Dn0.CloseAll();
+
+    private static void SaveNewAndSearch(string progId)
+    {
+        var f = Dn0.Open(progId);
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtJPNM", "배추");
+        TestDb.Call(f, "ProSave");
+
+        Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류"));
+        var row = TestDb.Scalar<string>("SELECT jpnm_020 || '/' || yakname_020 || '/' || CAST(cnt_020 AS INT) FROM WJ020 WHERE jpcd_020='A0100'");
+        Assert.Equal("배추/배추/1", row);                 // next code after A0099; short name and box count filled in
+
+        Dn0.Set(f, "txtSearchNm", "배추");
+        TestDb.Call(f, "ProSearch");
+        Assert.Equal(new[] { "A0100" }, Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
+    }
+
+    [Fact] public void Dn0020B_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0020B");
+
+    [Fact]
+    public void Dn0020B_BarcodeOfAnotherProductIsRefused()
+    {
+        var f = Dn0.Open("FRMDN0020B");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtJpCd", "A0200"); Dn0.Set(f, "txtJPNM", "배"); Dn0.Set(f, "txtBoxBar", "8800001");
+        TestDb.Call(f, "ProSave");
+        TestDb.Until(() => boxes.Texts.Count > 0, 2000);
+
+        Assert.Contains(boxes.Texts, t => t.Contains("박스바코드 [8800001]가 상품코드 [A0099]에 등록되어 있습니다."));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ020 WHERE jpcd_020='A0200'"));
+    }
+}
