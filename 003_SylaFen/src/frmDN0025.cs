@@ -675,6 +675,7 @@ namespace SylaFen
                 // running ProSearch. That search would find no rows for the new number and would
                 // clear the date pickers back to today anyway.
                 _suppressEventSync = true;
+                cboEvent.SelectedIndex = -1; cboSeq.SelectedIndex = -1; // Mono keeps the old selection's text when an item is inserted before it
                 // The placeholder text stays in cboEvent until the user types a name over it.
                 // ProSave saves whatever text is in the combo at that time.
                 cboEvent.Items.Insert(0, "(신규 행사)");

@@ -430,6 +430,7 @@ public partial class frmDN0026 : Form
             // index-aligned. Suppressing the sync keeps the selection from running a search for a
             // seq that has no rows yet.
             _suppressEventSync = true;
+            cboEvent.SelectedIndex = -1; cboSeq.SelectedIndex = -1; // Mono keeps the old selection's text when an item is inserted before it
             cboEvent.Items.Insert(0, "(신규 행사)");
             cboSeq.Items.Insert(0, nextSeq.ToString());
             cboEvent.SelectedIndex = 0;
