@@ -447,7 +447,7 @@ public class frmGA009 : Form
             MessageBox.Show("인쇄할 자료가 없습니다.", Text);
             return;
         }
-        GridReportHelper.PrintGrid(this, dgv, reportTitle: "수금원장", condText: BuildCond());
+        GridReportHelper.PrintGrid(this, dgv, "수금원장", BuildCond());
     }
 
     private void DoExcel()
@@ -458,8 +458,8 @@ public class frmGA009 : Form
             return;
         }
         GridReportHelper.ExcelExport(this, dgv,
-            defaultName: "수금원장 " + StYmd() + "~" + EdYmd(),
-            condText: BuildCond());
+            title: "수금원장 " + StYmd() + "~" + EdYmd(),
+            condition: BuildCond());
     }
 
     private string BuildCond()
@@ -664,9 +664,9 @@ public class frmGA009 : Form
         SaleReportHelper.PlaceDateRangeInline(pnlSearch, "수금기간", 0, 1, 23,
             txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
         SaleReportHelper.PlaceCustInline(pnlSearch, "매출처(시작)", 328, 1, 23,
-            txtStCustNm, txtStCustCd, btnStCust, nameWidth: 200, codeWidth: 60, lookup: false);
+            txtStCustNm, txtStCustCd, btnStCust, nmW: 200, cdW: 60);
         SaleReportHelper.PlaceCustInline(pnlSearch, "매출처(종료)", 588, 1, 23,
-            txtEdCustNm, txtEdCustCd, btnEdCust, nameWidth: 200, codeWidth: 60, lookup: false);
+            txtEdCustNm, txtEdCustCd, btnEdCust, nmW: 200, cdW: 60);
 
         // ---- 그리드 ----
         ConfigGrid(dgv);

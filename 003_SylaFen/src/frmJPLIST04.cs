@@ -532,9 +532,9 @@ namespace SylaFen
                     try
                     {
                         var r = CustSearchHelper.Search(
-                            kw:         kw,
-                            queryType:  "매입처",
-                            stopGb:     "중단",
+                            keyword:    kw,
+                            custGb:     "매입처",
+                            custStop:   "중단",
                             owner:      this
                         );
                         if (r == null)
@@ -586,9 +586,9 @@ namespace SylaFen
                 }
 
                 var r = CustSearchHelper.Search(
-                    kw:         kw,
-                    queryType:  "매입처",
-                    stopGb:     "중단",
+                    keyword:    kw,
+                    custGb:     "매입처",
+                    custStop:   "중단",
                     owner:      this
                 );
                 if (r == null) return;

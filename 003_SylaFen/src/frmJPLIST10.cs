@@ -472,7 +472,7 @@ namespace SylaFen
         private void ProPrint()
         {
             GridReportHelper.PrintGrid(this, dgv, Text, BuildReportCondition(),
-                landscape: true, topMargin: 35, bodySize: 10f);
+                forceLandscape: true, dataFontSize: 10f);
         }
 
         /// <summary>④ 조회조건 → 리포트/엑셀 전달용 문자열</summary>

@@ -408,7 +408,7 @@ GridReportHelper.ExcelExport(this, dgv, this.Text, BuildReportCondition());
 private void ProPrint()
 {
 GridReportHelper.PrintGrid(this, dgv, this.Text, BuildReportCondition(),
-condensed: false, rowsPerPage: 45, baseFontSize: 10f);
+rowsPerPage: 45, dataFontSize: 10f);
 }
 
 private string BuildReportCondition()

@@ -522,7 +522,7 @@ public class frmPRO002 : Form
         pnlSearch.BackColor = SaleReportHelper.PanelBg;
 
         // 매출기간: [yyyy][mm][dd] ~ [yyyy][mm][dd] (SaleReportHelper.PlaceDateRangeInline → 3칸 입력창)
-        SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", x: 0, y: 1, h: 23,
+        SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, 1, 23,
             txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
 
         // 영업부서
@@ -534,7 +534,7 @@ public class frmPRO002 : Form
         SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 462, 1, 23, cboCarCd, 134);
 
         // 매출처
-        SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 596, 1, 23, txtCustNm, txtCustCd, btnPickCust, nameW: 200, btnW: 60, hideCode: false);
+        SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 596, 1, 23, txtCustNm, txtCustCd, btnPickCust, nmW: 200, cdW: 60);
 
         // 과세
         cboVatGb.DropDownStyle = ComboBoxStyle.DropDownList;

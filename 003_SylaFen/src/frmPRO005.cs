@@ -700,7 +700,7 @@ namespace SylaFen
 
             // 매입처 (조회버튼 없음)
             SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 596, 1, 23,
-                txtJpNm, txtJpCd, btnPickJp, 200, 60, hasShowBtn: false);
+                txtJpNm, txtJpCd, btnPickJp, 200, 60, withPick: false);
 
             // ── 합계 dgvHap ───────────────────────────────────────────────
             ConfigGrid(dgvHap, 30);

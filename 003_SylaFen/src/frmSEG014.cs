@@ -231,7 +231,7 @@ namespace SylaFen
             if (key.Length == 0) { txtCust.Focus(); return; }
             try
             {
-                var r = SylaFen.CustSearchHelper.Search(key, gbn: "매입처", dbKeyStr: "", owner: this);
+                var r = SylaFen.CustSearchHelper.Search(key, custGb: "매입처", owner: this);
                 if (r == null) { txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
                 txtCode.Text = r.CustCd;
                 txtCust.Text = r.Sangho;

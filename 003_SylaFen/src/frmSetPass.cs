@@ -294,9 +294,9 @@ namespace SylaFen
                                    new SylaFen.Core.Services.AccountService(WinFormsDbConnectionProvider.Instance)
                                        .ChangePasswordAsync(AppGlobals.EmpCd, txtOldPwd.Text, txtNewPwd.Text))
                                  .GetAwaiter().GetResult();
-                if (!result.Success)
+                if (!result.ok)
                 {
-                    MsgWarn(result.Error);
+                    MsgWarn(result.message);
                     txtOldPwd.Clear();
                     txtOldPwd.Focus();
                     return;
