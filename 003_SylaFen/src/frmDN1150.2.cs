@@ -9,8 +9,6 @@ using Dapper;
 using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using SylaFen.Contracts.Services;
-using SylaFen.Forms.Common;
 
 // 입고의뢰서(발주서). Port of VB6 frmDN1150.
 namespace SylaFen
@@ -444,7 +442,7 @@ namespace SylaFen
                 e.SuppressKeyPress = true;
                 // Mode '2' checks both box and piece fields, mode '1' checks only the piece field;
                 // a true result leaves focus where it is.
-                if (txtOrBox.Visible ? QtyValidator.BlockIfEmpty(this, '2', txtOrBox, txtOrQty) : QtyValidator.BlockIfEmpty(this, '1', null, txtOrQty))
+                if (txtOrBox.Visible ? QtyValidator.BlockIfEmpty(this, '2', txtOrBox, txtOrQty, null) : QtyValidator.BlockIfEmpty(this, '1', null, txtOrQty, null))
                 {
                     return;
                 }
