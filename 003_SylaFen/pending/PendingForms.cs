@@ -65,15 +65,12 @@ public class frmCAR0030 : Form { }
 public class frmCAR0060 : Form { }
 public class frmCAR0061 : Form { }
 public class frmCAR0064 : Form { }
-public class frmCAR1150 : Form { }
 public class frmCAR1200 : Form { }
 public class frmCAR2100Q : Form { }
-public class frmCAR2400 : Form { }
 public class frmCARMAGAM : Form { }
 public class frmCARPRO001 : Form { }
 public class frmCARPRO003 : Form { }
 public class frmCARPRO004 : Form { }
-public class frmCARRECOVERY : Form { }
 public class frmCARSALE006 : Form { }
 public class frmCARSALE007 : Form { }
 public class frmCARSALE008 : Form { }
@@ -82,9 +79,6 @@ public class frmCARSALE012 : Form { }
 public class frmCARSALE026 : Form { }
 public class frmCARSALE029 : Form { }
 public class frmCARSALE030 : Form { }
-public class frmCARSALE031 : Form { }
-public class frmCARSALE320 : Form { }
-public class frmCARTAXBATCH_01 : Form { }
 
 // part SALEBUY
 public class frmBUY001 : Form { }
