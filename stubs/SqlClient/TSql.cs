@@ -52,6 +52,7 @@ namespace Microsoft.Data.SqlClient
         {
             foreach (var (re, to) in Rules) sql = re.Replace(sql, to);
             sql = MoveTop(sql);
+            sql = UnwrapCompoundOperands(sql);
             sql = RewriteCalls(sql, "fnGetSearch", a => a.Count != 3 ? null :
                 $"(CASE {a[1]} WHEN '상호' THEN (SELECT sangho_030 FROM WJ030 WHERE saup_030={a[0]} AND custcd_030={a[2]})" +
                 $" WHEN '사원명' THEN (SELECT sanm_050 FROM WJ050 WHERE saup_050={a[0]} AND sacd_050={a[2]})" +
@@ -89,6 +90,41 @@ namespace Microsoft.Data.SqlClient
                 from = m.Index + repl.Length;
             }
             return sql;
+        }
+
+        private static readonly Regex SetOp = new Regex(@"^(UNION(\s+ALL)?|EXCEPT|INTERSECT)\b", IC);
+        private static readonly Regex SetOpBefore = new Regex(@"\b(UNION(\s+ALL)?|EXCEPT|INTERSECT)\s*$", IC);
+
+        /// <summary><c>(SELECT ...) UNION ALL (SELECT ...)</c> -> <c>SELECT ... UNION ALL SELECT ...</c>: SQLite takes no
+        /// parentheses around the operands of a compound select. // needed by CarSalesRepository.GetReceiptLedgerAsync</summary>
+        private static string UnwrapCompoundOperands(string sql)
+        {
+            for (int from = 0; ;)
+            {
+                var m = Regex.Match(sql.Substring(from), @"\(\s*SELECT\b", IC);
+                if (!m.Success) return sql;
+                int open = from + m.Index, depth = 0, i = open;
+                bool quoted = false;
+                for (; i < sql.Length; i++)
+                {
+                    char c = sql[i];
+                    if (c == '\'') quoted = !quoted;
+                    if (quoted) continue;
+                    if (c == '(') depth++;
+                    else if (c == ')' && --depth == 0) break;
+                }
+                if (i >= sql.Length) return sql;
+                string before = sql.Substring(0, open).TrimEnd(), after = sql.Substring(i + 1).TrimStart();
+                bool opBefore = SetOpBefore.IsMatch(before), opAfter = SetOp.IsMatch(after);
+                bool startBefore = before.Length == 0 || before.EndsWith("(");
+                bool endAfter = after.Length == 0 || after.StartsWith(")") || after.StartsWith(";") || Regex.IsMatch(after, @"^ORDER\s+BY\b", IC);
+                if ((opAfter && (opBefore || startBefore)) || (opBefore && endAfter))
+                {
+                    sql = sql.Substring(0, open) + " " + sql.Substring(open + 1, i - open - 1) + " " + sql.Substring(i + 1);
+                    from = open;
+                }
+                else from = open + 1;
+            }
         }
 
         /// <summary><c>SELECT TOP n ...</c> -> <c>SELECT ... LIMIT n</c>, at the end of that select's own level.</summary>
