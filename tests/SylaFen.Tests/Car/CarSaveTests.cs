@@ -1,0 +1,79 @@
+using System.Reflection;
+
+namespace SylaFen.Tests.Car;
+
+/// <summary>Answers the message boxes a form shows with 예 (Yes/OK) and keeps their texts.</summary>
+public sealed class YesAnswerer : IDisposable
+{
+    public readonly List<string> Texts = new();
+    private readonly System.Windows.Forms.Timer _timer = new() { Interval = 50 };
+
+    public YesAnswerer()
+    {
+        _timer.Tick += (_, _) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
+                var fields = f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Where(x => x.FieldType == typeof(string)).Select(x => x.GetValue(f) as string);
+                Texts.Add(string.Join(" ", fields.Append(f.Text)));
+                // Mono's message box marks its buttons by their text, not by DialogResult.
+                var yes = f.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.Text is "Yes" or "&Yes" or "예" or "OK" or "확인");
+                if (yes != null) yes.PerformClick(); else f.Close();
+            }
+        };
+        _timer.Start();
+    }
+
+    public void Dispose() { _timer.Stop(); _timer.Dispose(); }
+}
+
+/// <summary>Vehicle entry screens: a save writes the rows that the screen's search then shows.</summary>
+public class CarSaveTests : IDisposable
+{
+    public CarSaveTests()
+    {
+        TestDb.Fresh();
+        AppGlobals.CarSaupCD = "C001";
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','K1','차량가게1','매출처')");
+    }
+
+    public void Dispose()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+    }
+
+    private static T Get<T>(object o, string name) => CarReportTests.Get<T>(o, name);
+
+    private static List<string[]> Rows(DataGridView g) =>
+        g.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+         .Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value) ?? "").ToArray()).ToList();
+
+    [Fact]
+    public void Receipt_SaveWritesCar140_AndTheSearchShowsItWithTotals()
+    {
+        var f = new frmCAR1400();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024";
+        Get<TextBox>(f, "txtMM").Text = "03";
+        Get<TextBox>(f, "txtDD").Text = "15";
+        Get<TextBox>(f, "txtCustCd").Text = "K1";
+        Get<TextBox>(f, "txtCustNm").Text = "차량가게1";
+        Get<TextBox>(f, "txtCash").Text = "10,000";
+        Get<TextBox>(f, "txtHalin").Text = "500";
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("저장 하겠습니까?"));
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR140 WHERE saup_140='C001' AND ymd_140='20240315' AND custcd_140='K1' AND junno_140=1 AND cash_140=10000 AND halin_140=500"));
+        var rows = Rows(Get<DataGridView>(f, "dgv"));
+        Assert.Equal(new[] { "K1", "차량가게1", "10,000", "", "", "500", "10,500", "", "1" }, rows.Single());
+        Assert.Equal("10,500", Get<TextBox>(f, "txtSumKum").Text);
+    }
+}
