@@ -76,4 +76,38 @@ public class CarSaveTests : IDisposable
         Assert.Equal(new[] { "K1", "차량가게1", "10,000", "", "", "500", "10,500", "", "1" }, rows.Single());
         Assert.Equal("10,500", Get<TextBox>(f, "txtSumKum").Text);
     }
+
+    [Fact]
+    public void TaxInvoice_SaveThenSendToPopbill_MarksTheCar230RowAsSent()
+    {
+        TestDb.Exec(@"INSERT INTO CAR000 (code_000, sangho_000, name_000, taxno_000, taxid_000, taxpw_000, taxkey_000)
+                      VALUES ('C001','차량사업장','대표','1112233333','popid','poppw','key')");
+        TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표' WHERE custcd_030='K1'");
+        var f = new frmCAR2300();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        foreach (var (n, v) in new[] { ("txtYY1", "2024"), ("txtMM1", "03"), ("txtDD1", "01"), ("txtYY2", "2024"), ("txtMM2", "03"), ("txtDD2", "31"),
+                                       ("txtYY", "2024"), ("txtMM", "03"), ("txtDD", "15"), ("txtCode2", "K1"),
+                                       ("txtJpnm", "사과 외"), ("txtAmt", "10,000"), ("txtVat", "1,000"), ("txtHap", "11,000") })
+            Get<TextBox>(f, n).Text = v;
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR230 WHERE saup_230='C001' AND ymd_230='20240315' AND custcd2_230='K1' AND no_230=1 AND hap_230=11000 AND vat_230=1000"));
+        var dgv = Get<DataGridView>(f, "dgv");
+        Assert.Equal("사과 외", Rows(dgv).Single()[1]);
+
+        TestDb.Call(f, "dgv_CellClick", dgv, new DataGridViewCellEventArgs(0, 0));   // the user picks the saved invoice
+        using (var answers = new YesAnswerer())
+        {
+            Get<Button>(f, "btnWebSend").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("팝빌로 정상 등록되었습니다."));
+        }
+        string doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE custcd2_230='K1' AND no_230=1");
+        Assert.False(string.IsNullOrEmpty(doc));
+        Assert.Equal(doc, Get<TextBox>(f, "txtTranDoc").Text);
+    }
 }
