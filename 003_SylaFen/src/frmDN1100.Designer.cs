@@ -162,7 +162,7 @@ namespace SylaFen
             // 그리드 끝으로 스크롤 (새 줄이 보이게)
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore110(quiet: false))
+                if (SaveGridCore110(false))
                 {
                     lblStatus.Text = "  품목 저장됨";
                     ScrollToLastRow();
@@ -366,7 +366,7 @@ namespace SylaFen
                 // F5 공통 상품 검색: 담당자 필터 없음.
                 string custMg = useCustMg ? (lblCustMg.Text ?? "").Trim() : "";
                 result = JepumSearchHelper.Search(kw, txtCustCd.Text.Trim(), "매입처", custMg, "전체",
-                    (cboDanGb.Text ?? "").Trim(), this, openOnMiss: false);
+                    (cboDanGb.Text ?? "").Trim(), this, false);
                 if (result != null)
                 {
                     var gr = dgv.Rows[rowIndex];

@@ -5,10 +5,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SylaFen.Data;
-using SylaFen.Data.Util;
-using SylaFen.Models.Sales;
-using SylaFen.Reports;
 
 
 namespace SylaFen;
@@ -139,7 +135,7 @@ public partial class frmDN1205 : Form
             dgv.Rows.Remove(dgv.CurrentRow);
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore(confirm: false))
+                if (SaveGridCore(false))
                 {
                     RecalcGridTotals();
                     lblStatus.Text = "  품목 삭제됨";
@@ -252,7 +248,7 @@ public partial class frmDN1205 : Form
             RecalcGridTotals();
             if (txtCustCd.Text.Trim().Length > 0)
             {
-                if (SaveGridCore(confirm: false))
+                if (SaveGridCore(false))
                 {
                     lblStatus.Text = "  수정 반영됨";
                 }

@@ -9,7 +9,6 @@ using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
 using CoreSalesService = SylaFen.Core.Services.SalesService;
-using CoreSalesScope = SylaFen.Core.Security.SalesScope;
 
 namespace SylaFen
 {
@@ -127,7 +126,7 @@ namespace SylaFen
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE040.LoadCombos", ex); }
             cboSearch.Items.Clear();
-            cboSearch.Items.AddRange("", "미수");
+            cboSearch.Items.AddRange(new object[] { "", "미수" });
             // These selections sit after the catch, so they still run when the database load
             // fails.
             cboBuseCd.SelectedIndex = 0;
