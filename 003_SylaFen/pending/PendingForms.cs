@@ -244,41 +244,9 @@ public class frmTaxTrans_01 : Form { }
 public class frmTaxTrans_02 : Form { }
 
 // part CHULSTOCK
-public class frmCHUL01 : Form { }
-public class frmCHUL02 : Form { }
-public class frmCHUL03 : Form { }
-public class frmCHUL04 : Form { }
 public class frmCHUL05 : Form { }
-public class frmCHUL06 : Form { }
-public class frmCHUL07 : Form { }
 public class frmCHUL08 : Form { }
 public class frmCHUL09 : Form { }
-public class frmCHUL10 : Form { }
-public class frmCHUL11 : Form { }
-public class frmCHUL12 : Form { }
-public class frmCHUL14 : Form { }
-public class frmCHUL15 : Form { }
-public class frmCHUL17 : Form { }
-public class frmCHUL18 : Form { }
-public class frmCHUL19 : Form { }
-public class frmCHUL20 : Form { }
-public class frmCHUL21 : Form { }
-public class frmCHUL21_1124 : Form { }
-public class frmCHUL22 : Form { }
-public class frmCHUL23 : Form { }
-public class frmCHULTOT01 : Form { }
-public class frmCHULTOT14 : Form { }
-public class frmCHULTOT15 : Form { }
-public class frmCHULTOT17 : Form { }
-public class frmDELI001 : Form { }
-public class frmDELI002 : Form { }
-public class frmDELI003 : Form { }
-public class frmDELI004 : Form { }
-public class frmDELI005 : Form { }
-public class frmDELI006 : Form { }
-public class frmDELI007 : Form { }
-public class frmDELI008 : Form { }
-public class frmDELI009 : Form { }
 public class frmMOVE001 : Form { }
 public class frmMOVE002 : Form { }
 public class frmMOVE003 : Form { }
@@ -293,20 +261,16 @@ public class frmSTOCK08 : Form { }
 public class frmSTOCK09 : Form { }
 public class frmSTOCK10 : Form { }
 public class frmSTOCK11 : Form { public frmSTOCK11(string progId) { } }
-public class frmSTOCK40 : Form { public frmSTOCK40(string progId) { } }
 public class frmSTOCKTT01 : Form { }
 public class frmSTOCKTT02 : Form { public frmSTOCKTT02(string progId) { } }
 public class frmSTOCKTT03 : Form { }
 public class frmSTOCKTT04 : Form { }
 public class frmSTOCKTT05 : Form { }
-public class frmSTOCKTT06 : Form { }
 public class frmSTOCKTT07 : Form { }
 public class frmSTOCKTT08 : Form { }
 public class frmSTOCKTT09 : Form { }
 public class frmSTOCKTT10 : Form { }
 public class frmSTOCKTT11 : Form { }
-public class frmSTOCKTT40 : Form { }
-public class frmTOTCHUL17 : Form { }
 
 // part MISC
 public class frmAS0001 : Form { }
