@@ -1,0 +1,83 @@
+namespace SylaFen.Tests.ChulStock;
+
+/// <summary>The shipment, stock and delivery screens as frmMain opens them from the menu: the day's rows are
+/// inserted, the screen's date set, its search pressed, and its grid must show the inserted customer or product.</summary>
+public class ChulStockScreenTests : IDisposable
+{
+    private readonly frmMain _main;
+
+    public ChulStockScreenTests()
+    {
+        TestDb.Fresh();
+        ChulStockData.Seed();
+        _main = new frmMain();
+        _main.Show();
+    }
+
+    public void Dispose()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+    }
+
+    private Form Open(string progId)
+    {
+        _main.OpenMenuForm(progId);
+        var f = _main.MdiChildren.Single(c => (c.Tag?.ToString() ?? "").ToUpper() == progId);
+        ChulStockData.SetDates(f, "2026", "01", "05");
+        return f;
+    }
+
+    private static List<string> AllCells(Form f) => ChulStockData.Grids(f).SelectMany(ChulStockData.Cells).ToList();
+
+    /// <summary>One job per screen. <paramref name="pick"/> is "combo=code" for a condition the screen requires,
+    /// <paramref name="press"/> the button that runs its search when it is not the 조회 button.</summary>
+    [Theory]
+    [InlineData("FRMCHUL01", "가나상회", null, null)]      // 명세서일괄발행: the day's slips (WJ1201)
+    [InlineData("FRMCHUL02", "가나상회", null, null)]      // 매출일보
+    [InlineData("FRMCHUL03", "다라농산", null, null)]      // 매입장: supplier header over its products
+    [InlineData("FRMCHUL04", "사과", null, null)]          // 배송장(부서)
+    [InlineData("FRMCHUL06", "다라농산", null, null)]      // 매입장2
+    [InlineData("FRMCHUL07", "사과", null, null)]          // 패킹리스트
+    [InlineData("FRMCHUL10", "가나상회", null, "btnLoad")] // 출고장(배송부서): slips of the day to dispatch
+    [InlineData("FRMCHUL11", "사과", null, null)]          // 시장사입발주장
+    [InlineData("FRMCHUL12", "가나상회", null, "btnList")] // 영업일보일괄: customers with sales that day
+    [InlineData("FRMCHUL14", "사과", null, null)]          // 출고장(차수)
+    [InlineData("FRMCHUL15", "사과", null, null)]          // 출고장(전체)
+    [InlineData("FRMCHUL17", "사과", null, null)]          // 배송장
+    [InlineData("FRMCHUL18", "사과", null, null)]          // 배송장
+    [InlineData("FRMCHUL19", "가나상회", null, null)]      // 피킹리스트 (new: SalesService.GetDeliveryPicking)
+    [InlineData("FRMCHUL20", "사과", null, null)]          // 출고장(구간)
+    [InlineData("FRMCHUL21", "가나상회", null, null)]      // 배송장 (daily sales ledger)
+    [InlineData("FRMCHUL21_1124", "사과", null, null)]
+    [InlineData("FRMCHUL22", "사과", null, null)]          // 출고장
+    [InlineData("FRMCHUL23", "사과", null, null)]
+    [InlineData("FRMCHULTOT01", "가나상회", null, null)]   // 명세서일괄발행(통합)
+    [InlineData("FRMCHULTOT14", "사과", null, null)]
+    [InlineData("FRMCHULTOT15", "사과", null, null)]
+    [InlineData("FRMCHULTOT17", "사과", null, null)]
+    [InlineData("FRMTOTCHUL17", "사과", null, null)]
+    [InlineData("FRMDELI001", "가나상회", null, null)]     // 배송부서매출집계
+    [InlineData("FRMDELI002", "가나상회", null, null)]     // 배송부서이익집계
+    [InlineData("FRMDELI003", "사과", null, null)]         // 배송부서일자별원장
+    [InlineData("FRMDELI004", "사과", null, null)]         // 배송부서배송장
+    [InlineData("FRMDELI005", "사과", "cboBuse=K1", null)] // 출고장(배송부서)
+    [InlineData("FRMDELI006", "사과", null, null)]         // 배송부서사입품매입장
+    [InlineData("FRMDELI007", "사과", null, null)]         // 배송부서매입처사입매입장
+    [InlineData("FRMDELI008", "사과", null, null)]         // 제품별매출순이익 (new: DeliveryService.GetDeliveryProductProfit)
+    [InlineData("FRMDELI009", "배", "cboBuse=K1", null)]     // 출고장(차수목록): products not bought at the market
+    [InlineData("FRMSTOCK40", "사과", null, null)]         // 재고자산명세서
+    [InlineData("FRMSTOCKTT06", "사과", null, null)]       // 재고조사표
+    [InlineData("FRMSTOCKTT40", "사과", null, null)]
+    public void Search_ShowsTheDaysRows(string progId, string expected, string? pick, string? press)
+    {
+        var f = Open(progId);
+        if (pick != null) ChulStockData.Pick(f, pick.Split('=')[0], pick.Split('=')[1]);
+        using var boxes = new MessageBoxCatcher();
+
+        if (press != null) ChulStockData.Press(f, press); else ChulStockData.Search(f);
+        TestDb.Until(() => AllCells(f).Any(c => c.Contains(expected)), 3000);
+
+        Assert.Contains(AllCells(f), c => c.Contains(expected));
+        Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류"));
+    }
+}
