@@ -125,8 +125,7 @@ ALTER TABLE CAR240 ADD COLUMN sys_delete VARCHAR(50);
 CREATE TABLE WJ330 (custcd_330 VARCHAR(20), sys_user VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_delete VARCHAR(50));
 
 -- part CHULSTOCK
--- shipment/stock/delivery/move screens: products and their sort codes, purchase/sales lines, dispatch rounds,
--- moves, stock counts and the daily stock ledger (WJ310), the daily sales summary and its view, rights (SEP020)
+-- shipment/stock/delivery screens: dispatch rounds (WJ1201, WJ126), WJ777, the daily sales summary view, rights (SEP020)
 CREATE TABLE WJ1201 (chasu_1201 DECIMAL(18,4), custcd_1201 VARCHAR(50), delchk_1201 VARCHAR(50), item_1201 VARCHAR(50), junno_1201 VARCHAR(50), kum_1201 VARCHAR(50), memo1_1201 NVARCHAR(100), memo_1201 NVARCHAR(100), order_1201 INT, prt_1201 INT, prtchul_1201 INT, prtcnt_1201 DECIMAL(18,4), sale_1201 DECIMAL(18,4), saup_1201 VARCHAR(50), ymd_1201 VARCHAR(8), ymdseq_1201 VARCHAR(50));
 CREATE TABLE WJ126 (buse_126 VARCHAR(50), chasu_126 INT, custcd_126 VARCHAR(50), memo_126 NVARCHAR(100), print_126 VARCHAR(50), prt_126 INT, saup_126 VARCHAR(50), ymd_126 VARCHAR(8));
 CREATE TABLE WJ777 (amt_777 DECIMAL(18,4), custcd_777 VARCHAR(50), junno_777 VARCHAR(50), seq_777 INT, ymd_777 VARCHAR(8));
