@@ -8,7 +8,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using static System.Windows.Forms.LinkLabel;
-using SylaFen.Services;
 
 namespace SylaFen
 {
@@ -40,7 +39,7 @@ namespace SylaFen
         private Control[] _navOrder;
         private bool _salePriceDirty;
         private const string SalePriceDirtyMsg = "특별단가가 변경되었습니다. [특별단가저장]을 눌러 저장하세요.";
-        private Timer _rowLoadTimer;
+        private System.Windows.Forms.Timer _rowLoadTimer;
         private bool _suppressRowLoad;
         private ComboBatch _comboBatch;
         private TextBox[] _rBoxArr;
@@ -367,7 +366,7 @@ namespace SylaFen
                     return;
                 }
 
-                CustSearchResult r = CustSearchHelper.Search(kw, "매입처", "", owner: this, preDigitSaup: saup);
+                CustSearchResult r = CustSearchHelper.Search(kw, "매입처", "", owner: this, saup: saup);
                 // A null result leaves both boxes unchanged and focus where it is, which covers
                 // the case where the picker is dismissed.
                 if (r == null) return;
