@@ -420,8 +420,8 @@ public partial class frmDN1200 : Form
 			column.SortMode = DataGridViewColumnSortMode.NotSortable;
 			column.ReadOnly = true;
 		}
-		dgv.Columns[16].DisplayIndex = 9;
-		int[] array3 = new int[8] { 1, 6, 7, 8, 9, 11, 14, 16 };
+		dgv.Columns[15].DisplayIndex = 9;
+		int[] array3 = new int[8] { 1, 6, 7, 8, 9, 11, 14, 15 };
 		foreach (int num2 in array3)
 		{
 			dgv.Columns[num2].ReadOnly = false;

@@ -2,7 +2,6 @@ using Dapper;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using Popbill;
 using System;
 using System.Globalization;
 using System.Net.Http;

@@ -8,7 +8,6 @@ using Dapper;
 using ExcelDataReader;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using Popbill;
 using SylaFen.Core;
 using XC = ClosedXML.Excel.XLColor;
 using Color = System.Drawing.Color;
