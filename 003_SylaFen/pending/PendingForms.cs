@@ -21,12 +21,10 @@ public class frmDN1100 : Form { }
 public class frmDN1101 : Form { }
 public class frmDN1150 : Form { }
 public class frmDN1200 : Form { }
-public class frmDN1202 : Form { }
 public class frmDN1203 : Form { }
 public class frmDN12031 : Form { }
 public class frmDN1205 : Form { }
 public class frmDN1206 : Form { }
-public class frmDN1207 : Form { }
 public class frmDN1209 : Form { }
 public class frmDN12091 : Form { }
 public class frmDN12092 : Form { }
@@ -36,16 +34,9 @@ public class frmDN1402 : Form { }
 public class frmDN1600 : Form { }
 public class frmDN1800 : Form { }
 public class frmDN1801 : Form { }
-public class frmDN2000 : Form { }
-public class frmDN2011 : Form { }
-public class frmDN2012 : Form { }
-public class frmDN2013 : Form { }
 public class frmDN2100 : Form { }
-public class frmDN2102 : Form { }
 public class frmDN3100 : Form { }
 public class frmDN940 : Form { }
-public class frmDN970 : Form { }
-public class frmDN971 : Form { }
 public class frmDNTT1800 : Form { }
 public class frmDNTT1801 : Form { }
 
