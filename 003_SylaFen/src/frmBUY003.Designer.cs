@@ -395,9 +395,9 @@ namespace SylaFen
             SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180)); SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120)); SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80)); SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120)); SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
             tsMain.Items.AddRange(new ToolStripItem[] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
             pnlSearch.Dock = DockStyle.Top; pnlSearch.Height = 48; pnlSearch.BackColor = SaleReportHelper.PanelBg;
-            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", x: 0, y: 1, lblH: 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
-            cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList; SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", x: 328, y: 1, lblH: 23, cboBuseCd, 134);
-            SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", x: 462, y: 1, lblH: 23, txtCustNm, txtCustCd, btnPickCust, wNm: 200, wCd: 60, bold: false);
+            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
+            cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList; SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
+            SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 462, 1, 23, txtCustNm, txtCustCd, btnPickCust, 200, 60, false);
             ConfigGrid(dgvHap, 30); dgvHap.Dock = DockStyle.Bottom; dgvHap.Height = 60;
             dgvHap.Columns.Add(NewCol("공급가", 115, align: ContentAlignment.MiddleRight)); dgvHap.Columns.Add(NewCol("부가세", 100, align: ContentAlignment.MiddleRight));
             dgvHap.Columns.Add(NewCol("매입", 115, align: ContentAlignment.MiddleRight)); dgvHap.Columns.Add(NewCol("반품", 100, align: ContentAlignment.MiddleRight));

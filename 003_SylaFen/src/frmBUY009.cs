@@ -618,7 +618,7 @@ public class frmBUY009 : Form
             _txtStYY, _txtStMM, _txtStDD, _txtEdYY, _txtEdMM, _txtEdDD, _btnStPick, _btnEdPick);
 
         SaleReportHelper.PlaceCustInline(_pnlSearch, "매입처", 328, 1, 23,
-            _txtCustNm, _txtCustCd, _btnPickCust, custNmWidth: 200, custCdWidth: 60, isPurchase: false);
+            _txtCustNm, _txtCustCd, _btnPickCust, 200, 60, false);
 
         _cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
         SaleReportHelper.PlaceComboInline(_pnlSearch, "영업부서", 588, 1, 23, _cboBuseCd, 134);

@@ -4,7 +4,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
 using SylaFen.Core.Data;
-using SylaFen.Core.Helpers;
 using SylaFen.Core.Models;
 
 namespace SylaFen

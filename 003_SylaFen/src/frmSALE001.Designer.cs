@@ -124,7 +124,7 @@ public partial class frmSALE001 : Form
 		pnlSearch.Height = 48;
 		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		SaleReportHelper.PlaceDateInline(pnlSearch, "매출일", 0, 1, 23, txtYY, txtMM, txtDD, btnDatePick);
-		SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 152, 1, 23, txtCustNm, txtCustCd, btnPickCust, 260, 60, editable: false);
+		SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 152, 1, 23, txtCustNm, txtCustCd, btnPickCust, 260, 60, false);
 		ConfigureCommonGrid(dgvHap, 30);
 		dgvHap.Dock = DockStyle.Bottom;
 		dgvHap.Height = 88;

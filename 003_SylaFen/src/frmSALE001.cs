@@ -71,7 +71,7 @@ public partial class frmSALE001 : Form
 		switch (keyData)
 		{
 			case Keys.F6:  ProSearch(); return true;
-			case Keys.F9:  GridReportHelper.PrintSale001Report(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay(), isPreview: false);
+			case Keys.F9:  GridReportHelper.PrintSale001Report(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay());
 				return true;
 			case Keys.F10: GridReportHelper.ExcelExportSale001(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay()); return true;
 			case Keys.Escape: Close(); return true;
@@ -345,7 +345,7 @@ public partial class frmSALE001 : Form
 
 	#region ---------- 툴바 / 닫기 ----------
 	private void btnSearch_Click(object sender, EventArgs e) => ProSearch();
-	private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintSale001Report(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay(), isPreview: false);
+	private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintSale001Report(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay());
 	private void btnExcel_Click(object sender, EventArgs e) => GridReportHelper.ExcelExportSale001(this, dgv, dgvHap, "매출일보", BuildSaleYmd(), BuildCustDisplay());
 	private void btnPrintSetup_Click(object sender, EventArgs e) => AppGlobals.ShowPrinterSetupDialog(this);
 	private void btnClose_Click(object sender, EventArgs e) => Close();

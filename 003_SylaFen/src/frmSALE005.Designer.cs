@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Dapper;
 using Microsoft.VisualBasic;
 using Microsoft.Win32;
-using SylaFen.Core.Helpers;
 
 namespace SylaFen
 {

@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using SylaFen.Core.Data;
 using SylaFen.Core.Models;
 using SylaFen.Core.Services;
-using SylaFen.Helpers;
 
 namespace SylaFen
 {
@@ -208,7 +207,7 @@ namespace SylaFen
             {
                 // The picker is limited to the user's sales-rep scope, so a customer outside that
                 // scope cannot be chosen.
-                var picked = CustSearchHelper.Search(txt, "매출처", "", this, saDiv: Scope.Sacd);
+                var picked = CustSearchHelper.Search(txt, "매출처", "", this, sacd: Scope.Sacd);
                 if (picked == null) return;   // 취소하면 포커스는 상호입력란에 그대로
 
                 txtCustCd.Text = picked.CustCd;
@@ -589,19 +588,19 @@ namespace SylaFen
                 txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
 
             SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 328, 1, 23,
-                txtCustNm, txtCustCd, btnPickCust, nameWidth: 200, codeWidth: 60, isPayment: false);
+                txtCustNm, txtCustCd, btnPickCust, 200, 60, false);
 
             cboBuse.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 588, 1, 23, cboBuse, width: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 588, 1, 23, cboBuse, 134);
 
             cboDS.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "대분류", 722, 1, 23, cboDS, width: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "대분류", 722, 1, 23, cboDS, 134);
 
             cboJS.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "중분류", 856, 1, 23, cboJS, width: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "중분류", 856, 1, 23, cboJS, 134);
 
             cboVat.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 990, 1, 23, cboVat, width: 70);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 990, 1, 23, cboVat, 70);
 
             pnlSearch.Height = 48;
 

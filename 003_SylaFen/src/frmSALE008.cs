@@ -72,10 +72,10 @@ namespace SylaFen
             if (Scope.HasFixCust)
             {
                 // 판매원장 체계 — 기간 아래, 매출처/상품 가로 한 줄(매출처 고정), 우측 금액 합계
-                SaleReportHelper.KeepDateConditionOnly(pnlSearch, y: 328, readOnly: -1, hideEnter: -1);
+                SaleReportHelper.KeepDateConditionOnly(pnlSearch, 328, -1, -1);
                 _sum = SaleSumPanel.PlaceExt(pnlSearch, 588, 1, 23, 100);
-                SaleReportHelper.PlaceCustInline(pnlSearch, "상품", x: 328, y: 1, h: 23,
-                    txtNm: txtJpNm, txtCd: txtJpCd, btnPick: btnPickJp, cdW: 200, nmW: 60);
+                SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 328, 1, 23,
+                    txtJpNm, txtJpCd, btnPickJp, 200, 60);
                 txtJpNm.Visible = true;
                 txtJpNm.TabStop = true;
                 txtJpCd.Visible = true;
@@ -752,25 +752,25 @@ namespace SylaFen
             pnlSearch.Dock = DockStyle.Top;
             pnlSearch.BackColor = SaleReportHelper.PanelBg;
             // 행0 — 매출기간 / 영업부서 / 배송부서 / 주문구분 / 과세 — 가로 한 줄
-            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", x: 0, y: 1, h: 23,
-                txtYY1: txtStYY, txtMM1: txtStMM, txtDD1: txtStDD,
-                txtYY2: txtEdYY, txtMM2: txtEdMM, txtDD2: txtEdDD,
-                btnP1: btnStPick, btnP2: btnEdPick);
+            SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, 1, 23,
+                txtStYY, txtStMM, txtStDD,
+                txtEdYY, txtEdMM, txtEdDD,
+                btnStPick, btnEdPick);
             cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", x: 328, y: 1, h: 23, cbo: cboBuseCd, cw: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
             cboCarCd.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", x: 462, y: 1, h: 23, cbo: cboCarCd, cw: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 462, 1, 23, cboCarCd, 134);
             // 범위 한정 사용자(매출처/상품 전용 화면) — 부서 필터 불필요: 직원에게는 숨김
             SaleReportHelper.HideDeptInline(this, () => Scope, pnlSearch, cboBuseCd, cboCarCd);
             // 행1 — 매출처 / 상품 (직원 단일조건이라 가로 한 줄, 행 높이 확장)
-            SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", x: 0, y: 49, h: 71,
-                txtNm: txtCustNm, txtCd: txtCustCd, btnPick: btnPickCust, cdW: 200, nmW: 60);
-            SaleReportHelper.PlaceCustInline(pnlSearch, "상품", x: 260, y: 49, h: 71,
-                txtNm: txtJpNm, txtCd: txtJpCd, btnPick: btnPickJp, cdW: 200, nmW: 60);
+            SaleReportHelper.PlaceCustInline(pnlSearch, "매출처", 0, 49, 71,
+                txtCustNm, txtCustCd, btnPickCust, 200, 60);
+            SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 260, 49, 71,
+                txtJpNm, txtJpCd, btnPickJp, 200, 60);
             cboOrGb.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "주문구분", x: 596, y: 1, h: 23, cbo: cboOrGb, cw: 134);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "주문구분", 596, 1, 23, cboOrGb, 134);
             cboVatGb.DropDownStyle = ComboBoxStyle.DropDownList;
-            SaleReportHelper.PlaceComboInline(pnlSearch, "과세", x: 730, y: 1, h: 23, cbo: cboVatGb, cw: 70);
+            SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 730, 1, 23, cboVatGb, 70);
             // 행0 우측 — 금액 합계
             _sum = SaleSumPanel.Place(pnlSearch, 800, 1, 23, 115);
             pnlSearch.Height = 96;

@@ -139,7 +139,7 @@ public class frmSALE029 : Form
         {
             // Customer lookup is limited by the user's sacd scope, so only customers within that
             // scope can be picked.
-            var r = CustSearchHelper.Search(kw, "매출처", "", this, searchSacd: Scope.Sacd);
+            var r = CustSearchHelper.Search(kw, "매출처", "", this, sacd: Scope.Sacd);
             // A null result means the picker was cancelled, and the current selection stays as it
             // was.
             if (r == null) return;

@@ -447,7 +447,7 @@ public class frmSALE033 : Form
         pnlSearch.Height = 48;
         pnlSearch.BackColor = SaleReportHelper.PanelBg;
         SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자",
-            x: 0, y: 1, lblW: 23, txtYY, txtMM, txtDD, btnDatePick);
+            0, 1, 23, txtYY, txtMM, txtDD, btnDatePick);
 
         ConfigGrid(dgv);
         dgv.Dock = DockStyle.Fill;

@@ -317,8 +317,8 @@ namespace SylaFen
             pnlSearch.Dock = DockStyle.Top; pnlSearch.Height = 48; pnlSearch.BackColor = SaleReportHelper.PanelBg;
             // Date inputs occupy the left part of the panel; the customer inputs start at x=152 to
             // the right of them.
-            SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자", x: 0, y: 1, h: 23,
-                ty: txtYY, tm: txtMM, td: txtDD, btnPick: btnDatePick);
+            SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자", 0, 1, 23,
+                txtYY, txtMM, txtDD, btnDatePick);
             // 매출처 (필수)
             SaleReportHelper.PlaceCustInline(pnlSearch, "매출처(필수)", 152, 1, 23,
                 txtCustNm, txtCustCd, btnPickCust, 200, 60, false);

@@ -242,7 +242,7 @@ namespace SylaFen
 
             try
             {
-                var result = CustSearchHelper.Search(findstr, "", "", this, null, scope: Scope.Sacd);
+                var result = CustSearchHelper.Search(findstr, "", "", this, null, Scope.Sacd);
                 if (result == null) return;
 
                 // The code is set before the name. The name change fires TextChanged, but the name
@@ -491,24 +491,24 @@ namespace SylaFen
             // Rows.Count includes the total row, so any successful search passes this check.
             if (dgv.Rows.Count == 0) { MessageBox.Show("인쇄할 자료가 없습니다.", this.Text); return; }
             GridReportHelper.PrintSale042Report(
-                owner:      this,
-                grid:       dgv,
-                custGrid:   null,
-                reportName: "상품매입매출집계",
-                period:     BuildPeriodStr(),
-                optStr:     BuildOptStr());
+                this,
+                dgv,
+                null,
+                "상품매입매출집계",
+                BuildPeriodStr(),
+                BuildOptStr());
         }
 
         private void DoExcel()
         {
             if (dgv.Rows.Count == 0) { MessageBox.Show("내보낼 자료가 없습니다.", this.Text); return; }
             GridReportHelper.ExcelExportSale042(
-                owner:      this,
-                grid:       dgv,
-                custGrid:   null,
-                reportName: "상품매입매출집계",
-                period:     BuildPeriodStr(),
-                optStr:     BuildOptStr());
+                this,
+                dgv,
+                null,
+                "상품매입매출집계",
+                BuildPeriodStr(),
+                BuildOptStr());
         }
 
         /// <summary>
