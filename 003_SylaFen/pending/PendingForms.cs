@@ -4,17 +4,6 @@
 namespace SylaFen;
 
 // part DN0
-public class frmDN0000 : Form { }
-public class frmDN0019 : Form { }
-public class frmDN0020 : Form { }
-public class frmDN0025 : Form { }
-public class frmDN0026 : Form { }
-public class frmDN0030 : Form { }
-public class frmDN0050 : Form { }
-public class frmDN0064 : Form { }
-public class frmDN0070 : Form { }
-public class frmDN0071 : Form { }
-public class frmDN0099 : Form { }
 
 // part DN1
 public class frmDN1100 : Form { }
