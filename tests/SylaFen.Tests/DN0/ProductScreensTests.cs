@@ -31,6 +31,10 @@ public class ProductScreensTests : IDisposable
 
     [Fact] public void Dn0020B_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0020B");
 
+    [Fact] public void Dn0019_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0019");
+
+    [Fact] public void Dn0020_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0020");
+
     [Fact]
     public void Dn0020B_BarcodeOfAnotherProductIsRefused()
     {

@@ -1,0 +1,95 @@
+namespace SylaFen.Tests.DN0;
+
+/// <summary>회사정보 (FRMDN0000, WJ000), 거래처등록 (FRMDN0030, WJ030), 사용자등록 (FRMDN0050, WJ050 + SEP010/SEP020).</summary>
+public class MasterScreensTests : IDisposable
+{
+    public MasterScreensTests() => TestDb.Fresh();
+    public void Dispose() => Dn0.CloseAll();
+
+    [Fact]
+    public void Dn0000_NumericCodeIsPaddedToFourDigits_AndSavingAgainUpdates()
+    {
+        var f = Dn0.Open("FRMDN0000");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtCode", "7"); Dn0.Set(f, "txtSangho", "실라상사");
+        TestDb.Call(f, "ProSave");
+        Dn0.Set(f, "txtCode", "0007"); Dn0.Set(f, "txtSangho", "실라상사(주)");
+        TestDb.Call(f, "ProSave");
+
+        Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ000 WHERE code_000='0007'"));
+        Assert.Equal("실라상사(주)", TestDb.Scalar<string>("SELECT sangho_000 FROM WJ000 WHERE code_000='0007'"));
+        Assert.Contains("0007", Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
+    }
+
+    [Fact]
+    public void Dn0030_NewCustomerIsSavedWithItsDepartmentAndListedBySearch()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','P','10','영업1팀'), ('0001','M','01','본센터')");
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','101','김영업')");
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030) VALUES ('0001','0001','옛가게')");
+        var f = Dn0.Open("FRMDN0030");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtCustCd", "0002"); Dn0.Set(f, "txtSangho", "새가게");
+        Dn0.Set(f, "cboCustGb", "매출처"); Dn0.Set(f, "cboGubun", "직판"); Dn0.Set(f, "cboVat", "과세");
+        Dn0.F<ComboBox>(f, "cboBuseNm").SelectedItem = "영업1팀";
+        Dn0.F<ComboBox>(f, "cboSaNm").SelectedItem = "김영업";
+        Dn0.F<ComboBox>(f, "cboCenterNm").SelectedItem = "본센터";
+        TestDb.Call(f, "ProSave");
+
+        Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류") || t.Contains("입력하세요"));
+        Assert.Equal("새가게/10/101/01", TestDb.Scalar<string>("SELECT sangho_030 || '/' || buse_030 || '/' || sacd_030 || '/' || center_030 FROM WJ030 WHERE saup_030='0001' AND custcd_030='0002'"));
+
+        Dn0.Set(f, "txtMSearch", "새가");
+        TestDb.Call(f, "ProSearch");
+        Assert.Equal(new[] { "0002" }, Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
+    }
+
+    [Fact]
+    public void Dn0030_RequiredFieldMissing_NothingIsSaved()
+    {
+        var f = Dn0.Open("FRMDN0030");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtCustCd", "0002"); Dn0.Set(f, "txtSangho", "");
+        TestDb.Call(f, "ProSave");
+        TestDb.Until(() => boxes.Texts.Count > 0, 2000);
+
+        Assert.Contains(boxes.Texts, t => t.Contains("상호을(를) 입력하세요."));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ030"));
+    }
+
+    [Fact]
+    public void Dn0050_NewUserGetsLoginAndRightsRows_ListHidesNineCodes()
+    {
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','0003','박기존'), ('0001','9001','시스템')");
+        var f = Dn0.Open("FRMDN0050");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtSaCd", "0010"); Dn0.Set(f, "txtSaNm", "이영희");
+        TestDb.Call(f, "ProSave");
+
+        Assert.Contains(boxes.Texts, t => t.Contains("저장 되었습니다."));
+        Assert.Equal("이영희", TestDb.Scalar<string>("SELECT sanm_050 FROM WJ050 WHERE sacd_050='0010'"));
+        Assert.Equal("0010", TestDb.Scalar<string>("SELECT password FROM SEP010 WHERE saupgb='0001' AND empcd='0010'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM SEP020 WHERE saup_020='0001' AND sacd_020='0010'"));
+        TestDb.Call(f, "ProSearch");
+        Assert.Equal(new[] { "0003", "0010" }, Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
+    }
+
+    [Fact]
+    public void Dn0050_AnEmployeeMayNotChangeAnotherOnesRecord()
+    {
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','0003','박기존')");
+        var f = Dn0.Open("FRMDN0050");
+        AppGlobals.EmpCd = "0004";
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtSaCd", "0003"); Dn0.Set(f, "txtSaNm", "바꾼이름");
+        TestDb.Call(f, "ProSave");
+        TestDb.Until(() => boxes.Texts.Count > 0, 2000);
+
+        Assert.Contains(boxes.Texts, t => t.Contains("자료 수정 할 권한이 없습니다."));
+        Assert.Equal("박기존", TestDb.Scalar<string>("SELECT sanm_050 FROM WJ050 WHERE sacd_050='0003'"));
+    }
+}
