@@ -17,28 +17,6 @@ public class frmDN0071 : Form { }
 public class frmDN0099 : Form { }
 
 // part DN1
-public class frmDN1100 : Form { }
-public class frmDN1101 : Form { }
-public class frmDN1150 : Form { }
-public class frmDN1200 : Form { }
-public class frmDN1203 : Form { }
-public class frmDN12031 : Form { }
-public class frmDN1205 : Form { }
-public class frmDN1206 : Form { }
-public class frmDN1209 : Form { }
-public class frmDN12091 : Form { }
-public class frmDN12092 : Form { }
-public class frmDN1210 : Form { }
-public class frmDN1211 : Form { }
-public class frmDN1402 : Form { }
-public class frmDN1600 : Form { }
-public class frmDN1800 : Form { }
-public class frmDN1801 : Form { }
-public class frmDN2100 : Form { }
-public class frmDN3100 : Form { }
-public class frmDN940 : Form { }
-public class frmDNTT1800 : Form { }
-public class frmDNTT1801 : Form { }
 
 // part CAR
 public class frmCAR0000 : Form { }

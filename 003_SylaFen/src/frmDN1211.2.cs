@@ -97,11 +97,17 @@ public partial class frmDN1211 : Form
             foreach (var it in lines)
             {
                 decimal amt = it.amt ?? 0, vat = it.vat ?? 0, hap = it.hap ?? 0;
+                // Mono raises CellValueChanged for the cells of an added row; loading a line is not an edit to sync and save.
+                _gridSyncing = true;
+                try
+                {
                 dgv.Rows.Add((it.jpcd ?? "").Trim(), (it.jpnm ?? "").Trim(), (it.unit ?? "").Trim(),
                     (it.danwi ?? "").Trim(), GubunToUi(it.gubun), FmtN(it.cnt), FmtN(it.boxqty),
                     FmtN(it.eaqty), FmtN(it.totqty), FmtN2(it.sleaga ?? 0),
                     WonInput.Fmt(amt), WonInput.Fmt(vat), WonInput.Fmt(hap),
                     (it.vatgb ?? "").Trim(), (it.memo ?? "").Trim());
+                }
+                finally { _gridSyncing = false; }
                 famt += amt; fvat += vat; fhap += hap;
             }
             txtIbAmt.Text = WonInput.Fmt(famt);

@@ -155,6 +155,9 @@ namespace SylaFen
             dgv.Columns.Add(NewCol("금액", 100, ContentAlignment.MiddleRight));
             dgv.Columns.Add(NewCol("과세", 50, ContentAlignment.MiddleCenter));
             dgv.Columns.Add(NewCol("참고사항", 180, ContentAlignment.MiddleLeft));
+            // The other pieces reach the columns by these names (colGubun, colTotQty, ...).
+            string[] colNames = { "colJpCd", "colJpNm", "colUnit", "colDanwi", "colGubun", "colCnt", "colBoxQty", "colEaQty", "colTotQty", "colEaGa", "colAmt", "colVat", "colHap", "colVatGb", "colMemo" };
+            for (int i = 0; i < colNames.Length; i++) dgv.Columns[i].Name = colNames[i];
             // 입력값 글씨 검정
             dgv.DefaultCellStyle.ForeColor = Color.Black;
             ApplyGridGroupHeader(); // 수량 그룹 병합 헤더
