@@ -41,26 +41,7 @@ public class frmDNTT1800 : Form { }
 public class frmDNTT1801 : Form { }
 
 // part CAR
-public class frmCAR0000 : Form { }
-public class frmCAR0020 : Form { }
-public class frmCAR0030 : Form { }
-public class frmCAR0060 : Form { }
-public class frmCAR0061 : Form { }
-public class frmCAR0064 : Form { }
 public class frmCAR1200 : Form { }
-public class frmCAR2100Q : Form { }
-public class frmCARMAGAM : Form { }
-public class frmCARPRO001 : Form { }
-public class frmCARPRO003 : Form { }
-public class frmCARPRO004 : Form { }
-public class frmCARSALE006 : Form { }
-public class frmCARSALE007 : Form { }
-public class frmCARSALE008 : Form { }
-public class frmCARSALE011 : Form { }
-public class frmCARSALE012 : Form { }
-public class frmCARSALE026 : Form { }
-public class frmCARSALE029 : Form { }
-public class frmCARSALE030 : Form { }
 
 // part SALEBUY
 public class frmBUY006 : Form { }

@@ -110,4 +110,34 @@ public class CarSaveTests : IDisposable
         Assert.False(string.IsNullOrEmpty(doc));
         Assert.Equal(doc, Get<TextBox>(f, "txtTranDoc").Text);
     }
+
+    [Fact]
+    public void Quote_SaveNumbersTheSlip_AndItsSearchReloadsTheLines()
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, eabarcode_020) VALUES ('P1','사과','10kg','BOX','880001')");
+        var f = new frmCAR2100Q();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<ComboBox>(f, "cboCust").Text = "차량가게1";
+        Get<ComboBox>(f, "cboJUNNO").Text = "";
+        var dgv = Get<DataGridView>(f, "dgv");
+        dgv.Rows.Clear();
+        // 코드 바코드 품명 규격 단위 구분 단위(견적) 입수 박스 낱개 총수량 단가 금액 부가세 합계 과세 메모 박스가
+        dgv.Rows.Add("P1", "880001", "사과", "10kg", "BOX", "", "BOX", "10", "2", "0", "20", "1,000", "20,000", "2,000", "22,000", "과세", "", "10,000");
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR260 WHERE saup_260='C001' AND ymd_260='20240315' AND sangho_260='차량가게1' AND junno_260=1 AND seq_260=1 AND boxqty_260=2 AND hap_260=22000"));
+
+        dgv.Rows.Clear();
+        Get<ComboBox>(f, "cboJUNNO").Text = "1";
+        Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        var row = Rows(dgv).Single();
+        Assert.Equal(new[] { "P1", "880001", "사과", "10kg" }, row.Take(4));
+        Assert.Equal("22,000", row[14]);
+    }
 }
