@@ -1,0 +1,61 @@
+namespace SylaFen.Tests.Misc;
+
+/// <summary>The list and report screens of part MISC, each opened from the menu with its default conditions
+/// (today, this month/quarter, all customers) on the day's rows of <see cref="MiscData"/>; 조회 is pressed and
+/// the screen's grid must show the row the day's data gives (cells as the grid formats them).</summary>
+public class ReportScreenTests : IDisposable
+{
+    public ReportScreenTests()
+    {
+        TestDb.Fresh();
+        MiscData.InsertDay();
+    }
+
+    public void Dispose() => MiscUi.CloseAll();
+
+    private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+    [Theory]
+    [InlineData("FRMJPLIST", "_DataGridView1", "P1|사과|10kg|BOX|10|과세||8800000000011")]            // 상품
+    [InlineData("FRMJPLIST01", "_DataGridView1", "P1|사과|10kg|BOX|10|10,000|1,000|11,000|1,100")]     // 상품현황
+    [InlineData("FRMJPLIST02", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가
+    [InlineData("FRMJPLIST03", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|거래")]                 // 상품조회
+    [InlineData("FRMJPLIST031", "_DataGridView1", "P1|사과|10kg|BOX|10|1,000|1,100")]                  // 상품단가1
+    [InlineData("FRMJPLIST04", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가2
+    [InlineData("FRMJPLIST05", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가3
+    [InlineData("FRMJPLIST06", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가4
+    [InlineData("FRMJPLIST07", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가5
+    [InlineData("FRMJPLIST08", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가6
+    [InlineData("FRMJPLIST10", "_DataGridView1", "P2|배|5kg|BOX|5|10,000|2,000|11,000|2,200")]         // 상품단가8
+    [InlineData("FRMJPBAR", "_DataGridView1", "P2|배|5kg|BOX|5|면세||8800000000028")]                  // 상품바코드
+    [InlineData("FRMCUST01", "_DataGridView1", "V1|농장1|이농부|||1018100002")]                        // 거래처
+    [InlineData("FRMGA0020", "_DataGridView3", "P1|사과|||10kg|BOX|10")]                               // 상품종합조회
+    [InlineData("FRMGA007", "_DataGridView1", "C1|가게1|P1|사과|10kg|BOX|1||10|10,000|1,000")]         // 단품매출원장
+    [InlineData("FRMPRO002", "_DataGridView1", "[합계]||||||||20,000|1,000|21,000")]                   // 매출처이익현황
+    [InlineData("FRMPRO003", "_DataGridView1", "|C1|가게1|P1|사과|10kg|BOX|1|0|10|0|1,000")]           // 일자별이익원장
+    [InlineData("FRMPRO004", "_DataGridView1", "P1|사과|10kg|BOX|1|0|10|10,000|1,000|11,000|8,000|3,000")] // 상품이익집계표
+    [InlineData("FRMPRO005", "_DataGridView2", "20,000|1,000|21,000|15,500|5,500|26.19")]              // 매입처별이익현황
+    [InlineData("FRMSEG001", "_DataGridView1", "C1|가게1|")]                                           // 세금계산서작성
+    [InlineData("FRMSEG003", "_DataGridView1", "C1|가게1|김가게|1018100001|10,000|1,000|11,000")]      // 세금계산서 월현황
+    [InlineData("FRMSEG005", "_DataGridView1", "C1|가게1|김가게|1018100001|공급가|")]                  // 세금계산서 분기집계
+    [InlineData("FRMSEG008", "_DataGridView1", "V1|농장1|이농부|1018100002|")]                         // 매입계산서 분기집계
+    [InlineData("FRMSEG010", "_DataGridView1", "V1|농장1|이농부|1018100002|16,000|1,600|17,600")]      // 매입계산서 월현황
+    [InlineData("FRMSEG015", "_DataGridView1", "V1|농장1|과세|")]                                      // 매입 분기 과세/면세
+    [InlineData("FRMSEG017", "_DataGridView1", "V1|농장1|이농부|1018100002||매입|17,600||17,600")]     // 매입계산서집계
+    [InlineData("FRMSEG018", "_DataGridView1", "C1|가게1|김가게|1018100001||매출|11,000|10,000|21,000")] // 매출계산서집계
+    [InlineData("MENUSEP010", "_DataGridView1", "QUATAFEN|관리자|관리자|admin")]                       // 사원관리
+    public void Search_ShowsTheDaysRows(string progId, string grid, string expected)
+    {
+        var main = MiscUi.Login();
+        var f = MiscUi.Open(main, progId);
+        var search = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text.Contains("조회") && i.Available);
+        using (var boxes = new MessageBoxCatcher())
+        {
+            search.PerformClick();
+            TestDb.Until(() => false, 300);
+            Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류") || t.Contains("없습니다"));
+        }
+        var g = All(f).OfType<DataGridView>().Single(x => x.Name == grid);
+        Assert.Contains(MiscUi.Rows(g), r => string.Join("|", r).Contains(expected));
+    }
+}
