@@ -50,6 +50,9 @@ internal static class MiscUi
         return boxes.Texts;
     }
 
+    public static object? Call(object o, string name, params object[] args)
+        => o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(o, args);
+
     public static List<string[]> Rows(DataGridView g) =>
         g.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
          .Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.FormattedValue) ?? "").ToArray()).ToList();
