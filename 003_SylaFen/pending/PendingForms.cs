@@ -113,11 +113,6 @@ public class frmSTOCKTT10 : Form { }
 public class frmSTOCKTT11 : Form { }
 
 // part MISC
-public class frmBUSE01 : Form { }
-public class frmGA001 : Form { }
-public class frmGA003 : Form { }
-public class frmGA004 : Form { }
-public class frmGA005 : Form { }
 public class frmGA006 : Form { }
 public class frmGA008 : Form { }
 public class frmGA1200 : Form { }
@@ -129,16 +124,8 @@ public class frmGAM005 : Form { }
 public class frmGAM006 : Form { }
 public class frmGAM008 : Form { }
 public class frmGAM009 : Form { }
-public class frmSAWON001 : Form { }
-public class frmSAWON002 : Form { }
-public class frmSAWON003 : Form { }
-public class frmSAWON004 : Form { }
-public class frmSAWON005 : Form { }
 public class frmSAWON006 : Form { }
 public class frmSAWON007 : Form { }
 public class frmSAWON008 : Form { }
-public class frmSAWON009 : Form { }
-public class frmSAWON010 : Form { }
 public class frmSAWON011 : Form { }
-public class frmSAWON020 : Form { }
 public class frmSAWON1200 : Form { }

@@ -43,6 +43,9 @@ public class ReportScreenTests : IDisposable
     [InlineData("FRMSEG015", "_DataGridView1", "V1|농장1|과세|")]                                      // 매입 분기 과세/면세
     [InlineData("FRMSEG017", "_DataGridView1", "V1|농장1|이농부|1018100002||매입|17,600||17,600")]     // 매입계산서집계
     [InlineData("FRMSEG018", "_DataGridView1", "C1|가게1|김가게|1018100001||매출|11,000|10,000|21,000")] // 매출계산서집계
+    [InlineData("FRMGA003", "_DataGridView3", "20,000|1,000|21,000||21,000|5,000")]                    // 매출처 일자별 원장
+    [InlineData("FRMGA005", "_DataGridView1", "C1|가게1|1|1|P1|사과|10kg|BOX|1||10")]                  // 매출명세
+    [InlineData("FRMBUSE01", "_DataGridView1", "B1|영업1부|0|21,000|0|21,000|5,000|0|16,000")]         // 부서별매출집계
     [InlineData("MENUSEP010", "_DataGridView1", "QUATAFEN|관리자|관리자|admin")]                       // 사원관리
     public void Search_ShowsTheDaysRows(string progId, string grid, string expected)
     {
@@ -57,5 +60,22 @@ public class ReportScreenTests : IDisposable
         }
         var g = All(f).OfType<DataGridView>().Single(x => x.Name == grid);
         Assert.Contains(MiscUi.Rows(g), r => string.Join("|", r).Contains(expected));
+    }
+
+    [Fact]
+    public void EmployeeLedger_ShowsOnlyTheSignedInEmployeesCustomers()
+    {
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001','2001','홍길동','pw')");
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid) SELECT '0001','2001', funcgb, unitgb, progid FROM MENU020 WHERE progid='FRMSAWON002'");
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, buse_030, sacd_030, stop_030) VALUES ('0001','C2','가게2','매출처','B1','2001','거래')");
+        TestDb.Exec("INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slamt_320, slvat_320, slhap_320, slcash_320) VALUES ('0001','C2',@D,3000,300,3300,0)", new { D = MiscData.Today });
+        var (_, main) = Start.LoginTests.Login("2001", "pw");
+        var f = MiscUi.Open(main!, "FRMSAWON002");
+        var search = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text.Contains("조회") && i.Available);
+        using (new MessageBoxCatcher()) { search.PerformClick(); TestDb.Until(() => false, 300); }
+
+        var rows = MiscUi.Rows(All(f).OfType<DataGridView>().Single(x => x.Name == "_DataGridView1"));
+        Assert.Contains(rows, r => r[0] == "C2" && r.Contains("3,300"));
+        Assert.DoesNotContain(rows, r => r[0] == "C1");
     }
 }
