@@ -80,6 +80,9 @@ CREATE TABLE WJ325 (bank_325 DECIMAL(18,4), card_325 DECIMAL(18,4), cashbill_325
 CREATE TABLE WJ970 (magam_970 VARCHAR(20), ymd_970 VARCHAR(8));
 
 -- part HELPERS
+CREATE TABLE WJ001 (saup_001 VARCHAR(10), key_001 VARCHAR(50), value_001 NVARCHAR(200), name_001 NVARCHAR(100), sys_user VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_delete VARCHAR(50));
+CREATE TABLE WJ005 (pcnm_005 VARCHAR(100), form_005 VARCHAR(50), prtnm_005 NVARCHAR(200), value_005 NVARCHAR(2000), sys_user VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_delete VARCHAR(50));
+CREATE TABLE WJ006 (pcnm_006 VARCHAR(100), user_006 VARCHAR(100), value_006 NVARCHAR(4000), cnt_006 INT, sys_user VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_delete VARCHAR(50));
 
 -- part DN0
 CREATE TABLE PS000 (bartype_000 VARCHAR(50), control_000 VARCHAR(50), databit_000 INT, gubun_000 VARCHAR(50), parity_000 VARCHAR(50), port_000 VARCHAR(50), posno_000 VARCHAR(50), saup_000 VARCHAR(50), speed_000 INT, stopbit_000 INT, sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));

@@ -1,0 +1,60 @@
+using System.Drawing.Printing;
+
+namespace SylaFen.Tests.Helpers;
+
+/// <summary>Grid report printing: the preview a screen's 인쇄 button opens, and the pages it holds.</summary>
+public class PrintTests : IDisposable
+{
+    public PrintTests() => TestDb.Fresh();
+
+    public void Dispose()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+    }
+
+    private static (Form owner, DataGridView dgv) GridForm(int rows)
+    {
+        var owner = new Form { Text = "매출일보/frmSALE001" };
+        var dgv = new DataGridView { AllowUserToAddRows = false };
+        dgv.Columns.Add("c1", "거래처");
+        dgv.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "금액", DefaultCellStyle = { Alignment = DataGridViewContentAlignment.MiddleRight } });
+        for (int i = 0; i < rows; i++) dgv.Rows.Add("거래처" + i, (i * 1000).ToString("#,##0"));
+        owner.Controls.Add(dgv);
+        owner.Show();
+        return (owner, dgv);
+    }
+
+    /// <summary>Opens the preview as the screen does, takes its document and counts the pages it renders.</summary>
+    private static int PreviewPages(Action print)
+    {
+        int pages = -1;
+        var t = new System.Windows.Forms.Timer { Interval = 50 };
+        t.Tick += (_, _) =>
+        {
+            var prev = Application.OpenForms.OfType<PrintPreviewDialog>().FirstOrDefault();
+            if (prev?.Document == null) return;
+            t.Stop();
+            // The document still has the report's page handlers while its preview is open.
+            var doc = prev.Document;
+            var keep = doc.PrintController;
+            var pc = new PreviewPrintController();
+            doc.PrintController = pc;
+            doc.Print();
+            doc.PrintController = keep;
+            pages = pc.GetPreviewPageInfo().Length;
+            prev.Close();
+        };
+        t.Start();
+        print();
+        t.Stop();
+        return pages;
+    }
+
+    [Fact]
+    public void PrintGrid_PreviewHoldsFiftyRowsPerPortraitPage()
+    {
+        var (owner, dgv) = GridForm(120);
+        int pages = PreviewPages(() => GridReportHelper.PrintGrid(owner, dgv, "매출일보"));
+        Assert.Equal(3, pages);
+    }
+}
