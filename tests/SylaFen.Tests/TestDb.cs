@@ -19,6 +19,7 @@ public static class TestDb
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("SYLAFEN_DATA", dir);
         Environment.SetEnvironmentVariable("SYLAFEN_LOGIN_PROBES", "127.0.0.1:9");
+        StrayDialogs.Watch();
         AppGlobals.ClearAll();
         AppGlobals.IsStore = false;
         AppGlobals.MainDbDataSource = "127.0.0.1";
@@ -88,4 +89,31 @@ public sealed class MessageBoxCatcher : IDisposable
     private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
     public void Dispose() { _timer.Stop(); _timer.Dispose(); }
+}
+
+/// <summary>Closes a message box that no test catches (open for 3 s), so one stray dialog cannot
+/// hold the whole run; its text goes to the console.</summary>
+internal static class StrayDialogs
+{
+    [ThreadStatic] private static System.Windows.Forms.Timer? _timer;
+    private static readonly Dictionary<Form, DateTime> _seen = new();
+
+    public static void Watch()
+    {
+        if (_timer != null) return;
+        _timer = new System.Windows.Forms.Timer { Interval = 500 };
+        _timer.Tick += (_, _) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
+                if (!_seen.TryGetValue(f, out var first)) { _seen[f] = DateTime.Now; continue; }
+                if ((DateTime.Now - first).TotalSeconds < 3) continue;
+                Console.WriteLine("closed a stray dialog: " + f.Text);
+                _seen.Remove(f);
+                f.Close();
+            }
+        };
+        _timer.Start();
+    }
 }

@@ -48,10 +48,11 @@ public class RuleTests : IDisposable
             Assert.True(QtyValidator.BlockIfEmpty(frm, QtyRule.BoxEa, box, ea, null!));
             TestDb.Until(() => boxes.Texts.Count > 0, 2000);
             Assert.Contains(boxes.Texts, t => t.Contains("박스수 또는 낱개수를 입력하세요."));
+            box.Text = "1";
+            Assert.False(QtyValidator.BlockIfEmpty(frm, QtyRule.BoxEa, box, ea, null!));
+            Assert.True(QtyValidator.BlockIfEmpty(frm, QtyRule.Ea, box, ea, null!));          // 낱개만: a box alone is empty
+            TestDb.Until(() => boxes.Texts.Count > 1, 2000);
         }
-        box.Text = "1";
-        Assert.False(QtyValidator.BlockIfEmpty(frm, QtyRule.BoxEa, box, ea, null!));
-        Assert.True(QtyValidator.BlockIfEmpty(frm, QtyRule.Ea, box, ea, null!));          // 낱개만: a box alone is empty
     }
 
     [Fact]
