@@ -51,7 +51,12 @@ public class RuleTests : IDisposable
         }
         box.Text = "1";
         Assert.False(QtyValidator.BlockIfEmpty(frm, QtyRule.BoxEa, box, ea, null!));
-        Assert.True(QtyValidator.BlockIfEmpty(frm, QtyRule.Ea, box, ea, null!));          // 낱개만: a box alone is empty
+        using (var boxes = new MessageBoxCatcher())
+        {
+            Assert.True(QtyValidator.BlockIfEmpty(frm, QtyRule.Ea, box, ea, null!));      // 낱개만: a box alone is empty
+            TestDb.Until(() => boxes.Texts.Count > 0, 2000);
+            Assert.Contains(boxes.Texts, t => t.Contains("낱개수량을 입력하세요."));
+        }
     }
 
     [Fact]
