@@ -41,7 +41,7 @@ public class HelperJobsTests : IDisposable
     [Fact]
     public void StatementBatch_PagesFollowTheFormChosenInSettings()
     {
-        TestDb.Exec("INSERT INTO WJ000 (code_000, sangho_000, taxno_000) VALUES ('0001', '실라상사', '123-45-67890')");
+        TestDb.Exec("UPDATE WJ000 SET taxno_000 = '123-45-67890' WHERE code_000 = '0001'");
         var b = new SaleStmtBatch();
         b.Vouchers.Add(Voucher("C001", 25));   // 10 lines a page on the standard form
         b.Vouchers.Add(Voucher("C002", 5));
@@ -70,6 +70,89 @@ public class HelperJobsTests : IDisposable
         using var boxes = new MessageBoxCatcher();
         Assert.Null(CustSearchHelper.Search("나래", "", "중단", owner));                   // stopped customers left out
         Assert.Contains(boxes.Texts, t => t.Contains("일치하는 거래처를 찾을 수 없습니다."));
+    }
+
+    /// <summary>Double-clicks the first row of the pick-list popup T when it opens.</summary>
+    private static System.Windows.Forms.Timer PickFirstRowOf<T>() where T : Form
+    {
+        var t = new System.Windows.Forms.Timer { Interval = 50 };
+        t.Tick += (_, _) =>
+        {
+            var f = Application.OpenForms.OfType<T>().FirstOrDefault();
+            var dgv = f == null ? null : TestDb.Field<DataGridView>(f, "dgv");
+            if (dgv == null || dgv.Rows.Count == 0) return;
+            t.Stop();
+            dgv.Rows[0].Selected = true;
+            dgv.CurrentCell = dgv.Rows[0].Cells[0];
+            TestDb.Call(f!, "dgv_CellDoubleClick", dgv, new DataGridViewCellEventArgs(0, 0));
+        };
+        t.Start();
+        return t;
+    }
+
+    [Fact]
+    public void ProductSearch_OneMatchReturnsAtOnceAndSeveralOpenThePickList()
+    {
+        TestDb.Exec(@"INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, vat_020, stop_020, boxgab_020, eagab_020) VALUES
+                      ('J001', '사과주스', '1L', 'EA', 12, '과세', '', 12000, 1000),
+                      ('J002', '사과식초', '500ml', 'EA', 20, '과세', '', 20000, 1000),
+                      ('J003', '배주스', '1L', 'EA', 12, '면세', '', 12000, 1000),
+                      ('J004', '포도주스', '1L', 'EA', 12, '과세', '중단', 12000, 1000)");
+        var owner = new Form { Text = "매출등록" };
+        owner.Show();
+
+        var r = JepumSearchHelper.Search("식초", "", "매출처", "", "거래", "B", owner, false);
+        Assert.Equal(("J002", "사과식초", "500ml", 20m), (r!.JpCd, r.JpNm, r.Unit, r.BoxCnt));
+        Assert.Equal("J003", JepumSearchHelper.Search("J003", "", "매출처", "", "거래", "B", owner, false)!.JpCd);
+
+        using (PickFirstRowOf<frmSearchJepum>())                         // 사과주스, 배주스: stopped 포도주스 left out
+            Assert.Equal("J003", JepumSearchHelper.Search("주스", "", "매출처", "", "거래", "B", owner, false)!.JpCd);
+    }
+
+    [Fact]
+    public void DealSearch_ListsTheDaysStatementsAndReturnsThePickedOne()
+    {
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030) VALUES ('0001', '1001', '가람상사')");
+        TestDb.Exec(@"INSERT INTO WJ1201 (saup_1201, ymd_1201, ymdseq_1201, custcd_1201, junno_1201, item_1201, sale_1201, kum_1201, prtcnt_1201, delchk_1201)
+                      VALUES ('0001', '20260105', '3', '1001', '2', '사과주스 외', 22000, '22000', 0, '0')");
+        var owner = new Form { Text = "매출등록" };
+        owner.Show();
+
+        DealSearchResult? r;
+        using (PickFirstRowOf<frmSearchDeal>())
+            r = DealSearchHelper.Search("20260105", owner);
+        Assert.Equal((3, "1001", "가람상사", 2), (r!.Seq, r.CustCd, r.CustNm, r.JunNo));
+
+        using var boxes = new MessageBoxCatcher();
+        Assert.Null(DealSearchHelper.Search("20260106", owner));
+        Assert.Contains(boxes.Texts, t => t.Contains("해당 일자(2026/01/06)의 명세서가 없습니다."));
+    }
+
+    [Fact]
+    public void TaxInvoice_RegisteredIssuedCancelledAndDeletedThroughPopbill()
+    {
+        TestDb.Exec(@"UPDATE WJ000 SET taxno_000 = '123-45-67890', name_000 = '김대표', taxid_000 = 'sylafen', taxpw_000 = 'pw', taxkey_000 = 'KEY'
+                      WHERE code_000 = '0001'");
+        TestDb.Exec(@"INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, taxno_030, damemail_030)
+                      VALUES ('0001', '1001', '가람상사', '222-33-44444', 'tax@garam.test')");
+        var sup = PopbillTaxHelper.LoadSupplier("0001")!;
+        Assert.True(sup.Configured);
+        using var cn = DbHelper.GetMainConnection();
+        var rcv = PopbillTaxHelper.LoadReceiver(cn, "0001", "1001")!;
+        string key = PopbillTaxHelper.NextMgtNo(cn, "0001");
+        Assert.Equal("0001" + DateTime.Now.ToString("yyyyMMdd") + "0001", key);
+
+        var inv = PopbillTaxHelper.Build(sup, rcv, key, "20260105", "과세", "청구", "사과주스", "10", "1,000", "10,000", "1,000", "", false, false, "");
+        Assert.Equal(("2223344444", "11000"), (inv.invoiceeCorpNum, inv.totalAmount));
+        Assert.True(PopbillTaxHelper.Register(sup, inv).Ok);
+        Assert.False(PopbillTaxHelper.Register(sup, inv).Ok);                         // the same key twice
+        Assert.True(PopbillTaxHelper.Issue(sup, key).Ok);
+        Assert.Equal("발행완료", PopbillTaxHelper.StateMemo(PopbillTaxHelper.GetInfo(sup, key)));
+        Assert.True(PopbillTaxHelper.SendEmail(sup, key, rcv.Email).Ok);
+        Assert.False(PopbillTaxHelper.Delete(sup, key).Ok);                           // issued: cancel first
+        Assert.True(PopbillTaxHelper.CancelIssue(sup, key).Ok);
+        Assert.True(PopbillTaxHelper.Delete(sup, key).Ok);
+        Assert.Null(PopbillTaxHelper.GetInfo(sup, key));
     }
 
     [Fact]
