@@ -33,6 +33,8 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
             (new Regex(@"('(?:[^']|'')*')\s*\+(?!\+)", IC), "$1 ||"),
             (new Regex(@"(?<![+|])\+\s*('(?:[^']|'')*')", IC), "|| $1"),
+            // needed by CarSalesRepository.GetBuyerCountByDay: x + CAST(y AS varchar(n)) joins strings
+            (new Regex(@"(?<![+|])\+\s*(?=CAST\s*\(\s*[\w.@]+\s+AS\s+N?(VAR)?CHAR\b|TSQL_CONVERT\s*\(\s*'N?(VAR)?CHAR\b)", IC), "|| "),
             (new Regex(@"\bCOL_LENGTH\s*\(\s*([^,()]+?)\s*,\s*([^,()]+?)\s*\)", IC), "(SELECT 1 FROM pragma_table_info($1) WHERE lower(name)=lower($2))"),
             (new Regex(@"\bOBJECT_ID\s*\(\s*([^,()]+?)\s*(,\s*[^,()]+?\s*)?\)", IC), "(SELECT 1 FROM sqlite_master WHERE lower(name)=lower($1))"),
             (new Regex(@"\bOFFSET\s+(\S+)\s+ROWS?\s+FETCH\s+(NEXT|FIRST)\s+(\S+)\s+ROWS?\s+ONLY", IC), "LIMIT $3 OFFSET $1"),
@@ -52,10 +54,17 @@ namespace Microsoft.Data.SqlClient
         {
             foreach (var (re, to) in Rules) sql = re.Replace(sql, to);
             sql = MoveTop(sql);
+            sql = UnwrapCompoundOperands(sql);
             sql = RewriteCalls(sql, "fnGetSearch", a => a.Count != 3 ? null :
                 $"(CASE {a[1]} WHEN '상호' THEN (SELECT sangho_030 FROM WJ030 WHERE saup_030={a[0]} AND custcd_030={a[2]})" +
                 $" WHEN '사원명' THEN (SELECT sanm_050 FROM WJ050 WHERE saup_050={a[0]} AND sacd_050={a[2]})" +
                 $" ELSE (SELECT name_010 FROM WJ010 WHERE saup_010={a[0]} AND gubun_010={a[1]} AND code_010={a[2]}) END)");
+            // needed by SalesRepository.GetSortSum: fnGetSortNm(saup, kind, sort1, sort2, sort3), the name of a
+            // product sort code from WJ021 (대분류명), WJ022 (중분류명, under sort1) or WJ023 (소분류명, under sort1/sort2)
+            sql = RewriteCalls(sql, "fnGetSortNm", a => a.Count != 5 ? null :
+                $"(CASE {a[1]} WHEN '대분류명' THEN (SELECT name_021 FROM WJ021 WHERE saup_021={a[0]} AND code_021={a[2]})" +
+                $" WHEN '중분류명' THEN (SELECT name_022 FROM WJ022 WHERE saup_022={a[0]} AND sort_022={a[2]} AND code_022={a[3]})" +
+                $" ELSE (SELECT name_023 FROM WJ023 WHERE saup_023={a[0]} AND sort1_023={a[2]} AND sort2_023={a[3]} AND code_023={a[4]}) END)");
             return sql;
         }
 
@@ -87,6 +96,36 @@ namespace Microsoft.Data.SqlClient
                 if (repl == null) { from = i; continue; }
                 sql = sql.Substring(0, m.Index) + repl + sql.Substring(i + 1);
                 from = m.Index + repl.Length;
+            }
+            return sql;
+        }
+
+        private static readonly Regex ParenSelect = new Regex(@"\(\s*SELECT\b", IC);
+        private static readonly Regex CompoundBefore = new Regex(@"(^|[(;]|\b(UNION(\s+ALL)?|EXCEPT|INTERSECT))\s*$", IC);
+        private static readonly Regex CompoundAfter = new Regex(@"^\s*(UNION|EXCEPT|INTERSECT)\b", IC);
+
+        /// <summary>needed by CarPurchaseRepository.GetHqReceiptLedger / CarSalesRepository.GetReceiptLedger:
+        /// <c>(SELECT ...) UNION ALL (SELECT ...) ORDER BY x</c>; SQLite takes no parenthesized operand of
+        /// UNION/EXCEPT/INTERSECT, so each one becomes <c>SELECT * FROM (SELECT ...)</c>.</summary>
+        private static string UnwrapCompoundOperands(string sql)
+        {
+            for (var m = ParenSelect.Match(sql); m.Success; m = ParenSelect.Match(sql, m.Index + 1))
+            {
+                int i = m.Index + 1, depth = 0;
+                bool quoted = false;
+                for (; i < sql.Length; i++)
+                {
+                    char c = sql[i];
+                    if (c == '\'') quoted = !quoted;
+                    if (quoted) continue;
+                    if (c == '(') depth++;
+                    else if (c == ')') { if (depth == 0) break; depth--; }
+                }
+                if (i >= sql.Length) break;
+                var before = CompoundBefore.Match(sql.Substring(0, m.Index));
+                if (!before.Success || (!before.Groups[2].Success && !CompoundAfter.IsMatch(sql.Substring(i + 1)))) continue;
+                sql = sql.Substring(0, m.Index) + "SELECT * FROM " + sql.Substring(m.Index);
+                m = ParenSelect.Match(sql, m.Index + 14);
             }
             return sql;
         }
