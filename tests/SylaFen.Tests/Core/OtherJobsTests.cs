@@ -182,6 +182,33 @@ public class OtherJobsTests
     }
 
     [Fact]
+    public void StockAudit_SummaryProcedureFailureIsSwallowed_InventoryOnlyKeepsDifferences()
+    {
+        TestDb.Exec("INSERT INTO WJ190 (saup_190, center_190, jpcd_190, ymd_190, hunea_190, silsaea_190, buea_190) VALUES ('0001','M1','P1','20240315',10,8,-2), ('0001','M1','P2','20240315',5,5,0)");
+
+        // EmpCd set: pg_WJ310_summary is called first and fails (not in this database); the figures already there are read
+        var r = new StockService(new StockRepository(Db)).GetAudit(new StockQuery { Saup = "0001", AsOfYmd = "20240315", EmpCd = "QUATAFEN", Mode = StockSearchMode.InventoryOnly });
+
+        Assert.Equal("P1", Assert.Single(r.Rows).jpcd);
+        Assert.Equal(1000, r.TotalHunAmt);
+        Assert.Equal(-200, r.TotalBuAmt);
+    }
+
+    [Fact]
+    public void CarReceiptLedger_MergesReceiptsAndDepositedBills_InDateOrder()
+    {
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030) VALUES ('0001','K1','차가게')");
+        TestDb.Exec("INSERT INTO CAR140 (saup_140, custcd_140, ymd_140, cash_140, card_140, bank_140, halin_140, memo_140) VALUES ('0001','K1','20240312',100,0,0,0,'현금')");
+        TestDb.Exec("INSERT INTO CAR150 (saup_150, custcd_150, ymd_150, kum_150, gbkum_150, memo_150) VALUES ('0001','K1','20240305',500,'입금','어음'), ('0001','K1','20240306',900,'출금','')");
+
+        var rows = new CarSalesService(new CarSalesRepository(Db)).GetReceiptLedger(new LedgerQuery { Saup = "0001", StartYmd = "20240301", EndYmd = "20240331" });
+
+        Assert.Equal(new[] { "20240305", "20240312" }, rows.Select(x => x.ymd));
+        Assert.Equal(500, rows[0].bill);
+        Assert.Equal(100, rows[1].cash);
+    }
+
+    [Fact]
     public void Login_FindsTheMainDatabaseThroughLog000_AndChecksThePassword()
     {
         var svc = new LoginService("Server=127.0.0.1;Database=SylaFenLogin;User Id=sa;Password=;");      // the login database holding LOG000
