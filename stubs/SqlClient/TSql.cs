@@ -33,7 +33,7 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
             (new Regex(@"('(?:[^']|'')*')\s*\+(?!\+)", IC), "$1 ||"),
             (new Regex(@"(?<![+|])\+\s*('(?:[^']|'')*')", IC), "|| $1"),
-            // needed by CarSalesRepository.GetBuyerCountByDay: x + CAST(y AS varchar(n)) joins strings
+            // needed by CarSalesRepository.GetStatementSummary: x + CAST(y AS varchar(n)) joins strings
             (new Regex(@"(?<![+|])\+\s*(?=CAST\s*\(\s*[\w.@]+\s+AS\s+N?(VAR)?CHAR\b|TSQL_CONVERT\s*\(\s*'N?(VAR)?CHAR\b)", IC), "|| "),
             (new Regex(@"\bCOL_LENGTH\s*\(\s*([^,()]+?)\s*,\s*([^,()]+?)\s*\)", IC), "(SELECT 1 FROM pragma_table_info($1) WHERE lower(name)=lower($2))"),
             (new Regex(@"\bOBJECT_ID\s*\(\s*([^,()]+?)\s*(,\s*[^,()]+?\s*)?\)", IC), "(SELECT 1 FROM sqlite_master WHERE lower(name)=lower($1))"),
@@ -100,18 +100,18 @@ namespace Microsoft.Data.SqlClient
             return sql;
         }
 
-        private static readonly Regex ParenSelect = new Regex(@"\(\s*SELECT\b", IC);
-        private static readonly Regex CompoundBefore = new Regex(@"(^|[(;]|\b(UNION(\s+ALL)?|EXCEPT|INTERSECT))\s*$", IC);
-        private static readonly Regex CompoundAfter = new Regex(@"^\s*(UNION|EXCEPT|INTERSECT)\b", IC);
+        private static readonly Regex SetOp = new Regex(@"^(UNION(\s+ALL)?|EXCEPT|INTERSECT)\b", IC);
+        private static readonly Regex SetOpBefore = new Regex(@"\b(UNION(\s+ALL)?|EXCEPT|INTERSECT)\s*$", IC);
 
-        /// <summary>needed by CarPurchaseRepository.GetHqReceiptLedger / CarSalesRepository.GetReceiptLedger:
-        /// <c>(SELECT ...) UNION ALL (SELECT ...) ORDER BY x</c>; SQLite takes no parenthesized operand of
-        /// UNION/EXCEPT/INTERSECT, so each one becomes <c>SELECT * FROM (SELECT ...)</c>.</summary>
+        /// <summary><c>(SELECT ...) UNION ALL (SELECT ...)</c> -> <c>SELECT ... UNION ALL SELECT ...</c>: SQLite takes no
+        /// parentheses around the operands of a compound select. // needed by CarSalesRepository.GetReceiptLedgerAsync</summary>
         private static string UnwrapCompoundOperands(string sql)
         {
-            for (var m = ParenSelect.Match(sql); m.Success; m = ParenSelect.Match(sql, m.Index + 1))
+            for (int from = 0; ;)
             {
-                int i = m.Index + 1, depth = 0;
+                var m = Regex.Match(sql.Substring(from), @"\(\s*SELECT\b", IC);
+                if (!m.Success) return sql;
+                int open = from + m.Index, depth = 0, i = open;
                 bool quoted = false;
                 for (; i < sql.Length; i++)
                 {
@@ -119,15 +119,20 @@ namespace Microsoft.Data.SqlClient
                     if (c == '\'') quoted = !quoted;
                     if (quoted) continue;
                     if (c == '(') depth++;
-                    else if (c == ')') { if (depth == 0) break; depth--; }
+                    else if (c == ')' && --depth == 0) break;
                 }
-                if (i >= sql.Length) break;
-                var before = CompoundBefore.Match(sql.Substring(0, m.Index));
-                if (!before.Success || (!before.Groups[2].Success && !CompoundAfter.IsMatch(sql.Substring(i + 1)))) continue;
-                sql = sql.Substring(0, m.Index) + "SELECT * FROM " + sql.Substring(m.Index);
-                m = ParenSelect.Match(sql, m.Index + 14);
+                if (i >= sql.Length) return sql;
+                string before = sql.Substring(0, open).TrimEnd(), after = sql.Substring(i + 1).TrimStart();
+                bool opBefore = SetOpBefore.IsMatch(before), opAfter = SetOp.IsMatch(after);
+                bool startBefore = before.Length == 0 || before.EndsWith("(");
+                bool endAfter = after.Length == 0 || after.StartsWith(")") || after.StartsWith(";") || Regex.IsMatch(after, @"^ORDER\s+BY\b", IC);
+                if ((opAfter && (opBefore || startBefore)) || (opBefore && endAfter))
+                {
+                    sql = sql.Substring(0, open) + " " + sql.Substring(open + 1, i - open - 1) + " " + sql.Substring(i + 1);
+                    from = open;
+                }
+                else from = open + 1;
             }
-            return sql;
         }
 
         /// <summary><c>SELECT TOP n ...</c> -> <c>SELECT ... LIMIT n</c>, at the end of that select's own level.</summary>
