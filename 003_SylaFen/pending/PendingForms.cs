@@ -76,4 +76,3 @@ public class frmSAWON006 : Form { }
 public class frmSAWON007 : Form { }
 public class frmSAWON008 : Form { }
 public class frmSAWON011 : Form { }
-public class frmSAWON1200 : Form { }
