@@ -1,0 +1,47 @@
+namespace SylaFen.Tests.DN1;
+
+/// <summary>Stock counts (frmDN1800, frmDN1801 and their TT variants): a count slip of WJ180 searched by day, centre
+/// and slip number, saved from the grid with the difference worked out; lines marked 삭제 are dropped.</summary>
+public class StockCountTests : Dn1Test
+{
+    public StockCountTests()
+    {
+        TestDb.Exec(@"INSERT INTO WJ180 (saup_180, ymd_180, center_180, junno_180, seq_180, jpcd_180, hunbox_180, hunea_180, silsabox_180, silsaea_180, bubox_180, buea_180, memo_180) VALUES
+            ('0001','20240315','01',1,1,'P1',2,3,2,1,0,2,''),
+            ('0001','20240315','01',1,2,'P2',0,4,0,4,0,0,'창고')");
+    }
+
+    private static Form Searched<T>(string yy, string dd) where T : Form, new()
+    {
+        var f = Open<T>();
+        SetDate(f, yy, yy.Replace("YY", "MM"), dd, "20240315");
+        Pick(f, "cboCenterCd", "01");
+        Set(f, "cboJunNo", "1");
+        Assert.Empty(Press(f, "btnSearch"));
+        return f;
+    }
+
+    [Fact]
+    public void CountSlip_SearchedThenSavedWithoutTheLineMarkedDeleted()
+    {
+        var f = Searched<frmDN1800>("txtYY", "txtDD");
+        var g = Get<DataGridView>(f, "dgv");
+        Assert.Equal(new[] { "P1", "P2" }, Rows(g).Select(r => r[1]));
+        Assert.Equal(new[] { "0", "23", "0", "21", "0", "2" }, Rows(g)[0].Skip(6).Take(6));   // book, counted, difference; boxes of 10 shown as each
+        g.Rows[1].Cells[0].Value = "삭제";
+
+        Press(f, "btnSave");
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ180 WHERE junno_180=1"));
+        Assert.Equal(2m, TestDb.Scalar<decimal>("SELECT buea_180 FROM WJ180 WHERE jpcd_180='P1'"));
+        Assert.Single(Rows(g));
+    }
+
+    [Fact]
+    public void OtherCountScreens_ShowTheSameSlip()
+    {
+        Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDN1801>("txtEdYY", "txtEdDD"), "dgv")).Count);
+        Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDNTT1800>("txtYY", "txtDD"), "dgv")).Count);
+        Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDNTT1801>("txtEdYY", "txtEdDD"), "dgv")).Count);
+    }
+}
