@@ -74,8 +74,8 @@ CREATE TABLE WJ062 (custcd_062 VARCHAR(50), jpcd_062 VARCHAR(50), no_062 INT, sa
 CREATE TABLE WJ099 (amt_099 DECIMAL(18,4), boxga_099 DECIMAL(18,4), boxqty_099 DECIMAL(18,4), buse_099 VARCHAR(50), center_099 VARCHAR(50), chk_099 INT, custcd_099 VARCHAR(50), danwi_099 VARCHAR(50), dno_099 INT, eaga_099 DECIMAL(18,4), eaqty_099 DECIMAL(18,4), gubun_099 VARCHAR(50), hap_099 DECIMAL(18,4), jpcd_099 VARCHAR(50), junno_099 INT, sacd_099 VARCHAR(50), saup_099 VARCHAR(50), seq_099 INT, sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50), vat_099 DECIMAL(18,4), vatgb_099 VARCHAR(50), ymd_099 VARCHAR(8));
 
 -- part DN1
-CREATE TABLE FO500 (cuttm_500 VARCHAR(10), maxday_500 INT, nodelwd_500 VARCHAR(20), saup_500 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));
-CREATE TABLE FO501 (cuttm_501 VARCHAR(10), delivymd_501 VARCHAR(8), memo_501 NVARCHAR(100), nodel_501 INT, saup_501 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));
+CREATE TABLE FO500 (cuttm_500 INT, maxday_500 INT, nodelwd_500 VARCHAR(20), saup_500 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));
+CREATE TABLE FO501 (cuttm_501 INT, delivymd_501 VARCHAR(8), memo_501 NVARCHAR(100), nodel_501 INT, saup_501 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));
 CREATE TABLE WJ061 (boxga_061 DECIMAL(18,4), custcd_061 VARCHAR(20), eaga_061 DECIMAL(18,4), jpcd_061 VARCHAR(20), saup_061 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));
 CREATE TABLE WJ063 (custcd_063 VARCHAR(20), eaga_063 DECIMAL(18,4), edymd_063 VARCHAR(8), jpcd_063 VARCHAR(20), saup_063 VARCHAR(20), stymd_063 VARCHAR(8));
 CREATE TABLE WJ071 (boxga_071 DECIMAL(18,4), custcd_071 VARCHAR(20), eaga_071 DECIMAL(18,4), jpcd_071 VARCHAR(20), saup_071 VARCHAR(20), sys_delete VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_user VARCHAR(50));

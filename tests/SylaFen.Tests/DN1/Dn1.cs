@@ -17,11 +17,13 @@ public abstract class Dn1Test : IDisposable
 
     public void Dispose()
     {
+        using var boxes = new BoxAnswerer();                 // a screen may ask about unsaved edits as it closes
         foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
     }
 
     protected static T Open<T>() where T : Form, new()
     {
+        using var boxes = new BoxAnswerer();                 // a screen may search and report as it loads
         var f = new T();
         f.Show();
         TestDb.Until(() => f.Visible);

@@ -3,7 +3,7 @@ using System.Globalization;
 namespace SylaFen.Tests.DN1;
 
 /// <summary>Set-up screens of the part: opening stock (frmDN3100), per-employee program rights (frmDN940),
-/// opening account balances (frmDN2000), web-order closing (frmDN971).</summary>
+/// web-order closing days (frmDN971).</summary>
 public class SetupTests : Dn1Test
 {
     [Fact]
@@ -37,5 +37,27 @@ public class SetupTests : Dn1Test
 
         Assert.Equal(1, TestDb.Scalar<int>("SELECT save_940 FROM WJ940 WHERE sacd_940='2001' AND pgid_940='FRMDN1200'"));
         Assert.Equal(1, TestDb.Scalar<int>("SELECT magam_940 FROM WJ940 WHERE sacd_940='2001' AND pgid_940='FRMDN970'"));
+    }
+
+    [Fact]
+    public void WebOrderClosing_ShowsTheMonthByTheRulesAndSavesADaysMemo()
+    {
+        TestDb.Exec("INSERT INTO FO500 (saup_500, cuttm_500, maxday_500, nodelwd_500) VALUES ('0001',2300,7,'1000000')");   // no delivery on Sundays
+        TestDb.Exec("INSERT INTO FO501 (saup_501, delivymd_501, nodel_501, memo_501) VALUES ('0001','20270305',0,'설 연휴 전')");
+        var f = Open<frmDN971>();
+        Set(f, "txtYY", "2027"); Set(f, "txtMM", "03");
+        Assert.Empty(Press(f, "btnSearch"));
+        var g = Get<DataGridView>(f, "dgv");
+
+        Assert.Equal(31, g.Rows.Count);
+        Assert.Equal("설 연휴 전", g.Rows[4].Cells[8].Value);
+        Assert.Equal(true, g.Rows[6].Cells[3].Value);                    // 2027-03-07 is a Sunday
+        Assert.Equal(false, g.Rows[7].Cells[3].Value);
+
+        g.Rows[9].Cells[8].Value = "재고조사";
+        Press(f, "btnSave");
+
+        Assert.Equal("재고조사", TestDb.Scalar<string>("SELECT memo_501 FROM FO501 WHERE delivymd_501='20270310'"));
+        Assert.Equal("설 연휴 전", TestDb.Scalar<string>("SELECT memo_501 FROM FO501 WHERE delivymd_501='20270305'"));
     }
 }
