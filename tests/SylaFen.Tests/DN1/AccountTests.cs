@@ -1,7 +1,8 @@
 namespace SylaFen.Tests.DN1;
 
-/// <summary>Expense and account books (frmDN2000, frmDN2011, frmDN2013): opening balances saved per bank for the month,
-/// the expense book of a period, and the account ledger carrying the balance from the month's start.</summary>
+/// <summary>Expense and account books (frmDN2000, frmDN2011, frmDN2012, frmDN2013): opening balances saved per bank for
+/// the month, the expense book of a period, the per-account summary and the account ledger, both carrying the balance
+/// from the month's start.</summary>
 public class AccountTests : Dn1Test
 {
     public AccountTests()
@@ -64,5 +65,26 @@ public class AccountTests : Dn1Test
         Assert.Equal(2, Rows(Get<DataGridView>(f, "dgv")).Count);
         Assert.Equal("500", Get<TextBox>(f, "txtIbHap").Text);
         Assert.Equal("200", Get<TextBox>(f, "txtChulHap").Text);
+    }
+
+    [Fact]
+    public void AccountSummary_SumsEachAccountAndCarriesTheBalanceBeforeThePeriod()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','G','52','식대')");
+        TestDb.Exec(@"INSERT INTO WJ200 (saup_200, ymd_200, bankno_200, code_200, manager_200, ibgum_200, chulgum_200) VALUES
+            ('0001','20240300','국민','','',1000,0),
+            ('0001','20240302','국민','51','10',0,100),
+            ('0001','20240305','국민','51','10',0,200),
+            ('0001','20240306','국민','52','10',0,30),
+            ('0001','20240307','국민','51','10',50,0)");
+        var f = Open<frmDN2012>();
+        SetDate(f, "txtSTYY", "txtSTMM", "txtSTDD", "20240305");
+        SetDate(f, "txtEDYY", "txtEDMM", "txtEDDD", "20240331");
+
+        Assert.Empty(Press(f, "btnSearch"));
+
+        Assert.Equal(new[] { "51/운반비/50/200", "52/식대//30" }, Rows(Get<DataGridView>(f, "dgv")).Select(r => r[0] + "/" + r[1] + "/" + r[2] + "/" + r[3]));
+        Assert.Equal("900", Get<TextBox>(f, "txtJun").Text);                // 1,000 - 100 before the 5th
+        Assert.Equal("720", Get<TextBox>(f, "txtHun").Text);                // 900 + 50 - 230
     }
 }
