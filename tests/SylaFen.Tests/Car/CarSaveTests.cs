@@ -140,4 +140,32 @@ public class CarSaveTests : IDisposable
         Assert.Equal(new[] { "P1", "880001", "사과", "10kg" }, row.Take(4));
         Assert.Equal("22,000", row[14]);
     }
+
+    [Fact]
+    public void Customer_SaveNeedsTheLoginPriceGrades_ThenWritesCar030WithItsDefaults()
+    {
+        var f = new frmCAR0030();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K9";
+        Get<TextBox>(f, "txtSangho").Text = "새가게";
+
+        AppGlobals.LogIBGoGb = ""; AppGlobals.LogSaleGb = "";
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("본사주문/출고단가 구분이 등록되어야 합니다."));
+        }
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR030 WHERE custcd_030='K9'"));
+
+        AppGlobals.LogIBGoGb = "A"; AppGlobals.LogSaleGb = "B";
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("저장 되었습니다."));
+        }
+        // a blank tax name is the business name, a blank head office is the customer itself
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR030 WHERE saup_030='C001' AND custcd_030='K9' AND sangho_030='새가게' AND sesangho_030='새가게' AND boncd_030='K9'"));
+        Assert.Contains(Rows(Get<DataGridView>(f, "dgv")), r => r[0] == "K9" && r[1] == "새가게");
+    }
 }
