@@ -168,4 +168,25 @@ public class CarSaveTests : IDisposable
         Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR030 WHERE saup_030='C001' AND custcd_030='K9' AND sangho_030='새가게' AND sesangho_030='새가게' AND boncd_030='K9'"));
         Assert.Contains(Rows(Get<DataGridView>(f, "dgv")), r => r[0] == "K9" && r[1] == "새가게");
     }
+
+    [Fact]
+    public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
+        var f = new frmCAR2100Q();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<ComboBox>(f, "cboCust").Text = "차량가게1";
+        var dgv = Get<DataGridView>(f, "dgv");
+        dgv.Rows.Clear();
+        dgv.Rows.Add("P1", "", "사과", "", "", "", "BOX", "1", "1", "0", "1", "", "20,000", "2,000", "22,000", "과세", "", "20,000");
+        dgv.Rows.Add("P2", "", "쌀", "", "", "", "BOX", "1", "1", "0", "1", "", "9,000", "0", "9,000", "면세", "", "9,000");
+
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+
+        // cost 10,001 on a taxed line: net truncated 9,091, VAT the rest 910; an exempt line keeps its cost as net
+        Assert.Equal("9091|910|10001", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P1'"));
+        Assert.Equal("5000|0|5000", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P2'"));
+    }
 }
