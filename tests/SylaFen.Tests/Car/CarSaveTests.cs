@@ -189,4 +189,37 @@ public class CarSaveTests : IDisposable
         Assert.Equal("9091|910|10001", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P1'"));
         Assert.Equal("5000|0|5000", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P2'"));
     }
+
+    [Fact]
+    public void BillBatch_ListsTheMonthsSumsOfCustomersWithATaxNo_AndSavesTheChosenOnesAsCar240()
+    {
+        TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표' WHERE custcd_030='K1'");
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030, taxno_030) VALUES ('C001','K2','번호없음','매출처','')");
+        TestDb.Exec(@"INSERT INTO CAR350 (saup_350, custcd_350, ymd_350, amt_350) VALUES
+            ('C001','K1','20240305',3000), ('C001','K1','20240320',4000), ('C001','K2','20240305',9000), ('C001','K1','20240405',5000)");
+        var f = new frmCARTAXBATCH_02();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "31";
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSearch").PerformClick();     // pg_CAR350_sum is the database's own: 2812, logged
+            Assert.Empty(answers.Texts);
+        }
+        var dgv = Get<DataGridView>(f, "dgv");
+        var row = Rows(dgv).Single();                                  // K2 has no tax number
+        Assert.Equal(new[] { "20240331", "K1", "차량가게1", "99", "99", "식자재외", "7,000", "청구", "4445566666", "김대표" }, row.Skip(1).Take(10));
+
+        dgv.Rows[0].Cells[0].Value = true;
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        Assert.Equal(7000, TestDb.Scalar<decimal>("SELECT amt_240 FROM CAR240 WHERE saup_240='C001' AND ymd_240='20240331' AND custcd1_240='C001' AND custcd2_240='K1' AND no_240=99 AND seq_240=99"));
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSearch").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("작업한 자료가 있습니다."));   // the saved batch is shown again
+        }
+        Assert.Equal("7,000", Rows(dgv).Single()[7]);
+    }
 }
