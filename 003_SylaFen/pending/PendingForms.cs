@@ -4,41 +4,8 @@
 namespace SylaFen;
 
 // part DN0
-public class frmDN0000 : Form { }
-public class frmDN0019 : Form { }
-public class frmDN0020 : Form { }
-public class frmDN0025 : Form { }
-public class frmDN0026 : Form { }
-public class frmDN0030 : Form { }
-public class frmDN0050 : Form { }
-public class frmDN0064 : Form { }
-public class frmDN0070 : Form { }
-public class frmDN0071 : Form { }
-public class frmDN0099 : Form { }
 
 // part DN1
-public class frmDN1100 : Form { }
-public class frmDN1101 : Form { }
-public class frmDN1150 : Form { }
-public class frmDN1200 : Form { }
-public class frmDN1203 : Form { }
-public class frmDN12031 : Form { }
-public class frmDN1205 : Form { }
-public class frmDN1206 : Form { }
-public class frmDN1209 : Form { }
-public class frmDN12091 : Form { }
-public class frmDN12092 : Form { }
-public class frmDN1210 : Form { }
-public class frmDN1211 : Form { }
-public class frmDN1402 : Form { }
-public class frmDN1600 : Form { }
-public class frmDN1800 : Form { }
-public class frmDN1801 : Form { }
-public class frmDN2100 : Form { }
-public class frmDN3100 : Form { }
-public class frmDN940 : Form { }
-public class frmDNTT1800 : Form { }
-public class frmDNTT1801 : Form { }
 
 // part CAR
 public class frmCAR1200 : Form { }
@@ -94,11 +61,6 @@ public class frmSTOCKTT10 : Form { }
 public class frmSTOCKTT11 : Form { }
 
 // part MISC
-public class frmBUSE01 : Form { }
-public class frmGA001 : Form { }
-public class frmGA003 : Form { }
-public class frmGA004 : Form { }
-public class frmGA005 : Form { }
 public class frmGA006 : Form { }
 public class frmGA008 : Form { }
 public class frmGA1200 : Form { }
@@ -110,16 +72,8 @@ public class frmGAM005 : Form { }
 public class frmGAM006 : Form { }
 public class frmGAM008 : Form { }
 public class frmGAM009 : Form { }
-public class frmSAWON001 : Form { }
-public class frmSAWON002 : Form { }
-public class frmSAWON003 : Form { }
-public class frmSAWON004 : Form { }
-public class frmSAWON005 : Form { }
 public class frmSAWON006 : Form { }
 public class frmSAWON007 : Form { }
 public class frmSAWON008 : Form { }
-public class frmSAWON009 : Form { }
-public class frmSAWON010 : Form { }
 public class frmSAWON011 : Form { }
-public class frmSAWON020 : Form { }
 public class frmSAWON1200 : Form { }
