@@ -8,7 +8,6 @@ namespace SylaFen;
 // part DN1
 
 // part CAR
-public class frmCAR1200 : Form { }
 
 // part SALEBUY
 public class frmBUY006 : Form { }
