@@ -222,4 +222,32 @@ public class CarSaveTests : IDisposable
         }
         Assert.Equal("7,000", Rows(dgv).Single()[7]);
     }
+
+    [Fact]
+    public void CarSalesSlip_SearchReadsCar120OfTheCarBusiness_AndTheDaysOrderClosingBlocksTheSave()
+    {
+        TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, vat_020) VALUES ('P1','사과','10kg','BOX',10,'과세'), ('P2','배','5kg','BOX',5,'면세')");
+        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
+            ('C001','20240315','K1',1,1,'P1','BOX',10,1,2,12,100,1091,109,1200,'과세','매출','01','10',''),
+            ('C001','20240315','K1',1,2,'P2','BOX',5,0,3,3,500,1500,0,1500,'면세','매출','01','10','')");
+        var f = new frmCAR1200();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<Control>(f, "txtCustCd").Text = "K1";
+        Get<Control>(f, "cboJunNo").Text = "1";
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        var g = Get<DataGridView>(f, "dgv");
+        Assert.Equal(new[] { "P1", "P2" }, Rows(g).Select(r => r[0]));
+        g.Rows.RemoveAt(0);
+
+        TestDb.Exec("INSERT INTO WJ960 (saup_960, ymd_960, magam_960, sys_update) VALUES ('0001','20240315',1,'17:00')");
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("주문 마감되었습니다."));
+        }
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR120 WHERE custcd_120='K1' AND junno_120=1"));
+    }
 }
