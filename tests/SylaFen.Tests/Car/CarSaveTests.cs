@@ -140,4 +140,114 @@ public class CarSaveTests : IDisposable
         Assert.Equal(new[] { "P1", "880001", "사과", "10kg" }, row.Take(4));
         Assert.Equal("22,000", row[14]);
     }
+
+    [Fact]
+    public void Customer_SaveNeedsTheLoginPriceGrades_ThenWritesCar030WithItsDefaults()
+    {
+        var f = new frmCAR0030();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K9";
+        Get<TextBox>(f, "txtSangho").Text = "새가게";
+
+        AppGlobals.LogIBGoGb = ""; AppGlobals.LogSaleGb = "";
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("본사주문/출고단가 구분이 등록되어야 합니다."));
+        }
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR030 WHERE custcd_030='K9'"));
+
+        AppGlobals.LogIBGoGb = "A"; AppGlobals.LogSaleGb = "B";
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("저장 되었습니다."));
+        }
+        // a blank tax name is the business name, a blank head office is the customer itself
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR030 WHERE saup_030='C001' AND custcd_030='K9' AND sangho_030='새가게' AND sesangho_030='새가게' AND boncd_030='K9'"));
+        Assert.Contains(Rows(Get<DataGridView>(f, "dgv")), r => r[0] == "K9" && r[1] == "새가게");
+    }
+
+    [Fact]
+    public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
+        var f = new frmCAR2100Q();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<ComboBox>(f, "cboCust").Text = "차량가게1";
+        var dgv = Get<DataGridView>(f, "dgv");
+        dgv.Rows.Clear();
+        dgv.Rows.Add("P1", "", "사과", "", "", "", "BOX", "1", "1", "0", "1", "", "20,000", "2,000", "22,000", "과세", "", "20,000");
+        dgv.Rows.Add("P2", "", "쌀", "", "", "", "BOX", "1", "1", "0", "1", "", "9,000", "0", "9,000", "면세", "", "9,000");
+
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+
+        // cost 10,001 on a taxed line: net truncated 9,091, VAT the rest 910; an exempt line keeps its cost as net
+        Assert.Equal("9091|910|10001", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P1'"));
+        Assert.Equal("5000|0|5000", TestDb.Scalar<string>("SELECT CAST(ibamt_260 AS INT)||'|'||CAST(ibvat_260 AS INT)||'|'||CAST(ibhap_260 AS INT) FROM CAR260 WHERE jpcd_260='P2'"));
+    }
+
+    [Fact]
+    public void BillBatch_ListsTheMonthsSumsOfCustomersWithATaxNo_AndSavesTheChosenOnesAsCar240()
+    {
+        TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표' WHERE custcd_030='K1'");
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030, taxno_030) VALUES ('C001','K2','번호없음','매출처','')");
+        TestDb.Exec(@"INSERT INTO CAR350 (saup_350, custcd_350, ymd_350, amt_350) VALUES
+            ('C001','K1','20240305',3000), ('C001','K1','20240320',4000), ('C001','K2','20240305',9000), ('C001','K1','20240405',5000)");
+        var f = new frmCARTAXBATCH_02();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "31";
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSearch").PerformClick();     // pg_CAR350_sum is the database's own: 2812, logged
+            Assert.Empty(answers.Texts);
+        }
+        var dgv = Get<DataGridView>(f, "dgv");
+        var row = Rows(dgv).Single();                                  // K2 has no tax number
+        Assert.Equal(new[] { "20240331", "K1", "차량가게1", "99", "99", "식자재외", "7,000", "청구", "4445566666", "김대표" }, row.Skip(1).Take(10));
+
+        dgv.Rows[0].Cells[0].Value = true;
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        Assert.Equal(7000, TestDb.Scalar<decimal>("SELECT amt_240 FROM CAR240 WHERE saup_240='C001' AND ymd_240='20240331' AND custcd1_240='C001' AND custcd2_240='K1' AND no_240=99 AND seq_240=99"));
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSearch").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("작업한 자료가 있습니다."));   // the saved batch is shown again
+        }
+        Assert.Equal("7,000", Rows(dgv).Single()[7]);
+    }
+
+    [Fact]
+    public void CarSalesSlip_SearchReadsCar120OfTheCarBusiness_AndTheDaysOrderClosingBlocksTheSave()
+    {
+        TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, vat_020) VALUES ('P1','사과','10kg','BOX',10,'과세'), ('P2','배','5kg','BOX',5,'면세')");
+        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
+            ('C001','20240315','K1',1,1,'P1','BOX',10,1,2,12,100,1091,109,1200,'과세','매출','01','10',''),
+            ('C001','20240315','K1',1,2,'P2','BOX',5,0,3,3,500,1500,0,1500,'면세','매출','01','10','')");
+        var f = new frmCAR1200();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<Control>(f, "txtCustCd").Text = "K1";
+        Get<Control>(f, "cboJunNo").Text = "1";
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        var g = Get<DataGridView>(f, "dgv");
+        Assert.Equal(new[] { "P1", "P2" }, Rows(g).Select(r => r[0]));
+        g.Rows.RemoveAt(0);
+
+        TestDb.Exec("INSERT INTO WJ960 (saup_960, ymd_960, magam_960, sys_update) VALUES ('0001','20240315',1,'17:00')");
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("주문 마감되었습니다."));
+        }
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR120 WHERE custcd_120='K1' AND junno_120=1"));
+    }
 }
