@@ -63,25 +63,6 @@ public class frmCARSALE029 : Form { }
 public class frmCARSALE030 : Form { }
 
 // part SALEBUY
-public class frmBUY006 : Form { }
-public class frmBUY007 : Form { }
-public class frmBUY008 : Form { }
-public class frmBUY011 : Form { }
-public class frmBUY012 : Form { }
-public class frmBUY026 : Form { }
-public class frmBUY12 : Form { }
-public class frmPBS003 : Form { }
-public class frmSALE006 : Form { }
-public class frmSALE007 : Form { }
-public class frmSALE008 : Form { }
-public class frmSALE011 : Form { }
-public class frmSALE012 : Form { }
-public class frmSALE026 : Form { }
-public class frmSALE029 : Form { }
-public class frmSALE030 : Form { }
-public class frmSALE034 : Form { }
-public class frmSALE035 : Form { }
-public class frmSALE042 : Form { }
 
 // part CHULSTOCK
 public class frmCHUL05 : Form { }
