@@ -220,7 +220,7 @@ public partial class frmSALE001 : Form
 				: new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance))
 					.GetDailyReport(query);
 
-			decimal wolJi           = r.WolJi;
+			decimal wolJi           = r.Ipwol;
 
 			IReadOnlyList<Sale001DetailRow> details = r.Details;
 
