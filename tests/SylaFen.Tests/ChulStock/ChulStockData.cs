@@ -10,18 +10,24 @@ public static class ChulStockData
     public static void Seed()
     {
         TestDb.Exec(@"INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES
-            ('0001','M','01','본센터'), ('0001','M','02','제2센터'), ('0000','L','L1','A열'),
+            ('0001','M','01','본센터'), ('0001','M','02','제2센터'), ('0000','M','01','본센터'), ('0000','L','L1','A열'),
             ('0001','P','B1','영업1부'), ('0001','C','K1','1호차'), ('0001','O','O1','시장사입')");
-        TestDb.Exec(@"INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, lot_020, eagaa_020, custcd_020, orgb_020, stop_020) VALUES
-            ('P1','사과','10kg','BOX',10,'L1',1000,'S1','시장사입',''), ('P2','배','5kg','EA',1,'L1',500,'S1','','')");
+        TestDb.Exec(@"INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, lot_020, eagaa_020, custcd_020, orgb_020, stop_020, ancnt_020) VALUES
+            ('P1','사과','10kg','BOX',10,'L1',1000,'S1','시장사입','거래',90), ('P2','배','5kg','EA',1,'L1',500,'S1','','거래',0),
+            ('P3','Kiwi','1kg','EA',1,'L1',300,'S1','','거래',0)");
         TestDb.Exec(@"INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, buse_030, car_030, custgb_030, stop_030) VALUES
             ('0001','C1','가나상회','B1','K1','매출처',''), ('0001','S1','다라농산','B1','','매입처','')");
         TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, junno_120, seq_120, gubun_120, vatgb_120, boxqty_120, eaqty_120, totqty_120,
                 slboxga_120, sleaga_120, amt_120, vat_120, hap_120, ibhap_120, buse_120, car_120, prtchul_120, chasu_120, prt_120, center_120) VALUES
             ('0001','20260105','C1','P1',1,1,'매출','과세',1,10,20,10000,1000,20000,2000,22000,15000,'B1','K1',0,0,'오전','01'),
             ('0001','20260105','C1','P2',1,2,'매출','면세',0,3,3,0,500,1500,0,1500,900,'B1','K1',0,0,'오전','01')");
-        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, easale_310) VALUES
-            ('0001','20260100','01','P1',100,0,0), ('0001','20260105','01','P1',-20,0,20)");
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310) VALUES
+            ('0001','20260100','01','P1',100,0,0,0,0,0,0,0), ('0001','20260105','01','P1',-22,0,0,0,20,0,0,-2),
+            ('0001','20260105','01','P2',7,10,0,0,3,0,0,0), ('0001','20260105','01','P3',4,4,0,0,0,0,0,0)");
+        TestDb.Exec("INSERT INTO WJ160 (ymd_160, frcenter_160, tocenter_160, jpcd_160, boxqty_160, eaqty_160) VALUES ('20260105','01','02','P1',1,2)");
+        TestDb.Exec(@"INSERT INTO WJ180 (saup_180, ymd_180, center_180, jpcd_180, junno_180, seq_180, hunbox_180, hunea_180, silsabox_180, silsaea_180, bubox_180, buea_180)
+            VALUES ('0001','20260105','01','P1',1,1,0,80,0,78,0,-2)");
+        TestDb.Exec("INSERT INTO WJ190 (saup_190, ymd_190, center_190, jpcd_190, hunea_190, silsaea_190, buea_190) VALUES ('0001','20260105','01','P1',80,78,-2)");
         TestDb.Exec(@"INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, slamt_320, slvat_320, slhap_320) VALUES ('0001','20260105','C1',20000,2000,22000)");
         TestDb.Exec(@"INSERT INTO WJ320_VIEW_SALESUM (saup, ymd, buse, busenm, car, custcd, sangho, junmisu, hap, bphap, cash, bill, halin, wonhap, slcard, slbank)
             VALUES ('0001','20260105','B1','영업1부','K1','C1','가나상회',0,22000,0,5000,0,0,15000,0,0)");
@@ -83,11 +89,19 @@ public static class ChulStockData
         }
     }
 
-    /// <summary>Selects the combo item that starts with the given code ("K1 1호차").</summary>
-    public static void Pick(Form f, string combo, string code)
+    /// <summary>Sets conditions "field=value;field=value": a combo gets the item starting with the value
+    /// ("K1 1호차"), a text box the value.</summary>
+    public static void Pick(Form f, string picks)
     {
-        var cbo = (ComboBox)Fields(f).First(fi => fi.Name.TrimStart('_') == combo).GetValue(f)!;
-        cbo.SelectedIndex = cbo.Items.Cast<object>().Select(o => o.ToString()).ToList().FindIndex(t => t!.StartsWith(code));
+        foreach (var p in picks.Split(';'))
+        {
+            string name = p.Split('=')[0], value = p.Split('=')[1];
+            switch (Fields(f).First(fi => fi.Name.TrimStart('_') == name).GetValue(f))
+            {
+                case ComboBox cbo: cbo.SelectedIndex = cbo.Items.Cast<object>().Select(o => o.ToString()).ToList().FindIndex(t => t!.StartsWith(value)); break;
+                case TextBox tb: tb.Text = value; break;
+            }
+        }
     }
 
     public static List<DataGridView> Grids(Form f) => Fields(f).Select(fi => fi.GetValue(f)).OfType<DataGridView>().ToList();

@@ -29,7 +29,7 @@ public class ChulStockScreenTests : IDisposable
 
     private static List<string> AllCells(Form f) => ChulStockData.Grids(f).SelectMany(ChulStockData.Cells).ToList();
 
-    /// <summary>One job per screen. <paramref name="pick"/> is "combo=code" for a condition the screen requires,
+    /// <summary>One job per screen. <paramref name="pick"/> is "field=value" for a condition the screen requires,
     /// <paramref name="press"/> the button that runs its search when it is not the 조회 button.</summary>
     [Theory]
     [InlineData("FRMCHUL01", "가나상회", null, null)]      // 명세서일괄발행: the day's slips (WJ1201)
@@ -71,7 +71,7 @@ public class ChulStockScreenTests : IDisposable
     public void Search_ShowsTheDaysRows(string progId, string expected, string? pick, string? press)
     {
         var f = Open(progId);
-        if (pick != null) ChulStockData.Pick(f, pick.Split('=')[0], pick.Split('=')[1]);
+        if (pick != null) ChulStockData.Pick(f, pick);
         using var boxes = new MessageBoxCatcher();
 
         if (press != null) ChulStockData.Press(f, press); else ChulStockData.Search(f);
