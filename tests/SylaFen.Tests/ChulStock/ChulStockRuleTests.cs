@@ -1,0 +1,80 @@
+namespace SylaFen.Tests.ChulStock;
+
+/// <summary>The rules the shipment and delivery screens rest on: required conditions, the month's carried-over
+/// balance, the tax-exempt split.</summary>
+public class ChulStockRuleTests : IDisposable
+{
+    private readonly frmMain _main;
+
+    public ChulStockRuleTests()
+    {
+        TestDb.Fresh();
+        ChulStockData.Seed();
+        _main = new frmMain();
+        _main.Show();
+    }
+
+    public void Dispose()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
+    }
+
+    private Form Open(string progId)
+    {
+        _main.OpenMenuForm(progId);
+        var f = _main.MdiChildren.Single(c => (c.Tag?.ToString() ?? "").ToUpper() == progId);
+        ChulStockData.SetDates(f, "2026", "01", "05");
+        return f;
+    }
+
+    [Fact]
+    public void SearchWithoutTheConditionTheScreenRequires_IsRefusedWithItsMessage()
+    {
+        var deli009 = Open("FRMDELI009");          // neither delivery department nor customer
+        using (var boxes = new MessageBoxCatcher())
+        {
+            ChulStockData.Search(deli009);
+            TestDb.Until(() => boxes.Texts.Count > 0, 3000);
+            Assert.Contains(boxes.Texts, t => t.Contains("배송부서, 매출처 중 하나는 반드시 입력해야 합니다."));
+        }
+
+        var chul12 = Open("FRMCHUL12");            // report run before the day's customers are listed
+        using (var boxes = new MessageBoxCatcher())
+        {
+            ChulStockData.Search(chul12);
+            TestDb.Until(() => boxes.Texts.Count > 0, 3000);
+            Assert.Contains(boxes.Texts, t => t.Contains("먼저 [거래처조회]로 당일 매출 거래처를 조회하세요."));
+        }
+    }
+
+    [Fact]
+    public void DeliveryProfit_CarriesTheMonthsEarlierBalanceIntoOpeningAndOutstanding()
+    {
+        TestDb.Exec(@"INSERT INTO WJ320_VIEW_SALESUM (saup, ymd, buse, busenm, car, custcd, sangho, junmisu, hap, bphap, cash, bill, halin, wonhap, slcard, slbank) VALUES
+            ('0001','20251231','B1','영업1부','K1','C1','가나상회',0,99999,0,0,0,0,0,0,0),
+            ('0001','20260100','B1','영업1부','K1','C1','가나상회',50000,0,0,0,0,0,0,0,0),
+            ('0001','20260104','B1','영업1부','K1','C1','가나상회',0,10000,0,3000,0,0,6000,0,0)");
+        var f = Open("FRMDELI002");
+
+        ChulStockData.Search(f);
+
+        var row = ChulStockData.Grids(f).SelectMany(g => g.Rows.Cast<DataGridViewRow>())
+            .First(r => Convert.ToString(r.Cells[0].Value) == "C1");
+        Assert.Equal("57,000", row.Cells[2].Value);   // 전미수: the month's opening row + 4 Jan, not December
+        Assert.Equal("22,000", row.Cells[3].Value);   // 매출 of the day
+        Assert.Equal("74,000", row.Cells[8].Value);   // 현미수 = 57,000 + 22,000 − 5,000 collected
+    }
+
+    [Fact]
+    public void DailyLedger_TaxExemptChoice_ShowsOnlyTheTaxExemptLines()
+    {
+        var f = Open("FRMCHUL21");
+        ChulStockData.Pick(f, "cboVatGb=면세");
+
+        ChulStockData.Search(f);
+
+        var cells = ChulStockData.Grids(f).SelectMany(ChulStockData.Cells).ToList();
+        Assert.Contains("배", cells);
+        Assert.DoesNotContain("사과", cells);
+    }
+}
