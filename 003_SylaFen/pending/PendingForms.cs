@@ -33,32 +33,8 @@ public class frmSALE042 : Form { }
 
 // part CHULSTOCK
 public class frmCHUL05 : Form { }
-public class frmCHUL08 : Form { }
 public class frmCHUL09 : Form { }
-public class frmMOVE001 : Form { }
-public class frmMOVE002 : Form { }
-public class frmMOVE003 : Form { }
-public class frmSTOCK01 : Form { public frmSTOCK01(string progId) { } }
-public class frmSTOCK02 : Form { public frmSTOCK02(string progId) { } }
-public class frmSTOCK03 : Form { }
-public class frmSTOCK04 : Form { }
-public class frmSTOCK05 : Form { }
 public class frmSTOCK06 : Form { public frmSTOCK06(string progId) { } }
-public class frmSTOCK07 : Form { public frmSTOCK07(string progId) { } }
-public class frmSTOCK08 : Form { }
-public class frmSTOCK09 : Form { }
-public class frmSTOCK10 : Form { }
-public class frmSTOCK11 : Form { public frmSTOCK11(string progId) { } }
-public class frmSTOCKTT01 : Form { }
-public class frmSTOCKTT02 : Form { public frmSTOCKTT02(string progId) { } }
-public class frmSTOCKTT03 : Form { }
-public class frmSTOCKTT04 : Form { }
-public class frmSTOCKTT05 : Form { }
-public class frmSTOCKTT07 : Form { }
-public class frmSTOCKTT08 : Form { }
-public class frmSTOCKTT09 : Form { }
-public class frmSTOCKTT10 : Form { }
-public class frmSTOCKTT11 : Form { }
 
 // part MISC
 public class frmGA006 : Form { }

@@ -65,6 +65,30 @@ public class ChulStockScreenTests : IDisposable
     [InlineData("FRMDELI007", "사과", null, null)]         // 배송부서매입처사입매입장
     [InlineData("FRMDELI008", "사과", null, null)]         // 제품별매출순이익 (new: DeliveryService.GetDeliveryProductProfit)
     [InlineData("FRMDELI009", "배", "cboBuse=K1", null)]     // 출고장(차수목록): products not bought at the market
+    [InlineData("FRMCHUL08", "사과", null, null)]          // 상품매출장
+    [InlineData("FRMMOVE001", "사과", null, null)]         // 이동원장(제품) (new: MoveService.GetMoveLedger)
+    [InlineData("FRMMOVE002", "사과", null, null)]         // 이동원장(제품, 장소별)
+    [InlineData("FRMMOVE003", "사과", null, null)]         // 이동원장(제품별)
+    [InlineData("FRMSTOCK01", "사과", null, null)]         // 일재고현황
+    [InlineData("FRMSTOCK02", "사과", null, null)]         // 월재고현황 (new: StockService.GetMonthly)
+    [InlineData("FRMSTOCKTT02", "사과", null, null)]
+    [InlineData("FRMSTOCK03", "사과", null, null)]         // 실사과부족현황
+    [InlineData("FRMSTOCK04", "사과", null, null)]         // 적정재고현황
+    [InlineData("FRMSTOCK05", "사과", null, null)]         // 재고조사원장
+    [InlineData("FRMSTOCK07", "가나상회", "txtJpNm=사과;txtJpCd=P1", null)] // 품목수불장: the product's sale line
+    [InlineData("FRMSTOCK08", "Kiwi", null, null)]          // 미실사품목재고: stock without a count that day (name range ends at "ZZZZZZZZZZZZ")
+    [InlineData("FRMSTOCK09", "사과", null, null)]         // 매입처적정재고
+    [InlineData("FRMSTOCK10", "사과", null, null)]         // 재고조정현황
+    [InlineData("FRMSTOCK11", "사과", null, null)]         // 센터별재고현황
+    [InlineData("FRMSTOCKTT01", "사과", null, null)]
+    [InlineData("FRMSTOCKTT03", "사과", null, null)]
+    [InlineData("FRMSTOCKTT04", "사과", null, null)]
+    [InlineData("FRMSTOCKTT05", "사과", null, null)]
+    [InlineData("FRMSTOCKTT07", "가나상회", "txtJpNm=사과;txtJpCd=P1", null)]
+    [InlineData("FRMSTOCKTT08", "Kiwi", null, null)]
+    [InlineData("FRMSTOCKTT09", "사과", null, null)]
+    [InlineData("FRMSTOCKTT10", "사과", null, null)]
+    [InlineData("FRMSTOCKTT11", "사과", null, null)]
     [InlineData("FRMSTOCK40", "사과", null, null)]         // 재고자산명세서
     [InlineData("FRMSTOCKTT06", "사과", null, null)]       // 재고조사표
     [InlineData("FRMSTOCKTT40", "사과", null, null)]
