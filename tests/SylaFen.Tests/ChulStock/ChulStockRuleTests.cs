@@ -77,4 +77,22 @@ public class ChulStockRuleTests : IDisposable
         Assert.Contains("배", cells);
         Assert.DoesNotContain("사과", cells);
     }
+
+    [Fact]
+    public void MoveLedger_OutboundBaseShowsTheReceiver_InboundBaseTheSender()
+    {
+        var f = Open("FRMMOVE001");                 // 1 box 2 units of 사과 moved from 01 to 02 on the day
+        var dgv = ChulStockData.Grids(f).First(g => g.Name == "dgv" || g.Columns.Count > 4);
+
+        ChulStockData.Pick(f, "cboCenterCd=01;cboBase=출고기준");
+        ChulStockData.Search(f);
+        Assert.Equal("입고센터", dgv.Columns[1].HeaderText);
+        Assert.Contains(ChulStockData.Cells(dgv), c => c.Contains("제2센터"));
+        Assert.Contains("12", ChulStockData.Cells(dgv));     // 1 box × 10 + 2 units
+
+        ChulStockData.Pick(f, "cboCenterCd=02;cboBase=입고기준");
+        ChulStockData.Search(f);
+        Assert.Equal("출고센터", dgv.Columns[1].HeaderText);
+        Assert.Contains(ChulStockData.Cells(dgv), c => c.Contains("본센터"));
+    }
 }
