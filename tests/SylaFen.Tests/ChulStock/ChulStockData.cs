@@ -109,3 +109,28 @@ public static class ChulStockData
     public static List<string> Cells(DataGridView g) =>
         g.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => Convert.ToString(c.Value) ?? "").ToList();
 }
+
+/// <summary>Answers the message boxes a screen shows as a user confirming its job would: 예 (Yes) where the box
+/// asks, otherwise closes it (also the print preview).</summary>
+public sealed class YesAnswerer : IDisposable
+{
+    private readonly System.Windows.Forms.Timer _timer = new() { Interval = 50 };
+
+    public YesAnswerer()
+    {
+        _timer.Tick += (_, _) =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
+                var yes = All(f).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.Text.Replace("&", "") is "Yes" or "예");
+                if (yes != null) yes.PerformClick(); else f.Close();
+            }
+        };
+        _timer.Start();
+    }
+
+    private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+    public void Dispose() { _timer.Stop(); _timer.Dispose(); }
+}

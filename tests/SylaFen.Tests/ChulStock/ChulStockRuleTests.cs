@@ -95,4 +95,17 @@ public class ChulStockRuleTests : IDisposable
         Assert.Equal("출고센터", dgv.Columns[1].HeaderText);
         Assert.Contains(ChulStockData.Cells(dgv), c => c.Contains("본센터"));
     }
+
+    [Fact]
+    public void DispatchConfirm_GivesTheCheckedSlipsTheNextRoundAndRecordsIt()
+    {
+        var f = Open("FRMCHUL10");
+        ChulStockData.Press(f, "btnLoad");          // the day's slips without a round come checked
+
+        using (new YesAnswerer()) ChulStockData.Press(f, "btnConfirm");
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT prtchul_120 FROM WJ120 WHERE jpcd_120 = 'P1'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT prtchul_1201 FROM WJ1201 WHERE custcd_1201 = 'C1'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ126 WHERE ymd_126 = '20260105' AND chasu_126 = 1 AND print_126 = 1"));
+    }
 }
