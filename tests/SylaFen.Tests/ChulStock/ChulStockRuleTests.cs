@@ -108,4 +108,22 @@ public class ChulStockRuleTests : IDisposable
         Assert.Equal(1, TestDb.Scalar<int>("SELECT prtchul_1201 FROM WJ1201 WHERE custcd_1201 = 'C1'"));
         Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ126 WHERE ymd_126 = '20260105' AND chasu_126 = 1 AND print_126 = 1"));
     }
+
+    [Fact]
+    public void MonthlyStock_OpensFromTheMonthsCarriedRowAndAddsTheMovesUpToTheDay()
+    {
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310)
+            VALUES ('0001','20251231','01','P1',999,0,0,0,0,0,0,0), ('0001','20260106','01','P1',-5,0,0,0,5,0,0,0)");
+        var f = Open("FRMSTOCK02");
+
+        ChulStockData.Search(f);
+
+        var row = ChulStockData.Grids(f).SelectMany(g => g.Rows.Cast<DataGridViewRow>())
+            .First(r => Convert.ToString(r.Cells[1].Value) == "P1");
+        Assert.Equal("100", row.Cells[5].Value);       // 전재고: the 20260100 row only, not December
+        Assert.Equal("20", row.Cells[9].Value);        // 매출 of 1..5 January, not the 6th
+        Assert.Equal("-2", row.Cells[12].Value);       // 조정
+        Assert.Equal("78", row.Cells[13].Value);       // 현재고
+        Assert.Equal("78,000", row.Cells[14].Value);   // 재고금액 at 1,000 a unit
+    }
 }
