@@ -106,7 +106,6 @@ CREATE TABLE CAR350 (amt_350 DECIMAL(18,4), custcd_350 NVARCHAR(100), saup_350 N
 -- WJ130 payments, WJ140 receipts, WJ150 bills, WJ200 cash book, WJ230/WJ240 tax invoices/bills,
 -- WJ320 monthly customer balances, WJ324/WJ325 quarterly tax-exempt totals, WJ330 balances.
 -- WJ030.dammsg_030: the customer's tax-invoice message PopbillTaxHelper.LoadReceiver reads for frmTaxTrans_01/02
-ALTER TABLE WJ030 ADD COLUMN dammsg_030 NVARCHAR(100);
 CREATE TABLE WJ330 (custcd_330 VARCHAR(20), sys_user VARCHAR(50), sys_insert VARCHAR(50), sys_update VARCHAR(50), sys_delete VARCHAR(50));
 -- WJ120_VIEW_SORTSUM/1/2: the production database's monthly sales/purchase sums by product sort (views there), read by frmSALE023/024/025
 CREATE TABLE WJ120_VIEW_SORTSUM (saup VARCHAR(10), ymd VARCHAR(8), sort1 VARCHAR(20), sort2 VARCHAR(20), name NVARCHAR(100), name1 NVARCHAR(100), name2 NVARCHAR(100), slhap DECIMAL(18,4), ibhap DECIMAL(18,4), wonhap DECIMAL(18,4), prohap DECIMAL(18,4));
