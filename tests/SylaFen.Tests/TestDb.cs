@@ -44,8 +44,7 @@ public static class TestDb
     /// <summary>Pumps the UI message loop until the condition holds (or the time runs out).</summary>
     public static bool Until(Func<bool> cond, int ms = 10000)
     {
-        if (SynchronizationContext.Current is not WindowsFormsSynchronizationContext)
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        UseUiContext();
         var end = DateTime.Now.AddMilliseconds(ms);
         while (!cond())
         {
@@ -54,6 +53,14 @@ public static class TestDb
             Thread.Sleep(10);
         }
         return true;
+    }
+
+    /// <summary>Awaits in the program's handlers resume on this (UI) thread, as under Application.Run,
+    /// rather than on xunit's own context; call before pressing a button whose handler awaits.</summary>
+    public static void UseUiContext()
+    {
+        if (SynchronizationContext.Current is not WindowsFormsSynchronizationContext)
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
     }
 
     public static T Field<T>(object o, string name)

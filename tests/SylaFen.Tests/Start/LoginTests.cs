@@ -22,6 +22,7 @@ public class LoginTests : IDisposable
         TestDb.Field<TextBox>(login, "txtEmpCd").Text = empCd;
         TestDb.Field<TextBox>(login, "txtPwd").Text = pwd;
         using var boxes = new MessageBoxCatcher();
+        TestDb.UseUiContext();
         TestDb.Field<Button>(login, "btnLogin").PerformClick();
         TestDb.Until(() => Application.OpenForms.OfType<frmMain>().Any() || boxes.Texts.Count > 0);
         TestDb.Until(() => TestDb.Field<Button>(login, "btnLogin").Enabled, 3000);
