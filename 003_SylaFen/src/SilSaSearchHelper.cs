@@ -7,7 +7,7 @@ using Dapper;
 namespace SylaFen
 {
     /// <summary>
-    /// 실사전표 검색 (frmDN1800 [실사전표] 버튼) — 실사일의 WJ190 전표(센터·전표번호별 수량 합)를
+    /// 실사전표 검색 (frmDN1800 [실사전표] 버튼) — 실사일의 WJ180 전표(센터·전표번호별 실사수량 합)를
     /// frmSearchSilSa 로 보여 주고, 고른 전표를 돌려준다. 없거나 취소하면 null.
     /// </summary>
     internal static class SilSaSearchHelper
@@ -19,10 +19,10 @@ namespace SylaFen
             {
                 using var cn = DbHelper.GetMainConnection();
                 rows = cn.Query<SilSaRow>(
-                    "SELECT t.ymd_190 AS Ymd, t.center_190 AS CenterCd, MAX(c.name_010) AS CenterNm, t.junno_190 AS Junno, SUM(t.silsaea_190) AS Cnt " +
-                    "  FROM WJ190 t LEFT JOIN WJ010 c ON c.saup_010=@S AND c.gubun_010='M' AND c.code_010=t.center_190 " +
-                    " WHERE t.saup_190=@S AND t.ymd_190=@Y " +
-                    " GROUP BY t.ymd_190, t.center_190, t.junno_190 ORDER BY t.center_190, t.junno_190",
+                    "SELECT t.ymd_180 AS Ymd, t.center_180 AS CenterCd, MAX(c.name_010) AS CenterNm, t.junno_180 AS Junno, SUM(t.silsaea_180) AS Cnt " +
+                    "  FROM WJ180 t LEFT JOIN WJ010 c ON c.saup_010=@S AND c.gubun_010='M' AND c.code_010=t.center_180 " +
+                    " WHERE t.saup_180=@S AND t.ymd_180=@Y " +
+                    " GROUP BY t.ymd_180, t.center_180, t.junno_180 ORDER BY t.center_180, t.junno_180",
                     new { S = AppGlobals.SaupCd, Y = ymd }).ToList();
             }
             catch (Exception ex)

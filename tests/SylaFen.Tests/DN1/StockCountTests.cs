@@ -1,7 +1,8 @@
 namespace SylaFen.Tests.DN1;
 
 /// <summary>Stock counts (frmDN1800, frmDN1801 and their TT variants): a count slip of WJ180 searched by day, centre
-/// and slip number, saved from the grid with the difference worked out; lines marked 삭제 are dropped.</summary>
+/// and slip number (or picked from the day's slips), saved from the grid with the difference worked out; lines marked
+/// 삭제 are dropped.</summary>
 public class StockCountTests : Dn1Test
 {
     public StockCountTests()
@@ -43,5 +44,33 @@ public class StockCountTests : Dn1Test
         Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDN1801>("txtEdYY", "txtEdDD"), "dgv")).Count);
         Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDNTT1800>("txtYY", "txtDD"), "dgv")).Count);
         Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDNTT1801>("txtEdYY", "txtEdDD"), "dgv")).Count);
+    }
+
+    [Fact]
+    public void CountSlipPicker_ListsTheDaysSlipsAndLoadsThePickedOne()
+    {
+        TestDb.Exec("INSERT INTO WJ180 (saup_180, ymd_180, center_180, junno_180, seq_180, jpcd_180, hunbox_180, hunea_180, silsabox_180, silsaea_180) VALUES ('0001','20240315','01',2,1,'P2',0,9,0,8)");
+        var f = Open<frmDN1800>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+        var listed = new List<string>();
+        using var pick = new System.Windows.Forms.Timer { Interval = 50 };
+        pick.Tick += (_, _) =>
+        {
+            var popup = Application.OpenForms.OfType<frmSearchSilSa>().FirstOrDefault(p => p.Visible);
+            if (popup == null) return;
+            pick.Stop();
+            var g = Get<DataGridView>(popup, "dgv");
+            listed.AddRange(g.Rows.Cast<DataGridViewRow>().Select(r => $"{Get<object>(r.Tag, "CenterCd")}/{Get<object>(r.Tag, "Junno")}/{Get<object>(r.Tag, "Cnt"):0}"));
+            g.ClearSelection();
+            g.Rows[1].Selected = true;
+            TestDb.Call(popup, "SelectCurrentRow");
+        };
+        pick.Start();
+
+        Press(f, "btnSilsaJun");
+
+        Assert.Equal(new[] { "01/1/5", "01/2/8" }, listed);                        // counted each per slip
+        Assert.Equal("2", Get<ComboBox>(f, "cboJunNo").Text);
+        Assert.Equal(new[] { "P2" }, Rows(Get<DataGridView>(f, "dgv")).Select(r => r[1]));
     }
 }
