@@ -250,4 +250,37 @@ public class CarSaveTests : IDisposable
         }
         Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR120 WHERE custcd_120='K1' AND junno_120=1"));
     }
+
+    [Fact]
+    public void TaxInvoiceBatch_RegistersTheCheckedInvoices_ThenIssuesTheRegisteredOnes()
+    {
+        TestDb.Exec(@"INSERT INTO CAR000 (code_000, sangho_000, name_000, taxno_000, taxid_000, taxpw_000, taxkey_000)
+                      VALUES ('C001','차량사업장','대표','1112233333','popid','poppw','key')");
+        TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표', email_030='k1@example.com' WHERE custcd_030='K1'");
+        TestDb.Exec(@"INSERT INTO CAR230 (saup_230, ymd_230, custcd1_230, custcd2_230, no_230, seq_230, jpnm_230, amt_230, vat_230, hap_230, tranchk_230) VALUES
+            ('C001','20240310','C001','K1',1,1,'사과',10000,1000,11000,'청구'),
+            ('C001','20240420','C001','K1',1,1,'배',5000,500,5500,'청구')");
+        var f = new frmCARTAXTRANS_01();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03";
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        var dgv = Get<DataGridView>(f, "dgv");
+        Assert.Equal("사과", Rows(dgv).Single()[4]);                    // only March
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<Button>(f, "btnEmailSend").PerformClick();                // nothing registered yet
+            Assert.Contains(answers.Texts, t => t.Contains("선택된 행이 없습니다.") || t.Contains("등록)된 세금계산서가 없습니다."));
+        }
+        dgv.Rows[0].Cells[0].Value = true;
+        using (new YesAnswerer()) Get<Button>(f, "btnWebSend").PerformClick();
+        string doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE ymd_230='20240310'");
+        Assert.False(string.IsNullOrEmpty(doc));
+        Assert.Equal(doc, Rows(dgv)[0][1]);
+
+        dgv.Rows[0].Cells[0].Value = true;
+        using (new YesAnswerer()) Get<Button>(f, "btnEmailSend").PerformClick();
+        Assert.Equal("발행완료", Rows(dgv)[0][2]);
+    }
 }
