@@ -203,9 +203,9 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '3', 10, 'FRMIBGO320', 'FRMIBGO320', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 410, 'FRMSALE320', 'FRMSALE320', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 210, 'FRMDN1600', '이동관리', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 10, 'FRMMOVE001', 'FRMMOVE001', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 10, 'FRMMOVE001', '이동원장(제품)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 10, 'FRMSTOCK01', '일재고현황', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 20, 'FRMSTOCK02', 'FRMSTOCK02', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 20, 'FRMSTOCK02', '월재고현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 30, 'FRMSTOCK03', '실사과부족현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 40, 'FRMSTOCK04', '적정재고현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 50, 'FRMSTOCK05', '재고조사원장', 'O', 'Y', 'Y');
@@ -220,7 +220,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 140, 'FRMSTOCK11', '센터별재고현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 150, 'FRMSTOCK40', '재고자산명세서', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 160, 'FRMSTOCKTT01', '일재고현황', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 170, 'FRMSTOCKTT02', 'FRMSTOCKTT02', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 170, 'FRMSTOCKTT02', '월재고현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 180, 'FRMSTOCKTT03', '실사과부족현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 190, 'FRMSTOCKTT04', '적정재고현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '3', 200, 'FRMSTOCKTT05', '재고조사원장', 'O', 'Y', 'Y');
@@ -233,8 +233,8 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 120, 'FRMDNTT1800', '재고실사등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 130, 'FRMDNTT1801', '재고미실사등록', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '1', 240, 'FRMDN1801', '재고미실사등록', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 20, 'FRMMOVE002', 'FRMMOVE002', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 30, 'FRMMOVE003', 'FRMMOVE003', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 20, 'FRMMOVE002', '이동원장(제품, 장소별)', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 30, 'FRMMOVE003', '이동원장(제품별)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '2', 40, 'FRMMOVE', '자료이동', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 140, 'FRMMAGAM', '월마감', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 150, 'FRMRECOVERY', '정리작업', 'O', 'Y', 'Y');
@@ -329,7 +329,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 190, 'FRMCHULTOT17', '배송장(통합)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 200, 'FRMTOTCHUL17', '배송장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 210, 'FRMCHUL18', '배송장', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 220, 'FRMCHUL19', 'FRMCHUL19', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 220, 'FRMCHUL19', '피킹리스트', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 230, 'FRMCHUL20', '출고장(구간)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 240, 'FRMCHUL21', '배송장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 250, 'FRMCHUL21_1124', '배송장', 'O', 'Y', 'Y');
@@ -337,7 +337,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '4', 270, 'FRMCHUL23', '출고장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '1', 70, 'FRMDELI006', '배송부서사입품매입장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '1', 80, 'FRMDELI007', '배송부서매입처사입매입장', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '1', 90, 'FRMDELI008', 'FRMDELI008', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('E', '1', 90, 'FRMDELI008', '제품별매출순이익', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 10, 'FRMCAR0000', '사업장정보(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 20, 'FRMCAR0010', '관리항목', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 30, 'FRMCAR0020', '상품조회(차량)', 'O', 'Y', 'Y');
@@ -358,7 +358,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 590, 'FRMCARCHUL17', '배송장(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 600, 'FRMCARCHUL19', '명세서집계(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 150, 'FRMCAR2100', '견적등록(차량)', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 160, 'FRMCAR2102', 'FRMCAR2102', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 160, 'FRMCAR2102', '견적원장(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 610, 'FRMCARSALE001', '매출일보(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 620, 'FRMCARSALE002', '매출집계표(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 630, 'FRMCARSALE003', '매출처일별집계(차량)', 'O', 'Y', 'Y');
@@ -409,8 +409,8 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('F', '1', 180, 'FRMCAR2400', 'FRMCAR2400', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1070, 'FRMCARTAXBATCH_01', 'FRMCARTAXBATCH_01', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1080, 'FRMCARTAXBATCH_02', '계산서 일괄등록(차량)', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1090, 'FRMCARTAXTRANS_01', 'FRMCARTAXTRANS_01', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1100, 'FRMCARTAXTRANS_02', 'FRMCARTAXTRANS_02', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1090, 'FRMCARTAXTRANS_01', '세금계산서전자발행(차량)', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1100, 'FRMCARTAXTRANS_02', '계산서전자발행(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1110, 'FRMCARBUY001', '본사매입일보(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1120, 'FRMCARBUY002', '본사매입집계(차량)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 1130, 'FRMCARBUY003', '본사일별집계(차량)', 'O', 'Y', 'Y');

@@ -12,9 +12,6 @@ namespace SylaFen;
 // part SALEBUY
 
 // part CHULSTOCK
-public class frmCHUL05 : Form { }
-public class frmCHUL09 : Form { }
-public class frmSTOCK06 : Form { public frmSTOCK06(string progId) { } }
 
 // part MISC
 public class frmGA1200 : Form { }

@@ -803,7 +803,7 @@ public class frmMain : Form
             case "FRMSTOCK03": childForm = new frmSTOCK03(); break;
             case "FRMSTOCK04": childForm = new frmSTOCK04(); break;
             case "FRMSTOCK05": childForm = new frmSTOCK05(); break;
-            case "FRMSTOCK06": childForm = new frmSTOCK06(progId); break;
+            case "FRMSTOCK06": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMSTOCK07": childForm = new frmSTOCK07(progId); break;
             case "FRMSTOCK08": childForm = new frmSTOCK08(); break;
             case "FRMSTOCK09": childForm = new frmSTOCK09(); break;
@@ -901,14 +901,14 @@ public class frmMain : Form
             case "FRMCHUL02": childForm = new frmCHUL02(); break;
             case "FRMCHUL03": childForm = new frmCHUL03(); break;
             case "FRMCHUL04": childForm = new frmCHUL04(); break;
-            case "FRMCHUL05": childForm = new frmCHUL05(); break;
+            case "FRMCHUL05": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMCHUL10": childForm = new frmCHUL10(); break;
             case "FRMDELI005": childForm = new frmDELI005(); break;
             case "FRMDELI009": childForm = new frmDELI009(); break;
             case "FRMCHUL06": childForm = new frmCHUL06(); break;
             case "FRMCHUL07": childForm = new frmCHUL07(); break;
             case "FRMCHUL08": childForm = new frmCHUL08(); break;
-            case "FRMCHUL09": childForm = new frmCHUL09(); break;
+            case "FRMCHUL09": childForm = new frmPlaceholder(progId, progNm); break;
             case "FRMDELI004": childForm = new frmDELI004(); break;
             case "FRMCHUL11": childForm = new frmCHUL11(); break;
             case "FRMSAIP01": childForm = new frmSAIP01(); break;

@@ -275,12 +275,14 @@ public class CarSaveTests : IDisposable
         }
         dgv.Rows[0].Cells[0].Value = true;
         using (new YesAnswerer()) Get<Button>(f, "btnWebSend").PerformClick();
-        string doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE ymd_230='20240310'");
+        string doc = "";
+        TestDb.Until(() => !string.IsNullOrEmpty(doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE ymd_230='20240310'")));
         Assert.False(string.IsNullOrEmpty(doc));
         Assert.Equal(doc, Rows(dgv)[0][1]);
 
         dgv.Rows[0].Cells[0].Value = true;
         using (new YesAnswerer()) Get<Button>(f, "btnEmailSend").PerformClick();
+        TestDb.Until(() => Rows(dgv)[0][2] == "발행완료", 5000);
         Assert.Equal("발행완료", Rows(dgv)[0][2]);
     }
 }
