@@ -20,6 +20,7 @@ public static class TestDb
         Environment.SetEnvironmentVariable("SYLAFEN_DATA", dir);
         Environment.SetEnvironmentVariable("SYLAFEN_LOGIN_PROBES", "127.0.0.1:9");
         StrayDialogs.Watch();
+        ResetTaxInvoiceService();
         AppGlobals.ClearAll();
         AppGlobals.IsStore = false;
         AppGlobals.MainDbDataSource = "127.0.0.1";
@@ -27,6 +28,16 @@ public static class TestDb
         AppGlobals.MainDbUid = "sa";
         AppGlobals.SaupCd = "0001";
         AppGlobals.EmpCd = "QUATAFEN";
+    }
+
+    /// <summary>The e-tax-invoice stand-in keeps its invoices for the whole process, as the service keeps an
+    /// account's: a fresh database starts it empty too, or a key numbered again from 0001 would collide.</summary>
+    private static void ResetTaxInvoiceService()
+    {
+        var t = typeof(Popbill.Taxinvoice.TaxinvoiceService);
+        foreach (var name in new[] { "_docs", "_sent" })
+            (t.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null) as System.Collections.IList)?.Clear();
+        (t.GetField("_docs", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null) as System.Collections.IDictionary)?.Clear();
     }
 
     public static int Exec(string sql, object? param = null)

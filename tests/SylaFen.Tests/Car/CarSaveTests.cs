@@ -271,18 +271,25 @@ public class CarSaveTests : IDisposable
         using (var answers = new YesAnswerer())
         {
             Get<Button>(f, "btnEmailSend").PerformClick();                // nothing registered yet
+            TestDb.Until(() => answers.Texts.Count > 0, 5000);
             Assert.Contains(answers.Texts, t => t.Contains("선택된 행이 없습니다.") || t.Contains("등록)된 세금계산서가 없습니다."));
         }
         dgv.Rows[0].Cells[0].Value = true;
-        using (new YesAnswerer()) Get<Button>(f, "btnWebSend").PerformClick();
         string doc = "";
-        TestDb.Until(() => !string.IsNullOrEmpty(doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE ymd_230='20240310'")));
+        using (new YesAnswerer())
+        {
+            Get<Button>(f, "btnWebSend").PerformClick();
+            TestDb.Until(() => !string.IsNullOrEmpty(doc = TestDb.Scalar<string>("SELECT trandoc_230 FROM CAR230 WHERE ymd_230='20240310'")));
+        }
         Assert.False(string.IsNullOrEmpty(doc));
         Assert.Equal(doc, Rows(dgv)[0][1]);
 
         dgv.Rows[0].Cells[0].Value = true;
-        using (new YesAnswerer()) Get<Button>(f, "btnEmailSend").PerformClick();
-        TestDb.Until(() => Rows(dgv)[0][2] == "발행완료", 5000);
+        using (new YesAnswerer())
+        {
+            Get<Button>(f, "btnEmailSend").PerformClick();
+            TestDb.Until(() => Rows(dgv)[0][2] == "발행완료", 5000);
+        }
         Assert.Equal("발행완료", Rows(dgv)[0][2]);
     }
 }
