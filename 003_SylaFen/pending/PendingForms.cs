@@ -14,5 +14,3 @@ namespace SylaFen;
 // part CHULSTOCK
 
 // part MISC
-public class frmGA1200 : Form { }
-public class frmGAJPLIST03 : Form { }
