@@ -224,7 +224,7 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
-    public void CarSalesSlip_SearchReadsCar120OfTheCarBusiness_AndTheDaysOrderClosingBlocksTheSave()
+    public void CarSalesSlip_SearchReadsCar120OfTheCarBusiness_TheDaysOrderClosingBlocksTheSave_ThenTheSaveRewritesCar120()
     {
         TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, vat_020) VALUES ('P1','사과','10kg','BOX',10,'과세'), ('P2','배','5kg','BOX',5,'면세')");
@@ -240,6 +240,11 @@ public class CarSaveTests : IDisposable
         using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSearch").PerformClick();
         var g = Get<DataGridView>(f, "dgv");
         Assert.Equal(new[] { "P1", "P2" }, Rows(g).Select(r => r[0]));
+        foreach (var (cbo, code) in new[] { ("cboCenterCd", "01"), ("cboBuseCd", "10") })
+        {
+            var c = Get<ComboBox>(f, cbo);
+            c.SelectedIndex = c.Items.Cast<object>().ToList().FindIndex(i => (Convert.ToString(i) ?? "").StartsWith(code));
+        }
         g.Rows.RemoveAt(0);
 
         TestDb.Exec("INSERT INTO WJ960 (saup_960, ymd_960, magam_960, sys_update) VALUES ('0001','20240315',1,'17:00')");
@@ -249,6 +254,17 @@ public class CarSaveTests : IDisposable
             Assert.Contains(answers.Texts, t => t.Contains("주문 마감되었습니다."));
         }
         Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR120 WHERE custcd_120='K1' AND junno_120=1"));
+
+        TestDb.Exec("DELETE FROM WJ960");
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            TestDb.Until(() => false, 300);
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+        Assert.Equal("P2", TestDb.Scalar<string>("SELECT group_concat(jpcd_120) FROM CAR120 WHERE saup_120='C001' AND custcd_120='K1' AND junno_120=1"));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ120"));      // the car slip stays in the car tables
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR1201 WHERE custcd_1201='K1' AND junno_1201=1"));
     }
 
     [Fact]
