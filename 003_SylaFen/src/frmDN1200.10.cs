@@ -41,6 +41,9 @@ public partial class frmDN1200 : Form
     // 자동차 서브클래스에서 비움.
     protected virtual bool HideOrgCombos => false;
 
+    // 상품을 전표로 불러올 때(EXCEL 불러오기) 허용 여부 — 기본은 모두 허용, 가맹점 주문 화면이 제한한다.
+    protected virtual bool ImportJepumAllowed(string jpcd) => true;
+
     // 분류표시는 DB 저장 원본 그대로(앞뒤 공백만 제거).
     protected virtual string NormCustMg(string mg) => (mg ?? "").Trim();
 

@@ -209,7 +209,7 @@ public partial class frmDN1200
     }
 
     /// <summary>WJ120 INSERT (ibboxga_120, chk_120 은 0). posno 가 null 이면 이 단말의 POS 번호.</summary>
-    private static void InsertWj120(SqlConnection cn, SqlTransaction tx,
+    private void InsertWj120(SqlConnection cn, SqlTransaction tx,
         string acymd, string custcd, int junno, int seq,
         string jpcd, string danwi, decimal cnt, decimal box, decimal ea, decimal tot,
         decimal ibeaga, decimal eaga, decimal amt, decimal vat, decimal hap,
@@ -233,14 +233,14 @@ public partial class frmDN1200
         if (includePrt) { col += "Prt_120,"; val += "'오전',"; }
         col += "sys_user,sys_insert,sys_update,sys_delete";
         val += "@user,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20)";
-        cn.Execute("INSERT INTO WJ120 (" + col + ") VALUES (" + val + ")",
-            new { SAUP = AppGlobals.SaupCd, ymd = acymd, posno, cust = custcd, user = AppGlobals.EmpCd, junno, seq,
+        cn.Execute("INSERT INTO " + Tb("WJ120") + " (" + col + ") VALUES (" + val + ")",
+            new { SAUP = SaupOf("WJ120"), ymd = acymd, posno, cust = custcd, user = AppGlobals.EmpCd, junno, seq,
                   jpcd, danwi, cnt, box, ea, slboxga, ibeaga, sleaga = eaga, amt, vat, hap, box1, ea1, tot1, sleaga1,
                   ibamt, ibvat, ibhap, center, gubun, vatgb, buse, sacd, chasu, dangb, memo }, tx);
     }
 
     /// <summary>WJ1204 증감 INSERT — seq1_120 은 전표 내 최대+1.</summary>
-    private static void InsertWj1204(SqlConnection cn, SqlTransaction tx,
+    private void InsertWj1204(SqlConnection cn, SqlTransaction tx,
         string acymd, string custcd, int junno, int seq, int chasu,
         string jpcd, string danwi, decimal cnt, string dangb,
         decimal box1, decimal ea1, decimal tot1, decimal sleaga1,
@@ -252,10 +252,10 @@ public partial class frmDN1200
         danwi = SafeDanwi(danwi);
         memo = SafeText(memo, 100);
         int ps = cn.ExecuteScalar<int?>(
-            "SELECT ISNULL(MAX(seq1_120),0)+1 FROM WJ1204 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J",
-            new { SAUP = AppGlobals.SaupCd, Y = acymd, C = custcd, J = junno }, tx) ?? 1;
+            "SELECT ISNULL(MAX(seq1_120),0)+1 FROM " + Tb("WJ1204") + " WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J",
+            new { SAUP = SaupOf("WJ120"), Y = acymd, C = custcd, J = junno }, tx) ?? 1;
         cn.Execute(
-            "INSERT INTO WJ1204 (saup_120,ymd_120,custcd_120,junno_120,seq_120,seq1_120,newseq_120,chasu_120,posno_120,login_120,dno_120,order_120,"
+            "INSERT INTO " + Tb("WJ1204") + " (saup_120,ymd_120,custcd_120,junno_120,seq_120,seq1_120,newseq_120,chasu_120,posno_120,login_120,dno_120,order_120,"
             + "jpcd_120,danwi_120,cnt_120,dangb_120,boxqty1_120,eaqty1_120,totqty1_120,sleaga1_120,boxqty_120,eaqty_120,totqty_120,ibeaga_120,sleaga_120,"
             + "amt_120,vat_120,hap_120,ibamt_120,ibvat_120,ibhap_120,center_120,buse_120,sacd_120,gubun_120,vatgb_120,memo_120,chk_120,"
             + "sys_user,sys_insert,sys_update,sys_delete) "
@@ -263,7 +263,7 @@ public partial class frmDN1200
             + "@jpcd,@danwi,@cnt,@dangb,@box1,@ea1,@tot1,@sleaga1,@box,@ea,@tot,@ibeaga,@sleaga,"
             + "@amt,@vat,@hap,@ibamt,@ibvat,@ibhap,@center,@buse,@sacd,@gubun,@vatgb,@memo,0,"
             + "@user,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20))",
-            new { SAUP = AppGlobals.SaupCd, ymd = acymd, cust = custcd, junno, seq, ps, chasu, user = AppGlobals.EmpCd, posno = AppGlobals.PosNo,
+            new { SAUP = SaupOf("WJ120"), ymd = acymd, cust = custcd, junno, seq, ps, chasu, user = AppGlobals.EmpCd, posno = AppGlobals.PosNo,
                   jpcd, danwi, cnt, dangb, box1, ea1, tot1, sleaga1, box, ea, tot, ibeaga, sleaga, amt, vat, hap, ibamt, ibvat, ibhap,
                   center, buse, sacd, gubun, vatgb, memo }, tx);
     }
