@@ -43,9 +43,6 @@ public partial class frmDN1200
 
     private void btnImportExcel_Click(object sender, EventArgs e) => NotYet("EXCEL 불러오기", 3);
 
-    /// <summary>불러오기로 들일 수 있는 상품인지 — 파생 화면(외부 주문)이 거래처별로 좁힌다.</summary>
-    protected virtual bool ImportJepumAllowed(string jpcd) => true;
-
     private void btnPrintSetup_Click(object sender, EventArgs e)
     {
         if (!HeaderDateOnly) SaleDocForms.ShowSetupMenu(this, "STMT");
