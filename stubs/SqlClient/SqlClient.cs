@@ -274,7 +274,7 @@ namespace Microsoft.Data.SqlClient
         {
             var cmd = Build();
             try { return new TSqlReader(cmd, cmd.ExecuteReader(behavior & ~CommandBehavior.CloseConnection)); }
-            catch (SqliteException ex) { cmd.Dispose(); throw Wrap(ex, cmd.CommandText); }
+            catch (SqliteException ex) { var err = Wrap(ex, cmd.CommandText); cmd.Dispose(); throw err; }
         }
 
     }
