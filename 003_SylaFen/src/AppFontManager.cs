@@ -1,4 +1,3 @@
-using System.Drawing.Text;
 using Microsoft.Win32;
 
 namespace SylaFen;
@@ -28,7 +27,7 @@ public static class AppFontManager
         {
             if (_fontNames == null)
             {
-                try { using var fc = new InstalledFontCollection(); _fontNames = fc.Families.Select(f => f.Name).ToArray(); }
+                try { _fontNames = FontFamily.Families.Select(f => f.Name).ToArray(); }
                 catch { _fontNames = Array.Empty<string>(); }
                 if (_fontNames.Length == 0) _fontNames = new[] { FontName };
             }
