@@ -28,9 +28,7 @@ public static class ChulStockData
         TestDb.Exec(@"INSERT INTO WJ180 (saup_180, ymd_180, center_180, jpcd_180, junno_180, seq_180, hunbox_180, hunea_180, silsabox_180, silsaea_180, bubox_180, buea_180)
             VALUES ('0001','20260105','01','P1',1,1,0,80,0,78,0,-2)");
         TestDb.Exec("INSERT INTO WJ190 (saup_190, ymd_190, center_190, jpcd_190, hunea_190, silsaea_190, buea_190) VALUES ('0001','20260105','01','P1',80,78,-2)");
-        TestDb.Exec(@"INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, slamt_320, slvat_320, slhap_320) VALUES ('0001','20260105','C1',20000,2000,22000)");
-        TestDb.Exec(@"INSERT INTO WJ320_VIEW_SALESUM (saup, ymd, buse, busenm, car, custcd, sangho, junmisu, hap, bphap, cash, bill, halin, wonhap, slcard, slbank)
-            VALUES ('0001','20260105','B1','영업1부','K1','C1','가나상회',0,22000,0,5000,0,0,15000,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, slamt_320, slvat_320, slhap_320, slcash_320, slwonhap_320) VALUES ('0001','20260105','C1',20000,2000,22000,5000,15000)");
         TestDb.Exec(@"INSERT INTO WJ1201 (saup_1201, ymd_1201, custcd_1201, junno_1201, delchk_1201, prt_1201, prtcnt_1201, prtchul_1201)
             VALUES ('0001','20260105','C1',1,0,'오전',0,0)");
         TestDb.Exec("INSERT INTO SEP020 (sacd_020, magam_020, junsave_020, junprt_020, outsave_020, outprt_020, segum_020) VALUES ('QUATAFEN',1,1,1,1,1,1)");

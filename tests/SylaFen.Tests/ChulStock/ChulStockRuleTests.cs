@@ -50,10 +50,8 @@ public class ChulStockRuleTests : IDisposable
     [Fact]
     public void DeliveryProfit_CarriesTheMonthsEarlierBalanceIntoOpeningAndOutstanding()
     {
-        TestDb.Exec(@"INSERT INTO WJ320_VIEW_SALESUM (saup, ymd, buse, busenm, car, custcd, sangho, junmisu, hap, bphap, cash, bill, halin, wonhap, slcard, slbank) VALUES
-            ('0001','20251231','B1','영업1부','K1','C1','가나상회',0,99999,0,0,0,0,0,0,0),
-            ('0001','20260100','B1','영업1부','K1','C1','가나상회',50000,0,0,0,0,0,0,0,0),
-            ('0001','20260104','B1','영업1부','K1','C1','가나상회',0,10000,0,3000,0,0,6000,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, slhap_320, slcash_320, slwonhap_320) VALUES
+            ('0001','20251231','C1',99999,0,0), ('0001','20260100','C1',50000,0,0), ('0001','20260104','C1',10000,3000,6000)");
         var f = Open("FRMDELI002");
 
         ChulStockData.Search(f);
