@@ -13,7 +13,7 @@ namespace SylaFen;
 /// </summary>
 public class frmSEG005 : Form
 {
-    private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmSEG005";
+    private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
 
     private static readonly Font _lblFont = new("굴림", 9.0f, FontStyle.Bold);
     private static readonly Font _tbFont = new("굴림", 10.0f, FontStyle.Bold);
@@ -70,9 +70,8 @@ public class frmSEG005 : Form
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
         SaveSettings();
-        // The MDI tab is removed by the same key stored in Tag ("FRMSEG005"); the two must stay
-        // equal.
-        if (MdiParent is frmMain main) main.RemoveMenuTab("FRMSEG005");
+        // The MDI tab is removed by the key stored in Tag.
+        if (MdiParent is frmMain main) main.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 
     private void Form_Resize(object sender, EventArgs e)
@@ -95,12 +94,12 @@ public class frmSEG005 : Form
             case Keys.F6: ProSearch(); return true;
             case Keys.F9:
                 {
-                    GridReportHelper.PrintGrid(this, dgv, "세금계산서분기집계", BuildCond());
+                    GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
                     return true;
                 }
             case Keys.F10:
                 {
-                    GridReportHelper.ExcelExport(this, dgv, "세금계산서분기집계", BuildCond(), "");
+                    GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond(), "");
                     return true;
                 }
             case Keys.F12: AppGlobals.ShowPrinterSetupDialog(this); return true;
@@ -224,11 +223,11 @@ public class frmSEG005 : Form
             if (!QuatafenApiClient.Instance.IsLoggedIn)
             {
                 var salesSvc = new SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance));
-                rows = salesSvc.GetTaxInvoiceQuarter(query);
+                rows = LocalQuarter(salesSvc, query);
             }
             else
             {
-                rows = QuatafenApiClient.Instance.GetTaxInvoiceQuarterAsync(query).GetAwaiter().GetResult();
+                rows = ApiQuarter(query);
             }
 
             int n = 0;
@@ -263,6 +262,10 @@ public class frmSEG005 : Form
         }
     }
 
+    protected virtual IReadOnlyList<InvoiceQuarterRow> LocalQuarter(SalesService svc, LedgerQuery q) => svc.GetTaxInvoiceQuarter(q);
+    protected virtual IReadOnlyList<InvoiceQuarterRow> ApiQuarter(LedgerQuery q) => QuatafenApiClient.Instance.GetTaxInvoiceQuarterAsync(q).GetAwaiter().GetResult();
+    protected virtual string ReportTitle => "세금계산서분기집계";
+
     private static string Fmt(decimal v) => v.ToString("#,##0.##");
 
     private string BuildCond()
@@ -277,8 +280,8 @@ public class frmSEG005 : Form
     }
 
     private void btnSearch_Click(object sender, EventArgs e) => ProSearch();
-    private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintGrid(this, dgv, "세금계산서분기집계", BuildCond());
-    private void btnExcel_Click(object sender, EventArgs e) => GridReportHelper.ExcelExport(this, dgv, "세금계산서분기집계", BuildCond(), "");
+    private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
+    private void btnExcel_Click(object sender, EventArgs e) => GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond(), "");
     private void btnPrintSetup_Click(object sender, EventArgs e) => AppGlobals.ShowPrinterSetupDialog(this);
     private void btnClose_Click(object sender, EventArgs e) => Close();
 

@@ -5,7 +5,7 @@ namespace SylaFen
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public class frmSEG009  : System.Windows.Forms.Form
     {
-        private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmSEG009";
+        private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
         private bool _formShown;
         private System.ComponentModel.IContainer components;
 
@@ -66,7 +66,7 @@ namespace SylaFen
         private void Form_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
             SaveSettings();
-            (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG009");
+            (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
         private void Form_Resize(object sender, EventArgs e)
         {
@@ -81,10 +81,10 @@ namespace SylaFen
             {
                 case System.Windows.Forms.Keys.F6: ProSearch(); return true;
                 case System.Windows.Forms.Keys.F9:
-                    GridReportHelper.PrintGrid(this, dgv, "매입세금계산서월현황", BuildCond());
+                    GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
                     return true;
                 case System.Windows.Forms.Keys.F10:
-                    GridReportHelper.ExcelExport(this, dgv, "매입세금계산서월현황", BuildCond());
+                    GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
                     return true;
                 case System.Windows.Forms.Keys.F12:
                     AppGlobals.ShowPrinterSetupDialog(this);
@@ -132,9 +132,7 @@ namespace SylaFen
                 dgv.Rows.Clear();
                 decimal sumAmt = 0, sumVat = 0, sumHap = 0;
                 var query = new SylaFen.Core.Models.LedgerQuery { Saup = AppGlobals.SaupCd, Ym = ac };
-                System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.InvoiceMonthlyRow> res = QuatafenApiClient.Instance.IsLoggedIn
-                    ? QuatafenApiClient.Instance.GetTaxInvoicePurchaseMonthlyAsync(query).GetAwaiter().GetResult()
-                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetTaxInvoicePurchaseMonthly(query);
+                System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.InvoiceMonthlyRow> res = FetchMonthly(query);
 
                 foreach (var r in res)
                 {
@@ -177,12 +175,17 @@ namespace SylaFen
         // ── 헬퍼: 숫자 서식·조건 문자열 ──────────────────────────────────
         private static string Fmt(decimal v) => v.ToString("#,##0.##");
         private string BuildCond() => "작성월 " + txtYY.Text + "-" + txtMM.Text;
+        protected virtual string ReportTitle => "매입세금계산서월현황";
+        protected virtual System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.InvoiceMonthlyRow> FetchMonthly(SylaFen.Core.Models.LedgerQuery query)
+            => QuatafenApiClient.Instance.IsLoggedIn
+                    ? QuatafenApiClient.Instance.GetTaxInvoicePurchaseMonthlyAsync(query).GetAwaiter().GetResult()
+                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetTaxInvoicePurchaseMonthly(query);
 
         private void btnSearch_Click(object? sender, EventArgs e) => ProSearch();
         private void btnPrint_Click(object? sender, EventArgs e)
-            => GridReportHelper.PrintGrid(this, dgv, "매입세금계산서월현황", BuildCond());
+            => GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
         private void btnExcel_Click(object? sender, EventArgs e)
-            => GridReportHelper.ExcelExport(this, dgv, "매입세금계산서월현황", BuildCond());
+            => GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
         private void btnPrintSetup_Click(object? sender, EventArgs e)
             => AppGlobals.ShowPrinterSetupDialog(this);
         private void btnClose_Click(object? sender, EventArgs e) => Close();

@@ -22,8 +22,8 @@ namespace SylaFen;
 [DesignerGenerated]
 public class frmSEG012 : Form
 {
-    // ISO No.10: 폼 위치·크기 저장 키 (SOFTWARE\QUATAFEN\SETTINGS\frmSEG012)
-    private const string REG_ROOT = "SOFTWARE\\QUATAFEN\\SETTINGS\\frmSEG012";
+    // ISO No.10: 폼 위치·크기 저장 키 (SOFTWARE\QUATAFEN\SETTINGS\클래스명)
+    private string REG_ROOT => "SOFTWARE\\QUATAFEN\\SETTINGS\\" + GetType().Name;
 
     private bool _formShown;
 
@@ -61,7 +61,7 @@ public class frmSEG012 : Form
     {
         // ISO No.10: 폐 시점에 위치·크기 저장
         SaveSettings();
-        (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG012"); // ISO No.17 후속: 탭 정리
+        (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); // ISO No.17 후속: 탭 정리
     }
 
     /// <summary>
@@ -82,9 +82,9 @@ public class frmSEG012 : Form
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
         if (keyData == Keys.F6) { ProSearch(); return true; }
-        if (keyData == Keys.F9) { GridReportHelper.PrintGrid(this, dgv, "분기과세면세매입현황", BuildCond()); return true; }
+        if (keyData == Keys.F9) { GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond()); return true; }
 
-        if (keyData == Keys.F10) { GridReportHelper.ExcelExport(this, dgv, "분기과세면세매입현황", BuildCond()); return true; }
+        if (keyData == Keys.F10) { GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond()); return true; }
         if (keyData == Keys.F12) { AppGlobals.ShowPrinterSetupDialog(this); return true; }
         if (keyData == Keys.Escape) { Close(); return true; }
         return base.ProcessCmdKey(ref msg, keyData);
@@ -288,11 +288,7 @@ public class frmSEG012 : Form
             };
 
             // ISO No.17 v20.46: 집계를 QuatafenApiClient 경유, 미로그인 시 로컬 서비스 폴백
-            IReadOnlyList<TaxExemptSalesSummaryRow> data =
-                QuatafenApiClient.Instance.IsLoggedIn
-                    ? QuatafenApiClient.Instance.GetSaleQuarterlyTaxExemptBuySummaryAsync(q).GetAwaiter().GetResult()
-                    : new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance))
-                        .GetQuarterlyTaxExemptBuySummary(q);
+            IReadOnlyList<TaxExemptSalesSummaryRow> data = QuarterRows(q);
 
             var tG = new decimal[3];
             var tM = new decimal[3];
@@ -346,6 +342,14 @@ public class frmSEG012 : Form
         }
     }
 
+    protected virtual IReadOnlyList<TaxExemptSalesSummaryRow> QuarterRows(LedgerQuery q) =>
+        QuatafenApiClient.Instance.IsLoggedIn
+            ? QuatafenApiClient.Instance.GetSaleQuarterlyTaxExemptBuySummaryAsync(q).GetAwaiter().GetResult()
+            : new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance))
+                .GetQuarterlyTaxExemptBuySummary(q);
+
+    protected virtual string ReportTitle => "분기과세면세매입현황";
+
     // 매입처 한 블록 (6행) 출력: 과세/면세/매입합/카드/은행/지급합
     private void EmitBlock(string code, string name, decimal[] gw, decimal[] mn, decimal[] cd, decimal[] bk)
     {
@@ -398,12 +402,12 @@ public class frmSEG012 : Form
 
     private void btnPrint_Click(object? sender, EventArgs e)
     {
-        GridReportHelper.PrintGrid(this, dgv, "분기과세면세매입현황", BuildCond());
+        GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
     }
 
     private void btnExcel_Click(object? sender, EventArgs e)
     {
-        GridReportHelper.ExcelExport(this, dgv, "분기과세면세매입현황", BuildCond());
+        GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
     }
 
     private void btnPrintSetup_Click(object? sender, EventArgs e) { AppGlobals.ShowPrinterSetupDialog(this); }

@@ -2,7 +2,9 @@ namespace SylaFen.Tests.Misc;
 
 /// <summary>The list and report screens of part MISC, each opened from the menu with its default conditions
 /// (today, this month/quarter, all customers) on the day's rows of <see cref="MiscData"/>; 조회 is pressed and
-/// the screen's grid must show the row the day's data gives (cells as the grid formats them).</summary>
+/// the screen's grid must show the row the day's data gives (cells as the grid formats them). A screen that shares its
+/// code with a sibling (frmSEG006 : frmSEG005, frmSEG010 : frmSEG009, frmSEG015 : frmSEG012) reads its own rows: a case
+/// may insert a row of the day (@D) that only its own screen's service reads.</summary>
 public class ReportScreenTests : IDisposable
 {
     public ReportScreenTests()
@@ -38,8 +40,11 @@ public class ReportScreenTests : IDisposable
     [InlineData("FRMSEG001", "_DataGridView1", "C1|가게1|")]                                           // 세금계산서작성
     [InlineData("FRMSEG003", "_DataGridView1", "C1|가게1|김가게|1018100001|10,000|1,000|11,000")]      // 세금계산서 월현황
     [InlineData("FRMSEG005", "_DataGridView1", "C1|가게1|김가게|1018100001|공급가|")]                  // 세금계산서 분기집계
+    [InlineData("FRMSEG006", "_DataGridView1", "C1|가게1|김가게|1018100001|공급가|0|0|5,000|5,000", "INSERT INTO WJ240 (saup_240, ymd_240, custcd1_240, custcd2_240, amt_240, vat_240, hap_240) VALUES ('0001',@D,'0001','C1',5000,0,5000)")] // 계산서 분기집계
     [InlineData("FRMSEG008", "_DataGridView1", "V1|농장1|이농부|1018100002|")]                         // 매입계산서 분기집계
+    [InlineData("FRMSEG009", "_DataGridView1", "V1|농장1|이농부|1018100002|7,000|700|7,700", "INSERT INTO WJ230 (saup_230, ymd_230, custcd1_230, custcd2_230, amt_230, vat_230, hap_230) VALUES ('0001',@D,'V1','0001',7000,700,7700)")] // 매입세금계산서 월현황
     [InlineData("FRMSEG010", "_DataGridView1", "V1|농장1|이농부|1018100002|16,000|1,600|17,600")]      // 매입계산서 월현황
+    [InlineData("FRMSEG012", "_DataGridView1", "V1|농장1|과세|0|0|7,000|7,000", "INSERT INTO WJ324 (saup_324, custcd_324, ymd_324, ibamt_324, ibvat_324) VALUES ('0001','V1',@D,7000,0)")] // 분기과세면세매입현황
     [InlineData("FRMSEG015", "_DataGridView1", "V1|농장1|과세|")]                                      // 매입 분기 과세/면세
     [InlineData("FRMSEG017", "_DataGridView1", "V1|농장1|이농부|1018100002||매입|17,600||17,600")]     // 매입계산서집계
     [InlineData("FRMSEG018", "_DataGridView1", "C1|가게1|김가게|1018100001||매출|11,000|10,000|21,000")] // 매출계산서집계
@@ -47,8 +52,9 @@ public class ReportScreenTests : IDisposable
     [InlineData("FRMGA005", "_DataGridView1", "C1|가게1|1|1|P1|사과|10kg|BOX|1||10")]                  // 매출명세
     [InlineData("FRMBUSE01", "_DataGridView1", "B1|영업1부|0|21,000|0|21,000|5,000|0|16,000")]         // 부서별매출집계
     [InlineData("MENUSEP010", "_DataGridView1", "QUATAFEN|관리자|관리자|admin")]                       // 사원관리
-    public void Search_ShowsTheDaysRows(string progId, string grid, string expected)
+    public void Search_ShowsTheDaysRows(string progId, string grid, string expected, string insert = "")
     {
+        if (insert.Length > 0) TestDb.Exec(insert, new { D = MiscData.Today });
         var main = MiscUi.Login();
         var f = MiscUi.Open(main, progId);
         var search = All(f).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text.Contains("조회") && i.Available);
