@@ -163,7 +163,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 350, 'FRMSALE034', '일자별변경원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 360, 'FRMSALE036', '잔액확인서', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 370, 'FRMSALE037', '품목검수장', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 380, 'FRMSALE038', 'FRMSALE038', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 380, 'FRMSALE038', '매출집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '3', 110, 'FRMSAWON002', '매출집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '3', 120, 'FRMSAWON004', '매출처원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('B', '3', 130, 'FRMSAWON010', '미수금현황', 'O', 'Y', 'Y');
@@ -194,7 +194,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 200, 'FRMBUY022', '년간매입집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 210, 'FRMBUYE022', '년간매출집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 220, 'FRMBUY027', 'FRMBUY027', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 230, 'FRMBUY040', 'FRMBUY040', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 230, 'FRMBUY040', '미지급현황(세무용)', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '2', 10, 'FRMPBS001', '매출매입집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '2', 20, 'FRMPBS002', '매출매입원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '2', 30, 'FRMPBS003', '상품매입매출집계', 'O', 'Y', 'Y');
@@ -288,7 +288,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 390, 'FRMSEG013', '월과세면세매출현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 400, 'FRMSEG014', '월과세면세매입현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 410, 'FRMSEG012', '분기과세면세매입현황', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 420, 'FRMSEG015', 'FRMSEG015', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 420, 'FRMSEG015', '분기과세면세매입집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 430, 'FRMSEG016', '분기과세면세매출현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 440, 'FRMSEG017', '매입계산서집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('G', '1', 450, 'FRMSEG018', '매입계산서집계', 'O', 'Y', 'Y');
