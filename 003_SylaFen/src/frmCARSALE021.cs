@@ -16,7 +16,7 @@ namespace SylaFen;
 [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
 public class frmCARSALE021 : Form
 {
-    private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCARSALE021";
+    private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
     private bool _formShown = false;
 
     private IContainer components;
@@ -68,7 +68,7 @@ public class frmCARSALE021 : Form
     {
         // Saving on close keeps the last position even if the form was never resized.
         SaveSettings();
-        (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE021");
+        (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 
     private void Form_Resize(object? sender, EventArgs e)
@@ -185,14 +185,13 @@ public class frmCARSALE021 : Form
             dgv.SuspendLayout();
             dgv.Rows.Clear();
 
-            var query = new LedgerQuery { Saup = AppGlobals.CarSaupCD, EndYmd = endYm, TopN = top };
+            var query = new LedgerQuery { Saup = DbSaup, EndYmd = endYm, TopN = top };
 
             // Uses the API when logged in, otherwise the local database; the async call is blocked
             // on with GetResult, so the UI thread waits for the whole request, and an exception
             // reaches the catch below as the original exception, not an AggregateException.
-            IReadOnlyList<AnnualSalePurchaseRow> data = QuatafenApiClient.Instance.IsLoggedIn
-                ? QuatafenApiClient.Instance.GetCarSaleAnnualSalePurchaseAsync(query).GetAwaiter().GetResult()
-                : new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetAnnualSalePurchase(query);
+            IReadOnlyList<AnnualSalePurchaseRow> data = FetchRows(query);
+            if (data == null) return;
 
             // The return inside try still runs the finally, so layout resumes and the cursor
             // resets on the empty path too. The grid has already been cleared, so an empty result
@@ -246,9 +245,14 @@ public class frmCARSALE021 : Form
             lblStatus.Text = $"  조회 완료 — 매출월 {yy:0000}-{mm:00} 이하 최근 {data.Count}개월   " +
                              $"매입합 {tBuy:#,##0}   매출합 {tSale:#,##0}   차액합 {tAmt:#,##0}";
         }
-        catch (Exception ex) { ErrorLogger.Log("frmCARSALE021.ProSearch", ex); MessageBox.Show("조회 오류: " + ex.Message, Text); }
+        catch (Exception ex) { ErrorLogger.Log(GetType().Name + ".ProSearch", ex); MessageBox.Show("조회 오류: " + ex.Message, Text); }
         finally { dgv.ResumeLayout(); Cursor = Cursors.Default; }
     }
+
+    protected virtual string DbSaup => AppGlobals.CarSaupCD;
+    protected virtual IReadOnlyList<AnnualSalePurchaseRow> FetchRows(LedgerQuery query) => QuatafenApiClient.Instance.IsLoggedIn
+                ? QuatafenApiClient.Instance.GetCarSaleAnnualSalePurchaseAsync(query).GetAwaiter().GetResult()
+                : new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetAnnualSalePurchase(query);
 
     /// <summary>
     /// Uses the raw text, not the values ProSearch validated, so an unchecked entry appears

@@ -19,7 +19,7 @@ namespace SylaFen
     [Microsoft.VisualBasic.CompilerServices.DesignerGenerated]
     public class frmCARSALE026 : Form
     {
-        private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCARSALE026";
+        private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
         private bool _formShown = false;
 
         private System.ComponentModel.IContainer components;
@@ -33,8 +33,8 @@ namespace SylaFen
         private TextBox txtYY;
         private TextBox txtMM;
         private Button btnCal;
-        private TextBox txtCust;
-        private TextBox txtCode;
+        protected TextBox txtCust;
+        protected TextBox txtCode;
         private TextBox txtJepum;
         private TextBox txtJpCd;
         private CheckBox chkQty;
@@ -65,7 +65,7 @@ namespace SylaFen
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
             SaveSettings();
-            (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE026");
+            (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
         private void Form_Resize(object sender, System.EventArgs e)
         {
@@ -150,21 +150,22 @@ namespace SylaFen
             if (txtJepum.Text.Trim().Length == 0) { txtJpCd.Text = ""; txtJepum.Text = ""; }
         }
 
-        private void DoCustSearch()
+        protected virtual void DoCustSearch()
         {
             string nm = txtCust.Text.Trim();
             if (nm.Length == 0) { txtCode.Text = ""; txtCust.Text = ""; txtCust.Focus(); return; }
             try
             {
-                var r = CarCustSearchHelper.SearchSales(nm, true);
+                var r = FindCust(nm);
                 // No match, or a cancelled lookup, clears both name and code so the two cannot get
                 // out of step.
                 if (r == null) { txtCust.Text = ""; txtCode.Text = ""; txtCust.Focus(); return; }
                 txtCode.Text = r.Code; txtCust.Text = r.Name;
                 txtJepum.Focus(); txtJepum.SelectAll();
             }
-            catch (Exception ex) { ErrorLogger.Log("frmCARSALE026.DoCustSearch", ex); }
+            catch (Exception ex) { ErrorLogger.Log(GetType().Name + ".DoCustSearch", ex); }
         }
+        protected virtual CarCustResult FindCust(string nm) => CarCustSearchHelper.SearchSales(nm, true);
 
         private void DoJepumSearch()
         {
@@ -178,7 +179,7 @@ namespace SylaFen
                     if (r == null) { txtJpCd.Text = ""; txtJepum.Focus(); txtJepum.SelectAll(); return; }
                 txtJpCd.Text = r.JpCd; txtJepum.Text = r.JpNm;
             }
-            catch (Exception ex) { ErrorLogger.Log("frmCARSALE026.DoJepumSearch", ex); }
+            catch (Exception ex) { ErrorLogger.Log(GetType().Name + ".DoJepumSearch", ex); }
         }
 
         // ════════════════════════════════════════════════════════════════════
@@ -237,7 +238,7 @@ namespace SylaFen
                 // that field.
                 var q = new SylaFen.Core.Models.LedgerQuery
                 {
-                    Saup       = AppGlobals.CarSaupCD,
+                    Saup       = DbSaup,
                     StartYmd   = months[0],
                     EndYmd     = months[11],
                     QtyMode    = isQty,
@@ -247,12 +248,8 @@ namespace SylaFen
                 // When logged in to the API client, the async call is blocked on with GetResult on
                 // the UI thread. Otherwise the local service reads the database directly. Both
                 // paths must return the same AnnualSaleRow shape.
-                System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.AnnualSaleRow> svcRows = QuatafenApiClient.Instance.IsLoggedIn
-                    ? QuatafenApiClient.Instance.GetCarSaleAnnualByProductAsync(q).GetAwaiter().GetResult()
-                    : new SylaFen.Core.Services.CarSalesService(
-                            new SylaFen.Core.Data.CarSalesRepository(
-                                (SylaFen.Core.Data.IDbConnectionProvider)WinFormsDbConnectionProvider.Instance))
-                          .GetAnnualByProduct(q);
+                System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.AnnualSaleRow> svcRows = FetchRows(q);
+                if (svcRows == null) return;
 
                 // Rows with no key or a ym that is not six characters are dropped. Repeated key
                 // and month pairs are summed, not overwritten. Row order follows the first time
@@ -334,11 +331,19 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                ErrorLogger.Log("frmCARSALE026.ProSearch", ex);
+                ErrorLogger.Log(GetType().Name + ".ProSearch", ex);
                 MessageBox.Show("조회 오류: " + ex.Message, this.Text);
             }
             finally { dgv.ResumeLayout(); Cursor = Cursors.Default; }
         }
+
+        protected virtual string DbSaup => AppGlobals.CarSaupCD;
+        protected virtual System.Collections.Generic.IReadOnlyList<SylaFen.Core.Models.AnnualSaleRow> FetchRows(SylaFen.Core.Models.LedgerQuery q) => QuatafenApiClient.Instance.IsLoggedIn
+                    ? QuatafenApiClient.Instance.GetCarSaleAnnualByProductAsync(q).GetAwaiter().GetResult()
+                    : new SylaFen.Core.Services.CarSalesService(
+                            new SylaFen.Core.Data.CarSalesRepository(
+                                (SylaFen.Core.Data.IDbConnectionProvider)WinFormsDbConnectionProvider.Instance))
+                          .GetAnnualByProduct(q);
 
         /// <summary>
         /// This builds the condition line printed on reports and exports. Only filters that are

@@ -21,7 +21,7 @@ namespace SylaFen
     public class frmSALE032 : Form
     {
 
-        private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmSALE032";
+        private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
         private bool _formShown;
 
         private static readonly Font _lblFont = new Font("굴림", 9f, FontStyle.Bold);
@@ -333,7 +333,7 @@ namespace SylaFen
 
         private StatusStrip stBar;
         private ToolStripStatusLabel lblStatus;
-        private readonly SalesScope Scope = SalesScope.ForUser();
+        protected readonly SalesScope Scope = SalesScope.ForUser();
 
         public frmSALE032()
         {
@@ -366,7 +366,7 @@ namespace SylaFen
         /// Settings are saved before the menu tab is removed; the parent may not be a frmMain, in
         /// which case only the save runs.
         /// </summary>
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE032"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
         /// <summary>
         /// Saving is skipped until the form has been shown, so layout changes during construction
         /// and Load do not overwrite the stored bounds. Minimized bounds are also skipped, so they
@@ -382,8 +382,8 @@ namespace SylaFen
             switch (keyData)
             {
                 case Keys.F6: ProSearch(); return true;
-                case Keys.F9: GridReportHelper.PrintGrid(this, dgv, "월결산서(재고)", BuildCond()); return true;
-                case Keys.F10: GridReportHelper.ExcelExport(this, dgv, "월결산서(재고)", BuildCond()); return true;
+                case Keys.F9: GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond()); return true;
+                case Keys.F10: GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond()); return true;
                 case Keys.F12: AppGlobals.ShowPrinterSetupDialog(this); return true;
                 case Keys.Escape: Close(); return true;
                 default: return base.ProcessCmdKey(ref msg, keyData);
@@ -437,10 +437,7 @@ namespace SylaFen
                 // The remote service is used only when logged in and the scope carries no sacd
                 // filter; otherwise the local database path runs. Both must return the same
                 // settlement shape, because every line below reads its fields.
-                var settle = QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd
-                    ? QuatafenApiClient.Instance.GetMonthStockSettlementAsync(q).GetAwaiter().GetResult()
-                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance))
-                        .GetMonthStockSettlement(q);
+                var settle = FetchSettlement(q);
                 decimal slAmt = settle.slAmt, ibAmt = settle.ibAmt, junAmt = settle.junAmt, hunAmt = settle.hunAmt;
                 decimal slJango = settle.slJango, ibJango = settle.ibJango, slHal = settle.slHal, ibHal = settle.ibHal;
                 decimal pCash = settle.cash, jichul = settle.jichul;
@@ -455,9 +452,9 @@ namespace SylaFen
                 decimal netProfit = opProfit - jichul + ibHal - slHal;
 
                 AddDC("☞ 당월총매출액", null, slAmt);
-                AddDC("☞ 전월재고", junAmt, null);
+                if (ShowsStock) AddDC("☞ 전월재고", junAmt, null);
                 AddDC("☞ 당월입고", ibAmt, null);
-                AddDC("☞ 당월재고", hunAmt, null);
+                if (ShowsStock) AddDC("☞ 당월재고", hunAmt, null);
                 AddDC("☞ 매출원가", null, cost);
                 AddDC("☞ 영업이익", null, opProfit);
                 // Expense lines carry only a debit amount. A null amount is shown as 0 rather than
@@ -480,9 +477,16 @@ namespace SylaFen
                 // operating-profit figure is recomputed here and must match opProfit.
                 lblStatus.Text = $"  조회 완료 — {giYmd} ~ {end}   매출 {slAmt:#,##0}   원가 {cost:#,##0}   영업이익 {slAmt - cost:#,##0}";
             }
-            catch (Exception ex) { ErrorLogger.Log("frmSALE032.ProSearch", ex); MessageBox.Show("조회 오류: " + ex.Message, Text); }
+            catch (Exception ex) { ErrorLogger.Log(GetType().Name + ".ProSearch", ex); MessageBox.Show("조회 오류: " + ex.Message, Text); }
             finally { dgv.ResumeLayout(); Cursor = Cursors.Default; }
         }
+
+        protected virtual string ReportTitle => "월결산서(재고)";
+        protected virtual bool ShowsStock => true;
+        protected virtual MonthStockSettlementData FetchSettlement(LedgerQuery q) => QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd
+                    ? QuatafenApiClient.Instance.GetMonthStockSettlementAsync(q).GetAwaiter().GetResult()
+                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance))
+                        .GetMonthStockSettlement(q);
 
         private void AddDC(string name, decimal? debit, decimal? credit)
         {
@@ -498,8 +502,8 @@ namespace SylaFen
         private string BuildCond() => Scope.AppendTo($"조회일 : {txtYY.Text}-{txtMM.Text}-{txtDD.Text}");
 
         private void btnSearch_Click(object sender, EventArgs e) => ProSearch();
-        private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintGrid(this, dgv, "월결산서(재고)", BuildCond());
-        private void btnExcel_Click(object sender, EventArgs e) => GridReportHelper.ExcelExport(this, dgv, "월결산서(재고)", BuildCond());
+        private void btnPrint_Click(object sender, EventArgs e) => GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
+        private void btnExcel_Click(object sender, EventArgs e) => GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
         private void btnPrintSetup_Click(object sender, EventArgs e) => AppGlobals.ShowPrinterSetupDialog(this);
         private void btnClose_Click(object sender, EventArgs e) => Close();
 

@@ -85,4 +85,20 @@ public class SaveAndScopeTests : IDisposable
         Assert.Contains(SaleBuy.Search(daily), m => m.Contains("본인 담당 매출처가 아닙니다."));
         Assert.Empty(SaleBuy.Rows(SaleBuy.Grid(daily, "dgv")));
     }
+
+    [Fact]
+    public void AnnualProductSales_OfAnEmployeeWithOwnScope_CountOnlyTheirCustomersSales()
+    {
+        SaleBuy.SeedRows();
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001','2001','영업1','pw')");
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, scope_050) VALUES ('0001','2001','영업1',1)");
+        TestDb.Exec(@"INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid)
+                      SELECT '0001','2001', funcgb, unitgb, progid FROM MENU020 WHERE progid = 'FRMSALE026'");
+        var f = SaleBuy.Open(SaleBuy.Login("2001", "pw"), "FRMSALE026");
+        Assert.Empty(SaleBuy.Search(f));
+
+        var rows = SaleBuy.Rows(SaleBuy.Grid(f, "dgv"));
+        Assert.Equal(new[] { "P1", "사과", "2,200", "2,200" }, rows[0].Take(2).Concat(rows[0].Skip(13)));   // this month's column and total: C1 only, not C2's 1,100
+        Assert.Equal(new[] { "", "합계", "2,700", "2,700" }, rows[2].Take(2).Concat(rows[2].Skip(13)));
+    }
 }
