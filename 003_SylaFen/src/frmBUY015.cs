@@ -22,7 +22,7 @@ namespace SylaFen
     /// </summary>
     public class frmBUY015 : Form
     {
-        private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmBUY015";
+        private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
 
         // ── 폰트 정의 ──────────────────────────────────────────────────────
         private static readonly Font _lblFont = new Font("굴림", 9f,  FontStyle.Bold);
@@ -43,8 +43,8 @@ namespace SylaFen
         private TextBox txtMM;
         private Button btnCal;
         private ComboBox cboBuse;
-        private DataGridView dgvHap;
-        private DataGridView dgv;
+        protected DataGridView dgvHap;
+        protected DataGridView dgv;
         private StatusStrip stBar;
         private ToolStripStatusLabel lblStatus;
 
@@ -104,7 +104,7 @@ namespace SylaFen
             SaveSettings();
             // The tab key must match the Tag set in InitializeComponent_Impl so the parent can
             // find the tab to remove.
-            if (MdiParent is frmMain main) main.RemoveMenuTab("FRMBUY015");
+            if (MdiParent is frmMain main) main.RemoveMenuTab(Tag as string);
         }
 
         private void Form_Resize(object sender, EventArgs e)
@@ -124,10 +124,8 @@ namespace SylaFen
             switch (keyData)
             {
                 case Keys.F6:  ProSearch();           return true;
-                // F9 and F10 call the same helpers as the toolbar buttons; keep both paths in step
-                // when the report arguments change.
-                case Keys.F9:  GridReportHelper.PrintBuy015Report(this, dgv, dgvHap, "월매입신장", BuildPeriodStr(), BuildCondStr()); return true;
-                case Keys.F10: GridReportHelper.ExcelExportBuy015(this, dgv, dgvHap, "월매입신장", BuildPeriodStr(), BuildCondStr()); return true;
+                case Keys.F9:  btnPrint_Click(this, EventArgs.Empty); return true;
+                case Keys.F10: btnExcel_Click(this, EventArgs.Empty); return true;
                 case Keys.F12: AppGlobals.ShowPrinterSetupDialog(this); return true;
                 case Keys.Escape: Close(); return true;
             }
@@ -258,21 +256,8 @@ namespace SylaFen
                     Ym1   = ym1,
                     Buse  = buseCd.Length > 0 ? buseCd : null,
                 };
-                IReadOnlyList<SylaFen.Core.Models.Buy015Row> rows;
-                // A logged-in API client takes precedence over the direct database path; both are
-                // expected to return the same Buy015Row shape. The async call is blocked on here,
-                // so the UI thread waits until the rows arrive.
-                if (QuatafenApiClient.Instance.IsLoggedIn)
-                {
-                    var apiRows = QuatafenApiClient.Instance.GetMonthlyGrowthAsync(query).GetAwaiter().GetResult();
-                    rows = apiRows;
-                }
-                else
-                {
-                    var svc = new PurchaseService(new SylaFen.Core.Data.PurchaseRepository(WinFormsDbConnectionProvider.Instance));
-                    rows = svc.GetMonthlyGrowth(query);
-                }
-                foreach (var r in rows)
+                if (!ApplyScope(query)) return;
+                foreach (var r in FetchRows(query))
                 {
                     decimal junM = r.jun ?? 0, dangM = r.dang ?? 0;
                     // Suppliers with no purchases in either month are skipped, so they add no grid
@@ -330,9 +315,23 @@ namespace SylaFen
             }
         }
 
-        private string BuildPeriodStr() => $"{txtYY.Text}-{txtMM.Text}";
+        /// <summary>조회 전 거래처 범위 적용 (매입은 제한 없음).</summary>
+        protected virtual bool ApplyScope(LedgerQuery query) => true;
 
-        private string BuildCondStr()
+        protected virtual IReadOnlyList<SylaFen.Core.Models.Buy015Row> FetchRows(LedgerQuery query)
+        {
+            // A logged-in API client takes precedence over the direct database path; both are
+            // expected to return the same Buy015Row shape. The async call is blocked on here,
+            // so the UI thread waits until the rows arrive.
+            if (QuatafenApiClient.Instance.IsLoggedIn)
+                return QuatafenApiClient.Instance.GetMonthlyGrowthAsync(query).GetAwaiter().GetResult();
+            var svc = new PurchaseService(new SylaFen.Core.Data.PurchaseRepository(WinFormsDbConnectionProvider.Instance));
+            return svc.GetMonthlyGrowth(query);
+        }
+
+        protected string BuildPeriodStr() => $"{txtYY.Text}-{txtMM.Text}";
+
+        protected string BuildCondStr()
         {
             string buseName = NameOf2(cboBuse);
             return buseName.Length > 0 ? "영업부서 : " + buseName : "영업부서 : 전체";
@@ -343,12 +342,12 @@ namespace SylaFen
         // ─────────────────────────────────────────────────────────────────
         private void btnSearch_Click(object sender, EventArgs e) => ProSearch();
 
-        private void btnPrint_Click(object sender, EventArgs e)
+        protected virtual void btnPrint_Click(object sender, EventArgs e)
         {
             GridReportHelper.PrintBuy015Report(this, dgv, dgvHap, "월매입신장",
                 BuildPeriodStr(), BuildCondStr());
         }
-        private void btnExcel_Click(object sender, EventArgs e)
+        protected virtual void btnExcel_Click(object sender, EventArgs e)
         {
             GridReportHelper.ExcelExportBuy015(this, dgv, dgvHap, "월매입신장",
                 BuildPeriodStr(), BuildCondStr());
