@@ -17,7 +17,7 @@ namespace SylaFen;
 /// </summary>
 public class frmCARSALE028 : Form
 {
-    private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCARSALE028";
+    private string REG_ROOT => @"SOFTWARE\QUATAFEN\SETTINGS\" + GetType().Name;
     private bool _formShown;
 
     private System.ComponentModel.IContainer components;
@@ -47,6 +47,8 @@ public class frmCARSALE028 : Form
     private readonly System.Drawing.Color TbColorPrintSetup = System.Drawing.Color.FromArgb(80, 90, 120);
     private readonly System.Drawing.Color TbColorClose      = System.Drawing.Color.FromArgb(180, 60, 60);
 
+    internal SalesScope Scope { get; set; } = SalesScope.None;
+
     public frmCARSALE028()
     {
         InitializeComponent();
@@ -61,6 +63,7 @@ public class frmCARSALE028 : Form
     private void Form_Load(object? sender, EventArgs e)
     {
         RestoreSettings();
+        Scope.LockCustInputs(txtCustNm, txtCustCd, btnPickCust);
         InitDateInputs();
     }
 
@@ -77,7 +80,7 @@ public class frmCARSALE028 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         SaveSettings();
-        (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE028");
+        (MdiParent as frmMain)?.RemoveMenuTab(Tag as string);
     }
 
     private void Form_Resize(object? sender, EventArgs e)
@@ -151,13 +154,14 @@ public class frmCARSALE028 : Form
     /// </summary>
     private void DoCustSearch()
     {
+        if (Scope.HasFixCust) return;
         string nm = (txtCustNm.Text ?? "").Trim();
         // An empty name opens no lookup and only returns focus to the name box.
         if (nm.Length == 0) { txtCustNm.Focus(); return; }
 
         try
         {
-            var sel = CarCustSearchHelper.SearchSales(nm, true);
+            var sel = SearchCust(nm);
             // No match clears the code, so a later F6 cannot search with the previous customer.
             if (sel == null)
             {
@@ -228,20 +232,21 @@ public class frmCARSALE028 : Form
         if (string.IsNullOrEmpty(txtCustNm.Text.Trim()))
             txtCustCd.Text = "";
 
-        string custCode = txtCustCd.Text.Trim();
+        string custCode = Scope.CustFor(txtCustCd.Text.Trim());
         if (custCode.Length == 0)
         {
             MessageBox.Show("매출처를 입력 후 조회하세요.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             txtCustNm.Focus();
             return;
         }
+        if (!Scope.Check(custCode, this, Text)) return;
 
         // As a string, yyyymm00 sorts before every real day of the month, so the range from
         // startYmd to endYmd covers day 1 through the entered day. For example, 2024, 3 and 15
         // give 20240300 to 20240315.
         string startYmd = yyyy + mm + "00"; // 월 1일 ~ 입력일을 감싸기 위해
         string endYmd   = yyyy + mm + dd;
-        string saup     = AppGlobals.CarSaupCD;
+        string saup     = Saup;
 
         try
         {
@@ -258,10 +263,7 @@ public class frmCARSALE028 : Form
                 EndYmd     = endYmd,
                 CustCd     = custCode,
             };
-            // 로그인 상태면 API 서버, 아니면 직접 DB 조회
-            CarSale001Result res = QuatafenApiClient.Instance.IsLoggedIn
-                ? QuatafenApiClient.Instance.GetCarSaleDailyReportAsync(q).GetAwaiter().GetResult()
-                : new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetDailyReport(q);
+            CarSale001Result res = FetchReport(q);
 
             decimal ipwol = res.Ipwol;
             var details = res.Details;
@@ -343,6 +345,15 @@ public class frmCARSALE028 : Form
             Cursor = Cursors.Default;
         }
     }
+
+    protected virtual string Saup => AppGlobals.CarSaupCD;
+
+    protected virtual CarCustResult SearchCust(string nm) => CarCustSearchHelper.SearchSales(nm, true);
+
+    // 로그인 상태면 API 서버, 아니면 직접 DB 조회
+    protected virtual CarSale001Result FetchReport(LedgerQuery q) => QuatafenApiClient.Instance.IsLoggedIn
+        ? QuatafenApiClient.Instance.GetCarSaleDailyReportAsync(q).GetAwaiter().GetResult()
+        : new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetDailyReport(q);
 
     private static decimal D(decimal? v) => v ?? 0m;
 
