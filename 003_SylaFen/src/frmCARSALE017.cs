@@ -63,7 +63,10 @@ namespace SylaFen
 
         private System.ComponentModel.IContainer components;
 
-        public frmCARSALE017() : base("frmCARSALE017", "과세면세매출집계(차량)") { InitializeComponent(); }
+        internal SalesScope Scope { get; set; } = SalesScope.None;
+
+        public frmCARSALE017() : this("frmCARSALE017", "과세면세매출집계(차량)") { }
+        protected frmCARSALE017(string progId, string caption) : base(progId, caption) { InitializeComponent(); }
 
         // ═════ 조건 패널 ═════
         protected override void BuildFilters(Panel p)
@@ -97,6 +100,7 @@ namespace SylaFen
             DateInputFormatter.AttachMM(txtMM);
 
             LoadFilterCombos();
+            Scope.LockCustInputs(txtCust, txtCode);
         }
 
         private void LoadFilterCombos()
@@ -138,6 +142,7 @@ namespace SylaFen
             if (e.KeyCode != Keys.Enter && e.KeyCode != Keys.F1) return;
             e.SuppressKeyPress = true;
             if (e.KeyCode == Keys.F1) e.Handled = true;
+            if (Scope.HasFixCust) return;
             string v = (txtCust.Text ?? "").Trim();
             // An empty name clears the stored code and searches every customer.
             if (v == "")
@@ -147,7 +152,7 @@ namespace SylaFen
             }
             try
             {
-                CarCustResult res = CarCustSearchHelper.SearchSales(v, true);
+                CarCustResult res = SearchCust(v);
                 // When nothing is found, the previous code stays in place and the text is selected
                 // for retyping. No search is run.
                 if (res == null)
@@ -199,7 +204,7 @@ namespace SylaFen
                 c += "  영업부서:" + it.Name;
             if (!string.IsNullOrEmpty(_custCd))
                 c += "  매출처:" + txtCust.Text.Trim();
-            return c + " ]";
+            return Scope.AppendTo(c + " ]");
         }
 
         protected override void ProSearch()
@@ -238,19 +243,12 @@ namespace SylaFen
 
                 var q = new SylaFen.Core.Models.LedgerQuery
                 {
-                    Saup = AppGlobals.CarSaupCD, Ym0 = ym0, Ym1 = ym1, Ym2 = ym2,
+                    Saup = this.Saup, Ym0 = ym0, Ym1 = ym1, Ym2 = ym2,
                     Buse = buse.Length > 0 ? buse : null, CustCd = cust.Length > 0 ? cust : null
                 };
-                IReadOnlyList<SylaFen.Core.Models.TaxExemptSalesSummaryRow> data;
-                // When the API client is logged in, the same query goes through the API. Otherwise
-                // it goes straight to the database through the local service. GetResult blocks the
-                // UI thread until the call returns, which is why the wait cursor is set first.
-                if (!QuatafenApiClient.Instance.IsLoggedIn)
-                    data = new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetTaxExemptSummary(q);
-                else
-                    data = QuatafenApiClient.Instance.GetCarSaleTaxExemptSummaryAsync(q).GetAwaiter().GetResult();
+                if (!Scope.Apply(q, this, Text)) return;
 
-                foreach (SylaFen.Core.Models.TaxExemptSalesSummaryRow r in data)
+                foreach (SylaFen.Core.Models.TaxExemptSalesSummaryRow r in FetchRows(q))
                 {
                     decimal v0 = D(r.vat_one), a0 = D(r.amt_one), c0 = D(r.card_one), b0 = D(r.bank_one);
                     decimal v1 = D(r.vat_two), a1 = D(r.amt_two), c1 = D(r.card_two), b1 = D(r.bank_two);
@@ -297,6 +295,20 @@ namespace SylaFen
                 MessageBox.Show("조회 오류: " + ex.Message, this.Text);
             }
             finally { this.Cursor = Cursors.Default; }
+        }
+
+        protected virtual string Saup => AppGlobals.CarSaupCD;
+
+        protected virtual CarCustResult SearchCust(string v) => CarCustSearchHelper.SearchSales(v, true);
+
+        protected virtual IReadOnlyList<SylaFen.Core.Models.TaxExemptSalesSummaryRow> FetchRows(SylaFen.Core.Models.LedgerQuery q)
+        {
+            // When the API client is logged in, the same query goes through the API. Otherwise
+            // it goes straight to the database through the local service. GetResult blocks the
+            // UI thread until the call returns, which is why the wait cursor is set first.
+            if (!QuatafenApiClient.Instance.IsLoggedIn)
+                return new CarSalesService(new CarSalesRepository(WinFormsDbConnectionProvider.Instance)).GetTaxExemptSummary(q);
+            return QuatafenApiClient.Instance.GetCarSaleTaxExemptSummaryAsync(q).GetAwaiter().GetResult();
         }
 
         private void AddCustBlock(string cd, string nm,
