@@ -19,7 +19,7 @@ namespace SylaFen
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class frmPRO004 : Form
     {
-        private const string REG_ROOT = "SOFTWARE\\QUATAFEN\\SETTINGS\\frmPRO004";
+        private string REG_ROOT => "SOFTWARE\\QUATAFEN\\SETTINGS\\" + GetType().Name;
 
         private bool _formShown = false;
         private Dictionary<string, string> _buseMap = new Dictionary<string, string>();
@@ -71,7 +71,7 @@ namespace SylaFen
             // Settings are saved before the menu tab is removed. If the form has no frmMain
             // parent, only the save happens.
             SaveSettings();
-            (MdiParent as frmMain)?.RemoveMenuTab("FRMPRO004");
+            (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 
         /// <summary>
@@ -103,10 +103,10 @@ namespace SylaFen
                 case Keys.F9:
                     // F9, F10 and F12 share one path with the toolbar buttons, so both routes
                     // print and export the same grid with the same condition text.
-                    GridReportHelper.PrintGrid(this, dgv, "상품이익집계표", BuildCond());
+                    GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
                     return true;
                 case Keys.F10:
-                    GridReportHelper.ExcelExport(this, dgv, "상품이익집계표", BuildCond());
+                    GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
                     return true;
                 case Keys.F12:
                     AppGlobals.ShowPrinterSetupDialog(this);
@@ -267,11 +267,11 @@ namespace SylaFen
             {
                 // A selection fills both code and name and runs the search immediately. Cancelling
                 // (null) leaves the fields and the grid untouched.
-                var result = JepumSearchHelper.Search(keyword, "", "", "", "", "", this, false);
+                var result = SearchJp(keyword);
                 if (result != null)
                 {
-                    txtJpCd.Text = result.JpCd;
-                    txtJpNm.Text = result.JpNm;
+                    txtJpCd.Text = result.Value.Cd;
+                    txtJpNm.Text = result.Value.Nm;
                     ProSearch();
                 }
             }
@@ -279,6 +279,15 @@ namespace SylaFen
             {
                 ErrorLogger.Log("frmPRO004.DoJpSearch", ex);
             }
+        }
+
+        /// <summary>
+        /// 상품 검색 창 표시 → 선택한 (코드, 이름), 취소 시 null
+        /// </summary>
+        protected virtual (string Cd, string Nm)? SearchJp(string keyword)
+        {
+            var result = JepumSearchHelper.Search(keyword, "", "", "", "", "", this, false);
+            return result == null ? null : (result.JpCd, result.JpNm);
         }
 
         // ════════════════════════════════════════
@@ -365,16 +374,7 @@ namespace SylaFen
                     Car = carValue2.Length > 0 ? carValue2 : null,
                     JpCd = jpCode.Length > 0 ? jpCode : null,
                 };
-                IReadOnlyList<SylaFen.Core.Models.CarProductProfitRow> rows;
-                // The async API call is blocked on synchronously on the UI thread. The form does
-                // not repaint until it returns, and any exception it throws is caught by the
-                // handler below.
-                if (QuatafenApiClient.Instance.IsLoggedIn)
-                    rows = QuatafenApiClient.Instance.GetSaleProductProfitAsync(query).GetAwaiter().GetResult();
-                else
-                    rows = new SylaFen.Core.Services.SalesService(
-                        new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance))
-                        .GetProductProfit(query);
+                IReadOnlyList<SylaFen.Core.Models.CarProductProfitRow> rows = FetchRows(query);
                 foreach (var r in rows)
                 {
                     decimal jgAmt = r.amt ?? 0;
@@ -491,6 +491,26 @@ namespace SylaFen
         }
 
         /// <summary>
+        /// 상품별 매출 이익 집계 조회 (로그인 시 API, 비로그인 시 직접 DB)
+        /// </summary>
+        protected virtual IReadOnlyList<SylaFen.Core.Models.CarProductProfitRow> FetchRows(SylaFen.Core.Models.LedgerQuery query)
+        {
+            // The async API call is blocked on synchronously on the UI thread. The form does
+            // not repaint until it returns, and any exception it throws is caught by ProSearch.
+            if (QuatafenApiClient.Instance.IsLoggedIn)
+                return QuatafenApiClient.Instance.GetSaleProductProfitAsync(query).GetAwaiter().GetResult();
+            return new SylaFen.Core.Services.SalesService(
+                new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance))
+                .GetProductProfit(query);
+        }
+
+        /// <summary>인쇄·엑셀 제목</summary>
+        protected virtual string ReportTitle => "상품이익집계표";
+
+        /// <summary>검색칸의 이름 (조건 라벨·인쇄 조건)</summary>
+        protected virtual string JpCaption => "상품";
+
+        /// <summary>
         /// decimal? → #,##0.## 포맷 문자열 (null → "0")
         /// </summary>
         private static string FmtN(decimal? v) => (v ?? 0).ToString("#,##0.##");
@@ -529,7 +549,7 @@ namespace SylaFen
             string buseCd = (cboBuseCd.Text ?? "").Trim();
             if (buseCd.Length > 0) sCond += "    영업부서 : " + buseCd;
             string jpNm = (txtJpNm.Text ?? "").Trim();
-            if (jpNm.Length > 0) sCond += "    상품 : " + jpNm;
+            if (jpNm.Length > 0) sCond += "    " + JpCaption + " : " + jpNm;
             return sCond;
         }
 
@@ -542,13 +562,13 @@ namespace SylaFen
         /// 인쇄(F9) 버튼 클릭
         /// </summary>
         private void btnPrint_Click(object? sender, EventArgs e) =>
-            GridReportHelper.PrintGrid(this, dgv, "상품이익집계표", BuildCond());
+            GridReportHelper.PrintGrid(this, dgv, ReportTitle, BuildCond());
 
         /// <summary>
         /// 엑셀(F10) 버튼 클릭
         /// </summary>
         private void btnExcel_Click(object? sender, EventArgs e) =>
-            GridReportHelper.ExcelExport(this, dgv, "상품이익집계표", BuildCond());
+            GridReportHelper.ExcelExport(this, dgv, ReportTitle, BuildCond());
 
         /// <summary>
         /// 설정(F12) 버튼 클릭
@@ -698,7 +718,7 @@ namespace SylaFen
             SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 462, 1, 23, cboCarCd, 134);
 
             // 상품 (조회버튼 없음)
-            SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 596, 1, 23,
+            SaleReportHelper.PlaceCustInline(pnlSearch, JpCaption, 596, 1, 23,
                 txtJpNm, txtJpCd, btnPickJp, 200, 60, withPick: false);
 
             // ── 합계 dgvHap ───────────────────────────────────────────────
