@@ -139,7 +139,7 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 110, 'FRMSALE010', '미수금현황', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 120, 'FRMSALE011', '단품매출집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 130, 'FRMSALE012', '상품매입매출집계', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 140, 'FRMSALE013', 'FRMSALE013', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 140, 'FRMSALE013', '원가이하매출', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 150, 'FRMSALE014', '일일매출', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 160, 'FRMSALE015', '월매출신장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('C', '1', 170, 'FRMSALE016', '분기매출신장', 'O', 'Y', 'Y');
@@ -176,8 +176,8 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 20, 'FRMBUY002', '매입집계표', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 30, 'FRMBUY003', '매입처일별집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 40, 'FRMBUY004', '매입처원장', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 50, 'FRMBUY005', 'FRMBUY005', 'O', 'Y', 'Y');
-INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 60, 'FRMBUY006', 'FRMBUY006', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 50, 'FRMBUY005', '일자별매입원장', 'O', 'Y', 'Y');
+INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 60, 'FRMBUY006', '상품별매입원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 70, 'FRMBUY007', '단품매입원장', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 80, 'FRMBUY008', '매입상품집계', 'O', 'Y', 'Y');
 INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prodyn) VALUES ('D', '1', 90, 'FRMBUY009', '지급원장', 'O', 'Y', 'Y');
