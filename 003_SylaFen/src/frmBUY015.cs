@@ -104,7 +104,7 @@ namespace SylaFen
             SaveSettings();
             // The tab key must match the Tag set in InitializeComponent_Impl so the parent can
             // find the tab to remove.
-            if (MdiParent is frmMain main) main.RemoveMenuTab(Tag as string);
+            if (MdiParent is frmMain main) main.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 
         private void Form_Resize(object sender, EventArgs e)

@@ -80,7 +80,7 @@ public class frmCARSALE028 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         SaveSettings();
-        (MdiParent as frmMain)?.RemoveMenuTab(Tag as string);
+        (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 
     private void Form_Resize(object? sender, EventArgs e)
