@@ -3,7 +3,7 @@
 // SylaFen calls and hands the work to SQLite through Mono.Data.Sqlite.
 //   Database/Initial Catalog NAME -> NAME.db in $SYLAFEN_DATA (default: data/ beside the exe);
 //   a missing file is made from db/schema.sql + db/seed.sql; each command's T-SQL is
-//   rewritten by TSql.Rewrite; SQLite errors surface as SqlException.
+//   rewritten by TSql.Rewrite; EXEC runs db/procedures.sql (Procedures.cs); SQLite errors surface as SqlException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -220,22 +220,43 @@ namespace Microsoft.Data.SqlClient
         protected override DbParameter CreateDbParameter() => new SqlParameter();
         public new SqlParameter CreateParameter() => new SqlParameter();
 
-        private SqliteCommand Build()
+        private string Text => CommandType != CommandType.StoredProcedure ? CommandText
+            : "EXEC " + CommandText + string.Join(",", _parameters.Items.Select(p => " @" + p.ParameterName.TrimStart('@') + " = @" + p.ParameterName.TrimStart('@')));
+
+        /// <summary>Runs the batch up to its last run (see Procedures.Runs) and hands that run back as a command,
+        /// or null when it is an EXEC; <paramref name="done"/> counts the rows the runs before it changed.</summary>
+        private SqliteCommand? Build(out int done)
         {
             var cn = Connection ?? throw new InvalidOperationException("ExecuteReader: Connection property has not been initialized.");
-            string sql = CommandType == CommandType.StoredProcedure ? "EXEC " + CommandText : CommandText;
-            string? proc = TSql.CalledProcedure(sql);
-            if (proc != null)
-                throw new SqlException("Could not find stored procedure '" + proc + "'.", 2812, null, cn.DataSource);
+            done = 0;
+            var vars = new Dictionary<string, object?>(StringComparer.OrdinalIgnoreCase);
+            foreach (var p in _parameters.Items) vars[p.ParameterName.TrimStart('@')] = p.Value;
+            var runs = Procedures.Runs(Text);
+            if (runs == null) return Sqlite(cn, Transaction?.Inner, Text, vars, CommandTimeout);
+            for (int i = 0; i < runs.Count; i++)
+            {
+                if (Procedures.IsExec(runs[i])) { done += Procedures.Run(cn, Transaction?.Inner, runs[i], vars, CommandTimeout); continue; }
+                var cmd = Sqlite(cn, Transaction?.Inner, runs[i], vars, CommandTimeout);
+                if (i == runs.Count - 1) return cmd;
+                using (cmd)
+                    try { done += Math.Max(0, cmd.ExecuteNonQuery()); }
+                    catch (SqliteException ex) { throw Wrap(ex, cmd.CommandText); }
+            }
+            return null;
+        }
+
+        /// <summary>The SQLite command for T-SQL <paramref name="sql"/>, with the variables it names bound.</summary>
+        internal static SqliteCommand Sqlite(SqlConnection cn, SqliteTransaction? tx, string sql, IDictionary<string, object?> vars, int timeout)
+        {
             var cmd = cn.Inner.CreateCommand();
             cmd.CommandText = TSql.Rewrite(sql);
-            cmd.CommandTimeout = CommandTimeout;
-            if (Transaction != null) cmd.Transaction = Transaction.Inner;
-            foreach (var p in _parameters.Items)
+            cmd.CommandTimeout = timeout;
+            if (tx != null) cmd.Transaction = tx;
+            foreach (var v in vars)
             {
-                var name = p.ParameterName.StartsWith("@") ? p.ParameterName : "@" + p.ParameterName;
+                var name = "@" + v.Key;
                 if (cmd.CommandText.IndexOf(name, StringComparison.OrdinalIgnoreCase) < 0) continue;
-                cmd.Parameters.Add(new SqliteParameter(name, TSqlFunctions.ToSqlite(p.Value)));
+                cmd.Parameters.Add(new SqliteParameter(name, TSqlFunctions.ToSqlite(v.Value)));
             }
             return cmd;
         }
@@ -253,14 +274,16 @@ namespace Microsoft.Data.SqlClient
 
         public override int ExecuteNonQuery()
         {
-            using var cmd = Build();
-            try { return cmd.ExecuteNonQuery(); }
+            using var cmd = Build(out var done);
+            if (cmd == null) return done;
+            try { return done + cmd.ExecuteNonQuery(); }
             catch (SqliteException ex) { throw Wrap(ex, cmd.CommandText); }
         }
 
         public override object? ExecuteScalar()
         {
-            using var cmd = Build();
+            using var cmd = Build(out _);
+            if (cmd == null) return null;
             try
             {
                 using var r = cmd.ExecuteReader();
@@ -272,7 +295,7 @@ namespace Microsoft.Data.SqlClient
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            var cmd = Build();
+            var cmd = Build(out _) ?? Sqlite(Connection!, null, "SELECT NULL WHERE 0", new Dictionary<string, object?>(), CommandTimeout);
             try { return new TSqlReader(cmd, cmd.ExecuteReader(behavior & ~CommandBehavior.CloseConnection)); }
             catch (SqliteException ex) { var err = Wrap(ex, cmd.CommandText); cmd.Dispose(); throw err; }
         }
@@ -320,7 +343,7 @@ namespace Microsoft.Data.SqlClient
             }
         }
 
-        private static string? FindScript(string name)
+        internal static string? FindScript(string name)
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
             {

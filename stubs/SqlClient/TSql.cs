@@ -41,15 +41,6 @@ namespace Microsoft.Data.SqlClient
         };
 
         private static readonly Regex Top = new Regex(@"\bSELECT(\s+DISTINCT)?\s+TOP\s*(\(\s*([^()]+?)\s*\)|(\d+|@\w+))(\s+PERCENT)?", IC);
-        private static readonly Regex Exec = new Regex(@"^\s*(EXEC|EXECUTE)\s+(@\w+\s*=\s*)?([\w.\[\]]+)", IC);
-
-        /// <summary>The procedure an <c>EXEC</c> statement calls, or null.</summary>
-        public static string? CalledProcedure(string sql)
-        {
-            var m = Exec.Match(sql);
-            return m.Success ? m.Groups[3].Value.Replace("[", "").Replace("]", "") : null;
-        }
-
         public static string Rewrite(string sql)
         {
             foreach (var (re, to) in Rules) sql = re.Replace(sql, to);
