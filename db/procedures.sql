@@ -16,15 +16,16 @@
 
 -- tax summaries (WJ324/WJ325/WJ350 and CAR) and moves of summary rows from one code to another
 
--- WJ325 / CAR325: a sales customer's day, taxable (vatgb '과세') and exempt (any other) sales totals with VAT, and
--- the card, bank and cash collected that day (cashbill_325 = the cash, for which a cash receipt is issued).
+-- WJ325 / CAR325: a sales customer's day, its taxable (slamt_325) and exempt (slvat_325: vatgb '면세'; blank and '영세'
+-- count as taxable, as SaleSumPanel counts them) sales totals with VAT, and the card, bank and cash collected that day
+-- (cashbill_325, 현금영수증: the cash, for which a cash receipt is issued).
 CREATE PROCEDURE pg_WJ325_recovery @saup VARCHAR(20), @st VARCHAR(8), @ed VARCHAR(8), @user VARCHAR(50)
 AS
 DELETE FROM WJ325 WHERE saup_325 = @saup AND ymd_325 BETWEEN @st AND @ed;
 INSERT INTO WJ325 (saup_325, ymd_325, custcd_325, slamt_325, slvat_325, card_325, bank_325, cashbill_325, sys_user, sys_insert, sys_update, sys_delete)
 SELECT @saup, ymd, custcd, SUM(gw), SUM(mn), SUM(cd), SUM(bk), SUM(cb), @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
-  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd, CASE WHEN vatgb_120 = '과세' THEN ISNULL(hap_120,0) ELSE 0 END AS gw,
-               CASE WHEN vatgb_120 = '과세' THEN 0 ELSE ISNULL(hap_120,0) END AS mn, 0 AS cd, 0 AS bk, 0 AS cb
+  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd, CASE WHEN vatgb_120 = '면세' THEN 0 ELSE ISNULL(hap_120,0) END AS gw,
+               CASE WHEN vatgb_120 = '면세' THEN ISNULL(hap_120,0) ELSE 0 END AS mn, 0 AS cd, 0 AS bk, 0 AS cb
           FROM WJ120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed
         UNION ALL
         SELECT ymd_140, custcd_140, 0, 0, ISNULL(card_140,0), ISNULL(bank_140,0), ISNULL(cash_140,0)
@@ -37,8 +38,8 @@ AS
 DELETE FROM CAR325 WHERE saup_325 = @saup AND ymd_325 BETWEEN @st AND @ed;
 INSERT INTO CAR325 (saup_325, ymd_325, custcd_325, slamt_325, slvat_325, card_325, bank_325, cashbill_325)
 SELECT @saup, ymd, custcd, SUM(gw), SUM(mn), SUM(cd), SUM(bk), SUM(cb)
-  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd, CASE WHEN vatgb_120 = '과세' THEN ISNULL(hap_120,0) ELSE 0 END AS gw,
-               CASE WHEN vatgb_120 = '과세' THEN 0 ELSE ISNULL(hap_120,0) END AS mn, 0 AS cd, 0 AS bk, 0 AS cb
+  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd, CASE WHEN vatgb_120 = '면세' THEN 0 ELSE ISNULL(hap_120,0) END AS gw,
+               CASE WHEN vatgb_120 = '면세' THEN ISNULL(hap_120,0) ELSE 0 END AS mn, 0 AS cd, 0 AS bk, 0 AS cb
           FROM CAR120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed
         UNION ALL
         SELECT ymd_140, custcd_140, 0, 0, ISNULL(card_140,0), ISNULL(bank_140,0), ISNULL(cash_140,0)
@@ -53,8 +54,8 @@ AS
 DELETE FROM WJ324 WHERE saup_324 = @saup AND ymd_324 BETWEEN @st AND @ed;
 INSERT INTO WJ324 (saup_324, ymd_324, custcd_324, ibamt_324, ibvat_324, card_324, bank_324, sys_user, sys_insert, sys_update, sys_delete)
 SELECT @saup, ymd, custcd, SUM(gw), SUM(mn), SUM(cd), SUM(bk), @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
-  FROM (SELECT ymd_110 AS ymd, custcd_110 AS custcd, CASE WHEN vatgb_110 = '과세' THEN ISNULL(hap_110,0) ELSE 0 END AS gw,
-               CASE WHEN vatgb_110 = '과세' THEN 0 ELSE ISNULL(hap_110,0) END AS mn, 0 AS cd, 0 AS bk
+  FROM (SELECT ymd_110 AS ymd, custcd_110 AS custcd, CASE WHEN vatgb_110 = '면세' THEN 0 ELSE ISNULL(hap_110,0) END AS gw,
+               CASE WHEN vatgb_110 = '면세' THEN ISNULL(hap_110,0) ELSE 0 END AS mn, 0 AS cd, 0 AS bk
           FROM WJ110 WHERE saup_110 = @saup AND ymd_110 BETWEEN @st AND @ed
         UNION ALL
         SELECT ymd_130, custcd_130, 0, 0, ISNULL(card_130,0), ISNULL(bank_130,0)
@@ -66,8 +67,8 @@ CREATE PROCEDURE pg_CAR324_recovery @saup VARCHAR(20), @st VARCHAR(8), @ed VARCH
 AS
 DELETE FROM CAR324 WHERE saup_324 = @saup AND ymd_324 BETWEEN @st AND @ed;
 INSERT INTO CAR324 (saup_324, ymd_324, custcd_324, ibamt_324, ibvat_324, card_324, bank_324)
-SELECT @saup, ymd_110, custcd_110, SUM(CASE WHEN vatgb_110 = '과세' THEN ISNULL(hap_110,0) ELSE 0 END),
-       SUM(CASE WHEN vatgb_110 = '과세' THEN 0 ELSE ISNULL(hap_110,0) END), 0, 0
+SELECT @saup, ymd_110, custcd_110, SUM(CASE WHEN vatgb_110 = '면세' THEN 0 ELSE ISNULL(hap_110,0) END),
+       SUM(CASE WHEN vatgb_110 = '면세' THEN ISNULL(hap_110,0) ELSE 0 END), 0, 0
   FROM CAR110 WHERE saup_110 = @saup AND ymd_110 BETWEEN @st AND @ed
  GROUP BY ymd_110, custcd_110;
 GO
@@ -78,7 +79,7 @@ AS
 DELETE FROM WJ350 WHERE saup_350 = @saup AND ymd_350 BETWEEN @st AND @ed;
 INSERT INTO WJ350 (saup_350, ymd_350, custcd_350, amt_350, sys_user, sys_insert, sys_update, sys_delete)
 SELECT @saup, ymd_120, custcd_120, SUM(ISNULL(hap_120,0)), @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
-  FROM WJ120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed AND ISNULL(vatgb_120,'') <> '과세'
+  FROM WJ120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed AND vatgb_120 = '면세'
  GROUP BY ymd_120, custcd_120;
 GO
 
@@ -87,13 +88,14 @@ AS
 DELETE FROM CAR350 WHERE saup_350 = @saup AND ymd_350 BETWEEN @st AND @ed;
 INSERT INTO CAR350 (saup_350, ymd_350, custcd_350, amt_350)
 SELECT @saup, ymd_120, custcd_120, SUM(ISNULL(hap_120,0))
-  FROM CAR120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed AND ISNULL(vatgb_120,'') <> '과세'
+  FROM CAR120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @st AND @ed AND vatgb_120 = '면세'
  GROUP BY ymd_120, custcd_120;
 GO
 
 -- Moves (월마감 이월): the closing month's balances, from its day-00 row (@cur, yyyymm00) and its days, written as the
 -- next month's day-00 row (@mv): receivable in slhap_320, payable in ibhap_320 (as frmBUY320 writes it), the point
--- total in point_320; stock per center and product in eahun_310. '' for the code = every customer / product.
+-- total in point_320; the stock (eahun_310) per center and product as the row's eaibgo_310, from which the table
+-- computes its eahun_310. '' for the code = every customer / product.
 CREATE PROCEDURE pg_WJ320_movecust @saup VARCHAR(20), @cur VARCHAR(8), @mv VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
 AS
 DELETE FROM WJ320 WHERE saup_320 = @saup AND ymd_320 = @mv AND (@custcd = '' OR custcd_320 = @custcd);
@@ -139,10 +141,10 @@ GO
 CREATE PROCEDURE pg_WJ310_movejpcd @saup VARCHAR(20), @cur VARCHAR(8), @mv VARCHAR(8), @jpcd VARCHAR(20), @user VARCHAR(50)
 AS
 DELETE FROM WJ310 WHERE saup_310 = @saup AND ymd_310 = @mv AND (@jpcd = '' OR jpcd_310 = @jpcd);
-INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, eaibbp_310, easale_310, easlbp_310, eamvibgo_310,
+INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310, eaibbp_310, easale_310, easlbp_310, eamvibgo_310,
        eamvchulgo_310, easilsa_310, boxibgo_310, boxibbp_310, boxsale_310, boxslbp_310, boxmvibgo_310, boxmvchulgo_310, boxsilsa_310,
        sys_user, sys_insert, sys_update, sys_delete)
-SELECT @saup, @mv, center_310, jpcd_310, hun, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
+SELECT @saup, @mv, center_310, jpcd_310, hun, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
   FROM (SELECT center_310, jpcd_310, SUM(ISNULL(eahun_310,0)) AS hun
           FROM WJ310 WHERE saup_310 = @saup AND ymd_310 >= @cur AND ymd_310 < @mv AND (@jpcd = '' OR jpcd_310 = @jpcd)
          GROUP BY center_310, jpcd_310) a
