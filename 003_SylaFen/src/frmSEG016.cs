@@ -234,14 +234,14 @@ public partial class frmSEG016 : Form
                 using var conn = DbHelper.GetMainConnection();
                 // Runs over the whole three-month span before the summary is read. Any failure is
                 // only logged so that the summary still loads.
-                conn.Execute("pg_WJ325_recovery",
+                conn.Execute("EXEC pg_WJ325_recovery @S,@ST,@ED,@U",
                     new
                     {
-                        SltnDate = jun2Ym + "01",
-                        EndDate = dangYm + "31",
-                        LoginEmpCd = AppGlobals.EmpCd
-                    },
-                    commandType: CommandType.StoredProcedure);
+                        S = saup,
+                        ST = jun2Ym + "01",
+                        ED = dangYm + "31",
+                        U = AppGlobals.EmpCd
+                    });
             }
             catch (Exception exRec) { ErrorLogger.Log("frmSEG016.recovery", exRec); }
 

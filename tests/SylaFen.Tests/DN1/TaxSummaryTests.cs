@@ -28,6 +28,19 @@ public class TaxSummaryTests : Dn1Test
     }
 
     [Fact]
+    public void QuarterSalesScreen_RebuildsItsThreeMonthsBeforeItReads()
+    {
+        TestDb.Exec("INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, hap_120, vatgb_120) VALUES ('0001','20240210','C1',1,1,'P1',1200,'과세'), ('0001','20240315','C1',1,1,'P2',1500,'면세')");
+        TestDb.Exec("INSERT INTO WJ140 (saup_140, ymd_140, custcd_140, junno_140, cash_140, card_140, bank_140, halin_140) VALUES ('0001','20240210','C1',1,0,300,0,0)");
+        var f = Open<frmSEG016>();
+        Set(f, "txtYY", "2024"); Set(f, "txtMM", "03");
+        Press(f, "btnSearch");
+
+        var row = Rows(Get<DataGridView>(f, "dgv"))[0];                // … 과세합, 면세합, 매출합, 카드합, 통장합, 수금합
+        Assert.Equal(new[] { "C1", "1,200", "1,500", "2,700", "300", "", "300" }, row.Take(1).Concat(row.Skip(14)));
+    }
+
+    [Fact]
     public void MonthClosing_CarriesTheSuppliersBalanceIntoNextMonthsOpening()
     {
         TestDb.Exec("UPDATE WJ030 SET stop_030='거래'");
