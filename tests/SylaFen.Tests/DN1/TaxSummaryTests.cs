@@ -63,15 +63,21 @@ public class TaxSummaryTests : Dn1Test
     }
 
     [Fact]
-    public void CodeChange_MovesTheCustomersTaxSummaryRowsToTheNewCode()
+    public void CodeChange_MovesTheSummaryRowsToTheNewCodes()
     {
         TestDb.Exec("INSERT INTO WJ325 (saup_325, ymd_325, custcd_325, slvat_325) VALUES ('0001','20240315','C1',1500)");
         TestDb.Exec("INSERT INTO WJ350 (saup_350, ymd_350, custcd_350, amt_350) VALUES ('0001','20240315','C1',1500)");
+        TestDb.Exec("INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310) VALUES ('0001','20240300','01','P1',7)");
         var f = Open<frmAS0001>();
-        Get<DataGridView>(f, "dgv").Rows.Add("C1", "C9", "가게1", "", "");
+        var g = Get<DataGridView>(f, "dgv");
+        g.Rows.Add("C1", "C9", "가게1", "", "");
         TestDb.Call(f, "UpdateButtonState");
-
         Assert.Contains(Press(f, "btnChangeCust"), t => t.Contains("정상적으로 완료"));
-        Assert.Equal("C9 C9", TestDb.Scalar<string>("SELECT (SELECT custcd_350 FROM WJ350) || ' ' || (SELECT custcd_325 FROM WJ325)"));
+        Get<RadioButton>(f, "rdoItem").Checked = true;
+        g.Rows.Add("P1", "P9", "사과", "", "");
+        TestDb.Call(f, "UpdateButtonState");
+        Assert.Contains(Press(f, "btnChangeItem"), t => t.Contains("정상적으로 완료"));
+
+        Assert.Equal("C9 C9 P9", TestDb.Scalar<string>("SELECT (SELECT custcd_350 FROM WJ350) || ' ' || (SELECT custcd_325 FROM WJ325) || ' ' || (SELECT jpcd_310 FROM WJ310)"));
     }
 }
