@@ -586,8 +586,8 @@ namespace SylaFen
             int n = 0;
             foreach (var r in cn.Query<Wj310Row>(
                 "SELECT t.jpcd_310 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, j.cnt_020 AS cnt, " +
-                "       SUM(t.eaibgo_310 + t.eaibbp_310 - t.easale_310 + t.easlbp_310 + t.eamvibgo_310 - t.eamvchulgo_310) AS hunea, " +
-                "       SUM(t.boxibgo_310 + t.boxibbp_310 - t.boxsale_310 + t.boxslbp_310 + t.boxmvibgo_310 - t.boxmvchulgo_310) AS hunbox " +
+                "       SUM(t.eaibgo_310 + t.eaibbp_310 - t.easale_310 - t.easlbp_310 + t.eamvibgo_310 - t.eamvchulgo_310) AS hunea, " +
+                "       SUM(t.boxibgo_310 + t.boxibbp_310 - t.boxsale_310 - t.boxslbp_310 + t.boxmvibgo_310 - t.boxmvchulgo_310) AS hunbox " +
                 "  FROM WJ310 t INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_310 " +
                 " WHERE t.saup_310=@SAUP AND t.ymd_310 BETWEEN @GI AND @Y AND t.center_310=@C AND j.lot_020=@L " +
                 " GROUP BY t.jpcd_310, j.jpnm_020, j.unit_020, j.danwi_020, j.cnt_020 ORDER BY t.jpcd_310",

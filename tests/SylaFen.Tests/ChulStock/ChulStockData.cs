@@ -21,9 +21,9 @@ public static class ChulStockData
                 slboxga_120, sleaga_120, amt_120, vat_120, hap_120, ibhap_120, buse_120, car_120, prtchul_120, chasu_120, prt_120, center_120) VALUES
             ('0001','20260105','C1','P1',1,1,'매출','과세',1,10,20,10000,1000,20000,2000,22000,15000,'B1','K1',0,0,'오전','01'),
             ('0001','20260105','C1','P2',1,2,'매출','면세',0,3,3,0,500,1500,0,1500,900,'B1','K1',0,0,'오전','01')");
-        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310) VALUES
-            ('0001','20260100','01','P1',100,0,0,0,0,0,0,0), ('0001','20260105','01','P1',-22,0,0,0,20,0,0,-2),
-            ('0001','20260105','01','P2',7,10,0,0,3,0,0,0), ('0001','20260105','01','P3',4,4,0,0,0,0,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310) VALUES
+            ('0001','20260100','01','P1',100,0,0,0,0,0,0), ('0001','20260105','01','P1',0,0,0,20,0,0,-2),
+            ('0001','20260105','01','P2',10,0,0,3,0,0,0), ('0001','20260105','01','P3',4,0,0,0,0,0,0)");
         TestDb.Exec("INSERT INTO WJ160 (ymd_160, frcenter_160, tocenter_160, jpcd_160, boxqty_160, eaqty_160) VALUES ('20260105','01','02','P1',1,2)");
         TestDb.Exec(@"INSERT INTO WJ180 (saup_180, ymd_180, center_180, jpcd_180, junno_180, seq_180, hunbox_180, hunea_180, silsabox_180, silsaea_180, bubox_180, buea_180)
             VALUES ('0001','20260105','01','P1',1,1,0,80,0,78,0,-2)");

@@ -110,8 +110,8 @@ public class ChulStockRuleTests : IDisposable
     [Fact]
     public void MonthlyStock_OpensFromTheMonthsCarriedRowAndAddsTheMovesUpToTheDay()
     {
-        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eahun_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310)
-            VALUES ('0001','20251231','01','P1',999,0,0,0,0,0,0,0), ('0001','20260106','01','P1',-5,0,0,0,5,0,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310)
+            VALUES ('0001','20251231','01','P1',999,0,0,0,0,0,0), ('0001','20260106','01','P1',0,0,0,5,0,0,0)");
         var f = Open("FRMSTOCK02");
 
         ChulStockData.Search(f);

@@ -38,10 +38,10 @@ public class OtherJobsTests
     [Fact]
     public void DailyStock_PivotsTheDayAndTotalsTheAmount_ModeDropsIdleItems()
     {
-        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, center_310, jpcd_310, ymd_310, eahun_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310) VALUES
-            ('0001','M1','P1','20240300',5,0,0,0,0,0,0,0),
-            ('0001','M1','P1','20240315',3,8,0,0,5,0,0,0),
-            ('0001','M1','P2','20240300',0,0,0,0,0,0,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, center_310, jpcd_310, ymd_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310) VALUES
+            ('0001','M1','P1','20240300',5,0,0,0,0,0,0),
+            ('0001','M1','P1','20240315',8,0,0,5,0,0,0),
+            ('0001','M1','P2','20240300',0,0,0,0,0,0,0)");
         var svc = new StockService(new StockRepository(Db));
 
         var all = svc.GetStock(new StockQuery { Saup = "0001", PeriodStartYmd = "20240300", AsOfYmd = "20240315", Mode = StockSearchMode.All });
