@@ -31,4 +31,21 @@ public class StockSummaryTests : Dn1Test
         var p1 = Rows(Get<DataGridView>(stock, "dgv")).Single(r => r[1] == "P1");
         Assert.Equal(new[] { "30", "-5", "12", "13" }, new[] { p1[7], p1[9], p1[10], p1[14] });   // 매입, 매입반품, 매출, 현재고
     }
+
+    [Fact]
+    public void CountScreen_FillsTheLotsStockWithTheSalesReturnBackIn()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0000','L','L1','A열')");
+        TestDb.Exec("UPDATE WJ020 SET lot_020='L1'");
+        TestDb.Exec("INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310, easale_310, eaibbp_310, easlbp_310) VALUES ('0001','20240300','01','P1',100,0,0,0)");
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, cnt_120, boxqty_120, eaqty_120, gubun_120, center_120) VALUES
+            ('0001','20240315','C1',1,1,'P1',10,0,-3,'반품','01')");
+        var f = Open<frmDN1800>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+        Pick(f, "cboCenterCd", "01"); Pick(f, "cboLotCd", "L1"); Set(f, "cboJunNo", "1");
+
+        Press(f, "btnSearch");
+
+        Assert.Equal("103", Rows(Get<DataGridView>(f, "dgv")).Single(r => r[1] == "P1")[7]);   // opening 100 + 3 returned (shown as each)
+    }
 }
