@@ -7,6 +7,160 @@
 -- The EXEC's arguments bind to the parameters in order; a body may EXEC another procedure of this file.
 
 -- customer summaries (WJ320/CAR320), customer and slip stamps (WJ030, WJ120/CAR120)
+-- pg_WJ320_day: the rows of WJ320 for the days @stymd..@edymd (never a month's day-00 carried balance) of customer @custcd
+-- ('' = every customer) rebuilt from that saup's slips and money, as the readers sum them (balance = slhap + slbphap
+-- - slcash - slcard - slbank - slbill - slhalin, the same on the ib side): sales lines WJ120 (반품 lines in slbp*, with
+-- their own minus sign), slwonhap the lines' cost ibhap_120; collections WJ140 (cash/card/bank/halin) and received bills
+-- WJ150 '입금' (slbill); purchase lines WJ110 (반품 in ibbphap); payments WJ130 and the other WJ150 bills (ibbill).
+-- pg_WJ320_summary (one day, one customer) and pg_WJ320_recovery (a range, every customer) run it.
+CREATE PROCEDURE pg_WJ320_day @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+DELETE FROM WJ320 WHERE saup_320 = @saup AND ymd_320 BETWEEN @stymd AND @edymd AND SUBSTRING(ymd_320,7,2) <> '00' AND (@custcd = '' OR custcd_320 = @custcd);
+INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, slamt_320, slvat_320, slhap_320, slbpamt_320, slbpvat_320, slbphap_320, slwonhap_320,
+    slcash_320, slcard_320, slbank_320, slbill_320, slhalin_320, ibamt_320, ibvat_320, ibhap_320, ibbphap_320,
+    ibcash_320, ibcard_320, ibbank_320, ibbill_320, ibhalin_320, sys_user, sys_insert, sys_update, sys_delete)
+SELECT @saup, ymd, custcd, ISNULL(SUM(slamt),0), ISNULL(SUM(slvat),0), ISNULL(SUM(slhap),0), ISNULL(SUM(bpamt),0), ISNULL(SUM(bpvat),0),
+    ISNULL(SUM(bphap),0), ISNULL(SUM(won),0), ISNULL(SUM(slcash),0), ISNULL(SUM(slcard),0), ISNULL(SUM(slbank),0), ISNULL(SUM(slbill),0),
+    ISNULL(SUM(slhalin),0), ISNULL(SUM(ibamt),0), ISNULL(SUM(ibvat),0), ISNULL(SUM(ibhap),0), ISNULL(SUM(ibbphap),0), ISNULL(SUM(ibcash),0),
+    ISNULL(SUM(ibcard),0), ISNULL(SUM(ibbank),0), ISNULL(SUM(ibbill),0), ISNULL(SUM(ibhalin),0),
+    @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
+  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE amt_120 END AS slamt, CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE vat_120 END AS slvat,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE hap_120 END AS slhap, CASE WHEN RTRIM(gubun_120) = '반품' THEN amt_120 ELSE 0 END AS bpamt,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN vat_120 ELSE 0 END AS bpvat, CASE WHEN RTRIM(gubun_120) = '반품' THEN hap_120 ELSE 0 END AS bphap,
+               ibhap_120 AS won, 0 AS slcash, 0 AS slcard, 0 AS slbank, 0 AS slbill, 0 AS slhalin,
+               0 AS ibamt, 0 AS ibvat, 0 AS ibhap, 0 AS ibbphap, 0 AS ibcash, 0 AS ibcard, 0 AS ibbank, 0 AS ibbill, 0 AS ibhalin
+          FROM WJ120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_120 = @custcd)
+        UNION ALL
+        SELECT ymd_140, custcd_140, 0, 0, 0, 0, 0, 0, 0, cash_140, card_140, bank_140, 0, halin_140, 0, 0, 0, 0, 0, 0, 0, 0, 0
+          FROM WJ140 WHERE saup_140 = @saup AND ymd_140 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_140 = @custcd)
+        UNION ALL
+        SELECT ymd_150, custcd_150, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, CASE WHEN gbkum_150 = '입금' THEN kum_150 ELSE 0 END, 0,
+               0, 0, 0, 0, 0, 0, 0, CASE WHEN gbkum_150 = '입금' THEN 0 ELSE kum_150 END, 0
+          FROM WJ150 WHERE saup_150 = @saup AND ymd_150 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_150 = @custcd)
+        UNION ALL
+        SELECT ymd_110, custcd_110, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+               CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE amt_110 END, CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE vat_110 END,
+               CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE hap_110 END, CASE WHEN RTRIM(gubun_110) = '반품' THEN hap_110 ELSE 0 END, 0, 0, 0, 0, 0
+          FROM WJ110 WHERE saup_110 = @saup AND ymd_110 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_110 = @custcd)
+        UNION ALL
+        SELECT ymd_130, custcd_130, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, cash_130, card_130, bank_130, 0, halin_130
+          FROM WJ130 WHERE saup_130 = @saup AND ymd_130 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_130 = @custcd)) a
+ WHERE SUBSTRING(ymd,7,2) <> '00'
+ GROUP BY ymd, custcd;
+GO
+
+CREATE PROCEDURE pg_WJ320_summary @saup VARCHAR(20), @ymd VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+EXEC pg_WJ320_day @saup, @ymd, @ymd, @custcd, @user;
+GO
+
+CREATE PROCEDURE pg_WJ320_recovery @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @user VARCHAR(50)
+AS
+EXEC pg_WJ320_day @saup, @stymd, @edymd, '', @user;
+GO
+
+-- pg_CAR320_day: the same for the car business (CAR120 sales, CAR140 collections, CAR150 bills, CAR110 purchases); the car
+-- tables hold no payments of their own, so ibcash/ibcard/ibbank/ibhalin are 0
+CREATE PROCEDURE pg_CAR320_day @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+DELETE FROM CAR320 WHERE saup_320 = @saup AND ymd_320 BETWEEN @stymd AND @edymd AND SUBSTRING(ymd_320,7,2) <> '00' AND (@custcd = '' OR custcd_320 = @custcd);
+INSERT INTO CAR320 (saup_320, ymd_320, custcd_320, slamt_320, slvat_320, slhap_320, slbpamt_320, slbpvat_320, slbphap_320, slwonhap_320,
+    slcash_320, slcard_320, slbank_320, slbill_320, slhalin_320, ibamt_320, ibvat_320, ibhap_320, ibbphap_320,
+    ibcash_320, ibcard_320, ibbank_320, ibbill_320, ibhalin_320, sys_user, sys_insert, sys_update, sys_delete)
+SELECT @saup, ymd, custcd, ISNULL(SUM(slamt),0), ISNULL(SUM(slvat),0), ISNULL(SUM(slhap),0), ISNULL(SUM(bpamt),0), ISNULL(SUM(bpvat),0),
+    ISNULL(SUM(bphap),0), ISNULL(SUM(won),0), ISNULL(SUM(slcash),0), ISNULL(SUM(slcard),0), ISNULL(SUM(slbank),0), ISNULL(SUM(slbill),0),
+    ISNULL(SUM(slhalin),0), ISNULL(SUM(ibamt),0), ISNULL(SUM(ibvat),0), ISNULL(SUM(ibhap),0), ISNULL(SUM(ibbphap),0), 0, 0, 0,
+    ISNULL(SUM(ibbill),0), 0, @user, CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20), CONVERT(varchar(50),GETDATE(),20)
+  FROM (SELECT ymd_120 AS ymd, custcd_120 AS custcd,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE amt_120 END AS slamt, CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE vat_120 END AS slvat,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN 0 ELSE hap_120 END AS slhap, CASE WHEN RTRIM(gubun_120) = '반품' THEN amt_120 ELSE 0 END AS bpamt,
+               CASE WHEN RTRIM(gubun_120) = '반품' THEN vat_120 ELSE 0 END AS bpvat, CASE WHEN RTRIM(gubun_120) = '반품' THEN hap_120 ELSE 0 END AS bphap,
+               ibhap_120 AS won, 0 AS slcash, 0 AS slcard, 0 AS slbank, 0 AS slbill, 0 AS slhalin, 0 AS ibamt, 0 AS ibvat, 0 AS ibhap, 0 AS ibbphap, 0 AS ibbill
+          FROM CAR120 WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_120 = @custcd)
+        UNION ALL
+        SELECT ymd_140, custcd_140, 0, 0, 0, 0, 0, 0, 0, cash_140, card_140, bank_140, 0, halin_140, 0, 0, 0, 0, 0
+          FROM CAR140 WHERE saup_140 = @saup AND ymd_140 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_140 = @custcd)
+        UNION ALL
+        SELECT ymd_150, custcd_150, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, CASE WHEN gbkum_150 = '입금' THEN kum_150 ELSE 0 END, 0,
+               0, 0, 0, 0, CASE WHEN gbkum_150 = '입금' THEN 0 ELSE kum_150 END
+          FROM CAR150 WHERE saup_150 = @saup AND ymd_150 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_150 = @custcd)
+        UNION ALL
+        SELECT ymd_110, custcd_110, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+               CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE amt_110 END, CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE vat_110 END,
+               CASE WHEN RTRIM(gubun_110) = '반품' THEN 0 ELSE hap_110 END, CASE WHEN RTRIM(gubun_110) = '반품' THEN hap_110 ELSE 0 END, 0
+          FROM CAR110 WHERE saup_110 = @saup AND ymd_110 BETWEEN @stymd AND @edymd AND (@custcd = '' OR custcd_110 = @custcd)) a
+ WHERE SUBSTRING(ymd,7,2) <> '00'
+ GROUP BY ymd, custcd;
+GO
+
+CREATE PROCEDURE pg_CAR320_summary @saup VARCHAR(20), @ymd VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+EXEC pg_CAR320_day @saup, @ymd, @ymd, @custcd, @user;
+GO
+
+CREATE PROCEDURE pg_CAR320_recovery @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @user VARCHAR(50)
+AS
+EXEC pg_CAR320_day @saup, @stymd, @edymd, '', @user;
+GO
+
+-- pg_WJ030_ymd: the customer's 거래시작일 (stymd_030, shown by frmDN0030 and frmCUST01), where still blank, stamped with
+-- its first dealing day in the slips and money ('1' after money, '2' after slips are saved: the first day is the same)
+CREATE PROCEDURE pg_WJ030_ymd @saup VARCHAR(20), @gb VARCHAR(10), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE WJ030 SET stymd_030 = (SELECT MIN(ymd) FROM (SELECT ymd_120 AS ymd FROM WJ120 WHERE saup_120 = @saup AND custcd_120 = @custcd
+        UNION ALL SELECT ymd_110 FROM WJ110 WHERE saup_110 = @saup AND custcd_110 = @custcd
+        UNION ALL SELECT ymd_140 FROM WJ140 WHERE saup_140 = @saup AND custcd_140 = @custcd
+        UNION ALL SELECT ymd_130 FROM WJ130 WHERE saup_130 = @saup AND custcd_130 = @custcd) a)
+ WHERE saup_030 = @saup AND custcd_030 = @custcd AND ISNULL(stymd_030,'') = '';
+GO
+
+-- pg_WJ120_buse: the day's slip lines of the customer ('' = every customer) stamped with the customer's delivery
+-- department (car_120 = car_030, which frmDELI005/frmDELI009 filter on) and, where the line has none, its sales department
+CREATE PROCEDURE pg_WJ120_buse @saup VARCHAR(20), @gb VARCHAR(10), @ymd VARCHAR(8), @custcd VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE WJ120 SET car_120 = (SELECT car_030 FROM WJ030 WHERE saup_030 = saup_120 AND custcd_030 = custcd_120),
+    buse_120 = CASE WHEN ISNULL(buse_120,'') = '' THEN (SELECT buse_030 FROM WJ030 WHERE saup_030 = saup_120 AND custcd_030 = custcd_120) ELSE buse_120 END
+ WHERE saup_120 = @saup AND ymd_120 = @ymd AND (ISNULL(@custcd,'') = '' OR custcd_120 = @custcd);
+GO
+
+-- pg_WJ120_center: the lines of the range that carry no center (sales WJ120, purchases WJ110) stamped with the customer's
+-- center (center_030, the slip screens' default), so the stock rebuilt after it counts them; @center '' = every center
+CREATE PROCEDURE pg_WJ120_center @gb VARCHAR(10), @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @center VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE WJ120 SET center_120 = (SELECT center_030 FROM WJ030 WHERE saup_030 = saup_120 AND custcd_030 = custcd_120)
+ WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND ISNULL(center_120,'') = ''
+   AND (ISNULL(@center,'') = '' OR custcd_120 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030 = @saup AND center_030 = @center));
+UPDATE WJ110 SET center_110 = (SELECT center_030 FROM WJ030 WHERE saup_030 = saup_110 AND custcd_030 = custcd_110)
+ WHERE saup_110 = @saup AND ymd_110 BETWEEN @stymd AND @edymd AND ISNULL(center_110,'') = ''
+   AND (ISNULL(@center,'') = '' OR custcd_110 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030 = @saup AND center_030 = @center));
+GO
+
+-- pg_WJ120_vatgb: the lines of the range that carry no 과세/면세 kind stamped with their product's (vat_020), as the tax
+-- summaries after it and the slip totals (SaleSumPanel: blank counts as 과세) read it; @buse '' = every department
+CREATE PROCEDURE pg_WJ120_vatgb @gb VARCHAR(10), @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @buse VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE WJ120 SET vatgb_120 = (SELECT CASE WHEN vat_020 = '면세' THEN '면세' ELSE '과세' END FROM WJ020 WHERE jpcd_020 = jpcd_120)
+ WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND ISNULL(vatgb_120,'') = '' AND (ISNULL(@buse,'') = '' OR buse_120 = @buse);
+UPDATE WJ110 SET vatgb_110 = (SELECT CASE WHEN vat_020 = '면세' THEN '면세' ELSE '과세' END FROM WJ020 WHERE jpcd_020 = jpcd_110)
+ WHERE saup_110 = @saup AND ymd_110 BETWEEN @stymd AND @edymd AND ISNULL(vatgb_110,'') = '' AND (ISNULL(@buse,'') = '' OR buse_110 = @buse);
+GO
+
+-- the car twins (saup before the kind, as frmCARMAGAM calls them): CAR120 lines from CAR030's center, WJ020's tax kind
+CREATE PROCEDURE pg_CAR120_center @saup VARCHAR(20), @gb VARCHAR(10), @stymd VARCHAR(8), @edymd VARCHAR(8), @center VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE CAR120 SET center_120 = (SELECT center_030 FROM CAR030 WHERE saup_030 = saup_120 AND custcd_030 = custcd_120)
+ WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND ISNULL(center_120,'') = ''
+   AND (ISNULL(@center,'') = '' OR custcd_120 IN (SELECT custcd_030 FROM CAR030 WHERE saup_030 = @saup AND center_030 = @center));
+GO
+
+CREATE PROCEDURE pg_CAR120_vatgb @saup VARCHAR(20), @gb VARCHAR(10), @stymd VARCHAR(8), @edymd VARCHAR(8), @buse VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE CAR120 SET vatgb_120 = (SELECT CASE WHEN vat_020 = '면세' THEN '면세' ELSE '과세' END FROM WJ020 WHERE jpcd_020 = jpcd_120)
+ WHERE saup_120 = @saup AND ymd_120 BETWEEN @stymd AND @edymd AND ISNULL(vatgb_120,'') = '' AND (ISNULL(@buse,'') = '' OR buse_120 = @buse);
+UPDATE CAR110 SET vatgb_110 = (SELECT CASE WHEN vat_020 = '면세' THEN '면세' ELSE '과세' END FROM WJ020 WHERE jpcd_020 = jpcd_110)
+ WHERE saup_110 = @saup AND ymd_110 BETWEEN @stymd AND @edymd AND ISNULL(vatgb_110,'') = '';
+GO
 
 
 

@@ -210,7 +210,7 @@ public class frmMAGAM : Form
                 using var cn = DbHelper.GetMainConnection();
                 Log("재고 — pg_WJ120_center ...");
                 cn.Execute("EXEC pg_WJ120_center @GB,@S,@ST,@ED,@BUSE,@U",
-                    new { GB = saup, S = "2", ST = ed, ED = day31, BUSE = "", U = AppGlobals.SaCD }, commandTimeout: PROC_TIMEOUT);
+                    new { GB = "2", S = saup, ST = ed, ED = day31, BUSE = "", U = AppGlobals.SaCD }, commandTimeout: PROC_TIMEOUT);
                 Log("재고 — pg_WJ310_recovery ...");
                 cn.Execute("EXEC pg_WJ310_recovery @S,@ST,@ED,@U",
                     new { S = saup, ST = ed, ED = day31, U = AppGlobals.SaCD }, commandTimeout: PROC_TIMEOUT);
