@@ -2,7 +2,8 @@
 //   CREATE PROCEDURE name @p TYPE [= default], ... AS statement; statement; ... GO
 // A batch that EXECs one runs in order, statement by statement: an EXEC's arguments bind to the procedure's
 // parameters in order (or by name, @p = value), and the body's statements go through TSql.Rewrite like any command,
-// in the caller's transaction; db.dbo.name runs on that database's file. A name the file lacks answers 2812.
+// in the caller's transaction; db.dbo.name runs on that database's file, by that database's own definition where the
+// file names one CREATE PROCEDURE db.dbo.name. A name the file lacks answers 2812.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,7 +47,8 @@ namespace Microsoft.Data.SqlClient
                 foreach (Match a in Param.Matches(m.Groups[3].Value))
                     p.Params.Add((a.Groups[1].Value, a.Groups[4].Success ? a.Groups[4].Value : null));
                 p.Body = Split(text.Substring(m.Length));
-                all[Name(m.Groups[2].Value).Proc] = p;
+                var (db, name) = Name(m.Groups[2].Value);
+                all[db == null ? name : db + "." + name] = p;
             }
             return all;
         }
@@ -118,7 +120,7 @@ namespace Microsoft.Data.SqlClient
         {
             var m = Exec.Match(statement);
             var (db, name) = Name(m.Groups[3].Value);
-            if (!All.TryGetValue(name, out var proc))
+            if (!All.TryGetValue((db ?? cn.Database) + "." + name, out var proc) && !All.TryGetValue(name, out proc))
                 throw new SqlException("Could not find stored procedure '" + m.Groups[3].Value + "'.", 2812, null, cn.DataSource);
             var bound = new Dictionary<string, object?>(StringComparer.OrdinalIgnoreCase);
             var args = Args(m.Groups[4].Value);
