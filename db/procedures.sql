@@ -136,6 +136,17 @@ UPDATE WJ110 SET center_110 = (SELECT center_030 FROM WJ030 WHERE saup_030 = sau
    AND (ISNULL(@center,'') = '' OR custcd_110 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030 = @saup AND center_030 = @center));
 GO
 
+-- the HQ database's own (frmDNTT1800 calls it through the linked server with no business code): the same stamp for every business
+CREATE PROCEDURE QUATAFEN_SOLVIDEX.dbo.pg_WJ120_center @gb VARCHAR(10), @stymd VARCHAR(8), @edymd VARCHAR(8), @center VARCHAR(20), @user VARCHAR(50)
+AS
+UPDATE WJ120 SET center_120 = (SELECT center_030 FROM WJ030 WHERE saup_030 = saup_120 AND custcd_030 = custcd_120)
+ WHERE ymd_120 BETWEEN @stymd AND @edymd AND ISNULL(center_120,'') = ''
+   AND (ISNULL(@center,'') = '' OR custcd_120 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030 = saup_120 AND center_030 = @center));
+UPDATE WJ110 SET center_110 = (SELECT center_030 FROM WJ030 WHERE saup_030 = saup_110 AND custcd_030 = custcd_110)
+ WHERE ymd_110 BETWEEN @stymd AND @edymd AND ISNULL(center_110,'') = ''
+   AND (ISNULL(@center,'') = '' OR custcd_110 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030 = saup_110 AND center_030 = @center));
+GO
+
 -- pg_WJ120_vatgb: the lines of the range that carry no 과세/면세 kind stamped with their product's (vat_020), as the tax
 -- summaries after it and the slip totals (SaleSumPanel: blank counts as 과세) read it; @buse '' = every department
 CREATE PROCEDURE pg_WJ120_vatgb @gb VARCHAR(10), @saup VARCHAR(20), @stymd VARCHAR(8), @edymd VARCHAR(8), @buse VARCHAR(20), @user VARCHAR(50)

@@ -1,3 +1,6 @@
+using Dapper;
+using Microsoft.Data.SqlClient;
+
 namespace SylaFen.Tests.DN1;
 
 /// <summary>The customer summaries (WJ320/CAR320) that the database's procedures rebuild from the slips and money the
@@ -87,5 +90,19 @@ public class CustomerSummaryTests : Dn1Test
 
         // the month to the 15th: sales 1,200, return -500, card 300, discount 100; the stale row of the 10th is gone
         Assert.Equal(new[] { "월계", "", "1,091", "109", "1,200", "-500", "300", "100", "300" }, DailyLedger("15")[1]);
+    }
+
+    [Fact]
+    public void CountConfirm_StampsTheCenterOnTheHeadOfficesLinesToo()
+    {
+        using var hq = new SqlConnection(new SqlConnectionStringBuilder(DbHelper.GetMainConnection().ConnectionString) { InitialCatalog = "QUATAFEN_SOLVIDEX" }.ConnectionString);
+        hq.Execute("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, center_030) VALUES ('0009','H1','본사거래처','07')");
+        hq.Execute("INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, hap_120, gubun_120) VALUES ('0009','20240315','H1',1,1,'P1',1000,'매출')");
+        var f = Open<frmDNTT1800>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+
+        Press(f, "_btnConfirm");
+
+        Assert.Equal("07", hq.ExecuteScalar<string>("SELECT center_120 FROM WJ120 WHERE custcd_120='H1'"));
     }
 }
