@@ -331,7 +331,7 @@ namespace SylaFen
             string sIcod   = "";
             string eIcod   = "";
 
-            if (eIcod.Length == 0) eIcod = "ZZZZZZZZZZZZ";
+            if (eIcod.Length == 0) eIcod = "희희희희";
 
             try
             {

@@ -230,7 +230,7 @@ public class frmSTOCKTT08 : Form
         var startNm = "";
         var endNm = "";
 
-        if (endNm.Length == 0) { endNm = "ZZZZZZZZZZZZ"; }
+        if (endNm.Length == 0) { endNm = "희희희희"; }
 
         try
         {

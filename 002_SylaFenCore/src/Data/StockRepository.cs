@@ -506,7 +506,7 @@ public class StockRepository
             JP1 = q.StartJpCd,
             JP2 = q.EndJpCd,
             NM1 = q.StartJpNm ?? "",
-            NM2 = string.IsNullOrEmpty(q.EndJpNm) ? "ZZZZZZZZZZZZ" : q.EndJpNm,
+            NM2 = string.IsNullOrEmpty(q.EndJpNm) ? "희희희희" : q.EndJpNm,
             CUST = q.CustCd,
             LOT1 = q.LotStart,
             LOT2 = q.LotEnd

@@ -76,7 +76,7 @@ public class ChulStockScreenTests : IDisposable
     [InlineData("FRMSTOCK04", "사과", null, null)]         // 적정재고현황
     [InlineData("FRMSTOCK05", "사과", null, null)]         // 재고조사원장
     [InlineData("FRMSTOCK07", "가나상회", "txtJpNm=사과;txtJpCd=P1", null)] // 품목수불장: the product's sale line
-    [InlineData("FRMSTOCK08", "Kiwi", null, null)]          // 미실사품목재고: stock without a count that day (name range ends at "ZZZZZZZZZZZZ")
+    [InlineData("FRMSTOCK08", "배", null, null)]          // 미실사품목재고: stock without a count that day (Hangul names within the name range)
     [InlineData("FRMSTOCK09", "사과", null, null)]         // 매입처적정재고
     [InlineData("FRMSTOCK10", "사과", null, null)]         // 재고조정현황
     [InlineData("FRMSTOCK11", "사과", null, null)]         // 센터별재고현황
@@ -85,7 +85,7 @@ public class ChulStockScreenTests : IDisposable
     [InlineData("FRMSTOCKTT04", "사과", null, null)]
     [InlineData("FRMSTOCKTT05", "사과", null, null)]
     [InlineData("FRMSTOCKTT07", "가나상회", "txtJpNm=사과;txtJpCd=P1", null)]
-    [InlineData("FRMSTOCKTT08", "Kiwi", null, null)]
+    [InlineData("FRMSTOCKTT08", "배", null, null)]
     [InlineData("FRMSTOCKTT09", "사과", null, null)]
     [InlineData("FRMSTOCKTT10", "사과", null, null)]
     [InlineData("FRMSTOCKTT11", "사과", null, null)]
