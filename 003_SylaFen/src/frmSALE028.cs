@@ -40,7 +40,7 @@ public class frmSALE028 : frmCARSALE028
             WolIp   = res.MonthCarryIn,
             Details = res.Details.Select(d => new Sale001DetailRow
             {
-                jpcd = d.jpcd, jpnm = d.jpnm, unit = d.unit, danwi = d.danwi, eaqty = d.eaqty, sleaga = d.sleaga,
+                jpcd = d.jpcd, jpnm = d.jpnm, unit = d.unit, danwi = d.danwi, eaqty = d.totqty, sleaga = d.sleaga,
                 amt = d.amt, vat = d.vat, hap = d.hap, gubun = d.gubun, vatgb = d.vatgb, memo = d.memo,
             }).ToList(),
             DaySum  = Hap(res.DaySum),
