@@ -325,7 +325,7 @@ public partial class SalesRepository
         sb.Append("       t.junno_120 AS junno_120, t.seq_120 AS seq_120, t.jpcd_120 AS jpcd_120, ");
         sb.Append("       j.jpnm_020 AS jpnm_020, j.unit_020 AS unit_020, j.danwi_020 AS danwi_020, ");
         sb.Append("       t.boxqty_120 AS boxqty_120, t.eaqty_120 AS eaqty_120, t.totqty_120 AS totqty_120, ");
-        sb.Append("       t.sleaga_120 AS sleaga_120, t.amt_120 AS amt_120, t.vat_120 AS vat_120, ");
+        sb.Append("       t.slboxga_120 AS slboxga_120, t.sleaga_120 AS sleaga_120, t.amt_120 AS amt_120, t.vat_120 AS vat_120, ");
         sb.Append("       t.hap_120 AS hap_120, t.ibhap_120 AS ibhap_120, ");
         sb.Append("       t.gubun_120 AS gubun_120, t.vatgb_120 AS vatgb_120, t.memo_120 AS memo_120 ");
         sb.Append("  FROM WJ120 t INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120 ");
