@@ -253,7 +253,7 @@ namespace SylaFen
             try
             {
                 for (int i = 0; i < n; i++)
-                    if (fillCols[i].Width != widths[i]) fillCols[i].Width = widths[i];
+                    if (fillCols[i].Width != widths[i]) fillCols[i].Width = System.Math.Max(widths[i], fillCols[i].MinimumWidth);
             }
             catch (Exception ex) { ErrorLogger.Log("GridAutoStretch.Stretch", ex); }
             finally { st.Busy = false; }

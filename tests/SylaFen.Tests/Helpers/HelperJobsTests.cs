@@ -185,6 +185,20 @@ public class HelperJobsTests : IDisposable
     }
 
     [Fact]
+    public void GridAutoStretch_ANarrowGridKeepsEveryColumnAtItsMinimumWidth()
+    {
+        var f = new Form { Width = 200 };
+        var g = new DataGridView { Dock = DockStyle.Fill, RowHeadersVisible = false };
+        for (int i = 0; i < 10; i++) g.Columns.Add(new DataGridViewTextBoxColumn { Width = 40, MinimumWidth = 30 });
+        f.Controls.Add(g);
+        f.Show();
+
+        GridAutoStretch.Attach(g);                                   // shrinking to 24 px would be below 30
+
+        Assert.All(g.Columns.Cast<DataGridViewColumn>(), c => Assert.Equal(30, c.Width));
+    }
+
+    [Fact]
     public void UpdateCheck_OffersANewerManifestAndNothingForTheSameVersion()
     {
         int port = 18000 + new Random().Next(2000);
