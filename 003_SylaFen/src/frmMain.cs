@@ -619,8 +619,8 @@ public class frmMain : Form
                 return;
             }
         }
-        // The tab is added before the switch runs. The switch can still return without creating a
-        // child, as the settings case and the default case do.
+        // The tab is added before the switch runs. A case that returns without creating a child
+        // (the settings dialog, an unknown id) takes its tab back.
         if (!string.IsNullOrEmpty(progNm)) AddMenuTab(progId, progNm);
         if (!_menuFixed) HideMenuPanel();
         var sw = Stopwatch.StartNew();
@@ -630,7 +630,7 @@ public class frmMain : Form
             case "FRMDN0000": childForm = new frmDN0000(); break;
             // This id opens the modal settings dialog rather than an MDI child, so none of the
             // child setup below applies.
-            case "FRMDN0001": btnSettings_Click(this, EventArgs.Empty); return;
+            case "FRMDN0001": RemoveMenuTab(progId); btnSettings_Click(this, EventArgs.Empty); return;
             case "FRMDN0009": childForm = new frmDN0009(); break;
             case "FRMDN0010": childForm = new frmDN0010(); break;
             case "FRMJACODE": childForm = new frmJACODE(); break;
@@ -1052,7 +1052,7 @@ public class frmMain : Form
             case "FRMJPLIST": childForm = new frmJPLIST(); break;
             case "FRMSALE0051": childForm = new frmSALE0051(); break;
             // Ids with no case here show a notice and create nothing.
-            default: MessageBox.Show("미구현 화면입니다: " + progId, "알림", MessageBoxButtons.OK, MessageBoxIcon.Information); return;
+            default: RemoveMenuTab(progId); MessageBox.Show("미구현 화면입니다: " + progId, "알림", MessageBoxButtons.OK, MessageBoxIcon.Information); return;
         }
         if (childForm is null) return;
         childForm.MdiParent = this;

@@ -90,6 +90,19 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void SettingsFromTheMenu_RunsItsDialogAndLeavesNoTab()
+    {
+        var (_, main) = Login("QUATAFEN", "admin");
+        using var close = new System.Windows.Forms.Timer { Interval = 50 };
+        close.Tick += (_, _) => Application.OpenForms.OfType<frmSettings>().FirstOrDefault()?.Close();
+        close.Start();
+
+        main!.OpenMenuForm("FRMDN0001", "환경설정");
+
+        Assert.DoesNotContain(TestDb.Field<ToolStrip>(main, "tsOpenTabs").Items.Cast<ToolStripItem>(), b => (b.Tag as string) == "FRMDN0001");
+    }
+
+    [Fact]
     public void MenuOpensEachScreenOnce_AndNotADisabledOne()
     {
         TestDb.Exec("UPDATE MENU020 SET menuyn='N', prodyn='N' WHERE progid='FRMDN0018'");
