@@ -41,7 +41,7 @@ public partial class frmDN1200
 
     private void btnExcel_Click(object sender, EventArgs e) => NotYet("엑셀 출력", 3);
 
-    private void btnImportExcel_Click(object sender, EventArgs e) => NotYet("EXCEL 불러오기", 3);
+    private void btnImportExcel_Click(object sender, EventArgs e) => frmDN1205.ImportFromExcel(this, txtCustCd, txtCustNm, dgv, VisibleRowCount, RecalcGridTotals, lblStatus);
 
     private void btnPrintSetup_Click(object sender, EventArgs e)
     {

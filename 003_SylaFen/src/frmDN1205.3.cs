@@ -596,28 +596,29 @@ public partial class frmDN1205 : Form
         NotYet("명세서목록 검색", 2);
     }
 
-    private void ImportFromExcel()
+    // frmDN1200(매출등록)의 EXCEL 불러오기가 자기 거래처·명세 그리드·합계를 넘겨 부른다.
+    internal static void ImportFromExcel(Form owner, TextBox txtCustCd, TextBox txtCustNm, DataGridView dgv, Func<int> visibleRowCount, Action recalcGridTotals, ToolStripStatusLabel lblStatus)
     {
         if (txtCustCd.Text.Trim().Length == 0)
         {
-            MessageBox.Show("거래처를 먼저 선택 후 불러오세요.", Text);
+            MessageBox.Show("거래처를 먼저 선택 후 불러오세요.", owner.Text);
             txtCustNm.Focus();
             return;
         }
         using OpenFileDialog openFileDialog = new OpenFileDialog();
         openFileDialog.Filter = "엑셀 파일(*.xlsx;*.xls)|*.xlsx;*.xls|모든 파일(*.*)|*.*";
         openFileDialog.Title = "주문 엑셀 불러오기";
-        if (openFileDialog.ShowDialog(this) != DialogResult.OK)
+        if (openFileDialog.ShowDialog(owner) != DialogResult.OK)
         {
             return;
         }
-        if (VisibleRowCount() > 0 && MessageBox.Show("기존 입력 명세를 지우고 엑셀 내용으로 대체합니다. 계속할까요?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
+        if (visibleRowCount() > 0 && MessageBox.Show("기존 입력 명세를 지우고 엑셀 내용으로 대체합니다. 계속할까요?", owner.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
         {
             return;
         }
         try
         {
-            Cursor = Cursors.WaitCursor;
+            owner.Cursor = Cursors.WaitCursor;
             // The grid is cleared before the file is read, so an error partway through leaves only
             // the rows read so far; nothing is saved until the user saves.
             dgv.Rows.Clear();
@@ -650,7 +651,7 @@ public partial class frmDN1205 : Form
                     string memo = "주문처리 : " + excelSheet.Text("AC" + num3).Trim() + " / 납기처리처 : " + excelSheet.Text("AE" + num3).Trim();
                     // Codes that are not registered products are counted as skipped instead of
                     // aborting the import.
-                    if (AddImportedLine(text, num4, eaga, text2, memo))
+                    if (AddImportedLine(dgv, text, num4, eaga, text2, memo))
                     {
                         num++;
                     }
@@ -661,21 +662,21 @@ public partial class frmDN1205 : Form
                     num3++;
                 }
             }
-            RecalcGridTotals();
+            recalcGridTotals();
             lblStatus.Text = $"  엑셀 {num}건 불러옴" + ((num2 > 0) ? $" (미등록상품 {num2}건 제외)" : "") + " — 저장 전";
         }
         catch (Exception ex)
         {
             ErrorLogger.Log("frmDN1205.ImportFromExcel", ex);
-            MessageBox.Show("엑셀 불러오기 오류: " + ex.Message + Environment.NewLine + "(.xlsx 형식만 지원합니다)", Text);
+            MessageBox.Show("엑셀 불러오기 오류: " + ex.Message + Environment.NewLine + "(.xlsx 형식만 지원합니다)", owner.Text);
         }
         finally
         {
-            Cursor = Cursors.Default;
+            owner.Cursor = Cursors.Default;
         }
     }
 
-    private bool AddImportedLine(string jpcd, decimal tot, decimal eaga, string vatgb, string memo)
+    private static bool AddImportedLine(DataGridView dgv, string jpcd, decimal tot, decimal eaga, string vatgb, string memo)
     {
         string a;
         string b;
