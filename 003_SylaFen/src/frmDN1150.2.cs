@@ -267,6 +267,7 @@ namespace SylaFen
         {
             switch (e.KeyCode)
             {
+                case Keys.Enter:
                 case Keys.Down:  // 내림(40)
                     // The key press is suppressed so the arrow does not also move the caret or
                     // focus.
@@ -452,7 +453,7 @@ namespace SylaFen
 
         private void txtMEMO_KeyDown(object? sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Down)
+            if (e.KeyCode == Keys.Down || e.KeyCode == Keys.Enter)
             {
                 e.SuppressKeyPress = true;
                 AddRow();
