@@ -5,9 +5,16 @@
 -- login DB: where login SYLAFEN / 0001 finds its main database (SylaFen.db on this machine)
 INSERT INTO LOG000 (custid_000, path_000, uid_000, pw_000, database_000, provider_000, datasource_000, security_000, catalog_000, stop_000, stop_memo_000, boncustcd_000, ibdangb_000, sldangb_000, saupgb_000)
   VALUES ('SYLAFEN', '0', 'sa', '', 'SylaFen', 'SQLOLEDB', '127.0.0.1', 'FALSE', 'SylaFen', 0, '', '', '', '', 0);
--- the administrator (사원번호 QUATAFEN, 비밀번호 admin) and the business place 0001
-INSERT INTO SEP010 (saupgb, empcd, empnm, empsnm, password) VALUES ('0001', 'QUATAFEN', '관리자', '관리자', 'admin');
-INSERT INTO WJ000 (code_000, sangho_000) VALUES ('0001', '실라펜 본사');
+-- the administrator (사원번호 QUATAFEN, 비밀번호 admin) of the shared business place 0000 (the head office), and the branch 0001
+-- whose head-office entry (BonsaDb: database SylaFen, the branch's customer code there 09026) the GAM screens read
+INSERT INTO SEP010 (saupgb, empcd, empnm, empsnm, password) VALUES ('0000', 'QUATAFEN', '관리자', '관리자', 'admin');
+INSERT INTO WJ000 (code_000, sangho_000) VALUES ('0000', '실라펜 본사');
+INSERT INTO WJ000 (code_000, sangho_000, source_000, catalog_000, database_000, uid_000, pwd_000, boncustcd_000, use_000) VALUES ('0001', '실라펜 지점', '127.0.0.1', 'SylaFen', 'SylaFen', 'sa', 'sa', '09026', 0);
+-- the customers the code names: the branch as the head office's customer 09026, the head office as the branch's supplier 90000
+INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('0000', '09026', '실라펜 지점', '매출처'), ('0001', '90000', '실라펜 본사', '매입처');
+-- the administrator's car business place (AppGlobals.CarSaupCD, read at login) and head-office order code
+INSERT INTO CAR000 (code_000, sangho_000) VALUES ('0001', '실라펜 차량');
+INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, saupcd_050, cust_050) VALUES ('0000', 'QUATAFEN', '관리자', '0001', '09026');
 -- menu groups (ccode2 = funcgb + '0', remark = funcgb + sort order) and units (funcgb + unitgb)
 INSERT INTO MENU010 (ccode1, ccode2, seq, ccdnm, ccdsnm, remark) VALUES ('00', 'FUNCGB', '00', '메뉴구분', '메뉴구분', '');
 INSERT INTO MENU010 (ccode1, ccode2, seq, ccdnm, ccdsnm, remark) VALUES ('FUNCGB', 'A0', '01', '기초관리', '기초관리', 'A01');
@@ -473,4 +480,8 @@ INSERT INTO MENU020 (funcgb, unitgb, seqno, progid, prognm, progb, menuyn, prody
 -- part CHULSTOCK
 
 -- part MISC
+-- the code groups (WJ009) of the kinds of WJ010 that the code reads, named as its screens name them (각종코드, 관리항목)
+INSERT INTO WJ009 (code_009, name_009) VALUES ('A', '공지'), ('B', '은행'), ('C', '차량'), ('D', '경비부서'), ('E', '문자'), ('F', '수급구분'), ('G', '계정'),
+  ('J', '직위'), ('K', '계좌'), ('L', '위치'), ('L1', '담당구역'), ('M', '센터'), ('N', '팀'), ('O', '주문구분'), ('P', '부서'), ('Q', '거래유형'),
+  ('R', '비고'), ('S', '계산서구분'), ('T', '보관방법'), ('U', '그룹'), ('W', '매출유형');
 

@@ -378,9 +378,9 @@ namespace SylaFen
                             seq++;
 
                             cn.Execute(
-                                "INSERT INTO WJ110 (saup_110,ymd_110,custcd_110,junno_110,dno_110,seq_110,jpcd_110,boxqty_110,eaqty_110,boxga_110,eaga_110,amt_110,vat_110,hap_110,center_110,gubun_110,vatgb_110,chk_110,sacd_110,buse_110,memo_110,group_110,saipchk_110,danwi_110,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@C,@J,'C',@seq,@jpcd,@box,@ea,0,@eaga,@amt,@vat,@hap,'00',@gubun,@vatgb,0,'','',@memo,@group,1,@danwi,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20))",
+                                "INSERT INTO WJ110 (saup_110,ymd_110,custcd_110,junno_110,dno_110,seq_110,jpcd_110,cnt_110,boxqty_110,eaqty_110,boxga_110,eaga_110,amt_110,vat_110,hap_110,center_110,gubun_110,vatgb_110,chk_110,sacd_110,buse_110,memo_110,group_110,saipchk_110,danwi_110,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@C,@J,'C',@seq,@jpcd,@cnt,@box,@ea,0,@eaga,@amt,@vat,@hap,'00',@gubun,@vatgb,0,'','',@memo,@group,1,@danwi,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20))",
                                 new { SP = AppGlobals.SaupCd, Y = ymd, C = custCd, J = junno, seq,
-                                      jpcd, box = boxQ, ea = eaQ, eaga = ga, amt, vat, hap = hap2,
+                                      jpcd, cnt = unitN, box = boxQ, ea = eaQ, eaga = ga, amt, vat, hap = hap2,
                                       gubun, vatgb, memo = SafeText(memo, 100), group = grp,
                                       danwi = SafeText(danwi2, 4), U = AppGlobals.EmpCd }, tx);
 

@@ -35,6 +35,7 @@ namespace SylaFen
                 lblStatus.Text = "  매출일을 확인하세요 (YYYY/MM/DD)";
                 return;
             }
+            bool syncing = _gridSyncing;
             try
             {
                 Cursor = Cursors.WaitCursor;
@@ -95,6 +96,8 @@ namespace SylaFen
                         new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = custcd, J = junNo }).AsList();
 
                     decimal sumAmt = 0, sumVat = 0, sumHap = 0;
+                    // The fill raises CellValueChanged; the flag keeps it from syncing (re-saving) the slip it shows.
+                    _gridSyncing = true;
                     foreach (var r in lines)
                     {
                         decimal amt = r.amt ?? 0, vat = r.vat ?? 0, hap = r.hap ?? 0;
@@ -172,6 +175,7 @@ namespace SylaFen
             {
                 // Runs on both success and error, so SuspendLayout is always paired and the wait
                 // cursor is always reset.
+                _gridSyncing = syncing;
                 dgv.ResumeLayout();
                 Cursor = Cursors.Default;
             }

@@ -30,6 +30,8 @@ namespace Microsoft.Data.SqlClient
             (new Regex(@"@@ROWCOUNT\b", IC), "changes()"),
             (new Regex(@"\b(LEFT|RIGHT)\s*\((?!\s*(OUTER\s+)?JOIN)", IC), "TSQL_$1("),
             (new Regex(@"\bCONVERT\s*\(\s*([A-Za-z]+\s*(\(\s*(\d+|MAX)\s*(,\s*\d+\s*)?\))?)\s*,", IC), "TSQL_CONVERT('$1',"),
+            // CAST(x AS datetime) is a date-time, not SQLite's NUMERIC cast (which makes '2026-03-15 ...' the number 2026)
+            (new Regex(@"\bCAST\s*\(\s*((?:[^()']|'(?:[^']|'')*'|\((?:[^()']|'(?:[^']|'')*')*\))+?)\s+AS\s+(SMALLDATETIME|DATETIME2?)\s*\)", IC), "TSQL_CONVERT('$2', $1)"),
             (new Regex(@"\b(DATEADD|DATEDIFF|DATEPART|DATENAME)\s*\(\s*(\w+)\s*,", IC), "TSQL_$1('$2',"),
             (new Regex(@"('(?:[^']|'')*')\s*\+(?!\+)", IC), "$1 ||"),
             (new Regex(@"(?<![+|])\+\s*('(?:[^']|'')*')", IC), "|| $1"),
@@ -58,6 +60,7 @@ namespace Microsoft.Data.SqlClient
             sql = RewriteCalls(sql, "fnGetSearch", a => a.Count != 3 ? null :
                 $"(CASE {a[1]} WHEN '상호' THEN (SELECT sangho_030 FROM WJ030 WHERE saup_030={a[0]} AND custcd_030={a[2]})" +
                 $" WHEN '사원명' THEN (SELECT sanm_050 FROM WJ050 WHERE saup_050={a[0]} AND sacd_050={a[2]})" +
+                $" WHEN '차량사업장' THEN (SELECT sangho_000 FROM CAR000 WHERE code_000={a[2]})" +
                 $" ELSE (SELECT name_010 FROM WJ010 WHERE saup_010={a[0]} AND gubun_010={a[1]} AND code_010={a[2]}) END)");
             // needed by SalesRepository.GetSortSum: fnGetSortNm(saup, kind, sort1, sort2, sort3), the name of a
             // product sort code from WJ021 (대분류명), WJ022 (중분류명, under sort1) or WJ023 (소분류명, under sort1/sort2)
@@ -71,7 +74,8 @@ namespace Microsoft.Data.SqlClient
         /// <summary>Replaces each call <c>name(args)</c> by what <paramref name="to"/> makes of its arguments
         /// (split at top-level commas); a null answer leaves the call as it is.
         /// The database's own lookup function fnGetSearch(saup, kind, code) is answered this way from the
-        /// code tables: WJ010 (code names by kind), WJ030 ('상호', customer name), WJ050 ('사원명', employee name).</summary>
+        /// code tables: WJ010 (code names by kind), WJ030 ('상호', customer name), WJ050 ('사원명', employee name),
+        /// CAR000 ('차량사업장', car business place name).</summary>
         private static string RewriteCalls(string sql, string name, Func<List<string>, string?> to)
         {
             var re = new Regex(@"\b" + name + @"\s*\(", IC);
@@ -375,7 +379,7 @@ namespace Microsoft.Data.SqlClient
                 {
                     string fmt = style switch
                     {
-                        112 => "yyyyMMdd", 23 => "yyyy-MM-dd", 120 => "yyyy-MM-dd HH:mm:ss", 121 => "yyyy-MM-dd HH:mm:ss.fff",
+                        112 => "yyyyMMdd", 23 => "yyyy-MM-dd", 20 or 120 => "yyyy-MM-dd HH:mm:ss", 121 => "yyyy-MM-dd HH:mm:ss.fff",
                         102 => "yyyy.MM.dd", 111 => "yyyy/MM/dd", 108 => "HH:mm:ss", 8 => "HH:mm:ss", 114 => "HH:mm:ss:fff",
                         126 => "yyyy-MM-ddTHH:mm:ss.fff", 12 => "yyMMdd", 11 => "yy/MM/dd", 101 => "MM/dd/yyyy",
                         _ => "yyyy-MM-dd HH:mm:ss.fff",

@@ -228,9 +228,9 @@ public class CarSaveTests : IDisposable
     {
         TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020, vat_020) VALUES ('P1','사과','10kg','BOX',10,'과세'), ('P2','배','5kg','BOX',5,'면세')");
-        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
-            ('C001','20240315','K1',1,1,'P1','BOX',10,1,2,12,100,1091,109,1200,'과세','매출','01','10',''),
-            ('C001','20240315','K1',1,2,'P2','BOX',5,0,3,3,500,1500,0,1500,'면세','매출','01','10','')");
+        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
+            ('C001','20240315','K1',1,1,'P1','BOX',10,1,2,100,1091,109,1200,'과세','매출','01','10',''),
+            ('C001','20240315','K1',1,2,'P2','BOX',5,0,3,500,1500,0,1500,'면세','매출','01','10','')");
         var f = new frmCAR1200();
         f.Show();
         TestDb.Until(() => f.Visible);

@@ -62,7 +62,7 @@ public class OtherJobsTests
         TestDb.Exec(@"INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slamt_320, slvat_320, slhap_320, slbphap_320, slcash_320, slcard_320, slbank_320, slbill_320, slhalin_320, ibhap_320) VALUES
             ('0001','C1','20240300',0,0,300,0,0,0,0,0,0,0),
             ('0001','C1','20240310',900,90,990,0,90,0,0,0,0,0)");
-        TestDb.Exec("INSERT INTO WJ120 (ymd_120, custcd_120, junno_120, seq_120, jpcd_120, totqty_120, hap_120) VALUES ('20240310','C1','1',1,'P1',10,990)");
+        TestDb.Exec("INSERT INTO WJ120 (ymd_120, custcd_120, junno_120, seq_120, jpcd_120, eaqty_120, hap_120) VALUES ('20240310','C1','1',1,'P1',10,990)");
         var svc = new SalesDailyReportService(Db);
 
         SalesDailyReport day = svc.GetForCustomerAsync("0001", "20240310", "20240300", "C1").GetAwaiter().GetResult();
@@ -148,7 +148,7 @@ public class OtherJobsTests
     public void DeliverySupplierPurchase_ListsEachDaysQuantitiesPerItem()
     {
         TestDb.Exec("UPDATE WJ020 SET custcd_020='V1'");
-        TestDb.Exec("INSERT INTO WJ120 (ymd_120, custcd_120, jpcd_120, eaqty_120, totqty_120) VALUES ('20240305','C1','P1',2,2), ('20240305','C1','P1',3,3), ('20240305','C1','P2',0,5)");
+        TestDb.Exec("INSERT INTO WJ120 (ymd_120, custcd_120, jpcd_120, eaqty_120, boxqty_120, cnt_120) VALUES ('20240305','C1','P1',2,0,0), ('20240305','C1','P1',3,0,0), ('20240305','C1','P2',0,1,5)");
 
         var rows = new DeliveryService(new DeliveryRepository(Db)).GetDeliverySaupPurchase(new LedgerQuery { Saup = "0001", Ymd = "20240305" });
 

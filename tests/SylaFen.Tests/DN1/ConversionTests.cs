@@ -10,7 +10,7 @@ public class ConversionTests : Dn1Test
     {
         TestDb.Exec("UPDATE WJ020 SET orgb_020='시장사입', custcd_020='B1', eagaa_020=80 WHERE jpcd_020='P1'");
         TestDb.Exec("UPDATE WJ020 SET orgb_020='', custcd_020='B1', eagaa_020=400 WHERE jpcd_020='P2'");
-        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, totqty_120, hap_120, vatgb_120, gubun_120) VALUES
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, eaqty_120, hap_120, vatgb_120, gubun_120) VALUES
             ('0001','20240315','C1',1,1,'P1',12,1200,'과세','매출'),
             ('0001','20240315','C2',1,1,'P1',3,300,'과세','매출'),
             ('0001','20240315','C2',1,2,'P2',3,1500,'면세','매출'),
@@ -34,11 +34,10 @@ public class ConversionTests : Dn1Test
     [Fact]
     public void SupplierGoods_SummedWithVatSplit_ThenConvertedToASaleAndAPurchaseSlip()
     {
-        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, vat_030) VALUES ('0001','90000','본사','과세'), ('0001','09026','지점','과세')");
-        TestDb.Exec("UPDATE WJ030 SET vat_030='과세' WHERE custcd_030 IN ('C1','C2')");
+        TestDb.Exec("UPDATE WJ030 SET vat_030='과세' WHERE custcd_030 IN ('C1','C2','90000','09026')");   // 90000, 09026: seeded
         TestDb.Exec("UPDATE WJ020 SET orgb_020='', custcd_020='90000', eagah_020=1100 WHERE jpcd_020='P1'");
-        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, boxqty_120, eaqty_120, totqty_120, hap_120, gubun_120) VALUES
-            ('0001','20240315','C1',1,1,'P1',0,4,4,0,'매출'), ('0001','20240315','C2',1,1,'P1',0,6,6,0,'매출'), ('0001','20240315','C2',1,2,'P2',0,1,1,0,'매출')");
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, boxqty_120, eaqty_120, hap_120, gubun_120) VALUES
+            ('0001','20240315','C1',1,1,'P1',0,4,0,'매출'), ('0001','20240315','C2',1,1,'P1',0,6,0,'매출'), ('0001','20240315','C2',1,2,'P2',0,1,0,'매출')");
         var f = Open<frmDN1207>();
         SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
         Get<ComboBox>(f, "cboBuyCd").SelectedItem = "90000";

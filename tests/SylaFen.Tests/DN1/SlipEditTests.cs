@@ -6,11 +6,11 @@ public class SlipEditTests : Dn1Test
 {
     public SlipEditTests()
     {
-        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, slboxga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120) VALUES
-            ('0001','20240315','C1',1,1,'P1','BOX',10,1,2,12,100,1000,1091,109,1200,'과세','매출'),
-            ('0001','20240315','C1',1,2,'P2','BOX',5,0,3,3,500,2500,1500,0,1500,'면세','매출'),
-            ('0001','20240315','C2',1,1,'P2','BOX',5,0,1,1,500,2500,500,0,500,'면세','매출'),
-            ('0001','20240314','C1',1,1,'P1','BOX',10,0,1,1,100,1000,91,9,100,'과세','매출')");
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, sleaga_120, slboxga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120) VALUES
+            ('0001','20240315','C1',1,1,'P1','BOX',10,1,2,100,1000,1091,109,1200,'과세','매출'),
+            ('0001','20240315','C1',1,2,'P2','BOX',5,0,3,500,2500,1500,0,1500,'면세','매출'),
+            ('0001','20240315','C2',1,1,'P2','BOX',5,0,1,500,2500,500,0,500,'면세','매출'),
+            ('0001','20240314','C1',1,1,'P1','BOX',10,0,1,100,1000,91,9,100,'과세','매출')");
         TestDb.Exec("UPDATE WJ020 SET custcd_020='B1' WHERE jpcd_020='P1'");
         TestDb.Exec("UPDATE WJ030 SET buse_030='10' WHERE custcd_030='C2'");
     }

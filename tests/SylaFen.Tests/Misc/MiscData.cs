@@ -17,11 +17,11 @@ internal static class MiscData
                       VALUES ('0001','C1','가게1','김가게','매출처','B1','K1','QUATAFEN','1018100001','거래','과세'),
                              ('0001','V1','농장1','이농부','매입처','B1','K1','QUATAFEN','1018100002','거래','과세')");
         TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, buse_050) VALUES ('0001','QUATAFEN','관리자','B1')");
-        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, boxqty_120, eaqty_120, totqty_120, slboxga_120, sleaga_120, ibeaga_120, amt_120, vat_120, hap_120, ibhap_120, vatgb_120, gubun_120, buse_120, center_120)
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, boxqty_120, eaqty_120, cnt_120, slboxga_120, sleaga_120, ibeaga_120, amt_120, vat_120, hap_120, ibhap_120, vatgb_120, gubun_120, buse_120, center_120)
                       VALUES ('0001',@D,'C1','1',1,'P1',1,0,10,10000,1000,800,10000,1000,11000,8000,'과세','매출','B1','K1'),
-                             ('0001',@D,'C1','1',2,'P2',0,5,5,0,2000,1500,10000,0,10000,7500,'면세','매출','B1','K1')", p);
-        TestDb.Exec(@"INSERT INTO WJ110 (saup_110, ymd_110, custcd_110, junno_110, seq_110, jpcd_110, boxqty_110, eaqty_110, totqty_110, eaga_110, amt_110, vat_110, hap_110, vatgb_110, gubun_110, center_110)
-                      VALUES ('0001',@D,'V1','1',1,'P1',2,0,20,800,16000,1600,17600,'과세','매입','K1')", p);
+                             ('0001',@D,'C1','1',2,'P2',0,5,NULL,0,2000,1500,10000,0,10000,7500,'면세','매출','B1','K1')", p);
+        TestDb.Exec(@"INSERT INTO WJ110 (saup_110, ymd_110, custcd_110, junno_110, seq_110, jpcd_110, boxqty_110, eaqty_110, cnt_110, eaga_110, amt_110, vat_110, hap_110, vatgb_110, gubun_110, center_110)
+                      VALUES ('0001',@D,'V1','1',1,'P1',2,0,10,800,16000,1600,17600,'과세','매입','K1')", p);
         TestDb.Exec(@"INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slamt_320, slvat_320, slhap_320, slcash_320, ibamt_320, ibvat_320, ibhap_320, ibcash_320)
                       VALUES ('0001','C1',@D,20000,1000,21000,5000,0,0,0,0), ('0001','V1',@D,0,0,0,0,16000,1600,17600,0)", p);
         TestDb.Exec(@"INSERT INTO WJ230 (saup_230, ymd_230, custcd1_230, custcd2_230, no_230, seq_230, jpnm_230, cnt_230, danga_230, amt_230, vat_230, hap_230, gubun_230)

@@ -36,7 +36,7 @@ public class ReportScreenTests : IDisposable
     [InlineData("FRMPRO002", "_DataGridView1", "[합계]||||||||20,000|1,000|21,000")]                   // 매출처이익현황
     [InlineData("FRMPRO003", "_DataGridView1", "|C1|가게1|P1|사과|10kg|BOX|1|0|10|0|1,000")]           // 일자별이익원장
     [InlineData("FRMPRO004", "_DataGridView1", "P1|사과|10kg|BOX|1|0|10|10,000|1,000|11,000|8,000|3,000")] // 상품이익집계표
-    [InlineData("FRMPRO005", "_DataGridView2", "21,000|1,000|22,000|16,000|6,000|27.27", "INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, totqty_120, amt_120, vat_120, hap_120, ibhap_120, gubun_120) VALUES ('0001',@D,'C9','P2',1,1000,0,1000,500,'매출')")] // 매입처별이익현황
+    [InlineData("FRMPRO005", "_DataGridView2", "21,000|1,000|22,000|16,000|6,000|27.27", "INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, eaqty_120, amt_120, vat_120, hap_120, ibhap_120, gubun_120) VALUES ('0001',@D,'C9','P2',1,1000,0,1000,500,'매출')")] // 매입처별이익현황
     [InlineData("FRMSEG001", "_DataGridView1", "C1|가게1|")]                                           // 세금계산서작성
     [InlineData("FRMSEG003", "_DataGridView1", "C1|가게1|김가게|1018100001|10,000|1,000|11,000")]      // 세금계산서 월현황
     [InlineData("FRMSEG005", "_DataGridView1", "C1|가게1|김가게|1018100001|공급가|")]                  // 세금계산서 분기집계
