@@ -13,12 +13,12 @@ public class LoginTests : IDisposable
     }
 
     /// <summary>Types the four boxes and presses 시작; returns the message boxes shown and the main window if one opened.</summary>
-    internal static (List<string> messages, frmMain? main) Login(string empCd, string pwd)
+    internal static (List<string> messages, frmMain? main) Login(string empCd, string pwd, string saupCd = "0001")
     {
         var login = new frmLogin();
         login.Show();
         TestDb.Field<TextBox>(login, "txtCustId").Text = "SYLAFEN";
-        TestDb.Field<TextBox>(login, "txtSaupCd").Text = "0001";
+        TestDb.Field<TextBox>(login, "txtSaupCd").Text = saupCd;
         TestDb.Field<TextBox>(login, "txtEmpCd").Text = empCd;
         TestDb.Field<TextBox>(login, "txtPwd").Text = pwd;
         using var boxes = new MessageBoxCatcher();
