@@ -19,23 +19,22 @@ public class CodeScreensTests : IDisposable
 
         Assert.Empty(boxes.Texts);
         Assert.Equal("판매지역", TestDb.Scalar<string>("SELECT name_009 FROM WJ009 WHERE code_009='ZZ'"));
-        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ009"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ009 WHERE code_009='ZZ'"));
         Assert.Contains("ZZ", Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
     }
 
     [Fact]
     public void Dn0010_ItemsAreSavedAndListedUnderTheChosenKind()
     {
-        TestDb.Exec("INSERT INTO WJ009 (code_009, name_009) VALUES ('L', '위치'), ('O', '주문구분')");
-        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','O','01','정기'), ('0002','L','09','남의것')");
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','O','01','정기'), ('0002','A','09','남의것')");
         var f = Dn0.Open("FRMDN0010");
         using var boxes = new MessageBoxCatcher();
-        TestDb.Call(f, "ProSearchWJ009");                 // first kind (L) is chosen
+        TestDb.Call(f, "ProSearchWJ009");                 // first kind of the seeded groups (A) is chosen
         Dn0.Set(f, "txtItemCode", "A1"); Dn0.Set(f, "txtItemName", "1층");
         TestDb.Call(f, "ProSave");
 
         Assert.Empty(boxes.Texts);
-        Assert.Equal("1층", TestDb.Scalar<string>("SELECT name_010 FROM WJ010 WHERE saup_010='0001' AND gubun_010='L' AND code_010='A1'"));
+        Assert.Equal("1층", TestDb.Scalar<string>("SELECT name_010 FROM WJ010 WHERE saup_010='0001' AND gubun_010='A' AND code_010='A1'"));
         Assert.Equal(new[] { "A1" }, Dn0.Column(Dn0.F<DataGridView>(f, "dgvList"), 0));   // not 0002's row
     }
 

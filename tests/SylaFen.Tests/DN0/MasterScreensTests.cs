@@ -57,7 +57,7 @@ public class MasterScreensTests : IDisposable
         TestDb.Until(() => boxes.Texts.Count > 0, 2000);
 
         Assert.Contains(boxes.Texts, t => t.Contains("상호을(를) 입력하세요."));
-        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ030"));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ030 WHERE custcd_030='0002'"));
     }
 
     [Fact]
