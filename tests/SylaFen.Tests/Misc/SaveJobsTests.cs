@@ -28,8 +28,8 @@ public class SaveJobsTests : IDisposable
     [Fact]
     public void VoucherRights_ListTheSitesEmployees_AndSaveTheTickedRights()
     {
-        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001','2001','홍길동','pw')");
-        TestDb.Exec("INSERT INTO SEP020 (saup_020, sacd_020, magam_020, junsave_020, junprt_020, outsave_020, outprt_020) VALUES ('0001','2001',0,0,0,0,0), ('0001','QUATAFEN',1,1,1,1,1)");
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0000','2001','홍길동','pw')");     // the seeded administrator's site
+        TestDb.Exec("INSERT INTO SEP020 (saup_020, sacd_020, magam_020, junsave_020, junprt_020, outsave_020, outprt_020) VALUES ('0000','2001',0,0,0,0,0), ('0000','QUATAFEN',1,1,1,1,1)");
         var f = MiscUi.Open(MiscUi.Login(), "MENUSEP020");
         MiscUi.Click(f, "btnSearch");
         var g = MiscUi.Get<DataGridView>(f, "dgv");
