@@ -7,9 +7,9 @@ namespace SylaFen.Tests.DN1;
 /// screens save, read back through the ledger and collection screens.</summary>
 public class CustomerSummaryTests : Dn1Test
 {
-    private const string Lines = @"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
-        ('0001','20240315','C1',1,1,'P1','BOX',10,1,0,10,120,1091,109,1200,'과세','매출','01','10',''),
-        ('0001','20240315','C1',2,1,'P2','BOX',5,0,-1,-1,500,-500,0,-500,'면세','반품','','10','')";
+    private const string Lines = @"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120) VALUES
+        ('0001','20240315','C1',1,1,'P1','BOX',10,1,0,120,1091,109,1200,'과세','매출','01','10',''),
+        ('0001','20240315','C1',2,1,'P2','BOX',5,0,-1,500,-500,0,-500,'면세','반품','','10','')";
 
     private List<string[]> DailyLedger(string dd)
     {
@@ -46,8 +46,8 @@ public class CustomerSummaryTests : Dn1Test
         AppGlobals.CarSaupCD = "C001";
         TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030, stop_030) VALUES ('C001','K1','차량가게1','매출처','거래')");
         TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
-        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120)
-            VALUES ('C001','20240315','K1',1,1,'P1','BOX',10,1,0,10,3300,30000,3000,33000,'과세','매출','01','10','')");
+        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, boxqty_120, eaqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120, memo_120)
+            VALUES ('C001','20240315','K1',1,1,'P1','BOX',10,1,0,3300,30000,3000,33000,'과세','매출','01','10','')");
         var s = Open<frmCAR1200>();
         SetDate(s, "txtYY", "txtMM", "txtDD", "20240315");
         Set(s, "txtCustCd", "K1");

@@ -7,7 +7,7 @@ public class TaxSummaryTests : Dn1Test
     [Fact]
     public void SlipAndReceiptSaved_QuarterScreenShowsTaxableExemptCardAndBank()
     {
-        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, totqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120) VALUES
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, danwi_120, cnt_120, eaqty_120, sleaga_120, amt_120, vat_120, hap_120, vatgb_120, gubun_120, center_120, buse_120) VALUES
             ('0001','20240315','C1',1,1,'P1','BOX',10,12,100,1091,109,1200,'과세','매출','01','10'),
             ('0001','20240315','C1',1,2,'P2','BOX',5,3,500,1500,0,1500,'면세','매출','01','10')");
         var f = Open<frmDN1200>();
