@@ -195,8 +195,8 @@ public class CarSaveTests : IDisposable
     {
         TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표' WHERE custcd_030='K1'");
         TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030, taxno_030) VALUES ('C001','K2','번호없음','매출처','')");
-        TestDb.Exec(@"INSERT INTO CAR350 (saup_350, custcd_350, ymd_350, amt_350) VALUES
-            ('C001','K1','20240305',3000), ('C001','K1','20240320',4000), ('C001','K2','20240305',9000), ('C001','K1','20240405',5000)");
+        TestDb.Exec(@"INSERT INTO CAR120 (saup_120, custcd_120, ymd_120, hap_120, vatgb_120) VALUES ('C001','K1','20240305',3000,'면세'),
+            ('C001','K1','20240320',4000,'면세'), ('C001','K1','20240320',800,'과세'), ('C001','K2','20240305',9000,'면세'), ('C001','K1','20240405',5000,'면세')");
         var f = new frmCARTAXBATCH_02();
         f.Show();
         TestDb.Until(() => f.Visible);
@@ -204,7 +204,7 @@ public class CarSaveTests : IDisposable
 
         using (var answers = new YesAnswerer())
         {
-            Get<ToolStripButton>(f, "btnSearch").PerformClick();     // pg_CAR350_sum is the database's own: 2812, logged
+            Get<ToolStripButton>(f, "btnSearch").PerformClick();     // pg_CAR350_sum sums the month's 면세 sales
             Assert.Empty(answers.Texts);
         }
         var dgv = Get<DataGridView>(f, "dgv");

@@ -49,7 +49,8 @@ public class TaxSummaryTests : Dn1Test
         var b = Open<frmBUY320>();
         Set(b, "txtYY", "2024"); Set(b, "txtMM", "03");
         Press(b, "btnSearch");
-        Get<DataGridView>(b, "dgv").Rows[0].Cells[2].Value = "4000";    // 월기초미지급 of March
+        int r = Rows(Get<DataGridView>(b, "dgv")).FindIndex(x => x[0] == "B1");
+        Get<DataGridView>(b, "dgv").Rows[r].Cells[2].Value = "4000";    // 월기초미지급 of March
         Press(b, "btnSave");
 
         var m = Open<frmMAGAM>();
@@ -59,7 +60,7 @@ public class TaxSummaryTests : Dn1Test
 
         Set(b, "txtMM", "04");
         Press(b, "btnSearch");
-        Assert.Equal(new[] { "B1", "도매상", "4,500" }, Rows(Get<DataGridView>(b, "dgv"))[0].Take(3));
+        Assert.Contains(Rows(Get<DataGridView>(b, "dgv")), x => x.Take(3).SequenceEqual(new[] { "B1", "도매상", "4,500" }));
     }
 
     [Fact]

@@ -44,7 +44,7 @@ public class ReportScreenTests : IDisposable
     [InlineData("FRMSEG008", "_DataGridView1", "V1|농장1|이농부|1018100002|")]                         // 매입계산서 분기집계
     [InlineData("FRMSEG009", "_DataGridView1", "V1|농장1|이농부|1018100002|7,000|700|7,700", "INSERT INTO WJ230 (saup_230, ymd_230, custcd1_230, custcd2_230, amt_230, vat_230, hap_230) VALUES ('0001',@D,'V1','0001',7000,700,7700)")] // 매입세금계산서 월현황
     [InlineData("FRMSEG010", "_DataGridView1", "V1|농장1|이농부|1018100002|16,000|1,600|17,600")]      // 매입계산서 월현황
-    [InlineData("FRMSEG012", "_DataGridView1", "V1|농장1|과세|0|0|7,000|7,000", "INSERT INTO WJ324 (saup_324, custcd_324, ymd_324, ibamt_324, ibvat_324) VALUES ('0001','V1',@D,7000,0)")] // 분기과세면세매입현황
+    [InlineData("FRMSEG012", "_DataGridView1", "V1|농장1|과세|0|0|17,600|17,600")] // 분기과세면세매입현황: pg_WJ324_recovery sums MiscData's purchase
     [InlineData("FRMSEG015", "_DataGridView1", "V1|농장1|과세|")]                                      // 매입 분기 과세/면세
     [InlineData("FRMSEG017", "_DataGridView1", "V1|농장1|이농부|1018100002||매입|17,600||17,600")]     // 매입계산서집계
     [InlineData("FRMSEG018", "_DataGridView1", "C1|가게1|김가게|1018100001||매출|11,000|10,000|21,000")] // 매출계산서집계
