@@ -371,6 +371,14 @@ namespace SylaFen
                 ToolStrip? tsInner = null;
                 foreach (var cObj in prev.Controls)
                     if (cObj is ToolStrip t) { tsInner = t; break; }
+                // Mono's preview has a ToolBar instead, whose own print button (Tag 0) does nothing: the
+                // buttons below are made on a ToolStrip of their own, not shown, and that button clicks theirs.
+                ToolBar? bar = prev.Controls.OfType<ToolBar>().FirstOrDefault();
+                if (tsInner == null && bar != null)
+                {
+                    tsInner = new ToolStrip(new ToolStripButton());
+                    bar.ButtonClick += (s, e) => { if (Equals(e.Button.Tag, 0)) tsInner.Items["wjPrintBtn"]?.PerformClick(); };
+                }
                 if (tsInner == null || tsInner.Items.Count == 0) return;
 
                 int printIdx = -1;

@@ -135,12 +135,14 @@ namespace SylaFen
             cboOrGb.Text          = "";
             cboSuGbCd.Text        = "";
             cboSuGbNm.Text        = "";
-            cboDSCD.Text          = "";
-            cboDSNM.Text          = "";
-            cboJSCD.Text          = "";
-            cboJSNM.Text          = "";
-            cboSSCD.Text          = "";
-            cboSSNM.Text          = "";
+            // The sort combos are cleared by index: Text = "" keeps the old index under Mono, so choosing the
+            // same class again would raise no SelectedIndexChanged and leave its code empty.
+            cboDSCD.SelectedIndex = -1;
+            cboDSNM.SelectedIndex = -1;
+            cboJSCD.SelectedIndex = -1;
+            cboJSNM.SelectedIndex = -1;
+            cboSSCD.SelectedIndex = -1;
+            cboSSNM.SelectedIndex = -1;
             cboPCD1.Text          = "";
             cboPNm1.Text          = "";
             cboPCd2.Text          = "";

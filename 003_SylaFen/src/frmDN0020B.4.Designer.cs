@@ -23,7 +23,7 @@ public partial class frmDN0020B : Form
 				return;
 			}
 			decimal d = NumD(textBox.Text);
-			textBox.Text = ((num != 0) ? FmtV(d, "###,###,##0") : FmtV(d, "###,###.#0"));
+			textBox.Text = FmtV(d, "###,###,##0");
 			if (num == 0)
 			{
 				if (d != 0m)

@@ -90,8 +90,10 @@ namespace SylaFen
             txtZip2.Text = ""; txtAddr21.Text = ""; txtAddr22.Text = "";
             txtSTYY.Text = ""; txtSTMM.Text = ""; txtSTDD.Text = ""; txtEDYY.Text = ""; txtEDMM.Text = ""; txtEDDD.Text = "";
             cboSLGB.Text = "B"; cboIBGB.Text = "A"; cboGBVAT.Text = "월발행"; cboGBVAT1.Text = "월발행"; cboMYUNG.Text = "발행";
-            cboCenterNm.Text = ""; cboCenterCd.Text = ""; cboBuseNm.Text = ""; cboBuseCd.Text = "";
-            cboSaNm.Text = ""; cboSaCd.Text = "";
+            // The hidden code combos are cleared by index: Text = "" keeps the old index under Mono, and the
+            // name combos' reselection below would then not copy the code again.
+            cboCenterNm.Text = ""; cboCenterCd.SelectedIndex = -1; cboBuseNm.Text = ""; cboBuseCd.SelectedIndex = -1;
+            cboSaNm.Text = ""; cboSaCd.SelectedIndex = -1;
             // Clears both the code and name combo in each pair, after first selecting item 0 of
             // the name combo when it has items.
             foreach (var (cb, nm) in new[] { (cboFrnCd, cboFrnNm), (cboGumaeCd, cboGumaeNm) })
@@ -99,7 +101,7 @@ namespace SylaFen
                 if (nm.Items.Count > 0) nm.SelectedIndex = 0;
                 nm.Text = ""; cb.Text = "";
             }
-            cboStop.Text = "거래"; cboCarNm.Text = ""; cboCarCd.Text = "";
+            cboStop.Text = "거래"; cboCarNm.Text = ""; cboCarCd.SelectedIndex = -1;
             txtHanKum.Text = ""; txtMemo.Text = ""; cboVat.Text = "과세"; cboDANWI.Text = "B/E";
             txtFmcode.Text = ""; txtFmCode.Text = ""; txtWebPw.Text = ""; chkWebUser.Checked = false;
             txtDamName.Text = ""; txtDamTelNo.Text = ""; txtDamEmail.Text = "";

@@ -816,6 +816,10 @@ namespace SylaFen
 
             try
             {
+                // _syncing holds for the whole commit: Rows.Add or CurrentCell raise CurrentCellChanged (Add
+                // before the cells hold values), and the focus leaving the cleared panel raises Leave, so
+                // neither fills the panel from a row nor writes the panel's blanks back.
+                _syncing = true;
                 decimal boxga = ParseDec(txtBOXGA.Text);
                 decimal eaga = ParseDec(txtEAGA.Text);
 
@@ -864,6 +868,7 @@ namespace SylaFen
                 ErrorLogger.Log($"{ProgId}.CommitProduct", ex);
                 MessageBox.Show("추가 오류: " + ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+            finally { _syncing = false; }
         }
 
         // 실시간 저장 헬퍼 — ProSave의 SQL 패턴 재사용

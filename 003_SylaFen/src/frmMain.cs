@@ -1466,7 +1466,7 @@ public class frmMain : Form
     {
         if (MessageBox.Show("종료 하겠습니까?", "확인", MessageBoxButtons.YesNo,
             MessageBoxIcon.Question) == DialogResult.Yes)
-            Application.Exit();
+            Close();   // FormClosed backs the settings up and exits; under Mono Application.Exit never raises it
     }
 
     private void btnAllClose_Click(object? sender, EventArgs e)

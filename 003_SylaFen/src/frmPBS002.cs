@@ -500,11 +500,10 @@ namespace SylaFen
                     // and the balance unchanged, but the row is still listed.
                     switch ((row.gubun ?? "").Trim())
                     {
-                        // Purchases add to the running balance and sales subtract from it. This
-                        // sign runs opposite to the opening balance, which is sales minus
-                        // purchases.
-                        case "매입": purch = row.amt2 ?? 0; sumPurch += purch; bBalance += purch; break;
-                        case "매출": sale = row.amt1 ?? 0; sumSale += sale; bBalance -= sale; break;
+                        // Sales add to the running balance and purchases subtract from it, as in
+                        // the opening balance, which is sales minus purchases.
+                        case "매입": purch = row.amt2 ?? 0; sumPurch += purch; bBalance -= purch; break;
+                        case "매출": sale = row.amt1 ?? 0; sumSale += sale; bBalance += sale; break;
                         // For 잔고 rows, amt1 counts as a collection and amt2 as a payment. The
                         // balance moves by payment minus collection. For example, a collection of
                         // 300 and a payment of 100 lower the running balance by 200.

@@ -47,6 +47,26 @@ public class MasterScreensTests : IDisposable
     }
 
     [Fact]
+    public void Dn0030_SecondNewCustomerKeepsItsDepartmentAndCenter()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','P','10','영업1팀'), ('0001','M','01','본센터')");
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','101','김영업')");
+        var f = Dn0.Open("FRMDN0030");
+        using var boxes = new MessageBoxCatcher();
+        foreach (var cd in new[] { "0002", "0003" })
+        {
+            TestDb.Call(f, "ProNew");
+            Dn0.Set(f, "txtCustCd", cd); Dn0.Set(f, "txtSangho", "가게" + cd);
+            Dn0.F<ComboBox>(f, "cboBuseNm").SelectedItem = "영업1팀";
+            Dn0.F<ComboBox>(f, "cboCenterNm").SelectedItem = "본센터";
+            Dn0.F<ComboBox>(f, "cboSaNm").SelectedItem = "김영업";
+            TestDb.Call(f, "ProSave");
+        }
+        Assert.DoesNotContain(boxes.Texts, t => t.Contains("입력하세요"));
+        Assert.Equal("10/101/01", TestDb.Scalar<string>("SELECT buse_030 || '/' || sacd_030 || '/' || center_030 FROM WJ030 WHERE custcd_030='0003'"));
+    }
+
+    [Fact]
     public void Dn0030_RequiredFieldMissing_NothingIsSaved()
     {
         var f = Dn0.Open("FRMDN0030");

@@ -67,6 +67,20 @@ public class PriceScreensTests : IDisposable
         Assert.Equal(1, TestDb.Scalar<int>($"SELECT COUNT(*) FROM {table} WHERE custcd_{sfx}='C2'"));
     }
 
+    [Fact]
+    public void Dn0070_FirstProductAddedForASupplierKeepsItsPrices()
+    {
+        var f = Dn0.Open("FRMDN0070");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtCustCd", "V1");
+        TestDb.Call(f, "ProSearch");
+        Dn0.Set(f, "lblJPCD", "P1"); Dn0.Set(f, "txtJEPUM", "사과"); Dn0.Set(f, "txtBOXGA", "20,000"); Dn0.Set(f, "txtEAGA", "2,000");
+        Dn0.F<TextBox>(f, "txtEAGA").Focus();
+        TestDb.Call(f, "CommitProduct");
+        TestDb.Call(f, "ProSave");
+        Assert.Equal(20000, TestDb.Scalar<int>("SELECT boxga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+    }
+
     [Fact] public void Dn0070_SupplierSpecialPricesAreListedAndSaved() => SupplierPrices("FRMDN0070", "WJ070");
 
     [Fact] public void Dn0071_SupplierProductListIsListedAndSaved() => SupplierPrices("FRMDN0071", "WJ071");

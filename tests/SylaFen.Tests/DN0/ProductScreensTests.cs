@@ -36,6 +36,37 @@ public class ProductScreensTests : IDisposable
     [Fact] public void Dn0020_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0020");
 
     [Fact]
+    public void Dn0020_SecondNewProductKeepsItsSortCodes()
+    {
+        TestDb.Exec("INSERT INTO WJ021 (saup_021, code_021, name_021) VALUES ('0001','01','과일')");
+        TestDb.Exec("INSERT INTO WJ022 (sort_022, code_022, name_022) VALUES ('01','02','사과류')");
+        TestDb.Exec("INSERT INTO WJ023 (sort1_023, sort2_023, code_023, name_023) VALUES ('01','02','03','부사')");
+        var f = Dn0.Open("FRMDN0020");
+        using var boxes = new MessageBoxCatcher();
+        foreach (var nm in new[] { "배추", "무" })
+        {
+            TestDb.Call(f, "ProNew");
+            Dn0.Set(f, "txtJPNM", nm);
+            foreach (var (cbo, item) in new[] { ("cboDSNM", "과일"), ("cboJSNM", "사과류"), ("cboSSNM", "부사") })
+                Dn0.F<ComboBox>(f, cbo).SelectedItem = item;
+            TestDb.Call(f, "ProSave");
+        }
+        Assert.Equal("01/02/03", TestDb.Scalar<string>("SELECT sort1_020 || '/' || sort2_020 || '/' || sort3_020 FROM WJ020 WHERE jpnm_020='무'"));
+    }
+
+    [Fact]
+    public void Dn0020B_UnitPriceAIsSavedAsShown()
+    {
+        var f = Dn0.Open("FRMDN0020B");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtJPNM", "배추"); Dn0.Set(f, "txtEAGAa", "700");
+        TestDb.Call(f, "EaGa_LostFocus", Dn0.F<TextBox>(f, "txtEAGAa"), EventArgs.Empty);
+        TestDb.Call(f, "ProSave");
+        Assert.Equal(700, TestDb.Scalar<int>("SELECT eagaa_020 FROM WJ020 WHERE jpnm_020='배추'"));
+    }
+
+    [Fact]
     public void Dn0020B_BarcodeOfAnotherProductIsRefused()
     {
         var f = Dn0.Open("FRMDN0020B");

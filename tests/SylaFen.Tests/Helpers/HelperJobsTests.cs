@@ -176,6 +176,21 @@ public class HelperJobsTests : IDisposable
     }
 
     [Fact]
+    public void SettingsBackup_ExitButtonBacksUpOnTheWayOut()
+    {
+        const string key = @"SOFTWARE\QUATAFEN\SETTINGS\frmTestExit";
+        using (var k = Registry.CurrentUser.CreateSubKey(key)) k.SetValue("STAMP", Guid.NewGuid().ToString());
+        var (_, main) = Start.LoginTests.Login("QUATAFEN", "admin");
+        using (new DN1.BoxAnswerer())
+        {
+            TestDb.Field<ToolStripButton>(main!, "btnExit").PerformClick();
+            TestDb.Until(() => main!.IsDisposed, 3000);
+        }
+        Registry.CurrentUser.DeleteSubKeyTree(key);
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ006"));
+    }
+
+    [Fact]
     public void ErrorLogger_AppendsTheDaysLog()
     {
         string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", $"error_{DateTime.Today:yyyyMMdd}.log");

@@ -57,4 +57,30 @@ public class PrintTests : IDisposable
         int pages = PreviewPages(() => GridReportHelper.PrintGrid(owner, dgv, "매출일보"));
         Assert.Equal(3, pages);
     }
+
+    /// <summary>The preview's print button asks 미리보기/인쇄 first and its 인쇄 prints the document; so does the
+    /// preview toolbar's own print button (Mono's preview has a ToolBar, not a ToolStrip).</summary>
+    [Fact]
+    public void PreviewPrintButton_AsksThenPrints_AsDoesThePreviewsOwnPrintButton()
+    {
+        var (owner, _) = GridForm(1);
+        var pd = new PrintDocument { PrintController = new PreviewPrintController() };
+        int pages = 0;
+        pd.PrintPage += (_, _) => pages++;
+        PrintOrientationStore.Apply(pd, owner);
+        var t = new System.Windows.Forms.Timer { Interval = 50 };
+        t.Tick += (_, _) => Application.OpenForms.OfType<Form>().Where(f => f.Modal).SelectMany(f => f.Controls.OfType<Button>())
+            .FirstOrDefault(b => b.Text == "인쇄")?.PerformClick();
+        t.Start();
+        using var prev = new PrintPreviewDialog();
+        AppGlobals.HookPreviewPrintButton(prev, pd);
+        Assert.Equal(1, pages);
+        var bar = prev.Controls.OfType<ToolBar>().FirstOrDefault();
+        if (bar != null)
+        {
+            TestDb.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[0]));
+            Assert.Equal(2, pages);
+        }
+        t.Stop();
+    }
 }
