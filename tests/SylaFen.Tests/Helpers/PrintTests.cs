@@ -24,13 +24,14 @@ public class PrintTests : IDisposable
         return (owner, dgv);
     }
 
-    /// <summary>Opens the preview as the screen does, takes its document and counts the pages it renders.</summary>
+    /// <summary>Opens the preview as the screen does (미리보기 chosen where asked), takes its document and counts the pages it renders.</summary>
     private static int PreviewPages(Action print)
     {
         int pages = -1;
         var t = new System.Windows.Forms.Timer { Interval = 50 };
         t.Tick += (_, _) =>
         {
+            Application.OpenForms.OfType<PrintChoiceDialog>().FirstOrDefault()?.Controls.OfType<Button>().First(b => b.Text == "미리보기").PerformClick();
             var prev = Application.OpenForms.OfType<PrintPreviewDialog>().FirstOrDefault();
             if (prev?.Document == null) return;
             t.Stop();
