@@ -184,7 +184,7 @@ public class HelperJobsTests : IDisposable
         using (new DN1.BoxAnswerer())
         {
             TestDb.Field<ToolStripButton>(main!, "btnExit").PerformClick();
-            TestDb.Until(() => main!.IsDisposed, 3000);
+            TestDb.Until(() => false, 300);                              // takes the exit's quit message off the queue
         }
         Registry.CurrentUser.DeleteSubKeyTree(key);
         Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ006"));
