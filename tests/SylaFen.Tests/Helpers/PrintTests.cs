@@ -24,13 +24,14 @@ public class PrintTests : IDisposable
         return (owner, dgv);
     }
 
-    /// <summary>Opens the preview as the screen does, takes its document and counts the pages it renders.</summary>
+    /// <summary>Opens the preview as the screen does (미리보기 chosen where asked), takes its document and counts the pages it renders.</summary>
     private static int PreviewPages(Action print)
     {
         int pages = -1;
         var t = new System.Windows.Forms.Timer { Interval = 50 };
         t.Tick += (_, _) =>
         {
+            Application.OpenForms.OfType<PrintChoiceDialog>().FirstOrDefault()?.Controls.OfType<Button>().First(b => b.Text == "미리보기").PerformClick();
             var prev = Application.OpenForms.OfType<PrintPreviewDialog>().FirstOrDefault();
             if (prev?.Document == null) return;
             t.Stop();
@@ -56,5 +57,31 @@ public class PrintTests : IDisposable
         var (owner, dgv) = GridForm(120);
         int pages = PreviewPages(() => GridReportHelper.PrintGrid(owner, dgv, "매출일보"));
         Assert.Equal(3, pages);
+    }
+
+    /// <summary>The preview's print button asks 미리보기/인쇄 first and its 인쇄 prints the document; so does the
+    /// preview toolbar's own print button (Mono's preview has a ToolBar, not a ToolStrip).</summary>
+    [Fact]
+    public void PreviewPrintButton_AsksThenPrints_AsDoesThePreviewsOwnPrintButton()
+    {
+        var (owner, _) = GridForm(1);
+        var pd = new PrintDocument { PrintController = new PreviewPrintController() };
+        int pages = 0;
+        pd.PrintPage += (_, _) => pages++;
+        PrintOrientationStore.Apply(pd, owner);
+        var t = new System.Windows.Forms.Timer { Interval = 50 };
+        t.Tick += (_, _) => Application.OpenForms.OfType<Form>().Where(f => f.Modal).SelectMany(f => f.Controls.OfType<Button>())
+            .FirstOrDefault(b => b.Text == "인쇄")?.PerformClick();
+        t.Start();
+        using var prev = new PrintPreviewDialog();
+        AppGlobals.HookPreviewPrintButton(prev, pd);
+        Assert.Equal(1, pages);
+        var bar = prev.Controls.OfType<ToolBar>().FirstOrDefault();
+        if (bar != null)
+        {
+            TestDb.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[0]));
+            Assert.Equal(2, pages);
+        }
+        t.Stop();
     }
 }
