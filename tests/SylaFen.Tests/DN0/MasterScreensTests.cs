@@ -53,7 +53,7 @@ public class MasterScreensTests : IDisposable
         TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','101','김영업')");
         var f = Dn0.Open("FRMDN0030");
         using var boxes = new MessageBoxCatcher();
-        foreach (var cd in new[] { "0002", "0003" })
+        foreach (var cd in new[] { "20002", "20003" })
         {
             TestDb.Call(f, "ProNew");
             Dn0.Set(f, "txtCustCd", cd); Dn0.Set(f, "txtSangho", "가게" + cd);
@@ -63,7 +63,7 @@ public class MasterScreensTests : IDisposable
             TestDb.Call(f, "ProSave");
         }
         Assert.DoesNotContain(boxes.Texts, t => t.Contains("입력하세요"));
-        Assert.Equal("10/101/01", TestDb.Scalar<string>("SELECT buse_030 || '/' || sacd_030 || '/' || center_030 FROM WJ030 WHERE custcd_030='0003'"));
+        Assert.Equal("10/101/01", TestDb.Scalar<string>("SELECT buse_030 || '/' || sacd_030 || '/' || center_030 FROM WJ030 WHERE custcd_030='20003'"));
     }
 
     [Fact]
