@@ -425,7 +425,7 @@ public sealed class SaleStmtBatch
         v.IbGum  = (d.cashCur ?? 0) + (d.cardCur ?? 0) + (d.bankCur ?? 0);                           // 입금
         v.Halin  = d.halinCur ?? 0;                                                                  // 할인
         // The closing balance subtracts kumCur, while IbGum shows cash+card+bank. The two match
-        // only when kum_140 equals the sum of those three columns.
+        // as the table computes kum_140 as the sum of those three columns.
         v.HunAmt = v.JunAmt + v.SlHap - (d.kumCur ?? 0) - v.Halin;                                   // 금회잔액
         // 매출 구분 라인 합계
         v.SlHap1 = v.Lines.Where(x => x.Gubun == "매출").Sum(x => x.Hap);

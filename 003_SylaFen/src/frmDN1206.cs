@@ -1437,8 +1437,8 @@ public class frmDN1206 : Form
         txtIbHap.Text = WonInput.Fmt(hap);
 
         // On-screen recalculation subtracts cash + card + bank + discount as typed. The search
-        // subtracts the stored kum and discount, so the two results agree only when kum equals the
-        // sum of the payment parts.
+        // subtracts the stored kum and discount; the two results agree, as the table computes kum as
+        // the sum of the payment parts.
         decimal junJango = ParseN(txtJunJango.Text),
             paySum =
                 ParseN(txtCash.Text) + ParseN(txtCard.Text) + ParseN(txtBank.Text) + ParseN(txtHal.Text);
