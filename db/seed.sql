@@ -12,9 +12,10 @@ INSERT INTO WJ000 (code_000, sangho_000) VALUES ('0000', '실라펜 본사');
 INSERT INTO WJ000 (code_000, sangho_000, source_000, catalog_000, database_000, uid_000, pwd_000, boncustcd_000, use_000) VALUES ('0001', '실라펜 지점', '127.0.0.1', 'SylaFen', 'SylaFen', 'sa', 'sa', '09026', 0);
 -- the customers the code names: the branch as the head office's customer 09026, the head office as the branch's supplier 90000
 INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('0000', '09026', '실라펜 지점', '매출처'), ('0001', '90000', '실라펜 본사', '매입처');
--- the administrator's car business place (AppGlobals.CarSaupCD, read at login) and head-office order code
+-- the administrator's car business place (AppGlobals.CarSaupCD, read at login), head-office order code and
+-- 본사주문/출고단가 grades (LogIBGoGb/LogSaleGb, which 거래처등록(차량) needs): H, the grade the car screens fall back to
 INSERT INTO CAR000 (code_000, sangho_000) VALUES ('0001', '실라펜 차량');
-INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, saupcd_050, cust_050) VALUES ('0000', 'QUATAFEN', '관리자', '0001', '09026');
+INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, saupcd_050, cust_050, ibgb_050, slgb_050) VALUES ('0000', 'QUATAFEN', '관리자', '0001', '09026', 'H', 'H');
 -- menu groups (ccode2 = funcgb + '0', remark = funcgb + sort order) and units (funcgb + unitgb)
 INSERT INTO MENU010 (ccode1, ccode2, seq, ccdnm, ccdsnm, remark) VALUES ('00', 'FUNCGB', '00', '메뉴구분', '메뉴구분', '');
 INSERT INTO MENU010 (ccode1, ccode2, seq, ccdnm, ccdsnm, remark) VALUES ('FUNCGB', 'A0', '01', '기초관리', '기초관리', 'A01');

@@ -170,6 +170,24 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void Customer_SavesForTheSeededAdministrator_WithTheSeedsPriceGrades()
+    {
+        Assert.NotNull(Start.LoginTests.Login("QUATAFEN", "admin", "0000").main);
+        var f = new frmCAR0030();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K9";
+        Get<TextBox>(f, "txtSangho").Text = "새가게";
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("저장 되었습니다."));
+        }
+        Assert.Equal("H|H", TestDb.Scalar<string>("SELECT ibgb_030||'|'||slgb_030 FROM CAR030 WHERE saup_030=@S AND custcd_030='K9'", new { S = AppGlobals.CarSaupCD }));
+    }
+
+    [Fact]
     public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
     {
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
