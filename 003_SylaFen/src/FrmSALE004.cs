@@ -364,7 +364,7 @@ namespace SylaFen
                 totRow.HeaderCell.Value = "매출합";
 
                 _sum?.Show();
-                lblStatus.Text = $"  조회 완료 — 매출액 {FmtN(0)}  /  최종잔액 {prevBalance:N0}";
+                lblStatus.Text = $"  조회 완료 — 매출액 {FmtN(totRowHap)}  /  최종잔액 {prevBalance:N0}";
             }
             catch (Exception ex)
             {
