@@ -703,13 +703,18 @@ namespace SylaFen
 
         private void ApplyPanelToRow()
         {
-            if (dgv.CurrentRow == null || dgv.CurrentRow.Index < 0) return;
+            // The panel goes only into the row of the product it shows (lblJPCD), found by code as
+            // CommitProduct finds it, not into CurrentRow, which stays on the last committed product.
+            // A product not yet listed gets its row from CommitProduct.
+            DataGridViewRow? r = null;
+            foreach (DataGridViewRow x in dgv.Rows)
+                if ((x.Cells[1].Value?.ToString() ?? "") == (lblJPCD.Text ?? "").Trim()) { r = x; break; }
+            if (r == null) return;
             // Setting cell values and the text boxes below can raise CurrentCellChanged or Leave
             // again. The flag keeps those handlers from re-entering this method.
             _syncing = true;
             try
             {
-                var r = dgv.CurrentRow;
                 decimal boxga = ParseDec(txtBOXGA.Text);
                 decimal eaga = ParseDec(txtEAGA.Text);
                 // Here the prices are written back with N0, so a fraction is rounded. For example,

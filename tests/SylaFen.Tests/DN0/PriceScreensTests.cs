@@ -81,6 +81,28 @@ public class PriceScreensTests : IDisposable
         Assert.Equal(20000, TestDb.Scalar<int>("SELECT boxga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
     }
 
+    [Fact]
+    public void Dn0070_NextProductsPricesStayOutOfThePreviousProductsRow()
+    {
+        TestDb.Exec("UPDATE WJ020 SET stop_020 = ''");                  // the product search leaves out a NULL 중단
+        var f = Dn0.Open("FRMDN0070");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtCustCd", "V1");
+        TestDb.Call(f, "ProSearch");
+        Dn0.Set(f, "txtJEPUM", "P1"); TestDb.Call(f, "LookupProduct");
+        Dn0.Set(f, "txtBOXGA", "11,000"); Dn0.Set(f, "txtEAGA", "1,100");
+        Dn0.F<TextBox>(f, "txtEAGA").Focus();
+        TestDb.Call(f, "CommitProduct");                                 // the grid's current row stays on P1
+        Dn0.Set(f, "txtJEPUM", "P2"); TestDb.Call(f, "LookupProduct");   // focus on 박스가
+        Dn0.Set(f, "txtBOXGA", "24,000");
+        Dn0.F<TextBox>(f, "txtEAGA").Focus();                           // leaving 박스가 applies the panel
+        Dn0.Set(f, "txtEAGA", "4,800");
+        TestDb.Call(f, "CommitProduct");
+        TestDb.Call(f, "ProSave");
+        Assert.Equal(11000, TestDb.Scalar<int>("SELECT boxga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+        Assert.Equal(1100, TestDb.Scalar<int>("SELECT eaga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+    }
+
     [Fact] public void Dn0070_SupplierSpecialPricesAreListedAndSaved() => SupplierPrices("FRMDN0070", "WJ070");
 
     [Fact] public void Dn0071_SupplierProductListIsListedAndSaved() => SupplierPrices("FRMDN0071", "WJ071");
