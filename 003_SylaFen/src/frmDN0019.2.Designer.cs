@@ -329,6 +329,7 @@ public partial class frmDN0019 : Form
 
 	private void SetComboByCode(ComboBox cboCd, ComboBox cboNm, string code)
 	{
+		((Control)cboNm).Text = ((Control)cboCd).Text = null;	// null, not "": "" keeps the old index under Mono
 		((Control)cboCd).Text = code;
 		int num = cboCd.Items.IndexOf((object)code);
 		if (num >= 0 && num < cboNm.Items.Count)

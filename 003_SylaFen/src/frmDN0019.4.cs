@@ -131,18 +131,20 @@ namespace SylaFen
             cboVat.Text = "";
             cboStop.Text = "";
             cboOrGb.Text = "";
-            cboSuGbCd.Text = "";
-            cboSuGbNm.Text = "";
-            cboDSCD.Text = "";
-            cboDSNM.Text = "";
+            // null, not "", where the code is saved: "" keeps the old index under Mono, so choosing the same item
+            // again would raise no SelectedIndexChanged and leave its code empty.
+            cboSuGbCd.Text = null;
+            cboSuGbNm.Text = null;
+            cboDSCD.Text = null;
+            cboDSNM.Text = null;
             cboJSCD.Text = "";
             cboJSNM.Text = "";
             cboSSCD.Text = "";
             cboSSNM.Text = "";
             cboPCD1.Text = "";
             cboPNm1.Text = "";
-            cboPCd2.Text = "";
-            cboPNm2.Text = "";
+            cboPCd2.Text = null;
+            cboPNm2.Text = null;
             cboLotCd.Text = "";
             cboLotNm.Text = "";
             txtOrigin1.Text = "";

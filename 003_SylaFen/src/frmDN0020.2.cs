@@ -328,10 +328,12 @@ namespace SylaFen
 
         /// <summary>
         /// The code and name combos are paired by index, so item i of the name list must describe
-        /// item i of the code list. A code that is not in the list leaves the name empty.
+        /// item i of the code list. A code that is not in the list leaves the name empty. Both are
+        /// first cleared with Text = null: "" keeps the old index under Mono.
         /// </summary>
         private void SetComboByCode(ComboBox cboCd, ComboBox cboNm, string code)
         {
+            cboNm.Text = cboCd.Text = null;
             cboCd.Text = code;
             int idx = cboCd.Items.IndexOf(code);
             if (idx >= 0 && idx < cboNm.Items.Count) cboNm.SelectedIndex = idx;

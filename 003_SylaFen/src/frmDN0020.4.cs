@@ -133,8 +133,9 @@ namespace SylaFen
             cboVat.Text           = "";
             cboStop.Text          = "";
             cboOrGb.Text          = "";
-            cboSuGbCd.Text        = "";
-            cboSuGbNm.Text        = "";
+            // Text = null, not "": "" keeps the old index under Mono (as below), and null also clears a code not in the list.
+            cboSuGbCd.Text        = null;
+            cboSuGbNm.Text        = null;
             // The sort combos are cleared by index: Text = "" keeps the old index under Mono, so choosing the
             // same class again would raise no SelectedIndexChanged and leave its code empty.
             cboDSCD.SelectedIndex = -1;
@@ -145,8 +146,8 @@ namespace SylaFen
             cboSSNM.SelectedIndex = -1;
             cboPCD1.Text          = "";
             cboPNm1.Text          = "";
-            cboPCd2.Text          = "";
-            cboPNm2.Text          = "";
+            cboPCd2.Text          = null;
+            cboPNm2.Text          = null;
             cboLotCd.Text         = "";
             cboLotNm.Text         = "";
             txtOrigin1.Text       = "";

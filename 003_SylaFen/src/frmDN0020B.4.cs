@@ -341,10 +341,11 @@ namespace SylaFen
         /// <summary>
         /// Selection is matched by position, so code and name combos must be filled in the same
         /// order, as FillComboPair does. An unknown code keeps its text in the code box and blanks
-        /// the name.
+        /// the name. Both are first cleared with Text = null: "" keeps the old index under Mono.
         /// </summary>
         private void SetComboByCode(ComboBox cboCd, ComboBox cboNm, string code)
         {
+            cboNm.Text = cboCd.Text = null;
             cboCd.Text = code;
             int idx = cboCd.Items.IndexOf(code);
             if (idx >= 0 && idx < cboNm.Items.Count)

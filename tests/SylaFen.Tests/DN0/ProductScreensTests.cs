@@ -35,23 +35,30 @@ public class ProductScreensTests : IDisposable
 
     [Fact] public void Dn0020_NewProductIsNumberedSavedAndFound() => SaveNewAndSearch("FRMDN0020");
 
-    [Fact]
-    public void Dn0020_SecondNewProductKeepsItsSortCodes()
+    [Theory]
+    [InlineData("FRMDN0020")]
+    [InlineData("FRMDN0020B")]
+    [InlineData("FRMDN0019")]
+    public void SecondNewProductAndAReopenedOneKeepTheirCodes(string progId)
     {
         TestDb.Exec("INSERT INTO WJ021 (saup_021, code_021, name_021) VALUES ('0001','01','과일')");
         TestDb.Exec("INSERT INTO WJ022 (sort_022, code_022, name_022) VALUES ('01','02','사과류')");
         TestDb.Exec("INSERT INTO WJ023 (sort1_023, sort2_023, code_023, name_023) VALUES ('01','02','03','부사')");
-        var f = Dn0.Open("FRMDN0020");
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','E','E1','과세사업')");
+        TestDb.Exec("INSERT INTO WJ0211 (code_0211, name_0211) VALUES ('P1','대표1')");
+        TestDb.Exec("UPDATE WJ020 SET sort1_020='', sort2_020='', sort3_020='', sugb_020='', lot_020='', sort11_020='', dslot_020=''");   // as the screens save blank codes
+        var f = Dn0.Open(progId);
         using var boxes = new MessageBoxCatcher();
-        foreach (var nm in new[] { "배추", "무" })
+        foreach (var nm in new[] { "배추", "무", "사과" })       // two new products, then the seeded 사과 with blank codes
         {
-            TestDb.Call(f, "ProNew");
-            Dn0.Set(f, "txtJPNM", nm);
-            foreach (var (cbo, item) in new[] { ("cboDSNM", "과일"), ("cboJSNM", "사과류"), ("cboSSNM", "부사") })
+            if (nm == "사과") { Dn0.Set(f, "txtJpCd", "A0099"); TestDb.Call(f, "txtJpCd_KeyDown", f, new KeyEventArgs(Keys.Enter)); }
+            else { TestDb.Call(f, "ProNew"); Dn0.Set(f, "txtJPNM", nm); }
+            foreach (var (cbo, item) in new[] { ("cboDSNM", "과일"), ("cboJSNM", "사과류"), ("cboSSNM", "부사"), ("cboSuGbNm", "과세사업"), ("cboPNm2", "대표1") })
                 Dn0.F<ComboBox>(f, cbo).SelectedItem = item;
             TestDb.Call(f, "ProSave");
         }
-        Assert.Equal("01/02/03", TestDb.Scalar<string>("SELECT sort1_020 || '/' || sort2_020 || '/' || sort3_020 FROM WJ020 WHERE jpnm_020='무'"));
+        foreach (var nm in new[] { "무", "사과" })
+            Assert.Equal("01/02/03/E1/P1", TestDb.Scalar<string>("SELECT sort1_020 || '/' || sort2_020 || '/' || sort3_020 || '/' || sugb_020 || '/' || sort11_020 FROM WJ020 WHERE jpnm_020=@nm", new { nm }));
     }
 
     [Fact]
