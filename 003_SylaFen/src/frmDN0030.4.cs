@@ -291,6 +291,7 @@ WHERE j.saup_030 = @saup ";
                 SetComboByCode(cboCarCd, cboCarNm, S(d, "car_030"));
                 SetComboByCode(cboTeamCd, cboTeamNm, S(d, "team_030"));
                 SetComboByCode(cboSuGbCd, cboSuGbNm, S(d, "sugb_030"));
+                cboSaNm.Text = cboSaCd.Text = null;   // as in SetComboByCode
                 cboSaCd.Text = S(d, "sacd_030");
                 cboSaNm.Text = S(d, "_sanm");          // ← JOIN 결과
                 SetComboByCode(cboFrnCd, cboFrnNm, S(d, "sacdfrn_030"));
@@ -323,10 +324,13 @@ WHERE j.saup_030 = @saup ";
 
     /// <summary>
     /// The code and name combos are assumed to hold parallel lists, so the code's index selects the
-    /// matching name; an unknown code or a shorter name list leaves the name empty.
+    /// matching name; an unknown code or a shorter name list leaves the name empty. Both are first
+    /// cleared with Text = null: "" keeps the old index under Mono, and choosing that item again
+    /// would not copy its code.
     /// </summary>
     private void SetComboByCode(ComboBox cboCd, ComboBox cboNm, string code)
     {
+        cboNm.Text = cboCd.Text = null;
         cboCd.Text = code;
         int idx = cboCd.Items.IndexOf(code);
         if (idx >= 0 && idx < cboNm.Items.Count)

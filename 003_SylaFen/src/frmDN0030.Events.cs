@@ -110,7 +110,8 @@ namespace SylaFen
             if (cboPrintCond != null) cboPrintCond.SelectedIndex = 0;
             if (txtOrderSeq != null) txtOrderSeq.Text = "";
 
-            cboSuGbNm.Text = ""; cboSuGbCd.Text = ""; cboTeamCd.Text = ""; cboTeamNm.Text = ""; txtEmail.Text = "";
+            // null, not "": "" keeps the old index under Mono, and choosing that item again would leave it empty.
+            cboSuGbNm.Text = null; cboSuGbCd.Text = null; cboTeamCd.Text = null; cboTeamNm.Text = null; txtEmail.Text = "";
             txtTaxJong.Text = ""; cboCustType.Text = ""; cboCustUpte.Text = ""; cboSMS.Text = ""; cboOrGb.Text = "";
             chkYak.Checked = false; cboMiSu.SelectedIndex = 0; cboBonCd.Text = ""; txtBonNm.Text = "";
             txtSaUpCd.Text = WorkSaup; txtSaUpNm.Text = SaupNameOf(WorkSaup);

@@ -47,23 +47,24 @@ public class MasterScreensTests : IDisposable
     }
 
     [Fact]
-    public void Dn0030_SecondNewCustomerKeepsItsDepartmentAndCenter()
+    public void Dn0030_SecondNewCustomerAndALoadedBlankOneKeepTheirCodes()
     {
-        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','P','10','영업1팀'), ('0001','M','01','본센터')");
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','P','10','영업1팀'), ('0001','M','01','본센터'), ('0001','N','T1','1팀'), ('0001','F','S1','일반')");
         TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050) VALUES ('0001','101','김영업')");
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, custmg_030, vat_030) VALUES ('0001','20009','빈가게','매출처','직판','과세')");
         var f = Dn0.Open("FRMDN0030");
         using var boxes = new MessageBoxCatcher();
-        foreach (var cd in new[] { "20002", "20003" })
+        foreach (var cd in new[] { "20002", "20003", "20009" })     // two new customers, then one loaded with blank codes
         {
-            TestDb.Call(f, "ProNew");
-            Dn0.Set(f, "txtCustCd", cd); Dn0.Set(f, "txtSangho", "가게" + cd);
-            Dn0.F<ComboBox>(f, "cboBuseNm").SelectedItem = "영업1팀";
-            Dn0.F<ComboBox>(f, "cboCenterNm").SelectedItem = "본센터";
-            Dn0.F<ComboBox>(f, "cboSaNm").SelectedItem = "김영업";
+            if (cd == "20009") { Dn0.Set(f, "txtCustCd", cd); TestDb.Call(f, "txtCustCd_KeyDown", f, new KeyEventArgs(Keys.Enter)); }
+            else { TestDb.Call(f, "ProNew"); Dn0.Set(f, "txtCustCd", cd); Dn0.Set(f, "txtSangho", "가게" + cd); }
+            foreach (var (cbo, item) in new[] { ("cboBuseNm", "영업1팀"), ("cboCenterNm", "본센터"), ("cboSaNm", "김영업"), ("cboTeamNm", "1팀"), ("cboSuGbNm", "일반") })
+                Dn0.F<ComboBox>(f, cbo).SelectedItem = item;
             TestDb.Call(f, "ProSave");
         }
         Assert.DoesNotContain(boxes.Texts, t => t.Contains("입력하세요"));
-        Assert.Equal("10/101/01", TestDb.Scalar<string>("SELECT buse_030 || '/' || sacd_030 || '/' || center_030 FROM WJ030 WHERE custcd_030='20003'"));
+        foreach (var cd in new[] { "20003", "20009" })
+            Assert.Equal("10/101/01/T1/일반", TestDb.Scalar<string>("SELECT buse_030 || '/' || sacd_030 || '/' || center_030 || '/' || team_030 || '/' || sugb_030 FROM WJ030 WHERE custcd_030=@cd", new { cd }));
     }
 
     [Fact]
