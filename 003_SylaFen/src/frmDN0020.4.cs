@@ -133,17 +133,17 @@ namespace SylaFen
             cboVat.Text           = "";
             cboStop.Text          = "";
             cboOrGb.Text          = "";
-            // Text = null, not "": "" keeps the old index under Mono (as below), and null also clears a code not in the list.
+            // The combos whose code is saved are cleared with Text = null: Text = "" keeps the old index under Mono,
+            // so choosing the same item again would raise no SelectedIndexChanged and leave its code empty, and
+            // SelectedIndex = -1 would keep a code that is not in the list.
             cboSuGbCd.Text        = null;
             cboSuGbNm.Text        = null;
-            // The sort combos are cleared by index: Text = "" keeps the old index under Mono, so choosing the
-            // same class again would raise no SelectedIndexChanged and leave its code empty.
-            cboDSCD.SelectedIndex = -1;
-            cboDSNM.SelectedIndex = -1;
-            cboJSCD.SelectedIndex = -1;
-            cboJSNM.SelectedIndex = -1;
-            cboSSCD.SelectedIndex = -1;
-            cboSSNM.SelectedIndex = -1;
+            cboDSCD.Text          = null;
+            cboDSNM.Text          = null;
+            cboJSCD.Text          = null;
+            cboJSNM.Text          = null;
+            cboSSCD.Text          = null;
+            cboSSNM.Text          = null;
             cboPCD1.Text          = "";
             cboPNm1.Text          = "";
             cboPCd2.Text          = null;

@@ -62,6 +62,20 @@ public class ProductScreensTests : IDisposable
     }
 
     [Fact]
+    public void Dn0020_NewProductAfterOneOfAnUnlistedClassGetsNoClass()
+    {
+        TestDb.Exec("UPDATE WJ020 SET sort1_020='99' WHERE jpcd_020='A0099'");
+        var f = Dn0.Open("FRMDN0020");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtJpCd", "A0099");
+        TestDb.Call(f, "txtJpCd_KeyDown", f, new KeyEventArgs(Keys.Enter));
+        TestDb.Call(f, "ProNew");
+        Dn0.Set(f, "txtJPNM", "배추");
+        TestDb.Call(f, "ProSave");
+        Assert.Equal("", TestDb.Scalar<string>("SELECT sort1_020 FROM WJ020 WHERE jpnm_020='배추'"));
+    }
+
+    [Fact]
     public void Dn0020B_UnitPriceAIsSavedAsShown()
     {
         var f = Dn0.Open("FRMDN0020B");
