@@ -540,11 +540,14 @@ namespace SylaFen
             try
             {
                 // For a page range, a controller that passes through only FromPage..ToPage is
-                // used, wrapped in a status dialog. All pages use the document's own controller.
+                // used, wrapped in a status dialog. All pages use the document's own controller,
+                // unless Mono's preview has left its preview controller on it: then a standard one.
                 if (pd.PrinterSettings.PrintRange == PrintRange.SomePages)
                     pd.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(
                         new PageRangePrintController(new StandardPrintController(),
                             pd.PrinterSettings.FromPage, pd.PrinterSettings.ToPage), "인쇄");
+                else if (pd.PrintController.IsPreview)
+                    pd.PrintController = new StandardPrintController();
                 pd.Print();
             }
             finally { pd.PrintController = prev; }

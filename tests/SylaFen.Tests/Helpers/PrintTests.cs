@@ -59,8 +59,19 @@ public class PrintTests : IDisposable
         Assert.Equal(3, pages);
     }
 
-    /// <summary>The preview's print button asks 미리보기/인쇄 first and its 인쇄 prints the document; so does the
-    /// preview toolbar's own print button (Mono's preview has a ToolBar, not a ToolStrip).</summary>
+    /// <summary>The newest CUPS job's number (0 with none): a print that reaches the printer raises it.</summary>
+    private static int LastCupsJob()
+    {
+        var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("lpstat", "-W all -o") { UseShellExecute = false, RedirectStandardOutput = true })!;
+        string jobs = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
+        return System.Text.RegularExpressions.Regex.Matches(jobs, @"^\S+-(\d+)\s", System.Text.RegularExpressions.RegexOptions.Multiline)
+            .Cast<System.Text.RegularExpressions.Match>().Select(m => int.Parse(m.Groups[1].Value)).DefaultIfEmpty(0).Max();
+    }
+
+    /// <summary>The preview's print button asks 미리보기/인쇄 first and its 인쇄 prints the document to the printer,
+    /// though the preview left its preview controller on the document (as Mono's does); so does the preview
+    /// toolbar's own print button (Mono's preview has a ToolBar, not a ToolStrip).</summary>
     [Fact]
     public void PreviewPrintButton_AsksThenPrints_AsDoesThePreviewsOwnPrintButton()
     {
@@ -73,14 +84,17 @@ public class PrintTests : IDisposable
         t.Tick += (_, _) => Application.OpenForms.OfType<Form>().Where(f => f.Modal).SelectMany(f => f.Controls.OfType<Button>())
             .FirstOrDefault(b => b.Text == "인쇄")?.PerformClick();
         t.Start();
+        int job = LastCupsJob();
         using var prev = new PrintPreviewDialog();
         AppGlobals.HookPreviewPrintButton(prev, pd);
         Assert.Equal(1, pages);
+        Assert.True(LastCupsJob() > job, "no print job");
         var bar = prev.Controls.OfType<ToolBar>().FirstOrDefault();
         if (bar != null)
         {
             TestDb.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[0]));
             Assert.Equal(2, pages);
+            Assert.True(LastCupsJob() > job + 1, "no print job from the toolbar's button");
         }
         t.Stop();
     }
