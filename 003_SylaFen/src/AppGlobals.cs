@@ -540,11 +540,17 @@ namespace SylaFen
             try
             {
                 // For a page range, a controller that passes through only FromPage..ToPage is
-                // used, wrapped in a status dialog. All pages use the document's own controller.
+                // used, wrapped in a status dialog. All pages use the document's own controller,
+                // except under Mono, whose preview leaves its preview controller on the document and
+                // whose printed text needs pages drawn on bitmaps: there, a bitmap page controller.
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                PrintController page = mono ? new BitmapPagePrintController() : new StandardPrintController();
                 if (pd.PrinterSettings.PrintRange == PrintRange.SomePages)
                     pd.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(
-                        new PageRangePrintController(new StandardPrintController(),
+                        new PageRangePrintController(page,
                             pd.PrinterSettings.FromPage, pd.PrinterSettings.ToPage), "인쇄");
+                else if (mono)
+                    pd.PrintController = page;
                 pd.Print();
             }
             finally { pd.PrintController = prev; }
