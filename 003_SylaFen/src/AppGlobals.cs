@@ -541,16 +541,13 @@ namespace SylaFen
             {
                 // For a page range, a controller that passes through only FromPage..ToPage is
                 // used, wrapped in a status dialog. All pages use the document's own controller,
-                // except under Mono, whose preview leaves its preview controller on the document and
-                // whose printed text needs pages drawn on bitmaps: there, a bitmap page controller.
-                bool mono = Type.GetType("Mono.Runtime") != null;
-                PrintController page = mono ? new BitmapPagePrintController() : new StandardPrintController();
+                // unless Mono's preview has left its preview controller on it: then a standard one.
                 if (pd.PrinterSettings.PrintRange == PrintRange.SomePages)
                     pd.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(
-                        new PageRangePrintController(page,
+                        new PageRangePrintController(new StandardPrintController(),
                             pd.PrinterSettings.FromPage, pd.PrinterSettings.ToPage), "인쇄");
-                else if (mono)
-                    pd.PrintController = page;
+                else if (pd.PrintController.IsPreview)
+                    pd.PrintController = new StandardPrintController();
                 pd.Print();
             }
             finally { pd.PrintController = prev; }
