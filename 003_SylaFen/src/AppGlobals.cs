@@ -541,13 +541,17 @@ namespace SylaFen
             {
                 // For a page range, a controller that passes through only FromPage..ToPage is
                 // used, wrapped in a status dialog. All pages use the document's own controller,
-                // unless Mono's preview has left its preview controller on it: then a standard one.
+                // except under Mono, whose preview leaves its preview controller on the document and
+                // whose printed text needs pages in the default unit drawn on bitmaps.
+                bool mono = Type.GetType("Mono.Runtime") != null;
+                PrintController page = mono && BitmapPagePrintController.DrawsInDefaultUnit(pd)
+                    ? new BitmapPagePrintController() : new StandardPrintController();
                 if (pd.PrinterSettings.PrintRange == PrintRange.SomePages)
                     pd.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(
-                        new PageRangePrintController(new StandardPrintController(),
+                        new PageRangePrintController(page,
                             pd.PrinterSettings.FromPage, pd.PrinterSettings.ToPage), "인쇄");
-                else if (pd.PrintController.IsPreview)
-                    pd.PrintController = new StandardPrintController();
+                else if (mono)
+                    pd.PrintController = page;
                 pd.Print();
             }
             finally { pd.PrintController = prev; }

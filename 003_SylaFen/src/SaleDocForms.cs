@@ -173,7 +173,7 @@ namespace SylaFen
         {
             if (IsPrePrinted(type))
             {
-                doc.Print();
+                AppGlobals.PrintDoc(doc);
                 return true;
             }
             using (var prev = new PrintPreviewDialog())

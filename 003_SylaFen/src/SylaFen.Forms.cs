@@ -303,7 +303,7 @@ namespace SylaFen
                     // using these test values.
                     StmtPrintTune.Override = Collect();    // ★ 폼 값 그대로 시험(저장 전에도)
                     SaleDocForms.ForceSimplex(pd);
-                    pd.Print();
+                    AppGlobals.PrintDoc(pd);
                 }
                 catch (Exception ex) { ErrorLogger.Log("StmtTuneDialog.TestPrint", ex); MessageBox.Show("인쇄 오류: " + ex.Message, Text); }
                 finally { StmtPrintTune.Override = null; }

@@ -78,7 +78,7 @@ public class PrintTests : IDisposable
         var (owner, _) = GridForm(1);
         var pd = new PrintDocument { PrintController = new PreviewPrintController() };
         int pages = 0;
-        pd.PrintPage += (_, _) => pages++;
+        pd.PrintPage += (_, _) => { if (!pd.PrintController.IsPreview) pages++; };
         PrintOrientationStore.Apply(pd, owner);
         var t = new System.Windows.Forms.Timer { Interval = 50 };
         t.Tick += (_, _) => Application.OpenForms.OfType<Form>().Where(f => f.Modal).SelectMany(f => f.Controls.OfType<Button>())
