@@ -188,6 +188,37 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void Customer_SavedAsVatExempt_ReloadsAsExempt_AndItsQuoteLineCarriesNoVat()
+    {
+        AppGlobals.LogIBGoGb = "A"; AppGlobals.LogSaleGb = "B";
+        var f = new frmCAR0030();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K9";
+        Get<TextBox>(f, "txtSangho").Text = "새가게";
+        Get<ComboBox>(f, "cboVat").Text = "면세";
+        Get<ComboBox>(f, "cboMiSu").Text = "미관리";
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+
+        var g = new frmCAR0030();
+        g.Show();
+        TestDb.Until(() => g.Visible);
+        var dgv = Get<DataGridView>(g, "dgv");
+        dgv.CurrentCell = dgv.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToString(r.Cells[0].Value) == "K9").Cells[1];
+        Assert.Equal("면세|미관리", Get<ComboBox>(g, "cboVat").Text + "|" + Get<ComboBox>(g, "cboMiSu").Text);
+
+        var q = new frmCAR2100Q();
+        q.Show();
+        TestDb.Until(() => q.Visible);
+        Get<ComboBox>(q, "cboCust").Text = "K9";
+        Get<Button>(q, "btnPickCust").PerformClick();
+        Get<TextBox>(q, "txtVatGb").Text = "과세"; Get<TextBox>(q, "txtEaQty").Text = "1"; Get<TextBox>(q, "txtEaGa").Text = "2,000";
+        TestDb.Call(q, "txtEaGa_KeyDown", q, new KeyEventArgs(Keys.Enter));
+        // net, VAT (a zero shows blank) and total of a taxed product's line of 2,000
+        Assert.Equal(new[] { "2,000", "", "2,000" }, new[] { "txtAMT", "txtVAT", "txtHAP" }.Select(n => Get<TextBox>(q, n).Text));
+    }
+
+    [Fact]
     public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
     {
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
