@@ -217,8 +217,8 @@ WHERE j.saup_030 = @saup ";
                 txtSangho.Text = S(d, "sangho_030");
                 txtSeSangho.Text = S(d, "sesangho_030");
                 txtName.Text = S(d, "name_030");
-                cboCustGb.Text = S(d, "custgb_030");
-                cboGubun.Text = S(d, "custmg_030");
+                cboCustGb.Text = null; cboCustGb.Text = S(d, "custgb_030");   // null first, as in SetComboByCode
+                cboGubun.Text = null; cboGubun.Text = S(d, "custmg_030");     // null after 거래처구분, whose 매입처 sets 영업
                 txtUpte.Text = S(d, "upte_030");
                 txtJong.Text = S(d, "jong_030");
 
@@ -303,8 +303,9 @@ WHERE j.saup_030 = @saup ";
                 txtSaUpNm.Text     = S(d, "_saupnm");  // ← JOIN 결과
 
                 // 코드 규칙에 맞지 않는 거래처는 '중단'으로 표시한다.
-                cboStop.Text = _codeInvalid ? "중단" : S(d, "stop_030");
+                cboStop.Text = null; cboStop.Text = _codeInvalid ? "중단" : S(d, "stop_030");
 
+                cboVat.Text = cboDANWI.Text = null;   // as in SetComboByCode
                 cboVat.Text = S(d, "vat_030");
                 cboDANWI.Text = S(d, "danwi_030");
                 txtHanKum.Text = FormatNumber(S(d, "hankum_030"));
