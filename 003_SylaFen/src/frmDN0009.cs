@@ -423,6 +423,7 @@ namespace SylaFen
             {
                 preview.Document = _printDoc;
                 preview.WindowState = FormWindowState.Maximized;
+                AppGlobals.HookPreviewPrintButton(preview, _printDoc);
                 preview.ShowDialog(this);
             }
             // The handler is detached once the preview closes, so the same method is never

@@ -762,6 +762,7 @@ public class frmDN0010 : Form
         {
             pvd.Document = _printDoc;
             pvd.WindowState = FormWindowState.Maximized;
+            AppGlobals.HookPreviewPrintButton(pvd, _printDoc);
             pvd.ShowDialog(this);
         }
         _printDoc.PrintPage -= PrintDoc_PrintPage;

@@ -539,6 +539,7 @@ private void btnClose_Click(object? sender, EventArgs e) { Close(); }
         _printRowIndex = 0;
         _printDoc.PrintPage += PrintDoc_PrintPage;
         using var preview = new PrintPreviewDialog { Document = _printDoc, WindowState = FormWindowState.Maximized };
+        AppGlobals.HookPreviewPrintButton(preview, _printDoc);
         preview.ShowDialog(this);
         _printDoc.PrintPage -= PrintDoc_PrintPage;
     }

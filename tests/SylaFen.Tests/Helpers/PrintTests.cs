@@ -98,4 +98,40 @@ public class PrintTests : IDisposable
         }
         t.Stop();
     }
+
+    /// <summary>The 인쇄 of 관리분류 (FRMDN0009), 관리항목 (FRMDN0010) and 코드관리 (FRMJACODE) opens a preview
+    /// whose own print button (Mono's ToolBar) asks the print options and its 인쇄 prints to the printer.</summary>
+    [Fact]
+    public void CodeScreensPreviews_TheirPrintButtonPrints()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','P','B1','영업1부')");
+        foreach (string progId in new[] { "FRMDN0009", "FRMDN0010", "FRMJACODE" })
+        {
+            var f = Misc.MiscUi.Open(Misc.MiscUi.Login(), progId);
+            if (progId == "FRMJACODE") { Misc.MiscUi.Get<TextBox>(f, "txtGubun").Text = "P"; Misc.MiscUi.Click(f, "btnSearch"); }
+            bool pressed = false;
+            var t = new System.Windows.Forms.Timer { Interval = 50 };
+            t.Tick += (_, _) =>
+            {
+                Application.OpenForms.OfType<Form>().Where(x => x.Modal).SelectMany(x => x.Controls.OfType<Button>())
+                    .FirstOrDefault(b => b.Text == "인쇄")?.PerformClick();
+                var prev = Application.OpenForms.OfType<PrintPreviewDialog>().FirstOrDefault();
+                var bar = prev?.Controls.OfType<ToolBar>().FirstOrDefault();
+                if (bar == null || pressed) return;
+                pressed = true;
+                // Pressed after this tick, as this timer does not tick again while its handler runs.
+                prev!.BeginInvoke(new Action(() => { TestDb.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[0])); prev.Close(); }));
+            };
+            int job = LastCupsJob();
+            using (new Misc.YesAnswerer())
+            {
+                t.Start();
+                Misc.MiscUi.Get<ToolStripItem>(f, "btnPrint").PerformClick();
+                t.Stop();
+            }
+            Assert.True(pressed, progId + ": no preview");
+            Assert.True(LastCupsJob() > job, progId + ": no print job");
+            Misc.MiscUi.CloseAll();
+        }
+    }
 }
