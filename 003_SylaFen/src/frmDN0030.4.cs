@@ -258,6 +258,7 @@ WHERE j.saup_030 = @saup ";
                 txtEDMM.Text = edymd.Length >= 6 ? edymd.Substring(4, 2) : "";
                 txtEDDD.Text = edymd.Length >= 8 ? edymd.Substring(6, 2) : "";
 
+                cboGBVAT.Text = cboGBVAT1.Text = cboMYUNG.Text = cboIBGB.Text = cboSLGB.Text = null;   // as in SetComboByCode
                 cboGBVAT.Text = S(d, "gbvat_030");
                 string gbvat1 = S(d, "gbvat1_030");
                 // A value found in the list is selected by index; otherwise it is written as free
