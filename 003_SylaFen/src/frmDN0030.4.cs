@@ -313,6 +313,7 @@ WHERE j.saup_030 = @saup ";
                 txtMemo.Text = S(d, "memo_030");
                 cboMiSu.Text = S(d, "misu_030");
                 chkYak.Checked = (Val(S(d, "yakchk_030")) != 0);
+                cboCustType.Text = cboCustUpte.Text = null;   // as in SetComboByCode
                 cboCustType.Text = S(d, "custtype_030");
                 cboCustUpte.Text = S(d, "custupte_030");
                 cboSMS.Text = S(d, "sms_030");

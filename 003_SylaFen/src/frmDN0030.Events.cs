@@ -112,7 +112,7 @@ namespace SylaFen
 
             // null, not "": "" keeps the old index under Mono, and choosing that item again would leave it empty.
             cboSuGbNm.Text = null; cboSuGbCd.Text = null; cboTeamCd.Text = null; cboTeamNm.Text = null; txtEmail.Text = "";
-            txtTaxJong.Text = ""; cboCustType.Text = ""; cboCustUpte.Text = ""; cboSMS.Text = ""; cboOrGb.Text = "";
+            txtTaxJong.Text = ""; cboCustType.Text = null; cboCustUpte.Text = null; cboSMS.Text = ""; cboOrGb.Text = "";
             chkYak.Checked = false; cboMiSu.SelectedIndex = 0; cboBonCd.Text = ""; txtBonNm.Text = "";
             txtSaUpCd.Text = WorkSaup; txtSaUpNm.Text = SaupNameOf(WorkSaup);
             // Runs after the explicit resets, so any defaults it sets override the values assigned

@@ -70,13 +70,19 @@ public class MasterScreensTests : IDisposable
     [Fact]
     public void Dn0030_ListChoicesAfterALoadedBlankCustomerAreKept()
     {
-        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, custmg_030, vat_030, danwi_030, stop_030, slgb_030, ibgb_030, gbvat_030, gbvat1_030, myung_030) VALUES ('0001','20008','찬가게','매출입','직판','과세','EA','중단','B','A','일발행','구간','미발행'), ('0001','20009','빈가게','','','','','','','','','','')");
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0000','Q','1','도매'), ('0001','W','1','도소매')");
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, custmg_030, vat_030, danwi_030, stop_030, slgb_030, ibgb_030, gbvat_030, gbvat1_030, myung_030, custtype_030, custupte_030) VALUES ('0001','20008','찬가게','매출입','직판','과세','EA','중단','B','A','일발행','구간','미발행','도매','도소매'), ('0001','20009','빈가게','','','','','','','','','','','','')");
         var f = Dn0.Open("FRMDN0030");
         foreach (var cd in new[] { "20008", "20009" }) { Dn0.Set(f, "txtCustCd", cd); TestDb.Call(f, "txtCustCd_KeyDown", f, new KeyEventArgs(Keys.Enter)); }
         var choices = new[] { ("cboCustGb", "매출입"), ("cboGubun", "직판"), ("cboVat", "과세"), ("cboDANWI", "EA"), ("cboStop", "중단"),
-            ("cboSLGB", "B"), ("cboIBGB", "A"), ("cboGBVAT", "일발행"), ("cboGBVAT1", "구간"), ("cboMYUNG", "미발행") };
+            ("cboSLGB", "B"), ("cboIBGB", "A"), ("cboGBVAT", "일발행"), ("cboGBVAT1", "구간"), ("cboMYUNG", "미발행"), ("cboCustType", "도매"), ("cboCustUpte", "도소매") };
         foreach (var (cbo, item) in choices) Dn0.F<ComboBox>(f, cbo).SelectedItem = item;     // the same items as the customer before
         Assert.Equal(choices.Select(c => c.Item2), choices.Select(c => Dn0.F<ComboBox>(f, c.Item1).Text));
+
+        Dn0.Set(f, "txtCustCd", "20008"); TestDb.Call(f, "txtCustCd_KeyDown", f, new KeyEventArgs(Keys.Enter));
+        TestDb.Call(f, "ProNew");                                                              // 입력 clears them
+        foreach (var (cbo, item) in choices.Skip(10)) Dn0.F<ComboBox>(f, cbo).SelectedItem = item;
+        Assert.Equal(new[] { "도매", "도소매" }, choices.Skip(10).Select(c => Dn0.F<ComboBox>(f, c.Item1).Text));
     }
 
     [Fact]
