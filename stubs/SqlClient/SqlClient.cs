@@ -88,6 +88,7 @@ namespace Microsoft.Data.SqlClient
         public override void Open()
         {
             if (State == ConnectionState.Open) return;
+            TSqlFunctions.Register();
             var name = Database;
             if (string.IsNullOrWhiteSpace(name))
                 throw new SqlException("Cannot open database \"\" requested by the login. The login failed.", 4060);
@@ -99,7 +100,6 @@ namespace Microsoft.Data.SqlClient
             try
             {
                 _inner.Open();
-                TSqlFunctions.Register(_inner);
                 using var c = _inner.CreateCommand();
                 c.CommandText = "PRAGMA busy_timeout=5000;";
                 c.ExecuteNonQuery();

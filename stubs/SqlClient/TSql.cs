@@ -156,17 +156,20 @@ namespace Microsoft.Data.SqlClient
 
     internal static class TSqlFunctions
     {
-        private static bool _registered;
+        private static volatile bool _registered;
+        private static readonly object Gate = new object();
 
-        public static void Register(SqliteConnection cn)
+        /// <summary>Registers the functions once, before any connection opens: an open walks Mono.Data.Sqlite's shared list of them.</summary>
+        public static void Register()
         {
             if (_registered) return;
-            _registered = true;
-            foreach (var t in typeof(TSqlFunctions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-                if (typeof(SqliteFunction).IsAssignableFrom(t)) SqliteFunction.RegisterFunction(t);
-            // functions registered after this connection opened reach it on its next open
-            cn.Close();
-            cn.Open();
+            lock (Gate)
+            {
+                if (_registered) return;
+                foreach (var t in typeof(TSqlFunctions).GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+                    if (typeof(SqliteFunction).IsAssignableFrom(t)) SqliteFunction.RegisterFunction(t);
+                _registered = true;
+            }
         }
 
         /// <summary>A .NET parameter value as SQLite stores it.</summary>
