@@ -959,7 +959,7 @@ public class CarSalesRepository
             "  SUM(aa.hap + aa.bphap - aa.wonhap) AS profit, " +
             "  SUM(aa.junmisu + aa.hap + aa.bphap - aa.cash - aa.bill - aa.halin) AS hunmisu " +
             " FROM ( " +
-            "   SELECT custcd, sangho, (junmisu + hap + bphap - cash - bill - halin) AS junmisu, " +
+            "   SELECT custcd, sangho, (junmisu + hap + bphap - cash - slcard - slbank - bill - halin) AS junmisu, " +
             "     0 AS hap, 0 AS bphap, 0 AS cash, 0 AS bill, 0 AS halin, 0 AS wonhap " +
             "   FROM CAR320_VIEW_SALESUM WHERE saup=@S AND ymd>=@GI AND ymd<@ST " + fB);
         sql.Append(
