@@ -115,7 +115,7 @@ public class DeliveryRepository
         sb.Append("    SELECT buse, busenm, custcd, sangho, ");
         // Rows dated before the start date, within the month so far, fold into the opening
         // receivable only, with every other column zeroed so they don't count as period activity.
-        sb.Append("           (junmisu + hap + bphap - cash - bill - halin) AS junmisu, ");
+        sb.Append("           (junmisu + hap + bphap - cash - slcard - slbank - bill - halin) AS junmisu, ");
         sb.Append("           CAST(0 AS DECIMAL(18,0)) AS hap, CAST(0 AS DECIMAL(18,0)) AS bphap, ");
         sb.Append("           CAST(0 AS DECIMAL(18,0)) AS cash, CAST(0 AS DECIMAL(18,0)) AS bill, ");
         sb.Append("           CAST(0 AS DECIMAL(18,0)) AS halin, CAST(0 AS DECIMAL(18,0)) AS wonhap ");
@@ -162,7 +162,7 @@ public class DeliveryRepository
         if (!string.IsNullOrEmpty(q.Car)) sb.Append(" AND car_030 = @C ");
         // The product range applies only when an end code is given; the start code may then be
         // null.
-        if (!string.IsNullOrEmpty(q.JpCdEnd)) sb.Append(" AND jpcd_020 BETWEEN @SJ AND @EJ ");
+        if (!string.IsNullOrEmpty(q.JpCdEnd)) sb.Append(" AND jpcd_020 BETWEEN ISNULL(@SJ,'') AND @EJ ");
         sb.Append(" GROUP BY jpcd_120, jpnm_020, unit_020, danwi_020 ORDER BY jpnm_020");
 
         await using var cn = new SqlConnection(_db.GetMainConnectionString());
