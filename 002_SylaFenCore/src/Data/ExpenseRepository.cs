@@ -21,7 +21,7 @@ public class ExpenseRepository
         sql.Append("  FROM WJ200 a ");
         sql.Append("  LEFT JOIN WJ010 d ON d.gubun_010='D' AND d.saup_010=@S AND d.code_010=a.manager_200 ");
         sql.Append("  LEFT JOIN WJ010 g ON g.gubun_010='G' AND g.saup_010=@S AND g.code_010=a.code_200 ");
-        sql.Append(" WHERE a.ymd_200>=@ST AND a.ymd_200<=@ED ");
+        sql.Append(" WHERE a.saup_200=@S AND a.ymd_200>=@ST AND a.ymd_200<=@ED ");
         if (!string.IsNullOrEmpty(q.AcctCd)) sql.Append(" AND a.code_200=@ACCT ");
         if (!string.IsNullOrEmpty(q.Buse)) sql.Append(" AND a.manager_200=@BUSE ");   // 담당(부서) 조건
         sql.Append(" ORDER BY a.ymd_200, a.seq_200 ASC");
@@ -53,12 +53,12 @@ public class ExpenseRepository
             "SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@G AND ymd_200<@ST " + wExtra, p)
             ?? 0;
 
-        // Unlike the opening balance, the per-account rows are not restricted to site @S; the site
-        // appears only in the name join.
+        // Like the opening balance, the per-account rows are restricted to site @S; the site
+        // also appears in the name join.
         var rows = await cn.QueryAsync<ExpenseAcctRow>(
             "SELECT a.code_200 AS code, c.name_010 AS name, SUM(a.ibgum_200) AS ibgum, SUM(a.chulgum_200) AS chulgum " +
             "  FROM WJ200 a LEFT JOIN WJ010 c ON c.gubun_010='G' AND c.saup_010=@S AND c.code_010=a.code_200 " +
-            " WHERE a.ymd_200>=@ST AND a.ymd_200<=@ED " + wExtra +
+            " WHERE a.saup_200=@S AND a.ymd_200>=@ST AND a.ymd_200<=@ED " + wExtra +
             " GROUP BY a.code_200, c.name_010 ORDER BY a.code_200", p);
         return new ExpenseAcctSummaryResult { PrevBalance = prevBalance, Rows = rows.AsList() };
     }
