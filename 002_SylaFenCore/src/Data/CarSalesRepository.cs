@@ -1721,15 +1721,14 @@ public class CarSalesRepository
     {
         await using var cn = new SqlConnection(_db.GetMainConnectionString());
         // Shipped quantities for day q.Ymd, grouped by lot and product. RTRIM is applied before
-        // comparing gubun so padded values still match 반품 and 선출, which are excluded. Grouping by
-        // gubun can split one product into several rows.
+        // comparing gubun so padded values still match 반품 and 선출, which are excluded.
         var r = await cn.QueryAsync<CarShipRow>(
             "SELECT dbo.fnGetSearch('0000','L',j.lot_020) AS lotnm, t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, " +
             "       j.danwi_020 AS danwi, j.cnt_020 AS cnt, SUM(t.boxqty_120) AS boxqty, SUM(t.eaqty_120) AS eaqty " +
             "  FROM CAR120 t INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120 " +
             " WHERE t.saup_120=@S AND t.ymd_120=@Y " +
             "   AND RTRIM(t.gubun_120)<>'반품' AND RTRIM(t.gubun_120)<>'선출' " +
-            " GROUP BY j.lot_020, t.jpcd_120, j.jpnm_020, j.danwi_020, t.gubun_120, j.cnt_020 " +
+            " GROUP BY j.lot_020, t.jpcd_120, j.jpnm_020, j.danwi_020, j.cnt_020 " +
             " ORDER BY j.lot_020, j.jpnm_020", new { S = q.Saup, Y = q.Ymd });
         return r.AsList();
     }

@@ -144,5 +144,5 @@ public partial class SalesRepository
                                        (!string.IsNullOrEmpty(k.q.Buse) ? " AND t.buse_120 = @B " : "") +
                                        (!string.IsNullOrEmpty(k.q.CustCd) ? " AND t.custcd_120 = @C " : "") +
                                        (!string.IsNullOrEmpty(k.q.Sort1) ? " AND j.sort1_020 = @SORT " : "") +
-                                       $@" AND j.orgb_020 {op} N'시장사입'  GROUP BY t.jpcd_120, j.jpnm_020, j.unit_020, j.danwi_020, t.gubun_120 ";
+                                       $@" AND j.orgb_020 {op} N'시장사입'  GROUP BY t.jpcd_120, j.jpnm_020, j.unit_020, j.danwi_020 ";
 }
