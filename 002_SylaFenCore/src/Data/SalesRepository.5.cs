@@ -70,7 +70,7 @@ public partial class SalesRepository
             "       SUM(CASE WHEN t.vatgb_120 = '과세' THEN t.hap_120 ELSE 0 END) AS gw, " +
             "       SUM(CASE WHEN t.vatgb_120 <> '과세' THEN t.hap_120 ELSE 0 END) AS mn " +
             "  FROM WJ120 t INNER JOIN WJ030 j ON j.saup_030 = @S AND j.custcd_030 = t.custcd_120 " +
-            " WHERE t.ymd_120 BETWEEN @ST AND @ED " + flt +
+            " WHERE t.saup_120 = @S AND t.ymd_120 BETWEEN @ST AND @ED " + flt +
             " GROUP BY t.custcd_120, j.sangho_030, j.taxno_030", p)).AsList();
 
         // 수금 분할 (WJ140)
@@ -78,7 +78,7 @@ public partial class SalesRepository
             "SELECT t.custcd_140 AS custcd, RTRIM(j.sangho_030) AS sangho, RTRIM(j.taxno_030) AS taxno, " +
             "       SUM(t.cash_140) AS cash, SUM(t.card_140) AS card, SUM(t.bank_140) AS bank, SUM(t.halin_140) AS halin " +
             "  FROM WJ140 t INNER JOIN WJ030 j ON j.saup_030 = @S AND j.custcd_030 = t.custcd_140 " +
-            " WHERE t.ymd_140 BETWEEN @ST AND @ED " + flt2 +
+            " WHERE t.saup_140 = @S AND t.ymd_140 BETWEEN @ST AND @ED " + flt2 +
             " GROUP BY t.custcd_140, j.sangho_030, j.taxno_030", p)).AsList();
 
         // A customer can appear in sales only, in collections only, or in both. Keys are trimmed
