@@ -22,9 +22,9 @@ public partial class SalesRepository
         if (!string.IsNullOrEmpty(q.CustCd)) sql.Append("   AND j.custcd_020 = @C ");
         if (!string.IsNullOrEmpty(q.Orgb)) sql.Append("   AND j.orgb_020 = @O ");
         // ISNULL makes rows with a null quantity or a null gubun behave as 0 or empty, so null
-        // gubun rows are kept, not dropped by the <> test. The filter checks eaqty_120 but the sum
-        // is over totqty_120, so rows whose eaqty is zero add nothing even when totqty is not.
-        sql.Append("   AND ISNULL(a.eaqty_120,0) <> 0 AND ISNULL(a.gubun_120,'') <> N'반품' ");
+        // gubun rows are kept, not dropped by the <> test. The filter checks totqty_120, the same
+        // column that is summed, so rows entered only in boxes are still counted.
+        sql.Append("   AND ISNULL(a.totqty_120,0) <> 0 AND ISNULL(a.gubun_120,'') <> N'반품' ");
         sql.Append(" GROUP BY j.custcd_020, c.sangho_030, a.jpcd_120, j.jpnm_020, j.unit_020, j.danwi_020 ");
         sql.Append(" ORDER BY j.custcd_020, j.jpnm_020 ASC");
 
