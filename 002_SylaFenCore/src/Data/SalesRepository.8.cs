@@ -58,7 +58,7 @@ public partial class SalesRepository
     public async Task<IReadOnlyList<ProductBuySaleRow>> GetProductBuySaleQtySummaryAsync(LedgerQuery q)
     {
         // WJ030 is joined on the sales side only when a Buse or Car filter needs its columns. The
-        // join has no saup condition, so it matches on customer code alone.
+        // join is limited to @S, so it matches one customer row per code.
         var needCust = !string.IsNullOrEmpty(q.Buse) || !string.IsNullOrEmpty(q.Car);
 
         var whereSale = string.Empty;
@@ -88,7 +88,7 @@ public partial class SalesRepository
         sb.Append("   SELECT t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.cnt_020 AS cnt, ");
         sb.Append("          0 AS ibqty, 0 AS ibhap, t.totqty_120 AS slqty, t.hap_120 AS slhap ");
         sb.Append("     FROM WJ120 t INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120 ");
-        if (needCust) sb.Append("     INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120 ");
+        if (needCust) sb.Append("     INNER JOIN WJ030 c ON c.saup_030 = @S AND c.custcd_030 = t.custcd_120 ");
         sb.Append("    WHERE t.ymd_120 BETWEEN @ST AND @ED " + whereSale);
         sb.Append("   UNION ALL ");
         sb.Append("   SELECT t.jpcd_110 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.cnt_020 AS cnt, ");
@@ -274,7 +274,7 @@ public partial class SalesRepository
         var ibJango = await F("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
         var slHal = await F("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl, pGi);
         var ibHal = await F("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
-        var cash = await F("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE ymd_200>=@GI AND ymd_200<=@ED", pGi);
+        var cash = await F("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED", pGi);
         // Expenses are WJ200 codes starting with '2', minus codes 100, 200 and 290. 100 does not
         // start with '2', so excluding it changes nothing. This must stay identical to the filter
         // in expRows so the total matches the sum of the rows.
@@ -286,7 +286,7 @@ public partial class SalesRepository
         var expRows = (await cn.QueryAsync<AcctRow>(
             "SELECT RTRIM(j.name_010) AS name, 0 AS ibgum, SUM(t.chulgum_200) AS chulgum " +
             "  FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G' " +
-            " WHERE t.ymd_200>=@ST AND t.ymd_200<=@ED AND t.code_200<>'100' AND t.code_200<>'200' AND t.code_200<>'290' AND SUBSTRING(t.code_200,1,1)='2' " +
+            " WHERE t.saup_200=@S AND t.ymd_200>=@ST AND t.ymd_200<=@ED AND t.code_200<>'100' AND t.code_200<>'200' AND t.code_200<>'290' AND SUBSTRING(t.code_200,1,1)='2' " +
             " GROUP BY j.name_010", pSt)).AsList();
 
         // Account in/out rows are WJ200 codes starting with '3', each with both deposits and
@@ -294,7 +294,7 @@ public partial class SalesRepository
         var inoutRows = (await cn.QueryAsync<AcctRow>(
             "SELECT RTRIM(j.name_010) AS name, SUM(t.ibgum_200) AS ibgum, SUM(t.chulgum_200) AS chulgum " +
             "  FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G' " +
-            " WHERE t.ymd_200>=@ST AND t.ymd_200<=@ED AND SUBSTRING(t.code_200,1,1)='3' " +
+            " WHERE t.saup_200=@S AND t.ymd_200>=@ST AND t.ymd_200<=@ED AND SUBSTRING(t.code_200,1,1)='3' " +
             " GROUP BY j.name_010", pSt)).AsList();
 
         return new MonthSettlementData
