@@ -35,16 +35,16 @@ public partial class SalesRepository
         decimal ibJango = await dfq("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
         decimal slHal = await dfq("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl);
         decimal ibHal = await dfq("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
-        decimal cash = await dfq("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE ymd_200>=@GI AND ymd_200<=@ED");
+        decimal cash = await dfq("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED");
         // Expenses are codes starting with '2', excluding '100', '200' and '290'. The expense rows
         // below use the same code rule.
         decimal jichul = await dfq("SELECT SUM(chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@ST AND ymd_200<=@ED AND code_200<>'100' AND code_200<>'200' AND code_200<>'290' AND SUBSTRING(code_200,1,1)='2'");
 
         // Expense rows report chulgum only; ibgum is fixed at 0 so both lists share AcctRow.
         var expRows = (await cn.QueryAsync<AcctRow>(
-            "SELECT RTRIM(j.name_010) AS name, 0 AS ibgum, SUM(t.chulgum_200) AS chulgum   FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G'  WHERE t.ymd_200>=@ST AND t.ymd_200<=@ED AND t.code_200<>'100' AND t.code_200<>'200' AND t.code_200<>'290' AND SUBSTRING(t.code_200,1,1)='2'  GROUP BY j.name_010", p)).AsList();
+            "SELECT RTRIM(j.name_010) AS name, 0 AS ibgum, SUM(t.chulgum_200) AS chulgum   FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G'  WHERE t.saup_200=@S AND t.ymd_200>=@ST AND t.ymd_200<=@ED AND t.code_200<>'100' AND t.code_200<>'200' AND t.code_200<>'290' AND SUBSTRING(t.code_200,1,1)='2'  GROUP BY j.name_010", p)).AsList();
         var inoutRows = (await cn.QueryAsync<AcctRow>(
-            "SELECT RTRIM(j.name_010) AS name, SUM(t.ibgum_200) AS ibgum, SUM(t.chulgum_200) AS chulgum   FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G'  WHERE t.ymd_200>=@ST AND t.ymd_200<=@ED AND SUBSTRING(t.code_200,1,1)='3'  GROUP BY j.name_010", p)).AsList();
+            "SELECT RTRIM(j.name_010) AS name, SUM(t.ibgum_200) AS ibgum, SUM(t.chulgum_200) AS chulgum   FROM WJ200 t INNER JOIN WJ010 j ON j.saup_010=@S AND j.code_010=t.code_200 AND j.gubun_010='G'  WHERE t.saup_200=@S AND t.ymd_200>=@ST AND t.ymd_200<=@ED AND SUBSTRING(t.code_200,1,1)='3'  GROUP BY j.name_010", p)).AsList();
 
         return new MonthStockSettlementData
         {
@@ -104,11 +104,11 @@ public partial class SalesRepository
         // The two unnamed columns map to the tuple by position. ISNULL makes each total 0 on a day
         // with no rows.
         var cashToday = await cn.QueryFirstOrDefaultAsync<(decimal? ib, decimal? ch)>(
-            "SELECT ISNULL(SUM(ibgum_200),0), ISNULL(SUM(chulgum_200),0) FROM WJ200  WHERE SUBSTRING(ymd_200,7,2) <> '00' AND ymd_200 = @Y", p);
+            "SELECT ISNULL(SUM(ibgum_200),0), ISNULL(SUM(chulgum_200),0) FROM WJ200  WHERE saup_200=@S AND SUBSTRING(ymd_200,7,2) <> '00' AND ymd_200 = @Y", p);
 
         // AccountRows
         var accountRows = (await cn.QueryAsync<AccountRow>(
-            "SELECT b.name_010, ISNULL(SUM(a.ibgum_200),0) AS ibgum, ISNULL(SUM(a.chulgum_200),0) AS chulgum, a.memo_200   FROM WJ200 a INNER JOIN WJ010 b ON b.saup_010 = @S AND b.code_010 = a.code_200  WHERE a.ymd_200 = @Y AND b.gubun_010 = 'G'  GROUP BY a.code_200, b.name_010, a.memo_200 ORDER BY a.code_200 ASC", p)).AsList();
+            "SELECT b.name_010, ISNULL(SUM(a.ibgum_200),0) AS ibgum, ISNULL(SUM(a.chulgum_200),0) AS chulgum, a.memo_200   FROM WJ200 a INNER JOIN WJ010 b ON b.saup_010 = @S AND b.code_010 = a.code_200  WHERE a.saup_200 = @S AND a.ymd_200 = @Y AND b.gubun_010 = 'G'  GROUP BY a.code_200, b.name_010, a.memo_200 ORDER BY a.code_200 ASC", p)).AsList();
 
         return new DaySettlementData
         {
