@@ -226,20 +226,20 @@ public partial class SalesRepository
          sb.Append("   SELECT t.ymd_140 AS ymd, t.custcd_140 AS custcd, c.sangho_030 AS sangho, t.cash_140 AS cash, t.card_140 AS card, t.bank_140 AS bank, t.halin_140 AS halin, 0 AS bill, t.memo_140 AS memo, c.buse_030 AS busecd ");
          // Only customers whose department has a WJ010 row with gubun 'P' are listed; customers
          // without one drop out of both halves of the union.
-         sb.Append("     FROM WJ140 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_140 INNER JOIN WJ010 d ON d.gubun_010='P' AND d.code_010 = c.buse_030 ");
-        sb.Append("    WHERE t.ymd_140 BETWEEN @ST AND @ED " + cd + sac);
+         sb.Append("     FROM WJ140 t INNER JOIN WJ030 c ON c.saup_030 = @S AND c.custcd_030 = t.custcd_140 INNER JOIN WJ010 d ON d.saup_010 = @S AND d.gubun_010='P' AND d.code_010 = c.buse_030 ");
+        sb.Append("    WHERE t.saup_140 = @S AND t.ymd_140 BETWEEN @ST AND @ED " + cd + sac);
          sb.Append("   UNION ALL ");
          sb.Append("   SELECT b.ymd_150 AS ymd, b.custcd_150 AS custcd, c.sangho_030 AS sangho, 0 AS cash, 0 AS card, 0 AS bank, 0 AS halin, b.kum_150 AS bill, b.memo_150 AS memo, c.buse_030 AS busecd ");
-         sb.Append("     FROM WJ150 b INNER JOIN WJ030 c ON c.custcd_030 = b.custcd_150 INNER JOIN WJ010 d ON d.gubun_010='P' AND d.code_010 = c.buse_030 ");
+         sb.Append("     FROM WJ150 b INNER JOIN WJ030 c ON c.saup_030 = @S AND c.custcd_030 = b.custcd_150 INNER JOIN WJ010 d ON d.saup_010 = @S AND d.gubun_010='P' AND d.code_010 = c.buse_030 ");
          // Only WJ150 rows whose gbkum_150 is '입금' count as receipts; the bill column carries
          // kum_150 here and is zero in the WJ140 half.
-         sb.Append("    WHERE b.ymd_150 BETWEEN @ST AND @ED AND b.gbkum_150 = '입금' " + cd150 + sac);
+         sb.Append("    WHERE b.saup_150 = @S AND b.ymd_150 BETWEEN @ST AND @ED AND b.gbkum_150 = '입금' " + cd150 + sac);
          sb.Append(" ) aa ORDER BY aa.ymd, aa.busecd");
 
         await using var cn = new Microsoft.Data.SqlClient.SqlConnection(_db.GetMainConnectionString());
         var rows = await cn.QueryAsync<GaReceiptLedgerRow>(
             sb.ToString(),
-            new { S = q.Saup, ST = q.StartYmd, ED = q.EndYmd, SC = q.CustCd, EC = q.CustCdEnd, SACD = q.Sacd });
+            new { S = q.Saup, ST = q.StartYmd, ED = q.EndYmd, SC = q.CustCd, EC = string.IsNullOrEmpty(q.CustCdEnd) ? q.CustCd : q.CustCdEnd, SACD = q.Sacd });
         return rows.AsList();
     }
 
