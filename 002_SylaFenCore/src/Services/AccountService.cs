@@ -33,7 +33,7 @@ public class AccountService
                 "SELECT password FROM SEP010 WHERE empcd=@EmpCd",
                 new { EmpCd = empCd }, tran);
             if (existing is null) return (false, "등록되지 않은 사원번호입니다.");
-            if (!string.Equals(oldPwd ?? "", (existing ?? "").Trim(), StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(oldPwd ?? "", (existing ?? "").Trim(), StringComparison.Ordinal))
                 return (false, "현재 비밀번호가 맞지 않습니다.");
 
             // (2) SEP010 UPDATE — 메인 커넥션 트랜잭션

@@ -72,7 +72,7 @@ public class LoginService
 
                 if (emp == null) { ctx.Message = "등록되지 않은 사원번호입니다."; return ctx; }
                 string pwdDb = (emp.password != null) ? Convert.ToString(emp.password).Trim() : "";
-                if (string.Compare(password ?? "", pwdDb, StringComparison.OrdinalIgnoreCase) != 0)
+                if (string.Compare(password ?? "", pwdDb, StringComparison.Ordinal) != 0)
                 {
                     ctx.Message = "사원번호와 비밀번호를 확인해 주십시오.";
                     return ctx;
