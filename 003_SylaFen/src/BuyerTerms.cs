@@ -53,7 +53,10 @@ namespace SylaFen
             // The set keeps each container from getting a second ControlAdded handler when Attach
             // runs again.
             if (_hooked.Add(("added", parent)))
+            {
                 parent.ControlAdded += (s, e) => Visit(e.Control);
+                parent.Disposed += (s, e) => _hooked.Remove(("added", parent));
+            }
         }
 
         /// <summary>
@@ -70,8 +73,11 @@ namespace SylaFen
                 foreach (DataGridViewColumn col in grid.Columns)
                     col.HeaderText = Tr(col.HeaderText);
                 if (_hooked.Add(grid))
+                {
                     grid.ColumnAdded += (s, e) =>
                         e.Column.HeaderText = Tr(e.Column.HeaderText);
+                    grid.Disposed += (s, e) => _hooked.Remove(grid);
+                }
                 // Grid cells hold data, so children are not walked.
                 return;                // 그리드는 헤더만 바꾼다
             }
