@@ -217,11 +217,11 @@ public abstract class CarReportBase : Form
     {
         switch (k)
         {
-            case Keys.F6: ProSearch(); return true;
+            case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
             // Print and export go through WithSumRows so the fixed totals rows are part of the
             // output.
-            case Keys.F9: WithSumRows(() => GridReportHelper.PrintGrid(this, dgv, Text, BuildCondition())); return true;
-            case Keys.F10: WithSumRows(() => GridReportHelper.ExcelExport(this, dgv, Text, BuildCondition())); return true;
+            case Keys.F9: if (btnPrint.Available) WithSumRows(() => GridReportHelper.PrintGrid(this, dgv, Text, BuildCondition())); return true;
+            case Keys.F10: if (btnExcel.Available) WithSumRows(() => GridReportHelper.ExcelExport(this, dgv, Text, BuildCondition())); return true;
             case Keys.Escape: Close(); return true;
         }
         return base.ProcessCmdKey(ref msg, k);

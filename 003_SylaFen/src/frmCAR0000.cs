@@ -64,12 +64,12 @@ public class frmCAR0000 : Form
     {
         switch (k)
         {
-            case Keys.F6: ProSearch(); return true;
-            case Keys.F7: ProNew(); return true;
-            case Keys.F8: if (Confirm("저장 하겠습니까?")) ProSave(); return true;
-            case Keys.F11: if (Confirm("삭제 하겠습니까?")) ProDelete(); return true;
-            case Keys.F9: ProPrint(); return true;
-            case Keys.F10: GridReportHelper.ExcelExport(this, dgv, this.Text, "", ""); return true;
+            case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
+            case Keys.F7: if (btnNew.Available) ProNew(); return true;
+            case Keys.F8: if (btnSave.Available && Confirm("저장 하겠습니까?")) ProSave(); return true;
+            case Keys.F11: if (btnDelete.Available && Confirm("삭제 하겠습니까?")) ProDelete(); return true;
+            case Keys.F9: if (btnPrint.Available) ProPrint(); return true;
+            case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExport(this, dgv, this.Text, "", ""); return true;
             case Keys.F12: if (btnPrintSetup.Visible && btnPrintSetup.Enabled) AppGlobals.ShowPrinterSetupDialog(this); return true;
             case Keys.Escape: this.Close(); return true;
             default: return base.ProcessCmdKey(ref msg, k);

@@ -290,8 +290,8 @@ namespace SylaFen
         {
             switch (keyData)
             {
-                case Keys.F6: ProSearch(); return true;
-                case Keys.F7: ProNew(); return true;
+                case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
+                case Keys.F7: if (btnNew.Available) ProNew(); return true;
                 case Keys.F8:
                     // Uses Available rather than Visible, so the shortcut is blocked whenever
                     // ApplyPerm has hidden the button; F8 cannot get round the permission.

@@ -102,11 +102,11 @@ public class frmCARSALE005 : Form
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
         switch (keyData) {
-            case Keys.F6:  ProSearch();  return true;
+            case Keys.F6:  if (btnSearch.Available) ProSearch();  return true;
             // F9 and F10 print or export whatever the grid currently shows, including subtotal
             // rows. They do not run a new search first.
-            case Keys.F9:  GridReportHelper.PrintSale005Report(this, dgv, null, "일자별매출원장", BuildPeriodStr(), BuildCustDisplay(), false);  return true;
-            case Keys.F10: GridReportHelper.ExcelExportSale005(this, dgv, null, "일자별매출원장", BuildPeriodStr(), BuildCustDisplay(), false);  return true;
+            case Keys.F9:  if (btnPrint.Available) GridReportHelper.PrintSale005Report(this, dgv, null, "일자별매출원장", BuildPeriodStr(), BuildCustDisplay(), false);  return true;
+            case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale005(this, dgv, null, "일자별매출원장", BuildPeriodStr(), BuildCustDisplay(), false);  return true;
             case Keys.Escape: Close(); return true;
         }
         return base.ProcessCmdKey(ref msg, keyData);
