@@ -85,7 +85,7 @@ namespace SylaFen
                                   "t.junno_1201 AS JunNo, t.item_1201 AS Item, t.sale_1201 AS Sale,       " +
                                   "t.kum_1201 AS Kum,       " +
                                   "CASE WHEN t.prtcnt_1201 = 0 THEN '미발행' ELSE '' END AS Gubun  " +
-                                  "FROM WJ1201 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_1201 " +
+                                  "FROM WJ1201 t INNER JOIN WJ030 c ON c.saup_030 = @S AND c.custcd_030 = t.custcd_1201 " +
                                   "WHERE t.ymd_1201 = @ymd ";
             try
             {
