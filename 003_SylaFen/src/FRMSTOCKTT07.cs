@@ -93,7 +93,7 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized) SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(PROG_ID);
         }
 
@@ -170,11 +170,8 @@ namespace SylaFen
         private void txtJpNm_TextChanged(object? sender, EventArgs e)
         {
             // 품명 입력 변경 시 상품코드/단위 초기화
-            if (txtJpNm.Text.Trim().Length == 0)
-            {
-                txtJpCd.Text = "";
-                txtUnit.Text = "";
-            }
+            txtJpCd.Text = "";
+            txtUnit.Text = "";
         }
 
         private void DoJpSearch()
@@ -193,8 +190,8 @@ namespace SylaFen
                     txtJpNm.Focus(); txtJpNm.SelectAll();
                     return;
                 }
-                txtJpCd.Text = result.JpCd;
                 txtJpNm.Text = result.JpNm;
+                txtJpCd.Text = result.JpCd;
                 txtUnit.Text = result.Unit;
                 txtJpNm.Focus();   // 팝업 닫힘 복원
             }
