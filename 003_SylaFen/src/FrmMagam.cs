@@ -20,6 +20,7 @@ public class frmMAGAM : Form
     private const int PROC_TIMEOUT = 300;
 
     private bool _formShown;
+    private bool _running;
 
     private System.ComponentModel.IContainer? components;
     private ToolStrip tsMain = null!;
@@ -48,6 +49,7 @@ public class frmMAGAM : Form
 
         Load += Form_Load;
         Shown += Form_Shown;
+        FormClosing += (s, e) => { if (_running) e.Cancel = true; };
         FormClosed += Form_FormClosed;
         Resize += Form_Resize;
     }
@@ -124,7 +126,7 @@ public class frmMAGAM : Form
     {
         if (e.KeyCode != Keys.Enter) return;
         e.SuppressKeyPress = true;
-        // Enter on an empty product field does nothing. The code box keeps any earlier selection.
+        // Enter on an empty product field does nothing.
         if (string.IsNullOrEmpty(txtJepum.Text.Trim())) return;
         var result = JepumSearchHelper.Search(txtJepum.Text, "", "", "", "", "", this);
         if (result != null)
@@ -142,6 +144,7 @@ public class frmMAGAM : Form
     // ── 실행 ──────────────────────────────────────────────────────
     private void ConfirmRun()
     {
+        if (_running) return;
         var names = new List<string>();
         if (chkMisu.Checked)  names.Add("미수(거래처)");
         if (chkStock.Checked) names.Add("재고");
@@ -201,6 +204,7 @@ public class frmMAGAM : Form
         // stops all later steps, while the steps already executed stay applied in the database.
         try
         {
+            _running = true;
             Cursor = Cursors.WaitCursor;
             Log($"월마감 시작 — {ym}  (이월 → {mv01})");
 
@@ -332,6 +336,7 @@ public class frmMAGAM : Form
         }
         finally
         {
+            _running = false;
             Cursor = Cursors.Default;
         }
     }
@@ -444,6 +449,9 @@ public class frmMAGAM : Form
         btnCal.Click += btnCal_Click;
         txtCust.KeyDown += txtCust_KeyDown;
         txtJepum.KeyDown += txtJepum_KeyDown;
+        // An emptied name also empties its code box, so the run then covers all customers/products.
+        txtCust.TextChanged += (s, e) => { if (txtCust.Text.Trim().Length == 0) txtCode.Text = ""; };
+        txtJepum.TextChanged += (s, e) => { if (txtJepum.Text.Trim().Length == 0) txtJpCd.Text = ""; };
 
         SuspendLayout();
 
