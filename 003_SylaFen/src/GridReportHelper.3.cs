@@ -515,10 +515,11 @@ namespace SylaFen
             PrintOrientationStore.Lock(pd, owner);
 
             int pageCount = 0;
+            pd.BeginPrint += (sender, ev) => { pageCount = 0; };
             pd.PrintPage += (sender, ev) =>
             {
                 // The counter is captured by the closure and grows by one for each PrintPage call
-                // on this document. It is passed to the page drawer as the page number.
+                // within a print or preview pass. It is passed to the page drawer as the page number.
                 pageCount++;
                 FixPreviewOrigin(sender, ev);
                 DrawSale036Page(ev, dgvDetail, dgvSummary, title, periodStr, custDisplay, supplier, receiver, pageCount);
