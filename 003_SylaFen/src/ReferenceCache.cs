@@ -31,7 +31,7 @@ public static class ReferenceCache
         if (useSaup) { sql = "SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010=@G ORDER BY code_010"; p = new { S = saup, G = gubun }; }
         else { sql = "SELECT code_010, name_010 FROM WJ010 WHERE gubun_010=@G ORDER BY code_010"; p = new { G = gubun }; }
         var list = LoadList(sql, p);
-        lock (_lock) { _wj010[key] = list; }
+        if (list.Count > 0) lock (_lock) { _wj010[key] = list; }
         return list;
     }
 
@@ -45,7 +45,7 @@ public static class ReferenceCache
         lock (_lock) { if (_wj010.TryGetValue(key, out var c)) return c; }
         var list = LoadList("SELECT code_010, name_010 FROM CAR010 WHERE saup_010=@S AND gubun_010=@G ORDER BY code_010",
             new { S = saup, G = gubun });
-        lock (_lock) { _wj010[key] = list; }
+        if (list.Count > 0) lock (_lock) { _wj010[key] = list; }
         return list;
     }
 
@@ -62,7 +62,7 @@ public static class ReferenceCache
         if (useSaup) { sql = "SELECT sacd_050, sanm_050 FROM WJ050 WHERE saup_050=@S ORDER BY sanm_050 ASC"; p = new { S = saup }; }
         else { sql = "SELECT sacd_050, sanm_050 FROM WJ050 ORDER BY sanm_050 ASC"; p = null; }
         var list = LoadList(sql, p);
-        lock (_lock)
+        if (list.Count > 0) lock (_lock)
         {
             if (useSaup) _wj050BySaup[saup] = list;
             else _wj050All = list;
