@@ -249,8 +249,8 @@ namespace SylaFen
         // ===== 서버 SQL 헬퍼 =====
         private static CustInfo LoadCustInfo(SqlConnection cn, SqlTransaction tx, string custcd)
         {
-            // TOP 1 has no ORDER BY, so if WJ030 holds several rows for one code, the row used is
-            // not fixed. A null result means the code is not registered and makes the save throw.
+            // If WJ030 holds several rows for one code, the row of the current business unit is
+            // preferred. A null result means the code is not registered and makes the save throw.
             return cn.QueryFirstOrDefault<CustInfo>(
                 "SELECT TOP 1 " +
                 "       ISNULL(saup_030,'')   AS saup, " +
@@ -260,8 +260,9 @@ namespace SylaFen
                 "       UPPER(ISNULL(RTRIM(ibgb_030),''))  AS ibgb, " +
                 "       UPPER(ISNULL(RTRIM(slgb_030),''))  AS slgb, " +
                 "       UPPER(ISNULL(RTRIM(vat_030),'')) AS vat " +
-                "  FROM WJ030 WHERE custcd_030=@C",
-                new { C = custcd }, tx);
+                "  FROM WJ030 WHERE custcd_030=@C " +
+                " ORDER BY CASE WHEN saup_030=@SAUP THEN 0 ELSE 1 END",
+                new { C = custcd, SAUP = AppGlobals.SaupCd }, tx);
         }
 
         private static void ReadEaga(SqlConnection cn, SqlTransaction tx, string jpcd,
