@@ -207,9 +207,11 @@ namespace SylaFen
         {
             try
             {
-                // The Click handler list is read through non-public members; if any lookup fails
-                // the button is assumed to have a handler and stays visible.
-                var f = typeof(ToolStripItem).GetField("EventClick", BindingFlags.NonPublic | BindingFlags.Static);
+                // The Click handler list is read through non-public members (the key is EventClick on
+                // .NET Framework, ClickEvent on Mono); if any lookup fails the button is assumed to
+                // have a handler and stays visible.
+                var f = typeof(ToolStripItem).GetField("EventClick", BindingFlags.NonPublic | BindingFlags.Static)
+                        ?? typeof(ToolStripItem).GetField("ClickEvent", BindingFlags.NonPublic | BindingFlags.Static);
                 var key = f?.GetValue(null);
                 if (key == null) return true;
                 var p = typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance);
