@@ -37,6 +37,9 @@ namespace SylaFen
         {
             if (v == null || v == DBNull.Value) return 0m;
             if (v is decimal dd) return QtyRule.Won(dd);
+            if (v is float || v is double)   // 큰 float/double 은 지수 표기(1E+07)로 바뀌므로 지수를 허용해 읽는다
+                return decimal.TryParse(Convert.ToString(v, CultureInfo.CurrentCulture), NumberStyles.Float, CultureInfo.CurrentCulture, out var fd)
+                    ? QtyRule.Won(fd) : 0m;
             return Parse(Convert.ToString(v, CultureInfo.CurrentCulture));
         }
         /// <summary>
