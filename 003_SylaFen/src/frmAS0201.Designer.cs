@@ -309,6 +309,7 @@ namespace SylaFen
                                   U = AppGlobals.EmpCd });
                     }
 
+                    dgvEmp.EndEdit();
                     foreach (DataGridViewRow r in dgvEmp.Rows)
                     {
                         bool chk = Conversions.ToBoolean(r.Cells[0].Value ?? false);
