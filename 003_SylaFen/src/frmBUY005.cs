@@ -917,8 +917,8 @@ public class frmBUY005 : Form
 				src3[2] += valueOrDefault3;
 				// The previous date, code and name are remembered for the group-change tests on
 				// the next line; custName is the name used in the pending supplier subtotal.
-				text5 = ymd;
-				text6 = custcd_;
+				text5 = ymd ?? "";
+				text6 = custcd_ ?? "";
 				custName = (item.sangho_030 ?? "").Trim();
 			}
 			// Flushes the last open groups after the loop, supplier first and then day, in the
