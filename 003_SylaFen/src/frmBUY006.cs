@@ -549,10 +549,10 @@ public class frmBUY006 : Form
 
     private void AddSubtotal(string jpnm, decimal[] sum)
     {
-        // Only 17 cells are passed, so the last (memo) column stays empty. The box-price cell is
-        // left blank because unit prices are not summed. The group-name and label columns carry
+        // Only 17 cells are passed, so the last (memo) column stays empty. The box-price and
+        // each-price cells are left blank because unit prices are not summed. The group-name and label columns carry
         // the subtotal text.
-        int index = dgv.Rows.Add("", "[소계] " + jpnm, "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "소계", "", "");
+        int index = dgv.Rows.Add("", "[소계] " + jpnm, "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "소계", "");
         DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
         defaultCellStyle.BackColor = Color.FromArgb(232, 240, 252);
         defaultCellStyle.ForeColor = Color.Black;
@@ -562,7 +562,7 @@ public class frmBUY006 : Form
     {
         // This uses the same layout as AddSubtotal. The grand total differs only in label, colour
         // and bold font.
-        int index = dgv.Rows.Add("", "[합계]", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "합계", "", "");
+        int index = dgv.Rows.Add("", "[합계]", "", "", "", "", "", FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]), "", "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]), "합계", "");
         DataGridViewCellStyle defaultCellStyle = dgv.Rows[index].DefaultCellStyle;
         defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
         defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
