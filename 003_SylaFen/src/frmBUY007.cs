@@ -303,7 +303,7 @@ public partial class frmBUY007 : Form
         int idx = dgv.Rows.Add(new object[] {
             FormatYmdShort(ymd), "", "", "", "", "", "", "", "",
             FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]),
-            "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]),
+            "", "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]),
             "소계", "", ""
         });
 
@@ -319,7 +319,7 @@ public partial class frmBUY007 : Form
         int idx = dgv.Rows.Add(new object[] {
             "", "", "", "", "", "", "", "", "",
             FmtN(sum[0]), FmtN(sum[1]), FmtN(sum[2]),
-            "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]),
+            "", "", FmtN(sum[3]), FmtN(sum[4]), FmtN(sum[5]),
             "합계", "", ""
         });
 
