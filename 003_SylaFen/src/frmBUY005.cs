@@ -802,11 +802,8 @@ public class frmBUY005 : Form
 
 	private void ProSearch()
 	{
-		// The date parts are joined without padding each part, so a one-digit month such as "3"
-		// makes a 7-character string that PadLeft turns into "02025 03..."-style misalignment.
-		// DateInputFormatter is relied on to keep the parts at full width.
-		string text = (((Control)txtStYY).Text + ((Control)txtStMM).Text + ((Control)txtStDD).Text).Trim().PadLeft(8, '0');
-		string text2 = (((Control)txtEdYY).Text + ((Control)txtEdMM).Text + ((Control)txtEdDD).Text).Trim().PadLeft(8, '0');
+		string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string text3 = (((Control)cboVatGb).Text ?? "").Trim();
 		string text4 = (((Control)txtCustCd).Text ?? "").Trim();

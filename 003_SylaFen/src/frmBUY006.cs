@@ -421,11 +421,10 @@ public class frmBUY006 : Form
 
     private void ProSearch()
     {
-        // The date parts are concatenated without padding each part. Only the whole string is
-        // left-padded to 8 characters. For example, "2024" + "3" + "5" becomes "0020245", not
-        // "20240305". Each part is relied on to already hold its full width.
-        string text = (((Control)txtStYY).Text + ((Control)txtStMM).Text + ((Control)txtStDD).Text).Trim().PadLeft(8, '0');
-        string text2 = (((Control)txtEdYY).Text + ((Control)txtEdMM).Text + ((Control)txtEdDD).Text).Trim().PadLeft(8, '0');
+        // Month and day are each left-padded to two digits before joining, so "2024" + "3" + "5"
+        // becomes "20240305".
+        string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buseCd = GetBuseCd();
         string carCd = GetCarCd();
         string text3 = (((Control)cboOrGb).Text ?? "").Trim();

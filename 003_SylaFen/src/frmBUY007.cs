@@ -177,8 +177,8 @@ public partial class frmBUY007 : Form
 
     private void ProSearch()
     {
-        string stParts = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edParts = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string stParts = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edParts = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string jpCd = (txtJpCd.Text ?? "").Trim();
         string custCd = (txtCustCd.Text ?? "").Trim();
 

@@ -292,11 +292,11 @@ public partial class frmBUY008 : Form
 
     private void ProSearch()
     {
-        // The date parts are joined as entered and then left-padded to 8 digits. A one-digit month
-        // or day in the middle is not padded here, so "2024"+"3"+"05" becomes "0202435". The same
+        // The date parts are trimmed and the month and day are left-padded to two digits before
+        // joining, so "2024"+"3"+"05" becomes "20240305". The same
         // dates are also built in dgv_CellDoubleClick.
-        string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buse = GetBuseCd();
         string car = GetCarCd();
         string orgb = (cboOrGb.Text ?? "").Trim();
@@ -417,8 +417,8 @@ public partial class frmBUY008 : Form
         // The total row has an empty code cell, so double-clicking it does nothing.
         if (jpCd.Length == 0) return;
 
-        string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         // This only works inside the main MDI frame. After opening the ledger menu, the child
         // whose Tag matches "FRMBUY007" is found and searched for the double-clicked product over
