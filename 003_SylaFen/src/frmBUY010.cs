@@ -177,10 +177,10 @@ namespace SylaFen
         // ── 조회 ──────────────────────────────────────────────────────
         private void ProSearch()
         {
-            // The date is built from three text boxes and left-padded to 8 characters. Because the
-            // pad applies to the whole string, a one-digit month or day is not zero-padded inside
-            // it. For example, "2024"+"3"+"05" gives "0202435", which pads to "02024305".
-            string aymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // The date is built from three text boxes. Month and day are each zero-padded to two
+            // digits, and the whole is left-padded to 8 characters. For example, "2024"+"3"+"05"
+            // gives "20240305".
+            string aymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string buse = GetBuseCd();
             string car = GetCarCd();
 
