@@ -391,7 +391,7 @@ namespace SylaFen
         {
             string nm = NameOf2(cboBuse);
             string s = (nm.Length > 0 ? "영업부서 : " + nm : "영업부서 : 전체");
-            if (txtCust.Text.Trim().Length > 0) s += "   매입처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) s += "   매입처 : " + txtCust.Text.Trim();
             return s;
         }
 

@@ -250,7 +250,7 @@ namespace SylaFen {
             // The condition line uses the typed year and month text as entered, not the computed
             // twelve-month range.
             string c = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   집계 : {(chkQty.Checked ? "수량" : "금액")}";
-            if (txtCust.Text.Trim().Length > 0) c += $"   매입처 : {txtCust.Text.Trim()}";
+            if (txtCode.Text.Trim().Length > 0) c += $"   매입처 : {txtCust.Text.Trim()}";
             return c;
         }
 

@@ -309,7 +309,7 @@ namespace SylaFen {
         private string BuildCond() {
             string buseCd = cboBuse.Text.Trim();
             string s = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   영업부서 : {(buseCd.Length > 0 ? buseCd : "전체")}";
-            if (txtCust.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
+            if (txtCode.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
             return s;
         }
 

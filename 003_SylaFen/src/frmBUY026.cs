@@ -449,7 +449,7 @@ namespace SylaFen
             // This text goes into the printout and spreadsheet header. It shows the raw year and
             // month text, even if ProSearch would reject them.
             string s = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   집계 : {(chkQty.Checked ? "수량" : "금액")}";
-            if (txtCust.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
+            if (txtCode.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
             if (txtJepum.Text.Trim().Length > 0) s += $"   상품 : {txtJepum.Text.Trim()}";
             return s;
         }

@@ -415,7 +415,7 @@ public class frmBUYE022 : Form
         // The header text uses the raw year and month boxes and the full combo text including the
         // name, not the parsed values used by the query.
         string cond = $"매출월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   영업부서 : {(buseTxt.Length > 0 ? buseTxt : "전체")}";
-        if (txtCust.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
+        if (txtCode.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
         return cond;
     }
 

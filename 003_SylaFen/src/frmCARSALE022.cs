@@ -317,7 +317,7 @@ WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010",
         string b = cboBuse.Text.Trim();
         string bb = b.Length > 0 ? b : "전체";
         string s = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   영업부서 : {bb}";
-        if (txtCust.Text.Trim().Length > 0)
+        if (txtCode.Text.Trim().Length > 0)
             s += $"   매출처 : {txtCust.Text.Trim()}";
         return s;
     }

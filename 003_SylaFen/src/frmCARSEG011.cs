@@ -232,7 +232,7 @@ namespace SylaFen
                 ? YmAdd(yy, mm, -2) + " ~ " + yy.ToString("0000") + mm.ToString("00")
                 : txtYY.Text + "-" + txtMM.Text;
             string c = "조회월 : " + txtYY.Text + "-" + txtMM.Text + " (직전 3개월 " + range + ")";
-            if (txtCust.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
             return c;
         }
 

@@ -178,7 +178,7 @@ public class frmCARSEG013 : CarReportBase
     {
         string msg = "조회월 : " + txtYY.Text + "-" + txtMM.Text;
         if (cboGbvat.Text.Trim().Length > 0) msg += "   계산서발행 : " + cboGbvat.Text.Trim();
-        if (txtCust.Text.Trim().Length > 0) msg += "   매출처 : " + txtCust.Text.Trim();
+        if (txtCode.Text.Trim().Length > 0) msg += "   매출처 : " + txtCust.Text.Trim();
         return msg;
     }
 

@@ -236,7 +236,7 @@ namespace SylaFen
         {
             string bs = NameOf2(cboBuse);
             var c = bs.Length > 0 ? "영업부서 : " + bs : "영업부서 : 전체";
-            if (txtCust.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
             return Scope.AppendTo(c);
         }
 

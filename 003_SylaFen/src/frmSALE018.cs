@@ -426,7 +426,7 @@ public class frmSALE018 : Form
     string BuildCond()
     {
         string s = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   집계 : {(chkQty.Checked ? "수량" : "금액")}";
-        if (txtCust.Text.Trim().Length > 0)
+        if (txtCode.Text.Trim().Length > 0)
             s += "   매출처 : " + txtCust.Text.Trim();
         // Scope appends the user's sales area to the same line, so printouts show the limit
         // applied to the query.

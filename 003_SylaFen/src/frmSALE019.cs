@@ -417,8 +417,8 @@ public class frmSALE019 : Form
     }
 
     /// <summary>
-    /// This only builds the heading text for print and export. It reads the typed customer name,
-    /// while the query filters by txtCode.
+    /// This only builds the heading text for print and export. It shows the typed customer name
+    /// only when txtCode is set, as the query filters by txtCode.
     /// </summary>
     private string BuildCond()
     {
@@ -427,7 +427,7 @@ public class frmSALE019 : Form
         string bname = NameOf2(cboBuse);
 
         string cond = $"기간 : {stYmd} ~ {edYmd}   영업부서 : {(bname.Length > 0 ? bname : "전체")}";
-        if (txtCust.Text.Trim().Length > 0)
+        if (txtCode.Text.Trim().Length > 0)
             cond += "   매출처 : " + txtCust.Text.Trim();
         // The user's sales scope is appended so printed output shows the same restriction that the
         // query applied.

@@ -671,7 +671,7 @@ namespace SylaFen
             string bu = NameOf2(cboBuse);
             string cond = "조회월 : " + txtYY.Text + "-" + txtMM.Text + " (직전 3개월 " + range + ")"
                           + "   영업부서 : " + (bu.Length > 0 ? bu : "전체");
-            if (txtCust.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
             return cond;
         }
 

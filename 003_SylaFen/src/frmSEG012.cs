@@ -394,7 +394,7 @@ public class frmSEG012 : Form
         string buseL = NameOf2(cboBuse);
         string s = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 3개월 {period})" +
                    $"   영업부서 : {(buseL.Length > 0 ? buseL : "전체")}";
-        if (txtCust.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
+        if (txtCode.Text.Trim().Length > 0) s += $"   매입처 : {txtCust.Text.Trim()}";
         return s;
     }
 

@@ -340,7 +340,7 @@ namespace SylaFen
             string buse = NameOf2(cboBuse);
             string c = $"조회월 : {txtYY.Text}-{txtMM.Text}   영업부서 : {(buse.Length > 0 ? buse : "전체")}";
             if (cboGbvat.Text.Trim().Length > 0) c += "   계산서발행 : " + cboGbvat.Text.Trim();
-            if (txtCust.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) c += "   매출처 : " + txtCust.Text.Trim();
             return c;
         }
 

@@ -368,7 +368,7 @@ namespace SylaFen
             string b = NameOf2(cboBuse);
             string s = $"조회월 : {txtYY.Text}-{txtMM.Text}   영업부서 : {(b.Length > 0 ? b : "전체")}";
             if (cboGbvat.Text.Trim().Length > 0) s += "   계산서발행 : " + cboGbvat.Text.Trim();
-            if (txtCust.Text.Trim().Length > 0) s += "   매입처 : " + txtCust.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0) s += "   매입처 : " + txtCust.Text.Trim();
             return s;
         }
 

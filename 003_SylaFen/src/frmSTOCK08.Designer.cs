@@ -503,7 +503,7 @@ namespace SylaFen
             if (cboCenterCd.Text.Trim().Length > 0) s += $"    물류센터 : {cboCenterCd.Text.Trim()}";
             string a = cboLot.Text.Trim(), b = cboLot1.Text.Trim();
             if (a.Length > 0 || b.Length > 0) s += $"    위치 : {a} ~ {b}";
-            if (txtCust.Text.Trim().Length > 0)   s += $"    매입처 : {txtCust.Text.Trim()}";
+            if (txtCustCd.Text.Trim().Length > 0)   s += $"    매입처 : {txtCust.Text.Trim()}";
             if (txtStJpNm.Text.Trim().Length > 0) s += $"    상품 : {txtStJpNm.Text.Trim()}";
             return s;
         }
