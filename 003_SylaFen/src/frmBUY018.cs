@@ -105,9 +105,9 @@ namespace SylaFen {
             if (e.KeyCode == Keys.F3) { txtMM.Focus(); txtMM.SelectAll(); }
         }
         void txtCust_Leave(object sender, EventArgs e) {
-            // Clearing the name also clears the code, so the next search is not filtered by a
-            // stale supplier.
-            if (txtCust.Text.Trim().Length == 0) txtCode.Text = "";
+            // Clearing or retyping the name also clears the code, so the next search is not
+            // filtered by a stale supplier.
+            if (txtCust.Text.Trim().Length == 0 || txtCust.Modified) txtCode.Text = "";
         }
         /// <summary>포커스 받는 입력칸 전체선택 — 처음 포커스 시 모두 선택</summary>
         void txt_Enter(object sender, EventArgs e) {
@@ -127,6 +127,7 @@ namespace SylaFen {
                 if (r == null) { txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
                 txtCode.Text = r.CustCd;
                 txtCust.Text = r.Sangho;
+                txtCust.Modified = false;
             } catch (Exception ex) { ErrorLogger.Log("frmBUY018.DoCustSearch", ex); }
         }
 
@@ -165,6 +166,7 @@ namespace SylaFen {
             // Quantities keep up to three decimals, while amounts are shown as whole numbers with
             // thousands separators.
             string fmt = qty ? "#,##0.###" : "#,##0";
+            if (txtCust.Modified) txtCode.Text = "";
             string custCd = txtCode.Text.Trim();
 
             try {
