@@ -200,7 +200,8 @@ public abstract class CarReportBase : Form
     protected override void OnFormClosed(FormClosedEventArgs e)
     {
         base.OnFormClosed(e);
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(ProgId);
     }
 

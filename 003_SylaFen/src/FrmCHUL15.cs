@@ -47,7 +47,8 @@ public partial class frmCHUL15 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL15");
     }
 

@@ -70,7 +70,8 @@ public class frmMAGAM : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMMAGAM");
     }
 

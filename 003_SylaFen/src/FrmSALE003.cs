@@ -139,7 +139,8 @@ public class frmSALE003 : Form
     /// <summary>닫을 때  창 크기/위치 저장 + MDI 비주얼 탭 정리</summary>
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 

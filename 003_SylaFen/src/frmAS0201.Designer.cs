@@ -66,7 +66,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmAS0201");
         }
         private void Form_Resize(object sender, EventArgs e)

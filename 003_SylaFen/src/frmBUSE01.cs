@@ -240,7 +240,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();                 // 종료 시점 위치·크기 저장
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();                 // 종료 시점 위치·크기 저장
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMBUSE01");  // FormClosed 시점
         }
 

@@ -69,7 +69,8 @@ public class frmBUSE03 : System.Windows.Forms.Form
 
     private void Form_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMBUSE03");  // 컨텐츠 탭 닫기(다른 탭 유지)
     }
 

@@ -69,7 +69,8 @@ namespace SylaFen
             // Bounds are saved on close as well, so the last size and position survive even
             // without a resize. The tab key removed next matches the Tag set in
             // InitializeComponent_Impl.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY002");
         }
 

@@ -54,7 +54,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMBUY003");
         }
 

@@ -53,7 +53,8 @@ namespace SylaFen
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
             // 위치/크기 창별 레지스트리 저장 (재오픈 시 복원)
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // 탭 제거 (frmMain)
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY004");
         }

@@ -614,7 +614,8 @@ public class frmBUY005 : Form
 	{
 		// Settings are saved again on close, since moving the window without resizing does not
 		// raise Resize.
-		SaveSettings();
+		if (WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(MdiParent as frmMain)?.RemoveMenuTab("FRMBUY005");
 	}
 

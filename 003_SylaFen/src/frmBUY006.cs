@@ -141,7 +141,8 @@ public class frmBUY006 : Form
     {
         // The settings save and the tab removal run only on close. The tag "FRMBUY006" must match
         // the tag set in InitializeComponent_Impl.
-        SaveSettings();
+        if (base.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (base.MdiParent as frmMain)?.RemoveMenuTab("FRMBUY006");
     }
 

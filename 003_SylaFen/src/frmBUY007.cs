@@ -42,7 +42,8 @@ public partial class frmBUY007 : Form
     {
         // The tag string must match this form's Tag, so the main window can remove the right menu
         // tab.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY007");
     }
 

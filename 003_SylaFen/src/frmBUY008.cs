@@ -52,7 +52,8 @@ public partial class frmBUY008 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY008");
     }
 

@@ -81,7 +81,7 @@ public class frmBUY009 : Form
     /// Settings are saved before the tab is removed. The "FRMBUY009" key must match the Tag set in
     /// InitializeComponent_Impl.
     /// </summary>
-    private void Form_FormClosed(object? sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY009"); }
+    private void Form_FormClosed(object? sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY009"); }
     /// <summary>
     /// Saving on every resize starts only after Shown. This keeps the layout pass during
     /// construction and RestoreSettings' own SetBounds from overwriting the stored bounds, and

@@ -59,7 +59,8 @@ namespace SylaFen
         {
             // Settings are saved on close as well as on resize, so a move without a resize is
             // still recorded.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY010");
         }
 

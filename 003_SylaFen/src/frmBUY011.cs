@@ -113,7 +113,8 @@ namespace SylaFen
         {
             // Bounds are saved once more on close, because a form that was never resized after
             // Shown has saved nothing yet.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY011");
         }
 

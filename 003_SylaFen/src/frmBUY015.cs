@@ -101,7 +101,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The tab key must match the Tag set in InitializeComponent_Impl so the parent can
             // find the tab to remove.
             if (MdiParent is frmMain main) main.RemoveMenuTab(AppGlobals.ProgIdOf(this));

@@ -54,7 +54,8 @@ namespace SylaFen
         {
             // Saves again on close because a move without a resize never reaches Form_Resize. The
             // tab key must match the Tag set in InitializeComponent_Impl.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY016");
         }
 

@@ -51,7 +51,8 @@ namespace SylaFen {
         }
 
         void Form_FormClosed(object sender, FormClosedEventArgs e) {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY018");
         }
 

@@ -93,7 +93,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // Removes this form's tab from the main window. The key must match the Tag set in the
             // layout code.
             if (MdiParent is frmMain main)

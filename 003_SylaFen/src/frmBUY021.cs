@@ -51,7 +51,8 @@ public class frmBUY021 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMBUY021");
     }
 

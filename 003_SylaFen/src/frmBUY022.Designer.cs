@@ -59,7 +59,8 @@ namespace SylaFen {
         }
 
         private void Form_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e) {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             if (MdiParent is frmMain m) m.RemoveMenuTab("FRMBUY022");
         }
 

@@ -102,7 +102,8 @@ public class frmBUY040 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		((((Form)this).MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
 	}
 

@@ -66,7 +66,8 @@ public partial class frmBUY12 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMBUY12");
     }
 

@@ -71,7 +71,8 @@ public class frmBUYE022 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMBUYE022");
     }
 

@@ -56,7 +56,8 @@ public class frmCAR0000 : Form
     }
     private void Form_FormClosed(object s, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         if (this.MdiParent is frmMain m) m.RemoveMenuTab("FRMCAR0000");
     }
     private void Form_Resize(object s, EventArgs e) { if (!_formShown || WindowState == FormWindowState.Minimized) return; SaveSettings(); }

@@ -109,7 +109,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object s, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("frmCAR0020");
         }
 

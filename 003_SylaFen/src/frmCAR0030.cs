@@ -63,7 +63,8 @@ namespace SylaFen
         }
         private void Form_FormClosed(object? s, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // Only tabBasic is ever added to the tab control, so these two pages are not disposed
             // along with the form's control tree.
             tabTrade.Dispose(); tabEtc.Dispose();

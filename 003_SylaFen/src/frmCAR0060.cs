@@ -89,7 +89,8 @@ namespace SylaFen
         {
             // This is saved on close as well as on every resize, so the last normal bounds are
             // kept.
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
         }
 

@@ -175,7 +175,8 @@ namespace SylaFen
         {
             // Position and column widths are saved once more on close, then the tab is removed
             // from the main form using the upper-cased program id, the same value put in Tag.
-            SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
         }
 

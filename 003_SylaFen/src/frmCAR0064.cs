@@ -652,7 +652,8 @@ public class frmCAR0064 : Form
 
     private void frmCAR0064_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveAllSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveAllSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
     }
 

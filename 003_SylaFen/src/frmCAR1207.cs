@@ -31,7 +31,7 @@ namespace SylaFen
         private void Form_Load(object s, EventArgs e) { ApplyPerm(); RestoreSettings(); }
         private void Form_Shown(object s, EventArgs e) { AppFontManager.Apply(this); _shown = true; }
         private void Form_FormClosed(object s, FormClosedEventArgs e)
-        { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("frmCAR1207"); }
+        { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("frmCAR1207"); }
         /// <summary>
         /// Saving only after the first Shown event keeps the layout passes during construction and
         /// Load from overwriting the stored bounds. Minimized bounds are never saved, so restoring

@@ -93,7 +93,8 @@ public class frmCAR1400 : Form
     }
     private void Form_FormClosed(object? s, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMCAR1400");
     }
     private void Form_Resize(object? s, EventArgs e)

@@ -39,7 +39,7 @@ namespace SylaFen
 
         void Form_Load(object s, EventArgs e) { ApplyPerm(); RestoreSettings(); }
         void Form_Shown(object s, EventArgs e) { AppFontManager.Apply(this); _shown = true; }
-        void Form_FormClosed(object s, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("frmCAR2100"); }
+        void Form_FormClosed(object s, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("frmCAR2100"); }
         /// <summary>
         /// Skipped until the form has been shown, so resizes during construction and restore do not
         /// overwrite the stored bounds. Minimized bounds are never stored.

@@ -269,7 +269,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The tab key is the upper-case menu id. It differs from PERM_ID only in case and is
             // not the form class name.
             if (this.MdiParent is frmMain mainForm)

@@ -91,7 +91,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The tab key must match the Tag set in InitializeComponent_Impl, or the menu tab
             // stays open after the form closes.
             if (MdiParent is frmMain f) f.RemoveMenuTab("FRMCAR2102");

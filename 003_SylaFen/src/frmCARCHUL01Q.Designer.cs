@@ -48,7 +48,8 @@ namespace SylaFen
         }
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
         }
         private void Form_Resize(object sender, System.EventArgs e)

@@ -64,7 +64,7 @@ namespace SylaFen
         /// <summary>
         /// Saves bounds and removes this screen's tab from the main window menu on close.
         /// </summary>
-        private void Form_FormClosed(object? sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(nameof(frmCARMAGAM)); }
+        private void Form_FormClosed(object? sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(nameof(frmCARMAGAM)); }
         /// <summary>
         /// Skipped before the first show so that layout during construction and load does not
         /// overwrite the saved bounds; skipped when minimized so the shrunken size is not saved.

@@ -71,7 +71,8 @@ namespace SylaFen
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Saving here records the final bounds even if no resize happened after showing.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(TAG_ID);
         }
         private void Form_Resize(object sender, EventArgs e)

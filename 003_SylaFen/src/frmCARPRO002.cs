@@ -69,7 +69,8 @@ namespace SylaFen
         {
             // Closing saves the final bounds as well, so the last position sticks even if the last
             // resize was skipped.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(TAG_ID);
         }
 

@@ -73,7 +73,8 @@ public class frmCARPRO003 : Form
     private void Form_Shown(object? sender, EventArgs e) { _formShown = true; txtStYY.Focus(); }
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab(TAG_ID);
     }
     private void Form_Resize(object? sender, EventArgs e)

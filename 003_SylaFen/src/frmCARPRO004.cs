@@ -54,7 +54,8 @@ public partial class frmCARPRO004 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(TAG_ID);
     }
 

@@ -67,7 +67,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 

@@ -68,7 +68,8 @@ public class frmCARSALE005 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 

@@ -67,7 +67,8 @@ public class frmCARSALE007 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 

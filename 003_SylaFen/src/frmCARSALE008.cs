@@ -66,7 +66,7 @@ namespace SylaFen
             InitDateInputs();
         }
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtCustNm.Focus(); }
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
         /// <summary>
         /// Resize events before the form is shown, and while it is minimized, are ignored so the
         /// saved bounds keep the last real window size.

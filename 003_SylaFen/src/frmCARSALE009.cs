@@ -56,7 +56,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             string pid = AppGlobals.ProgIdOf(this);
             (this.MdiParent as frmMain)?.RemoveMenuTab(pid);
         }

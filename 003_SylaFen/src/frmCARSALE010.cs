@@ -52,7 +52,8 @@ namespace SylaFen
         {
             // Settings are saved again on close, which also records moves, since Move is not
             // hooked and only Resize saves.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 

@@ -48,7 +48,8 @@ public class frmCARSALE020 : Form
     }
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(TAB_ID);
     }
     private void Form_Resize(object sender, EventArgs e)

@@ -67,7 +67,8 @@ public class frmCARSALE021 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         // Saving on close keeps the last position even if the form was never resized.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }
 

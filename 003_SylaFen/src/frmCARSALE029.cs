@@ -64,7 +64,7 @@ namespace SylaFen
             txtCustNm.Focus();
         }
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
-        { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE029"); }
+        { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE029"); }
         /// <summary>
         /// Saving waits until the form has been shown, so resizes during construction and
         /// RestoreSettings do not overwrite the stored bounds. A minimized size is never saved.

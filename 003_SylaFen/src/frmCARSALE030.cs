@@ -99,7 +99,8 @@ namespace SylaFen
         {
             // Bounds are saved again on close, so the last position is kept even when no resize
             // happened.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE030");
         }
 

@@ -70,7 +70,7 @@ namespace SylaFen
         /// </summary>
         private void Form_Load(object sender, EventArgs e) { RestoreSettings(); InitDefaults(); LoadCombos(); }
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtYY.Focus(); }
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (this.MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL04"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (this.WindowState != FormWindowState.Minimized) SaveSettings(); (this.MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL04"); }
         /// <summary>
         /// Resize also fires during construction and on minimize. Saving only after Shown, and
         /// never while minimized, keeps a startup size or a minimized position from being stored.

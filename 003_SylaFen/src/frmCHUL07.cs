@@ -62,7 +62,8 @@ public class frmCHUL07 : Form
     /// </summary>
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL07");
     }
 

@@ -40,7 +40,8 @@ public partial class frmCHUL11 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(nameof(frmCHUL11).ToUpperInvariant());
     }
 

@@ -55,7 +55,7 @@ namespace SylaFen
 
         private void Form_Load(object sender, EventArgs e) { RestoreSettings(); InitDefaults(); LoadCombos(); }
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtYY.Focus(); }
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL17"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL17"); }
         /// <summary>
         /// Saving is skipped until the form has been shown, so the initial bounds set during Load
         /// are not overwritten, and while minimized, so minimized bounds are not stored.

@@ -476,7 +476,8 @@ public class frmCHUL23 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL23");
 	}
 

@@ -69,7 +69,8 @@ namespace SylaFen
         {
             // Settings are saved one last time on close, and this form's tab is removed from the
             // main MDI window.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMCHULTOT15");
         }
 

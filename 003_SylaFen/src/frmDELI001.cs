@@ -58,7 +58,8 @@ namespace SylaFen
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Settings are saved on close as well, since a move alone does not raise Resize.
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDELI001");
         }
 

@@ -84,7 +84,8 @@ namespace SylaFen
         {
             // The bounds are saved again on close so that the last position is kept even if no
             // resize happened.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             if (MdiParent is frmMain host)
                 host.RemoveMenuTab("FRMDELI006");
         }

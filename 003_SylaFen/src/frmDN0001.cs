@@ -122,7 +122,8 @@ namespace SylaFen
 
         private void frmDN0001_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0001");
         }
 

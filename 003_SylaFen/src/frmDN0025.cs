@@ -379,7 +379,8 @@ namespace SylaFen
         {
             // Settings are saved again on close, which catches column widths changed since the
             // last resize.
-            SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDN0025");
         }
 

@@ -52,7 +52,8 @@ public partial class frmDN0026 : Form
 
     private void frmDN0026_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveAllSettings();
+        if (base.WindowState != FormWindowState.Minimized)
+            SaveAllSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0026");
     }
 

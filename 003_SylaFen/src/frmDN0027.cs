@@ -111,7 +111,7 @@ public class frmDN0027 : Form
         Load += (s, e) => { RestoreSettings(); LoadEventCombos(); };
         Shown += (s, e) => { _formShown = true; cboEvent.Focus(); };
         Resize += (s, e) => { if (_formShown && WindowState != FormWindowState.Minimized) SaveSettings(); };
-        FormClosed += (s, e) => { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0027"); };
+        FormClosed += (s, e) => { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0027"); };
     }
 
     private void AddHdr(string text, int x, int w)

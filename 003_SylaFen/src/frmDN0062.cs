@@ -38,7 +38,8 @@ namespace SylaFen
         {
             // Layout is saved again on close, so column widths changed without a resize are still
             // kept.
-            SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDN0062");
         }
 

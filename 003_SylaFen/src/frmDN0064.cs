@@ -57,7 +57,8 @@ namespace SylaFen
         }
         private void frmDN0064_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0064");
         }
         private void frmDN0064_Resize(object sender, EventArgs e)

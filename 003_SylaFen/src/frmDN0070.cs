@@ -96,7 +96,8 @@ namespace SylaFen
         {
             // Settings are saved on close even if Resize never fired, so the last column widths
             // are kept too.
-            SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
         }
 

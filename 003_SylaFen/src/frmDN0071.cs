@@ -139,7 +139,8 @@ public class frmDN0071 : Form
 
     private void frmDN0071_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveAllSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            SaveAllSettings();
         // ProgId.ToUpperInvariant() matches this.Tag set at construction, the key the main
         // window's tab list is given to remove.
         if (this.MdiParent is frmMain main) main.RemoveMenuTab(ProgId.ToUpperInvariant());

@@ -59,7 +59,8 @@ namespace SylaFen
 
         private void frmDN0211_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as SylaFen.frmMain)?.RemoveMenuTab("FRMDN0211");
         }
 

@@ -226,7 +226,8 @@ namespace SylaFen
         /// </summary>
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             try
             {
                 using var cn = DbHelper.GetMainConnection();

@@ -401,7 +401,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             string reg = Conversions.ToString(Tag);   // 메인 탭 Tag=등록 키, 아니면 폼명
             (MdiParent as frmMain)?.RemoveMenuTab(string.IsNullOrEmpty(reg) ? "FRMDN1200" : reg);
         }

@@ -77,7 +77,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, global::System.Windows.Forms.FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDN1202");
         }
 

@@ -102,7 +102,8 @@ public class frmDN12031 : Form
     }
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMDN12031");
     }
     private void Form_Resize(object sender, EventArgs e)

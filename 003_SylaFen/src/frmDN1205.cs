@@ -237,7 +237,8 @@ public partial class frmDN1205 : Form
 
 	private void Form_FormClosed(object? sender, FormClosedEventArgs e)
 	{
-		this.SaveSettings();
+		if (this.WindowState != FormWindowState.Minimized)
+			this.SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMDN1205");
 	}
 

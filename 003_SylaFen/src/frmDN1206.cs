@@ -161,7 +161,8 @@ public class frmDN1206 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
 
         if (MdiParent is frmMain mf)
             mf.RemoveMenuTab("FRMDN1206");

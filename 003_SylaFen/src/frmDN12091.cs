@@ -61,7 +61,8 @@ namespace SylaFen
         /// </summary>
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDN12091");
         }
 

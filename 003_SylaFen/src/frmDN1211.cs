@@ -113,7 +113,8 @@ namespace SylaFen
         }
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             if (MdiParent is frmMain m) m.RemoveMenuTab("FRMDN1211");
         }
         private void Form_Resize(object? sender, EventArgs e)

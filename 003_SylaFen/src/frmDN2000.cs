@@ -59,7 +59,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The tab key must match the form's Tag, "FRMDN2000".
             if (MdiParent is frmMain f) f.RemoveMenuTab("FRMDN2000");
         }

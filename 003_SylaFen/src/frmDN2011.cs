@@ -27,7 +27,7 @@ namespace SylaFen
             InitializeComponent_Impl();
             Load += Form_Load;
             Shown += (s, e) => { _formShown = true; txtSTYY.Focus(); };
-            FormClosed += (s, e) => { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN2011"); };
+            FormClosed += (s, e) => { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN2011"); };
             Resize += (s, e) => { if (_formShown && WindowState != FormWindowState.Minimized) SaveSettings(); };
         }
 

@@ -89,7 +89,7 @@ public class frmDN2013 : Form
     }
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN2013");
+        if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN2013");
     }
     private void Form_Resize(object? sender, EventArgs e)
     {

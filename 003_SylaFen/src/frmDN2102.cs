@@ -61,7 +61,8 @@ namespace SylaFen
         {
             // Bounds are saved on close as well, because a move without a resize is not caught by
             // Form_Resize.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
 
             if (MdiParent is frmMain parent)
                 parent.RemoveMenuTab("FRMDN2102");

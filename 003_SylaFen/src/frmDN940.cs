@@ -64,7 +64,8 @@ namespace SylaFen
         /// </summary>
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmDN940");
         }
 

@@ -60,7 +60,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (base.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (base.MdiParent as frmMain)?.RemoveMenuTab("FRMDN970");
         }
 

@@ -59,7 +59,7 @@ namespace SylaFen
         /// group headers act on a grid that has finished its first layout.
         /// </summary>
         private void Form_Shown(object? sender, EventArgs e) { _formShown = true; BeginInvoke(new Action(ApplyGridQtyRule)); txtYY.Focus(); }
-        private void Form_FormClosed(object? sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDNTT1800"); }
+        private void Form_FormClosed(object? sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDNTT1800"); }
         /// <summary>
         /// While minimised the bounds are not real, so saving is skipped then. Saving is also
         /// skipped before the form is shown, so resize events during restore do not write anything

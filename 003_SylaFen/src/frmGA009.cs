@@ -115,7 +115,8 @@ public class frmGA009 : Form
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
         // The settings are saved on close as well, because a plain move does not raise Resize.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         if (MdiParent is frmMain main)
             main.RemoveMenuTab("FRMGA009");
     }

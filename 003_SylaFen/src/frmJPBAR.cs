@@ -96,7 +96,8 @@ namespace SylaFen
         {
             // Settings are also saved on close, because resize events do not fire for moves or
             // column width changes.
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMJPBAR");
         }
 

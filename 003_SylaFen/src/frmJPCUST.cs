@@ -286,7 +286,7 @@ namespace SylaFen
             return sangho.Length > 0 ? $"{tag} — {sangho} ({cd})" : $"{tag} — {cd}";
         }
 
-        private void frmJPCUST_FormClosed(object? sender, FormClosedEventArgs e) => SaveSettings();
+        private void frmJPCUST_FormClosed(object? sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); }
 
         private void FillGrid(List<Wj020Row> rows)
         {

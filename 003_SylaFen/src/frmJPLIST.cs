@@ -113,7 +113,8 @@ namespace SylaFen
         {
             // Settings are saved on close as well, so a size change that fired no Resize save is
             // still kept.
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMJPLIST");
         }
 

@@ -49,7 +49,8 @@ namespace SylaFen
 
         private void frmJPLIST01_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMJPLIST01");
         }
 

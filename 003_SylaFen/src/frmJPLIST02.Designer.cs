@@ -83,7 +83,8 @@ public class frmJPLIST02 : Form
 
     private void frmJPLIST02_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveAllSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveAllSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMJPLIST02");
     }
 

@@ -63,7 +63,8 @@ namespace SylaFen
 
         private void frmJPLIST031_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                this.SaveAllSettings();
             var main = this.MdiParent as frmMain;
             if (main != null) main.RemoveMenuTab("FRMJPLIST031");
         }

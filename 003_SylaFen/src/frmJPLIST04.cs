@@ -111,7 +111,8 @@ namespace SylaFen
 
         private void frmJPLIST04_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmJPLIST04");
         }
 

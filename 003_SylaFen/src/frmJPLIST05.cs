@@ -93,7 +93,8 @@ namespace SylaFen
         private void frmJPLIST05_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Settings are saved before the tab is removed, while the grid columns still exist.
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmJPLIST05");
         }
 

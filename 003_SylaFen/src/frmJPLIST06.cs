@@ -109,7 +109,8 @@ namespace SylaFen
         {
             // Settings are saved before the menu tab is removed, while the controls still hold
             // their final values.
-            SaveAllSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmJPLIST06");
         }
 

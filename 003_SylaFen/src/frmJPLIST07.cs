@@ -85,7 +85,8 @@ namespace SylaFen
 
         private void frmJPLIST07_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             // The parent's menu tab is removed only when the form is hosted in frmMain.
             if (MdiParent is frmMain _mdiMain) _mdiMain.RemoveMenuTab("frmJPLIST07");
         }

@@ -117,7 +117,8 @@ public class frmJPLIST08 : Form
 
     private void frmJPLIST08_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveAllSettings();
+        if (base.WindowState != FormWindowState.Minimized)
+            SaveAllSettings();
         (base.MdiParent as frmMain)?.RemoveMenuTab("frmJPLIST08");
     }
 

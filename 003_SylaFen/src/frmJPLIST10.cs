@@ -115,7 +115,8 @@ namespace SylaFen
         {
             // Settings are saved before the menu tab is removed, while the grid and combos still
             // exist.
-            SaveAllSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveAllSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("frmJPLIST10");
         }
 

@@ -106,6 +106,7 @@ private void frmJPLIST11_FormClosed(object sender, FormClosedEventArgs e)
 {
 // Settings are saved once more on close so that the final column widths are kept, because only a
 // resize triggers a save otherwise.
+if (this.WindowState != FormWindowState.Minimized)
 SaveAllSettings();
 (this.MdiParent as frmMain)?.RemoveMenuTab(ProgId.ToUpperInvariant());
 }

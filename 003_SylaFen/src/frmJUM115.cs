@@ -951,7 +951,8 @@ public class frmJUM115 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		try
 		{
 			using (Microsoft.Data.SqlClient.SqlConnection cn = DbHelper.GetMainConnection())

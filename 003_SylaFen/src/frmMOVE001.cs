@@ -81,7 +81,8 @@ public class frmMOVE001 : Form
     private void Form_Shown(object sender, EventArgs e){ _formShown = true; txtStYY.Focus(); }
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e){
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(_progId);
     }
 

@@ -198,7 +198,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (base.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             ((frmMain?)(this.MdiParent as frmMain))?.RemoveMenuTab("FRMORD1150");
         }
 

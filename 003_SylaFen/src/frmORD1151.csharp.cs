@@ -354,7 +354,8 @@ namespace SylaFen
 		/// </summary>
 		private void Form_FormClosed(object sender, FormClosedEventArgs e)
 		{
-			SaveSettings();
+			if (base.WindowState != FormWindowState.Minimized)
+				SaveSettings();
 			var frmMain = base.MdiParent as SylaFen.frmMain;
 			frmMain?.RemoveMenuTab("FRMORD1151");
 		}

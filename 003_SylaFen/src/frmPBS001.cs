@@ -58,7 +58,8 @@ public class frmPBS001 : Form
     {
         // Bounds are saved on close as well, since moving the form raises no Resize event and its
         // position would otherwise be lost.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMPBS001");
     }
 

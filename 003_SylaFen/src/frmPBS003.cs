@@ -662,7 +662,8 @@ public class frmPBS003 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMPBS003");
 	}
 

@@ -70,7 +70,8 @@ namespace SylaFen
         {
             // Settings are saved before the menu tab is removed. If the form has no frmMain
             // parent, only the save happens.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 

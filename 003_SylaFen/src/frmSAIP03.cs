@@ -83,7 +83,8 @@ public class frmSAIP03 : Form
     {
         // Bounds are saved once more on close, because a move without a resize is not caught by
         // the Resize handler.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSAIP03");
     }
 

@@ -51,7 +51,8 @@ public partial class frmSALE001 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
 	}
 

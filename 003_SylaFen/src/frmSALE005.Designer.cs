@@ -69,7 +69,7 @@ namespace SylaFen
 
         private void Form_Load(object sender, EventArgs e) { RestoreSettings(); ApplyScope(); LoadCombos(); InitDateInputs(); }
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtCustNm.Focus(); }
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
         private void Form_Resize(object sender, EventArgs e) { if (!_formShown || WindowState == FormWindowState.Minimized) return; SaveSettings(); }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

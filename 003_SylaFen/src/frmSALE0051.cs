@@ -53,7 +53,8 @@ namespace SylaFen
         {
             // Bounds are saved once more on close, which also covers moves that raised no Resize
             // event.
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE0051");
         }
 

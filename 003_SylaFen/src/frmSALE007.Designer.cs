@@ -264,7 +264,8 @@ protected virtual void ApplyScope()
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this));
         }
 

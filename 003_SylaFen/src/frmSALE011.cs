@@ -89,7 +89,8 @@ public class frmSALE011 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		// The menu tab is found by the program id taken from this form's Tag, which
 		// InitializeComponent_Impl sets.
 		var main = MdiParent as frmMain;

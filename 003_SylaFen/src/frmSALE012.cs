@@ -90,7 +90,8 @@ public class frmSALE012 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE012");
 	}
 

@@ -101,7 +101,8 @@ public class frmSALE013 : Form
 	{
 		// The key name matches the Tag set on the form, so the parent's menu tab for this screen
 		// is removed when it closes.
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE013");
 	}
 

@@ -58,7 +58,8 @@ public partial class frmSALE014 : Form
     {
         // Bounds are saved again on close, because a move without a resize never triggers
         // Form_Resize.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE014");
     }
     private void Form_Resize(object? sender, EventArgs e)

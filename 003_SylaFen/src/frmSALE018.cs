@@ -78,7 +78,8 @@ public class frmSALE018 : Form
 
     void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         // The tab key matches the Tag set in InitializeComponent_Impl.
         if (MdiParent is frmMain m) m.RemoveMenuTab("FRMSALE018");
     }

@@ -78,7 +78,8 @@ public class frmSALE019 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         // This key must match the Tag set on the form so the parent removes the matching menu tab.
         if (MdiParent is frmMain fm) fm.RemoveMenuTab("FRMSALE019");
     }

@@ -60,7 +60,8 @@ public class frmSALE024 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         // The tab key "FRMSALE024" must match the Tag set in InitializeComponent_Impl.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE024");
     }
 

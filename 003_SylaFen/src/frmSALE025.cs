@@ -301,7 +301,8 @@ namespace SylaFen
         {
             // The bounds are saved once more on close, and the menu tab tagged "FRMSALE025" is
             // removed from the MDI parent.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE025");
         }
 

@@ -73,7 +73,8 @@ public class frmSALE029 : Form
     {
         // Bounds are saved on close as well, since a move without a resize would not otherwise be
         // stored.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE029");
     }
 

@@ -70,7 +70,8 @@ public class frmSALE030 : Form
     {
         // Placement is saved once more on close, which covers a move that raised no Resize. The
         // menu tab is removed by the same key that is set as Tag.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE030");
     }
 

@@ -366,7 +366,7 @@ namespace SylaFen
         /// Settings are saved before the menu tab is removed; the parent may not be a frmMain, in
         /// which case only the save runs.
         /// </summary>
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings(); (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); }
         /// <summary>
         /// Saving is skipped until the form has been shown, so layout changes during construction
         /// and Load do not overwrite the stored bounds. Minimized bounds are also skipped, so they

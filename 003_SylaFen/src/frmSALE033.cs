@@ -51,7 +51,8 @@ public class frmSALE033 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         // Saving again on close records the final position even when no resize happened.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE033");
     }
 

@@ -77,7 +77,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // Closing removes this form's menu tab, using the same key that is set as the form's
             // Tag.
             if (this.MdiParent is frmMain frmMain) frmMain.RemoveMenuTab("FRMSALE035");

@@ -61,7 +61,7 @@ namespace SylaFen
         /// <summary>
         /// Removes this form's tab from the main window's menu tabs using the same key set as Tag.
         /// </summary>
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (base.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE037"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (base.WindowState != FormWindowState.Minimized) SaveSettings(); (base.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE037"); }
         /// <summary>
         /// Saving only after Shown keeps layout-time resizes during construction from overwriting
         /// the stored bounds; minimized size is never saved.

@@ -503,7 +503,8 @@ public class frmSALE038 : Form
 
 	private void Form_FormClosed(object? sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMSALE038");
 	}
 

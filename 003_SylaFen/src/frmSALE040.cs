@@ -52,7 +52,7 @@ namespace SylaFen
         /// Bounds are saved on close as well, because a move without a resize does not trigger
         /// Form_Resize.
         /// </summary>
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings();  (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE040"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (WindowState != FormWindowState.Minimized) SaveSettings();  (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE040"); }
         /// <summary>
         /// Saving waits until Shown so that resize events fired while the form is being built and
         /// restored do not overwrite the stored bounds. Minimized sizes are never saved.

@@ -75,7 +75,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                this.SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMSEG001");
         }
 

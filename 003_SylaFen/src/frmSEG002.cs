@@ -116,7 +116,8 @@ public class frmSEG002 : Form
     // Py Unload: SaveWinPos + DisableFormTab("FRMSEG002").
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         // DisableFormTab("FRMSEG002")
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG002");
     }

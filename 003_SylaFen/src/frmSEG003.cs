@@ -53,7 +53,8 @@ namespace SylaFen
         {
             // Settings are saved once more on close, covering a move without any resize after the
             // form was shown.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG003");
         }
 

@@ -69,7 +69,8 @@ public class frmSEG005 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         // The MDI tab is removed by the key stored in Tag.
         if (MdiParent is frmMain main) main.RemoveMenuTab(AppGlobals.ProgIdOf(this));
     }

@@ -359,7 +359,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             if (this.MdiParent is frmMain m) m.RemoveMenuTab("FRMSEG011");
         }
 

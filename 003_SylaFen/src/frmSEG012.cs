@@ -60,7 +60,8 @@ public class frmSEG012 : Form
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
         // ISO No.10: 폐 시점에 위치·크기 저장
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); // ISO No.17 후속: 탭 정리
     }
 

@@ -101,7 +101,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG013");
         }
         private void Form_Resize(object? sender, EventArgs e)

@@ -93,7 +93,8 @@ namespace SylaFen
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Bounds are saved again on close so the last position is kept even without a resize.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG014");
         }
 

@@ -259,7 +259,8 @@ public class frmSEG017 : Form
     }
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSEG017");
     }
     private void Form_Resize(object sender, System.EventArgs e)

@@ -193,7 +193,8 @@ public class frmSEG2401 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (base.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (base.MdiParent as frmMain)?.RemoveMenuTab("FRMSEG2401");
     }
 

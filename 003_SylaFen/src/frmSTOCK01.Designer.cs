@@ -36,7 +36,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object? sender, global::System.Windows.Forms.FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab(_progId);
         }
 

@@ -67,7 +67,8 @@ public class frmSTOCK02 : Form
     private void Form_Shown(object sender, EventArgs e){ _formShown = true; txtYY.Focus(); }
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e){
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(_progId);
     }
 

@@ -132,7 +132,8 @@ public class frmSTOCK03 : Form
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
         // The menu tab is removed by its tag string, which must match Tag = "FRMSTOCK03".
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCK03");
     }
 

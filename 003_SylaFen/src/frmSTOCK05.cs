@@ -44,7 +44,8 @@ public partial class frmSTOCK05 : System.Windows.Forms.Form
 	}
 	private void Form_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (this.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		// The menu tab is removed only when the form is hosted by frmMain. The "FRMSTOCK05" key
 		// matches the Tag set in InitializeComponent_Impl.
 		if (MdiParent is frmMain mn)

@@ -97,7 +97,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object? sender, System.Windows.Forms.FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab(_progId);
         }
 

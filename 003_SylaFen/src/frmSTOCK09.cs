@@ -93,7 +93,8 @@ namespace SylaFen
   private void Form_FormClosed(object sender, FormClosedEventArgs e)
   {
    // Closing saves the bounds once more and removes this screen's tab from the main window.
-   SaveSettings();
+   if (WindowState != FormWindowState.Minimized)
+    SaveSettings();
    (this.MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCK09");
   }
 

@@ -57,7 +57,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The menu tab is removed only when the parent is frmMain.
             if (MdiParent is frmMain mdi) mdi.RemoveMenuTab(_progId);
         }

@@ -39,7 +39,8 @@ namespace SylaFen
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtYY.Focus(); }
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT03");
         }
         private void Form_Resize(object sender, EventArgs e)

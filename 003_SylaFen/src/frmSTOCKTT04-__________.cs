@@ -70,7 +70,8 @@ namespace SylaFen
         {
             // Bounds are saved once more on close because Resize saves are skipped while
             // minimized, and the last resize may have been before the final move.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT04");
         }
 

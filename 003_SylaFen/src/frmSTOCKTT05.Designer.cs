@@ -144,7 +144,8 @@ public partial class frmSTOCKTT05 : Form
     /// <summary>화면 닫힐 때 위치·크기 저장 + 메인 메뉴탭 제거.</summary>
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab(PROG_ID);
     }
 

@@ -71,7 +71,8 @@ public class frmSTOCKTT08 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        this.SaveSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            this.SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT08");
     }
 

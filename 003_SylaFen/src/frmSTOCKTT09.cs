@@ -51,7 +51,8 @@ public class frmSTOCKTT09 : Form
     {
         // Bounds are saved on close as well, so a final move that did not trigger Resize is still
         // kept.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT09");
     }
 

@@ -52,7 +52,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
 
             // Closing removes this screen's tab from the main window; the key must match the Tag
             // set on the form.

@@ -51,7 +51,8 @@ namespace SylaFen
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Bounds are saved again on close, so a final move without a resize is also kept.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT11");
         }
         /// <summary>

@@ -370,7 +370,8 @@ public class frmSTOCKTT40 : Form
 
 	private void Form_FormClosed(object? sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(base.MdiParent as frmMain)?.RemoveMenuTab("FRMSTOCKTT40");
 	}
 

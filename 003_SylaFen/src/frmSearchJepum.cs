@@ -296,7 +296,8 @@ namespace SylaFen
 
         private void frmSearchJepum_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             // The group header is detached when the form closes so it does not stay attached to a
             // grid that is gone.
             GridGroupHeader.Detach(dgv);

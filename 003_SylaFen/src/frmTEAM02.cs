@@ -293,7 +293,8 @@ public class frmTEAM02 : Form
     {
         // The bounds are saved on close as well, since a move without a resize never triggers a
         // save.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMTEAM02");
     }
 

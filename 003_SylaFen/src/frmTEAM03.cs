@@ -81,7 +81,8 @@ public partial class frmTEAM03 : Form
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (base.WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		((base.MdiParent as frmMain))?.RemoveMenuTab("FRMTEAM03");
 	}
 

@@ -86,7 +86,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMTEL1200");
         }
 

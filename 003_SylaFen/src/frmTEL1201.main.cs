@@ -86,7 +86,8 @@ namespace SylaFen
         private void Form_Load(object sender, EventArgs e) { RestoreSettings(); InitDefaults(); }
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; txtSTYY.Focus(); }
         private void Form_FormClosed(object sender, FormClosedEventArgs e) {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMTEL1201");
         }
 

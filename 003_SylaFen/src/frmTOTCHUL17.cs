@@ -52,7 +52,8 @@ public class frmTOTCHUL17 : Form
     {
         // Bounds are saved again on close. The window can move without a resize, so this save is
         // also needed.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMTOTCHUL17");
     }
 

@@ -659,7 +659,8 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
 	{
-		SaveSettings();
+		if (WindowState != FormWindowState.Minimized)
+			SaveSettings();
 		(((Form)this).MdiParent as frmMain)?.RemoveMenuTab("FRMTAXTRANS_02");
 	}
 

@@ -136,7 +136,8 @@ namespace SylaFen
         private void Form_FormClosed(object? sender, FormClosedEventArgs e)
         {
             // Saves bounds once more on close, since Resize does not fire on a pure move.
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMTELORDER");
         }
 

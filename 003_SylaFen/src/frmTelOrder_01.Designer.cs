@@ -55,7 +55,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             if (this.MdiParent is frmMain main)
                 main.RemoveMenuTab("FRMTELORDER_01");
         }

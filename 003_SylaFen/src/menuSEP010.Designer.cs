@@ -56,7 +56,8 @@ namespace SylaFen
 
         private void Form_FormClosed(object? sender, System.Windows.Forms.FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("menuSEP010");
         }
 

@@ -62,7 +62,8 @@ namespace SylaFen
         {
             // The tab is removed only when the form runs inside the main MDI window. With no such
             // parent the null-conditional call does nothing.
-            SaveSettings();
+            if (this.WindowState != FormWindowState.Minimized)
+                SaveSettings();
             (this.MdiParent as frmMain)?.RemoveMenuTab("menuSEP020");
         }
 

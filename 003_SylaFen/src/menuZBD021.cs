@@ -75,7 +75,7 @@ namespace SylaFen
         }
 
         private void Form_Shown(object sender, EventArgs e) { _formShown = true; }
-        private void Form_FormClosed(object sender, FormClosedEventArgs e) { SaveSettings(); (this.MdiParent as frmMain)?.RemoveMenuTab("menuZBD021"); }
+        private void Form_FormClosed(object sender, FormClosedEventArgs e) { if (this.WindowState != FormWindowState.Minimized) SaveSettings(); (this.MdiParent as frmMain)?.RemoveMenuTab("menuZBD021"); }
         private void Form_Resize(object sender, EventArgs e) { if (!_formShown || this.WindowState == FormWindowState.Minimized) return; SaveSettings(); }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

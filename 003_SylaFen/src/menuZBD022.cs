@@ -40,7 +40,8 @@ public class menuZBD022 : Form {
         ProSearch();
     }
     private void Form_FormClosed(object sender, FormClosedEventArgs e) {
-        SaveSettings();
+        if (this.WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("menuZBD022");
     }
     private void Form_Resize(object sender, EventArgs e) {
