@@ -236,7 +236,7 @@ SELECT c.custcd_030 AS custcd, c.sangho_030 AS sangho,
                             @"UPDATE WJ320 SET saup_320=@S, ibbphap_320=0, ibcash_320=0, ibbill_320=0,
   ibhalin_320=0, ibamt_320=0, ibvat_320=0, ibhap_320=@J,
   sys_delete=@U, sys_update=CONVERT(varchar(50),CAST(GETDATE() AS datetime),20)
- WHERE ymd_320=@Y AND custcd_320=@C",
+ WHERE saup_320=@S AND ymd_320=@Y AND custcd_320=@C",
                             new { S = AppGlobals.SaupCd, J = jango, U = AppGlobals.SaCD, Y = acYmd, C = custcd });
                         // Zero rows updated means no record exists yet for this month and
                         // supplier, so a new one is inserted with all other amount fields set to
@@ -293,9 +293,9 @@ SELECT c.custcd_030 AS custcd, c.sangho_030 AS sangho,
                 using (var conn = DbHelper.GetMainConnection())
                     foreach (string cd in checked_)
                     {
-                        conn.Execute("DELETE FROM WJ030 WHERE RTRIM(custcd_030)=@C", new { C = cd });
-                        conn.Execute("DELETE FROM WJ120 WHERE RTRIM(custcd_120)=@C", new { C = cd });
-                        conn.Execute("DELETE FROM WJ140 WHERE RTRIM(custcd_140)=@C", new { C = cd });
+                        conn.Execute("DELETE FROM WJ030 WHERE saup_030=@S AND RTRIM(custcd_030)=@C", new { S = AppGlobals.SaupCd, C = cd });
+                        conn.Execute("DELETE FROM WJ120 WHERE saup_120=@S AND RTRIM(custcd_120)=@C", new { S = AppGlobals.SaupCd, C = cd });
+                        conn.Execute("DELETE FROM WJ140 WHERE saup_140=@S AND RTRIM(custcd_140)=@C", new { S = AppGlobals.SaupCd, C = cd });
                         conn.Execute("DELETE FROM WJ330 WHERE RTRIM(custcd_330)=@C", new { C = cd });
                     }
 
