@@ -151,9 +151,9 @@ namespace SylaFen
         {
             switch (keyData)
             {
-                // The function keys work regardless of button visibility set by
-                // ApplyMenuPermission, so a hidden button's action stays reachable from the
-                // keyboard.
+                // The save and delete keys follow the button visibility set by
+                // ApplyMenuPermission, so a hidden save or delete button cannot be reached from
+                // the keyboard.
                 case Keys.F6:
                     ProSearch();
                     return true;
@@ -161,12 +161,12 @@ namespace SylaFen
                     ProNew();
                     return true;
                 case Keys.F8:
-                    if (MessageBox.Show("저장 하겠습니까?", "확인",
+                    if (btnSave.Available && MessageBox.Show("저장 하겠습니까?", "확인",
                             MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         ProSave();
                     return true;
                 case Keys.F11:
-                    if (DeleteConfirm.Show("삭제 하겠습니까?", "확인",
+                    if (btnDelete.Available && DeleteConfirm.Show("삭제 하겠습니까?", "확인",
                             MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         ProDelete();
                     return true;
