@@ -391,7 +391,13 @@ namespace SylaFen
                 return;
             }
 
-            LoadCustPrices((dgv.CurrentRow.Cells[R_CD].Value?.ToString() ?? "").Trim());
+            string jp = (dgv.CurrentRow.Cells[R_CD].Value?.ToString() ?? "").Trim();
+            if (jp == _curJpcd)
+            {
+                return;
+            }
+
+            LoadCustPrices(jp);
         }
 
         private void LoadCustPrices(string jpcd)
