@@ -89,10 +89,10 @@ namespace SylaFen
             {
                 case Keys.F6: ProSearch(); return true;
                 case Keys.F7: ProNew(); return true;
-                case Keys.F8: if (Confirm("저장 하겠습니까?")) ProSave(); return true;
-                case Keys.F11: if (Confirm("삭제 하겠습니까?")) ProDelete(); return true;
-                case Keys.F9: GridReportHelper.PrintGrid(this, dgv, Text); return true;
-                case Keys.F10: GridReportHelper.ExcelExport(this, dgv, Text); return true;
+                case Keys.F8: if (btnSave.Available && Confirm("저장 하겠습니까?")) ProSave(); return true;
+                case Keys.F11: if (btnDelete.Available && Confirm("삭제 하겠습니까?")) ProDelete(); return true;
+                case Keys.F9: if (btnPrint.Available) GridReportHelper.PrintGrid(this, dgv, Text); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExport(this, dgv, Text); return true;
                 case Keys.Escape: Close(); return true;
                 default: return base.ProcessCmdKey(ref msg, k);
             }
