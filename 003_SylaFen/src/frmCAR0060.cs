@@ -20,6 +20,8 @@ namespace SylaFen
         private const string RegRoot = @"SOFTWARE\QUATAFEN\SETTINGS\frmCAR0060";
 
         private bool _formShown;
+        // 그리드가 조회된 거래처 코드
+        private string _gridCust;
         // Quatafen 전용 기능(새거래처 컨트롤, 전체삭제, 신규거래처 복사) 표시 여부 — 로그인 사원코드 기준
         private bool _isQuatafen;
 
@@ -135,6 +137,7 @@ namespace SylaFen
             btnSearch.Visible      = CarFormHelper.HasBit(key, 1);
             btnSave.Visible        = CarFormHelper.HasBit(key, 3);
             btnDelete.Visible      = CarFormHelper.HasBit(key, 4);
+            btnClearAll.Visible    = CarFormHelper.HasBit(key, 4);
             btnPrint.Visible       = CarFormHelper.HasBit(key, 5);
             // Printer setup follows the print bit, while its F12 shortcut below is not checked
             // against it.
@@ -175,6 +178,7 @@ namespace SylaFen
                 // The grid is cleared before querying, so an empty result or an error leaves no
                 // stale rows of the previous customer.
                 dgv.Rows.Clear();
+                _gridCust = custCd;
 
                 // 상품명순이면 ORDER BY j.jpnm_020, 아니면 ORDER BY t.jpcd_060
                 var sqlSb = new System.Text.StringBuilder();
@@ -324,6 +328,11 @@ namespace SylaFen
                 MessageBox.Show("거래처를 입력해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
+            if (_gridCust != null && cust != _gridCust)
+            {
+                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             // Saving with an empty grid is stopped here. To remove every price, use the delete-all
             // action instead.
             if (dgv.Rows.Count == 0)
@@ -399,12 +408,17 @@ namespace SylaFen
                 return;
             }
 
-            // The customer is read at delete time, so it is whatever code is in the box then, not
-            // necessarily the one the grid was loaded for.
+            // The customer is read at delete time and must match the one the grid was loaded
+            // for.
             string cust = txtCustCd.Text.Trim();
             string jp   = dgv.CurrentRow.Cells[1].Value?.ToString();
             string name = dgv.CurrentRow.Cells[2].Value?.ToString();
             if (string.IsNullOrEmpty(cust) || string.IsNullOrEmpty(jp)) return;
+            if (_gridCust != null && cust != _gridCust)
+            {
+                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             if (!CarFormHelper.CheckCarSaup(this.Text)) return;
 
             // The dialog defaults to No, so pressing Enter does not delete.
@@ -1008,6 +1022,11 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 txtCustNm.Focus();
                 return;
             }
+            if (_gridCust != null && txtCustCd.Text.Trim() != _gridCust)
+            {
+                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
 
             try
             {
@@ -1015,6 +1034,7 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 decimal boxga = _useBoxGa ? ParseDec(txtBOXGA.Text) : 0;
                 decimal eaga  = ParseDec(txtEAGA.Text);
                 string  jpnm  = txtJEPUM.Text.Trim();
+                if (!(IsZeroPrice(boxga, eaga) ? btnDelete.Available : btnSave.Available)) return;
 
                 // When the product is already in the grid, that row is updated and saved instead
                 // of adding a duplicate. The match is on the trimmed code in column 1.
