@@ -200,11 +200,11 @@ public class frmCAR04 : CarReportBase
                 cnt++;
                 decimal qty = Dz(r.eaqty);
                 tot += qty;
-                // Cells follow the column order from BuildColumns, so the location text goes in
-                // the 품번 column and the item code goes in the 위치 column. A zero quantity shows as
+                // Cells follow the column order from BuildColumns, so the item code goes in
+                // the 품번 column and the location text goes in the 위치 column. A zero quantity shows as
                 // blank.
-                dgv.Rows.Add(cnt.ToString(), (r.lotnm ?? "").Trim(), (r.jpnm ?? "").Trim(), (r.danwi ?? "").Trim(),
-                    (r.unit ?? "").Trim(), ZeroToBlank(qty), (r.jpcd ?? "").Trim(), (r.orgb ?? "").Trim());
+                dgv.Rows.Add(cnt.ToString(), (r.jpcd ?? "").Trim(), (r.jpnm ?? "").Trim(), (r.danwi ?? "").Trim(),
+                    (r.unit ?? "").Trim(), ZeroToBlank(qty), (r.lotnm ?? "").Trim(), (r.orgb ?? "").Trim());
             }
             // The grand total always shows its value, including "0", unlike line quantities. It
             // sums every line across all customers.
