@@ -160,7 +160,7 @@ public class frmCAR04 : CarReportBase
             if (!string.IsNullOrEmpty(BuseCode())) sb.Append(" AND c.car_030 = @BUSE ");
             // With the "all" box checked, the round filter is dropped and CHASU is passed but
             // unused. Otherwise a blank round searches for round 0.
-            if (chkAll == null || !chkAll.Checked) sb.Append(" AND t.chasu_120 = @CHASU ");
+            if (chkAll == null || !chkAll.Checked) sb.Append(" AND ISNULL(t.chasu_120, 0) = @CHASU ");
             sb.Append(" AND RTRIM(t.gubun_120) = '매출' ");
             // Rows for one customer must come out next to each other, because the loop below
             // starts a new header whenever the customer code changes. Sorting by department first

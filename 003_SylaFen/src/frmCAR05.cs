@@ -143,7 +143,7 @@ public class frmCAR05 : CarReportBase
             if (!string.IsNullOrEmpty(BuseCode())) sb.Append(" AND c.car_030 = @BUSE ");
             // A checked "all" box removes the round filter. Otherwise blank or non-numeric text
             // filters on round 0.
-            if (chkAll == null || !chkAll.Checked) sb.Append(" AND t.chasu_120 = @CHASU ");
+            if (chkAll == null || !chkAll.Checked) sb.Append(" AND ISNULL(t.chasu_120, 0) = @CHASU ");
             sb.Append(" AND RTRIM(t.gubun_120) = '매출' ");
             // Grouping by lot and item columns gives one row per item. The same item code can
             // still appear on several rows if its WJ020 columns differ.
