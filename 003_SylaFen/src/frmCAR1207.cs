@@ -23,6 +23,10 @@ namespace SylaFen
         {
             InitializeComponent();
             InitializeComponent_Impl();
+            Load += Form_Load;
+            Shown += Form_Shown;
+            Resize += Form_Resize;
+            FormClosed += Form_FormClosed;
         }
 
         /// <summary>
@@ -42,17 +46,16 @@ namespace SylaFen
 
         /// <summary>
         /// F8/F11 ask for confirmation here, as the toolbar buttons do, and each handled key
-        /// returns true so the form consumes it. Other keys go on to the base handler. The
-        /// shortcuts fire even when ApplyPerm has hidden the matching button, because they are not
-        /// tied to button visibility.
+        /// returns true so the form consumes it. Other keys go on to the base handler. F8 and F11
+        /// do nothing when ApplyPerm has hidden the matching button.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys k)
         {
             switch (k)
             {
                 case Keys.F6: ProSearch(); return true;
-                case Keys.F8: if (Confirm("저장 하겠습니까?")) ProSave(); return true;
-                case Keys.F11: if (Confirm("삭제 하겠습니까?")) ProDelete(); return true;
+                case Keys.F8: if (btnSave.Available && Confirm("저장 하겠습니까?")) ProSave(); return true;
+                case Keys.F11: if (btnDelete.Available && Confirm("삭제 하겠습니까?")) ProDelete(); return true;
                 case Keys.F9: GridReportHelper.PrintGrid(this, dgv, Text); return true;
                 case Keys.F10: GridReportHelper.ExcelExport(this, dgv, Text); return true;
                 case Keys.Escape: Close(); return true;
