@@ -439,9 +439,9 @@ public class frmCAR1400 : Form
         decimal cash = NumOf(txtCash), card = NumOf(txtCard);
         decimal bank = NumOf(txtBank), hal  = NumOf(txtHalin);
         string  memo = txtMemo.Text.Trim();
-        // slHap holds cash, card and bank only, without the discount. On an existing voucher it
-        // alone decides update or delete, so a row left with only a discount amount is deleted.
-        decimal slHap = cash + card + bank;
+        // slHap holds cash, card, bank and the discount. On an existing voucher it alone decides
+        // update or delete, so a row is deleted only when all four amounts are zero.
+        decimal slHap = cash + card + bank + hal;
 
         try
         {
