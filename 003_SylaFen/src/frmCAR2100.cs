@@ -35,7 +35,11 @@ namespace SylaFen
         TextBox txtYY = new TextBox(), txtMM = new TextBox(), txtDD = new TextBox();
         Button btnCal = new Button();
 
-        public frmCAR2100() { InitializeComponent(); InitializeComponent_Impl(); }
+        public frmCAR2100()
+        {
+            InitializeComponent(); InitializeComponent_Impl();
+            Load += Form_Load; Shown += Form_Shown; Resize += Form_Resize; FormClosed += Form_FormClosed;
+        }
 
         void Form_Load(object s, EventArgs e) { ApplyPerm(); RestoreSettings(); }
         void Form_Shown(object s, EventArgs e) { AppFontManager.Apply(this); _shown = true; }
@@ -54,12 +58,12 @@ namespace SylaFen
         {
             switch (k)
             {
-                case Keys.F6: ProSearch(); return true;
-                case Keys.F7: dgv.Rows.Add(); return true;
-                case Keys.F8: if (Confirm("저장 하겠습니까?")) ProSave(); return true;
-                case Keys.F11: if (Confirm("삭제 하겠습니까?")) ProDelete(); return true;
-                case Keys.F9: GridReportHelper.PrintGrid(this, dgv, Text, ""); return true;
-                case Keys.F10: GridReportHelper.ExcelExport(this, dgv, Text, "", ""); return true;
+                case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
+                case Keys.F7: if (btnNew.Available) dgv.Rows.Add(); return true;
+                case Keys.F8: if (btnSave.Available && Confirm("저장 하겠습니까?")) ProSave(); return true;
+                case Keys.F11: if (btnDelete.Available && Confirm("삭제 하겠습니까?")) ProDelete(); return true;
+                case Keys.F9: if (btnPrint.Available) GridReportHelper.PrintGrid(this, dgv, Text, ""); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExport(this, dgv, Text, "", ""); return true;
                 case Keys.Escape: Close(); return true;
             }
             return base.ProcessCmdKey(ref msg, k);
@@ -149,12 +153,13 @@ WHERE a.saup_260=@S AND a.ymd_260=@Y ";
             try
             {
                 using (var conn = DbHelper.GetMainConnection())
+                using (var tx = conn.BeginTransaction())
                 {
                     string ymd = CurYmd.ToString("yyyyMMdd");
                     string cust = txtCust.Text.Trim();
                     // 같은 (사업장,일자,거래처) 전체를 지우고 다시 저장
-                    conn.Execute("DELETE FROM CAR260 WHERE saup_260=@S AND ymd_260=@Y AND custcd_260=@C",
-                        new { S = AppGlobals.CarSaupCD, Y = ymd, C = cust });
+                    conn.Execute("DELETE FROM CAR260 WHERE saup_260=@S AND ymd_260=@Y AND (@C='' OR custcd_260=@C)",
+                        new { S = AppGlobals.CarSaupCD, Y = ymd, C = cust }, tx);
                     int junno = 0;
                     // Line numbers are given out again as 1, 2, 3... in grid order, so the saved
                     // numbers need not match the ones loaded. Rows with an empty item code are
@@ -165,6 +170,7 @@ WHERE a.saup_260=@S AND a.ymd_260=@Y ";
                         // amount, per the column order in InitializeComponent_Impl.
                         string jp = (r.Cells[3].Value?.ToString() ?? "").Trim();
                         if (string.IsNullOrEmpty(jp)) continue;
+                        string rc = cust.Length > 0 ? cust : (r.Cells[1].Value?.ToString() ?? "").Trim();
                         junno++;
                         // Quantity goes into boxqty and eaqty is always written as 0. seq is
                         // always 1. All three sys timestamps get the same server time, formatted
@@ -175,10 +181,11 @@ VALUES (@S, @Y, @C, @Q, 1, @J, @BX, 0, @AM, @U,
  convert(varchar(50),cast(getdate() as datetime),20),
  convert(varchar(50),cast(getdate() as datetime),20),
  convert(varchar(50),cast(getdate() as datetime),20))",
-                            new { S = AppGlobals.CarSaupCD, Y = ymd, C = cust, Q = junno,
+                            new { S = AppGlobals.CarSaupCD, Y = ymd, C = rc, Q = junno,
                                   J = jp, BX = ParseDec(r.Cells[5].Value),
-                                  AM = WonInput.Parse(r.Cells[6].Value), U = AppGlobals.EmpCd });
+                                  AM = WonInput.Parse(r.Cells[6].Value), U = AppGlobals.EmpCd }, tx);
                     }
+                    tx.Commit();
                 }
                 // Reloads from the table so the grid shows the renumbered lines as stored.
                 ProSearch();
