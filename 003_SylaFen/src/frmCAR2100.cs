@@ -172,12 +172,12 @@ WHERE a.saup_260=@S AND a.ymd_260=@Y ";
                         if (string.IsNullOrEmpty(jp)) continue;
                         string rc = cust.Length > 0 ? cust : (r.Cells[1].Value?.ToString() ?? "").Trim();
                         junno++;
-                        // Quantity goes into boxqty and eaqty is always written as 0. seq is
+                        // Quantity goes into boxqty and totqty; eaqty is always written as 0. seq is
                         // always 1. All three sys timestamps get the same server time, formatted
                         // as style 20 text.
                         conn.Execute(@"INSERT INTO CAR260 (saup_260, ymd_260, custcd_260, junno_260, seq_260,
- jpcd_260, boxqty_260, eaqty_260, amt_260, sys_user, sys_insert, sys_update, sys_delete)
-VALUES (@S, @Y, @C, @Q, 1, @J, @BX, 0, @AM, @U,
+ jpcd_260, boxqty_260, eaqty_260, totqty_260, amt_260, sys_user, sys_insert, sys_update, sys_delete)
+VALUES (@S, @Y, @C, @Q, 1, @J, @BX, 0, @BX, @AM, @U,
  convert(varchar(50),cast(getdate() as datetime),20),
  convert(varchar(50),cast(getdate() as datetime),20),
  convert(varchar(50),cast(getdate() as datetime),20))",
