@@ -31,13 +31,13 @@ public partial class frmCAR2100Q : Form
     {
         try
         {
-            // A NULL or absent result and any query failure both come back as 0, so callers cannot
-            // tell zero from an error.
+            // A NULL or absent result comes back as 0; a query failure is logged and rethrown.
             return cn.ExecuteScalar<decimal?>(sql, param) ?? 0m;
         }
-        catch
+        catch (Exception ex)
         {
-            return 0m;
+            ErrorLogger.Log("frmCAR2100Q.ScalarD", ex);
+            throw;
         }
     }
 
