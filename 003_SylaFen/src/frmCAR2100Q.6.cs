@@ -115,7 +115,7 @@ public partial class frmCAR2100Q : System.Windows.Forms.Form
             dgv.ColumnHeadersHeight = 28;
             // Header resizing is disabled so the header stays at the fixed 28-pixel height.
             dgv.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-            dgv.RowTemplate.Height = SylaFen.frmCAR2100Q.QUOTE_LINES_PER_PAGE;
+            dgv.RowTemplate.Height = 30;
             dgv.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.None;
             dgv.ColumnHeadersDefaultCellStyle.BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
             dgv.ColumnHeadersDefaultCellStyle.ForeColor = System.Drawing.Color.White;
