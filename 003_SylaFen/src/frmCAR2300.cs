@@ -595,6 +595,7 @@ tranemail_230=@EM, sys_delete=@U, sys_update=CONVERT(varchar(50),CAST(GETDATE() 
                                 EM = txtEmail.Text.Trim(), U = AppGlobals.SaCD, SA = AppGlobals.CarSaupCD, Y = ymd,
                                 C1 = txtCode1.Text.Trim(), C2 = c2, NO = no });
                         txtTranYmd.Text = DateTime.Now.ToString("yyyyMMdd"); txtTranDoc.Text = mgt; txtTranNo.Text = mgt;
+                        ProSearch();
                         MessageBox.Show("팝빌로 정상 등록되었습니다. 이어서 'e-mail 전송(발행)'을 하세요.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                     else MessageBox.Show("전송 실패: " + r.Display, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
