@@ -28,7 +28,7 @@ public class frmCARBUY010 : CarReportBase
     UNION ALL
     SELECT 0, 0, " + SALE + @", 0, 0
       FROM WJ320 t WHERE t.saup_320 = @S AND t.custcd_320 = @C
-       AND SUBSTRING(t.ymd_320,1,6) = @CM AND SUBSTRING(t.ymd_320,7,2) <> '00'
+       AND SUBSTRING(t.ymd_320,1,6) = @CM AND SUBSTRING(t.ymd_320,7,2) <> '00' AND t.ymd_320 <= @AC
     UNION ALL
     SELECT 0, 0, 0, " + PAY + @", 0
       FROM WJ320 t WHERE t.saup_320 = @S AND t.custcd_320 = @C AND t.ymd_320 BETWEEN @C1 AND @AC
