@@ -28,6 +28,7 @@ namespace SylaFen
         private const int COL_PRT    = 5;
 
         private bool _formShown;
+        private string _searchYmd = "";   // 마지막 조회의 매출일
         public frmCARCHUL01Q()
         {
             InitializeComponent();
@@ -208,6 +209,7 @@ namespace SylaFen
                 Cursor = Cursors.WaitCursor;
                 dgv.SuspendLayout();
                 dgv.Rows.Clear();
+                _searchYmd = ymd;
                 int total = 0;
 
                 using (var cn = DbHelper.GetMainConnection())
@@ -312,7 +314,7 @@ ORDER BY a.prt_1201, a.prtcnt_1201, a.custcd_1201, a.junno_1201 ASC";
             if (CheckedCount() == 0)      { MessageBox.Show("출력할 전표를 선택하세요.", Text); return; }
             if (!CarFormHelper.CheckCarSaup(Text)) return;
 
-            string ymd = SaleYmd();
+            string ymd = _searchYmd;
             var batch  = new SaleStmtBatch();
             var targets = new List<DataGridViewRow>();                      // 인쇄된 행(발행횟수 갱신용)
             int skipped = 0;
