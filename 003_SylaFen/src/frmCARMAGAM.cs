@@ -91,9 +91,9 @@ namespace SylaFen
             if (e.KeyCode == Keys.Enter)
             {
                 e.SuppressKeyPress = true;
-                // An empty customer with Enter means all customers. The code box is not cleared
-                // here, so an earlier pick stays in effect.
-                if (string.IsNullOrEmpty(txtCust.Text.Trim())) { txtJepum.Focus(); return; }   // 비우고 Enter = 전체
+                // An empty customer with Enter means all customers. The code box is cleared
+                // here, so an earlier pick does not stay in effect.
+                if (string.IsNullOrEmpty(txtCust.Text.Trim())) { txtCode.Text = ""; txtJepum.Focus(); return; }   // 비우고 Enter = 전체
                 var r = CustSearchHelper.Search(txtCust.Text, "매출입", "", this);
                 // A failed search clears both the name and the code, so no stale code can limit
                 // the close.
