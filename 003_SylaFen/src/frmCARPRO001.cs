@@ -322,12 +322,12 @@ namespace SylaFen
         /// <summary>
         /// Margin is truncated, not rounded, to two decimals. For example, profit 1234 on net sales
         /// 5678 gives 21.7330…%, shown as 21.73. Zero net sales shows 0.00 instead of dividing by
-        /// zero. Going through double can give a value off in the last place.
+        /// zero.
         /// </summary>
         private static string FmtRate(decimal profit, decimal sun)
         {
             if (sun == 0) return "0.00";
-            double r = (double)profit / (double)sun * 100.0;
+            decimal r = profit / sun * 100m;
             return (Math.Truncate(r * 100) / 100).ToString("0.##");
         }
 

@@ -334,10 +334,10 @@ namespace SylaFen
             // A zero base returns the fixed text "0.00" so no division happens. Other results use
             // "0.##", so 12.50 shows as "12.5".
             if (baseAmt == 0) return "0.00";
-            // The margin is truncated toward zero at two decimals, not rounded, and is computed in
-            // double. For example, profit 1 on a base of 3 gives 3333.33…, which truncates to 3333
-            // and shows as 33.33; profit -1 on the same base shows -33.33.
-            return (System.Math.Truncate((double)profit / (double)baseAmt * 100.0 * 100.0) / 100.0).ToString("0.##");
+            // The margin is truncated toward zero at two decimals, not rounded. For example, profit 1
+            // on a base of 3 gives 3333.33…, which truncates to 3333 and shows as 33.33; profit -1
+            // on the same base shows -33.33.
+            return (System.Math.Truncate(profit / baseAmt * 100m * 100m) / 100m).ToString("0.##");
         }
 
         private string BuildCond()

@@ -398,7 +398,7 @@ public class frmCARPRO003 : Form
     {
         if (baseAmt == 0) return "0.00";
         // 백분율을 소수 둘째 자리에서 절사
-        return (Math.Truncate((double)profit / (double)baseAmt * 100.0 * 100.0) / 100.0).ToString("0.##");
+        return (Math.Truncate(profit / baseAmt * 100m * 100m) / 100m).ToString("0.##");
     }
 
     private string BuildCond()

@@ -129,9 +129,8 @@ public partial class frmCARPRO004 : Form
 
     private void txtJpNm_TextChanged(object sender, EventArgs e)
     {
-        // 상품명을 지우면 상품코드도 비움
-        if (txtJpNm.Text.Trim().Length == 0)
-            txtJpCd.Text = "";
+        // 상품명이 바뀌면 상품코드도 비움
+        txtJpCd.Text = "";
     }
 
     private void DoJpSearch()
@@ -146,15 +145,14 @@ public partial class frmCARPRO004 : Form
         try
         {
             var r = JepumSearchHelper.SearchAll(key, this);
-            // A null result means no product was chosen. The previous code is kept and the cursor
-            // stays in the name box.
+            // A null result means no product was chosen. The cursor stays in the name box.
             if (r == null)
             {
                 StayHere(txtJpNm);
                 return;
             }
-            txtJpCd.Text = (r.JpCd ?? "").Trim();
             txtJpNm.Text = (r.JpNm ?? "").Trim();
+            txtJpCd.Text = (r.JpCd ?? "").Trim();
             if (_canSearch) ProSearch();
         }
         catch (Exception ex)
@@ -326,11 +324,11 @@ public partial class frmCARPRO004 : Form
         // A zero base would divide by zero, so the rate is shown as "0.00". Note that a nonzero
         // result goes through "0.##", so a whole rate prints without decimals, for example "25".
         if (@base == 0) return "0.00";
-        // Divides as double, then multiplies by 10000, truncates toward zero and divides by 100,
+        // Divides as decimal, then multiplies by 10000, truncates toward zero and divides by 100,
         // so the rate is cut to two decimals without rounding. For example, profit 1 on sales 3
         // gives 33.3333… then 3333 and finally 33.33. A negative profit truncates toward zero, so
         // -33.339 becomes -33.33.
-        double v = Math.Truncate((double)profit / (double)@base * 100.0 * 100.0) / 100.0;
+        decimal v = decimal.Truncate(profit / @base * 100m * 100m) / 100m;
         return v.ToString("0.##");
     }
 

@@ -384,7 +384,7 @@ public class frmDELI002 : Form
     private static string FmtRate(decimal profit, decimal sun)
     {
         if (sun == 0) return "0.00";
-        return (Math.Truncate((double)profit / (double)sun * 100.0 * 100.0) / 100.0).ToString("0.##");
+        return (Math.Truncate(profit / sun * 100m * 100m) / 100m).ToString("0.##");
     }
 
     private string BuildCond(){

@@ -227,7 +227,7 @@ public class frmDELI008 : Form
     private static string FmtRate(decimal profit, decimal sale)
     {
         if (sale == 0) return "0.00";
-        return (Math.Truncate((double)profit / (double)sale * 100.0 * 100.0) / 100.0).ToString("0.##");
+        return (Math.Truncate(profit / sale * 100m * 100m) / 100m).ToString("0.##");
     }
 
     private string BuildCond(){

@@ -380,7 +380,7 @@ namespace SylaFen
         // 이익율: 절삭(Trunc) 2자리 후 "0.##"로 표시해 뒤의 0을 떼어낸다. 매출 0이면 "0.00".
         private static string FmtRate(decimal profit, decimal sun) =>
             sun == 0 ? "0.00" :
-                (Math.Truncate((double)profit / (double)sun * 100.0 * 100.0) / 100.0).ToString("0.##");
+                (Math.Truncate(profit / sun * 100m * 100m) / 100m).ToString("0.##");
 
         /// <summary>
         /// Builds the condition line shown on printouts and Excel exports; an empty combo is shown

@@ -369,7 +369,7 @@ public class frmPRO002 : Form
     private static string FmtN(decimal? v) => (v ?? 0m).ToString("#,##0.##");
     private static string FmtN(decimal v) => v.ToString("#,##0.##");
     private static string FmtRate(decimal profit, decimal @base) =>
-        @base != 0 ? (Math.Truncate((double)profit / (double)@base * 100 * 100) / 100).ToString("0.##") : "0.00";
+        @base != 0 ? (Math.Truncate(profit / @base * 100 * 100) / 100).ToString("0.##") : "0.00";
 
     // 인쇄/엑셀 제목줄 — 사용자가 선택한 기간·부서·매출처만 표시 (빈 값은 생략)
     private string BuildCond()

@@ -531,7 +531,7 @@ namespace SylaFen
             // sales 10,000 gives 12.34, and 1/3 gives 33.33. Truncation is toward zero, so -12.345
             // becomes -12.34. A zero base returns the fixed "0.00", while other values use "0.##",
             // which drops trailing zeros ("12.3", "50").
-            return (Math.Truncate((double)profit / (double)@base * 100.0 * 100.0) / 100.0).ToString("0.##");
+            return (Math.Truncate(profit / @base * 100m * 100m) / 100m).ToString("0.##");
         }
 
         // ════════════════════════════════════════

@@ -481,7 +481,7 @@ public class frmTEAM02 : Form
         if (realSale == 0m) return "0.00";
         // The rate is truncated, not rounded, to two decimals. For example 30.237 shows as 30.23,
         // and −12.349 shows as −12.34 because truncation goes toward zero.
-        double r = Math.Truncate((double)profit / (double)realSale * 100.0 * 100.0) / 100.0;
+        decimal r = Math.Truncate(profit / realSale * 100m * 100m) / 100m;
         return r.ToString("0.##");
     }
 
