@@ -204,11 +204,11 @@ public partial class frmCARPRO004 : Form
         // If the product name is cleared while the code is left over, an earlier selection would
         // otherwise keep filtering the query.
         if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
-        // The year, month and day boxes are concatenated and left-padded to 8 characters. They are
-        // then compared as strings with BETWEEN, so this only works if ymd_120 holds the same
+        // Month and day are padded to two digits and joined after the year. They are then
+        // compared as strings with BETWEEN, so this only works if ymd_120 holds the same
         // fixed-width yyyyMMdd text.
-        string ym1 = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string ym2 = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string ym1 = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+        string ym2 = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
         string jpcd = txtJpCd.Text.Trim();
         string saup = AppGlobals.CarSaupCD;
         try

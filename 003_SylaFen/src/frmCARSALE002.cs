@@ -100,11 +100,11 @@ namespace SylaFen
             {
                 // KeyPreview is on, so these keys work from any focused control. Returning true
                 // stops the key from reaching that control.
-                case Keys.F6:  ProSearch();       return true;
+                case Keys.F6:  if (btnSearch.Available) ProSearch();       return true;
                 // F9 and F10 print or export whatever the grids currently hold. They do not run a
                 // new search first.
-                case Keys.F9:  GridReportHelper.PrintSale002Report(this, dgv, dgvHap, "매출집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
-                case Keys.F10: GridReportHelper.ExcelExportSale002(this, dgv, dgvHap, "매출집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
+                case Keys.F9:  if (btnPrint.Available) GridReportHelper.PrintSale002Report(this, dgv, dgvHap, "매출집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale002(this, dgv, dgvHap, "매출집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
                 case Keys.Escape: Close(); return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
@@ -163,11 +163,11 @@ namespace SylaFen
         // ================================================================
         private void ProSearch()
         {
-            // The three boxes are joined, trimmed and then padded on the left to 8 characters. For
-            // example, "2024"+"5"+"1" becomes "00202451", so after padding only input longer than
-            // 8 characters fails the length check.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // The three boxes are trimmed, month and day are padded on the left to 2 characters,
+            // and then joined. For example, "2024"+"5"+"1" becomes "20240501", so any input not
+            // totalling 8 characters fails the length check.
+            string stDate = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+            string edDate = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
             if (stDate.Length != 8 || edDate.Length != 8)
             {
                 MessageBox.Show("일자(YYYYMMDD)를 정확히 입력하여 주십시오.", Text);

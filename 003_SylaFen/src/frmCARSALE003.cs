@@ -175,11 +175,9 @@ public class frmCARSALE003 : Form
     // =========================================================================
     private void ProSearch()
     {
-        // Date parts are joined without padding each field. A single-digit month or day only comes
-        // out right if the date formatter has already padded it, and PadLeft pads the whole
-        // string, not each field.
-        string ymdS = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string ymdE = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are each padded to two digits before the parts are joined.
+        string ymdS = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+        string ymdE = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
         string custCd = txtCustCd.Text.Trim();
         string saup = AppGlobals.CarSaupCD;
         decimal 현잔, 기초잔 = 0m;

@@ -231,12 +231,10 @@ namespace SylaFen
         // ══════════════════════════════════════════════════
         private void ProSearch()
         {
-            // Concatenates year, month and day as typed, then left-pads to eight characters with
-            // zeros. DateInputFormatter is attached to these boxes, but nothing here re-validates
-            // the result, so an unpadded month such as "3" yields a string that is not YYYYMMDD.
-            // Both bounds go to the ledger query and to FillBoxPrice as plain strings.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Joins year, month and day, month and day each padded to two digits. Both bounds go
+            // to the ledger query and to FillBoxPrice as plain strings.
+            string stYmd = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+            string edYmd = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
             // txtCustCd 에 코드가 안 들어있으면 에러 (F1/Enter 로 팝업에서 선택해야 함)
             string custCd = txtCustCd.Text.Trim();
             // Only the code is checked. A name typed without choosing from the popup leaves the

@@ -262,11 +262,11 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // The six date boxes are joined and padded on the left to eight characters; the value
-            // is compared as a string in the SQL BETWEEN, so it only orders correctly when it is
-            // in yyyyMMdd form.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits and joined after the year; the value is
+            // compared as a string in the SQL BETWEEN, so it only orders correctly when it is in
+            // yyyyMMdd form.
+            string stYmd = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+            string edYmd = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
             string orgb = (cboOrGb.Text ?? "").Trim();
             string vatgb = (cboVatGb.Text ?? "").Trim();
             string custCd = (txtCustCd.Text ?? "").Trim();

@@ -156,11 +156,9 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // Date parts are joined as-is into yyyyMMdd; PadLeft only restores leading zeros when
-            // the whole string is shorter than 8, so a one-digit month or day in the middle is not
-            // padded here.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are each padded to two digits before the parts are joined into yyyyMMdd.
+            string stYmd = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+            string edYmd = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
             // A null business unit becomes an empty string, which then matches only rows stored
             // with an empty unit code.
             string saup = (AppGlobals.CarSaupCD ?? "").Trim();
