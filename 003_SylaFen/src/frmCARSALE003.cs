@@ -85,9 +85,9 @@ public class frmCARSALE003 : Form
   {
     switch (keyData)
     {
-                case Keys.F6: ProSearch(); return true;
-                case Keys.F9: GridReportHelper.PrintSale003Report(this, dgv, dgvHap, "매출처일별집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
-                case Keys.F10: GridReportHelper.ExcelExportSale003(this, dgv, dgvHap, "매출처일별집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
+                case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
+                case Keys.F9: if (btnPrint.Available) GridReportHelper.PrintSale003Report(this, dgv, dgvHap, "매출처일별집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale003(this, dgv, dgvHap, "매출처일별집계", BuildPeriodStr(), BuildOptionStr(), false); return true;
       case Keys.Escape: Close(); return true;
     }
 
