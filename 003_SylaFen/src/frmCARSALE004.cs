@@ -82,8 +82,8 @@ namespace SylaFen
         {
             string useKey = CarFormHelper.GetUseKey(PermProgId);
             // With no permission key, every button keeps its default visibility. Print and print
-            // setup share bit 5. The F6, F9 and F10 shortcuts in ProcessCmdKey run no matter what
-            // visibility these bits give the buttons.
+            // setup share bit 5. The F9 and F10 shortcuts in ProcessCmdKey follow the print and
+            // export buttons; F6 runs no matter what visibility these bits give the buttons.
             if (string.IsNullOrEmpty(useKey)) return;
             btnSearch.Visible     = CarFormHelper.HasBit(useKey, 1);
             btnPrint.Visible      = CarFormHelper.HasBit(useKey, 5);
@@ -99,8 +99,8 @@ namespace SylaFen
                 case Keys.F6:  ProSearch();  return true;
                 // The trailing false is passed the same way from the buttons and the shortcuts, so
                 // printing and export behave alike from either.
-                case Keys.F9:  GridReportHelper.PrintSale004Report(this, dgv, dgvHap, "매출처원장", BuildPeriodStr(), BuildCustDisplay(), false); return true;
-                case Keys.F10: GridReportHelper.ExcelExportSale004(this, dgv, dgvHap, "매출처원장", BuildPeriodStr(), BuildCustDisplay(), false); return true;
+                case Keys.F9:  if (btnPrint.Available) GridReportHelper.PrintSale004Report(this, dgv, dgvHap, "매출처원장", BuildPeriodStr(), BuildCustDisplay(), false); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale004(this, dgv, dgvHap, "매출처원장", BuildPeriodStr(), BuildCustDisplay(), false); return true;
                 case Keys.Escape: Close(); return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
@@ -157,9 +157,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // 텍스트가 비면 코드 초기화
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // 텍스트가 바뀌면 코드 초기화
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();

@@ -162,10 +162,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Emptying the name also clears the code, so a stale code no longer filters the
-            // search.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Changing the name clears the code, so a stale code no longer filters the search.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e)
@@ -193,8 +191,8 @@ namespace SylaFen
                     txtCustNm.SelectAll();
                     return;
                 }
-                txtCustCd.Text = (result.Code ?? "").Trim();
                 txtCustNm.Text = (result.Name ?? "").Trim();
+                txtCustCd.Text = (result.Code ?? "").Trim();
                 // Focus moves to the code box, where Enter runs the search through ymd_KeyDown.
                 txtCustCd.Focus();
                 txtCustCd.SelectAll();
@@ -223,8 +221,7 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0)
-                txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e)
@@ -249,8 +246,8 @@ namespace SylaFen
                     txtJpNm.SelectAll();
                     return;
                 }
-                txtJpCd.Text = result.JpCd;
                 txtJpNm.Text = result.JpNm;
+                txtJpCd.Text = result.JpCd;
                 txtJpCd.Focus();
                 txtJpCd.SelectAll();
             }

@@ -113,7 +113,7 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void DoCustSearch()
@@ -124,8 +124,8 @@ namespace SylaFen
             {
                 var result = CarCustSearchHelper.SearchSales(kw, true);
                 if (result == null) { txtCustNm.Focus(); txtCustNm.SelectAll(); return; }
-                txtCustCd.Text = (result.Code ?? "").Trim();
                 txtCustNm.Text = (result.Name ?? "").Trim();
+                txtCustCd.Text = (result.Code ?? "").Trim();
                 txtCustCd.Focus(); txtCustCd.SelectAll();
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARSALE009.DoCustSearch", ex); }
