@@ -789,7 +789,7 @@ namespace SylaFen
             g.ReadOnly = true;
             g.Font = new Font("굴림", 10f, FontStyle.Bold);
             g.GridColor = Color.FromArgb(210, 215, 230);
-            g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None + 1;
+            g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
             g.EnableHeadersVisualStyles = false;
             g.ColumnHeadersHeight = 28;
             g.RowTemplate.Height = 26;
