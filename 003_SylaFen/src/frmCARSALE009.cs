@@ -83,9 +83,9 @@ namespace SylaFen
         {
             switch (keyData)
             {
-                case Keys.F6:  ProSearch(); return true;
-                case Keys.F9:  GridReportHelper.PrintSale009Report(this, dgv, dgvHap, "수금원장", BuildPeriodStr(), BuildOptStr(), false); return true;
-                case Keys.F10: GridReportHelper.ExcelExportSale009(this, dgv, dgvHap, "수금원장", BuildPeriodStr(), BuildOptStr(), false); return true;
+                case Keys.F6:  if (btnSearch.Available) ProSearch(); return true;
+                case Keys.F9:  if (btnPrint.Available) GridReportHelper.PrintSale009Report(this, dgv, dgvHap, "수금원장", BuildPeriodStr(), BuildOptStr(), false); return true;
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale009(this, dgv, dgvHap, "수금원장", BuildPeriodStr(), BuildOptStr(), false); return true;
                 case Keys.Escape: Close(); return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
