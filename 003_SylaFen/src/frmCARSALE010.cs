@@ -70,8 +70,8 @@ namespace SylaFen
         {
             string useKey = CarFormHelper.GetUseKey(PROG_ID);
             // With no permission key every button keeps its default visibility. Print and print
-            // setup share bit 5. The F6, F9 and F10 shortcuts in ProcessCmdKey do not check these
-            // bits.
+            // setup share bit 5. The F6, F9 and F10 shortcuts in ProcessCmdKey follow the same
+            // button availability.
             if (string.IsNullOrEmpty(useKey)) return;
             btnSearch.Visible      = CarFormHelper.HasBit(useKey, 1);
             btnPrint.Visible       = CarFormHelper.HasBit(useKey, 5);
@@ -88,10 +88,10 @@ namespace SylaFen
         {
             switch (keyData)
             {
-                case Keys.F6:    ProSearch();   return true;
-                case Keys.F9:    GridReportHelper.PrintSale010Report(this, dgv, dgvHap,
+                case Keys.F6:    if (!btnSearch.Available) break; ProSearch();   return true;
+                case Keys.F9:    if (!btnPrint.Available) break; GridReportHelper.PrintSale010Report(this, dgv, dgvHap,
                                     "미수금현황", BuildPeriodStr(), BuildOptStr(), false); return true;
-                case Keys.F10:   GridReportHelper.ExcelExportSale010(this, dgv, dgvHap,
+                case Keys.F10:   if (!btnExcel.Available) break; GridReportHelper.ExcelExportSale010(this, dgv, dgvHap,
                                     "미수금현황", BuildPeriodStr(), BuildOptStr(), false); return true;
                 case Keys.Escape: Close(); return true;
             }
@@ -118,10 +118,9 @@ namespace SylaFen
         // 입력한 단일 종료일로 조회하며 시작일자는 두지 않는다.
         private void ProSearch()
         {
-            // The three date boxes are joined as typed, then left-padded to eight characters. A
-            // one-digit month or day is not padded on its own here, so "2024"+"3"+"5" becomes
-            // "02024035". This differs from BuildPeriodStr, which pads month and day separately.
-            string endYmd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // The three date boxes are joined after month and day are each padded to two digits,
+            // matching BuildPeriodStr, then left-padded to eight characters.
+            string endYmd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
             try
             {
