@@ -67,7 +67,7 @@ namespace SylaFen
             // With no permission key, all buttons stay visible.
             if (string.IsNullOrEmpty(key)) return;
             // Bit 1 allows search, bit 5 print and print setup, bit 6 Excel. The function keys in
-            // ProcessCmdKey don't check these bits.
+            // ProcessCmdKey follow the same buttons.
             btnSearch.Visible = CarFormHelper.HasBit(key, 1);
             btnPrint.Visible = CarFormHelper.HasBit(key, 5);
             btnPrintSetup.Visible = CarFormHelper.HasBit(key, 5);
@@ -78,10 +78,10 @@ namespace SylaFen
         {
             switch (keyData)
             {
-                case Keys.F6: ProSearch(); return true;
-                case Keys.F9: GridReportHelper.PrintSale013Report(this, dgv, null,
+                case Keys.F6: if (btnSearch.Available) ProSearch(); return true;
+                case Keys.F9: if (btnPrint.Available) GridReportHelper.PrintSale013Report(this, dgv, null,
                     "원가이하매출", BuildPeriodStr(), BuildOptStr()); return true;
-                case Keys.F10: GridReportHelper.ExcelExportSale013(this, dgv, null,
+                case Keys.F10: if (btnExcel.Available) GridReportHelper.ExcelExportSale013(this, dgv, null,
                     "원가이하매출", BuildPeriodStr(), BuildOptStr()); return true;
                 case Keys.Escape: Close(); return true;
             }
