@@ -306,7 +306,7 @@ namespace SylaFen
                     decimal miAvg = (mi3 + mi2 + mi1) / 3m;
 
                     // 전부 0이면 스킵
-                    if (avg == 0 && dang == 0 && miAvg == 0) continue;
+                    if (avg == 0 && dang == 0 && miAvg == 0 && midang == 0) continue;
 
                     dgv.Rows.Add(
                         (r.custcd   ?? "").Trim(),
