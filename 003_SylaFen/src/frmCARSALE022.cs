@@ -49,8 +49,9 @@ public class frmCARSALE022 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        // Bounds are saved again on close so a move without a resize is kept too.
-        SaveSettings();
+        // Bounds are saved again on close so a move without a resize is kept too; minimized
+        // bounds are skipped as in the resize path.
+        if (this.WindowState != FormWindowState.Minimized) SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMCARSALE022");
     }
 
