@@ -353,8 +353,8 @@ namespace SylaFen
         private string BuildCond()
         {
             string c = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   구분 : {(chkQty.Checked ? "수량집계" : "금액집계")}";
-            if (txtCust.Text.Trim().Length > 0)  c += "   매출처 : " + txtCust.Text.Trim();
-            if (txtJepum.Text.Trim().Length > 0) c += "   상품 : "   + txtJepum.Text.Trim();
+            if (txtCode.Text.Trim().Length > 0)  c += "   매출처 : " + txtCust.Text.Trim();
+            if (txtJpCd.Text.Trim().Length > 0)  c += "   상품 : "   + txtJepum.Text.Trim();
             return c;
         }
 
