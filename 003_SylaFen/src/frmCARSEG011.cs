@@ -106,6 +106,7 @@ namespace SylaFen
             txtCode.SetBounds(370, 23, 70, 24);
             txtCust.KeyDown += txtCust_KeyDown;
             txtCust.Leave += txtCust_Leave;
+            txtCust.TextChanged += (s3, e3) => { txtCode.Text = ""; };
             txtCust.Enter += txt_Enter;
 
             p.Controls.AddRange(new Control[] { txtCust, txtCode });
@@ -185,8 +186,8 @@ namespace SylaFen
                 }
                 // The search result overwrites the typed keyword with the stored name and then
                 // runs the report at once.
-                txtCode.Text = (r.Code ?? "").Trim();
                 txtCust.Text = (r.Name ?? "").Trim();
+                txtCode.Text = (r.Code ?? "").Trim();
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARSEG011.DoCustSearch", ex); }
@@ -254,9 +255,9 @@ namespace SylaFen
             string m0 = yy.ToString("0000") + mm.ToString("00");
             string m1 = YmAdd(yy, mm, -1);
             string m2 = YmAdd(yy, mm, -2);
-            // An empty code means all customers. txtCode is only filled by DoCustSearch and only
-            // cleared when txtCust is left empty, so a name edited after a search keeps the old
-            // code.
+            // An empty code means all customers. txtCode is only filled by DoCustSearch and is
+            // cleared whenever the text in txtCust changes, so a name edited after a search drops
+            // the old code.
             string custcd = txtCode.Text.Trim();
 
             try
