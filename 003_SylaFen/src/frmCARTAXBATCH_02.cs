@@ -217,6 +217,7 @@ namespace SylaFen
                         "  FROM CAR240 t INNER JOIN CAR030 c ON c.saup_030=@SAUP AND c.custcd_030=t.custcd2_240 " +
                         " WHERE t.saup_240=@SAUP AND SUBSTRING(t.ymd_240,1,6)=@YM AND t.custcd1_240=@SAUP " +
                         "   AND t.no_240=99 AND t.seq_240=99 AND (@GBVAT='' OR c.gbvat_030=@GBVAT) " +
+                        "   AND (@BUSE='' OR c.buse_030=@BUSE) AND (@CAR='' OR c.car_030=@CAR) AND (@SA='' OR c.sacd_030=@SA) " +
                         " ORDER BY t.ymd_240, t.no_240, t.seq_240, c.sesangho_030 ASC", flt).AsList();
                     // The user is asked before saved rows are loaded; answering No drops through
                     // to a fresh monthly summary.
@@ -252,12 +253,12 @@ namespace SylaFen
             {
                 // pg_CAR350_sum is given the whole month as the first to the 31st regardless of
                 // month length, because ymd values are compared as yyyyMMdd strings and no real
-                // date is built here. A failure is only logged, so the query below still runs
-                // against whatever CAR350 already holds for the month.
+                // date is built here. A failure is logged and passed on to the caller, so no draft
+                // lines are built from whatever CAR350 already holds for the month.
                 cn.Execute("EXEC pg_CAR350_sum @S,@ST,@ED,@U",
                     new { S = AppGlobals.CarSaupCD, ST = ym + "01", ED = ym + "31", U = AppGlobals.SaCD }, commandTimeout: 300);
             }
-            catch (Exception ex) { ErrorLogger.Log("frmCARTAXBATCH_02.pg_CAR350_sum", ex); }
+            catch (Exception ex) { ErrorLogger.Log("frmCARTAXBATCH_02.pg_CAR350_sum", ex); throw; }
 
             // Rows with a zero amount or a blank tax number are left out, so a customer never gets
             // a draft line without a number to issue against. Every non-empty combo filter narrows
