@@ -65,6 +65,9 @@ namespace SylaFen
 
         private readonly SalesScope Scope = SalesScope.ForUser();
 
+        // 그리드에 조회된 매출일 (인쇄는 이 날짜 기준)
+        private string _searchYmd = "";
+
         // ═════════ 초기화 ═════════
         public frmCHUL01()
         {
@@ -308,6 +311,7 @@ namespace SylaFen
                 MessageBox.Show("매출일자를 확인하세요.", Text);
                 txtYY.Focus(); return;
             }
+            _searchYmd = acYmd;
             // The range uses the code boxes, not the name boxes. A typed name that was never
             // confirmed through the search leaves the code empty, so that end of the range is
             // open.
@@ -538,7 +542,7 @@ namespace SylaFen
             if (CheckedCount() == 0)
             { MessageBox.Show("출력할 전표를 선택하세요.", Text); return; }
 
-            string acYmd = SaleYmd();
+            string acYmd = _searchYmd;
 
             var batch = new SaleStmtBatch();
             var targets = new List<DataGridViewRow>();   // 생성에 성공한 전표 행 (프린트큐 갱신용)
