@@ -67,7 +67,7 @@ public class frmCHUL03 : Form
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized) SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMCHUL03");
     }
 
