@@ -356,6 +356,7 @@ namespace SylaFen
             { MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", this.Text); return; }
 
             int chasu = ValI(cboChasu.Text);
+            string orgb = SS(cboOrGb.Text);
 
             try
             {
@@ -418,13 +419,14 @@ namespace SylaFen
                                   U = un, T = now });
 
                     // Only rows still at prtchul_120=0 are moved into the new round. Rows already
-                    // assigned to a round are never renumbered. The department code is matched
-                    // against stno_120 here.
+                    // assigned to a round are never renumbered. The department is the customer's
+                    // (buse_030), as in the search.
                     if (chasu == 0)
                         conn.Execute(
                             "UPDATE WJ120 SET prtchul_120=@CH, sys_delete=@U, sys_update=@T " +
-                            " WHERE ymd_120=@Y AND stno_120=@B AND prtchul_120=0",
-                            new { CH = ch, U = un, T = now, Y = ymd, B = buse });
+                            " WHERE ymd_120=@Y AND custcd_120 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030=@S AND buse_030=@B) AND prtchul_120=0" +
+                            (orgb.Length > 0 ? " AND jpcd_120 IN (SELECT jpcd_020 FROM WJ020 WHERE orgb_020=@ORGB)" : ""),
+                            new { CH = ch, U = un, T = now, Y = ymd, S = AppGlobals.SaupCd, B = buse, ORGB = orgb });
 
                     lblStatus.Text = $"  출고지시 완료 — 차수 {ch} / 출력 {cn}회  /  배송일 {ymd}";
                 }
