@@ -285,7 +285,7 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
                 : new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance)).GetPackingList(query);
 
             // Rows are assumed to arrive sorted by department and then by product number; a change
-            // in product number closes the previous product's subtotal. Nothing here sorts them,
+            // in product number or department closes the previous product's subtotal. Nothing here sorts them,
             // so an unsorted source splits a product into several subtotal rows.
             foreach (var dr in rawLines)
             {
@@ -295,7 +295,7 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
                 string buseNm = Ss(dr.name_010);
 
                 // 품번 소계 행 (품번 변경 시)
-                if (prevCd != null && prevCd != jpCd)
+                if (prevCd != null && (prevCd != jpCd || prevBuse != buseCd))
                 {
                     // The subtotal row is written before the current detail row, so it sits under
                     // the last line of the previous product. prodSum resets only after it is
