@@ -591,9 +591,17 @@ public partial class frmCHUL10 : Form
 
         try
         {
+            // The aggregation is built only if grid 2 is empty. A grid already filled by an
+            // earlier search is printed as it stands, even if the ticks have changed since then.
+            if (dgv.Rows.Count == 0)
+            {
+                ProSearch();
+            }
+
             Cursor = Cursors.WaitCursor;
             using (var cn = DbHelper.GetMainConnection())
             {
+                using var tx = cn.BeginTransaction();
                 int ch;
                 // A new round number is one more than the highest round for this date, counting
                 // both this site's rows and rows with site '0000'. With rounds 1 to 3 present, the
@@ -601,8 +609,8 @@ public partial class frmCHUL10 : Form
                 if (chasu == 0)
                 {
                     int? max = cn.ExecuteScalar<int?>(
-                        "SELECT MAX(chasu_126) FROM WJ126 WHERE saup_126 IN (@SAUP,'0000') AND ymd_126=@Y",
-                        new { SAUP = AppGlobals.SaupCd, Y = ymd });
+                        "SELECT MAX(chasu_126) FROM WJ126 WITH (UPDLOCK, HOLDLOCK) WHERE saup_126 IN (@SAUP,'0000') AND ymd_126=@Y",
+                        new { SAUP = AppGlobals.SaupCd, Y = ymd }, tx);
                     ch = max.GetValueOrDefault(0) + 1;
                 }
                 else
@@ -618,7 +626,7 @@ public partial class frmCHUL10 : Form
                     " sys_delete = @U, " +
                     " sys_update = CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20) " +
                     " WHERE saup_126 IN (@SAUP,'0000') AND ymd_126 = @Y AND chasu_126 = @CH",
-                    new { SAUP = AppGlobals.SaupCd, CH = ch, U = user, Y = ymd });
+                    new { SAUP = AppGlobals.SaupCd, CH = ch, U = user, Y = ymd }, tx);
                 if (upd <= 0)
                 {
                     cn.Execute(
@@ -629,7 +637,7 @@ public partial class frmCHUL10 : Form
                         "  CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20), " +
                         "  CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20), " +
                         "  CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20))",
-                        new { SAUP = AppGlobals.SaupCd, Y = ymd, CH = ch, U = user });
+                        new { SAUP = AppGlobals.SaupCd, Y = ymd, CH = ch, U = user }, tx);
                 }
 
                 // Slip rows are stamped only when the round is new. The prtchul = 0 condition
@@ -646,22 +654,17 @@ public partial class frmCHUL10 : Form
                             " sys_delete = @U, " +
                             " sys_update = CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20) " +
                             " WHERE ymd_1201 = @Y AND custcd_1201 = @C AND junno_1201 = @J AND prtchul_1201 = 0",
-                            new { CH = ch, U = user, Y = ymd, C = pk.CustCd, J = pk.Junno });
+                            new { CH = ch, U = user, Y = ymd, C = pk.CustCd, J = pk.Junno }, tx);
                         cn.Execute(
                             "UPDATE WJ120 SET prtchul_120 = @CH, " +
                             " sys_delete = @U, " +
                             " sys_update = CONVERT(varchar(50), CAST(GETDATE() AS datetime), 20) " +
                             " WHERE ymd_120 = @Y AND custcd_120 = @C AND junno_120 = @J AND prtchul_120 = 0",
-                            new { CH = ch, U = user, Y = ymd, C = pk.CustCd, J = pk.Junno });
+                            new { CH = ch, U = user, Y = ymd, C = pk.CustCd, J = pk.Junno }, tx);
                     }
                 }
-            }
 
-            // The aggregation is built only if grid 2 is empty. A grid already filled by an
-            // earlier search is printed as it stands, even if the ticks have changed since then.
-            if (dgv.Rows.Count == 0)
-            {
-                ProSearch();
+                tx.Commit();
             }
 
             if (dgv.Rows.Count > 0)

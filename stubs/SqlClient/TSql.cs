@@ -22,7 +22,7 @@ namespace Microsoft.Data.SqlClient
             // needed by frmCHUL06 / SalesRepository.GetPurchaseBook: the string-aggregation idiom
             // STUFF((SELECT 'sep' + x FROM ... FOR XML PATH('')), 1, n, '') is SQLite's (SELECT GROUP_CONCAT(x, 'sep') FROM ...)
             (new Regex(@"\bSTUFF\s*\(\s*\(\s*SELECT\s+('(?:[^']|'')*')\s*\+\s*(.+?)\s+FROM\s+(.+?)\s+FOR\s+XML\s+PATH\s*\(\s*''\s*\)\s*\)\s*,\s*1\s*,\s*\d+\s*,\s*''\s*\)", IC | RegexOptions.Singleline), "(SELECT GROUP_CONCAT($2, $1) FROM $3)"),
-            (new Regex(@"\bWITH\s*\(\s*NOLOCK\s*\)|\(\s*NOLOCK\s*\)", IC), ""),
+            (new Regex(@"\bWITH\s*\(\s*(NOLOCK|UPDLOCK|HOLDLOCK)(\s*,\s*(UPDLOCK|HOLDLOCK))*\s*\)|\(\s*NOLOCK\s*\)", IC), ""),
             (new Regex(@"(\[dbo\]|\bdbo)\.", IC), ""),
             (new Regex(@"(?<![\w'])N'", IC), "'"),
             (new Regex(@"\bISNULL\s*\(", IC), "IFNULL("),
