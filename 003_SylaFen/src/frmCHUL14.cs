@@ -20,6 +20,7 @@ namespace SylaFen
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCHUL14";
         private bool   _formShown   = false;
         private bool   _loadingCbo  = false;
+        private string _searchKey   = "";
 
         private class SumRow
         {
@@ -293,6 +294,7 @@ namespace SylaFen
             string cust = SS(txtCustCd.Text);
             int chasu   = Val0(cboChasu.Text);
             string carCd = GetCarCd();
+            _searchKey = SearchKey();
 
             try
             {
@@ -401,9 +403,9 @@ namespace SylaFen
                 MessageBox.Show("조회일자를 확인하세요.", Text);
                 return;
             }
-            // The grid must hold a search result. The combo handlers clear it whenever the filters
-            // change, so a confirm cannot run on rows that were searched under other filters.
-            if (dgv.Rows.Count == 0)
+            // The grid must hold a search result made under the current filters, so a confirm
+            // cannot run on rows that were searched under other filters.
+            if (dgv.Rows.Count == 0 || _searchKey != SearchKey())
             {
                 MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", Text);
                 return;
@@ -506,7 +508,7 @@ namespace SylaFen
                     // (4) chasu = 0 일 때만 WJ1201/WJ120 차수 UPDATE
                     if (chasu == 0)
                     {
-                        // The sales department and delivery group filters here use the customer
+                        // The sales department and delivery group filters on WJ1201 use the customer
                         // master WJ030 (buse_030, car_030), not buse_120 on the row. The set of
                         // rows stamped can therefore differ from the set the search grid grouped
                         // by buse_120.
@@ -523,8 +525,8 @@ namespace SylaFen
                         conn.Execute(sbA.ToString(),
                             new { CH = cht, S = AppGlobals.SaupCd, Y = ds, BUSE = buse, C = cust, CAR = carCd });
 
-                        // WJ120 gets the same round and the same filters as WJ1201 above, so the
-                        // two tables stay in step. If only one were changed, the search, which
+                        // WJ120 gets the same round as WJ1201 above, with the department filtered
+                        // on buse_120 as the search does, so the two tables stay in step. If only one were changed, the search, which
                         // reads WJ120, would no longer agree with WJ1201.
                         var sbB = new StringBuilder();
                         sbB.Append("UPDATE TT SET TT.chasu_120 = @CH, ");
@@ -532,7 +534,7 @@ namespace SylaFen
                         sbB.Append(" FROM WJ120 TT ");
                         sbB.Append(" INNER JOIN WJ030 SS ON SS.custcd_030 = TT.custcd_120 AND SS.saup_030 = @S ");
                         sbB.Append(" WHERE TT.ymd_120 = @Y ");
-                        if (buse.Length > 0) sbB.Append(" AND SS.buse_030 = @BUSE ");
+                        if (buse.Length > 0) sbB.Append(" AND TT.buse_120 = @BUSE ");
                         if (carCd.Length > 0) sbB.Append(" AND SS.car_030 = @CAR ");  // 배송부서 필터
                         if (cust.Length > 0) sbB.Append(" AND TT.custcd_120 = @C ");
                         sbB.Append(" AND TT.chasu_120 = 0");
@@ -665,6 +667,8 @@ namespace SylaFen
             string c = p > 0 ? raw.Substring(0, p) : raw;
             return c.Trim();
         }
+        private string SearchKey() =>
+            Ymd() + "|" + CodeOf(cboBuse) + "|" + SS(txtCustCd.Text) + "|" + Val0(cboChasu.Text) + "|" + GetCarCd();
         private static string SS(string? s) => (s ?? "").Trim();
         private static int Val0(string? s) => int.TryParse(SS(s), out int v) ? v : 0;
         private static bool IsYmd8(string s) =>
