@@ -159,7 +159,7 @@ namespace SylaFen
                     sb.Append("SELECT DISTINCT t.chasu_120 FROM WJ120 t INNER JOIN WJ030 c ");
                     sb.Append("ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ");
                     sb.Append("WHERE t.ymd_120 = @Y ");
-                    if (buse.Length > 0) sb.Append("AND c.car_030 = @BUSE ");
+                    if (buse.Length > 0) sb.Append("AND t.buse_120 = @BUSE ");
                     sb.Append("ORDER BY t.chasu_120 DESC");
 
                     // Rounds are listed highest first, so index 0 is the latest round. A NULL
@@ -215,6 +215,8 @@ namespace SylaFen
 
             string buse = CodeOf(cboBuse);
             string car = GetCarCd();
+            string chasuTxt = SS(cboChasu.Text);
+            int chasu = ValI(chasuTxt);
 
             try
             {
@@ -233,6 +235,7 @@ namespace SylaFen
                 sb.Append(" WHERE t.ymd_120 = @Y ");
                 if (buse.Length > 0) sb.Append(" AND t.buse_120 = @BUSE ");
                 if (car.Length > 0) sb.Append(" AND c.car_030 = @CAR ");
+                if (chasuTxt.Length > 0) sb.Append(" AND ISNULL(t.chasu_120, 0) = @CH ");
                 sb.Append(" ORDER BY t.custcd_120 ASC, t.jpcd_120 ASC");
 
                 int cnt = 0;
@@ -242,7 +245,7 @@ namespace SylaFen
                 using (SqlConnection cn = DbHelper.GetMainConnection())
                 {
                     foreach (DeliverLine r in cn.Query<DeliverLine>(
-                        sb.ToString(), new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, CAR = car }).AsList())
+                        sb.ToString(), new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, CAR = car, CH = chasu }).AsList())
                     {
                         string custcd = SS(r.custcd_120);
                         // NULL quantities count as 0 in the totals and show as blank cells through
