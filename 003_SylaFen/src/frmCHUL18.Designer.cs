@@ -26,6 +26,7 @@ public partial class frmCHUL18 : Form
     private DataGridView _dgv;
     private StatusStrip stBar;
     private ToolStripStatusLabel lblStatus;
+    private string _srchKey;
 
     public frmCHUL18()
     {
@@ -144,7 +145,7 @@ public partial class frmCHUL18 : Form
             sql.Append("SELECT DISTINCT t.chasu_120 FROM WJ120 t INNER JOIN WJ030 c ");
             sql.Append("ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ");
             sql.Append("WHERE t.ymd_120 = @Y ");
-            if (buse.Length > 0) sql.Append("AND c.car_030 = @BUSE ");
+            if (buse.Length > 0) sql.Append("AND t.buse_120 = @BUSE ");
             sql.Append("ORDER BY t.chasu_120 DESC");
 
             var chasuList = cn.Query<int?>(sql.ToString(),
@@ -210,7 +211,10 @@ public partial class frmCHUL18 : Form
             sb.Append("  INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ");
             sb.Append(" WHERE t.ymd_120 = @Y ");
             if (buse.Length > 0) sb.Append(" AND t.buse_120 = @BUSE ");
+            string chasuTxt = SS(cboChasu.Text);
+            if (chasuTxt.Length > 0) sb.Append(" AND ISNULL(t.chasu_120, 0) = @C ");
             sb.Append(" ORDER BY t.custcd_120 ASC, c.yakname_030 ASC");
+            _srchKey = ymd + "|" + buse + "|" + chasuTxt;
 
             int cnt = 0;
             decimal totQty = 0;
@@ -218,7 +222,7 @@ public partial class frmCHUL18 : Form
 
             using var cn = DbHelper.GetMainConnection();
             var rows = cn.Query<DeliverLine>(sb.ToString(),
-                new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse });
+                new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, C = ValI(chasuTxt) });
 
             foreach (var r in rows)
             {
@@ -309,6 +313,11 @@ public partial class frmCHUL18 : Form
         if (dgv.Rows.Count == 0)
         {
             MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", Text);
+            return;
+        }
+        if (_srchKey != ymd + "|" + buse + "|" + SS(cboChasu.Text))
+        {
+            MessageBox.Show("조회 조건이 변경되었습니다. 먼저 조회하세요.", Text);
             return;
         }
         int chasu = ValI(cboChasu.Text);
