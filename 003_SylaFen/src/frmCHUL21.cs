@@ -438,9 +438,10 @@ namespace SylaFen
                     return;
                 }
 
-                // After the loop only the last customer subtotal is added; no final day subtotal
-                // row follows it.
+                // After the loop the last customer subtotal is added, followed by the final day
+                // subtotal row.
                 AddSubtotal("거래처소계", subBox, subEa, subAmt, subVat, subHap);
+                AddSubtotal("일자소계", dayBox, dayEa, dayAmt, dayVat, dayHap);
 
                 lblStatus.Text = $"  조회 완료 — {rc:#,##0}건  /  기간 {st}~{ed}";
             }
