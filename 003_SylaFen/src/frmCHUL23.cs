@@ -1116,7 +1116,9 @@ public class frmCHUL23 : Form
 		StylePick(btnPickCust, 698, 23);
 		btnPickCust.Text = "찾기";
 		btnPickCust.Font = new Font("굴림", 9f, FontStyle.Bold);
-		pnlSearch.Controls.AddRange(new Control[9] { txtYY, txtMM, txtDD, btnCal, cboBuse, cboSort, txtCustNm, txtCustCd, btnPickCust });
+		AddHdr(pnlSearch, "차수", 732, 1, 80);
+		StyleCbo(cboChasu, 732, 23, 80);
+		pnlSearch.Controls.AddRange(new Control[10] { txtYY, txtMM, txtDD, btnCal, cboBuse, cboSort, txtCustNm, txtCustCd, btnPickCust, cboChasu });
 		ConfigGrid(dgv);
 		dgv.Dock = DockStyle.Fill;
 		dgv.Columns.Add(NewCol("순번", 50, ContentAlignment.MiddleCenter));
