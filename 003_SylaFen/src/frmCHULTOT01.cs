@@ -23,6 +23,7 @@ namespace SylaFen
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmCHULTOT01";
         private readonly SalesScope Scope = SalesScope.ForUser();
         private bool _formShown;
+        private string _searchYmd = "";
         private System.ComponentModel.IContainer components;
 
         // ── 폰트 ─────────────────────────────────────────────
@@ -298,6 +299,7 @@ namespace SylaFen
                 Cursor = Cursors.WaitCursor;
                 dgv.SuspendLayout();
                 dgv.Rows.Clear();
+                _searchYmd = ymd;
                 int cnt = 0;
                 using (var conn = DbHelper.GetMainConnection())
                 {
@@ -495,7 +497,7 @@ namespace SylaFen
                 MessageBox.Show("출력할 전표를 선택하세요.", Text);
                 return;
             }
-            string acYmd = SaleYmd();
+            string acYmd = _searchYmd;
 
             // 1) 선택 전표별 인쇄 데이터 적재 (WJ120 명세). batch 에 담고,
             //    명세있는 행만 targets에 함께 넣어 발행횟수를 1:1로 맞춘다.
