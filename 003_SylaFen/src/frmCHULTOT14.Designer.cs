@@ -32,6 +32,9 @@ namespace SylaFen
         /// <summary>콤보 초기화 중 이벤트 재진입 방지.</summary>
         private bool _loadingCbo = false;
 
+        /// <summary>마지막 조회 시점의 조회 조건 — 그리드 내용과 현재 조건 일치 여부 확인용.</summary>
+        private string _searchKey = null;
+
         public frmCHULTOT14()
         {
             InitializeComponent();
@@ -304,6 +307,7 @@ namespace SylaFen
                         ts.BackColor = Color.FromArgb(220, 226, 240);
                         ts.Font = AppFontManager.GridRowFont(FontStyle.Bold);
                     }
+                    _searchKey = SearchKey();
                     lblStatus.Text = $"  집계 완료 — {n:#,##0}품목  /  {date}  차수 {chasu}";
                     if (n == 0) { MessageBox.Show("조회 데이타가 없습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information); }
                 }
@@ -326,7 +330,7 @@ namespace SylaFen
         {
             string date = Ymd();
             if (!IsYmd8(date)) { MessageBox.Show("조회일자를 확인하세요.", this.Text); return; }
-            if (dgv.Rows.Count == 0) { MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", this.Text); return; }
+            if (dgv.Rows.Count == 0 || _searchKey != SearchKey()) { MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", this.Text); return; }
 
             string buse = BuseCode();
             string cust = Ss(txtCustCd.Text);
@@ -524,6 +528,9 @@ namespace SylaFen
         #region 파라미터 해소 도우미
 
         private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+
+        /// <summary>현재 조회 조건 문자열(매출일/영업부서/매출처/차수).</summary>
+        private string SearchKey() => $"{Ymd()}|{BuseCode()}|{Ss(txtCustCd.Text)}|{Ss(txtCustNm.Text)}|{Val0(cboChasu.Text)}";
 
         /// <summary>영업부서 콤보 선택값에서 부서코드 해소 — 빈 항목 또는 '전체' 는 "".</summary>
         private string BuseCode()
