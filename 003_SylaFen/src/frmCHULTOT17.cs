@@ -195,7 +195,7 @@ namespace SylaFen
                   .Append("ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ")
                   .Append("WHERE t.ymd_120 = @Y ");
                 if (buseCd.Length > 0)
-                    sb.Append("AND c.car_030 = @BUSE ");
+                    sb.Append("AND c.buse_030 = @BUSE ");
                 sb.Append("ORDER BY t.chasu_120 DESC");
 
                 var list = conn.Query<int?>(
@@ -296,6 +296,9 @@ namespace SylaFen
                 // department is listed. The @BUSE parameter is still passed but not used.
                 if (buse.Length > 0)
                     sb.Append(" AND c.buse_030 = @BUSE ");
+                string chasuTxt = Ss(cboChasu.Text);
+                if (chasuTxt.Length > 0)
+                    sb.Append(" AND ISNULL(t.chasu_120, 0) = @CH ");
                 sb.Append(" ORDER BY t.custcd_120 ASC, t.jpcd_120 ASC");
 
                 int rows = 0;
@@ -304,7 +307,7 @@ namespace SylaFen
                 using var conn = DbHelper.GetMainConnection();
                 var list = conn.Query<DeliverLine>(
                     sb.ToString(),
-                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse }).AsList();
+                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, CH = ValI(chasuTxt) }).AsList();
 
                 // 거래처별 묶음 — 같은 거래처 줄은 상호 반복 대신 공란
                 string prevCust = null;

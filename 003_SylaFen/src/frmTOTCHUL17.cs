@@ -143,7 +143,7 @@ public class frmTOTCHUL17 : Form
             sb.Append("SELECT DISTINCT t.chasu_120 FROM WJ120 t INNER JOIN WJ030 c ");
             sb.Append("ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ");
             sb.Append("WHERE t.ymd_120 = @Y ");
-            if (buse.Length > 0) sb.Append("AND c.car_030 = @BUSE ");
+            if (buse.Length > 0) sb.Append("AND c.buse_030 = @BUSE ");
             sb.Append("ORDER BY t.chasu_120 DESC");
             // A null round comes back as "0". Rounds are listed highest first.
             foreach (int? ch in cn.Query<int?>(sb.ToString(),
@@ -225,6 +225,8 @@ public class frmTOTCHUL17 : Form
             // An empty department code means no department filter, so every customer of the site
             // is listed.
             if (buse.Length > 0) sb.Append(" AND c.buse_030 = @BUSE ");
+            string chasuTxt = SS(cboChasu.Text);
+            if (chasuTxt.Length > 0) sb.Append(" AND ISNULL(t.chasu_120, 0) = @CH ");
             sb.Append(" ORDER BY t.custcd_120 ASC, t.jpcd_120 ASC");
 
             int    cnt = 0;
@@ -234,7 +236,7 @@ public class frmTOTCHUL17 : Form
             using (var cn = DbHelper.GetMainConnection())
             {
                 foreach (var d in cn.Query<DeliverLine>(sb.ToString(),
-                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse }).AsList())
+                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, CH = ValI(chasuTxt) }).AsList())
                 {
                     string cust = SS(d.custcd_120);
                     // Null quantities count as 0 in both the row and the totals.
