@@ -1110,7 +1110,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
             ShowBtn(btnSearch, GetBit(useKey, 1));
             ShowBtn(btnPrint,  GetBit(useKey, 5));
             ShowBtn(btnExcel,  GetBit(useKey, 6));
-            ShowBtn(btnPrintSetup, btnPrint.Visible);
+            ShowBtn(btnPrintSetup, btnPrint.Enabled);
         }
         catch (Exception ex)
         {
@@ -1203,10 +1203,10 @@ public class frmCUST01 : global::System.Windows.Forms.Form
     {
         switch (keyData)
         {
-            case global::System.Windows.Forms.Keys.F6:  ProSearch();        return true;
-            case global::System.Windows.Forms.Keys.F9:  ProExcelPrint();    return true;
-            case global::System.Windows.Forms.Keys.F10: ProExcel();         return true;
-            case global::System.Windows.Forms.Keys.F12: btnPrintSetup_Click(this, global::System.EventArgs.Empty); return true;
+            case global::System.Windows.Forms.Keys.F6:  if (btnSearch.Enabled) ProSearch();        return true;
+            case global::System.Windows.Forms.Keys.F9:  if (btnPrint.Enabled) ProExcelPrint();     return true;
+            case global::System.Windows.Forms.Keys.F10: if (btnExcel.Enabled) ProExcel();          return true;
+            case global::System.Windows.Forms.Keys.F12: if (btnPrintSetup.Enabled) btnPrintSetup_Click(this, global::System.EventArgs.Empty); return true;
             case global::System.Windows.Forms.Keys.Escape: Close();         return true;
             default: return base.ProcessCmdKey(ref msg, keyData);
         }
