@@ -68,7 +68,7 @@ public class frmDELI002 : Form
     private void Form_Shown(object sender, EventArgs e){ _formShown = true; txtStYY.Focus(); }
 
     private void Form_FormClosed(object sender, FormClosedEventArgs e){
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized) SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMDELI002");
     }
 
