@@ -87,7 +87,8 @@ public partial class frmDELI003 : Form
     {
         // Bounds are saved again on close so the last position is kept even without a Resize after
         // a move.
-        this.SaveSettings();
+        if (this.WindowState == FormWindowState.Normal)
+            this.SaveSettings();
         (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDELI003");
     }
 
@@ -95,7 +96,7 @@ public partial class frmDELI003 : Form
     {
         // 최소화(WindowState=Minimized)되면 OnResize가 Bounds를 (-32000,-32000)/(160,28)로 덮어써
         // SaveSettings가 그 값을 저장 → 복원 시 0좌표 최소창으로 뜸.
-        if (!this._formShown || this.WindowState == FormWindowState.Minimized)
+        if (!this._formShown || this.WindowState != FormWindowState.Normal)
             return;
         this.SaveSettings();
     }
