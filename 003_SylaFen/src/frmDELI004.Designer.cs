@@ -193,11 +193,12 @@ public partial class frmDELI004 : Form
             sql.Append("  INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S ");
             sql.Append(" WHERE t.ymd_120 = @Y ");
             if (car.Length > 0) sql.Append(" AND c.car_030 = @CAR ");   // 전체=배송부서 미필터
+            if (SS(cboChasu.Text).Length > 0) sql.Append(" AND ISNULL(t.chasu_120, 0) = @CH ");
             sql.Append(" ORDER BY c.seq_030 ASC, c.sangho_030 ASC, t.junno_120 ASC, t.seq_120 ASC");
             int rows = 0; decimal tot = 0; string? lastCust = null;
             using (SqlConnection cn = DbHelper.GetMainConnection())
             foreach (DeliverLine r in cn.Query<DeliverLine>(sql.ToString(),
-                new { S = AppGlobals.SaupCd, Y = ymd, CAR = car }).AsList())
+                new { S = AppGlobals.SaupCd, Y = ymd, CAR = car, CH = ValI(cboChasu.Text) }).AsList())
             {
                 // 거래처 바뀔 때 그룹 헤더(● 거래처명 ●) 행 삽입
                 string cur = SS(r.custcd_120);
