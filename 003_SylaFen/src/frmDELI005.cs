@@ -301,11 +301,15 @@ namespace SylaFen
                     sb.Append("  INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120 AND c.saup_030 = @S");
                     sb.Append(" WHERE t.ymd_120 = @ED ");
                     if (buId.Length > 0) sb.Append(" AND c.car_030 = @BUSE ");
+                    string custCd = SS(txtCustCd.Text);
+                    if (custCd.Length > 0) sb.Append(" AND t.custcd_120 = @C ");
+                    int chasu = Val0(cboChasu.Text);
+                    sb.Append(" AND t.chasu_120 = @CH ");
                     sb.Append("   AND t.gubun_120 <> '반품' ");
                     sb.Append("   AND j.stop_020 <> '중단' ");
                     sb.Append(" GROUP BY t.jpcd_120, j.jpnm_020, j.unit_020, j.danwi_020, j.lot_020, j.cnt_020");
                     sb.Append(" ORDER BY j.lot_020, j.jpnm_020 ASC");
-                    var rows = conn.Query<SumRow>(sb.ToString(), new { S = AppGlobals.SaupCd, ED = ymd, BUSE = buId });
+                    var rows = conn.Query<SumRow>(sb.ToString(), new { S = AppGlobals.SaupCd, ED = ymd, BUSE = buId, C = custCd, CH = chasu });
                     int idx = 0;
                     decimal sBox = 0, sDan = 0, sTot = 0;
                     foreach (var r in rows)
