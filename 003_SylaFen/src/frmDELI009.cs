@@ -227,7 +227,7 @@ public class frmDELI009 : Form
     {
         // Only an empty name clears the code. Editing the name leaves the previous code in force
         // until a new search replaces it.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        if (txtCustNm.Text.Trim().Length == 0) { txtCustCd.Text = ""; dgv.Rows.Clear(); }
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -247,6 +247,7 @@ public class frmDELI009 : Form
             txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
             RefreshChasu();
+            dgv.Rows.Clear();
             ProSearchChaSu();
         }
         catch (Exception ex) { ErrorLogger.Log("frmDELI009.DoCustSearch", ex); }
