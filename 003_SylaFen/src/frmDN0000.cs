@@ -500,9 +500,11 @@ namespace SylaFen
                     "email_000=@taxemail_000, taxname_000=@taxname_000, " +
                     "taxtelno_000=@taxtelno_000, taxemail_000=@taxemail_000, taxkey_000=@taxkey_000, " +
                     "bankno_000=@bankno_000, " +
-                    "uid_000=@uid_000, pwd_000=@pwd_000, " +
-                    "catalog_000=@catalog_000, database_000=@catalog_000, source_000=@source_000, " +
-                    "boncustcd_000=@boncustcd_000, ibdangb_000=@ibdangb_000, sldangb_000=@sldangb_000, " +
+                    (_isQuatafen
+                        ? "uid_000=@uid_000, pwd_000=@pwd_000, " +
+                          "catalog_000=@catalog_000, database_000=@catalog_000, source_000=@source_000, " +
+                          "boncustcd_000=@boncustcd_000, ibdangb_000=@ibdangb_000, sldangb_000=@sldangb_000, "
+                        : "") +
                     "sys_delete=@sys_user, " +
                     "sys_update=convert(varchar(50),cast(getdate() as datetime),20) " +
                     "WHERE code_000=@code_000",
