@@ -531,18 +531,17 @@ public partial class frmDN0019
                 // 없으면 신규 INSERT
                 if (n <= 0)
                 {
-                    // The INSERT writes only the unit price, so the box price entered for a new
-                    // customer row is not stored until a later save runs the UPDATE. All three
+                    // The INSERT writes both the box price and the unit price. All three
                     // timestamp columns get the same current time.
                     cn.Execute(
                         @"INSERT INTO WJ060 (saup_060, custcd_060, jpcd_060,
-                              eaga_060, sys_user, sys_insert, sys_update, sys_delete)
+                              boxga_060, eaga_060, sys_user, sys_insert, sys_update, sys_delete)
                           VALUES (@saup, @cust, @jpcd,
-                              @e, @u,
+                              @b, @e, @u,
                               convert(varchar(50),cast(getdate() as datetime),20),
                               convert(varchar(50),cast(getdate() as datetime),20),
                               convert(varchar(50),cast(getdate() as datetime),20))",
-                        new { saup = AppGlobals.SaupCd, cust, jpcd, e = eaga, u = AppGlobals.EmpCd });
+                        new { saup = AppGlobals.SaupCd, cust, jpcd, b = boxga, e = eaga, u = AppGlobals.EmpCd });
                 }
 
                 // 낱개가=0 행은 삭제
