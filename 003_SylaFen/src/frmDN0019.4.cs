@@ -37,12 +37,17 @@ namespace SylaFen
                         return;
                     }
 
-                    // The three deletes run one by one on the same connection with no transaction.
-                    // If a later one fails, the earlier rows stay deleted, and the error is shown
+                    // The three deletes run in one transaction on the same connection.
+                    // If a later one fails, the earlier deletes are rolled back, and the error is shown
                     // before any refresh.
-                    Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = text });
-                    Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = text });
-                    Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = text });
+                    if (conn.State != System.Data.ConnectionState.Open) conn.Open();
+                    using (var tx = conn.BeginTransaction())
+                    {
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = text }, tx);
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = text }, tx);
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = text }, tx);
+                        tx.Commit();
+                    }
                 }
 
                 ProSearch();
