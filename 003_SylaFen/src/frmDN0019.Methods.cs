@@ -25,10 +25,10 @@ namespace SylaFen
                 // 1. 상품코드 자동발급
                 if (string.IsNullOrEmpty(txtJpCd.Text.Trim()))
                 {
-                    // MAX on this column compares the codes as text in SQL, so the highest code is
-                    // chosen lexically rather than numerically.
+                    // The codes are ordered by length first and then as text, so a longer code
+                    // ranks above a shorter one and the highest code is chosen numerically.
                     var maxCode = conn.QueryFirstOrDefault<string>(
-                        "SELECT MAX(jpcd_020) FROM WJ020");
+                        "SELECT TOP 1 jpcd_020 FROM WJ020 ORDER BY LEN(RTRIM(jpcd_020)) DESC, jpcd_020 DESC");
                     // An empty table, or a maximum only one character long, falls through to the
                     // fixed starting code "10001".
                     if (!string.IsNullOrEmpty(maxCode) && maxCode.Length > 1)
