@@ -310,7 +310,7 @@ public partial class frmDN0019 : Form
 	private void LoadBuyPriceGrid(SqlConnection conn)
 	{
 		((DataGridView)dgvBuyPrice).Rows.Clear();
-		foreach (dynamic item in (IEnumerable<dynamic>)conn.Query("SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 FROM WJ070 w LEFT JOIN WJ030 s ON s.custcd_030=w.custcd_070 LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd", (object)new { cd = _fdsJpCd.Trim() }))
+		foreach (dynamic item in (IEnumerable<dynamic>)conn.Query("SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 FROM WJ070 w LEFT JOIN WJ030 s ON s.saup_030=w.saup_070 AND s.custcd_030=w.custcd_070 LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd", (object)new { cd = _fdsJpCd.Trim() }))
 		{
 			global::System.Collections.Generic.IDictionary<string, object> d = (global::System.Collections.Generic.IDictionary<string, object>)item;
 			((DataGridView)dgvBuyPrice).Rows.Add(new object[8]

@@ -119,6 +119,8 @@ namespace SylaFen
                     dgv.CurrentCell = dgv.Rows[0].Cells[0];
                     // _fdsJpCd carries the selected code into ProSearchPumMok and the price grid
                     // loaders.
+                    if (!ConfirmSalePriceDiscard("다른 상품으로 이동")) return;
+                    _salePriceDirty = false;
                     _fdsJpCd = dgv.Rows[0].Tag?.ToString();
                     ProSearchPumMok();
                 }
@@ -317,7 +319,7 @@ namespace SylaFen
             dgvBuyPrice.Rows.Clear();
             // No business unit filter is applied here. Purchase prices from every unit appear.
             string sql = "SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 " +
-                         "FROM WJ070 w LEFT JOIN WJ030 s ON s.custcd_030=w.custcd_070 " +
+                         "FROM WJ070 w LEFT JOIN WJ030 s ON s.saup_030=w.saup_070 AND s.custcd_030=w.custcd_070 " +
                          "LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd";
             foreach (dynamic r in conn.Query(sql, new { cd = _fdsJpCd.Trim() }))
             {

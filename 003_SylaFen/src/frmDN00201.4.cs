@@ -187,7 +187,7 @@ namespace SylaFen
             var rows = conn.Query(
                 "SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 " +
                 "FROM WJ070 w " +
-                "LEFT JOIN WJ030 s ON s.custcd_030=w.custcd_070 " +
+                "LEFT JOIN WJ030 s ON s.saup_030=w.saup_070 AND s.custcd_030=w.custcd_070 " +
                 "LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd",
                 new { cd = _fdsJpCd.Trim() });
             foreach (dynamic row in rows)

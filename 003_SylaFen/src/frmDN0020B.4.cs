@@ -327,7 +327,7 @@ namespace SylaFen
             dgvBuyPrice.Rows.Clear();
             // Purchase prices are not filtered by business unit or supplier type, unlike the sale
             // prices above.
-            string sql = "SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 FROM WJ070 w LEFT JOIN WJ030 s ON s.custcd_030=w.custcd_070 LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd";
+            string sql = "SELECT w.*, s.sangho_030, j.jpnm_020, j.unit_020, j.danwi_020 FROM WJ070 w LEFT JOIN WJ030 s ON s.saup_030=w.saup_070 AND s.custcd_030=w.custcd_070 LEFT JOIN WJ020 j ON j.jpcd_020=w.jpcd_070 WHERE w.jpcd_070=@cd";
             foreach (IDictionary<string, object> r in conn.Query(sql, new { cd = _fdsJpCd.Trim() }))
             {
                 dgvBuyPrice.Rows.Add(new object[]
