@@ -33,9 +33,9 @@ namespace SylaFen
                     // Auto-generate JPCD if empty
                     if (string.IsNullOrEmpty(txtJpCd.Text.Trim()))
                     {
-                        // MAX here is a string comparison, so the next code is based on the
-                        // text-wise largest code, not the numerically largest one.
-                        var maxCd = cn.QueryFirstOrDefault<string>("SELECT MAX(jpcd_020) FROM WJ020");
+                        // Longer codes rank first, then text order, so the next code is based on
+                        // the widest code's largest value rather than a text-wise maximum.
+                        var maxCd = cn.QueryFirstOrDefault<string>("SELECT TOP 1 jpcd_020 FROM WJ020 ORDER BY LEN(jpcd_020) DESC, jpcd_020 DESC");
                         if (!string.IsNullOrEmpty(maxCd) && maxCd.Length > 1)
                         {
                             // Splits the code into a one-character prefix and a numeric remainder

@@ -28,9 +28,9 @@ namespace SylaFen
                     // 코드 입력란이 비어 있으면 가장 큰 코드에 1을 더해 코드를 만든다
                     if (string.IsNullOrEmpty(txtJpCd.Text.Trim()))
                     {
-                        // MAX on a text column compares strings, so the highest code is picked by
-                        // character order, not by numeric value.
-                        string code = connection.QueryFirstOrDefault<string>("SELECT MAX(jpcd_020) FROM WJ020");
+                        // Longer codes rank first, then text order, so the highest code is picked by
+                        // width and value, not by character order alone.
+                        string code = connection.QueryFirstOrDefault<string>("SELECT TOP 1 jpcd_020 FROM WJ020 ORDER BY LEN(jpcd_020) DESC, jpcd_020 DESC");
                         // If the table is empty (null) or the top code has only one character, the
                         // first code is assigned instead.
                         if (!string.IsNullOrEmpty(code) && code.Length > 1)

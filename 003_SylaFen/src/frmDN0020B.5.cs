@@ -29,7 +29,7 @@ namespace SylaFen
 					// width kept, so "A0099" becomes "A0100". A maximum that is one character long
 					// or has a non-numeric tail leaves the box empty and the save goes on with an
 					// empty code. An empty table starts at "10001".
-					var maxCd = conn.QueryFirstOrDefault<string>("SELECT MAX(jpcd_020) FROM WJ020");
+					var maxCd = conn.QueryFirstOrDefault<string>("SELECT TOP 1 jpcd_020 FROM WJ020 ORDER BY LEN(jpcd_020) DESC, jpcd_020 DESC");
 					if (!string.IsNullOrEmpty(maxCd) && maxCd.Length > 1)
 					{
 						string prefix = maxCd.Substring(0, 1);
