@@ -30,7 +30,7 @@ namespace SylaFen
                 {
                     // Any row in WJ310 for this code blocks the delete, so a product that has
                     // sales can never be removed here. The check and the three deletes share one
-                    // connection but no transaction.
+                    // connection, and the three deletes run in one transaction.
                     int cnt = conn.QueryFirstOrDefault<int>(
                         "SELECT COUNT(*) FROM WJ310 WHERE jpcd_310=@cd", new { cd = code });
                     if (cnt > 0)
@@ -41,11 +41,16 @@ namespace SylaFen
                     }
 
                     // WJ060 and WJ070 rows go before the WJ020 row. If one of these statements
-                    // throws, the earlier deletes stay done and the catch only logs and shows the
+                    // throws, the earlier deletes are rolled back and the catch logs and shows the
                     // message.
-                    conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = code });
-                    conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = code });
-                    conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = code });
+                    if (conn.State != ConnectionState.Open) conn.Open();
+                    using (var tx = conn.BeginTransaction())
+                    {
+                        conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = code }, tx);
+                        conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = code }, tx);
+                        conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = code }, tx);
+                        tx.Commit();
+                    }
                 }
 
                 // Reloads the list so the deleted product disappears. This runs only when the
