@@ -34,9 +34,14 @@ namespace SylaFen
                         return;
                     }
 
-                    conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = JpCd });
-                    conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = JpCd });
-                    conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = JpCd });
+                    if (conn.State != ConnectionState.Open) { conn.Open(); }
+                    using (var tx = conn.BeginTransaction())
+                    {
+                        conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = JpCd }, tx);
+                        conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = JpCd }, tx);
+                        conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = JpCd }, tx);
+                        tx.Commit();
+                    }
                 }
 
                 ProSearch();
