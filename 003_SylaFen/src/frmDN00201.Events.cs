@@ -371,13 +371,11 @@ namespace SylaFen
                         // INSERT can fail or duplicate depending on the table's key.
                         if (upd <= 0)
                         {
-                            // The INSERT writes only eaga_060, so a new row never receives the BOX
-                            // price from the grid; boxga_060 is set only when the row already
-                            // existed and the UPDATE matched.
+                            // The INSERT writes both the BOX price and the unit price from the grid.
                             conn.Execute(
-                                @"INSERT INTO WJ060 (saup_060, custcd_060, jpcd_060, eaga_060, sys_user, sys_insert, sys_update, sys_delete)
-                                  VALUES (@saup, @cust, @jpcd, @e, @u, convert(varchar(50),cast(getdate() as datetime),20), convert(varchar(50),cast(getdate() as datetime),20), convert(varchar(50),cast(getdate() as datetime),20))",
-                                new { saup = AppGlobals.SaupCd, cust = custcd, jpcd = jpcd, e = eg, u = AppGlobals.EmpCd });
+                                @"INSERT INTO WJ060 (saup_060, custcd_060, jpcd_060, boxga_060, eaga_060, sys_user, sys_insert, sys_update, sys_delete)
+                                  VALUES (@saup, @cust, @jpcd, @b, @e, @u, convert(varchar(50),cast(getdate() as datetime),20), convert(varchar(50),cast(getdate() as datetime),20), convert(varchar(50),cast(getdate() as datetime),20))",
+                                new { saup = AppGlobals.SaupCd, cust = custcd, jpcd = jpcd, b = bx, e = eg, u = AppGlobals.EmpCd });
                         }
 
                         // 낱개가 = 0 -> 기존 특별단가 있으면 제거(단가 미등록 효과). UPSERT 다음에 평가.
