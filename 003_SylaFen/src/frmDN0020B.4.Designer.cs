@@ -104,7 +104,7 @@ public partial class frmDN0020B : Form
 				_byulArr[i].Text = ((d2 != 0m) ? FmtV((d2 - d) / d2 * 100m, "###,##0.#0") : "");
 			}
 			decimal d3 = NumD(txtEAGAa.Text);
-			txtYula.Text = ((d3 != 0m) ? FmtV((d3 - d3) / d3 * 100m, "###,##0.#0") : "");
+			txtYula.Text = ((d3 != 0m) ? FmtV(d3 / d3 * 100m, "###,##0.#0") : "");
 			for (int j = 1; j <= 7; j++)
 			{
 				decimal d4 = NumD(_eaArr[j].Text);
