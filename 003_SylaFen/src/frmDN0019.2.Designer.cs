@@ -123,7 +123,7 @@ public partial class frmDN0019 : Form
 				}
 				((ToolStripItem)lblStatus).Text = $"DataCount : {num:#,##0}";
 			}
-			if (((DataGridView)dgv).Rows.Count > 0)
+			if (((DataGridView)dgv).Rows.Count > 0 && ConfirmSalePriceDiscard("다른 상품으로 이동"))
 			{
 				((DataGridView)dgv).ClearSelection();
 				((DataGridViewBand)((DataGridView)dgv).Rows[0]).Selected = true;

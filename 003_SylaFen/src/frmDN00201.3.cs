@@ -524,7 +524,7 @@ namespace SylaFen
 
                 // Row loads are still suppressed here, so the first row's details are loaded
                 // directly instead of through the timer.
-                if (dgv.Rows.Count > 0)
+                if (dgv.Rows.Count > 0 && ConfirmSalePriceDiscard("다른 상품으로 이동"))
                 {
                     dgv.ClearSelection();
                     dgv.Rows[0].Selected = true;

@@ -117,8 +117,9 @@ namespace SylaFen
 
                 // After a search the first row becomes current and its detail is loaded; an empty
                 // result leaves the previous detail panel as it was.
-                if (dgv.Rows.Count > 0)
+                if (dgv.Rows.Count > 0 && ConfirmSalePriceDiscard("다른 상품으로 이동"))
                 {
+                    _salePriceDirty = false;
                     dgv.ClearSelection();
                     dgv.Rows[0].Selected = true;
                     dgv.CurrentCell = dgv.Rows[0].Cells[0];
