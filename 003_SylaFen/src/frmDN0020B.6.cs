@@ -29,9 +29,14 @@ namespace SylaFen
                             "삭제", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
-                    conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd });
-                    conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd });
-                    conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd });
+                    if (conn.State != System.Data.ConnectionState.Open) conn.Open();
+                    using (var tx = conn.BeginTransaction())
+                    {
+                        conn.Execute("DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd }, tx);
+                        conn.Execute("DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd }, tx);
+                        conn.Execute("DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd }, tx);
+                        tx.Commit();
+                    }
                 }
                 ProSearch();
             }
