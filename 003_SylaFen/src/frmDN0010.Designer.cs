@@ -277,11 +277,11 @@ public class frmDN0010 : Form
         }
         catch (Exception ex)
         {
-            // 조회 실패 시 기본 전체 허용 (기존 동작 유지)
-            ShowPermBtn(btnSearch, true);
-            ShowPermBtn(btnNew, true);
-            ShowPermBtn(btnSave, true);
-            ShowPermBtn(btnDelete, true);
+            // 조회 실패 시 조회/신규/저장/삭제 숨김
+            ShowPermBtn(btnSearch, false);
+            ShowPermBtn(btnNew, false);
+            ShowPermBtn(btnSave, false);
+            ShowPermBtn(btnDelete, false);
             ShowPermBtn(btnPrint, true);
             ShowPermBtn(btnExcel, true);
             ShowPermBtn(btnPrintSetup, true);

@@ -331,7 +331,7 @@ namespace SylaFen
                 }
             }
             catch (Exception ex)
-            { ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true); ShowPermBtn(btnSave, true); ShowPermBtn(btnDelete, true); ShowPermBtn(btnPrint, false); ShowPermBtn(btnExcel, false); ShowPermBtn(btnPrintSetup, false); ErrorLogger.Log("frmDN0019.ApplyMenuPermission", ex); }
+            { ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false); ShowPermBtn(btnSave, false); ShowPermBtn(btnDelete, false); ShowPermBtn(btnPrint, false); ShowPermBtn(btnExcel, false); ShowPermBtn(btnPrintSetup, false); ErrorLogger.Log("frmDN0019.ApplyMenuPermission", ex); }
         }
 
         private static void HidePermBtn(System.Windows.Forms.ToolStripButton btn)

@@ -345,10 +345,9 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                // A database error falls back to the same full rights as a missing row, after the
-                // error is logged.
-                ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-                ShowPermBtn(btnSave, true); ShowPermBtn(btnDelete, true);
+                // A database error hides search, new, save and delete, after the error is logged.
+                ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+                ShowPermBtn(btnSave, false); ShowPermBtn(btnDelete, false);
                 ShowPermBtn(btnPrint, false); ShowPermBtn(btnExcel, false); ShowPermBtn(btnPrintSetup, false);
                 ErrorLogger.Log("frmDN0020.ApplyMenuPermission", ex);
             }

@@ -310,8 +310,8 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-                ShowPermBtn(btnSave, true); ShowPermBtn(btnDelete, true);
+                ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+                ShowPermBtn(btnSave, false); ShowPermBtn(btnDelete, false);
                 ShowPermBtn(btnPrint, true); ShowPermBtn(btnExcel, true);
                 ShowPermBtn(btnPrintSetup, true);
                 ErrorLogger.Log("frmDN00201.ApplyMenuPermission", ex);

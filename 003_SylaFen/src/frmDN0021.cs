@@ -117,8 +117,8 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-                ShowPermBtn(btnSave, true);   ShowPermBtn(btnDelete, true);
+                ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+                ShowPermBtn(btnSave, false);   ShowPermBtn(btnDelete, false);
                 ErrorLogger.Log("frmDN0021.ApplyMenuPermission", ex);
             }
         }

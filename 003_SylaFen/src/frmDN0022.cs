@@ -141,8 +141,8 @@ public class frmDN0022 : Form
         }
         catch (Exception ex)
         {
-            ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-            ShowPermBtn(btnSave, true);   ShowPermBtn(btnDelete, true);
+            ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+            ShowPermBtn(btnSave, false);   ShowPermBtn(btnDelete, false);
             ErrorLogger.Log("frmDN0022.ApplyMenuPermission", ex);
         }
     }

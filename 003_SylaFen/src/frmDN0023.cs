@@ -145,8 +145,8 @@ public partial class frmDN0023 : global::System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-            ShowPermBtn(btnSave,   true); ShowPermBtn(btnDelete, true);
+            ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+            ShowPermBtn(btnSave,   false); ShowPermBtn(btnDelete, false);
             ErrorLogger.Log("frmDN0023.ApplyMenuPermission", ex);
         }
     }
