@@ -696,6 +696,8 @@ namespace SylaFen
 
         private void ProSave()
         {
+            dgv.EndEdit();
+            if (!_syncing && (txtIbEaGa.Focused || txtEAGA.Focused)) ApplyPanelToRow();
             if (!int.TryParse(cboSeq.Text, out int seq) || seq <= 0)
             {
                 MessageBox.Show("행사 번호가 올바르지 않습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -738,9 +740,11 @@ namespace SylaFen
                     const string sqlDel = @"DELETE FROM WJ026 WHERE saup_026=@SP AND seq_026 = @S";
                     // Detail lines are replaced rather than merged. All WJ026 rows for this event
                     // are deleted, then one row is written per grid row, so rows removed from the
-                    // grid disappear from the table. The delete and inserts are separate
-                    // statements with no transaction shown.
-                    conn.Execute(sqlDel, new { SP = AppGlobals.SaupCd, S = seq });
+                    // grid disappear from the table. The delete and inserts run in one
+                    // transaction, so a failure keeps the earlier rows.
+                    if (conn.State != ConnectionState.Open) conn.Open();
+                    using var tx = conn.BeginTransaction();
+                    conn.Execute(sqlDel, new { SP = AppGlobals.SaupCd, S = seq }, tx);
                     int srcN = 0;
                     for (int i = 0; i < dgv.Rows.Count; i++)
                     {
@@ -765,9 +769,10 @@ namespace SylaFen
                             J = jpcd, Saup = AppGlobals.SaupCd,
                             Ib = ibeaga, Sl = sleaga,
                             U = AppGlobals.EmpCd
-                        });
+                        }, tx);
                         srcN++;
                     }
+                    tx.Commit();
                     lblStatus.Text = $"  저장 완료 — 행사 seq {seq}, {srcN}건";
                 }
                 MessageBox.Show("저장 완료.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -798,10 +803,10 @@ namespace SylaFen
                     conn.Execute("DELETE FROM WJ025 WHERE saup_025=@SP AND seq_025 = @S", new { SP = AppGlobals.SaupCd, S = seq });
                 }
                 lblStatus.Text = $"  삭제 완료 — seq {seq}";
-                // LoadEventCombos may select another event and fill the grid. The grid is cleared
-                // right after that.
-                LoadEventCombos();
+                // The grid is cleared first. LoadEventCombos may then select another event and
+                // fill the grid with its rows.
                 dgv.Rows.Clear();
+                LoadEventCombos();
             }
             catch (Exception ex)
             {
