@@ -71,21 +71,21 @@ public partial class frmDN0026 : Form
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
         // These shortcuts run the same actions as the toolbar buttons, including the save
-        // confirmation. They work even when permissions hide a button.
+        // confirmation. They do nothing when permissions hide the matching button.
         switch (keyData)
         {
-            case Keys.F6: ProSearch(); return true;
-            case Keys.F7: ProNew(); return true;
+            case Keys.F6: if (btnSearch.Available) { ProSearch(); } return true;
+            case Keys.F7: if (btnNew.Available) { ProNew(); } return true;
             case Keys.F8:
-                if (MessageBox.Show("저장 하겠습니까?", "확인", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if (btnSave.Available && MessageBox.Show("저장 하겠습니까?", "확인", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     ProSave();
                 }
                 return true;
-            case Keys.F11: ProDelete(); return true;
-            case Keys.F9: GridReportHelper.PrintGrid(this, dgv, this.Text, BuildReportCondition(), null, null, null, ""); return true;
-            case Keys.F10: GridReportHelper.ExcelExport(this, dgv, this.Text, BuildReportCondition()); return true;
-            case Keys.F12: AppGlobals.ShowPrinterSetupDialog(this); return true;
+            case Keys.F11: if (btnDelete.Available) { ProDelete(); } return true;
+            case Keys.F9: if (btnPrint.Available) { GridReportHelper.PrintGrid(this, dgv, this.Text, BuildReportCondition(), null, null, null, ""); } return true;
+            case Keys.F10: if (btnExcel.Available) { GridReportHelper.ExcelExport(this, dgv, this.Text, BuildReportCondition()); } return true;
+            case Keys.F12: if (btnPrintSetup.Available) { AppGlobals.ShowPrinterSetupDialog(this); } return true;
             case Keys.Escape: Close(); return true;
             default: return base.ProcessCmdKey(ref msg, keyData);
         }
@@ -314,12 +314,11 @@ public partial class frmDN0026 : Form
                            + "        j.custcd_020 AS custcd, c.sangho_030 AS sangho"
                            + "   FROM WJ026 t"
                            + "   LEFT JOIN WJ020 j ON j.jpcd_020 = t.jpcd_026"
-                           + "   LEFT JOIN WJ030 c ON c.custcd_030 = j.custcd_020"
-                           + "  WHERE t.saup_026=@SP AND saup_030=@SP AND t.seq_026 = @S"
+                           + "   LEFT JOIN WJ030 c ON c.custcd_030 = j.custcd_020 AND c.saup_030=@SP"
+                           + "  WHERE t.saup_026=@SP AND t.seq_026 = @S"
                            + "  ORDER BY j.jpnm_020, t.cnt_026";
-                // The WHERE clause compares saup_030 to the business unit, so a detail row whose
-                // product has no matching supplier row is left out even though the join is a left
-                // join.
+                // The join compares saup_030 to the business unit, so a detail row whose product
+                // has no matching supplier row is still listed, with a blank supplier name.
                 var rows = conn.Query<DetailRow>(sql, new { SP = AppGlobals.SaupCd, S = seq }).AsList();
                 int rn = 0;
                 foreach (var r in rows)
@@ -473,6 +472,11 @@ public partial class frmDN0026 : Form
             Cursor = Cursors.WaitCursor;
             using (var conn = DbHelper.GetMainConnection())
             {
+                if (conn.State != ConnectionState.Open)
+                {
+                    conn.Open();
+                }
+                using var tx = conn.BeginTransaction();
                 string upd = @"UPDATE WJ025 SET stymd_025=@St, edymd_025=@Ed, event_025=@Nm, 
                        sys_user=@U, sys_update=CONVERT(VARCHAR(50), GETDATE(), 20)
                  WHERE saup_025=@SP AND seq_025=@S";
@@ -480,7 +484,7 @@ public partial class frmDN0026 : Form
                 {
                     SP = AppGlobals.SaupCd, S = seq,
                     St = stYmd, Ed = edYmd, Nm = evNm, U = AppGlobals.EmpCd
-                });
+                }, tx);
                 // No row was updated, so this event number does not yet exist for the current
                 // business unit and its header is inserted instead.
                 if (rc == 0)
@@ -493,15 +497,15 @@ public partial class frmDN0026 : Form
                     {
                         S = seq, St = stYmd, Ed = edYmd, Nm = evNm,
                         Saup = AppGlobals.SaupCd, U = AppGlobals.EmpCd
-                    });
+                    }, tx);
                 }
 
                 // Saving replaces every WJ026 detail row of this event: all rows are deleted, then
                 // the grid is written back. A grid row with an empty product code is skipped and
-                // is not saved. The statements run one by one without a transaction, so an error
-                // part way through leaves the event with only the rows inserted so far.
+                // is not saved. The statements run in one transaction, so an error part way
+                // through leaves the event as it was.
                 conn.Execute("DELETE FROM WJ026 WHERE saup_026=@SP AND seq_026 = @S",
-                    new { SP = AppGlobals.SaupCd, S = seq });
+                    new { SP = AppGlobals.SaupCd, S = seq }, tx);
                 int cnt = 0;
                 for (int i = 0; i < dgv.Rows.Count; i++)
                 {
@@ -530,9 +534,10 @@ public partial class frmDN0026 : Form
                     {
                         S = seq, Cnt = i + 1, St = stYmd, Ed = edYmd, J = jpcd, Saup = AppGlobals.SaupCd,
                         IbB = ibBox, IbE = ibEa, SlB = slBox, SlE = slEa, U = AppGlobals.EmpCd
-                    });
+                    }, tx);
                     cnt++;
                 }
+                tx.Commit();
                 lblStatus.Text = $"  저장 완료 — 행사 seq {seq}, {cnt}건";
             }
             MessageBox.Show("저장 완료.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
