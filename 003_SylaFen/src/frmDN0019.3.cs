@@ -615,8 +615,8 @@ namespace SylaFen
             foreach (var row in rows)
             {
                 var vals = ((IDictionary<string, object>)row).Values.ToArray();
-                cboCd.Items.Add(vals[0]?.ToString().Trim());
-                cboNm.Items.Add(vals[1]?.ToString().Trim());
+                cboCd.Items.Add(vals[0]?.ToString().Trim() ?? "");
+                cboNm.Items.Add(vals[1]?.ToString().Trim() ?? "");
             }
         }
 

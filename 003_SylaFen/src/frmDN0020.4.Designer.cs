@@ -593,8 +593,8 @@ public partial class frmDN0020 : global::System.Windows.Forms.Form
         {
             var d = (global::System.Collections.Generic.IDictionary<string, object>)row;
             var vals = d.Values.ToArray();
-            cboCd.Items.Add(vals[0]?.ToString().Trim());
-            cboNm.Items.Add(vals[1]?.ToString().Trim());
+            cboCd.Items.Add(vals[0]?.ToString().Trim() ?? "");
+            cboNm.Items.Add(vals[1]?.ToString().Trim() ?? "");
         }
     }
 

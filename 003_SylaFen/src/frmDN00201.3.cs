@@ -368,8 +368,8 @@ namespace SylaFen
             foreach (var row in rows)
             {
                 var v = ((IDictionary<string, object>)row).Values.ToArray();
-                cboCd.Items.Add(v[0]?.ToString().Trim());
-                cboNm.Items.Add(v[1]?.ToString().Trim());
+                cboCd.Items.Add(v[0]?.ToString().Trim() ?? "");
+                cboNm.Items.Add(v[1]?.ToString().Trim() ?? "");
             }
         }
         private void FillComboSingle(SqlConnection conn, System.Windows.Forms.ComboBox cbo, string sql, object param = null)

@@ -21,8 +21,8 @@ namespace SylaFen
             foreach (IDictionary<string, object> row in conn.Query(sql, param))
             {
                 object[] values = row.Values.ToArray();
-                cboCd.Items.Add(values[0]?.ToString().Trim());
-                cboNm.Items.Add(values[1]?.ToString().Trim());
+                cboCd.Items.Add(values[0]?.ToString().Trim() ?? "");
+                cboNm.Items.Add(values[1]?.ToString().Trim() ?? "");
             }
         }
 

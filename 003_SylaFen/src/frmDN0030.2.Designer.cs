@@ -267,8 +267,8 @@ public partial class frmDN0030 : Form
         foreach (dynamic r in rows)
         {
             var vals = ((System.Collections.Generic.IDictionary<string, object>)r).Values.ToArray();
-            cboCd.Items.Add(vals[0]?.ToString().Trim());
-            cboNm.Items.Add(vals[1]?.ToString().Trim());
+            cboCd.Items.Add(vals[0]?.ToString().Trim() ?? "");
+            cboNm.Items.Add(vals[1]?.ToString().Trim() ?? "");
         }
     }
 
