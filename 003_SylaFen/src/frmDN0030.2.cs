@@ -37,7 +37,7 @@ namespace SylaFen
 
             // [1] 사업장 / 웹비밀번호
             this.tabBasic.BackColor = System.Drawing.Color.FromArgb(240, 242, 248);
-            // AutoScroll lets the fixed-height rows below the memo, at about y = 676 and beyond,
+            // AutoScroll lets the fixed-height rows below the memo, at about y = 754 and beyond,
             // be scrolled to instead of clipped.
             this.tabBasic.AutoScroll = true;
             this.tabBasic.Padding = new System.Windows.Forms.Padding(4);
@@ -440,9 +440,9 @@ namespace SylaFen
             this.tabBasic.Controls.Add(this.txtAddr12);
             r += 1;
             // [22] 배송지주소 (레이블 + 폭전체 주소)
-            int rBz2 = 522;
-            int rBz22 = 550;
-            int rBz2btn = 578;
+            int rBz2 = r * SH;
+            int rBz22 = rBz2 + SH;
+            int rBz2btn = rBz22 + SH;
             // A Label is used here instead of a Button, but its Click still opens the same address
             // search for the delivery address.
             var btnBzAddr2 = new System.Windows.Forms.Label
@@ -486,14 +486,14 @@ namespace SylaFen
             // [24] 참고사항 (레이블 + 폭전체)
             this.AddLbl(this.tabBasic, "참고사항", SHX, rBz2btn, lw);
             this.txtMemo.Location = new System.Drawing.Point(lc, rBz2btn);
-            // The memo is 100 high (578..678) and wraps with a vertical scroll bar.
+            // The memo is 100 high (624..724) and wraps with a vertical scroll bar.
             this.txtMemo.Size = new System.Drawing.Size(c2l, 100);
             this.txtMemo.Font = new System.Drawing.Font("굴림", 10F, System.Drawing.FontStyle.Bold);
             this.txtMemo.Multiline = true;
             this.txtMemo.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.tabBasic.Controls.Add(this.txtMemo);
             // r is moved past the memo so the hidden rows below start beyond the visible layout.
-            r += 3;
+            r += 6;
             r += 1;
 
             // 미수반영 / 주민번호 / SMS / 약칭 (숨김)
