@@ -86,9 +86,9 @@ public partial class frmDN0030 : Form
                 string buse = cboOrderCd.Text.Trim();
                 string sql = @"SELECT custcd_030, sangho_030, seq_030
                     FROM WJ030
-                    WHERE saup_030 = @saup";
+                    WHERE saup_030 = @saup AND   stop_030 <> '중단'";
                 if (!string.IsNullOrEmpty(buse)) sql += " AND buse_030 = @buse";
-                sql += " ORDER BY seq_030 DESC, sangho_030 ASC";
+                sql += " ORDER BY seq_030, sangho_030 ASC";
                 foreach (var row in conn2.Query(sql, new { saup = WorkSaup, buse }))
                 {
                     dgvOrder.Rows.Add(
