@@ -54,9 +54,8 @@ WHERE j.saup_030 = @saup ";
                 }
                 if (!string.IsNullOrEmpty(cboCustGbSearch.Text.Trim()))
                 {
-                    // Customers of the '공급업자' group are always included alongside the chosen
-                    // group, so suppliers appear under every group filter.
-                    sql += " AND custgb_030 IN (@cg, '공급업자')";
+                    // Only customers of the chosen group are included.
+                    sql += " AND custgb_030 = @cg";
                     parms.Add("cg", cboCustGbSearch.Text.Trim());
                 }
                 if (!string.IsNullOrEmpty(cboBucdSearch.Text.Trim()))
