@@ -263,7 +263,7 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                ShowPermBtn(btnSearch, hasPermission: true);
+                ShowPermBtn(btnSearch, hasPermission: false);
                 ShowPermBtn(btnPrintSetup, hasPermission: true);
                 ErrorLogger.Log("frmAS0030.ApplyMenuPermission", ex);
             }

@@ -117,7 +117,7 @@ namespace SylaFen
             }
             catch (Exception ex)  // C-24
             {
-                ShowPermBtn(btnSearch, true);
+                ShowPermBtn(btnSearch, false);
                 ShowPermBtn(btnPrintSetup, true);
                 ErrorLogger.Log("frmAS0040.ApplyMenuPermission", ex);
             }

@@ -1114,7 +1114,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            ShowBtn(btnSearch, true); ShowBtn(btnPrint, true); ShowBtn(btnExcel, true); ShowBtn(btnPrintSetup, true);
+            ShowBtn(btnSearch, false); ShowBtn(btnPrint, true); ShowBtn(btnExcel, true); ShowBtn(btnPrintSetup, true);
             ErrorLogger.Log("frmCUST01.ApplyMenuPermission", ex);
         }
     }

@@ -217,10 +217,9 @@ namespace SylaFen
             }
             catch (Exception ex)
             {
-                // On a database error the same permissive defaults apply as when no permission row
-                // exists.
-                ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);
-                ShowPermBtn(btnSave, true); ShowPermBtn(btnDelete, true);
+                // On a database error every button stays hidden and disabled.
+                ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);
+                ShowPermBtn(btnSave, false); ShowPermBtn(btnDelete, false);
                 ShowPermBtn(btnPrint, false); ShowPermBtn(btnExcel, false); ShowPermBtn(btnPrintSetup, false);
                 ErrorLogger.Log("frmDN0030.ApplyMenuPermission", ex);
             }

@@ -153,8 +153,8 @@ public class frmJACODE : Form
         }
         catch (Exception ex)
         {
-            ShowPermBtn(btnSearch, true); ShowPermBtn(btnNew, true);   ShowPermBtn(btnSave, true);
-            ShowPermBtn(btnDelete, true); ShowPermBtn(btnPrint, true);  ShowPermBtn(btnExcel, true);
+            ShowPermBtn(btnSearch, false); ShowPermBtn(btnNew, false);   ShowPermBtn(btnSave, false);
+            ShowPermBtn(btnDelete, false); ShowPermBtn(btnPrint, true);  ShowPermBtn(btnExcel, true);
             ShowPermBtn(btnPrintSetup, true);
             ErrorLogger.Log("frmJACODE.ApplyMenuPermission", ex);
         }
