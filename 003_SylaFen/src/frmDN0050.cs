@@ -699,7 +699,8 @@ namespace SylaFen
                 {
                     using var connAuto = DbHelper.GetMainConnection();
                     string maxCd = connAuto.QueryFirstOrDefault<string>(
-                        "SELECT ISNULL(MAX(sacd_050),'0000') FROM WJ050 WHERE saup_050=@saup",
+                        "SELECT ISNULL(MAX(sacd_050),'0000') FROM WJ050 WHERE saup_050=@saup " +
+                        "  AND SUBSTRING(sacd_050,1,1) <> '9'",
                         new { saup = AppGlobals.SaupCd });
                     int next = 0;
                     int.TryParse(maxCd, out next);
@@ -792,8 +793,8 @@ namespace SylaFen
                         "zip_050=@zip_050, addr1_050=@addr1_050, addr2_050=@addr2_050, carno_050=@carno_050, " +
                         "stymd_050=@stymd_050, edymd_050=@edymd_050, juminno_050=@juminno_050, bymd_050=@bymd_050, " +
                         "gubun_050=@gubun_050, bank_050=@bank_050, bankno_050=@bankno_050, " +
-                        "buse_050=@buse_050, jikwi_050=@jikwi_050, saupcd_050=@saupcd_050, cust_050=@cust_050, " +
-                        "slgb_050=@slgb_050, ibgb_050=@ibgb_050, " +
+                        "buse_050=@buse_050, jikwi_050=@jikwi_050, " +
+                        (_isQuatafen ? "saupcd_050=@saupcd_050, cust_050=@cust_050, slgb_050=@slgb_050, ibgb_050=@ibgb_050, " : "") +
                         "sys_delete=@sys_user, sys_update=convert(varchar(50),cast(getdate() as datetime),20) " +
                         "WHERE saup_050=@saup_050 AND sacd_050=@sacd_050", p);
                 }
@@ -887,9 +888,10 @@ namespace SylaFen
                     "DELETE FROM WJ050 WHERE saup_050 = @saup AND sacd_050 = @sacd " +
                     "  AND SUBSTRING(sacd_050,1,1) <> '9'",
                     new { saup = AppGlobals.SaupCd, sacd });
-                conn.Execute(
-                    "DELETE FROM SEP010 WHERE saupgb = @saup AND empcd = @cd",
-                    new { saup = AppGlobals.SaupCd, cd = sacd });
+                if (result >= 1)
+                    conn.Execute(
+                        "DELETE FROM SEP010 WHERE saupgb = @saup AND empcd = @cd",
+                        new { saup = AppGlobals.SaupCd, cd = sacd });
                 if (result >= 1)
                 {
                     MessageBox.Show($"{sacd} 코드 사원 정보가 삭제 되었습니다.", "삭제",
