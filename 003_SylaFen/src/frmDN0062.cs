@@ -233,9 +233,8 @@ namespace SylaFen
                 {
                     int saved = 0;
                     int no = dgv.Rows.Count;
-                    // k is the 1-based grid position and is written as seq_062, so the key of each
-                    // upsert depends on the current grid order. Reordering rows or searching with
-                    // the other sort option changes which stored row a given item matches.
+                    // k is the 1-based grid position and is written as seq_062 on insert; the
+                    // upsert matches stored rows by company, customer and item only.
                     for (int k = 1; k <= no; k++)
                     {
                         DataGridViewRow row = dgv.Rows[k - 1];
@@ -251,11 +250,11 @@ namespace SylaFen
                         var updated = Dapper.SqlMapper.Execute(cn,
                             "UPDATE WJ062 SET no_062 = @No, " +
                             " sys_user = @User, sys_update = CONVERT(VARCHAR(50), GETDATE(), 20) " +
-                            " WHERE saup_062 = @Saup AND custcd_062 = @C AND jpcd_062 = @J AND seq_062 = @Seq",
+                            " WHERE saup_062 = @Saup AND custcd_062 = @C AND jpcd_062 = @J",
                             new { Saup = AppGlobals.SaupCd, C = custCd, J = jpcd, Seq = k, No = qty, User = AppGlobals.EmpCd });
 
-                        // Zero rows updated means no row matched this company, customer, item and
-                        // position, so a new row is inserted with both insert and update stamps
+                        // Zero rows updated means no row matched this company, customer and
+                        // item, so a new row is inserted with both insert and update stamps
                         // set to now.
                         if (updated == 0)
                         {
