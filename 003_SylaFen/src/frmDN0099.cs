@@ -452,18 +452,20 @@ namespace SylaFen
                         // 단위에 따라 BOX/EA 수량·단가 베이스 결정
                         decimal boxqty = 0, eaqty = 0, boxga = 0, eaga = 0;
                         // Only EA and BOX write the unit price back to the product master, and
-                        // they do it before the empty-code and zero-quantity checks, so a line
-                        // that is skipped still updates WJ020. Any other unit is stored as pieces
-                        // with no master update.
+                        // only for a line with a code, a quantity and a nonzero unit price, so a
+                        // skipped or unpriced line leaves WJ020 alone. Any other unit is stored
+                        // as pieces with no master update.
                         switch (danwi.ToUpper() ?? "")
                         {
                             case "EA":
                                 eaqty = qty; eaga = danga;
-                                cn.Execute("UPDATE WJ020 SET eagaa_020=@P, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE jpcd_020=@J", new { P = danga, U = gm, J = jpcd }, tx);
+                                if (jpcd.Length > 0 && qty != 0 && danga != 0)
+                                    cn.Execute("UPDATE WJ020 SET eagaa_020=@P, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE jpcd_020=@J", new { P = danga, U = gm, J = jpcd }, tx);
                                 break;
                             case "BOX":
                                 boxqty = qty; boxga = danga;
-                                cn.Execute("UPDATE WJ020 SET boxgaa_020=@P, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE jpcd_020=@J", new { P = danga, U = gm, J = jpcd }, tx);
+                                if (jpcd.Length > 0 && qty != 0 && danga != 0)
+                                    cn.Execute("UPDATE WJ020 SET boxgaa_020=@P, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE jpcd_020=@J", new { P = danga, U = gm, J = jpcd }, tx);
                                 break;
                             default:
                                 eaqty = qty; eaga = danga;
