@@ -146,7 +146,7 @@ public partial class frmDN1100 : Form
 
             // 미결재 약속금액 합계
             decimal bill = ScalarD(conn,
-                @"SELECT SUM(kum_150) FROM WJ150 WHERE custcd_150=@C AND chkymd_150<=@Y AND gbkum_150='입금' AND check_150='미결재'",
+                @"SELECT SUM(kum_150) FROM WJ150 WHERE saup_150=@S AND custcd_150=@C AND chkymd_150<=@Y AND gbkum_150='입금' AND check_150='미결재'",
                 new { S = SAUP, C = custCd, Y = ymd });
             txtBill.Text = WonInput.Fmt(bill);
 
