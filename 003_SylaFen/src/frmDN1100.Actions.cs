@@ -49,9 +49,10 @@ public partial class frmDN1100
         string cktcd = txtCustCd.Text.Trim();
         if (cktcd.Length == 0) return false;
         int junno = (int)Math.Round(Conversion.Val(cboJunNo.Text.Trim()));
+        bool newJun = junno == 0;
         // An empty or zero voucher number means a new voucher: take the next number for this
-        // business unit, date and customer. This runs outside the transaction, so two saves at
-        // once can pick the same number.
+        // business unit, date and customer. It is taken again under a lock inside the
+        // transaction, so two saves at once cannot pick the same number.
         if (junno == 0)
             junno = ScalarI("SELECT ISNULL(MAX(junno_110),0)+1 FROM WJ110 WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C",
                 new { S = SAUP, Y = acymd, C = cktcd });
@@ -69,6 +70,9 @@ public partial class frmDN1100
             Cursor = Cursors.WaitCursor;
             using var cn = GetMainConnection();
             using var tx = cn.BeginTransaction();
+            if (newJun)
+                junno = cn.ExecuteScalar<int>("SELECT ISNULL(MAX(junno_110),0)+1 FROM WJ110 WITH (UPDLOCK, HOLDLOCK) WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C",
+                    new { S = SAUP, Y = acymd, C = cktcd }, tx);
             // Writing the resolved number back to the combo would otherwise fire its change
             // handler and re-run the lookup.
             _suppressJun = true; cboJunNo.Text = junno.ToString(); _suppressJun = false;  // 번호입력 재조회 루프 차단(VB 동일)
@@ -204,8 +208,7 @@ public partial class frmDN1100
         // With no codes there is nothing to query; returning early also avoids sending an empty IN
         // list.
         if (uniq.Count == 0) return result;
-        // A failed query is only logged; the empty or partial map then leaves the affected lines
-        // at zero cost.
+        // A failed query is logged and rethrown, so the caller's save fails and rolls back.
         try
         {
             var rows = cn.Query<(string jpcd, decimal? eagaa, decimal? boxgaa, decimal? cnt)>(
@@ -223,6 +226,7 @@ public partial class frmDN1100
         catch (Exception ex)
         {
             ErrorLogger.Log("frmDN1100.LoadIbGaBatch110", ex);
+            throw;
         }
 
         return result;
