@@ -367,6 +367,7 @@ namespace SylaFen
             catch (Exception ex)
             {
                 ErrorLogger.Log("frmDN1150.ProDangaSearch", ex);
+                throw;
             }
             return price;
         }

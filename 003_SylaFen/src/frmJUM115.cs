@@ -2123,6 +2123,7 @@ public class frmJUM115 : Form
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmJUM115.ProDangaSearch", ex);
+			throw;
 		}
 		return result;
 	}
