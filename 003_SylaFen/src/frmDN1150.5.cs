@@ -60,8 +60,8 @@ namespace SylaFen
             float K = 25.0f / 18.0f;   // pt → 출력 좌표 변환 계수 (= 1.3889)
 
             // ---- 가로 중앙 정렬 보정 ----
-            float absLeft = (15f * K - ox);
-            float absRight = (565f * K - ox);
+            float absLeft = (15f * K);
+            float absRight = (565f * K);
             // Shifts the whole form horizontally so the frame from 15 to 565 pt sits centered on
             // the physical page; this applies only to X, so vertical positions keep their fixed
             // top offset.
