@@ -45,6 +45,7 @@ public partial class frmDN1203 : Form
     /// </summary>
     private string _editOrig;        // CellBeginEdit 시점 원본
     private bool _formShown;
+    private string _searchYmd;       // 마지막 조회일
 
     public frmDN1203()
     {
@@ -267,12 +268,13 @@ public partial class frmDN1203 : Form
             dgv.SuspendLayout();
             dgv.Rows.Clear();
             _dirtyRows.Clear();
+            _searchYmd = ymd;
 
             // Both ends of the BETWEEN are the same yyyyMMdd string, so the query covers exactly
             // one day.
             string sql = "SELECT t.ymd_120 AS ymd, t.custcd_120 AS custcd, c.sangho_030 AS sangho, t.junno_120 AS junno, t.seq_120 AS seq," +
                 "        t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, t.gubun_120 AS gubun," +
-                "        t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, j.boxgaa_020 AS boxgaa, j.eagaa_020 AS eagaa," +
+                "        t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, t.ibboxga_120 AS boxgaa, t.ibeaga_120 AS eagaa," +
                 "        t.slboxga_120 AS slboxga, t.sleaga_120 AS sleaga, t.amt_120 AS amt, t.vat_120 AS vat, t.hap_120 AS hap, t.vatgb_120 AS vatgb, t.cnt_120 AS cnt " +
                 "   FROM WJ120 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120 " +
                 "                INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120 " +
@@ -414,6 +416,7 @@ public partial class frmDN1203 : Form
 
     private void DoSave()
     {
+        dgv.EndEdit();
         // Two checks: a grid with no rows shows a different message from one whose rows have not
         // been edited.
         if (VisibleRowCount() == 0) { MessageBox.Show("저장할 명세가 없습니다.", Text); return; }
@@ -435,7 +438,7 @@ public partial class frmDN1203 : Form
     /// 한 뒤 pg_WJ320_recovery + WJ950 로그 insert (VB: ProSave). 조건은 saup+ymd+custcd+junno+seq.</summary>
     private void ProSave()
     {
-        var ymd = CurYmd();
+        var ymd = _searchYmd ?? CurYmd();
         try
         {
             Cursor = Cursors.WaitCursor;
@@ -447,8 +450,8 @@ public partial class frmDN1203 : Form
                 if (r.IsNewRow) continue;
                 if (!_dirtyRows.Contains(r)) continue;
 
-                // The row's own date from the hidden column is used for the key. The date boxes
-                // only decide which day the recovery and the log apply to.
+                // The row's own date from the hidden column is used for the key. The searched date
+                // only decides which day the recovery and the log apply to.
                 var st = SS(Convert.ToString(r.Cells[CYMD].Value));
                 var custcd = SS(Convert.ToString(r.Cells[CCUST].Value));
                 // Val parses the leading number and Round makes it an int. A blank cell becomes 0,
@@ -510,8 +513,8 @@ public partial class frmDN1203 : Form
             // still shows.
             try
             {
-                // Recovery runs once per save, with start and end both set to the date typed in
-                // the boxes at save time. It is given up to 300 seconds.
+                // Recovery runs once per save, with start and end both set to the date of the
+                // last search. It is given up to 300 seconds.
                 cn.Execute("EXEC pg_WJ320_recovery @S,@ST,@ED,@U",
                     new { S = AppGlobals.SaupCd, ST = ymd, ED = ymd, U = AppGlobals.EmpCd }, commandTimeout: 300);
             }
