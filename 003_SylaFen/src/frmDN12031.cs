@@ -52,6 +52,7 @@ public class frmDN12031 : Form
     private readonly SalesScope Scope = SalesScope.ForUser();
     private bool _formShown;
     private readonly HashSet<DataGridViewRow> _dirtyRows = new HashSet<DataGridViewRow>();
+    private string _searchYmd = "";
     private System.ComponentModel.IContainer components;
     #endregion
 
@@ -220,12 +221,13 @@ public class frmDN12031 : Form
             dgv.SuspendLayout();
             dgv.Rows.Clear();
             _dirtyRows.Clear();
+            _searchYmd = ymd;
             // The start and end dates are the same value, so the BETWEEN covers exactly one sales
             // day.
             string sql =
                 @"SELECT t.ymd_120 AS ymd, t.custcd_120 AS custcd, c.sangho_030 AS sangho, t.junno_120 AS junno, t.seq_120 AS seq,
         t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, t.gubun_120 AS gubun,
-        t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, j.boxgaa_020 AS boxgaa, j.eagaa_020 AS eagaa,
+        t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, t.ibboxga_120 AS boxgaa, t.ibeaga_120 AS eagaa,
         t.slboxga_120 AS slboxga, t.sleaga_120 AS sleaga, t.amt_120 AS amt, t.vat_120 AS vat, t.hap_120 AS hap, t.vatgb_120 AS vatgb, t.cnt_120 AS cnt
    FROM WJ120 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120
                 INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120
@@ -321,6 +323,7 @@ public class frmDN12031 : Form
     #region 저장
     private void DoSave()
     {
+        dgv.EndEdit();
         if (VisibleRowCount() == 0) { MessageBox.Show("저장할 명세가 없습니다.", Text); return; }
         // Saving is refused when nothing was edited, so the summary rebuild and log never run for
         // an unchanged grid.
@@ -337,9 +340,9 @@ public class frmDN12031 : Form
 
     private void ProSave()
     {
-        // The date is read from the search boxes at save time; if they were changed after
-        // searching, recovery and the log use the new date while rows keep their own stored date.
-        string ymd = CurYmd();
+        // The date is the one last searched, so recovery and the log cover the day whose rows are
+        // in the grid even if the date boxes were changed afterwards.
+        string ymd = _searchYmd;
         try
         {
             Cursor = Cursors.WaitCursor;
