@@ -24,6 +24,8 @@ public class frmDN1209 : Form
 
     private bool _formShown;
 
+    private string _searchYmd = "";
+
 
     /// <summary>
     /// Column indices in the grid, in the order the columns are added. Elsewhere the same positions
@@ -282,6 +284,7 @@ public class frmDN1209 : Form
         string text = txtCustNm.Text.Trim();
         if (text.Length == 0)
         {
+            txtCustCd.Text = "";
             txtCustNm.Focus();
             return;
         }
@@ -356,6 +359,7 @@ public class frmDN1209 : Form
             Cursor = Cursors.WaitCursor;
             dgv.SuspendLayout();
             dgv.Rows.Clear();
+            _searchYmd = text;
             // The query only ever covers one day: @ST and @ED both get the same yyyyMMdd value. A
             // per-pack count (cnt_020) that is zero or negative comes back as 1, so box-to-piece
             // conversion never multiplies by zero.
@@ -485,7 +489,7 @@ public class frmDN1209 : Form
     /// </summary>
     private static (decimal ib, decimal box, decimal ea) ProDangaSearch(SqlConnection cn, string custcd, string jpcd)
     {
-        string text = SS(cn.ExecuteScalar<string>("SELECT slgb_030 FROM WJ030 WHERE custcd_030=@C", new { C = custcd }));
+        string text = SS(cn.ExecuteScalar<string>("SELECT slgb_030 FROM WJ030 WHERE saup_030=@S AND custcd_030=@C", new { S = AppGlobals.SaupCd, C = custcd }));
         if (text.Length == 0)
         {
             text = "H";
@@ -635,8 +639,8 @@ public class frmDN1209 : Form
     /// </summary>
     private void ProSave()
     {
-        // The rebuild and the log use the date currently typed in the boxes, read at save time.
-        string text = CurYmd();
+        // The rebuild and the log use the validated date of the search that loaded the grid.
+        string text = _searchYmd;
         try
         {
             Cursor = Cursors.WaitCursor;
