@@ -16,6 +16,7 @@ namespace SylaFen
     {
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmDN12091";
         private bool _formShown;
+        private string _searchYmd = "";
 
         // 컬럼: 0매출일 1코드 2상호 3전표 4순번 5품번 6품명 7규격 8단위 9구분
         //        10입수 11박스수 12낱개수 13총수량
@@ -240,6 +241,7 @@ namespace SylaFen
                 // Rows are cleared before the query, so a failed search leaves an empty grid
                 // rather than stale data.
                 dgv.Rows.Clear();
+                _searchYmd = ymd;
 
                 // 전표·순번은 그리드에서 숨기고 저장 키로 사용한다.
                 string sql =
@@ -355,7 +357,8 @@ namespace SylaFen
         {
             // Customer price grade; a missing or blank grade falls back to "H".
             string buga = SS(cn.ExecuteScalar<string>(
-                "SELECT slgb_030 FROM WJ030 WHERE custcd_030=@C", new { C = custcd }));
+                "SELECT slgb_030 FROM WJ030 WHERE saup_030=@S AND custcd_030=@C",
+                new { S = AppGlobals.SaupCd, C = custcd }));
             if (buga.Length == 0) buga = "H";
 
             decimal ibea = cn.ExecuteScalar<decimal?>(
@@ -483,7 +486,7 @@ namespace SylaFen
 
         private void ProSave()
         {
-            string ymd = CurYmd();
+            string ymd = _searchYmd;
             try
             {
                 Cursor = Cursors.WaitCursor;

@@ -17,6 +17,7 @@ namespace SylaFen
     {
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\frmDN12092";
         private bool _formShown;
+        private string _searchYmd = "";
 
         private static readonly Font _lblFont = new Font("굴림", 9F, FontStyle.Bold);
         private static readonly Font _tbFont  = new Font("굴림", 10F, FontStyle.Bold);
@@ -273,6 +274,7 @@ namespace SylaFen
                 Cursor = Cursors.WaitCursor;
                 dgv.SuspendLayout();
                 dgv.Rows.Clear();
+                _searchYmd = edYmd;
 
                 string sql = @"SELECT t.ymd_120 AS ymd, t.custcd_120 AS custcd, c.sangho_030 AS sangho, t.junno_120 AS junno, t.seq_120 AS seq,
         t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, t.gubun_120 AS gubun,
@@ -352,7 +354,7 @@ namespace SylaFen
         {
             // The customer's price grade picks which graded price column of WJ020 is the fallback.
             // A blank grade falls back to "H".
-            string slgb = SS( cn.ExecuteScalar<string>( "SELECT slgb_030 FROM WJ030 WHERE custcd_030=@C", new { C = custcd } ) );
+            string slgb = SS( cn.ExecuteScalar<string>( "SELECT slgb_030 FROM WJ030 WHERE saup_030=@S AND custcd_030=@C", new { S = AppGlobals.SaupCd, C = custcd } ) );
             if ( slgb.Length == 0 ) slgb = "H";
 
             decimal ibea = cn.ExecuteScalar<decimal?>( "SELECT eagaa_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd } ) ?? 0m;
@@ -448,8 +450,8 @@ namespace SylaFen
 
         private void ProSave()
         {
-            string stYmd = CurStYmd();
-            string edYmd = CurEdYmd();
+            string stYmd = _searchYmd;
+            string edYmd = _searchYmd;
             string active = "";
 
             try
@@ -629,7 +631,7 @@ namespace SylaFen
 
                     // The summaries are rebuilt for the end date only, using the center read from
                     // the purchase customer.
-                    string edYmd = CurEdYmd();
+                    string edYmd = _searchYmd;
                     try
                     {
                         yn.Execute( "EXEC pg_WJ310_summary @S,@Y,@Ce,@U", new { S = WELTEVAN_SAUP, Y = edYmd, Ce = center, U = AppGlobals.EmpCd } );
