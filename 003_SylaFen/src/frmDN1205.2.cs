@@ -123,8 +123,8 @@ namespace SylaFen
                     decimal yesunNsinJango   // WJ320 매출-수금 누계(당월 전일까지)
                         = ScalarD(con, "SELECT SUM((slhap_320+slbphap_320-slcash_320-slcard_320-slbank_320-slbill_320-slhalin_320) - " +
                                        "           (ibhap_320+ibbphap_320-ibcash_320-ibcard_320-ibbank_320-ibbill_320-ibhalin_320)) " +
-                                       "  FROM WJ320 WHERE ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
-                            new { M = ym, Y = acYmd, C = custcd });
+                                       "  FROM WJ320 WHERE saup_320=@SP AND ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
+                            new { SP = AppGlobals.SaupCd, M = ym, Y = acYmd, C = custcd });
                     decimal preMyj     // 이전 전표(junno < 현재) 명세서 합
                         = ScalarD(con,
                             "SELECT SUM(hap_120) FROM WJ120 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120<@J GROUP BY custcd_120",

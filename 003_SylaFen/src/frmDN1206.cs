@@ -668,9 +668,10 @@ public class frmDN1206 : Form
             var monthHead = ac[..6];
             var prevSum = ScalarD(
                 cn,
-                "SELECT SUM((slhap_320+slbphap_320-slcash_320-slcard_320-slbank_320-slbill_320-slhalin_320) -            (ibhap_320+ibbphap_320-ibcash_320-ibcard_320-ibbank_320-ibbill_320-ibhalin_320))   FROM WJ320 WHERE ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
+                "SELECT SUM((slhap_320+slbphap_320-slcash_320-slcard_320-slbank_320-slbill_320-slhalin_320) -            (ibhap_320+ibbphap_320-ibcash_320-ibcard_320-ibbank_320-ibbill_320-ibhalin_320))   FROM WJ320 WHERE saup_320=@SP AND ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
                 new
                 {
+                    SP = AppGlobals.SaupCd,
                     M = monthHead,
                     Y = ac,
                     C = cust,

@@ -121,8 +121,8 @@ public partial class frmDN1211 : Form
             // ScalarD.
             decimal creDan = ScalarD(con, @"SELECT SUM((slhap_320+slbphap_320-slcash_320-slcard_320-slbank_320-slbill_320-slhalin_320) -
                     (ibhap_320+ibbphap_320-ibcash_320-ibcard_320-ibbank_320-ibbill_320-ibhalin_320))
-                 FROM WJ320 WHERE ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
-                new { M = ym, Y = yr, C = custCd });
+                 FROM WJ320 WHERE saup_320=@SP AND ymd_320 LIKE @M + '%' AND ymd_320<@Y AND custcd_320=@C GROUP BY custcd_320",
+                new { SP = AppGlobals.SaupCd, M = ym, Y = yr, C = custCd });
             decimal curCu1 = ScalarD(con, @"SELECT SUM(hap_120) FROM WJ120 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120<@J GROUP BY custcd_120",
                 new { SAUP = AppGlobals.SaupCd, Y = yr, C = custCd, J = junNo });
             var pay1 = con.QueryFirstOrDefault<PayRow>(
