@@ -336,9 +336,10 @@ namespace SylaFen
                     foreach (int no in list) cboJunNo.Items.Add(no.ToString());
                 }
                 // Selecting the first slip also fires SelectedIndexChanged, but _suppressJun is
-                // still set here, so no automatic search follows.
+                // still set here, so the search is run once explicitly after the refill.
                 if (cboJunNo.Items.Count > 0) cboJunNo.SelectedIndex = 0;   // → SelectedIndexChanged에서 조회
                 else cboJunNo.Text = "";
+                if (_formShown) ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmDN1801.ProMaxNo", ex); }
             finally { _suppressJun = false; }
@@ -969,6 +970,7 @@ namespace SylaFen
 
             // The date is not validated here, so an invalid end date simply matches no rows.
             string acYmd = AcYmdEnd();
+            if (!PassMagamGate(acYmd)) return;
             string center = CodeOf(cboCenterCd);
             int junNo = (int)System.Math.Round(Microsoft.VisualBasic.Conversion.Val((cboJunNo.Text ?? "").Trim()));
             try
@@ -984,8 +986,13 @@ namespace SylaFen
                     cn.Execute(
                         "DELETE FROM WJ190 WHERE saup_190=@SAUP AND ymd_190=@Y AND center_190=@C AND jpcd_190=@JP",
                         new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, JP = jpCd }, tx);
+                    cn.Execute("UPDATE WJ310 SET easilsa_310=0, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) " +
+                               " WHERE saup_310=@SAUP AND ymd_310=@Y AND center_310=@C AND jpcd_310=@JP",
+                        new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, JP = jpCd, U = AppGlobals.EmpCd }, tx);
                     tx.Commit();
                 }
+                for (int i = dgv.Rows.Count - 1; i >= 0; i--)
+                    if (!dgv.Rows[i].IsNewRow && Convert.ToString(dgv.Rows[i].Cells[0].Value ?? "").Trim() == jpCd) dgv.Rows.RemoveAt(i);
                 ClearEntry();
                 txtJpNm.Focus();
                 lblStatus.Text = "  상품 실사자료 삭제 완료";
