@@ -206,6 +206,7 @@ namespace SylaFen
         // ═══════════════════════════════════════════════════════
         private void DoSave()
         {
+            dgv.EndEdit();
             // AllowUserToAddRows is off, so this normally equals Rows.Count. The IsNewRow check
             // keeps the guard correct if that setting changes.
             if (VisibleRowCount() == 0)
