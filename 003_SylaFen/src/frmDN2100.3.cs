@@ -183,7 +183,7 @@ public partial class frmDN2100 : Form
                         ibVat = decimal.Zero;
                         ibAmt = ibHap;
                     }
-                    cn.Execute("INSERT INTO WJ260 (saup_260,ymd_260,custcd_260,sangho_260,junno_260,dno_260,seq_260,jpcd_260,danwi_260,cnt_260,boxqty_260,eaqty_260,ibboxga_260,ibeaga_260,slboxga_260,sleaga_260,amt_260,vat_260,hap_260,ibamt_260,ibvat_260,ibhap_260,center_260,gubun_260,vatgb_260,chk_260,buse_260,sacd_260,chasu_260,prt_260,memo_260,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@cust,@nm,@junno,'C',@seq,@jp,@danwi,@cnt,@box,@ea,@pibBox,@pibEa,@slbox,@slea,@amt,@vat,@hap,@ibAmt,@ibVat,@ibHap,@center,@gubun,@vatgb,0,@buse,@sacd,@chasu,'오전',@memo,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
+                    cn.Execute("INSERT INTO WJ260 (saup_260,ymd_260,custcd_260,sangho_260,junno_260,dno_260,seq_260,jpcd_260,danwi_260,cnt_260,boxqty_260,eaqty_260,totqty_260,ibboxga_260,ibeaga_260,slboxga_260,sleaga_260,amt_260,vat_260,hap_260,ibamt_260,ibvat_260,ibhap_260,center_260,gubun_260,vatgb_260,chk_260,buse_260,sacd_260,chasu_260,prt_260,memo_260,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@cust,@nm,@junno,'C',@seq,@jp,@danwi,@cnt,@box,@ea,@tot,@pibBox,@pibEa,@slbox,@slea,@amt,@vat,@hap,@ibAmt,@ibVat,@ibHap,@center,@gubun,@vatgb,0,@buse,@sacd,@chasu,'오전',@memo,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
                     {
                         SP = AppGlobals.SaupCd,
                         Y = ymd,
