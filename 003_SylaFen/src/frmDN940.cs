@@ -258,6 +258,7 @@ namespace SylaFen
 
                 using (var cn = DbHelper.GetMainConnection())
                 {
+                    dgv.EndEdit();
                     // 기존 권한 삭제
                     cn.Execute(
                         "DELETE FROM WJ940 WHERE saup_940=@SP AND sacd_940=@E",
