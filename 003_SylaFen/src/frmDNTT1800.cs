@@ -315,13 +315,14 @@ namespace SylaFen
                 sql += " ORDER BY junno";
                 foreach (int n in cn.Query<int>(sql, new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, L = lot }).AsList())
                     cboJunNo.Items.Add(n.ToString());
-                // Picking the first slip happens while suppression is on. The caller sees an
-                // updated list but no automatic search from this method.
+                // Picking the first slip happens while suppression is on, so the selection itself
+                // does not search. Once the form is shown, the slip is loaded once below.
                 if (cboJunNo.Items.Count > 0) cboJunNo.SelectedIndex = 0;
                 else cboJunNo.Text = "";
             }
             catch (Exception ex) { ErrorLogger.Log("frmDNTT1800.ProMaxNo", ex); }
             finally { _suppressJun = false; }
+            if (_formShown) ProSearch();
         }
 
         /// <summary>
@@ -953,6 +954,7 @@ namespace SylaFen
                                    Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
 
             string acYmd = CurYmd();
+            if (!PassMagamGate(acYmd)) return;
             string center = CodeOf(cboCenterCd);
             int junNo = (int)Math.Round(Conversion.Val((cboJunNo.Text ?? "").Trim()));
             try
@@ -965,7 +967,12 @@ namespace SylaFen
                     new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, J = junNo, JP = jpcd }, tx);
                 cn.Execute("DELETE FROM WJ190 WHERE saup_190=@SAUP AND ymd_190=@Y AND center_190=@C AND jpcd_190=@JP",
                     new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, JP = jpcd }, tx);
+                cn.Execute("UPDATE WJ310 SET easilsa_310=0, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) " +
+                           " WHERE saup_310=@SAUP AND ymd_310=@Y AND center_310=@C AND jpcd_310=@JP",
+                    new { SAUP = AppGlobals.SaupCd, Y = acYmd, C = center, JP = jpcd, U = AppGlobals.EmpCd }, tx);
                 tx.Commit();
+                for (int i = dgv.Rows.Count - 1; i >= 0; i--)
+                    if (!dgv.Rows[i].IsNewRow && Convert.ToString(dgv.Rows[i].Cells[1].Value ?? "").Trim() == jpcd) dgv.Rows.RemoveAt(i);
                 ClearEntry();
                 txtJpNm.Focus();
                 lblStatus.Text = "  상품 실사자료 삭제 완료";
@@ -985,6 +992,7 @@ namespace SylaFen
         {
             string acYmd = CurYmd();
             if (!IsYmd8(acYmd)) { MessageBox.Show("일자가 잘못되었습니다.", Text); return; }
+            if (!PassMagamGate(acYmd)) return;
 
             // Confirming covers the whole month of the count date, not just the day. st and ed go
             // from day 01 to day 31 whatever the month's real length, and this relies on string
