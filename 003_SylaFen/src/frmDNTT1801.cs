@@ -325,6 +325,7 @@ public class frmDNTT1801 : Form
         }
         catch (Exception ex) { ErrorLogger.Log("frmDNTT1801.ProMaxNo", ex); }
         finally { _suppressJun = false; }
+        if (_formShown) ProSearch();
     }
 
     /// <summary>
@@ -923,6 +924,7 @@ public class frmDNTT1801 : Form
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
 
         string acymd = AcYmdEnd();
+        if (!PassMagamGate(acymd)) return;
         string center = CodeOf(cboCenterCd);
         int jepno = (int)Math.Round(Conversion.Val((cboJunNo.Text ?? "").Trim()));
         try
@@ -937,8 +939,13 @@ public class frmDNTT1801 : Form
                 // WJ190 = 실사확정본 — 상품 단위로 삭제
                 cn.Execute("DELETE FROM WJ190 WHERE saup_190=@SAUP AND ymd_190=@Y AND center_190=@C AND jpcd_190=@JP",
                     new { SAUP = AppGlobals.SaupCd, Y = acymd, C = center, JP = jpcd }, tx);
+                cn.Execute("UPDATE WJ310 SET easilsa_310=0, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) " +
+                           " WHERE saup_310=@SAUP AND ymd_310=@Y AND center_310=@C AND jpcd_310=@JP",
+                    new { SAUP = AppGlobals.SaupCd, Y = acymd, C = center, JP = jpcd, U = AppGlobals.EmpCd }, tx);
                 tx.Commit();
             }
+            for (int i = dgv.Rows.Count - 1; i >= 0; i--)
+                if (!dgv.Rows[i].IsNewRow && Convert.ToString(dgv.Rows[i].Cells[0].Value ?? "").Trim() == jpcd) dgv.Rows.RemoveAt(i);
             ClearEntry();
             txtJpNm.Focus();
             lblStatus.Text = "  상품 실사자료 삭제 완료";
