@@ -1106,8 +1106,10 @@ public class frmJUM115 : Form
 		}
 		else
 		{
-			// Codes not present in the map are shown as raw text so CodeOf still returns them.
-			cbo.Text = code;
+			// Codes not present in the map are added as raw items so CodeOf still returns them.
+			map[code] = code;
+			cbo.Items.Add(code);
+			cbo.SelectedItem = code;
 		}
 	}
 
@@ -1928,7 +1930,7 @@ public class frmJUM115 : Form
 				}
 				// seq restarts at 1 in grid order and is the row key. Each row first tries an
 				// UPDATE of that seq and INSERTs only when no row matched. Saved rows past the new
-				// row count are not removed here.
+				// row count are deleted after the loop.
 				int seq = 0;
 				foreach (DataGridViewRow row in dgv.Rows)
 				{
@@ -1966,6 +1968,14 @@ public class frmJUM115 : Form
 					decimal ord = ParseN(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(row.Cells[15].Value));
 					if (ord == 0m)
 					{
+						cn.Execute("DELETE FROM WJ115 WHERE saup_115=@S AND ymd_115=@Y AND custcd_115=@C AND junno_115=@J AND seq_115=@seq", new
+						{
+							S = AppGlobals.SaupCd,
+							Y = acYmd,
+							C = custCd,
+							J = junno,
+							seq = seq
+						});
 						continue;
 					}
 					decimal danga = ProDangaSearch(cn, custCd, jpcd, danwi, danGb);
@@ -2075,6 +2085,14 @@ public class frmJUM115 : Form
 						});
 					}
 				}
+				cn.Execute("DELETE FROM WJ115 WHERE saup_115=@S AND ymd_115=@Y AND custcd_115=@C AND junno_115=@J AND seq_115>@seq", new
+				{
+					S = AppGlobals.SaupCd,
+					Y = acYmd,
+					C = custCd,
+					J = junno,
+					seq = seq
+				});
 			}
 			MessageBox.Show("정상적으로 저장되었습니다.", base.Text);
 			ProSearch();
