@@ -820,7 +820,7 @@ public class frmLogin : Form
             if (user == null) return LoginResult.UserNotFound;
 
             string dbPwd = user.password == null ? "" : Conversions.ToString(user.password).Trim();
-            return string.Compare(inputPwd, dbPwd, StringComparison.OrdinalIgnoreCase) == 0
+            return string.Compare(inputPwd, dbPwd, StringComparison.Ordinal) == 0
                 ? LoginResult.Success : LoginResult.WrongPassword;
         }
         catch (Exception ex)
@@ -877,7 +877,7 @@ public class frmLogin : Form
             if (webUser != 1)
                 return new StoreLoginResult { Error = "가맹점 로그인이 허용되지 않은 거래처입니다." + Environment.NewLine + "본사에 문의하세요." };
         }
-        if (string.Compare(inputPwd ?? "", pass, StringComparison.OrdinalIgnoreCase) != 0)
+        if (string.Compare(inputPwd ?? "", pass, StringComparison.Ordinal) != 0)
             return new StoreLoginResult { Error = "비밀번호가 맞지 않습니다.", FocusPwd = true };
         return new StoreLoginResult { Sangho = sangho, SaleGb = saleGb };
     }

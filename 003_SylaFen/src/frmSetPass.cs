@@ -348,7 +348,7 @@ namespace SylaFen
             if (stored.Length == 0)
                 return "웹비밀번호가 등록되지 않은 거래처입니다. 본사에 문의하세요.";
 
-            if (!string.Equals(oldPwd ?? "", stored, StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(oldPwd ?? "", stored, StringComparison.Ordinal))
                 return "현재 비밀번호가 맞지 않습니다.";
 
             if ((newPwd ?? "").Length > 50)
