@@ -835,8 +835,8 @@ namespace SylaFen
                 int seq = 0;
                 decimal ibeaga = 0.00M, cnt = 0.00M;
                 // seq numbers the rows in grid order starting at 1, and UpsertOrd115 matches
-                // existing lines by seq. Re-saving a shorter grid leaves lines with higher seq
-                // from the earlier save in place.
+                // existing lines by seq. Lines with higher seq from an earlier save are removed
+                // after the loop.
                 foreach (DataGridViewRow gr in dgv.Rows)
                 {
                     if (gr.IsNewRow) continue;
@@ -903,6 +903,7 @@ namespace SylaFen
                     // is in use. boxga (the 19th argument) is passed as 0.
                     UpsertOrd115(cn, tx, acymd, cust, chasu, seq, jpcd, odanwi, a0, a1, a2, a3, orea, otota, ea_ga, amt, vatmun, ichtot, 0.00M, ibeaga, ugmamt, ugmvat, ugmtot, center, gubun, vatgb, buse, car, memo, orbox, UseBox ? box_ga : 0.00M);
                 }
+                cn.Execute("DELETE FROM ORD115 WHERE saup_115=@SAUP AND ymd_115=@Y AND custcd_115=@C AND chasu_115=@Ch AND seq_115>@seq", new { SAUP = AppGlobals.SaupCd, Y = acymd, C = cust, Ch = chasu, seq }, tx);
 
                 // Every round-0 WJ120 and WJ1201 row of the day is tagged with this round,
                 // regardless of customer. These rows are what ProSearchOrder gathers, so once
@@ -997,6 +998,8 @@ namespace SylaFen
                 // The non-market slip is created before the market-purchase slip. Each call
                 // commits its own head-office transaction. If the second call throws, the first
                 // slip and its local confirmation stay in place.
+                if (cn.ExecuteScalar<int>("SELECT COUNT(*) FROM ORD115 a, WJ020 b WHERE a.saup_115=@SAUP AND ymd_115=@Y AND custcd_115=@C AND chasu_115=@Ch AND jpcd_115=jpcd_020 AND (orbox_115<>0 OR orea_115<>0)", new { SAUP = AppGlobals.SaupCd, Y = acymd, C = cust, Ch = chasu }) == 0)
+                { MessageBox.Show("확정 할 저장 자료가 없습니다. 주문저장 후 차수를 확인하여 확정하세요.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning); return; }
                 SaveOrderToWj120(cn, hq, acymd, cust, chasu, false);   // 공산품 매출전표
                 // An order with no market-purchase lines returns early inside SaveOrderToWj120, so
                 // this call may create nothing.
