@@ -63,7 +63,7 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            SaveSettings();
+            if (WindowState != FormWindowState.Minimized) SaveSettings();
             (MdiParent as frmMain)?.RemoveMenuTab("FRMPRO001");
         }
         private void Form_Resize(object sender, EventArgs e)
