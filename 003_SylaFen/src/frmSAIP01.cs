@@ -215,7 +215,7 @@ namespace SylaFen
             this.PerformLayout();
 
             // 레이아웃 적용 후 분할 위치 재설정.
-            split.SplitterDistance = 720;
+            split.SplitterDistance = System.Math.Min(720, split.Height / 2);
         }
 
         #region UI 헬퍼
