@@ -300,7 +300,7 @@ public class frmSAIP03 : Form
                    AND ISNULL(a.totqty_120,0) <> 0
                    AND a.gubun_120 = N'매출' " + extra + @"
                  GROUP BY m.custcd_020, c.sangho_030, a.jpcd_120, m.jpnm_020, m.danwi_020
-                 ORDER BY c.sangho_030, a.jpcd_120 ASC",
+                 ORDER BY c.sangho_030, m.custcd_020, a.jpcd_120 ASC",
                 new { S = saup, Y = STYmd, C = custcd, O = orgb, B = busecd })!.AsList();
 
             // 수량내역 상세: custcd+jpcd → /qty/qty
