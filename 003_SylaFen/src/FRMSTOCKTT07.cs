@@ -227,11 +227,10 @@ namespace SylaFen
         // ── 조회 (구: FRMSTOCKTT07.ProSearch) ──────────────────────────────
         private void ProSearch()
         {
-            // Concatenates year, month and day into a yyyyMMdd key after trimming. PadLeft only
-            // fills on the left, so a one-digit month such as "3" gives "202503" + day, which no
-            // longer lines up. The fields must already hold 4/2/2 digits.
-            string from = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string to = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Concatenates year, month and day into a yyyyMMdd key after trimming. Month and day
+            // are left-padded to two digits, so a one-digit month such as "3" gives "202503" + day.
+            string from = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string to = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string center = CodeOf(cboCenterCd);
             string jpCd = txtJpCd.Text.Trim();
 

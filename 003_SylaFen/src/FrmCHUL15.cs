@@ -411,11 +411,10 @@ public partial class frmCHUL15 : Form
     }
 
     /// <summary>
-    /// Example: "2024","5","7" gives "202457", padded to "00202457", which then fails IsYmd8;
-    /// two-digit month and day are required for a valid date.
+    /// Example: "2024","5","7" gives "20240507"; month and day are padded to two digits.
     /// </summary>
     private string Ymd() =>
-        (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
     /// <summary>
     /// Returns the text before the first space, i.e. the code part of "code name" items. Example:

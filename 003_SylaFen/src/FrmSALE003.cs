@@ -367,11 +367,10 @@ public class frmSALE003 : Form
     // =========================================================
     private void ProSearch()
     {
-        // The three boxes are joined, then left-padded to 8 characters. Example: "2025" + "01" +
-        // "05" gives "20250105". Shorter input such as "2025" + "1" + "5" gives "00202515", so
-        // each box must already hold its full width.
-        string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are left-padded to two digits, then the three boxes are joined and
+        // left-padded to 8 characters. Example: "2025" + "1" + "5" gives "20250105".
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string custCd = txtCustCd.Text.Trim();
         string buseCd = GetBuseCd();
         string carCd = GetCarCd();

@@ -240,11 +240,10 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // Each part is taken from its box as typed, and only the joined string is padded. Year
-            // 2024, month 03 and day 05 give 20240305, so month and day must already be two
-            // digits; DateInputFormatter on these boxes handles that.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Each part is trimmed and month and day are left-padded to two digits, so year 2024,
+            // month 3 and day 5 give 20240305.
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = txtCustCd.Text.Trim();
 
             // The customer code is filled only by picking a customer, so a typed name with no pick

@@ -331,14 +331,14 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // The parts are joined before trimming, so only outer blanks are removed. PadLeft
+            // Each part is trimmed and month and day are left-padded to two digits. PadLeft
             // fills a short result with leading zeros to 8 characters; the SQL compares these as
             // yyyyMMdd strings.
-            string sd1 = (this._txtStYY.Text + this._txtStMM.Text + this._txtStDD.Text).Trim().PadLeft(8, '0');
-            string sd2 = (this._txtEdYY.Text + this._txtEdMM.Text + this._txtEdDD.Text).Trim().PadLeft(8, '0');
+            string sd1 = (this._txtStYY.Text.Trim() + this._txtStMM.Text.Trim().PadLeft(2, '0') + this._txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string sd2 = (this._txtEdYY.Text.Trim() + this._txtEdMM.Text.Trim().PadLeft(2, '0') + this._txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // Prior receivables start at day "00" of the start month. For a start date of 20240515
             // this gives 20240500, so rows dated 20240500 through 20240514 feed junmisu.
-            string sd3 = (this._txtStYY.Text + this._txtStMM.Text + "00").Trim().PadLeft(8, '0'); // 전미수 기준: 조회월 0일
+            string sd3 = (this._txtStYY.Text.Trim() + this._txtStMM.Text.Trim().PadLeft(2, '0') + "00").PadLeft(8, '0'); // 전미수 기준: 조회월 0일
             string saup = AppGlobals.SaupCd;
             bool car = this.IsCarBasis;
             // The basis is captured at search time, so a double-click passes codes of the basis

@@ -239,11 +239,11 @@ namespace SylaFen
         // ══════════════════════════════════════════════════════════
         private void ProSearch()
         {
-            // Short input is zero-padded on the left to 8 characters, so the length check below
-            // only rejects input longer than 8. Example: "2024" + "3" + "5" is 6 characters and
-            // becomes "00202435".
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are zero-padded to two digits and the result to 8 characters, so the
+            // length check below only rejects input longer than 8. Example: "2024" + "3" + "5"
+            // becomes "20240305".
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
             // The month and day parts are not checked for range here. Only the combined length is
             // validated before the query is built.

@@ -198,8 +198,8 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            string fromDt = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string toDt   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string fromDt = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string toDt   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = txtCustCd.Text.Trim();
             string buseCd = GetBuseCd();
             string saupCodeLocal = AppGlobals.SaupCd;

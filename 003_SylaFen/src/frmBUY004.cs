@@ -189,10 +189,10 @@ namespace SylaFen
         private void ProSearch()
         {
             // The year, month and day boxes are joined, then left-padded to eight characters. The
-            // month and day boxes themselves are not padded here, so a one-digit month typed as
-            // "3" yields a shorter, shifted string.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8,'0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8,'0');
+            // month and day are each padded to two digits first, so a one-digit month typed as
+            // "3" becomes "03".
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2,'0') + txtStDD.Text.Trim().PadLeft(2,'0')).PadLeft(8,'0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2,'0') + txtEdDD.Text.Trim().PadLeft(2,'0')).PadLeft(8,'0');
             string custCd = txtCustCd.Text.Trim();
 
             // A search needs a supplier code, not just a name. The code is filled only by the

@@ -254,11 +254,10 @@ public class frmBUY009 : Form
 
     private void ProSearch()
     {
-        // Digits are concatenated and left-padded to eight characters, so "2026"+"3"+"5" becomes
-        // "0202635" padded to "00202635", not "20260305". It relies on DateInputFormatter or the
-        // user to supply two-digit month and day.
-        string stYmd  = (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd  = (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are padded to two digits before the parts are joined and left-padded to
+        // eight characters, so "2026"+"3"+"5" becomes "20260305".
+        string stYmd  = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd  = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buseCd = GetBuseCd();
         string carCd  = GetCarCd();
         string custCd = (_txtCustCd.Text ?? "").Trim();
@@ -448,8 +447,8 @@ public class frmBUY009 : Form
 
     private string BuildPeriodStr()
     {
-        // Unlike ProSearch, each part is trimmed and padded here, so the printed period can differ
-        // from the query when a field is only one digit.
+        // As in ProSearch, each part is trimmed and padded here, so the printed period matches the
+        // query when a field is only one digit.
         string st = _txtStYY.Text.Trim() + "-" + _txtStMM.Text.Trim().PadLeft(2,'0') + "-" + _txtStDD.Text.Trim().PadLeft(2,'0');
         string ed = _txtEdYY.Text.Trim() + "-" + _txtEdMM.Text.Trim().PadLeft(2,'0') + "-" + _txtEdDD.Text.Trim().PadLeft(2,'0');
         return st + " ~ " + ed;

@@ -345,10 +345,10 @@ namespace SylaFen
         private void ProSearch()
         {
             // 입력값을 PadLeft(8,'0') 로 직접 조합.
-            string dtA = (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
+            string dtA = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // This is built the same way as the start date. Line 499 repeats both so the ledger
             // opens with the same range.
-            string dtB = (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+            string dtB = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
             string selBuse = GetBuseCd();
             string selCar = GetCarCd();
@@ -549,8 +549,8 @@ namespace SylaFen
             // A supplier code is needed for the ledger, so a blank code opens nothing.
             if (custCd.Length == 0) return;
 
-            string dtA = (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
-            string dtB = (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+            string dtA = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string dtB = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string jpCd = _txtJpCd.Text.Trim();
             string jpNm = _txtJpNm.Text.Trim();
 

@@ -165,8 +165,8 @@ namespace SylaFen
         #endregion
         private void ProSearch()
         {
-            string stY = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string enD = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string stY = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string enD = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             if (!IsYmd8(stY) || !IsYmd8(enD))
             {
                 MessageBox.Show("조회일자를 확인하세요.", Text);

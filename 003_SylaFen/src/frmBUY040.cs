@@ -261,7 +261,7 @@ public class frmBUY040 : Form
 		// The date text is YYYYMMDD with left zero padding to eight characters; the period runs
 		// from this date back to day "00" of the same month, e.g. 20240315 gives the range
 		// 20240300 to 20240315, so every row of that month up to the chosen day is summed.
-		string text = (((Control)txtYY).Text + ((Control)txtMM).Text + ((Control)txtDD).Text).Trim().PadLeft(8, '0');
+		string text = (((Control)txtYY).Text.Trim() + ((Control)txtMM).Text.Trim().PadLeft(2, '0') + ((Control)txtDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Day "00" sorts before any real day, so BETWEEN takes in the first of the month as well.
 		string val = (Strings.Mid(text, 1, 6) + "00").PadLeft(8, '0');
 		string buseCd = GetBuseCd();

@@ -286,11 +286,10 @@ public partial class frmBUY12 : Form
 
     private void ProSearch()
     {
-        // Each part is concatenated raw, so an unpadded month or day ("2024"+"3"+"5" = "202435")
-        // is left-padded to "00202435" and then rejected by IsYmd8 rather than silently
-        // reinterpreted.
-        string ymd1 = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string ymd2 = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are padded to two digits before concatenation, so "2024"+"3"+"5" gives
+        // "20240305"; a date that is not real is then rejected by IsYmd8.
+        string ymd1 = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string ymd2 = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         if (!IsYmd8(ymd1) || !IsYmd8(ymd2))
         {
             MessageBox.Show("조회일자를 확인하세요.", Text);

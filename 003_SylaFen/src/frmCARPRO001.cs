@@ -175,16 +175,15 @@ namespace SylaFen
         // ════════════════════════════════════════════════════════
         private void ProSearch()
         {
-            // Dates are compared as yyyymmdd strings, so each part must already be zero-padded to
-            // its full width for the string order to match date order. Padding on the left only
-            // covers a short year; an unpadded month or day still produces a wrong key.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Dates are compared as yyyymmdd strings, so month and day are zero-padded to two
+            // digits for the string order to match date order.
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // Opening-balance window starts at the month's "00" row, so it covers the
             // carry-forward row plus the days from the first of the month up to the day before the
             // start date. Example: start 20240315 gives 20240300, and rows 20240300..20240314 feed
             // the opening balance.
-            string giYmd = (txtStYY.Text + txtStMM.Text + "00").Trim().PadLeft(8, '0');
+            string giYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + "00").PadLeft(8, '0');
             string saup = AppGlobals.CarSaupCD;
             bool chkZero = cboSearch.SelectedIndex > 0;   // 매출발생 자료만
 

@@ -204,10 +204,10 @@ namespace SylaFen
             if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
 
             // The three boxes are joined and left-padded to 8 characters, then compared as text
-            // with BETWEEN. Month and day must be two digits, so "2024", "03", "05" becomes
+            // with BETWEEN. Month and day are padded to two digits, so "2024", "3", "5" becomes
             // "20240305". Padding only adds zeros when the joined text is shorter than 8.
-            string ymdStart = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string ymdEnd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string ymdStart = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string ymdEnd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = txtCustCd.Text.Trim();
             string vatGb = (cboVatGb.Text ?? "").Trim();
             string saupCd = AppGlobals.CarSaupCD;

@@ -223,8 +223,8 @@ public class frmCARPRO003 : Form
         if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
         if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
 
-        string stDt = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edDt = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string stDt = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edDt = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string custCd = txtCustCd.Text.Trim();
         string jpCd = txtJpCd.Text.Trim();
         string saup = AppGlobals.CarSaupCD;

@@ -234,11 +234,10 @@ public class frmCARSALE005 : Form
     // ══════════════════════════════════════════════════════════
     private void ProSearch()
     {
-        // Day parts are joined without padding. With inputs like "2024", "3", "5" this gives
-        // "202435", which PadLeft turns into "00202435". The query compares ymd_120 as a string,
-        // so the range only works when the parts are already two digits.
-        string stYmd  = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd  = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are padded to two digits before joining, so "2024", "3", "5" gives
+        // "20240305". The query compares ymd_120 as a string, so the range needs two-digit parts.
+        string stYmd  = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd  = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The combo's first item is blank. Blank means no tax type filter, because LoadSales then
         // leaves out the VG condition.
         string vatgb  = (cboVatGb.Text ?? "").Trim();

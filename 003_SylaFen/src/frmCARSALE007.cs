@@ -185,10 +185,10 @@ public class frmCARSALE007 : Form
     private void ProSearch()
     {
         // The date parts are joined and left-padded to 8 characters, e.g. "2024"+"03"+"05" gives
-        // "20240305". The query compares these as strings, so each part must already be
-        // zero-padded for BETWEEN to order correctly.
-        string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // "20240305". The query compares these as strings, so month and day are each
+        // zero-padded to two digits for BETWEEN to order correctly.
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string jpcd = (txtJpCd.Text ?? "").Trim();
         string custCd = (txtCustCd.Text ?? "").Trim();
 

@@ -200,10 +200,10 @@ namespace SylaFen
         private void ProSearch()
         {
             // The date parts are concatenated into yyyyMMdd and compared as text against ymd_120
-            // in the BETWEEN. This only matches dates correctly when month and day are two digits
-            // each; PadLeft pads the whole string on the left, not each part.
-            string _stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string _edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // in the BETWEEN. Month and day are each padded to two digits so the text compares as
+            // a date.
+            string _stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string _edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string _orgb  = (cboOrGb.Text ?? "").Trim();
             string _vatgb = (cboVatGb.Text ?? "").Trim();
             string _custCd = (txtCustCd.Text ?? "").Trim();
@@ -364,8 +364,8 @@ namespace SylaFen
             string jpCd  = dgv.Rows[e.RowIndex].Cells[0].Value?.ToString().Trim() ?? "";
             string jpNm  = dgv.Rows[e.RowIndex].Cells[1].Value?.ToString().Trim() ?? "";
             if (jpCd.Length == 0) return;
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             if (!(MdiParent is frmMain mdi)) return;
             frmCARSALE007 child = null;
             // OpenMenuForm is called first; the ledger form is then looked up by Tag, then by

@@ -143,11 +143,10 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // The date parts are joined as typed and left-padded to eight characters. Single-digit
-            // months or days are not padded here; this relies on the date formatter attached to
-            // these boxes.
-            string startYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string endYmd   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // The date parts are joined and left-padded to eight characters. Single-digit months
+            // or days are first padded to two digits.
+            string startYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string endYmd   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string jpCd     = txtJpCd.Text.Trim();
 
             // A product is required. Without one, the code field is empty and the query is never
@@ -301,8 +300,8 @@ namespace SylaFen
             string custNm = Conversions.ToString(dgv.Rows[e.RowIndex].Cells[1].Value ?? "").Trim();
             if (custCd.Length == 0) return;
 
-            string startYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string endYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string startYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string endYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string jpCd = txtJpCd.Text.Trim();
             string jpNm = txtJpNm.Text.Trim();
 

@@ -180,11 +180,10 @@ namespace SylaFen
         // ════════════════════════════════════════════════════════════
         private void ProSearch()
         {
-            // Fields are concatenated before padding, so the pad only fills the front of the whole
-            // string: "2024"+"3"+"5" gives "0202435", not "20240305". Two-digit month and day rely
-            // on the date formatter attached to these boxes.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits before the fields are concatenated, so
+            // "2024"+"3"+"5" gives "20240305".
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = (txtCustCd.Text ?? "").Trim();
             string jpCd = (txtJpCd.Text ?? "").Trim();
             _ = AppGlobals.CarSaupCD;

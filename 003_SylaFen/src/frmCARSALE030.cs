@@ -241,11 +241,11 @@ namespace SylaFen
         // ═════════════════════════════════════════════════════════
         private void ProSearch()
         {
-            // Concatenates year, month and day as typed and left-pads to 8 characters. 2024+03+05
-            // gives "20240305". A short entry such as "24"+"3"+"5" gives "00002435", so the fields
-            // are expected to be full width.
-            string strStart = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string strEndDt = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Concatenates year, month and day, month and day padded to two digits, and left-pads
+            // to 8 characters. 2024+3+5 gives "20240305". A short year such as "24"+"3"+"5" gives
+            // "00240305", so the year is expected to be full width.
+            string strStart = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string strEndDt = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = (txtCustCd.Text ?? "").Trim();
             string jepumCd = (txtJpCd.Text ?? "").Trim();
             string saup = AppGlobals.CarSaupCD;

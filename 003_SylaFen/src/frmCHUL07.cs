@@ -458,7 +458,7 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
     /// Trim runs before PadLeft. Blank boxes give "00000000", which IsYmd8 rejects.
     /// </summary>
     private string EdYmd() =>
-        (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
     private string BuseCode() =>
         cboBuse.SelectedItem is CodeItem ci ? ci.Code : "";

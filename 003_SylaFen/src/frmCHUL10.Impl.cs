@@ -770,9 +770,9 @@ public partial class frmCHUL10 : Form
     /// <summary>출고일자 → <c>yyyyMMdd</c> 문자열(분할칸 조합 + 좌측 0 패딩).</summary>
     private string Ymd()
     {
-        // Joins the three date fields and pads on the left to eight characters. A one-digit month
-        // gives seven characters padded at the front, which IsYmd8 then rejects.
-        return (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        // Joins the three date fields, month and day padded to two digits, and pads on the left to
+        // eight characters.
+        return (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
     }
 
     /// <summary>콤보의 선택 텍스트 → 코드(좌측 토큰). 빈 항목이면 문자열길이 0.</summary>

@@ -649,11 +649,10 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// The three boxes are joined, trimmed and left-padded with '0' to 8 characters. For
-        /// example, "2024"+"05"+"07" gives "20240507". A short entry like "2024"+"5"+"7" gives
-        /// "00202457", which IsYmd8 then rejects.
+        /// The three boxes are trimmed, month and day are left-padded with '0' to two digits, and
+        /// the result to 8 characters. For example, "2024"+"5"+"7" gives "20240507".
         /// </summary>
-        private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        private string Ymd() => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         /// <summary>
         /// This returns the text before the first space. For example, "10 Sales" gives "10". A text

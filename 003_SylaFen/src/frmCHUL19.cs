@@ -160,7 +160,7 @@ public class frmCHUL19 : Form
         return p > 0 ? t.Substring(0, p) : t;
     }
 
-    private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+    private string Ymd() => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
     private static int Val0(string s) => int.TryParse((s ?? "").Trim(), out int n) ? n : 0;
 

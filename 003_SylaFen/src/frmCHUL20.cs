@@ -344,12 +344,12 @@ namespace SylaFen
 
         // ── 헬퍼 ──────────────────────────────────────
 
-        private string StYmd() => (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
+        private string StYmd() => (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         /// <summary>
-        /// Trim happens before the left pad to 8 characters; e.g. "2024"+"1"+"5" gives "00020245",
-        /// which IsYmd8 then rejects.
+        /// Month and day are padded to two digits before the left pad to 8 characters; e.g.
+        /// "2024"+"1"+"5" gives "20240105".
         /// </summary>
-        private string EdYmd() => (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        private string EdYmd() => (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         /// <summary>
         /// Takes the text before the first space of a "code name" entry; e.g. "12 영업1팀" gives "12".

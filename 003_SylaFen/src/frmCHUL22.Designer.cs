@@ -413,7 +413,7 @@ namespace SylaFen
             return "[ " + string.Join("   ", parts) + " ]";
         }
 
-        private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        private string Ymd() => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         private static string CodeOf(ComboBox cbo)
         {

@@ -959,13 +959,12 @@ public class frmCHUL23 : Form
 	}
 
 	/// <summary>
-	/// Joins the three date boxes and left-pads them to 8 digits. For example "2024"+"3"+"5" gives
-	/// "202435", which pads to "00202435" and then fails IsYmd8, so unpadded months and days are
-	/// rejected rather than fixed.
+	/// Joins the three date boxes, month and day padded to two digits, and left-pads the result to
+	/// 8 digits. For example "2024"+"3"+"5" gives "20240305".
 	/// </summary>
 	private string Ymd()
 	{
-		return (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+		return (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 	}
 
 	/// <summary>

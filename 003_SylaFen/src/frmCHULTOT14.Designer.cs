@@ -527,7 +527,7 @@ namespace SylaFen
 
         #region 파라미터 해소 도우미
 
-        private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        private string Ymd() => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         /// <summary>현재 조회 조건 문자열(매출일/영업부서/매출처/차수).</summary>
         private string SearchKey() => $"{Ymd()}|{BuseCode()}|{Ss(txtCustCd.Text)}|{Ss(txtCustNm.Text)}|{Val0(cboChasu.Text)}";

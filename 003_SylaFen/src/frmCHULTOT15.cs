@@ -472,11 +472,9 @@ namespace SylaFen
         // ── 헬퍼 ────────────────────────────────────────────────
         private string Ymd()
         {
-            // The three boxes are joined and then left-padded with '0' to 8 characters. For
-            // example, "2024"+"3"+"5" gives "202435", which pads to "00202435". That string then
-            // fails IsYmd8, so single-digit months and days rely on DateInputFormatter to pad
-            // them.
-            return (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // The three boxes are joined, month and day padded to two digits, and then left-padded
+            // with '0' to 8 characters. For example, "2024"+"3"+"5" gives "20240305".
+            return (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         }
 
         /// <summary>

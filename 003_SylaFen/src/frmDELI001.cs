@@ -339,7 +339,7 @@ namespace SylaFen
             var mth = new MonthTotal();
             // The monthly start date is always the first of the start month, whatever day is
             // typed. The end date is the same one the detail query uses.
-            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim() + "01").PadLeft(8, '0');
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + "01").PadLeft(8, '0');
             string edYmd = EdYmd();
 
             var extra = "";

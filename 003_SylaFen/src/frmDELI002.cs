@@ -213,12 +213,11 @@ public class frmDELI002 : Form
     /// Core DeliveryService.GetDeliveryProfitSummary 경유로 가져온다.
     /// </summary>
     private void ProSearch(){
-        // Concatenated year, month and day are left-padded to eight characters with '0', so a
-        // short entry still yields an 8-character yyyyMMdd-style key; e.g. "2024" + "3" + "5"
-        // gives "00202435", which is not a real date, so each box must hold full-width digits for
-        // the range to mean what it shows.
-        string startYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string endYmd   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are left-padded to two digits and the concatenation to eight characters
+        // with '0', so a short entry still yields an 8-character yyyyMMdd key; e.g. "2024" + "3"
+        // + "5" gives "20240305".
+        string startYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string endYmd   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buse = CodeOf(cboBuseCd, _buseMap);
         string car  = CodeOf(cboCarCd,  _carMap);
 

@@ -492,8 +492,8 @@ public partial class frmDELI003 : Form
     }
 
     // ── Utilities ─────────────────────────────────────────────────────────────
-    private string StYmd() => (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-    private string EdYmd() => (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+    private string StYmd() => (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+    private string EdYmd() => (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
     // "코드 이름" 형식에서 코드만 추출 (빈 항목이면 "")
     private static string CodeOf(ComboBox cbo)

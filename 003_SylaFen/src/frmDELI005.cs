@@ -587,7 +587,7 @@ namespace SylaFen
         }
 
         // ══════════════════ 유틸 ══════════════════
-        private string Ymd() => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        private string Ymd() => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         /// <summary>
         /// Returns the text before the first space, or the whole text when there is no space. Empty

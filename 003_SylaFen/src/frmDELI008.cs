@@ -171,8 +171,8 @@ public class frmDELI008 : Form
     /// Core DeliveryService.GetDeliveryProductProfit 경유.
     /// </summary>
     private void ProSearch(){
-        string startYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string endYmd   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string startYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string endYmd   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         var q = new SylaFen.Core.Models.LedgerQuery {
             Saup = AppGlobals.SaupCd, StartYmd = startYmd, EndYmd = endYmd,
             Buse = CodeOf(cboBuseCd, _buseMap), Car = CodeOf(cboCarCd, _carMap) };

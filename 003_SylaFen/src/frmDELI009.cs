@@ -604,7 +604,7 @@ public class frmDELI009 : Form
 
     // ════════════════════════  유틸  ════════════════════════
     private string Ymd() =>
-        (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
     /// <summary>콤보 "0001 이름" → "0001". 빈 문자열은 "".</summary>
     private static string CodeOf(ComboBox cbo)

@@ -487,7 +487,7 @@ namespace SylaFen
         {
             // The start date bounds only the "already counted" check; transactions are taken from
             // the month-opening row (gi) of the end date's month, whatever the start date is.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string acYmd = AcYmdEnd();
             if (!IsYmd8(acYmd)) { lblStatus.Text = "  실사일(종료일)을 확인하세요"; return; }
             string gi = acYmd.Substring(0, 6) + "00";

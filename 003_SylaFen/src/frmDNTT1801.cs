@@ -452,7 +452,7 @@ public class frmDNTT1801 : Form
     {
         // jpnmPrefix — 시작 상품명('' 전체) LIKE 필터
         // 기간 = 시작일 ~ 실사일(종료일)
-        string gi = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
+        string gi = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string acymd = AcYmdEnd();
         if (!IsYmd8(acymd)) { lblStatus.Text = "  실사일(종료일)을 확인하세요"; return; }
         // Day "00" of the count month, so the exclusion below also covers the carry-forward date.

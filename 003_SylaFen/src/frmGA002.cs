@@ -188,10 +188,9 @@ public partial class frmGA002 : Form
     private void ProSearch()
     {
         // The year, month and day fields are joined without separators. For example, "2024" + "03"
-        // + "05" gives "20240305". Short input is left-padded with zeros to 8 characters, so
-        // "2024" + "3" + "5" gives "00202435", not a valid date. Correct zero-padded fields depend
-        // on DateInputFormatter.
-        var ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        // + "05" gives "20240305". Month and day are left-padded with zeros to two digits, so
+        // "2024" + "3" + "5" gives "20240305" too.
+        var ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         // A cleared name with a stale code would otherwise query the last picked customer. This
         // repeats the TextChanged rule for the case where the code was set some other way.

@@ -483,8 +483,8 @@ namespace SylaFen
         //  유틸
         // ═══════════════════════════════════════════════════════
 
-        private string StYmd() => (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
-        private string EdYmd() => (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+        private string StYmd() => (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        private string EdYmd() => (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         private static string SS(string s) => (s ?? "").Trim();
         /// <summary>
         /// Needs exactly 8 digits in yyyyMMdd form and a real calendar date. "20240230" is

@@ -190,8 +190,8 @@ public class frmMOVE001 : Form
     // ════════════════ 조회 ════════════════
 
     private void ProSearch(){
-        string startYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string endYmd   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string startYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string endYmd   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
         bool outBase = cboBase.SelectedIndex != 1;
         var q = new LedgerQuery {

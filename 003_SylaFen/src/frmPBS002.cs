@@ -441,14 +441,13 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // Concatenates the date text boxes and left-pads the result to eight characters with
-            // zeros. This gives a yyyyMMdd string only when each box already holds its full number
-            // of digits.
-            string stDate    = $"{txtStYY.Text}{txtStMM.Text}{txtStDD.Text}".Trim().PadLeft(8, '0');
-            string edDate    = $"{txtEdYY.Text}{txtEdMM.Text}{txtEdDD.Text}".Trim().PadLeft(8, '0');
+            // Concatenates the date text boxes, month and day padded to two digits, and left-pads
+            // the result to eight characters with zeros.
+            string stDate    = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate    = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // Day "00" of the start month is used as the query's GiYmd. For example, a start year
             // of 2024 and month 03 give "20240300".
-            string giljaZero = $"{txtStYY.Text}{txtStMM.Text}00".Trim().PadLeft(8, '0');
+            string giljaZero = $"{txtStYY.Text.Trim()}{txtStMM.Text.Trim().PadLeft(2, '0')}00".PadLeft(8, '0');
             string custCd    = txtCustCd.Text.Trim();
             string saupCd    = AppGlobals.SaupCd;
 

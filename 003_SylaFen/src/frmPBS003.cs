@@ -986,10 +986,10 @@ public class frmPBS003 : Form
 	private void ProSearch()
 	{
 		// Year, month and day texts are joined into one yyyyMMdd string with no date validation;
-		// PadLeft only left-fills a short result with zeros, so "2024" + "3" + "5" becomes
-		// "00202435", not a valid date.
-		string text = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-		string text2 = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+		// month and day are left-padded to two digits, so "2024" + "3" + "5" becomes
+		// "20240305".
+		string text = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string text2 = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string text3 = txtCustCd.Text.Trim();
 		string text4 = txtJpCd.Text.Trim();
 		string buseCd = GetBuseCd();

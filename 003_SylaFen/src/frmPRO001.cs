@@ -220,13 +220,12 @@ namespace SylaFen
         // ── 조회 ─────────────────────────────────────────────────────────
         private void ProSearch()
         {
-            // The date parts are joined as yyyyMMdd and left-padded with '0' to 8 characters.
-            // Example: "2024"+"3"+"5" gives "202435", which is padded to "00202435".
-            // DateInputFormatter on the boxes is expected to supply two-digit parts.
-            string stDate = string.Concat(new[] { txtStYY.Text, txtStMM.Text, txtStDD.Text })
-                            .Trim().PadLeft(8, '0');
-            string edDate = string.Concat(new[] { txtEdYY.Text, txtEdMM.Text, txtEdDD.Text })
-                            .Trim().PadLeft(8, '0');
+            // The date parts are joined as yyyyMMdd, month and day padded to two digits, and
+            // left-padded with '0' to 8 characters. Example: "2024"+"3"+"5" gives "20240305".
+            string stDate = string.Concat(new[] { txtStYY.Text.Trim(), txtStMM.Text.Trim().PadLeft(2, '0'), txtStDD.Text.Trim().PadLeft(2, '0') })
+                            .PadLeft(8, '0');
+            string edDate = string.Concat(new[] { txtEdYY.Text.Trim(), txtEdMM.Text.Trim().PadLeft(2, '0'), txtEdDD.Text.Trim().PadLeft(2, '0') })
+                            .PadLeft(8, '0');
 
             string buseCd = GetBuseCd();
             string carCd  = GetCarCd();

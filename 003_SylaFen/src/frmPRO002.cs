@@ -242,11 +242,10 @@ public class frmPRO002 : Form
     // ── 조회 ─────────────────────────────────────────────────────────────────
     private void ProSearch()
     {
-        // Dates are joined as typed and left-padded to 8 digits with zeros, so year 2024, month
-        // 03, day 07 becomes "20240307". Blank parts shrink the string, so the padding alone
-        // cannot rebuild a real date.
-        string start = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string end = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Dates are joined with month and day padded to two digits, and left-padded to 8 digits
+        // with zeros, so year 2024, month 3, day 7 becomes "20240307".
+        string start = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string end = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         var custCd = txtCustCd.Text.Trim();
         var buse = GetBuseCd();

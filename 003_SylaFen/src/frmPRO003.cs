@@ -415,11 +415,10 @@ namespace SylaFen
         // ══════════════════════════════════════════════
         private void ProSearch()
         {
-            // The year, month and day texts are joined before padding, and the padding applies
-            // only to the whole string. Each field is therefore expected at full width, for
-            // example "2026"+"01"+"31" gives "20260131".
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits before the year, month and day texts are
+            // joined, for example "2026"+"1"+"31" gives "20260131".
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = txtCustCd.Text.Trim();
             string jpCd   = txtJpCd.Text.Trim();
             string buseCd = GetBuseCd();

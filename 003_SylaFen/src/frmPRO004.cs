@@ -345,8 +345,8 @@ namespace SylaFen
             // characters, giving a yyyyMMdd key. For example "2024" + "03" + "05" gives
             // "20240305". The boxes are not checked here; DateInputFormatter is attached to them
             // in InitializeComponent_Impl.
-            string cd1 = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string cd2 = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string cd1 = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string cd2 = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string jpCode = txtJpCd.Text.Trim();
             string carValue = GetBuseCd();
             string carValue2 = GetCarCd();

@@ -230,11 +230,11 @@ public class frmSALE002 : Form
     // ===== 조회 =====
     private void ProSearch()
     {
-        // Each part is trimmed as one string and then left-padded to 8 characters with '0'. Short
-        // input is padded rather than rejected: "2024" + "1" + "5" becomes "00202415". So the
-        // length check below only fails when the combined text is longer than 8 characters.
-        string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Each part is trimmed, and month and day are left-padded to two digits with '0':
+        // "2024" + "1" + "5" becomes "20240105". The year is used as typed, so the length check
+        // below fails when the combined text is not exactly 8 characters.
+        string stDate = txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
+        string edDate = txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
 
         if (stDate.Length != 8 || edDate.Length != 8)
         {

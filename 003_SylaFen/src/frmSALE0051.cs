@@ -447,8 +447,8 @@ namespace SylaFen
         }
 
         // ── 유틸 ──────────────────────────────────────────────
-        private string StYmd() => (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        private string EdYmd() => (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        private string StYmd() => (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        private string EdYmd() => (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
         /// <summary>일자 소계 라벨용 — 일자 문자열의 끝 5자리.</summary>
         private static string ShortYmd(string ymd)

@@ -378,8 +378,8 @@ protected virtual void ApplyScope()
 
         private void ProSearch()
         {
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8,'0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8,'0');
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2,'0') + txtStDD.Text.Trim().PadLeft(2,'0')).PadLeft(8,'0');
+            string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2,'0') + txtEdDD.Text.Trim().PadLeft(2,'0')).PadLeft(8,'0');
             string jpCd  = (txtJpCd.Text ?? "").Trim();
             string custCd= (txtCustCd.Text ?? "").Trim();
 

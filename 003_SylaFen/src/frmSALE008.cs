@@ -312,10 +312,10 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // The date parts are joined and left-padded with zeros to eight characters. A blank
-            // field shortens the string, so the padding only guarantees length, not a valid date.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // The date parts are joined, month and day padded to two digits, and left-padded with
+            // zeros to eight characters. The padding only guarantees length, not a valid date.
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string buseCd = GetBuseCd();
             string carCd = GetCarCd();
             string orgb = (cboOrGb.Text ?? "").Trim();
@@ -549,8 +549,8 @@ namespace SylaFen
             string jpnm020 = (Conversions.ToString(dgv.Rows[e.RowIndex].Cells[1].Value ?? "")).Trim();
             if (jpcd120.Length == 0) return;
 
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
             if (this.MdiParent is not frmMain main) return;
 

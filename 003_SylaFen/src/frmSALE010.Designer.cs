@@ -172,7 +172,7 @@ namespace SylaFen
         // 조회
         private void ProSearch()
         {
-            string endYmd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string endYmd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string buse = GetBuseCd();
             string car = GetCarCd();
 

@@ -274,8 +274,8 @@ public class frmSALE011 : Form
 	private void ProSearch()
 	{
 		// ① 입력 검증 + 파라미터 정규화
-		string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-		string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+		string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string carCd = GetCarCd();
 		string jpCd = txtJpCd.Text.Trim();
@@ -467,8 +467,8 @@ public class frmSALE011 : Form
 		string custNm = Conversions.ToString(dgv.Rows[e.RowIndex].Cells[1].Value ?? "").Trim();
 		if (custCd.Length == 0) return;
 
-		string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-		string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+		string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string jpCd = txtJpCd.Text.Trim();
 		string jpNm = txtJpNm.Text.Trim();
 

@@ -317,8 +317,8 @@ public class frmSALE012 : Form
 	private void ProSearch()
 	{
 		// The date parts are concatenated and left-padded with zeros to 8 characters.
-		string startYmd = (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
-		string endYmd = (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+		string startYmd = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string endYmd = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string text = GetCarCd();
 		string text2 = (_cboOrGb.Text ?? "").Trim();

@@ -261,11 +261,10 @@ public class frmSALE013 : Form
 
 	private void ProSearch()
 	{
-		// Dates are sent as concatenated "yyyyMMdd" strings. PadLeft only fills the front, so an
-		// unpadded month like "2025"+"3"+"01" gives "0202531", a different date. This relies on
-		// DateInputFormatter keeping each part at full width.
-		string st = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim() + ((Control)txtStDD).Text.Trim()).Trim().PadLeft(8, '0');
-		string ed = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim() + ((Control)txtEdDD).Text.Trim()).Trim().PadLeft(8, '0');
+		// Dates are sent as concatenated "yyyyMMdd" strings. Month and day are padded to two
+		// digits first, so "2025"+"3"+"01" gives "20250301".
+		string st = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string ed = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string text = GetBuseCd();
 		string text2 = GetCarCd();
 		string saup = AppGlobals.SaupCd;
@@ -610,8 +609,7 @@ public class frmSALE013 : Form
 		((Control)this).Controls.Add(pnlSearch);
 		((Control)this).Controls.Add(tsMain);
 		((Control)this).Controls.Add(stBar);
-		// Attached after the date boxes exist. ProSearch's padding relies on this keeping each
-		// part at full width.
+		// Attached after the date boxes exist.
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
 		((Control)this).ResumeLayout(false);

@@ -213,11 +213,10 @@ public class frmSALE030 : Form
     // ─────────────────────────────────────────────────────────
     private void ProSearch()
     {
-        // The three parts are joined and then padded only on the left to 8 characters. A one-digit
-        // month or day is not padded on its own, so the digits shift instead; DateInputFormatter
-        // is what keeps the parts at full width.
-        string dtFrom = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string dtTo   = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // The three parts are joined and then padded on the left to 8 characters. A one-digit
+        // month or day is first padded to two digits on its own, so the digits do not shift.
+        string dtFrom = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string dtTo   = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string custCd = (txtCustCd.Text ?? "").Trim();
         string jpCd   = (txtJpCd.Text   ?? "").Trim();
 

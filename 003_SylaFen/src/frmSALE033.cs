@@ -136,7 +136,7 @@ public class frmSALE033 : Form
     /// eight digits; empty boxes give "00000000".
     /// </summary>
     private string StYmd() =>
-        (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         
     /// <summary>
     /// First day of the month as "yyyyMM00": takes the first six characters of the start date and

@@ -230,11 +230,10 @@ public class frmSALE034 : Form
     // ── 조회 ─────────────────────────────────────────────────────────
     private void ProSearch()
     {
-        // Date parts are concatenated before padding, so only the whole string is left-padded to
-        // eight characters; a one-digit month or day is not padded on its own here, unlike
-        // BuildPeriodStr.
-        var stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        var edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // Date parts are concatenated and the whole string is left-padded to eight characters; a
+        // one-digit month or day is first padded to two digits.
+        var stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        var edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         var buse   = GetBuseCd();
         var car    = GetCarCd();
         var orgb   = (cboOrGb.Text ?? "").Trim();

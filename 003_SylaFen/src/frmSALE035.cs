@@ -261,11 +261,10 @@ namespace SylaFen
         // ================================================================
         private void ProSearch()
         {
-            // The day, month and year boxes are joined and padded to eight characters. This
-            // assumes DateInputFormatter has already zero-padded each part. Example:
-            // "2026"+"04"+"30" gives "20260430".
-            string stDate = (this.txtStYY.Text + this.txtStMM.Text + this.txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (this.txtEdYY.Text + this.txtEdMM.Text + this.txtEdDD.Text).Trim().PadLeft(8, '0');
+            // The day, month and year boxes are joined and padded to eight characters, month and
+            // day first zero-padded to two digits. Example: "2026"+"4"+"30" gives "20260430".
+            string stDate = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + this.txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (this.txtEdYY.Text.Trim() + this.txtEdMM.Text.Trim().PadLeft(2, '0') + this.txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string buse   = GetBuseCd();
             string car    = GetCarCd();
             string orGb   = (this.cboOrGb.Text ?? "").Trim();
@@ -443,8 +442,8 @@ namespace SylaFen
             string jpCd  = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(dgv.Rows[e.RowIndex].Cells[0].Value ?? "").Trim();
             string jpNm  = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(dgv.Rows[e.RowIndex].Cells[1].Value ?? "").Trim();
             if (jpCd.Length == 0) return;
-            string st = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string ed = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            string st = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string ed = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             var main = this.MdiParent as frmMain;
             if (main == null) return;
             frmSALE007 f7 = null;

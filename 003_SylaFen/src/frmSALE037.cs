@@ -119,11 +119,10 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // Builds the query date as yyyyMMdd from the three boxes; if the total is short it is
-            // left-padded with zeros to 8 characters, e.g. "2024"+"5"+"7" gives "0202457", which
-            // becomes "00202457". Month and day are not padded individually here, unlike
-            // BuildPeriodStr.
-            string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // Builds the query date as yyyyMMdd from the three boxes; month and day are padded to
+            // two digits and a short total is left-padded with zeros to 8 characters, e.g.
+            // "2024"+"5"+"7" gives "20240507".
+            string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string custCd = (txtCustCd.Text ?? "").Trim();
             // A sales customer is required; without a customer code no query is issued.
             if (custCd.Length == 0)

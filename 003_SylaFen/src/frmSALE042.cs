@@ -308,11 +308,11 @@ namespace SylaFen
         // -------------------------------------------------------------------
         private void ProSearch()
         {
-            // Each date field must hold its full digits, so "2024"+"03"+"05" gives "20240305". A
-            // short field gives a string that fails IsYmd8, and the search stops with a message
-            // before touching the grid.
-            string stDate = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edDate = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits, so "2024"+"3"+"5" gives "20240305". A date
+            // that is not real fails IsYmd8, and the search stops with a message before touching
+            // the grid.
+            string stDate = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edDate = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             if (!IsYmd8(stDate) || !IsYmd8(edDate))
             {
                 MessageBox.Show("조회일자를 확인하세요.", this.Text);

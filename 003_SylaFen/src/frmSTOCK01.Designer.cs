@@ -239,7 +239,7 @@ namespace SylaFen
         // ─────────────────── 조회 ───────────────────
         private void ProSearch()
         {
-            string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');                    // 0. 재고일
+            string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');                    // 0. 재고일
             // VB6 GlStkEaL_YMD: 첨부터 재고일 속 '일'만 00 (YYYYMM00) — 월초 이월재고
             string startYmd = ymd.Length == 8 ? ymd[..6] + "00" : ymd;
             if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";

@@ -167,7 +167,7 @@ public class frmSTOCK02 : Form
     // ════════════════ 조회 ════════════════
 
     private void ProSearch(){
-        string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');      // 재고일
+        string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');      // 재고일
         string startYmd = ymd.Length == 8 ? ymd[..6] + "00" : ymd;                        // 월초 이월재고(YYYYMM00)
         if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
         string stCd = txtStJpCd.Text.Trim();

@@ -359,7 +359,7 @@ public class frmSTOCK03 : Form
     {
         // The three fields are joined and then padded on the left to 8 characters. "2024" + "05" +
         // "03" gives "20240503" unchanged.
-        string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The code field is read-only and filled only by the popup. Clearing it here makes sure a
         // blanked name never searches by an old code.
         if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";   // 품명 없으면 품번 검색 취소

@@ -296,7 +296,7 @@ public class frmSTOCK04 : Form
     private void ProSearch()
     {
         // 조회일자 = 년+월+일. 기간시작일 = yyyyMM00
-        string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The period start keeps yyyyMM and replaces the day with "00", so '12345678' becomes
         // '12345600'. If the joined text is longer than 8, it is passed through unchanged.
         string syMd = ymd.Length == 8 ? ymd[..6] + "00" : ymd;

@@ -236,10 +236,11 @@ public partial class frmSTOCK05 : System.Windows.Forms.Form
 		// 품명 비움 → 품번·규격 초기화, 전체조회
 		if (_txtJpNm.Text.Trim().Length == 0) { _txtJpCd.Text = ""; _txtUnit.Text = ""; }
 
-		// Year, month and day boxes are joined as typed, so "2025", "03" and "01" give "20250301".
+		// Year, month and day boxes are joined, month and day padded to two digits, so "2025", "3"
+		// and "1" give "20250301".
 		// Left padding with zeros only applies when the joined text is shorter than 8 characters.
-		string startYmd = (_txtStYY.Text + _txtStMM.Text + _txtStDD.Text).Trim().PadLeft(8, '0');
-		string asOfYmd = (_txtEdYY.Text + _txtEdMM.Text + _txtEdDD.Text).Trim().PadLeft(8, '0');
+		string startYmd = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string asOfYmd = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string center = CodeOf(_cboCenterCd);
 		string jpcd = _txtJpCd.Text.Trim();
 		try

@@ -240,10 +240,10 @@ namespace SylaFen
         private void ProSearch()
         {
             // The date is the three boxes joined as yyyyMMdd, for example "2024"+"03"+"01" gives
-            // "20240301". Shorter input is zero-padded on the left to 8 characters. The end day
-            // defaults to "31" and is passed as typed.
-            string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-            string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+            // "20240301". Month and day are zero-padded to two digits, and a short result on the
+            // left to 8 characters. The end day defaults to "31" and is passed as typed.
+            string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+            string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 
             string center = CodeOf(cboCenterCd);
             string jpCd   = txtJpCd.Text.Trim();

@@ -317,7 +317,7 @@ namespace SylaFen
         {
             string F = "frmSTOCK08.ProSearch";
 
-            string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string ymdFrom = ymd.Length == 8 ? ymd.Substring(0, 6) + "00" : ymd;
 
             if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";

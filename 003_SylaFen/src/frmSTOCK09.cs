@@ -458,9 +458,9 @@ namespace SylaFen
   private void ProSearch()
   {
    // Year, month and day are concatenated and left-padded to eight characters with zeros. A
-   // single-digit month or day left unpadded in its own box would shift the digits.
-   string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-   string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+   // single-digit month or day is first padded to two digits, so the digits do not shift.
+   string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+   string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
    // A code left behind after its name box was cleared is dropped here, so an empty name never
    // filters by a stale code.
    if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";

@@ -280,10 +280,10 @@ public class frmSTOCK10 : Form
     /// </summary>
     private void ProSearch()
     {
-        // The date is built by plain concatenation and left-padded with '0' to at least 8
-        // characters; it is not validated here, so an input longer than 8 characters passes
-        // through unchanged.
-        string bdgu = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        // The date is built by concatenation, month and day padded to two digits, and left-padded
+        // with '0' to at least 8 characters; it is not validated here, so an input longer than 8
+        // characters passes through unchanged.
+        string bdgu = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The period start is the first six characters plus "00", so 20240315 becomes 20240300; if
         // the text is not exactly 8 characters long it is used as is for both dates.
         string dategu = bdgu.Length == 8 ? bdgu[..6] + "00" : bdgu;

@@ -336,10 +336,9 @@ namespace SylaFen
 
         private void ProSearch()
         {
-            // Each part is concatenated before trimming, so inner spaces stay, and a short result
-            // is left-padded with zeros to 8 characters. "2024"+"3"+"5" gives "202435", then
-            // "00202435", which is not a real date.
-            string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // Each part is trimmed, month and day are padded to two digits, and a short result is
+            // left-padded with zeros to 8 characters. "2024"+"3"+"5" gives "20240305".
+            string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // 기준 시작일: 해당 월의 "00" 일
             string periodStart = ymd.Length == 8 ? ymd.Substring(0, 6) + "00" : ymd;
             // An empty product name always clears the code here too, so an edited name cannot

@@ -197,10 +197,9 @@ public class frmSTOCK40 : Form
 
     private void ProSearch()
     {
-        // Digits are joined before padding, so "2024"+"5"+"7" gives "202457" and pads to
-        // "00202457". Inputs are assumed already two-digit by DateInputFormatter; short parts
-        // shift the date rather than fail.
-        string asOf = (this.txtYY.Text + this.txtMM.Text + this.txtDD.Text).Trim().PadLeft(8, '0');
+        // Month and day are padded to two digits before joining, so "2024"+"5"+"7" gives
+        // "20240507".
+        string asOf = (this.txtYY.Text.Trim() + this.txtMM.Text.Trim().PadLeft(2, '0') + this.txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // Day "00" of the as-of month marks the point before the month's first day, e.g.
         // "20240517" gives "20240500". Any other length is passed through unchanged as both
         // bounds.

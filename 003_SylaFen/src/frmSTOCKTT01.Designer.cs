@@ -273,7 +273,7 @@ namespace SylaFen
         // ── 조회 ─────────────────────────────────────
         private void ProSearch()
         {
-            string asOf = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string asOf = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string periodStart = asOf.Length == 8 ? asOf.Substring(0, 6) + "00" : asOf;
             // 품명칸이 비면 코드도 비움
             if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";

@@ -199,7 +199,7 @@ namespace SylaFen
         /// <summary>실사과부족 결과를 조회해 그리드와 합계금액을 채운다.</summary>
         private void ProSearch()
         {
-            string ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
             string center = CodeOf(cboCenterCd);
             string jpcd = txtJpCd.Text.Trim();

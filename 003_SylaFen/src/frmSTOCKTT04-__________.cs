@@ -305,11 +305,10 @@ namespace SylaFen
         // ================================================================
         private void ProSearch()
         {
-            // The concatenation is left-padded to 8 characters. For example "2024"+"03"+"05" gives
-            // "20240305", and ymd becomes "20240300", the period-start key with day 00. Unpadded
-            // input such as "2024"+"3"+"5" becomes "0020243500", so the month and day boxes are
-            // expected to hold two digits.
-            var yymmdd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits and the concatenation to 8 characters. For
+            // example "2024"+"3"+"5" gives "20240305", and ymd becomes "20240300", the period-start
+            // key with day 00.
+            var yymmdd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             var ymd = yymmdd.Length == 8 ? yymmdd.Substring(0, 6) + "00" : yymmdd;
 
             // 품명이 비어 있으면 품번도 비운다.

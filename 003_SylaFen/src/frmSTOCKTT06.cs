@@ -270,7 +270,7 @@ public class frmSTOCKTT06 : Form
     private void ProSearch()
     {
         // 날짜(YYYYMMDD)
-        string asof = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        string asof = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The period start is the first of the month with day "00". Example: 20240315 becomes
         // 20240300. If the joined date is not 8 characters long, the raw text is passed through
         // unchanged.

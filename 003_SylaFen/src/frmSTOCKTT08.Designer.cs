@@ -217,7 +217,7 @@ public class frmSTOCKTT08 : Form
     // ── 조회 ──────────────────
     private void ProSearch()
     {
-        var ymd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        var ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         var perStart = ymd.Length == 8 ? ymd.Substring(0, 6) + "00" : ymd;
 
         if (txtStJpNm.Text.Trim().Length == 0) { txtStJpCd.Text = ""; } // 빈입력=전체

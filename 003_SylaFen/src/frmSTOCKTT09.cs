@@ -431,8 +431,8 @@ public class frmSTOCKTT09 : Form
         // The three date boxes are joined into one yyyyMMdd string. For example, "2024", "03" and
         // "01" give "20240301". A shorter result is padded on the left with '0' to eight
         // characters.
-        string stYmd = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string edYmd = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // This repeats the clearing done in TextChanged, so a name box that was emptied in some
         // other way never leaves a code filter behind.
         if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";

@@ -271,7 +271,7 @@ namespace SylaFen
             // The three date boxes are joined and left-padded with '0' to eight characters; if the
             // joined text is longer than eight it is passed through unchanged and the period start
             // falls back to the same value.
-            string yyyymmdd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string yyyymmdd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // Period start is the as-of date with its day replaced by "00", e.g. 20240315 becomes
             // 20240300, so the query covers the month up to the chosen day.
             string startYmd = yyyymmdd.Length == 8 ? yyyymmdd.Substring(0, 6) + "00" : yyyymmdd;

@@ -238,7 +238,7 @@ namespace SylaFen
         {
             // The three date boxes are joined and left-padded to 8 characters. Blank or short
             // input still gives a fixed-width string.
-            string asOf = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            string asOf = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             // The period start is the as-of month with day "00". For example "yyyyMMdd" becomes
             // "yyyyMM00". A string that is not 8 long is used unchanged.
             string periodStart = asOf.Length == 8 ? asOf.Substring(0, 6) + "00" : asOf;

@@ -522,10 +522,9 @@ public class frmSTOCKTT40 : Form
 
 	private void ProSearch()
 	{
-		// The three date boxes are joined and left-padded to eight characters; a year like "2024"
-		// with "3" and "5" becomes "202435", padded to "00202435", so single-digit months or days
-		// are not zero-filled per part.
-		string text = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+		// The three date boxes are joined and left-padded to eight characters; single-digit months
+		// or days are zero-filled per part, so "2024" with "3" and "5" becomes "20240305".
+		string text = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Period start keeps year and month and uses day "00", e.g. "20240315" gives "20240300"; a
 		// joined value that is not exactly eight characters is passed through unchanged as both
 		// dates.

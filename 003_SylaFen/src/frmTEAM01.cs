@@ -114,7 +114,7 @@ public partial class frmTEAM01 : Form
         // Opening-balance start: year and month of the start date with day "00", e.g. 2024/03/15
         // gives "20240300", which sorts before every real day of that month. Since the remaining
         // value is already 8 digits, PadLeft only matters for a short year.
-        string stdt  = (txtStYY.Text.Trim() + txtStMM.Text.Trim() + "00").PadLeft(8, '0');
+        string stdt  = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + "00").PadLeft(8, '0');
         string tarbe = StYmd();   // 매출일 시작
         string taree = EdYmd();   // 매출일 끝
 

@@ -342,12 +342,12 @@ public class frmTEAM02 : Form
         // Opening receivables run from the first of the start month: the date is year+month+"00",
         // so for 2024/03 it is "20240300". Every real day in March sorts after it as a string, and
         // every day in February sorts before it.
-        string stYMD = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim() + "00").PadLeft(8, '0');
-        string startDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim() + this.txtStDD.Text.Trim()).PadLeft(8, '0');
+        string stYMD = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + "00").PadLeft(8, '0');
+        string startDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + this.txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         // The end date takes its year and month from the start boxes; only the day comes from the
         // end boxes. For start 2024/03/05 and end 2024/04/10 this gives "20240310", and the end
         // year and month boxes are ignored.
-        string endDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim() + this.txtEdDD.Text.Trim()).PadLeft(8, '0');
+        string endDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + this.txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string saup = AppGlobals.SaupCd;
         try
         {

@@ -509,7 +509,7 @@ namespace SylaFen
         }
 
         // ── 유틸 ──
-        private string AcYmd()  => (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+        private string AcYmd()  => (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         private long JunNoVal() => long.TryParse((cboJunNo.Text ?? "").Trim(), out long v) ? v : 0L;
 
         /// <summary>

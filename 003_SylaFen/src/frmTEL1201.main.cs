@@ -339,8 +339,8 @@ namespace SylaFen
         }
 
         // === 보조 ===
-        private string StYmd() { return (txtSTYY.Text + txtSTMM.Text + txtSTDD.Text).Trim().PadLeft(8, '0'); }
-        private string EdYmd() { return (txtEDYY.Text + txtEDMM.Text + txtEDDD.Text).Trim().PadLeft(8, '0'); }
+        private string StYmd() { return (txtSTYY.Text.Trim() + txtSTMM.Text.Trim().PadLeft(2, '0') + txtSTDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0'); }
+        private string EdYmd() { return (txtEDYY.Text.Trim() + txtEDMM.Text.Trim().PadLeft(2, '0') + txtEDDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0'); }
 
         private static string SS(string s) { return (s ?? "").Trim(); }
         private static string OnlyDigits(string s) { return new string(SS(s).Where(char.IsDigit).ToArray()); }
