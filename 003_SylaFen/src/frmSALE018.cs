@@ -225,6 +225,10 @@ public class frmSALE018 : Form
         catch (Exception ex)
         {
             ErrorLogger.Log("frmSALE018.DoCustSearch", ex);
+            txtCode.Text = "";
+            MessageBox.Show("조회 오류: " + ex.Message, Text);
+            txtCust.Focus();
+            txtCust.SelectAll();
         }
     }
 
