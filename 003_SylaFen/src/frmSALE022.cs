@@ -134,6 +134,8 @@ public class frmSALE022 : Form
         else if (e.KeyCode == Keys.F3) { cboBuse.Focus(); }
     }
 
+    private void txtCust_TextChanged(object sender, EventArgs e) => txtCode.Text = "";
+
     private void txt_Enter(object sender, EventArgs e)
     {
         // SelectAll is queued with BeginInvoke so it runs after focus handling finishes. Called
@@ -154,8 +156,8 @@ public class frmSALE022 : Form
             // When the search returns nothing, only the code is cleared and the typed text is kept
             // for editing.
             if (r == null) { txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
-            txtCode.Text = r.CustCd;
             txtCust.Text = r.Sangho;
+            txtCode.Text = r.CustCd;
             // Choosing a customer with Enter starts the search right away.
             ProSearch();               // Enter로 매출처 확정 → 조회 자동 시작
         }
@@ -261,7 +263,7 @@ public class frmSALE022 : Form
         // The condition line takes the raw combo text including the name, unlike CodeOf. An empty
         // department shows as all departments.
         string cond = $"조회월 : {txtYY.Text}-{txtMM.Text} (직전 12개월)   영업부서 : {(buse.Length > 0 ? buse : "전체")}";
-        if (txtCust.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
+        if (txtCode.Text.Trim().Length > 0 && txtCust.Text.Trim().Length > 0) cond += "   매출처 : " + txtCust.Text.Trim();
         return Scope.AppendTo(cond);
     }
 
@@ -612,9 +614,9 @@ public class frmSALE022 : Form
         [MethodImpl(MethodImplOptions.Synchronized)] get => _txtCust;
         [MethodImpl(MethodImplOptions.Synchronized)] set
         {
-            if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.Enter -= txt_Enter; }
+            if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.Enter -= txt_Enter; _txtCust.TextChanged -= txtCust_TextChanged; }
             _txtCust = value;
-            if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.Enter += txt_Enter; }
+            if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.Enter += txt_Enter; _txtCust.TextChanged += txtCust_TextChanged; }
         }
     }
     private TextBox _txtCode;
