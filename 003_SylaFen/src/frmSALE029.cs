@@ -177,11 +177,11 @@ public class frmSALE029 : Form
 
     private void ProSearch()
     {
-        // The six parts are concatenated into a yyyyMMdd string, then padded to 8 characters with
-        // leading zeros. Example: "2024", "03", "01" give "20240301". A field typed without its
-        // leading zero is not padded on its own, so the digits shift.
-        string st = (txtStYY.Text + txtStMM.Text + txtStDD.Text).Trim().PadLeft(8, '0');
-        string ed = (txtEdYY.Text + txtEdMM.Text + txtEdDD.Text).Trim().PadLeft(8, '0');
+        // The six parts are concatenated into a yyyyMMdd string, with month and day each padded to
+        // two digits, then the whole padded to 8 characters with leading zeros. Example: "2024",
+        // "3", "1" give "20240301".
+        string st = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string ed = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string custCd = (txtCustCd.Text ?? "").Trim();
         string jpCd = (txtJpCd.Text ?? "").Trim();
         var q = new LedgerQuery
