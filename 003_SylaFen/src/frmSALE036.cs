@@ -64,7 +64,8 @@ public class frmSALE036 : Form
     private void Form_FormClosed(object sender, FormClosedEventArgs e)
     {
         // The menu tab key matches the Tag set on the form.
-        SaveSettings();
+        if (WindowState != FormWindowState.Minimized)
+            SaveSettings();
         (MdiParent as frmMain)?.RemoveMenuTab("FRMSALE036");
     }
     private void Form_Resize(object sender, EventArgs e)
