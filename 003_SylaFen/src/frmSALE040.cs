@@ -159,10 +159,10 @@ namespace SylaFen
         // ═══ 조회 — 거래처별 미수금 ═══
         private void ProSearch()
         {
-            // The date parts are concatenated as typed and then left-padded to eight characters,
-            // so a short month or day is not padded in place; for example "2024"+"3"+"5" gives
-            // "202435" and becomes "00202435", not "20240305".
-            string endYmd = (txtYY.Text + txtMM.Text + txtDD.Text).Trim().PadLeft(8, '0');
+            // Month and day are padded to two digits before the parts are joined, and the result
+            // is then left-padded to eight characters; for example "2024"+"3"+"5" gives
+            // "20240305".
+            string endYmd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
             string buse = GetBuseCd();
             string car = GetCarCd();
 
