@@ -445,7 +445,7 @@ namespace SylaFen
         }
         private void txtCust_Leave(object sender, EventArgs e)
         {
-            if (txtCust.Text.Trim().Length == 0) txtCode.Text = "";
+            if (txtCust.Text.Trim().Length == 0 || txtCust.Text.Trim() != Conversions.ToString(txtCode.Tag)) txtCode.Text = "";
         }
 
         private void txt_Enter(object sender, EventArgs e)
@@ -463,6 +463,7 @@ namespace SylaFen
                 if (r == null) { txtCust.Focus(); txtCust.SelectAll(); return; }
                 txtCode.Text = r.CustCd;
                 txtCust.Text = r.Sangho;
+                txtCode.Tag = txtCust.Text.Trim();
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSEG011.DoCustSearch", ex); }
@@ -506,6 +507,7 @@ namespace SylaFen
             string ym1 = YmAdd(yy, mm, -1);
             string ym2 = YmAdd(yy, mm, -2);
             string buse = CodeOf(cboBuse);
+            txtCust_Leave(txtCust, EventArgs.Empty);
             string custCd = txtCode.Text.Trim();
 
             try
