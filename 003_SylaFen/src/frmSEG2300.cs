@@ -492,7 +492,10 @@ namespace SylaFen
         void ConfirmSave()
         {
             if (MessageBox.Show("저장 하겠습니까?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            {
+                txtHap.Text = (ParseNum(txtAmt.Text) + ParseNum(txtVat.Text)).ToString("#,##0");
                 ProSave();
+            }
         }
 
         bool ProSave()
