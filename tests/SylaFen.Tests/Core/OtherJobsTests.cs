@@ -160,6 +160,17 @@ public class OtherJobsTests
     }
 
     [Fact]
+    public void DeliveryProfitSummary_OpeningBalanceNetsOffCardAndBankReceipts()
+    {
+        TestDb.Exec("INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slhap_320, slcash_320, slcard_320, slbank_320) VALUES ('0001','C1','20240310',1000,0,300,200)");
+
+        var row = Assert.Single(new DeliveryService(new DeliveryRepository(Db)).GetDeliveryProfitSummary(new LedgerQuery { Saup = "0001", StartYmd = "20240315", EndYmd = "20240331" }));
+
+        Assert.Equal(500, row.junmisu);                                 // 1000 sold, 300 by card and 200 by bank paid
+        Assert.Equal(500, row.hunmisu);
+    }
+
+    [Fact]
     public void LatestNotice_IsTheHighestSequence_AndNullWhenNone()
     {
         var svc = new AsInquiryService(new AsRepository(Db));
