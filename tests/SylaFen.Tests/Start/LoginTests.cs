@@ -64,6 +64,15 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void PasswordInAnotherCase_IsRefused()
+    {
+        var (messages, main) = Login("QUATAFEN", "ADMIN");
+
+        Assert.Null(main);
+        Assert.Contains(messages, t => t.Contains("비밀번호가 맞지 않습니다."));
+    }
+
+    [Fact]
     public void EmployeeSeesOnlyTheProgramsGrantedInMenu021()
     {
         TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', '2001', '홍길동', 'pw')");
