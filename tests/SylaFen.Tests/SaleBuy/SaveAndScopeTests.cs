@@ -38,6 +38,22 @@ public class SaveAndScopeTests : IDisposable
     }
 
     [Fact]
+    public void MonthStartPayables_SaveLeavesTheSameCodesRowOfAnotherBusinessAlone()
+    {
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, stop_030) VALUES ('0001','V1','농장1','매입처','')");
+        TestDb.Exec("INSERT INTO WJ320 (saup_320, ymd_320, custcd_320, ibhap_320) VALUES ('0000','20240300','V1',5000)");
+        var f = SaleBuy.Open(SaleBuy.Login(), "FRMBUY320");
+        SaleBuy.Box(f, "txtYY")!.Text = "2024";
+        SaleBuy.Box(f, "txtMM")!.Text = "03";
+        SaleBuy.Search(f);
+        SaleBuy.Grid(f, "dgv").Rows[0].Cells[2].Value = "7,000";
+        using (new YesAnswerer()) SaleBuy.Get<ToolStripButton>(f, "btnSave").PerformClick();
+
+        Assert.Equal(5000m, TestDb.Scalar<decimal>("SELECT ibhap_320 FROM WJ320 WHERE saup_320='0000' AND ymd_320='20240300' AND custcd_320='V1'"));
+        Assert.Equal(7000m, TestDb.Scalar<decimal>("SELECT ibhap_320 FROM WJ320 WHERE saup_320='0001' AND ymd_320='20240300' AND custcd_320='V1'"));
+    }
+
+    [Fact]
     public void TaxInvoiceIssue_SendsTheMonthsUnsentInvoiceToPopbill_AndMarksItSent()
     {
         TestDb.Exec("UPDATE WJ000 SET name_000='대표', taxno_000='1112233333', taxid_000='popid', taxpw_000='poppw', taxkey_000='key' WHERE code_000='0001'");
