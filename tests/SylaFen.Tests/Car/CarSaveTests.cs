@@ -78,6 +78,25 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void Receipt_ResavedWithOnlyADiscount_KeepsTheVoucher()
+    {
+        TestDb.Exec("INSERT INTO CAR140 (saup_140, ymd_140, custcd_140, junno_140, cash_140, card_140, bank_140, halin_140) VALUES ('C001','20240315','K1',1,10000,0,0,500)");
+        var f = new frmCAR1400();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        foreach (var (n, v) in new[] { ("txtYY", "2024"), ("txtMM", "03"), ("txtDD", "15"), ("txtCustCd", "K1"), ("txtCustNm", "차량가게1"),
+                                       ("txtJunNo", "1"), ("txtCash", "0"), ("txtHalin", "500") })
+            Get<TextBox>(f, n).Text = v;
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR140 WHERE saup_140='C001' AND ymd_140='20240315' AND custcd_140='K1' AND junno_140=1 AND cash_140=0 AND halin_140=500"));
+    }
+
+    [Fact]
     public void TaxInvoice_SaveThenSendToPopbill_MarksTheCar230RowAsSent()
     {
         TestDb.Exec(@"INSERT INTO CAR000 (code_000, sangho_000, name_000, taxno_000, taxid_000, taxpw_000, taxkey_000)
@@ -139,6 +158,30 @@ public class CarSaveTests : IDisposable
         var row = Rows(dgv).Single();
         Assert.Equal(new[] { "P1", "880001", "사과", "10kg" }, row.Take(4));
         Assert.Equal("22,000", row[14]);
+    }
+
+    [Fact]
+    public void DaySlip_SavedWithNoCustomerChosen_KeepsEachLineUnderItsOwnCustomer()
+    {
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','K2','차량가게2','매출처')");
+        TestDb.Exec(@"INSERT INTO CAR260 (saup_260, ymd_260, custcd_260, junno_260, seq_260, jpcd_260, boxqty_260, totqty_260, amt_260) VALUES
+                      ('C001','20240315','K1',1,1,'P1',2,2,20000), ('C001','20240315','K2',2,1,'P2',3,3,30000)");
+        var f = new frmCAR2100();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<TextBox>(f, "txtCust").Text = "";
+        Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        Assert.Equal(2, Rows(Get<DataGridView>(f, "dgv")).Count);
+
+        using (var answers = new YesAnswerer())
+        {
+            Get<ToolStripButton>(f, "btnSave").PerformClick();
+            Assert.DoesNotContain(answers.Texts, t => t.Contains("오류"));
+        }
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR260 WHERE saup_260='C001' AND ymd_260='20240315'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR260 WHERE custcd_260='K1' AND jpcd_260='P1'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR260 WHERE custcd_260='K2' AND jpcd_260='P2'"));
     }
 
     [Fact]
