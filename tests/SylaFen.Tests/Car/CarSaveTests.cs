@@ -262,6 +262,25 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void ContractPrices_SavedAfterAnotherCustomerCodeIsTyped_AreNotWrittenUnderIt()
+    {
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','K2','차량가게2','매출처')");
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020) VALUES ('P1','사과')");
+        TestDb.Exec("INSERT INTO CAR060 (saup_060, custcd_060, jpcd_060, boxga_060, eaga_060) VALUES ('C001','K1','P1',0,1500)");
+        var f = new frmCAR0060();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K1";
+        TestDb.Call(f, "ProSearch");
+        Assert.Single(Rows(Get<DataGridView>(f, "dgv")));
+
+        Get<TextBox>(f, "txtCustCd").Text = "K2";
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR060 WHERE custcd_060='K2'"));
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR060 WHERE custcd_060='K1' AND jpcd_060='P1' AND eaga_060=1500"));
+    }
+
+    [Fact]
     public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
     {
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
