@@ -131,6 +131,32 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void TaxInvoice_SentToPopbill_CannotBeSentAgainFromItsGridRow()
+    {
+        TestDb.Exec(@"INSERT INTO CAR000 (code_000, sangho_000, name_000, taxno_000, taxid_000, taxpw_000, taxkey_000)
+                      VALUES ('C001','차량사업장','대표','1112233333','popid','poppw','key')");
+        TestDb.Exec("UPDATE CAR030 SET taxno_030='4445566666', name_030='김대표' WHERE custcd_030='K1'");
+        var f = new frmCAR2300();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        foreach (var (n, v) in new[] { ("txtYY1", "2024"), ("txtMM1", "03"), ("txtDD1", "01"), ("txtYY2", "2024"), ("txtMM2", "03"), ("txtDD2", "31"),
+                                       ("txtYY", "2024"), ("txtMM", "03"), ("txtDD", "15"), ("txtCode2", "K1"),
+                                       ("txtJpnm", "사과 외"), ("txtAmt", "10,000"), ("txtVat", "1,000"), ("txtHap", "11,000") })
+            Get<TextBox>(f, n).Text = v;
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        var dgv = Get<DataGridView>(f, "dgv");
+        TestDb.Call(f, "dgv_CellClick", dgv, new DataGridViewCellEventArgs(0, 0));
+        using (new YesAnswerer()) Get<Button>(f, "btnWebSend").PerformClick();
+
+        TestDb.Call(f, "dgv_CellClick", dgv, new DataGridViewCellEventArgs(0, 0));   // the user picks the sent invoice again
+        using (var answers = new YesAnswerer())
+        {
+            Get<Button>(f, "btnWebSend").PerformClick();
+            Assert.Contains(answers.Texts, t => t.Contains("이미 전송된 세금계산서입니다."));
+        }
+    }
+
+    [Fact]
     public void Quote_SaveNumbersTheSlip_AndItsSearchReloadsTheLines()
     {
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, eabarcode_020) VALUES ('P1','사과','10kg','BOX','880001')");
