@@ -187,6 +187,28 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void Quote_ReloadedAndSavedAgain_KeepsItsLines()
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, eabarcode_020) VALUES ('P1','사과','10kg','BOX','880001')");
+        var f = new frmCAR2100Q();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "15";
+        Get<ComboBox>(f, "cboCust").Text = "차량가게1";
+        Get<ComboBox>(f, "cboJUNNO").Text = "";
+        var dgv = Get<DataGridView>(f, "dgv");
+        dgv.Rows.Clear();
+        dgv.Rows.Add("P1", "880001", "사과", "10kg", "BOX", "", "BOX", "10", "2", "0", "20", "1,000", "20,000", "2,000", "22,000", "과세", "", "10,000");
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+
+        dgv.Rows.Clear();
+        Get<ComboBox>(f, "cboJUNNO").Text = "1";
+        Get<ToolStripButton>(f, "btnSearch").PerformClick();
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR260 WHERE saup_260='C001' AND ymd_260='20240315' AND junno_260=1 AND jpcd_260='P1' AND totqty_260=20"));
+    }
+
+    [Fact]
     public void DaySlip_SavedWithNoCustomerChosen_KeepsEachLineUnderItsOwnCustomer()
     {
         TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','K2','차량가게2','매출처')");
