@@ -383,6 +383,24 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void BillBatch_TheSavedRowsShownFollowTheDepartmentChosen()
+    {
+        TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','P','10','영업1팀'), ('C001','P','20','영업2팀')");
+        TestDb.Exec("UPDATE CAR030 SET buse_030='10' WHERE custcd_030='K1'");
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030, buse_030) VALUES ('C001','K2','차량가게2','매출처','20')");
+        TestDb.Exec("INSERT INTO CAR240 (saup_240, ymd_240, custcd1_240, custcd2_240, no_240, seq_240, amt_240) VALUES ('C001','20240331','C001','K1',99,99,7000), ('C001','20240331','C001','K2',99,99,9000)");
+        var f = new frmCARTAXBATCH_02();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03"; Get<TextBox>(f, "txtDD").Text = "31";
+        Get<ComboBox>(f, "cboBuse").SelectedIndex = 1;                 // 10 영업1팀
+
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSearch").PerformClick();
+
+        Assert.Equal(new[] { "K1" }, Rows(Get<DataGridView>(f, "dgv")).Select(r => r[2]));
+    }
+
+    [Fact]
     public void CarSalesSlip_SearchReadsCar120OfTheCarBusiness_TheDaysOrderClosingBlocksTheSave_ThenTheSaveRewritesCar120()
     {
         TestDb.Exec("INSERT INTO CAR010 (saup_010, gubun_010, code_010, name_010) VALUES ('C001','M','01','본점센터'), ('C001','P','10','영업1팀')");
