@@ -485,4 +485,23 @@ public class CarSaveTests : IDisposable
         }
         Assert.Equal("발행완료", Rows(dgv)[0][2]);
     }
+
+    [Fact]
+    public void MonthClosing_WithTheCustomerEmptied_CarriesEveryCustomersBalance()
+    {
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','K2','차량가게2','매출처')");
+        TestDb.Exec("INSERT INTO CAR120 (saup_120, ymd_120, custcd_120, hap_120, gubun_120) VALUES ('C001','20240310','K1',1000,'매출'), ('C001','20240310','K2',2000,'매출')");
+        var f = new frmCARMAGAM();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtYY").Text = "2024"; Get<TextBox>(f, "txtMM").Text = "03";
+        Get<CheckBox>(f, "chkMisu").Checked = true;
+        Get<TextBox>(f, "txtCode").Text = "K1";                          // picked earlier, its name since cleared
+        Get<TextBox>(f, "txtCust").Text = "";
+        TestDb.Call(f, "txtCust_KeyDown", f, new KeyEventArgs(Keys.Enter));
+
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnRun").PerformClick();
+
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM CAR320 WHERE saup_320='C001' AND ymd_320='20240400'"));
+    }
 }
