@@ -32,6 +32,18 @@ public class QuoteTests : Dn1Test
     }
 
     [Fact]
+    public void Quote_SavedTwice_KeepsItsLines()
+    {
+        var f = Open<frmDN2100>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+        Set(f, "cboCust", "가게1");
+        Set(f, "cboJUNNO", "1");
+        for (int i = 0; i < 2; i++) { Assert.Empty(Press(f, "btnSearch")); Press(f, "btnSave"); }
+
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ260 WHERE sangho_260='가게1'"));   // the reloaded total quantity is kept
+    }
+
+    [Fact]
     public void QuoteLedger_ListsThePeriodsLines()
     {
         var f = Open<frmDN2102>();
