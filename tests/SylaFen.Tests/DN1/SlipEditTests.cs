@@ -49,6 +49,23 @@ public class SlipEditTests : Dn1Test
     }
 
     [Fact]
+    public void LineEdit_KeepsTheLinesOwnPurchasePrice()
+    {
+        TestDb.Exec("UPDATE WJ120 SET ibeaga_120=300 WHERE custcd_120='C2'");
+        TestDb.Exec("UPDATE WJ020 SET eagaa_020=350 WHERE jpcd_020='P2'");           // today's master price differs
+        var f = Open<frmDN1203>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+        Press(f, "btnSearch");
+        var g = Get<DataGridView>(f, "dgv");
+        g.Rows[1].Cells[11].Value = "4";
+        TestDb.Call(f, "dgv_CellEndEdit", g, new DataGridViewCellEventArgs(11, 1));
+
+        Press(f, "btnSave");
+
+        Assert.Equal(300m, TestDb.Scalar<decimal>("SELECT ibeaga_120 FROM WJ120 WHERE custcd_120='C2'"));
+    }
+
+    [Fact]
     public void MarketPurchasePriceEdit_FiltersByCustomer()
         => Assert.Equal(new[] { "P2", "P1" }, Search<frmDN12031>("C1").Select(r => r[5]));
 
