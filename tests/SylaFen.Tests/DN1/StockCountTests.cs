@@ -47,6 +47,17 @@ public class StockCountTests : Dn1Test
     }
 
     [Fact]
+    public void CountScreens_ChangingTheCentre_DropTheOtherCentresRows()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','M','02','둘째센터')");
+        foreach (var f in new[] { Searched<frmDN1801>("txtEdYY", "txtEdDD"), Searched<frmDNTT1800>("txtYY", "txtDD"), Searched<frmDNTT1801>("txtEdYY", "txtEdDD") })
+        {
+            Pick(f, "cboCenterCd", "02");
+            Assert.Empty(Rows(Get<DataGridView>(f, "dgv")));                      // centre 02 has no slip that day
+        }
+    }
+
+    [Fact]
     public void CountSlipPicker_ListsTheDaysSlipsAndLoadsThePickedOne()
     {
         TestDb.Exec("INSERT INTO WJ180 (saup_180, ymd_180, center_180, junno_180, seq_180, jpcd_180, hunbox_180, hunea_180, silsabox_180, silsaea_180) VALUES ('0001','20240315','01',2,1,'P2',0,9,0,8)");
