@@ -61,6 +61,36 @@ public class ProductScreensTests : IDisposable
             Assert.Equal("01/02/03/E1/P1", TestDb.Scalar<string>("SELECT sort1_020 || '/' || sort2_020 || '/' || sort3_020 || '/' || sugb_020 || '/' || sort11_020 FROM WJ020 WHERE jpnm_020=@nm", new { nm }));
     }
 
+    [Theory]
+    [InlineData("FRMDN0020")]
+    [InlineData("FRMDN0020B")]
+    [InlineData("FRMDN0019")]
+    public void SaveWithoutACodeAfterTheCodesGrewLongerGetsTheNextFreeCode(string progId)
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, cnt_020, stop_020) VALUES ('A9999', '배', 1, '거래'), ('A10000', '감', 1, '거래')");
+        var f = Dn0.Open(progId);
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtJpCd", "");
+        Dn0.Set(f, "txtJPNM", "배추");
+        TestDb.Call(f, "ProSave");
+
+        Assert.Equal("감", TestDb.Scalar<string>("SELECT jpnm_020 FROM WJ020 WHERE jpcd_020='A10000'"));
+        Assert.Equal("배추", TestDb.Scalar<string>("SELECT jpnm_020 FROM WJ020 WHERE jpcd_020='A10001'"));
+    }
+
+    [Theory]
+    [InlineData("FRMDN0020")]
+    [InlineData("FRMDN0019")]
+    public void ANewSpecialPriceKeepsItsBoxPrice(string progId)
+    {
+        var f = Dn0.Open(progId);
+        Dn0.Set(f, "txtJpCd", "A0099");
+        Dn0.F<DataGridView>(f, "dgvSalePrice").Rows.Add("C1", "가게1", "30,000", "3,000");
+        using (new SylaFen.Tests.Car.YesAnswerer()) TestDb.Call(f, "btnDangaSave_Click", f, EventArgs.Empty);
+
+        Assert.Equal(30000, TestDb.Scalar<int>("SELECT boxga_060 FROM WJ060 WHERE custcd_060='C1' AND jpcd_060='A0099'"));
+    }
+
     [Fact]
     public void Dn0020_NewProductAfterOneOfAnUnlistedClassGetsNoClass()
     {
