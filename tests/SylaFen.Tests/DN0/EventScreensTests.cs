@@ -51,4 +51,19 @@ public class EventScreensTests : IDisposable
         Assert.Contains(boxes.Texts, t => t.Contains("저장 완료."));
         Assert.Equal(24000, TestDb.Scalar<int>("SELECT slboxga_026 FROM WJ026 WHERE seq_026=5 AND jpcd_026='P1'"));
     }
+
+    [Fact]
+    public void Dn0026_ALineWhoseProductHasNoSupplierIsListedAndKeptOnSave()
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020) VALUES ('P3', '감')");
+        TestDb.Exec("INSERT INTO WJ026 (saup_026, seq_026, cnt_026, jpcd_026, slboxga_026, sleaga_026, ibeaga_026) VALUES ('0001', 5, 2, 'P3', 9000, 900, 800)");
+        var f = Dn0.Open("FRMDN0026");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.F<ComboBox>(f, "cboSeq").Text = "5";
+        TestDb.Call(f, "ProSearch");
+        Assert.Contains("P3", Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 2));
+        TestDb.Call(f, "ProSave");
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ026 WHERE seq_026=5 AND jpcd_026='P3'"));
+    }
 }
