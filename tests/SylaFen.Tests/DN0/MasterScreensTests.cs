@@ -6,6 +6,14 @@ public class MasterScreensTests : IDisposable
     public MasterScreensTests() => TestDb.Fresh();
     public void Dispose() => Dn0.CloseAll();
 
+    /// <summary>The screen as a branch employee (not the head office's account) opens it after logging in.</summary>
+    private static Form OpenAsEmployee(string empCd, string progId)
+    {
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', @empCd, '홍길동', 'pw')", new { empCd });
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid) SELECT '0001', @empCd, funcgb, unitgb, progid FROM MENU020 WHERE progid = @progId", new { empCd, progId });
+        return SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login(empCd, "pw"), progId);
+    }
+
     [Fact]
     public void Dn0000_NumericCodeIsPaddedToFourDigits_AndSavingAgainUpdates()
     {
@@ -20,6 +28,18 @@ public class MasterScreensTests : IDisposable
         Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ000 WHERE code_000='0007'"));
         Assert.Equal("실라상사(주)", TestDb.Scalar<string>("SELECT sangho_000 FROM WJ000 WHERE code_000='0007'"));
         Assert.Contains("0007", Dn0.Column(Dn0.F<DataGridView>(f, "dgv"), 0));
+    }
+
+    [Fact]
+    public void Dn0000_SavedByABranchEmployee_KeepsTheLoginSettings()
+    {
+        var f = OpenAsEmployee("2001", "FRMDN0000");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtCode", "0001"); Dn0.Set(f, "txtSangho", "실라펜 지점(주)");
+        TestDb.Call(f, "ProSave");
+
+        Assert.Equal("실라펜 지점(주)/sa/sa/SylaFen/127.0.0.1/09026", TestDb.Scalar<string>(
+            "SELECT sangho_000 || '/' || uid_000 || '/' || pwd_000 || '/' || catalog_000 || '/' || source_000 || '/' || boncustcd_000 FROM WJ000 WHERE code_000='0001'"));
     }
 
     [Fact]
@@ -130,5 +150,18 @@ public class MasterScreensTests : IDisposable
 
         Assert.Contains(boxes.Texts, t => t.Contains("자료 수정 할 권한이 없습니다."));
         Assert.Equal("박기존", TestDb.Scalar<string>("SELECT sanm_050 FROM WJ050 WHERE sacd_050='0003'"));
+    }
+
+    [Fact]
+    public void Dn0050_AnEmployeeSavingTheirOwnRecord_KeepsTheirWorkplaceAndPriceGrades()
+    {
+        TestDb.Exec("INSERT INTO WJ050 (saup_050, sacd_050, sanm_050, saupcd_050, cust_050, slgb_050, ibgb_050) VALUES ('0001','2001','김직원','0001','09026','B','C')");
+        var f = OpenAsEmployee("2001", "FRMDN0050");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtSaCd", "2001"); Dn0.Set(f, "txtSaNm", "김직원2");
+        TestDb.Call(f, "ProSave");
+
+        Assert.Equal("김직원2/0001/09026/B/C", TestDb.Scalar<string>(
+            "SELECT sanm_050 || '/' || saupcd_050 || '/' || cust_050 || '/' || slgb_050 || '/' || ibgb_050 FROM WJ050 WHERE sacd_050='2001'"));
     }
 }
