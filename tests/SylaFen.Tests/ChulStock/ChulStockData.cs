@@ -109,7 +109,7 @@ public static class ChulStockData
 }
 
 /// <summary>Answers the message boxes a screen shows as a user confirming its job would: 예 (Yes) where the box
-/// asks, otherwise closes it (also the print preview).</summary>
+/// asks, otherwise closes it (also the print options and the print preview).</summary>
 public sealed class YesAnswerer : IDisposable
 {
     private readonly System.Windows.Forms.Timer _timer = new() { Interval = 50 };
@@ -120,7 +120,7 @@ public sealed class YesAnswerer : IDisposable
         {
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (!f.Modal || f.GetType().Namespace?.StartsWith("SylaFen") == true) continue;
+                if (!f.Modal || (f.GetType().Namespace?.StartsWith("SylaFen") == true && f is not PrintChoiceDialog)) continue;
                 var yes = All(f).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.Yes || b.Text.Replace("&", "") is "Yes" or "예");
                 if (yes != null) yes.PerformClick(); else f.Close();
             }

@@ -108,6 +108,30 @@ public class ChulStockRuleTests : IDisposable
     }
 
     [Fact]
+    public void DispatchConfirm_PrintsTheProductsOfTheSlipsItConfirms()
+    {
+        var f = Open("FRMCHUL10");
+        ChulStockData.Press(f, "btnLoad");
+
+        using (new YesAnswerer()) ChulStockData.Press(f, "btnConfirm");
+
+        Assert.Contains("사과", ChulStockData.Grids(f).SelectMany(ChulStockData.Cells));
+    }
+
+    [Fact]
+    public void DeliverySheetByOrderType_GivesTheNewRoundOnlyToTheListedRows()
+    {
+        var f = Open("FRMCHUL04");
+        ChulStockData.Pick(f, "cboBuse=B1;cboOrGb=시장사입");     // 사과 is 시장사입, 배 is not
+        ChulStockData.Search(f);
+
+        using (new YesAnswerer()) ChulStockData.Press(f, "btnPrint");
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT prtchul_120 FROM WJ120 WHERE jpcd_120 = 'P1'"));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT prtchul_120 FROM WJ120 WHERE jpcd_120 = 'P2'"));
+    }
+
+    [Fact]
     public void MonthlyStock_OpensFromTheMonthsCarriedRowAndAddsTheMovesUpToTheDay()
     {
         TestDb.Exec(@"INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310, eamvibgo_310, eaibbp_310, easale_310, easlbp_310, eamvchulgo_310, easilsa_310)
