@@ -93,6 +93,22 @@ public class CustomerSummaryTests : Dn1Test
     }
 
     [Fact]
+    public void MonthClosing_WithTheCustomerNameEmptied_CarriesEveryCustomersBalance()
+    {
+        TestDb.Exec(@"INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, junno_120, seq_120, jpcd_120, hap_120, amt_120, vat_120, vatgb_120, gubun_120) VALUES
+            ('0001','20240315','C1',1,1,'P1',1200,1091,109,'과세','매출'), ('0001','20240315','C2',1,1,'P1',2400,2182,218,'과세','매출')");
+        var f = Open<frmMAGAM>();
+        Set(f, "txtYY", "2024"); Set(f, "txtMM", "03");
+        Set(f, "txtCode", "C1"); Set(f, "txtCust", "가게1");         // a customer picked earlier
+        Set(f, "txtCust", "");                                        // then the name emptied: every customer
+        Get<CheckBox>(f, "chkMisu").Checked = true;
+
+        Press(f, "btnRun");
+
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ320 WHERE ymd_320='20240400' AND custcd_320 IN ('C1','C2')"));
+    }
+
+    [Fact]
     public void CountConfirm_StampsTheCenterOnTheHeadOfficesLinesToo()
     {
         using var hq = new SqlConnection(new SqlConnectionStringBuilder(DbHelper.GetMainConnection().ConnectionString) { InitialCatalog = "QUATAFEN_SOLVIDEX" }.ConnectionString);
