@@ -41,6 +41,24 @@ public class NoticeTests : IDisposable
     }
 
     [Fact]
+    public void ATickStillInTheGridsEdit_IsSavedWithTheNotice()
+    {
+        var main = MiscUi.Login();
+        var reg = MiscUi.Open(main, "FRMAS0201");
+        MiscUi.Get<TextBox>(reg, "txtTitle").Text = "재고조사 안내";
+        var emp = MiscUi.Get<DataGridView>(reg, "dgvEmp");
+        var cell = emp.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == "S2").Cells[0];
+        emp.CurrentCell = cell;
+        emp.BeginEdit(false);
+        ((IDataGridViewEditingCell)cell).EditingCellFormattedValue = true;   // ticked, the cell still being edited
+        emp.NotifyCurrentCellDirty(true);
+
+        Assert.Contains(MiscUi.Click(reg, "btnSave"), t => t.Contains("저장이 되었습니다."));
+
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT gongchk_0201 FROM AS0201 WHERE sacd_0201='S2'"));
+    }
+
+    [Fact]
     public void UnreadNoticeInItsPeriod_OpensAfterLogin_OutOfPeriodDoesNot()
     {
         string d(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd");
