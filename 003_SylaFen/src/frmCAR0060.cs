@@ -22,6 +22,15 @@ namespace SylaFen
         private bool _formShown;
         // 그리드가 조회된 거래처 코드
         private string _gridCust;
+
+        // 그리드를 조회한 뒤 거래처 코드가 바뀌었으면 알리고 true
+        private bool CustChangedSinceSearch(string cust)
+        {
+            if (_gridCust == null || cust == _gridCust) return false;
+            MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return true;
+        }
+
         // Quatafen 전용 기능(새거래처 컨트롤, 전체삭제, 신규거래처 복사) 표시 여부 — 로그인 사원코드 기준
         private bool _isQuatafen;
 
@@ -328,11 +337,7 @@ namespace SylaFen
                 MessageBox.Show("거래처를 입력해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            if (_gridCust != null && cust != _gridCust)
-            {
-                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
+            if (CustChangedSinceSearch(cust)) return;
             // Saving with an empty grid is stopped here. To remove every price, use the delete-all
             // action instead.
             if (dgv.Rows.Count == 0)
@@ -414,11 +419,7 @@ namespace SylaFen
             string jp   = dgv.CurrentRow.Cells[1].Value?.ToString();
             string name = dgv.CurrentRow.Cells[2].Value?.ToString();
             if (string.IsNullOrEmpty(cust) || string.IsNullOrEmpty(jp)) return;
-            if (_gridCust != null && cust != _gridCust)
-            {
-                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
+            if (CustChangedSinceSearch(cust)) return;
             if (!CarFormHelper.CheckCarSaup(this.Text)) return;
 
             // The dialog defaults to No, so pressing Enter does not delete.
@@ -1022,11 +1023,7 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 txtCustNm.Focus();
                 return;
             }
-            if (_gridCust != null && txtCustCd.Text.Trim() != _gridCust)
-            {
-                MessageBox.Show("조회한 거래처와 다릅니다. 다시 조회해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
+            if (CustChangedSinceSearch(txtCustCd.Text.Trim())) return;
 
             try
             {
