@@ -162,8 +162,8 @@ namespace SylaFen
         }
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // 이름이 비면 코드도 비운다 — 비우지 않으면 이전 품목으로 조회된다
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            // 이름이 바뀌면 코드도 비운다 — 비우지 않으면 이전 품목으로 조회된다
+            txtJpCd.Text = "";
         }
         private void DoJpSearch()
         {
@@ -173,7 +173,7 @@ namespace SylaFen
             {
                 var r = JepumSearchHelper.SearchAll(s, this);
                 if (r == null) return;
-                txtJpCd.Text = r.JpCd; txtJpNm.Text = r.JpNm;
+                txtJpNm.Text = r.JpNm; txtJpCd.Text = r.JpCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT03.DoJpSearch", ex); }
