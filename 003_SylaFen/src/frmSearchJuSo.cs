@@ -32,6 +32,7 @@ namespace SylaFen
         Label lblPage = new Label();
         Label lblInfo = new Label();
         private int _pageNum = 1;
+        private int _searchSeq = 0;
 
         public frmSearchJuSo()
         {
@@ -213,6 +214,7 @@ namespace SylaFen
         {
             string keyword = txtSearch.Text.Trim();
             if (string.IsNullOrEmpty(keyword)) return;
+            int seq = ++_searchSeq;
 
             try
             {
@@ -231,16 +233,18 @@ namespace SylaFen
                 using var client = new HttpClient();
                 client.Timeout = TimeSpan.FromSeconds(10);
                 string json = await client.GetStringAsync(url);
+                if (seq != _searchSeq) return;
                 ParseResult(json);
             }
             catch (Exception ex)
             {
+                if (seq != _searchSeq) return;
                 lblInfo.Text = "검색 오류";
                 ErrorLogger.Log("frmSearchJuSo.DoSearch", ex);
                 MessageBox.Show("주소 검색 오류: " + ex.Message,"주소검색",
                                  MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
-            finally { Cursor = Cursors.Default; }
+            finally { if (seq == _searchSeq) Cursor = Cursors.Default; }
         }
 
         private void ParseResult(string json)
