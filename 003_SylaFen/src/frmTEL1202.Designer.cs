@@ -250,6 +250,10 @@ namespace SylaFen;
 
                 txtCode.Text = SS(result.CustCd);
                 txtCust.Text = SS(result.Sangho);
+                ClearMemo();
+                _loadingCbo = true;
+                cboJunno.Text = "";
+                _loadingCbo = false;
                 FillCustInfo(SS(result.CustCd));
                 LoadByCust(SS(result.CustCd));   // ① 매출처 확정 시 해당 거래처 최종전표 자동 조회
             }
