@@ -309,9 +309,9 @@ namespace SylaFen {
                         RowColor(row, false);
                         fail++;
                     }
-                    // Lets the grid repaint each row's status while the batch runs on the UI
-                    // thread, which also means other input can be handled between rows.
-                    Application.DoEvents();
+                    // Repaints the grid so each row's status shows while the batch runs on the UI
+                    // thread, without handling other input between rows.
+                    dgv.Refresh();
                 }
             } finally {
                 Cursor = Cursors.Default;
