@@ -607,7 +607,7 @@ namespace SylaFen
                     // calls in the order they were stored.
                     var rows = sqlConn.Query<Pc020Row>(
                         "SELECT gubun_020, telno_020, custcd_020, sangho_020, time_020 " +
-                        "FROM PC020 WHERE SUBSTRING(time_020,1,10) = @D ORDER BY sys_insert",
+                        "FROM PC020 WHERE SUBSTRING(time_020,1,8) = @D ORDER BY sys_insert",
                         new { D = recvTxt });
 
                     foreach (var r in rows)
