@@ -254,6 +254,7 @@ namespace SylaFen
         private void ProSave()
         {
             var g = ActiveGrid();
+            g.EndEdit();
             try
             {
                 Cursor = Cursors.WaitCursor;
