@@ -169,7 +169,7 @@ namespace SylaFen
             string empcd = (row.Cells[0].Value?.ToString() ?? "").Trim();
             if (empcd.Length == 0) return;
             // ✅ 기존(최초 로드) 사원은 수정 대상 — 중복 체크 안 함 (그리드 조회용 행 보호)
-            if (_origKeys.Contains(empcd.ToUpperInvariant())) return;
+            if (e.RowIndex < _origKeys.Count && _origKeys.Contains(empcd.ToUpperInvariant())) return;
 
             // 화면 상 중복(같은 사원번호가 다른 행에 존재)
             foreach (System.Windows.Forms.DataGridViewRow other in dgv.Rows)
