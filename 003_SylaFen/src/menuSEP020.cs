@@ -170,8 +170,8 @@ namespace SylaFen
                         "       ISNULL(p.outsave_020, 0) AS outsave_020, " +
                         "       ISNULL(p.outprt_020, 0) AS outprt_020 " +
                         "  FROM SEP010 s " +
-                        "  LEFT JOIN SEP020 p ON p.sacd_020 = s.empcd " +
-                        " WHERE saup_020=@S AND s.saupgb = @S ";
+                        "  LEFT JOIN SEP020 p ON p.sacd_020 = s.empcd AND p.saup_020 = @S " +
+                        " WHERE s.saupgb = @S ";
                     string q = sql + excl + " ORDER BY s.empnm";
                     foreach (var r in conn.Query<RowSep20>(q, new { S = saup }).AsList())
                     {
@@ -208,6 +208,7 @@ namespace SylaFen
             try
             {
                 this.Cursor = Cursors.WaitCursor;
+                string saup = TruncSaup(cboSaup.Text);
                 using (var conn = DbHelper.GetMainConnection())
                 {
                     foreach (DataGridViewRow row in dgv.Rows)
@@ -227,17 +228,17 @@ namespace SylaFen
                         int rowsUpd = conn.Execute(
                             "UPDATE SEP020 SET magam_020=@M, junsave_020=@JS, junprt_020=@JP, " +
                             "  outsave_020=@OS, outprt_020=@OP, " +
-                            "  sys_delete=@U, sys_update=convert(varchar(50),cast(getdate() as datetime),20) WHERE sacd_020=@C",
-                            new { M = m, JS = js, JP = jp, OS = os, OP = op, U = AppGlobals.EmpCd, C = code });
+                            "  sys_delete=@U, sys_update=convert(varchar(50),cast(getdate() as datetime),20) WHERE saup_020=@S AND sacd_020=@C",
+                            new { M = m, JS = js, JP = jp, OS = os, OP = op, U = AppGlobals.EmpCd, S = saup, C = code });
                         if (rowsUpd == 0)
                         {
                             conn.Execute(
-                                "INSERT INTO SEP020 (sacd_020, magam_020, junsave_020, junprt_020, outsave_020, outprt_020, " +
-                                "  sys_user, sys_insert, sys_update, sys_delete) VALUES (@C, @M, @JS, @JP, @OS, @OP, @U, " +
+                                "INSERT INTO SEP020 (saup_020, sacd_020, magam_020, junsave_020, junprt_020, outsave_020, outprt_020, " +
+                                "  sys_user, sys_insert, sys_update, sys_delete) VALUES (@S, @C, @M, @JS, @JP, @OS, @OP, @U, " +
                                 "  convert(varchar(50),cast(getdate() as datetime),20), " +
                                 "  convert(varchar(50),cast(getdate() as datetime),20), " +
                                 "  convert(varchar(50),cast(getdate() as datetime),20))",
-                                new { C = code, M = m, JS = js, JP = jp, OS = os, OP = op, U = AppGlobals.EmpCd });
+                                new { S = saup, C = code, M = m, JS = js, JP = jp, OS = os, OP = op, U = AppGlobals.EmpCd });
                         }
                     }
                 }
