@@ -20,6 +20,7 @@ namespace SylaFen
     {
         private const string REG_ROOT = @"SOFTWARE\QUATAFEN\SETTINGS\menuZBD021";
         private bool _formShown = false;
+        private string _searchedEmp = "";   // 현재 그리드에 조회된 사원
         private System.ComponentModel.IContainer components;
         private Panel pnlSearch;
         private StatusStrip stBar;
@@ -190,6 +191,7 @@ namespace SylaFen
 
             try
             {
+                _searchedEmp = "";
                 dgv.Rows.Clear();
                 using (SqlConnection conn = DbHelper.GetMainConnection())
                 {
@@ -223,6 +225,7 @@ namespace SylaFen
                         );
                     }
                 }
+                _searchedEmp = empCd;
                 lblStatus.Text = $"  조회 완료 — 총 {dgv.Rows.Count:#,##0}건  사원 [{empCd}]";
             }
             catch (Exception ex)
@@ -238,6 +241,7 @@ namespace SylaFen
         {
             string empCd = TruncCode(cboSano.Text);
             if (empCd.Length == 0) return;
+            if (empCd != _searchedEmp) { MessageBox.Show("선택한 사원을 조회한 후 저장하여 주십시오", this.Text); return; }
             try
             {
                 Cursor = Cursors.WaitCursor;
