@@ -344,10 +344,9 @@ public class frmTEAM02 : Form
         // every day in February sorts before it.
         string stYMD = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + "00").PadLeft(8, '0');
         string startDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + this.txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-        // The end date takes its year and month from the start boxes; only the day comes from the
-        // end boxes. For start 2024/03/05 and end 2024/04/10 this gives "20240310", and the end
-        // year and month boxes are ignored.
-        string endDay = (this.txtStYY.Text.Trim() + this.txtStMM.Text.Trim().PadLeft(2, '0') + this.txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        // The end date is built from the end year, month and day boxes. For start 2024/03/05 and
+        // end 2024/04/10 this gives "20240410".
+        string endDay = (this.txtEdYY.Text.Trim() + this.txtEdMM.Text.Trim().PadLeft(2, '0') + this.txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string saup = AppGlobals.SaupCd;
         try
         {
@@ -488,9 +487,9 @@ public class frmTEAM02 : Form
     private string BuildCond()
     {
         string s = this.txtStYY.Text + "-" + this.txtStMM.Text + "-" + this.txtStDD.Text;
-        // The condition text uses the same start year and month for the end date as the query
-        // does, so the printed range matches what was searched.
-        string e = this.txtStYY.Text + "-" + this.txtStMM.Text + "-" + this.txtEdDD.Text;
+        // The condition text builds the end date from the end boxes as the query does, so the
+        // printed range matches what was searched.
+        string e = this.txtEdYY.Text + "-" + this.txtEdMM.Text + "-" + this.txtEdDD.Text;
         return "매출일 : " + s + " ~ " + e;
     }
 
