@@ -55,7 +55,7 @@ namespace SylaFen
 
         private void Form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            if (this.WindowState != FormWindowState.Minimized)
+            if (this.WindowState == FormWindowState.Normal)
                 SaveSettings();
             if (this.MdiParent is frmMain main)
                 main.RemoveMenuTab("FRMTELORDER_01");
@@ -63,7 +63,7 @@ namespace SylaFen
 
         private void Form_Resize(object sender, EventArgs e)
         {
-            if (!_formShown || this.WindowState == FormWindowState.Minimized)
+            if (!_formShown || this.WindowState != FormWindowState.Normal)
                 return;
             SaveSettings();
         }
