@@ -1018,8 +1018,9 @@ public class frmTaxTrans_02 : Form
 					RowColor(row, ok: false);
 					fail++;
 				}
-				// Lets the grid repaint each row's status while the batch is still running.
-				Application.DoEvents();
+				// Repaints the grid so each row's status shows while the batch is still running, without
+				// handling other input between rows.
+				dgv.Refresh();
 			}
 		}
 		finally
