@@ -291,8 +291,8 @@ public class frmCARTAXTRANS_01 : Form
             using var cn = DbHelper.GetMainConnection();
             foreach (var row in targets)
             {
-                // Repeats the requireDoc filter because perRow for an earlier row or DoEvents can
-                // change grid cells while the loop runs.
+                // Repeats the requireDoc filter because perRow for an earlier row can change grid
+                // cells while the loop runs.
                 if (requireDoc && string.IsNullOrEmpty(Cell(row, G_DOC))) continue;
                 try
                 {
@@ -309,10 +309,9 @@ public class frmCARTAXTRANS_01 : Form
                     RowColor(row, false);
                     ng++;
                 }
-                // Lets the grid repaint status and colour per row during a long batch; it also
-                // lets other UI events run mid-loop, so handlers must not assume the grid is
-                // untouched.
-                Application.DoEvents();
+                // Repaints status and colour per row during a long batch, without handling other
+                // input between rows.
+                dgv.Refresh();
             }
         }
         finally
