@@ -329,10 +329,9 @@ namespace SylaFen
                             if (row.DefaultCellStyle.ForeColor == Color.Firebrick) fail++; else ok++;
                         }
                         catch (Exception ex) { ErrorLogger.Log("frmCARTAXTRANS_02.RunRows", ex); SetSt(row, "오류: " + ex.Message); RowColor(row, false); fail++; }
-                        // Pumps messages between rows so status text repaints during long Popbill
-                        // calls. Clicks can also run meanwhile, while the batch is still in
-                        // progress.
-                        Application.DoEvents();
+                        // Repaints the grid between rows so status text shows during long Popbill
+                        // calls, without handling other input while the batch is still in progress.
+                        dgv.Refresh();
                     }
                 }
             }
