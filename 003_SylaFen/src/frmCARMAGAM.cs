@@ -270,9 +270,9 @@ namespace SylaFen
         {
             txtLog.AppendText($"[{DateTime.Now:HH:mm:ss}] {msg}{Environment.NewLine}");
             lblStatus.Text = "  " + msg;
-            // DoEvents repaints the log between long procedure calls. It also handles input, so
-            // the user can press F8 again while a close is already running.
-            Application.DoEvents();
+            // Repaints the log between long procedure calls, without handling input, so F8
+            // can't start a second close while one is already running.
+            Refresh();
         }
 
         // ---------- 버튼 ----------
