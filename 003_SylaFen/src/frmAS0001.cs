@@ -166,9 +166,9 @@ namespace SylaFen
                         foreach (DataGridViewCell c in dgv.Rows[idx].Cells)
                             c.Style.ForeColor = Color.Red;
 
-                    // Repaints the grid during a long file, which allows other UI events to run
-                    // while the load is still in progress.
-                    Application.DoEvents();
+                    // Repaints the grid during a long file, without handling other UI events while
+                    // the load is still in progress.
+                    dgv.Refresh();
                 }
             }
             catch (Exception ex)
@@ -240,7 +240,7 @@ namespace SylaFen
                         foreach (DataGridViewCell c in dgv.Rows[idx].Cells)
                             c.Style.ForeColor = Color.Red;
 
-                    Application.DoEvents();
+                    dgv.Refresh();
                 }
             }
             catch (Exception ex)
