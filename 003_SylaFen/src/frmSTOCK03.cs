@@ -307,8 +307,8 @@ public class frmSTOCK03 : Form
 
     private void txtJpNm_TextChanged(object sender, EventArgs e)
     {
-        // 품명이 비면 품번 초기화
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        // 품명이 바뀌면 품번 초기화
+        txtJpCd.Text = "";
     }
 
     private void DoJpSearch()
@@ -324,10 +324,9 @@ public class frmSTOCK03 : Form
             // no search runs.
             if (picked == null) return;   // ESC 또는 미선택
 
-            // The code is set before the name. The name's TextChanged clears the code only when
-            // the new name is blank.
-            txtJpCd.Text = picked.JpCd;
+            // The name is set before the code, because the name's TextChanged clears the code.
             txtJpNm.Text = picked.JpNm;
+            txtJpCd.Text = picked.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCK03.DoJpSearch", ex); }
