@@ -84,4 +84,18 @@ public class ReportScreenTests : IDisposable
         Assert.Contains(rows, r => r[0] == "C2" && r.Contains("3,300"));
         Assert.DoesNotContain(rows, r => r[0] == "C1");
     }
+
+    [Fact]
+    public void TeamProfit_CountsASaleInTheEndMonth()
+    {
+        TestDb.Exec("INSERT INTO WJ010 (saup_010, gubun_010, code_010, name_010) VALUES ('0001','N','B1','1팀')");
+        TestDb.Exec("INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slhap_320) VALUES ('0001','C1','20240405',7000)");
+        var f = MiscUi.Open(MiscUi.Login(), "FRMTEAM02");
+        foreach (var (box, v) in new[] { ("txtStYY", "2024"), ("txtStMM", "03"), ("txtStDD", "05"), ("txtEdYY", "2024"), ("txtEdMM", "04"), ("txtEdDD", "10") })
+            MiscUi.Get<TextBox>(f, box).Text = v;
+        MiscUi.Click(f, "btnSearch");
+
+        var row = MiscUi.Rows(MiscUi.Get<DataGridView>(f, "dgv")).Single();
+        Assert.Equal(new[] { "B1", "1팀", "", "7,000" }, row.Take(4));
+    }
 }
