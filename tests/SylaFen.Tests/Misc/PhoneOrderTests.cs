@@ -1,7 +1,8 @@
 namespace SylaFen.Tests.Misc;
 
-/// <summary>Phone orders: 전화수신 (FRMTELORDER) keeps customers' phone numbers and finds the customer of a
-/// calling number; 주문조회 (FRMTEL1201) lists the period's phone-order slips and the chosen slip's items.</summary>
+/// <summary>Phone orders: 전화수신 (FRMTELORDER) keeps customers' phone numbers, finds the customer of a
+/// calling number and lists the day's received calls; 주문조회 (FRMTEL1201) lists the period's phone-order slips
+/// and the chosen slip's items; 정육안내문 (FRMTEL1202) shows the chosen customer's order memo of the day.</summary>
 public class PhoneOrderTests : IDisposable
 {
     public PhoneOrderTests()
@@ -45,5 +46,33 @@ public class PhoneOrderTests : IDisposable
         var slip = MiscUi.Rows(MiscUi.Get<DataGridView>(f, "dgvView")).Single();
         Assert.Equal(new[] { "3", "C1", "가게1", "0212345678" }, slip.Skip(1).Take(4));
         Assert.Contains(MiscUi.Rows(MiscUi.Get<DataGridView>(f, "dgvJepum")), r => r[0] == "P1" && r.Contains("사과") && r.Contains("BOX"));
+    }
+
+    [Fact]
+    public void ReceivedList_ShowsTheCallsOfTheSearchedDay()
+    {
+        TestDb.Exec("INSERT INTO PC020 (time_020, telno_020, custcd_020, sangho_020, gubun_020, sys_insert) VALUES ('24-03-05 10:15:00','0212345678','C1','가게1','수신','1')");
+        var f = MiscUi.Open(MiscUi.Login(), "FRMTELORDER");
+        MiscUi.Get<TextBox>(f, "txtYY").Text = "2024"; MiscUi.Get<TextBox>(f, "txtMM").Text = "03"; MiscUi.Get<TextBox>(f, "txtDD").Text = "05";
+        MiscUi.Click(f, "btnRecvSearch");
+
+        var call = MiscUi.Rows(MiscUi.Get<DataGridView>(f, "dgvRecv")).Single();
+        Assert.Equal(new[] { "0212345678", "C1" }, call.Skip(1).Take(2));
+    }
+
+    [Fact]
+    public void MeatNotice_CustomerWithoutAnOrderThatDay_ShowsNoEarlierMemo()
+    {
+        TestDb.Exec("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, custgb_030, stop_030) VALUES ('0001','C2','가게2','매출처','거래')");
+        TestDb.Exec("INSERT INTO TELORD150 (ymd_150, junno_150, custcd_150, name_150, memo0_150) VALUES (@D,3,'C1','가게1','문앞')", new { D = MiscData.Today });
+        var f = MiscUi.Open(MiscUi.Login(), "FRMTEL1202");
+        var cust = MiscUi.Get<TextBox>(f, "txtCust");
+        cust.Text = "가게1";
+        MiscUi.Click(f, "btnPickCust");
+        Assert.Equal("문앞", MiscUi.Get<TextBox>(f, "txtMemo0").Text);
+
+        cust.Text = "가게2";
+        MiscUi.Click(f, "btnPickCust");
+        Assert.Equal(("C2", "", ""), (MiscUi.Get<TextBox>(f, "txtCode").Text, MiscUi.Get<TextBox>(f, "txtMemo0").Text, MiscUi.Get<ComboBox>(f, "cboJunno").Text));
     }
 }
