@@ -104,4 +104,21 @@ public class ChulStockScreenTests : IDisposable
         Assert.Contains(AllCells(f), c => c.Contains(expected));
         Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류"));
     }
+
+    /// <summary>실사과부족현황: a product picked with Enter and then another name typed over it no longer filters by the picked product.</summary>
+    [Theory]
+    [InlineData("FRMSTOCK03")]
+    [InlineData("FRMSTOCKTT03")]
+    public void CountShortage_NameTypedAfterAPick_DropsThePickedProduct(string progId)
+    {
+        TestDb.Exec("INSERT INTO WJ190 (saup_190, ymd_190, center_190, jpcd_190, hunea_190, silsaea_190, buea_190) VALUES ('0001','20260105','01','P2',10,9,-1)");
+        var f = Open(progId);
+        using var boxes = new MessageBoxCatcher();
+        ChulStockData.Pick(f, "txtJpNm=사과");
+        TestDb.Call(f, "txtJpNm_KeyDown", f, new KeyEventArgs(Keys.Enter));
+        ChulStockData.Pick(f, "txtJpNm=배");
+        ChulStockData.Search(f);
+
+        Assert.Contains(AllCells(f), c => c == "배");
+    }
 }
