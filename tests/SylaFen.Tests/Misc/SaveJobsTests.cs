@@ -2,8 +2,9 @@ using SylaFen.Stubs.Juso;
 
 namespace SylaFen.Tests.Misc;
 
-/// <summary>The MISC screens that write: code table (FRMJACODE), voucher rights (MENUSEP020), the password
-/// change that frmLogin opens (frmSetPass), and the address search popup (frmSearchJuSo) on the local stand-in.</summary>
+/// <summary>The MISC screens that write: code table (FRMJACODE), voucher rights (MENUSEP020), users (MENUSEP010),
+/// menu rights (MENUZBD021), the password change that frmLogin opens (frmSetPass), and the address search popup
+/// (frmSearchJuSo) on the local stand-in.</summary>
 public class SaveJobsTests : IDisposable
 {
     public SaveJobsTests() => TestDb.Fresh();
@@ -41,6 +42,48 @@ public class SaveJobsTests : IDisposable
         Assert.Contains(MiscUi.Click(f, "btnSave"), t => t.Contains("저장 완료."));
 
         Assert.Equal(101, TestDb.Scalar<int>("SELECT magam_020 * 100 + junsave_020 * 10 + junprt_020 FROM SEP020 WHERE sacd_020='2001'"));
+    }
+
+    [Fact]
+    public void VoucherRights_ListAnEmployeeWithoutTheSitesRow_AndShowTheSavedRightTicked()
+    {
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0000','2002','김철수','pw'), ('0009','2002','김철수','pw')");
+        TestDb.Exec("INSERT INTO SEP020 (saup_020, sacd_020, magam_020) VALUES ('0009','2002',0)");      // his rights at the other site only
+        var f = MiscUi.Open(MiscUi.Login(), "MENUSEP020");
+        var g = MiscUi.Get<DataGridView>(f, "dgv");
+        g.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "2002").Cells[2].Value = true;   // 마감
+        Assert.Contains(MiscUi.Click(f, "btnSave"), t => t.Contains("저장 완료."));
+
+        Assert.Contains(MiscUi.Rows(g), r => r[0] == "2002" && r[2] == "True");
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT magam_020 FROM SEP020 WHERE saup_020='0000' AND sacd_020='2002'"));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT magam_020 FROM SEP020 WHERE saup_020='0009'"));
+    }
+
+    [Fact]
+    public void Users_NewRowWithAnEmployeeNumberInTheGrid_IsWarnedAndKeepsThatEmployee()
+    {
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0000','2001','홍길동','pw')");
+        var f = MiscUi.Open(MiscUi.Login(), "MENUSEP010");
+        MiscUi.Click(f, "btnNew");
+        MiscUi.Get<DataGridView>(f, "dgv").EditingControl.Text = "2001";
+        Assert.Contains(MiscUi.Click(f, "btnSave"), t => t.Contains("중복 입력되었습니다."));
+
+        Assert.Equal("홍길동", TestDb.Scalar<string>("SELECT empnm FROM SEP010 WHERE empcd='2001'"));
+    }
+
+    [Fact]
+    public void MenuRights_SavedAfterSwitchingTheEmployee_AreNotWrittenFromTheSearchedOnesGrid()
+    {
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001','2001','홍길동','pw'), ('0001','2002','김철수','pw')");
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001','2001', funcgb, unitgb, progid, '111111' FROM MENU020 WHERE progid='FRMJACODE'");
+        var f = MiscUi.Open(MiscUi.Login(), "MENUZBD021");
+        var emp = MiscUi.Get<ComboBox>(f, "cboSano");
+        emp.SelectedIndex = emp.FindString("2001");
+        MiscUi.Click(f, "btnSearch");
+        emp.SelectedIndex = emp.FindString("2002");
+        MiscUi.Click(f, "btnSave");
+
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM MENU021 WHERE empcd='2002'"));
     }
 
     [Fact]
