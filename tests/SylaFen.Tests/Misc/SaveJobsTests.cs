@@ -2,9 +2,9 @@ using SylaFen.Stubs.Juso;
 
 namespace SylaFen.Tests.Misc;
 
-/// <summary>The MISC screens that write: code table (FRMJACODE), voucher rights (MENUSEP020), users (MENUSEP010),
-/// menu rights (MENUZBD021), the password change that frmLogin opens (frmSetPass), and the address search popup
-/// (frmSearchJuSo) on the local stand-in.</summary>
+/// <summary>The MISC screens that write: code table (FRMJACODE), voucher rights (MENUSEP020), work classes (MENUSCC010),
+/// users (MENUSEP010), menu rights (MENUZBD021), the password change that frmLogin opens (frmSetPass), and the
+/// address search popup (frmSearchJuSo) on the local stand-in.</summary>
 public class SaveJobsTests : IDisposable
 {
     public SaveJobsTests() => TestDb.Fresh();
@@ -84,6 +84,20 @@ public class SaveJobsTests : IDisposable
         MiscUi.Click(f, "btnSave");
 
         Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM MENU021 WHERE empcd='2002'"));
+    }
+
+    [Fact]
+    public void WorkClasses_SaveANameStillInTheCellsEdit()
+    {
+        var f = MiscUi.Open(MiscUi.Login(), "MENUSCC010");
+        var g = MiscUi.Get<DataGridView>(f, "sh1");
+        g.CurrentCell = g.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "FUNCGB").Cells[1];
+        g.BeginEdit(true);
+        g.EditingControl.Text = "메뉴분류";                           // typed, the cell still being edited
+
+        Assert.Contains(MiscUi.Click(f, "btnSave"), t => t.Contains("저장 완료."));
+
+        Assert.Equal("메뉴분류", TestDb.Scalar<string>("SELECT ccdnm FROM menu010 WHERE ccode1='00' AND ccode2='FUNCGB'"));
     }
 
     [Fact]
