@@ -567,6 +567,7 @@ public partial class frmCHUL10 : Form
 
     private void btnConfirm_Click(object sender, EventArgs e)
     {
+        dgvV.EndEdit();
         string ymd = Ymd();
         if (!IsYmd8(ymd))
         {
