@@ -263,6 +263,7 @@ namespace SylaFen
         // ═══════════════════════════════════════════════════════════════════
         private void ProSave()
         {
+            dgv.EndEdit();
             // 상품 입력 체크 (조회 없이 상세 편집 금지) — frmDN0062 와 동일 패턴
             if (txtStJpCd.Text.Trim().Length == 0)
             {
