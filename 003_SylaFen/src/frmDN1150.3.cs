@@ -101,6 +101,7 @@ namespace SylaFen
 
         private void ProSave()
         {
+            dgv.EndEdit();
             string ymd = Combine();
             string custCd = txtCustCd.Text.Trim();
             // Val reads the leading number of the text. Empty or non-numeric text yields 0, which
