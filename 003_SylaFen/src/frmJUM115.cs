@@ -1865,6 +1865,7 @@ public class frmJUM115 : Form
 
 	private void ProSave()
 	{
+		dgv.EndEdit();
 		string acYmd = Combine();
 		string custCd = txtCustCd.Text.Trim();
 		int junno = (int)Math.Round(Microsoft.VisualBasic.Conversion.Val((cboJUNNO.Text ?? "").Trim()));
