@@ -449,6 +449,7 @@ public partial class frmDN0026 : Form
     // ── 저장 (UPDATE/INSERT WJ025 + DELETE/INSERT WJ026) ─
     private void ProSave()
     {
+        dgv.EndEdit();
         // A new event is saved under the number ProNew put in the seq combo.
         if (!int.TryParse(cboSeq.Text, out int seq) || seq <= 0)
         {
