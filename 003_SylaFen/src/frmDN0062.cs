@@ -214,6 +214,7 @@ namespace SylaFen
         // ══════════════════════════════════════════════════════════════
         private void ProSave()
         {
+            dgv.EndEdit();
             string custCd = txtCustCd.Text.Trim();
             if (custCd.Length == 0) return;
 
