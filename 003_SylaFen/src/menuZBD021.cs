@@ -239,6 +239,7 @@ namespace SylaFen
 
         private void ProSave()
         {
+            dgv.EndEdit();
             string empCd = TruncCode(cboSano.Text);
             if (empCd.Length == 0) return;
             if (empCd != _searchedEmp) { MessageBox.Show("선택한 사원을 조회한 후 저장하여 주십시오", this.Text); return; }
