@@ -111,6 +111,7 @@ public class menuZBD022 : Form {
     //  저장  (Pro_Save) — 전체 행 UPDATE
     // ============================================================
     private void ProSave() {
+        dgv.EndEdit();
         // Each row is sent as its own statement with no transaction. If an exception stops the
         // loop, rows already written stay written and the grid is not reloaded.
         try {
