@@ -330,6 +330,7 @@ namespace SylaFen
 
         private void ProSave(bool silent = false)
         {
+            dgv.EndEdit();
 
             string cust = txtCustCd.Text.Trim();
             if (cust.Length == 0)
