@@ -352,6 +352,7 @@ namespace SylaFen
         // =================================================================
         private void ProSave()
         {
+            dgv.EndEdit();
             string cust = txtCustCd.Text.Trim();
             if (cust.Length == 0)
             { MessageBox.Show("거래처를 입력해주세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning); return; }
