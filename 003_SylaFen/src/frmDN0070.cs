@@ -304,6 +304,7 @@ namespace SylaFen
         // ########################## 저장 ##########################
         private void ProSave()
         {
+            dgv.EndEdit();
             string cust = txtCustCd.Text.Trim();
             if (cust.Length == 0)
             {
