@@ -335,6 +335,7 @@ public class frmDN0071 : Form
 
     private void ProSave()
     {
+        dgv.EndEdit();
         string cust = txtCustCd.Text.Trim();
         if (cust.Length == 0)
         {
