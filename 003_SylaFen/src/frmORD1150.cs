@@ -781,6 +781,7 @@ namespace SylaFen
 
         private void ProSave()
         {
+            dgv.EndEdit();
             string acymd = CurAcYmd();
             if (!IsYmd8(acymd)) { MessageBox.Show("주문일자가 잘못되었습니다.", Text); txtYY.Focus(); return; }
             string cust = BonsaDb.CustCd;
