@@ -14,6 +14,7 @@ public partial class frmDN1100
 {
     private void DoSave()
     {
+        dgv.EndEdit();
         if (VisibleRowCount() == 0) { MessageBox.Show("저장할 매입 품목이 없습니다.", Text); txtCustNm.Focus(); return; }
         if (MessageBox.Show("저장 하겠습니까?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
         if (!SaveGridCore110()) return;
