@@ -14,6 +14,7 @@ public partial class frmDN1200
 {
     private void DoSave()
     {
+        dgv.EndEdit();
         if (VisibleRowCount() <= 0)
         {
             MessageBox.Show("저장할 명세가 없습니다.", Text);
