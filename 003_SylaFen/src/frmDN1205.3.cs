@@ -729,6 +729,7 @@ public partial class frmDN1205 : Form
 
     private void DoSave()
     {
+        dgv.EndEdit();
         if (VisibleRowCount() <= 0)
         {
             MessageBox.Show("저장할 명세가 없습니다.", Text);
