@@ -1826,6 +1826,7 @@ public class frmDN1206 : Form
 
     private void DoSave()
     {
+        dgv.EndEdit();
         // The button is refused on an empty grid, so it can never rewrite an existing slip to zero
         // lines. Removing rows one by one can still empty a slip.
         if (VisibleRowCount() == 0)
