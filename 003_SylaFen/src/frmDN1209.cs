@@ -610,6 +610,7 @@ public class frmDN1209 : Form
     /// </summary>
     private void DoSave()
     {
+        dgv.EndEdit();
         if (VisibleRowCount() == 0)
         {
             MessageBox.Show("저장할 명세가 없습니다.", Text);
