@@ -463,6 +463,7 @@ namespace SylaFen
         // ============================================================
         private void DoSave()
         {
+            dgv.EndEdit();
             // Saving needs at least one row and an explicit Yes.
             if (VisibleRowCount() == 0)
             {
