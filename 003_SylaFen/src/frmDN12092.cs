@@ -436,6 +436,7 @@ namespace SylaFen
         // ── 저장 ────────────────────────────────────────────────
         private void DoSave()
         {
+            dgv.EndEdit();
             if ( VisibleRowCount() == 0 ) { MessageBox.Show( "저장할 명세가 없습니다.", this.Text ); return; }
             if ( MessageBox.Show( "저장 하겠습니까?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question ) == DialogResult.Yes )
                 ProSave();
