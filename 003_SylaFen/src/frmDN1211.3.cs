@@ -460,6 +460,7 @@ namespace SylaFen
         /// <summary>우측상단 [저장]</summary>
         void DoSave()
         {
+            dgv.EndEdit();
             if (VisibleRowCount() == 0) { MessageBox.Show("저장할 명세가 없습니다.", Text); return; }
             if (MessageBox.Show("저장 하겠습니까?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 ProSaveAll();
