@@ -821,6 +821,7 @@ namespace SylaFen
 
         private void DoSave()
         {
+            dgv.EndEdit();
             if (MessageBox.Show("저장 하겠습니까?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 ProSaveAll();
         }
