@@ -820,6 +820,7 @@ namespace SylaFen
         // F8 — VB cboSilsaSave -> ProSave2 : 전표 교체 + 라인 전체 저장
         private void DoSave()
         {
+            dgv.EndEdit();
             if (MessageBox.Show("저장 하겠습니까?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
             ProSaveAll();
         }
