@@ -754,6 +754,7 @@ public class frmDNTT1801 : Form
     // ═══════════════════════════════════════════════════════════════════
     private void DoSave()
     {
+        dgv.EndEdit();
         if (MessageBox.Show("저장 하겠습니까?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
             return;
 
