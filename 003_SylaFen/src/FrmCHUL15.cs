@@ -155,11 +155,11 @@ public partial class frmCHUL15 : Form
         }
     }
 
-    // ── 이름이 비면 코드도 비운다
+    // ── 이름이 바뀌면 코드도 비운다
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the name also clears the code so a stale customer code is not used as a filter.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        // Any change of the name also clears the code so a stale customer code is not used as a filter.
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -174,8 +174,8 @@ public partial class frmCHUL15 : Form
         {
             var hit = CustSearchHelper.Search(nm, "매출처", "", this);
             if (hit == null) return;                         // 선택 없음 → 조용히 종료
-            txtCustCd.Text = hit.CustCd;                     // 코드/이름 채움
-            txtCustNm.Text = hit.Sangho;
+            txtCustNm.Text = hit.Sangho;                     // 이름/코드 채움
+            txtCustCd.Text = hit.CustCd;
             // A chosen customer triggers the search immediately with the new code.
             ProSearch();                                     // 확인 후 조회 계속
         }
