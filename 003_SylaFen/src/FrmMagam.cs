@@ -110,8 +110,8 @@ public class frmMAGAM : Form
         var result = CustSearchHelper.Search(txtCust.Text, "매출입", "", this);
         if (result != null)
         {
-            txtCode.Text = result.CustCd;
             txtCust.Text = result.Sangho;
+            txtCode.Text = result.CustCd;
             txtJepum.Focus();
         }
         else
@@ -132,8 +132,8 @@ public class frmMAGAM : Form
         var result = JepumSearchHelper.Search(txtJepum.Text, "", "", "", "", "", this);
         if (result != null)
         {
-            txtJpCd.Text = result.JpCd;
             txtJepum.Text = result.JpNm;
+            txtJpCd.Text = result.JpCd;
         }
         else
         {
@@ -450,9 +450,9 @@ public class frmMAGAM : Form
         btnCal.Click += btnCal_Click;
         txtCust.KeyDown += txtCust_KeyDown;
         txtJepum.KeyDown += txtJepum_KeyDown;
-        // An emptied name also empties its code box, so the run then covers all customers/products.
-        txtCust.TextChanged += (s, e) => { if (txtCust.Text.Trim().Length == 0) txtCode.Text = ""; };
-        txtJepum.TextChanged += (s, e) => { if (txtJepum.Text.Trim().Length == 0) txtJpCd.Text = ""; };
+        // Any change of a name also empties its code box, so an emptied or unpicked name covers all customers/products.
+        txtCust.TextChanged += (s, e) => { txtCode.Text = ""; };
+        txtJepum.TextChanged += (s, e) => { txtJpCd.Text = ""; };
 
         SuspendLayout();
 
