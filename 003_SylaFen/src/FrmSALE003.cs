@@ -284,16 +284,13 @@ public class frmSALE003 : Form
     }
 
     /// <summary>
-    /// 원본 txtCustNm_Change — 사용자가 텍스트를 비우면 hidden 코드도 같이 비운다.
+    /// 원본 txtCustNm_Change — 사용자가 텍스트를 바꾸면 hidden 코드도 같이 비운다.
     /// </summary>
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0)
-        {
-            // Clearing the name also clears the code, so ProSearch then runs without a customer
-            // filter.
-            txtCustCd.Text = "";
-        }
+        // Any change of the name also clears the code, so ProSearch then runs without a customer
+        // filter until a customer is picked again.
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e)
@@ -333,8 +330,8 @@ public class frmSALE003 : Form
             if (r == null) return;
             // The code and name are taken together from the picker result, so they always describe
             // the same customer.
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE003.DoCustSearch", ex); }
     }
