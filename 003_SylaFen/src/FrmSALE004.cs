@@ -190,10 +190,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so an old pick cannot be searched with an
-            // empty name.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Any change of the name also clears the code, so an old pick cannot be searched with an
+            // empty or different name.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -217,8 +216,8 @@ namespace SylaFen
                 // instead of an empty picker. A cancelled pick leaves both boxes unchanged.
                 var r = CustSearchHelper.Search(kw, "매출처", "", this, null, Scope.Sacd, null, false);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE004.DoCustSearch", ex); }
         }
