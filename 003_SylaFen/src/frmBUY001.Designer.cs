@@ -74,7 +74,7 @@ namespace SylaFen
 
         void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -93,8 +93,8 @@ namespace SylaFen
                 }
                 var r = CustSearchHelper.Search(kw, "매입처", "", this, null, null, null, false);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmBUY001.DoCustSearch", ex); }
