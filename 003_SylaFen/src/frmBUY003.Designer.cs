@@ -154,7 +154,7 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, System.EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, System.EventArgs e) => DoCustSearch();
@@ -173,8 +173,8 @@ namespace SylaFen
                 }
                 var r = CustSearchHelper.Search(kw, "매입처", "", this, null, null, null, false);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex)
             { ErrorLogger.Log("frmBUY003.DoCustSearch", ex); }
