@@ -129,9 +129,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a stale code cannot drive a search after
-            // the name is erased.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Any change of the name also clears the code, so a stale code cannot drive a search after
+            // the name is erased or changed.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -156,10 +156,10 @@ namespace SylaFen
                 var selected = CustSearchHelper.Search(kw, "매입처", "", this);
                 // A cancelled popup leaves both the code and the name unchanged.
                 if (selected == null) return;
-                // The code is set before the name. Setting the name raises TextChanged, which
-                // clears the code only when the name is blank.
-                txtCustCd.Text = selected.CustCd;
+                // The name is set before the code. Setting the name raises TextChanged, which
+                // clears the code.
                 txtCustNm.Text = selected.Sangho;
+                txtCustCd.Text = selected.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmBUY004.DoCustSearch", ex); }
         }
