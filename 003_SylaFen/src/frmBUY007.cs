@@ -100,9 +100,9 @@ public partial class frmBUY007 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a stale code cannot be searched under a blank
-        // name.
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        // Any change of the name also clears the code, so a stale code cannot be searched under a blank
+        // or different name.
+        txtJpCd.Text = "";
     }
 
     private void btnPickJp_Click(object? sender, EventArgs e) => DoJepumSearch();
@@ -117,8 +117,8 @@ public partial class frmBUY007 : Form
             var result = JepumSearchHelper.Search(keyword, "", "매입처", "", "", "B", this, false);
             // A null result means nothing was picked. The typed text stays selected for retyping.
             if (result == null) { txtJpNm.SelectAll(); return; }
-            txtJpCd.Text = result.JpCd;
             txtJpNm.Text = result.JpNm;
+            txtJpCd.Text = result.JpCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmBUY007.DoJepumSearch", ex); }
     }
@@ -141,9 +141,9 @@ public partial class frmBUY007 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the supplier name also clears its code, which turns the filter back to all
-        // suppliers.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        // Any change of the supplier name also clears its code, which turns the filter back to all
+        // suppliers until one is picked.
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -167,8 +167,8 @@ public partial class frmBUY007 : Form
             // A null result leaves both supplier fields unchanged.
             if (result == null) return;
 
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
         }
         catch (Exception ex)
         {
@@ -366,8 +366,8 @@ public partial class frmBUY007 : Form
 
     public void PreloadAndSearch(string jpcd, string jpnm, string stYmd, string edYmd, string custCd = "", string custNm = "")
     {
-        txtJpCd.Text = jpcd; txtJpNm.Text = jpnm;
-        txtCustCd.Text = custCd; txtCustNm.Text = custNm;
+        txtJpNm.Text = jpnm; txtJpCd.Text = jpcd;
+        txtCustNm.Text = custNm; txtCustCd.Text = custCd;
         // Dates are expected as yyyyMMdd. A shorter string leaves that date's fields as they were.
         if (stYmd.Length >= 8) { txtStYY.Text = stYmd.Substring(0, 4); txtStMM.Text = stYmd.Substring(4, 2); txtStDD.Text = stYmd.Substring(6, 2); }
         if (edYmd.Length >= 8) { txtEdYY.Text = edYmd.Substring(0, 4); txtEdMM.Text = edYmd.Substring(4, 2); txtEdDD.Text = edYmd.Substring(6, 2); }
