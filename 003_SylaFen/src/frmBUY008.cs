@@ -206,12 +206,12 @@ public partial class frmBUY008 : Form
     }
 
     /// <summary>
-    /// Clearing the name also clears the picked code, so a stale code cannot keep filtering the
+    /// Any change of the name also clears the picked code, so a stale code cannot keep filtering the
     /// search.
     /// </summary>
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e)
@@ -232,8 +232,8 @@ public partial class frmBUY008 : Form
             CustSearchResult result = CustSearchHelper.Search(keyword, "매입처", "", this, null, null, null, false);
             // A null result means the picker was cancelled, and both fields are left unchanged.
             if (result == null) return;
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
         }
         catch (Exception ex)
         {
@@ -258,7 +258,7 @@ public partial class frmBUY008 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
 
     private void btnPickJp_Click(object? sender, EventArgs e)
@@ -278,8 +278,8 @@ public partial class frmBUY008 : Form
         {
             JepumSearchResult result = JepumSearchHelper.Search(keyword, "", "", "", "", "", this, false);
             if (result == null) return;
-            txtJpCd.Text = result.JpCd;
             txtJpNm.Text = result.JpNm;
+            txtJpCd.Text = result.JpCd;
         }
         catch (Exception ex)
         {
