@@ -304,9 +304,8 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // 텍스트가 비면 코드만 비움. _txtJpNm.Text 는 DoJepumSearch 가 단독 처리.
-            if (_txtJpNm.Text.Trim().Length == 0)
-                _txtJpCd.Text = "";
+            // 텍스트가 바뀌면 코드만 비움. _txtJpNm.Text 는 DoJepumSearch 가 단독 처리.
+            _txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e)
@@ -329,8 +328,8 @@ namespace SylaFen
                 // A null result leaves the previous code and name untouched. The typed text is
                 // selected so it can be retyped.
                 if (result == null) { _txtJpNm.SelectAll(); return; }
-                _txtJpCd.Text = result.JpCd;
                 _txtJpNm.Text = result.JpNm;
+                _txtJpCd.Text = result.JpCd;
             }
             catch (Exception ex)
             {
