@@ -142,8 +142,7 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0)
-                txtJpCd.Text = "";      
+            txtJpCd.Text = "";      
         }
 
         private void btnPickJp_Click(object sender, EventArgs e) => DoJepumSearch();
@@ -156,8 +155,8 @@ namespace SylaFen
             {
                 var res = JepumSearchHelper.SearchAll(nm, this);
                 if (res == null) { txtJpNm.SelectAll(); return; }
-                txtJpCd.Text = res.JpCd;
                 txtJpNm.Text = res.JpNm;
+                txtJpCd.Text = res.JpCd;
                 ProSearch();          
             }
             catch (Exception ex) { ErrorLogger.Log("frmBUY012.DoJepumSearch", ex); }
