@@ -386,7 +386,7 @@ namespace SylaFen
         private TextBox _txtJpNm;
         /// <summary>
         /// Besides search on Enter or F1, this box's TextChanged handler clears the product code
-        /// whenever the name is emptied. That forces a new product lookup before ProSearch will
+        /// whenever the name changes. That forces a new product lookup before ProSearch will
         /// run.
         /// </summary>
         private TextBox txtJpNm
