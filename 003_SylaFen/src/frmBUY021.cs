@@ -133,10 +133,9 @@ public class frmBUY021 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the read-only code, so the next search is not filtered to
+        // Any change of the name also clears the read-only code, so the next search is not filtered to
         // a stale supplier.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void txtCustCd_KeyDown(object sender, KeyEventArgs e)
@@ -166,8 +165,8 @@ public class frmBUY021 : Form
             var result = CustSearchHelper.Search(kw, "매입처", "", this);
             if (result == null) return;
 
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmBUY021.DoCustSearch", ex); }
