@@ -200,10 +200,9 @@ public partial class frmBUY12 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so an emptied box never leaves a hidden customer
+        // Any change of the name also clears the code, so an emptied or retyped box never leaves a hidden customer
         // filter behind.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e)
@@ -225,8 +224,8 @@ public partial class frmBUY12 : Form
             var result = CustSearchHelper.Search(txt, "", "", this);
             if (result is null) return;
 
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
         }
         catch (Exception ex)
         {
@@ -252,8 +251,7 @@ public partial class frmBUY12 : Form
 
     private void txtJpNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0)
-            txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
 
     private void btnPickJp_Click(object? sender, EventArgs e)
@@ -275,8 +273,8 @@ public partial class frmBUY12 : Form
             var result = JepumSearchHelper.SearchAll(txt, this);
             if (result is null) return;
 
-            txtJpCd.Text = result.JpCd;
             txtJpNm.Text = result.JpNm;
+            txtJpCd.Text = result.JpCd;
         }
         catch (Exception ex)
         {
