@@ -208,9 +208,8 @@ public class frmBUYE022 : Form
 
     private void txtCust_TextChanged(object sender, EventArgs e)
     {
-        // 매출처명이 비워지면 code도 즉시 비우기.
-        if (txtCust.Text.Trim().Length == 0)
-            txtCode.Text = "";
+        // 매출처명이 바뀌면 code도 즉시 비우기.
+        txtCode.Text = "";
     }
 
     // ══════════════════════════════════════════════════════════
@@ -246,8 +245,8 @@ public class frmBUYE022 : Form
             {
                 txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return;
             }
-            txtCode.Text = sel.CustCd;
             txtCust.Text = sel.Sangho;
+            txtCode.Text = sel.CustCd;
             // Choosing a customer runs the report at once, so Enter on the customer box both picks
             // the customer and searches.
             ProSearch();
@@ -310,7 +309,7 @@ public class frmBUYE022 : Form
                 (buseCode.Length > 0 ? "        AND buse_030 = @B " : "") +
                 ") ";
             // The @C clause is added only when a customer code has been chosen. txtCode is cleared
-            // whenever the customer name is emptied, so a blank name means all customers.
+            // whenever the customer name changes, so a blank name means all customers.
             string custCdFilter = (custCode.Length > 0) ? " AND custcd_320 = @C " : "";
 
             var byYm = new Dictionary<string, (decimal sl, decimal su, decimal misu)>();
