@@ -214,6 +214,8 @@ namespace SylaFen
                     txtCustNm.Text = cn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM CAR030 WHERE saup_030 = @S AND custcd_030 = @C",
                         new { S = Saup, C = custCd }) ?? "";
+                    // Setting the name cleared the code; a found name puts it back.
+                    if (txtCustNm.Text.Trim().Length > 0) txtCustCd.Text = custCd;
 
                     rows = cn.Query<PriceRow>(sql, new { Cust = custCd, Saup = Saup }).AsList();
                 }
@@ -1143,9 +1145,9 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so no later search, save or delete uses a
+            // Any change of the name also clears the code, so no later search, save or delete uses a
             // customer that is no longer shown.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private CustSearchResult SearchCarCust(string kw)
@@ -1172,8 +1174,8 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 }
                 var pick = SearchCarCust(kw);
                 if (pick == null) { txtCustNm.SelectAll(); return; }
-                txtCustCd.Text = pick.CustCd;
                 txtCustNm.Text = pick.Sangho;
+                txtCustCd.Text = pick.CustCd;
                 // A picked entry with an empty code is reported and no search runs, so the grid
                 // keeps its previous customer's rows.
                 if (string.IsNullOrWhiteSpace(pick.CustCd))
@@ -1230,6 +1232,8 @@ SELECT COUNT(*) FROM CAR030
             // txtCustNm_TextChanged, which keeps the code empty.
             if (cd.Length == 0) { txtCustNm.Text = ""; return; }
             txtCustNm.Text = CarCustName(cd);
+            // Setting the name cleared the code; a found name puts it back.
+            if (txtCustNm.Text.Trim().Length > 0) txtCustCd.Text = cd;
         }
 
         private static string CarCustName(string custCd)
@@ -1267,7 +1271,7 @@ SELECT COUNT(*) FROM CAR030
 
         private void txtNewNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtNewNm.Text.Trim().Length == 0) txtNewCd.Text = "";
+            txtNewCd.Text = "";
         }
 
         private void DoNewCustSearch()
@@ -1288,8 +1292,8 @@ SELECT COUNT(*) FROM CAR030
                 if (pick == null) { txtNewNm.SelectAll(); return; }
                 // The copy target is only filled in here; nothing is copied until the copy button
                 // is pressed.
-                txtNewCd.Text = pick.CustCd;
                 txtNewNm.Text = pick.Sangho;
+                txtNewCd.Text = pick.CustCd;
                 if (string.IsNullOrWhiteSpace(pick.CustCd))
                 {
                     MessageBox.Show("등록된 거래처가 아닙니다.", "확인",
@@ -1309,6 +1313,7 @@ SELECT COUNT(*) FROM CAR030
             // Same rule as the main code box: an empty code clears the name.
             if (cd.Length == 0) { txtNewNm.Text = ""; return; }
             txtNewNm.Text = CarCustName(cd);
+            if (txtNewNm.Text.Trim().Length > 0) txtNewCd.Text = cd;
         }
 
 
