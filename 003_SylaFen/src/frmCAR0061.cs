@@ -284,6 +284,8 @@ namespace SylaFen
                     txtCustNm.Text = conn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM CAR030 WHERE saup_030 = @S AND custcd_030 = @C",
                         new { S = Saup, C = cust }) ?? "";
+                    // Setting the name cleared the code; a found name puts it back.
+                    if (txtCustNm.Text.Trim().Length > 0) txtCustCd.Text = cust;
                     // The grid is filled only from rows for this customer within the current saup.
                     // The LEFT JOIN keeps prices whose product is missing from WJ020, with blank
                     // name, spec and unit.
@@ -848,10 +850,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so an old code cannot be searched or saved
-            // under a blank name.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Any change of the name also clears the code, so an old code cannot be searched or saved
+            // under a blank or different name.
+            txtCustCd.Text = "";
         }
 
         private void DoCustSearch()
@@ -863,8 +864,8 @@ namespace SylaFen
             {
                 var result = CarCustSearchHelper.SearchSales(clue, true);
                 if (result == null) { txtCustNm.Focus(); txtCustNm.SelectAll(); return; }
-                txtCustCd.Text = (result.Code ?? "").Trim();
                 txtCustNm.Text = (result.Name ?? "").Trim();
+                txtCustCd.Text = (result.Code ?? "").Trim();
                 // After a pick, prices load at once and focus moves to product entry.
                 ProSearch();
                 txtJEPUM.Focus();
@@ -879,6 +880,8 @@ namespace SylaFen
             // failure also gives an empty name.
             if (cd.Length == 0) { txtCustNm.Text = ""; return; }
             txtCustNm.Text = CarCustName(cd);
+            // Setting the name cleared the code; a found name puts it back.
+            if (txtCustNm.Text.Trim().Length > 0) txtCustCd.Text = cd;
         }
 
         private static string CarCustName(string custCd)
@@ -906,8 +909,7 @@ namespace SylaFen
 
         private void txtNewNm_TextChanged(object? sender, EventArgs e)
         {
-            if (txtNewNm.Text.Trim().Length == 0)
-                txtNewCd.Text = "";
+            txtNewCd.Text = "";
         }
 
         private void DoNewCustSearch()
@@ -919,8 +921,8 @@ namespace SylaFen
             {
                 var result = CarCustSearchHelper.SearchSales(clue, true);
                 if (result == null) { txtNewNm.Focus(); txtNewNm.SelectAll(); return; }
-                txtNewCd.Text = (result.Code ?? "").Trim();
                 txtNewNm.Text = (result.Name ?? "").Trim();
+                txtNewCd.Text = (result.Code ?? "").Trim();
                 btnCopyToNew.Focus();
             }
             catch (Exception ex) { ErrorLogger.Log("frmCAR0061.DoNewCustSearch", ex); }
@@ -931,6 +933,7 @@ namespace SylaFen
             string cd = txtNewCd.Text.Trim();
             if (cd.Length == 0) { txtNewNm.Text = ""; return; }
             txtNewNm.Text = CarCustName(cd);
+            if (txtNewNm.Text.Trim().Length > 0) txtNewCd.Text = cd;
         }
 
         // =================================================================
