@@ -396,18 +396,18 @@ public class frmCAR0064 : Form
     private void txtStJpCd_Leave(object sender, EventArgs e)
         => AutoFillJpNm(txtStJpCd, txtStJpNm);
 
-    /// <summary>상품 품명 — 지우면 품번 비움.</summary>
+    /// <summary>상품 품명 — 바꾸면 품번 비움.</summary>
     private void txtStJpNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name clears the code, so an old code can never be searched under a blank
-        // name.
-        if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+        // Any change of the name clears the code, so an old code can never be searched under a blank
+        // or different name.
+        txtStJpCd.Text = "";
     }
 
-    /// <summary>매출처 상호 — 지우면 코드 비움.</summary>
+    /// <summary>매출처 상호 — 바꾸면 코드 비움.</summary>
     private void txtStCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtStCustNm.Text.Trim().Length == 0) txtStCustCd.Text = "";
+        txtStCustCd.Text = "";
     }
 
     private void txtStNm_Enter(object sender, EventArgs e)
@@ -465,8 +465,8 @@ public class frmCAR0064 : Form
                 return;
             }
 
-            txtStCustCd.Text = (hit.Code ?? "").Trim();
             txtStCustNm.Text = (hit.Name ?? "").Trim();
+            txtStCustCd.Text = (hit.Code ?? "").Trim();
 
             // Choosing a customer searches again only when a product is already set, because
             // ProSearch rejects searches without a product.
@@ -518,8 +518,8 @@ public class frmCAR0064 : Form
         var hit = JepumSearchHelper.Search(key, "", "매출처", "", "", "B", this);
         if (hit is null) { txtStJpNm.SelectAll(); return; }
 
-        txtStJpCd.Text = hit.JpCd;
         txtStJpNm.Text = hit.JpNm;
+        txtStJpCd.Text = hit.JpCd;
         ProSearch();
         FocusFirstPrice();
     }
@@ -550,6 +550,8 @@ public class frmCAR0064 : Form
             // A code not found leaves the name box empty. Errors are swallowed so leaving the box
             // never interrupts the user.
             nm.Text = cn.QueryFirstOrDefault<string?>(sql, new { S = Saup, C = code }) ?? "";
+            // Setting the name cleared the code; a found name puts it back.
+            if (nm.Text.Trim().Length > 0) cd.Text = code;
         }
         catch { }
     }
@@ -564,6 +566,7 @@ public class frmCAR0064 : Form
             using var cn = DbHelper.GetMainConnection();
             string sql = "SELECT jpnm_020 FROM WJ020 WHERE jpcd_020 = @C";
             nm.Text = cn.QueryFirstOrDefault<string?>(sql, new { C = code }) ?? "";
+            if (nm.Text.Trim().Length > 0) cd.Text = code;
         }
         catch { }
     }
