@@ -139,9 +139,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, which removes the customer filter from the
-            // next search.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Any change of the name also clears the code, which removes the customer filter from the
+            // next search until a customer is picked.
+            txtCustCd.Text = "";
         }
 
         private void DoCustSearch()
@@ -155,8 +155,8 @@ namespace SylaFen
                 // A null result leaves the name and code as they were and returns focus to the
                 // name box for another try.
                 if (c == null) { StayHere(txtCustNm); return; }
-                txtCustCd.Text = (c.Code ?? "").Trim();
                 txtCustNm.Text = (c.Name ?? "").Trim();
+                txtCustCd.Text = (c.Code ?? "").Trim();
                 if (_canSearch) ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARPRO002.DoCustSearch", ex); }
