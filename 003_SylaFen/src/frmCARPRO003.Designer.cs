@@ -148,7 +148,7 @@ public class frmCARPRO003 : Form
     }
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
     private void DoCustSearch()
     {
@@ -158,8 +158,8 @@ public class frmCARPRO003 : Form
             // 매출 거래처만 검색.
             var hit = CarCustSearchHelper.SearchSales(kw, true);
             if (hit == null) { StayHere(txtCustNm); return; }
-            txtCustCd.Text = (hit.Code ?? "").Trim();
             txtCustNm.Text = (hit.Name ?? "").Trim();
+            txtCustCd.Text = (hit.Code ?? "").Trim();
             FocusNext(txtJpNm);
         } catch (Exception ex) { ErrorLogger.Log("frmCARPRO003.DoCustSearch", ex); }
     }
@@ -175,7 +175,7 @@ public class frmCARPRO003 : Form
     }
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
     private void DoJpSearch()
     {
@@ -185,8 +185,8 @@ public class frmCARPRO003 : Form
         try {
             var hit = JepumSearchHelper.SearchAll(kw, this);
             if (hit == null) { StayHere(txtJpNm); return; }
-            txtJpCd.Text = (hit.JpCd ?? "").Trim();
             txtJpNm.Text = (hit.JpNm ?? "").Trim();
+            txtJpCd.Text = (hit.JpCd ?? "").Trim();
             if (_canSearch) ProSearch();   // 선택 후 자동 조회
         } catch (Exception ex) { ErrorLogger.Log("frmCARPRO003.DoJpSearch", ex); }
     }
