@@ -117,9 +117,9 @@ public class frmCARSALE003 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so the next query covers all customers rather
+        // Any change of the name also clears the code, so the next query covers all customers rather
         // than a stale one.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -471,7 +471,7 @@ public class frmCARSALE003 : Form
       _tb.Enter   += txt_Enter;
     }
     txtCustNm.KeyDown    += txtCustNm_KeyDown;
-    txtCustNm.TextChanged += txtCustNm_TextChanged;  // 이름 지우면 코드 초기화 → 새로 검색
+    txtCustNm.TextChanged += txtCustNm_TextChanged;  // 이름 바꾸면 코드 초기화 → 새로 검색
     txtCustNm.Enter      += txt_Enter;
     btnPickCust.Click      += btnPickCust_Click;
 
