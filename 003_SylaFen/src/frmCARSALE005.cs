@@ -158,9 +158,9 @@ public class frmCARSALE005 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so the next search has no customer filter.
-        // Typing over a name without clearing it leaves the old code in place.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        // Any change of the name also clears the code, so the next search has no customer filter
+        // until a customer is picked.
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -241,7 +241,7 @@ public class frmCARSALE005 : Form
         // The combo's first item is blank. Blank means no tax type filter, because LoadSales then
         // leaves out the VG condition.
         string vatgb  = (cboVatGb.Text ?? "").Trim();
-        // The code box is cleared whenever the name box is emptied, so a blank name also means no
+        // The code box is cleared whenever the name box changes, so a blank name also means no
         // customer filter.
         string custCd = (txtCustCd.Text ?? "").Trim();
         string saup   = AppGlobals.CarSaupCD;
