@@ -129,7 +129,7 @@ public class frmCARSALE007 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
 
     private void btnPickJp_Click(object? sender, EventArgs e) => DoJepumSearch();
@@ -142,8 +142,8 @@ public class frmCARSALE007 : Form
         {
             var picked = JepumSearchHelper.Search(keyword, "", "매출처", "", "", "B", this);
             if (picked == null) { txtJpNm.Focus(); txtJpNm.SelectAll(); return; }
-            txtJpCd.Text = picked.JpCd;
             txtJpNm.Text = picked.JpNm;
+            txtJpCd.Text = picked.JpCd;
             txtJpCd.Focus();
             txtJpCd.SelectAll();
         }
@@ -161,7 +161,7 @@ public class frmCARSALE007 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -174,8 +174,8 @@ public class frmCARSALE007 : Form
         {
             var picked = CarCustSearchHelper.SearchSales(keyword);
             if (picked == null) { txtCustNm.Focus(); txtCustNm.SelectAll(); return; }
-            txtCustCd.Text = (picked.Code ?? "").Trim();
             txtCustNm.Text = (picked.Name ?? "").Trim();
+            txtCustCd.Text = (picked.Code ?? "").Trim();
             txtCustCd.Focus();
             txtCustCd.SelectAll();
         }
@@ -414,10 +414,10 @@ public class frmCARSALE007 : Form
     public void PreloadAndSearch(string jpcd, string jpnm, string stYmd, string edYmd,
                                  string custCd = "", string custNm = "")
     {
-        txtJpCd.Text = jpcd;
         txtJpNm.Text = jpnm;
-        txtCustCd.Text = custCd;
+        txtJpCd.Text = jpcd;
         txtCustNm.Text = custNm;
+        txtCustCd.Text = custCd;
 
         // A date shorter than 8 characters is ignored, and the field keeps the default set in
         // Load.
