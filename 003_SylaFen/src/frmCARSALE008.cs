@@ -133,9 +133,9 @@ namespace SylaFen
         }
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so an empty name box never leaves a stale
+            // Any change of the name also clears the code, so an empty or retyped name box never leaves a stale
             // customer filter in place.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
 
@@ -154,8 +154,8 @@ namespace SylaFen
                 }
                 else
                 {
-                    txtCustCd.Text = (r.Code ?? "").Trim();
                     txtCustNm.Text = (r.Name ?? "").Trim();
+                    txtCustCd.Text = (r.Code ?? "").Trim();
                     txtCustCd.Focus(); txtCustCd.SelectAll();
                 }
             }
@@ -170,9 +170,9 @@ namespace SylaFen
         }
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // Same rule as the customer box: an empty product name removes the product code
+            // Same rule as the customer box: any change of the product name removes the product code
             // filter.
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
         private void btnPickJp_Click(object sender, EventArgs e) => DoJepumSearch();
 
@@ -189,8 +189,8 @@ namespace SylaFen
                 }
                 else
                 {
-                    txtJpCd.Text = r.JpCd;
                     txtJpNm.Text = r.JpNm;
+                    txtJpCd.Text = r.JpCd;
                     txtJpCd.Focus(); txtJpCd.SelectAll();
                 }
             }
