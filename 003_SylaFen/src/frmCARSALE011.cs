@@ -114,9 +114,9 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a stale code cannot be searched against
-            // an empty name.
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            // Any change of the name also clears the code, so a stale code cannot be searched against
+            // an empty or different name.
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e)
@@ -134,8 +134,8 @@ namespace SylaFen
                 // kept and selected so it can be corrected.
                 JepumSearchResult r = JepumSearchHelper.Search(data, "", "매출처", "", "", "B", this, false);
                 if (r == null) { txtJpNm.Focus(); txtJpNm.SelectAll(); return; }
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
                 txtJpCd.Focus(); txtJpCd.SelectAll();
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARSALE011.DoJepumSearch", ex); }
