@@ -140,8 +140,8 @@ public class frmCARSALE028 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // 매출처명을 지우면 선택 코드도 비움
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        // 매출처명을 바꾸면 선택 코드도 비움
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e)
@@ -172,10 +172,10 @@ public class frmCARSALE028 : Form
                 return;
             }
 
-            // The code is set before the name. TextChanged only clears the code when the name is
-            // blank, so replacing the name keeps this code.
-            txtCustCd.Text = sel.Code;
+            // The name is set before the code. TextChanged clears the code whenever the name
+            // changes, so the code is set afterwards.
             txtCustNm.Text = sel.Name;   // 정식 매출처명으로 교체
+            txtCustCd.Text = sel.Code;
             ProSearch();
         }
         catch (Exception ex)
