@@ -108,12 +108,12 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// Clearing the name also clears the code, so an emptied box does not keep filtering by an
+        /// Any change of the name also clears the code, so an emptied or retyped box does not keep filtering by an
         /// old customer code.
         /// </summary>
         private void txtCustNm_TextChanged(object s, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object s, EventArgs e) { DoCustSearch(); }
@@ -135,7 +135,7 @@ namespace SylaFen
                     MessageBox.Show("등록된 매출처가 아닙니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     txtCustCd.Text = ""; txtCustNm.SelectAll(); return;
                 }
-                txtCustCd.Text = result.Code; txtCustNm.Text = result.Name;
+                txtCustNm.Text = result.Name; txtCustCd.Text = result.Code;
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARSALE029.DoCustSearch", ex); }
         }
@@ -150,12 +150,12 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// Clearing the item name also clears the item code, for the same reason as the customer
+        /// Any change of the item name also clears the item code, for the same reason as the customer
         /// box.
         /// </summary>
         private void txtJpNm_TextChanged(object s, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object s, EventArgs e) { DoJepumSearch(); }
@@ -169,8 +169,8 @@ namespace SylaFen
                 var result = JepumSearchHelper.SearchAll(name, this);
                 // When nothing is chosen, both item boxes are left exactly as they were.
                 if (result is null) return;
-                txtJpCd.Text = result.JpCd;
                 txtJpNm.Text = result.JpNm;
+                txtJpCd.Text = result.JpCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmCARSALE029.DoJepumSearch", ex); }
         }
