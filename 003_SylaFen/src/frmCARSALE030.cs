@@ -160,10 +160,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object s, System.EventArgs e)
         {
-            // Clearing the name also clears the resolved code, so the search does not filter on a
+            // Any change of the name also clears the resolved code, so the search does not filter on a
             // customer that is no longer shown.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object s, System.EventArgs e) => DoCustSearch();
@@ -187,8 +186,8 @@ namespace SylaFen
                     txtCustNm.SelectAll();
                     return;
                 }
-                txtCustCd.Text = r.Code;
                 txtCustNm.Text = r.Name;
+                txtCustCd.Text = r.Code;
             }
             catch (System.Exception ex)
             {
@@ -209,9 +208,8 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object s, System.EventArgs e)
         {
-            // Same rule as for the customer: an empty product name drops the product code filter.
-            if (txtJpNm.Text.Trim().Length == 0)
-                txtJpCd.Text = "";
+            // Same rule as for the customer: any change of the product name drops the product code filter.
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object s, System.EventArgs e) => DoJepumSearch();
@@ -227,8 +225,8 @@ namespace SylaFen
                 // Unlike the customer lookup, no warning is shown here and the code is left
                 // unchanged.
                 if (r == null) return;   // 0건 or 취소 → 포커스 유지
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
             }
             catch (System.Exception ex)
             {
@@ -960,7 +958,7 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                // Name boxes also get TextChanged, so clearing the name clears its code.
+                // Name boxes also get TextChanged, so changing the name clears its code.
                 if (_txtJpNm != null)
                 {
                     _txtJpNm.KeyDown -= txtJpNm_KeyDown;
