@@ -227,15 +227,13 @@ namespace SylaFen
         // ═════════ 거래처 (시작 ~ 끝) ═════════
         private void txtStCust_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so that end of the range reverts to open.
-            if (txtStCust.Text.Trim().Length == 0)
-                txtStCode.Text = "";
+            // Any change of the name also clears the code, so that end of the range reverts to open.
+            txtStCode.Text = "";
         }
 
         private void txtEdCust_TextChanged(object sender, EventArgs e)
         {
-            if (txtEdCust.Text.Trim().Length == 0)
-                txtEdCode.Text = "";
+            txtEdCode.Text = "";
         }
 
         private void txtStCust_KeyDown(object sender, KeyEventArgs e)
@@ -288,15 +286,15 @@ namespace SylaFen
                 // search needs one pick.
                 if (isStart)
                 {
-                    txtStCode.Text      = hit.CustCd;
                     txtStCust.Text      = hit.Sangho;
-                    txtEdCode.Text      = hit.CustCd;
+                    txtStCode.Text      = hit.CustCd;
                     txtEdCust.Text      = hit.Sangho;
+                    txtEdCode.Text      = hit.CustCd;
                 }
                 else
                 {
-                    txtEdCode.Text      = hit.CustCd;
                     txtEdCust.Text      = hit.Sangho;
+                    txtEdCode.Text      = hit.CustCd;
                 }
             }
             catch (Exception ex) { ErrorLogger.Log("frmCHUL01.DoCustSearch", ex); }
