@@ -374,14 +374,11 @@ public class frmDN1206 : Form
         }
     }
 
-    // 입력창을 비우면 저장된 거래처코드도 비운다(입력문자열과 코드 불일치 방지)
+    // 입력창이 바뀌면 저장된 거래처코드도 비운다(입력문자열과 코드 불일치 방지)
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0)
-        {
-            txtCustCd.Text = "";
-            _custVat = "";
-        }
+        txtCustCd.Text = "";
+        _custVat = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -400,8 +397,8 @@ public class frmDN1206 : Form
             var r = CustSearchHelper.Search(kw, "매출처", "중단", this, null, null, null, false);
             if (r == null)
                 return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             _custVat = (r.CtVat ?? "").Trim();
             cboDanGb.Text = (r.SlGb ?? "").Trim();
             SelectByCode(cboCenterCd, _centerMap, r.CenterCd);
