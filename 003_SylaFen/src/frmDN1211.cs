@@ -251,16 +251,13 @@ namespace SylaFen
             else if (e.KeyCode == Keys.F1) { e.SuppressKeyPress = true; e.Handled = true; DoCustSearch(); }
         }
 
-        /// <summary>상호를 지우면 거래처 코드 표시도 비운다 (sp_nsa1211.cTbx(14)_TextChanged).</summary>
+        /// <summary>상호를 바꾸면 거래처 코드 표시도 비운다 (sp_nsa1211.cTbx(14)_TextChanged).</summary>
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the customer name also clears the selected customer code and its VAT value,
+            // Changing the customer name also clears the selected customer code and its VAT value,
             // so later steps do not use a customer that is no longer shown.
-            if (txtCustNm.Text.Trim().Length == 0)
-            {
-                txtCustCd.Text = "";
-                _custVat = "";
-            }
+            txtCustCd.Text = "";
+            _custVat = "";
         }
 
         private void btnPickCust_Click(object? sender, EventArgs e)
@@ -284,8 +281,8 @@ namespace SylaFen
                 // If the search is cancelled, the current customer and fields are left unchanged.
                 if (sel == null) return;
 
-                txtCustCd.Text = sel.CustCd;                // btnCode
                 txtCustNm.Text = sel.Sangho;
+                txtCustCd.Text = sel.CustCd;                // btnCode
                 _custVat = (sel.CtVat ?? "").Trim();
 
                 cboDanGb.Text = (sel.SlGb ?? "").Trim();    // 단가단위
