@@ -38,8 +38,8 @@ public partial class frmGA002 : Form
         // set in InitializeComponent_Impl.
         RestoreSettings();
         InitDateInputs();
-        txtCustCd.Text = (AppGlobals.LogCustCd ?? "").Trim();
         txtCustNm.Text = (AppGlobals.LogCustNm ?? "").Trim();
+        txtCustCd.Text = (AppGlobals.LogCustCd ?? "").Trim();
 
         // When the logged-in user is tied to a customer, the scope fixes that customer. The
         // customer inputs are locked, and the search panel is reduced to the date fields only.
@@ -121,10 +121,9 @@ public partial class frmGA002 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a later search cannot use a customer that no
+        // Changing the name also clears the code, so a later search cannot use a customer that no
         // longer shows on screen.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -151,8 +150,8 @@ public partial class frmGA002 : Form
             // Returns null when the picker is cancelled, and the current selection stays
             // unchanged.
             if (picked is null) return;
-            txtCustCd.Text = picked.CustCd;
             txtCustNm.Text = picked.Sangho;
+            txtCustCd.Text = picked.CustCd;
             ProSearch();
         }
         catch (Exception ex)
