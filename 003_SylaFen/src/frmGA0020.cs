@@ -336,10 +336,9 @@ namespace SylaFen
 		// 사용자가 TxtCustNm 을 직접 비우면 검색 조건에서 매입처 무시 (전체 검색 모드).
 		private void txtCustNm_TextChanged(object sender, EventArgs e)
 		{
-			// Blanking the supplier name also drops the supplier code, so the search no longer
-			// filters by supplier.
-			if (txtCustNm.Text.Trim().Length == 0)
-				txtCustCd.Text = "";
+			// Changing the supplier name also drops the supplier code, so the search no longer
+			// filters by a supplier that is not shown.
+			txtCustCd.Text = "";
 		}
 
 		private void DoCustSearch()
@@ -359,8 +358,8 @@ namespace SylaFen
 					txtCustNm.SelectAll();
 					return;
 				}
-				txtCustCd.Text = r.CustCd;
 				txtCustNm.Text = r.Sangho;
+				txtCustCd.Text = r.CustCd;
 			}
 			catch (Exception ex) { ErrorLogger.Log("frmGA0020.DoCustSearch", ex); }
 		}
