@@ -158,10 +158,9 @@ namespace SylaFen
 
         private void txtStJepum_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the product name also clears its code, which turns the filter back into all
-            // products.
-            if (_txtStJepum.Text.Trim().Length == 0)
-                _txtStJpCd.Text = "";
+            // Changing the product name also clears its code, so an unpicked or empty name does not
+            // filter by the old product.
+            _txtStJpCd.Text = "";
         }
 
         private void btnPickJepum_Click(object sender, EventArgs e) => DoJepumSearch();
@@ -180,8 +179,8 @@ namespace SylaFen
                 // A null result means the popup was closed without a choice. The current name and
                 // code are left as they are.
                 if (result == null) return;
-                _txtStJpCd.Text = result.JpCd;
                 _txtStJepum.Text = result.JpNm;
+                _txtStJpCd.Text = result.JpCd;
             }
             catch (Exception ex)
             {
@@ -212,10 +211,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the customer name also clears its code, so the search covers all customers
-            // again.
-            if (_txtCustNm.Text.Trim().Length == 0)
-                _txtCustCd.Text = "";
+            // Changing the customer name also clears its code, so an unpicked or empty name does
+            // not filter by the old customer.
+            _txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -233,8 +231,8 @@ namespace SylaFen
                 var result = CustSearchHelper.Search(text, "매출처", "", this);
                 // A null result leaves the current customer name and code unchanged.
                 if (result == null) return;
-                _txtCustCd.Text = result.CustCd;
                 _txtCustNm.Text = result.Sangho;
+                _txtCustCd.Text = result.CustCd;
             }
             catch (Exception ex)
             {
