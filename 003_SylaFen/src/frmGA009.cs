@@ -100,10 +100,10 @@ public class frmGA009 : Form
     {
         string cd = FixCd;
         string nm = FixNm;
-        txtStCustCd.Text = cd;
         txtStCustNm.Text = nm;
-        txtEdCustCd.Text = cd;
+        txtStCustCd.Text = cd;
         txtEdCustNm.Text = nm;
+        txtEdCustCd.Text = cd;
     }
 
     private void Form_Shown(object sender, EventArgs e)
@@ -179,13 +179,11 @@ public class frmGA009 : Form
 
     private void txtStCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the start name also clears the end code, because picking a start customer fills
-        // both ends at once.
+        // Changing the start name clears the start code. Clearing the start name also clears the
+        // end code, because picking a start customer fills both ends at once.
+        txtStCustCd.Text = "";
         if (txtStCustNm.Text.Trim().Length == 0)
-        {
-            txtStCustCd.Text = "";
             txtEdCustCd.Text = "";
-        }
     }
 
     private void btnStCust_Click(object sender, EventArgs e) => DoStCustSearch();
@@ -205,11 +203,11 @@ public class frmGA009 : Form
             // A null result means the lookup was cancelled, and the current fields stay as they
             // are.
             if (r == null) return;
-            txtStCustCd.Text = r.CustCd;
             txtStCustNm.Text = r.Sangho;
+            txtStCustCd.Text = r.CustCd;
             // 종료 거래처도 동일 거래처로 채움 (요구사항)
-            txtEdCustCd.Text = r.CustCd;
             txtEdCustNm.Text = r.Sangho;
+            txtEdCustCd.Text = r.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmGA009.DoStCustSearch", ex); }
     }
@@ -232,8 +230,7 @@ public class frmGA009 : Form
 
     private void txtEdCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtEdCustNm.Text.Trim().Length == 0)
-            txtEdCustCd.Text = "";
+        txtEdCustCd.Text = "";
     }
 
     private void btnEdCust_Click(object sender, EventArgs e) => DoEdCustSearch();
@@ -247,8 +244,8 @@ public class frmGA009 : Form
         {
             var r = CustSearchHelper.Search(kw, "매출처", "", this);
             if (r == null) return;
-            txtEdCustCd.Text = r.CustCd;
             txtEdCustNm.Text = r.Sangho;
+            txtEdCustCd.Text = r.CustCd;
         }
         catch (Exception ex)
         {
