@@ -1172,10 +1172,7 @@ public class frmJUM115 : Form
 
 	private void txtCustNm_TextChanged(object sender, EventArgs e)
 	{
-		if (txtCustNm.Text.Trim().Length == 0)
-		{
-			txtCustCd.Text = "";
-		}
+		txtCustCd.Text = "";
 	}
 
 	private void btnPickCust_Click(object sender, EventArgs e)
@@ -1201,8 +1198,8 @@ public class frmJUM115 : Form
 			{
 				return;
 			}
-			txtCustCd.Text = cust.CustCd;
 			txtCustNm.Text = cust.Sangho;
+			txtCustCd.Text = cust.CustCd;
 			// A supplier with no price grade uses grade A.
 			cboDanGb.Text = (string.IsNullOrEmpty(cust.IbGb) ? "A" : cust.IbGb.Trim());
 			SelectByCode(cboCENTER, _centerMap, cust.CenterCd);
