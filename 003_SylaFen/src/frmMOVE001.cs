@@ -171,7 +171,7 @@ public class frmMOVE001 : Form
     }
 
     private void txtJpNm_TextChanged(object sender, EventArgs e){
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
 
     private void DoJpSearch(){
@@ -180,8 +180,8 @@ public class frmMOVE001 : Form
         try {
             var r = JepumSearchHelper.Search(name, "", "", "", "", "", this);
             if (r == null) { txtJpCd.Text = ""; txtJpNm.Focus(); txtJpNm.SelectAll(); return; }
-            txtJpCd.Text = r.JpCd;
             txtJpNm.Text = r.JpNm;
+            txtJpCd.Text = r.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log(GetType().Name + ".DoJpSearch", ex); }
