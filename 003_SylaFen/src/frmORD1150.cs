@@ -459,7 +459,7 @@ namespace SylaFen
 
         private void txtJEPUM_TextChanged(object sender, EventArgs e)
         {
-            if (txtJEPUM.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         // 상품 검색 → 입력칸 채움 + 구매기간·현재고 조회
@@ -476,8 +476,8 @@ namespace SylaFen
                 // non-empty before gathering, saving or confirming.
                 var r = JepumSearchHelper.Search(kw, "", "", "", "거래", BonsaDb.IbGb, this, false);
                 if (r == null) { txtJpCd.Text = ""; txtJEPUM.Focus(); txtJEPUM.SelectAll(); return; }
-                txtJpCd.Text = r.JpCd;
                 txtJEPUM.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
                 txtUNIT.Text = r.Unit;
                 txtDANWI.Text = r.Danwi;
                 txtBar.Text = r.EaBarcode;
