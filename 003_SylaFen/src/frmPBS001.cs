@@ -118,10 +118,9 @@ public class frmPBS001 : Form
     /// <summary>처리한다 txtCustNm_TextChanged 이벤트를 처리한다.</summary>
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a stale code cannot be searched under an
-        // empty name.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        // Changing the name also clears the code, so a stale code cannot be searched under a
+        // different or empty name.
+        txtCustCd.Text = "";
     }
 
     /// <summary>처리한다 btnPickCust_Click 이벤트를 처리한다.</summary>
@@ -145,8 +144,8 @@ public class frmPBS001 : Form
             // A null result leaves code and name as they were and runs no search.
             if (r == null)
                 return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             // A successful pick triggers the search immediately, so the grid always matches the
             // chosen customer.
             ProSearch();
