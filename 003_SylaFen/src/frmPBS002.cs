@@ -354,9 +354,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a blanked name cannot leave a stale
-            // customer filter behind.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Changing the name also clears the code, so a changed or blanked name cannot leave a
+            // stale customer filter behind.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -383,8 +383,8 @@ namespace SylaFen
                 // A null result means the picker was cancelled; the fields are left as they are
                 // and no search runs.
                 if (picked == null) return;
-                txtCustCd.Text = picked.CustCd;
                 txtCustNm.Text = picked.Sangho;
+                txtCustCd.Text = picked.CustCd;
                 ProSearch();
             }
             catch (Exception ex)
