@@ -837,15 +837,12 @@ public class frmPBS003 : Form
 	}
 
 	/// <summary>
-	/// Clearing the supplier name also clears its code, so a stale code cannot keep filtering once
-	/// the name is gone.
+	/// Changing the supplier name also clears its code, so a stale code cannot keep filtering once
+	/// the name is changed or gone.
 	/// </summary>
 	private void txtCustNm_TextChanged(object sender, EventArgs e)
 	{
-		if (txtCustNm.Text.Trim().Length == 0)
-		{
-			txtCustCd.Text = "";
-		}
+		txtCustCd.Text = "";
 	}
 
 	private void btnPickCust_Click(object sender, EventArgs e)
@@ -874,8 +871,8 @@ public class frmPBS003 : Form
 			{
 				return;
 			}
-			txtCustCd.Text = custSearchResult.CustCd;
 			txtCustNm.Text = custSearchResult.Sangho;
+			txtCustCd.Text = custSearchResult.CustCd;
 		}
 		catch (Exception ex)
 		{
@@ -900,15 +897,12 @@ public class frmPBS003 : Form
 	}
 
 	/// <summary>
-	/// Clearing the product name clears the product code for the same reason as the supplier
+	/// Changing the product name clears the product code for the same reason as the supplier
 	/// fields.
 	/// </summary>
 	private void txtJpNm_TextChanged(object sender, EventArgs e)
 	{
-		if (txtJpNm.Text.Trim().Length == 0)
-		{
-			txtJpCd.Text = "";
-		}
+		txtJpCd.Text = "";
 	}
 
 	private void btnPickJp_Click(object sender, EventArgs e)
@@ -931,8 +925,8 @@ public class frmPBS003 : Form
 			{
 				return;
 			}
-			txtJpCd.Text = jepumSearchResult.JpCd;
 			txtJpNm.Text = jepumSearchResult.JpNm;
+			txtJpCd.Text = jepumSearchResult.JpCd;
 		}
 		catch (Exception ex)
 		{
