@@ -184,13 +184,12 @@ public class frmPRO002 : Form
     }
 
     /// <summary>
-    /// Clearing the name also clears the code, so a stale customer code is not sent as a filter
-    /// after the name is erased.
+    /// Changing the name also clears the code, so a stale customer code is not sent as a filter
+    /// after the name is changed or erased.
     /// </summary>
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -205,8 +204,8 @@ public class frmPRO002 : Form
         {
             var result = CustSearchHelper.Search(keyword, "매출처", "", this);
             if (result == null) return;
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
             // A picked customer runs the search at once. A cancelled search returns null and
             // leaves both boxes unchanged.
             ProSearch();
