@@ -134,9 +134,9 @@ namespace SylaFen
         {
             txtStYY.Text = stY; txtStMM.Text = stM; txtStDD.Text = stD;
             txtEdYY.Text = edY; txtEdMM.Text = edM; txtEdDD.Text = edD;
-            // The code is written before the name. If custNm is blank, the name's TextChanged
-            // handler clears txtCustCd again, so a code only survives with a non-empty name.
-            txtCustCd.Text = custCd; txtCustNm.Text = custNm;
+            // The name is written before the code, because the name's TextChanged handler clears
+            // txtCustCd on any change.
+            txtCustNm.Text = custNm; txtCustCd.Text = custCd;
             ProSearch();
         }
 
@@ -292,13 +292,12 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// Emptying the name also drops the stored code, so a cleared field no longer filters the
-        /// search.
+        /// Changing the name also drops the stored code, so a changed or cleared field no longer
+        /// filters the search by the old customer.
         /// </summary>
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e)
@@ -321,8 +320,8 @@ namespace SylaFen
                 var r = CustSearchHelper.Search(key, "매출처", "", this);
                 // A null result leaves both the code and the name as they were.
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (System.Exception ex)
             {
@@ -348,8 +347,7 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0)
-                txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e)
@@ -369,8 +367,8 @@ namespace SylaFen
             {
                 var r = JepumSearchHelper.Search(key, "", "", "", "", "", this);
                 if (r == null) return;
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
             }
             catch (System.Exception ex)
             {
