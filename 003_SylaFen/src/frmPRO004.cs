@@ -237,14 +237,13 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// 상품명 텍스트박스 텍스트 변경: 비우면 코드도 비우기
+        /// 상품명 텍스트박스 텍스트 변경: 바뀌면 코드도 비우기
         /// </summary>
         private void txtJpNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so the product filter is dropped on the next
-            // search.
-            if (txtJpNm.Text.Trim().Length == 0)
-                txtJpCd.Text = "";
+            // Changing the name also clears the code, so the old product filter is dropped on the
+            // next search.
+            txtJpCd.Text = "";
         }
 
         /// <summary>
@@ -271,8 +270,8 @@ namespace SylaFen
                 var result = SearchJp(keyword);
                 if (result != null)
                 {
-                    txtJpCd.Text = result.Value.Cd;
                     txtJpNm.Text = result.Value.Nm;
+                    txtJpCd.Text = result.Value.Cd;
                     ProSearch();
                 }
             }
