@@ -170,8 +170,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // 미입력이면 code 초기화 — 전체 대상 조회.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // 바뀌면 code 초기화 — 미입력이면 전체 대상 조회.
+            txtCustCd.Text = "";
         }
 
         private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -211,8 +211,8 @@ namespace SylaFen
             {
                 var res = CustSearchHelper.Search(key, "매입처", "", this);
                 if (res == null) return;
-                txtCustCd.Text = res.CustCd;
                 txtCustNm.Text = res.Sangho;
+                txtCustCd.Text = res.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSAIP01.DoCustSearch", ex); }
         }
