@@ -115,7 +115,7 @@ namespace SylaFen
             AddHdr(pnlSearch, "매입처",      452, 1, 290);
             StyleName(txtCustNm, 452, 23, 210);
             // The code box is read-only and only filled by DoCustSearch. txtCustNm_TextChanged
-            // clears it when the name is emptied, and ProSearch filters by supplier only when the
+            // clears it when the name is changed, and ProSearch filters by supplier only when the
             // code is non-empty.
             StyleCode(txtCustCd, 662, 23, 80);
             // The Hangul IME is preset because the supplier search key is typed as a name.
