@@ -247,10 +247,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the supplier name also clears the stored code, so an emptied name field
-            // stops filtering by supplier. Typing a new name does not clear the old code; only a
-            // successful search replaces it.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Changing the supplier name also clears the stored code, so an emptied or newly typed
+            // name stops filtering by the old supplier; only a successful search sets a new code.
+            txtCustCd.Text = "";
         }
 
         private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -290,8 +289,8 @@ namespace SylaFen
             {
                 var r = CustSearchHelper.Search(nm, "매입처", "", this);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSAIP02.DoCustSearch", ex); }
         }
