@@ -196,9 +196,9 @@ public class frmSAIP03 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the name also clears the read-only code, so a stale supplier filter cannot
+        // Changing the name also clears the read-only code, so a stale supplier filter cannot
         // linger.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void txtCustNm_KeyDown(object? sender, KeyEventArgs e)
@@ -238,8 +238,8 @@ public class frmSAIP03 : Form
             var res = CustSearchHelper.Search(kw, "매입처", "", this);
             // A null result leaves the code and name as they were.
             if (res == null) return;
-            txtCustCd.Text = res.CustCd;
             txtCustNm.Text = res.Sangho;
+            txtCustCd.Text = res.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSAIP03.DoCustSearch", ex); }
     }
