@@ -103,9 +103,9 @@ public partial class frmSALE001 : Form
 
 	private void txtCustNm_TextChanged(object sender, EventArgs e)
 	{
-		// Clearing the name also clears the code, so ProSearch will refuse to run until a customer
+		// Changing the name also clears the code, so ProSearch will refuse to run until a customer
 		// is picked again.
-		if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+		txtCustCd.Text = "";
 	}
 
 	private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -128,8 +128,8 @@ public partial class frmSALE001 : Form
 			var r = CustSearchHelper.Search(kw, "매출처", "", this, null, Scope.Sacd);
 			if (r != null)
 			{
-				txtCustCd.Text = r.CustCd;
 				txtCustNm.Text = r.Sangho;
+				txtCustCd.Text = r.CustCd;
 				// Picking a customer starts the search at once, using whatever date is currently
 				// in the three boxes.
 				ProSearch();   // 거래처 선택 즉시 자동 조회
