@@ -220,7 +220,7 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -234,8 +234,8 @@ namespace SylaFen
             {
                 var result = CustSearchHelper.Search(name, "매출처", "", this, sacd: Scope.Sacd);
                 if (result == null) return;
-                txtCustCd.Text = result.CustCd;
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
             }
             catch (Exception ex)
             {
