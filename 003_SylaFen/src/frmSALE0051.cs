@@ -191,9 +191,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code. Otherwise a hidden code from an earlier pick
+            // Changing the name also clears the code. Otherwise a hidden code from an earlier pick
             // would keep filtering the search.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -211,8 +211,8 @@ namespace SylaFen
                 var picked = CustSearchHelper.Search(txt, "매출처", "", this, sacd: Scope.Sacd);
                 if (picked == null) return;   // 취소하면 포커스는 상호입력란에 그대로
 
-                txtCustCd.Text = picked.CustCd;
                 txtCustNm.Text = picked.Sangho;
+                txtCustCd.Text = picked.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE0051.DoCustSearch", ex); }
         }
