@@ -244,8 +244,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a stale code is not used as a filter.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Changing the name also clears the code, so a stale code is not used as a filter.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -261,8 +261,8 @@ namespace SylaFen
             {
                 CustSearchResult r = CustSearchHelper.Search(sch, "매출처", "", this, null, Scope.Sacd);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE008.DoCustSearch", ex); }
         }
@@ -275,7 +275,7 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e) { DoJepumSearch(); }
@@ -302,8 +302,8 @@ namespace SylaFen
                 using (JepumSearchHelper.UseSort1(OnlySort1))
                     r = JepumSearchHelper.Search(sch, "", "", "", "", "", this);
                 if (r == null) return;
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
                 // Under a fixed customer, picking a product runs the search at once.
                 if (Scope.HasFixCust) ProSearch();
             }
