@@ -318,7 +318,7 @@ protected virtual void ApplyScope()
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e) { DoJepumSearch(); }
@@ -331,8 +331,8 @@ protected virtual void ApplyScope()
             {
                 JepumSearchResult r = JepumSearchHelper.Search(q, "", "매출처", "", "", "B", this, false);
                 if (r == null) { txtJpNm.SelectAll(); return; }
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE007.DoJepumSearch", ex); }
         }
@@ -352,7 +352,7 @@ protected virtual void ApplyScope()
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -366,8 +366,8 @@ protected virtual void ApplyScope()
             {
                 CustSearchResult r = CustSearchHelper.Search(q, "매출처", "", this, null, Scope.Sacd, null, false);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE007.DoCustSearch", ex); }
         }
@@ -600,10 +600,10 @@ protected virtual void ApplyScope()
         public void PreloadAndSearch(string jpcd, string jpnm,
             string stYmd, string edYmd, string custCd = "", string custNm = "")
         {
-            txtJpCd.Text   = jpcd;
             txtJpNm.Text   = jpnm;
-            txtCustCd.Text = custCd;
+            txtJpCd.Text   = jpcd;
             txtCustNm.Text = custNm;
+            txtCustCd.Text = custCd;
             if (Scope.HasFixCust) ApplyScope();
 
             if (stYmd.Length >= 8)
