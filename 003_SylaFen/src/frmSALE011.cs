@@ -232,10 +232,9 @@ public class frmSALE011 : Form
 
 	private void txtJpNm_TextChanged(object sender, EventArgs e)
 	{
-		// Clearing the product name also clears the code, so a stale code cannot be searched after
-		// the name is erased.
-		if (txtJpNm.Text.Trim().Length == 0)
-			txtJpCd.Text = "";
+		// Changing the product name also clears the code, so a stale code cannot be searched after
+		// the name is changed or erased.
+		txtJpCd.Text = "";
 	}
 
 	private void btnPickJp_Click(object sender, EventArgs e) => DoJepumSearch();
@@ -259,8 +258,8 @@ public class frmSALE011 : Form
 				txtJpNm.SelectAll();
 				return;
 			}
-			txtJpCd.Text = res.JpCd;
 			txtJpNm.Text = res.JpNm;
+			txtJpCd.Text = res.JpCd;
 		}
 		catch (System.Exception ex)
 		{
