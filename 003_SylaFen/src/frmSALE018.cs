@@ -170,12 +170,11 @@ public class frmSALE018 : Form
         }
     }
 
-    void txtCust_Leave(object sender, EventArgs e)
+    void txtCust_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so the next search is not limited to the
+        // Changing the name also clears the code, so the next search is not limited to the
         // previously picked customer.
-        if (txtCust.Text.Trim().Length == 0)
-            txtCode.Text = "";
+        txtCode.Text = "";
     }
 
     void txt_Enter(object sender, EventArgs e)
@@ -217,8 +216,8 @@ public class frmSALE018 : Form
             }
             // The code box holds the key that ProSearch filters on. The name box is only what the
             // user sees and what BuildCond prints.
-            txtCode.Text = r.CustCd;
             txtCust.Text = r.Sangho;
+            txtCode.Text = r.CustCd;
             // A successful pick runs the query at once.
             ProSearch();
         }
@@ -931,9 +930,9 @@ public class frmSALE018 : Form
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         set
         {
-            if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.Leave -= txtCust_Leave; _txtCust.Enter -= txt_Enter; }
+            if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.TextChanged -= txtCust_TextChanged; _txtCust.Enter -= txt_Enter; }
             _txtCust = value;
-            if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.Leave += txtCust_Leave; _txtCust.Enter += txt_Enter; }
+            if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.TextChanged += txtCust_TextChanged; _txtCust.Enter += txt_Enter; }
         }
     }
 
