@@ -252,15 +252,12 @@ public class frmSALE019 : Form
     }
 
     /// <summary>
-    /// When the name is cleared, the stale code is dropped too. Otherwise the next search would
+    /// When the name is changed, the stale code is dropped too. Otherwise the next search would
     /// still filter by the previous customer.
     /// </summary>
-    private void txtCust_Leave(object? sender, EventArgs e)
+    private void txtCust_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCust.Text.Trim().Length == 0)
-        {
-            txtCode.Text = "";
-        }
+        txtCode.Text = "";
     }
     private void txt_Enter(object? sender, EventArgs e)
     {
@@ -295,8 +292,8 @@ public class frmSALE019 : Form
                 txtCust.SelectAll();
                 return;
             }
-            txtCode.Text = sel.CustCd;
             txtCust.Text = sel.Sangho;
+            txtCode.Text = sel.CustCd;
         }
         catch (Exception ex)
         {
@@ -524,7 +521,7 @@ public class frmSALE019 : Form
         btnEdCal.Click  += btnEdCal_Click;
         cboBuse.KeyDown += cboBuse_KeyDown;
         txtCust.KeyDown += txtCust_KeyDown;
-        txtCust.Leave   += txtCust_Leave;
+        txtCust.TextChanged += txtCust_TextChanged;
         txtCust.Enter   += txt_Enter;
 
         SuspendLayout();
