@@ -161,9 +161,9 @@ public class frmSALE027 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a stale customer code cannot remain as a
+        // Changing the name also clears the code, so a stale customer code cannot remain as a
         // hidden filter.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -211,8 +211,8 @@ public class frmSALE027 : Form
             // A null result means the picker was cancelled. The fields are left unchanged and no
             // search is run.
             if (hit == null) return;
-            txtCustCd.Text = hit.CustCd;
             txtCustNm.Text = hit.Sangho;
+            txtCustCd.Text = hit.CustCd;
             ProSearch();
         }
         catch (Exception ex)
