@@ -125,9 +125,9 @@ public class frmSALE029 : Form
     }
     private void txtCustNm_TextChanged(object? s, EventArgs e)
     {
-        // Clearing the name also clears the code. Otherwise a hidden code would still filter the
-        // search after the name is removed.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        // Changing the name also clears the code. Otherwise a hidden code would still filter the
+        // search after the name is changed or removed.
+        txtCustCd.Text = "";
     }
     private void btnPickCust_Click(object? s, EventArgs e) => DoCustSearch();
 
@@ -144,8 +144,8 @@ public class frmSALE029 : Form
             // A null result means the picker was cancelled, and the current selection stays as it
             // was.
             if (r == null) return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE029.DoCustSearch", ex); }
     }
@@ -157,7 +157,7 @@ public class frmSALE029 : Form
     }
     private void txtJpNm_TextChanged(object? s, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+        txtJpCd.Text = "";
     }
     private void btnPickJp_Click(object? s, EventArgs e) => DoJepumSearch();
 
@@ -169,8 +169,8 @@ public class frmSALE029 : Form
         {
             var r = JepumSearchHelper.Search(kw, "", "", "", "", "", this, false);
             if (r == null) return;
-            txtJpCd.Text = r.JpCd;
             txtJpNm.Text = r.JpNm;
+            txtJpCd.Text = r.JpCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE029.DoJepumSearch", ex); }
     }
