@@ -146,10 +146,9 @@ public class frmSALE030 : Form
 
     private void txtCustNm_TextChanged(object s, EventArgs e)
     {
-        // When the name is emptied, the stale code is cleared too, so the next search is not
+        // When the name changes, the stale code is cleared too, so the next search is not
         // filtered by a customer that no longer shows.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd!.Text = "";
+        txtCustCd!.Text = "";
     }
 
     private void btnPickCust_Click(object s, EventArgs e) => DoCustSearch();
@@ -164,8 +163,8 @@ public class frmSALE030 : Form
             var r = CustSearchHelper.Search(keyword, "매출처", "", this, null, Scope.Sacd, null, false);
             // A null result means nothing was chosen; the current name and code are kept.
             if (r is null) return;
-            txtCustCd!.Text = r.CustCd;
             txtCustNm.Text  = r.Sangho;
+            txtCustCd!.Text = r.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE030.DoCustSearch", ex); }
     }
@@ -187,9 +186,8 @@ public class frmSALE030 : Form
 
     private void txtJpNm_TextChanged(object s, EventArgs e)
     {
-        // Same rule for the product: an empty name also clears its code.
-        if (txtJpNm.Text.Trim().Length == 0)
-            txtJpCd!.Text = "";
+        // Same rule for the product: any change of the name also clears its code.
+        txtJpCd!.Text = "";
     }
 
     private void btnPickJp_Click(object s, EventArgs e) => DoJepumSearch();
@@ -202,8 +200,8 @@ public class frmSALE030 : Form
         {
             var r = JepumSearchHelper.Search(keyword, "", "", "", "", "", this, false);
             if (r is null) return;
-            txtJpCd!.Text = r.JpCd;
             txtJpNm.Text  = r.JpNm;
+            txtJpCd!.Text = r.JpCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE030.DoJepumSearch", ex); }
     }
