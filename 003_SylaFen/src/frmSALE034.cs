@@ -201,10 +201,9 @@ public class frmSALE034 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        // Clearing the product name also clears the picked code, so a stale code cannot keep
-        // filtering after the name is removed.
-        if (txtJpNm.Text.Trim().Length == 0)
-            txtJpCd.Text = "";
+        // Changing the product name also clears the picked code, so a stale code cannot keep
+        // filtering after the name is changed.
+        txtJpCd.Text = "";
     }
 
     private void btnPickJp_Click(object? sender, EventArgs e) => DoJepumSearch();
@@ -221,8 +220,8 @@ public class frmSALE034 : Form
             // A null result means the picker was cancelled, and the current name and code are left
             // as they are.
             if (result == null) return;
-            txtJpCd.Text = result.JpCd;
             txtJpNm.Text = result.JpNm;
+            txtJpCd.Text = result.JpCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSALE034.DoJepumSearch", ex); }
     }
