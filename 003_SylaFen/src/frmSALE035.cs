@@ -207,9 +207,9 @@ namespace SylaFen
         }
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the chosen customer code, so an empty name never
+            // Changing the name also clears the chosen customer code, so a changed name never
             // filters by an old code.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
 
@@ -222,8 +222,8 @@ namespace SylaFen
             {
                 var rst = CustSearchHelper.Search(key, "매출처", "", this, null, Scope.Sacd);
                 if (rst == null) return;
-                txtCustCd.Text = rst.CustCd;
                 txtCustNm.Text = rst.Sangho;
+                txtCustCd.Text = rst.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE035.DoCustSearch", ex); }
         }
@@ -236,9 +236,9 @@ namespace SylaFen
         }
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the chosen product code, so an empty name never
+            // Changing the name also clears the chosen product code, so a changed name never
             // filters by an old product.
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
         private void btnPickJp_Click(object sender, EventArgs e) => DoJepumSearch();
 
@@ -250,8 +250,8 @@ namespace SylaFen
             {
                 var rst = JepumSearchHelper.Search(key, "", "", "", "", "", this);
                 if (rst == null) return;
-                txtJpCd.Text = rst.JpCd;
                 txtJpNm.Text = rst.JpNm;
+                txtJpCd.Text = rst.JpCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE035.DoJepumSearch", ex); }
         }
