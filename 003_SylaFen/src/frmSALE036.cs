@@ -102,9 +102,9 @@ public class frmSALE036 : Form
 
     private void txtCustNm_TextChanged(object s, EventArgs e)
     {
-        // Clearing the name also clears the code, so a search cannot run against a customer who is
+        // Changing the name also clears the code, so a search cannot run against a customer who is
         // no longer displayed.
-        if (txtCustNm.Text.Trim().Length == 0)txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object s, EventArgs e) => DoCustSearch();
@@ -123,8 +123,8 @@ public class frmSALE036 : Form
             // A null result means the popup was cancelled, and the current customer stays as it
             // was.
             if (result == null) return;
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
         }
         catch (Exception ex)
         {
