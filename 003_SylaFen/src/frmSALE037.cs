@@ -96,9 +96,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object s, EventArgs e)
         {
-            // Clearing the name wipes the code, so a stale customer code cannot be searched after
-            // the name is erased.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Changing the name wipes the code, so a stale customer code cannot be searched after
+            // the name is changed.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object s, EventArgs e) => DoCustSearch();
@@ -111,8 +111,8 @@ namespace SylaFen
             {
                 CustSearchResult r = CustSearchHelper.Search(kw, "매출처", "", this, null, Scope.Sacd, null, false);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSALE037.DoCustSearch", ex); }
         }
