@@ -224,9 +224,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a stale code cannot remain as a hidden
+            // Changing the name also clears the code, so a stale code cannot remain as a hidden
             // filter.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -246,10 +246,10 @@ namespace SylaFen
                 var result = CustSearchHelper.Search(findstr, "", "", this, null, Scope.Sacd);
                 if (result == null) return;
 
-                // The code is set before the name. The name change fires TextChanged, but the name
-                // is not empty, so the code is kept.
-                txtCustCd.Text = result.CustCd;
+                // The name is set before the code. The name change fires TextChanged and clears the
+                // code, so the code must come after it.
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
             }
             catch (Exception ex)
             {
@@ -275,8 +275,8 @@ namespace SylaFen
 
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the product name drops the product code for the same reason.
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            // Changing the product name drops the product code for the same reason.
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e) { DoJepumSearch(); }
@@ -295,8 +295,8 @@ namespace SylaFen
                 var result = JepumSearchHelper.SearchAll(findstr, this);
                 if (result == null) return;
 
-                txtJpCd.Text = result.JpCd;
                 txtJpNm.Text = result.JpNm;
+                txtJpCd.Text = result.JpCd;
             }
             catch (Exception ex)
             {
