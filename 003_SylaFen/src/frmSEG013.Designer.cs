@@ -38,7 +38,7 @@ namespace SylaFen
         private TextBox txtMM { get => _txtMM; set { if (_txtMM != null) { _txtMM.KeyDown -= txtMM_KeyDown; _txtMM.Enter -= txt_Enter; } _txtMM = value; if (_txtMM != null) { _txtMM.KeyDown += txtMM_KeyDown; _txtMM.Enter += txt_Enter; } } }
         private Button btnCal { get => _btnCal; set { if (_btnCal != null) _btnCal.Click -= btnCal_Click; _btnCal = value; if (_btnCal != null) _btnCal.Click += btnCal_Click; } }
         private ComboBox cboBuse { get => _cboBuse; set { if (_cboBuse != null) _cboBuse.KeyDown -= cboBuse_KeyDown; _cboBuse = value; if (_cboBuse != null) _cboBuse.KeyDown += cboBuse_KeyDown; } }
-        private TextBox txtCust { get => _txtCust; set { if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.Leave -= txtCust_Leave; _txtCust.Enter -= txt_Enter; } _txtCust = value; if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.Leave += txtCust_Leave; _txtCust.Enter += txt_Enter; } } }
+        private TextBox txtCust { get => _txtCust; set { if (_txtCust != null) { _txtCust.KeyDown -= txtCust_KeyDown; _txtCust.TextChanged -= txtCust_TextChanged; _txtCust.Enter -= txt_Enter; } _txtCust = value; if (_txtCust != null) { _txtCust.KeyDown += txtCust_KeyDown; _txtCust.TextChanged += txtCust_TextChanged; _txtCust.Enter += txt_Enter; } } }
         private TextBox txtCode { get => _txtCode; set => _txtCode = value; }
         private ComboBox cboGbvat { get => _cboGbvat; set => _cboGbvat = value; }
         private DataGridView dgv { get => _dgv; set => _dgv = value; }
@@ -207,10 +207,9 @@ namespace SylaFen
             if (e.KeyCode == Keys.Enter) { e.SuppressKeyPress = true; DoCustSearch(); return; }
             if (e.KeyCode == Keys.F3) { cboBuse.Focus(); }
         }
-        private void txtCust_Leave(object? sender, EventArgs e)
+        private void txtCust_TextChanged(object? sender, EventArgs e)
         {
-            if (txtCust.Text.Trim().Length == 0)
-                txtCode.Text = "";
+            txtCode.Text = "";
         }
         private void txt_Enter(object? sender, EventArgs e)
         {
@@ -228,8 +227,8 @@ namespace SylaFen
             {
                 var result = SylaFen.CustSearchHelper.Search(q, "매출처", "", this);
                 if (result == null) { txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
-                txtCode.Text = result.CustCd;
                 txtCust.Text = result.Sangho;
+                txtCode.Text = result.CustCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSEG013.DoCustSearch", ex); }
