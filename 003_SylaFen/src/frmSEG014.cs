@@ -207,12 +207,11 @@ namespace SylaFen
             if (e.KeyCode == Keys.Return) { e.SuppressKeyPress = true; DoCustSearch(); return; }
             if (e.KeyCode == Keys.F3) { cboBuse.Focus(); }
         }
-        private void txtCust_Leave(object sender, EventArgs e)
+        private void txtCust_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the supplier name also clears the code, so ProSearch no longer filters by
-            // supplier; editing the name without a new search leaves the old code in place.
-            if (txtCust.Text.Trim().Length == 0)
-                txtCode.Text = "";
+            // Changing the supplier name also clears the code, so ProSearch no longer filters by
+            // the old supplier; a new supplier must be picked to filter again.
+            txtCode.Text = "";
         }
 
         private void txt_Enter(object sender, EventArgs e)
@@ -234,8 +233,8 @@ namespace SylaFen
             {
                 var r = SylaFen.CustSearchHelper.Search(key, custGb: "매입처", owner: this);
                 if (r == null) { txtCode.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
-                txtCode.Text = r.CustCd;
                 txtCust.Text = r.Sangho;
+                txtCode.Text = r.CustCd;
                 // Picking a supplier runs the search right away.
                 ProSearch();
             }
@@ -980,12 +979,12 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                // Leave must travel with the control, since it is what clears txtCode when the
-                // name is emptied.
+                // TextChanged must travel with the control, since it is what clears txtCode when
+                // the name changes.
                 if (_txtCust != null)
                 {
                     _txtCust.KeyDown -= this.txtCust_KeyDown;
-                    _txtCust.Leave -= this.txtCust_Leave;
+                    _txtCust.TextChanged -= this.txtCust_TextChanged;
                     _txtCust.Enter -= this.txt_Enter;
                 }
 
@@ -993,7 +992,7 @@ namespace SylaFen
                 if (_txtCust != null)
                 {
                     _txtCust.KeyDown += this.txtCust_KeyDown;
-                    _txtCust.Leave += this.txtCust_Leave;
+                    _txtCust.TextChanged += this.txtCust_TextChanged;
                     _txtCust.Enter += this.txt_Enter;
                 }
             }
