@@ -133,10 +133,9 @@ public partial class frmSEG016 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a search with no customer does not keep using
+        // Changing the name also clears the code, so a search with a new name does not keep using
         // a stale code.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -179,8 +178,8 @@ public partial class frmSEG016 : Form
             // fills both boxes and runs the search at once.
             var result = CustSearchHelper.Search(keyword, "매출처", "", this, null, null, null, false);
             if (result == null) return;
-            txtCustCd.Text = result.CustCd;
             txtCustNm.Text = result.Sangho;
+            txtCustCd.Text = result.CustCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSEG016.DoCustSearch", ex); }
