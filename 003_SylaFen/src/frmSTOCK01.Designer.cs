@@ -193,7 +193,7 @@ namespace SylaFen
 
         private void txtStJpNm_TextChanged(object? sender, System.EventArgs e)
         {
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
 
         private void DoJpSearchSt()
@@ -204,8 +204,8 @@ namespace SylaFen
             {
                 var r = JepumSearchHelper.Search(name, "", "", "", "", "", this);
                 if (r == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-                txtStJpCd.Text = r.JpCd;
                 txtStJpNm.Text = r.JpNm;
+                txtStJpCd.Text = r.JpCd;
                 ProSearch();
             }
             catch (global::System.Exception ex) { ErrorLogger.Log("frmSTOCK01.DoJpSearchSt", ex); }
