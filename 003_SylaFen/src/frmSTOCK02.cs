@@ -148,7 +148,7 @@ public class frmSTOCK02 : Form
     }
 
     private void txtStJpNm_TextChanged(object sender, EventArgs e){
-        if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+        txtStJpCd.Text = "";
     }
 
     private void DoJpSearchSt(){
@@ -157,8 +157,8 @@ public class frmSTOCK02 : Form
         try {
             var r = JepumSearchHelper.Search(name, "", "", "", "", "", this);
             if (r == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-            txtStJpCd.Text = r.JpCd;
             txtStJpNm.Text = r.JpNm;
+            txtStJpCd.Text = r.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCK02.DoJpSearchSt", ex); }
