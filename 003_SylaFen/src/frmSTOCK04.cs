@@ -207,7 +207,7 @@ public class frmSTOCK04 : Form
 
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";   // 공백=전체
+        txtCustCd.Text = "";   // 이름이 바뀌면 코드 비움(공백=전체)
     }
 
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -222,8 +222,8 @@ public class frmSTOCK04 : Form
         {
             var r = CustSearchHelper.Search(key, "매입처", "", this);
             if (r == null) return; // 취소
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             // 자동 조회하지 않고 품명으로 포커스 이동
             txtJpNm.Focus();
         }
@@ -237,7 +237,7 @@ public class frmSTOCK04 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = ""; // 공백=전체
+        txtJpCd.Text = ""; // 이름이 바뀌면 코드 비움(공백=전체)
     }
 
     /// <summary>품번 검색도움 → 품번/품명 자동입력</summary>
@@ -249,8 +249,8 @@ public class frmSTOCK04 : Form
         {
             var r = JepumSearchHelper.Search(key, "", "", "", "", "", this);
             if (r == null) { txtJpCd.Text = ""; txtJpNm.Focus(); txtJpNm.SelectAll(); return; }
-            txtJpCd.Text = r.JpCd;
             txtJpNm.Text = r.JpNm;
+            txtJpCd.Text = r.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCK04.DoJpSearch", ex); }
