@@ -154,12 +154,10 @@ public partial class frmSTOCK05 : System.Windows.Forms.Form
 
 	private void txtJpNm_TextChanged(object sender, System.EventArgs e)
 	{
-		// Clearing the name also clears the code and spec, so the next search covers all products.
-		if (_txtJpNm.Text.Trim().Length == 0)
-		{
-			_txtJpCd.Text = "";
-			_txtUnit.Text = "";
-		}
+		// Changing the name also clears the code and spec, so the next search is not filtered by
+		// a stale product.
+		_txtJpCd.Text = "";
+		_txtUnit.Text = "";
 	}
 
 	/// <summary>F1/Enter: 품명 공백이면 전체 재고조사원장 조회(F6 동일).
@@ -187,8 +185,8 @@ public partial class frmSTOCK05 : System.Windows.Forms.Form
 				_txtJpNm.SelectAll();
 				return;
 			}
-			_txtJpCd.Text = info.JpCd;
 			_txtJpNm.Text = info.JpNm;
+			_txtJpCd.Text = info.JpCd;
 			_txtUnit.Text = info.Unit;
 			// Search runs after the name, code and spec have been replaced by the chosen item, so
 			// the query uses the selected product code.
