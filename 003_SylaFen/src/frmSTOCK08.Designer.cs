@@ -205,7 +205,7 @@ namespace SylaFen
 
         private void txtCust_TextChanged(object sender, EventArgs e)
         {
-            if (txtCust.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -224,8 +224,8 @@ namespace SylaFen
                     txtCust.Focus(); txtCust.SelectAll();
                     return;
                 }
-                txtCustCd.Text = r.CustCd;
                 txtCust.Text   = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCK08.DoCustSearch", ex); }
         }
@@ -251,7 +251,7 @@ namespace SylaFen
 
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
 
         private void DoJpSearchSt()
@@ -274,8 +274,8 @@ namespace SylaFen
                     return;
                 }
                 // 선택 시 코드/명칭 채우고 조회
-                txtStJpCd.Text = r.JpCd;
                 txtStJpNm.Text = r.JpNm;
+                txtStJpCd.Text = r.JpCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCK08.DoJpSearchSt", ex); }
