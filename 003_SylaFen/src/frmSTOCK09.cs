@@ -316,8 +316,7 @@ namespace SylaFen
 
   private void txtCustNm_TextChanged(object sender, EventArgs e)
   {
-   if (txtCustNm.Text.Trim().Length == 0)
-    txtCustCd.Text = "";
+   txtCustCd.Text = "";
   }
 
   private void btnPickCust_Click(object sender, EventArgs e)
@@ -341,8 +340,8 @@ namespace SylaFen
     var sel = CustSearchHelper.Search(nm, "매입처", "", this);
     // Cancelling the picker leaves both the name and code boxes as they were.
     if (sel == null) return;
-    txtCustCd.Text = sel.CustCd;
     txtCustNm.Text = sel.Sangho;
+    txtCustCd.Text = sel.CustCd;
     txtStJpNm.Focus();
    }
    catch (Exception ex)
@@ -367,8 +366,7 @@ namespace SylaFen
 
   private void txtStJpNm_TextChanged(object sender, EventArgs e)
   {
-   if (txtStJpNm.Text.Trim().Length == 0)
-    txtStJpCd.Text = "";
+   txtStJpCd.Text = "";
   }
 
   private void DoJpSearchSt()
@@ -393,8 +391,8 @@ namespace SylaFen
      txtStJpNm.SelectAll();
      return;
     }
-    txtStJpCd.Text = sel.JpCd;
     txtStJpNm.Text = sel.JpNm;
+    txtStJpCd.Text = sel.JpCd;
     // 품목 선택 직후 바로 조회
     ProSearch();
    }
