@@ -227,8 +227,8 @@ public class frmSTOCK10 : Form
 
     private void txtStJpNm_TextChanged(object? sender, EventArgs e)
     {
-        // 품명을 지우면 품번도 비움
-        if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+        // 품명이 바뀌면 품번도 비움
+        txtStJpCd.Text = "";
     }
 
     /// <summary>품목 검색 후 조회 (품명이 비어 있으면 바로 조회).</summary>
@@ -243,8 +243,8 @@ public class frmSTOCK10 : Form
             // A cancelled or empty lookup clears the item code, so no stale code filters the next
             // search.
             if (result == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-            txtStJpCd.Text = result.JpCd;
             txtStJpNm.Text = result.JpNm;
+            txtStJpCd.Text = result.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCK10.DoJpSearchSt", ex); }
