@@ -270,10 +270,10 @@ namespace SylaFen
             DoJpSearchSt();
         }
 
-        /// <summary>입력란을 비우면 코드도 비운다.</summary>
+        /// <summary>입력란이 바뀌면 코드도 비운다.</summary>
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
 
         private void DoJpSearchSt()
@@ -293,8 +293,8 @@ namespace SylaFen
                     txtStJpNm.SelectAll();
                     return;
                 }
-                txtStJpCd.Text = r.JpCd;
                 txtStJpNm.Text = r.JpNm;
+                txtStJpCd.Text = r.JpCd;
                 ProSearch();
             }
             catch (Exception ex)
