@@ -225,7 +225,7 @@ namespace SylaFen
         }
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
         private void DoJpSearchSt()
         {
@@ -235,7 +235,7 @@ namespace SylaFen
             {
                 var r = JepumSearchHelper.Search(nm, "", "", "", "", "", this, false);
                 if (r == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-                txtStJpCd.Text = r.JpCd; txtStJpNm.Text = r.JpNm;
+                txtStJpNm.Text = r.JpNm; txtStJpCd.Text = r.JpCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT01.DoJpSearchSt", ex); }
