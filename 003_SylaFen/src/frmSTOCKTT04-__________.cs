@@ -201,9 +201,9 @@ namespace SylaFen
         }
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the hidden supplier code, so a stale code cannot keep
-            // filtering after the user erases the name.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Changing the name also clears the hidden supplier code, so a stale code cannot keep
+            // filtering after the user changes the name.
+            txtCustCd.Text = "";
         }
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
 
@@ -224,8 +224,8 @@ namespace SylaFen
             {
                 var r = CustSearchHelper.Search(key, "매입처", "", this);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 // Focus moves to the product field; unlike the product lookup, picking a supplier
                 // does not trigger a search.
                 txtJpNm.Focus();
@@ -240,7 +240,7 @@ namespace SylaFen
         }
         private void txtJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = "";
+            txtJpCd.Text = "";
         }
         private void DoJpSearch()
         {
@@ -257,8 +257,8 @@ namespace SylaFen
                 // text so the user can retry. The search is not run.
                 var r = JepumSearchHelper.SearchAll(key, this);
                 if (r == null) { txtJpCd.Text = ""; txtJpNm.Focus(); txtJpNm.SelectAll(); return; }
-                txtJpCd.Text = r.JpCd;
                 txtJpNm.Text = r.JpNm;
+                txtJpCd.Text = r.JpCd;
                 ProSearch();   // 품명 지정 시 자동 조회
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT04.DoJpSearch", ex); }
