@@ -230,12 +230,9 @@ public partial class frmSTOCKTT05 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        // 품명을 지우면 품번·규격도 정리.
-        if (txtJpNm.Text.Trim().Length == 0)
-        {
-            txtJpCd.Text = "";
-            txtUnit.Text = "";
-        }
+        // 품명이 바뀌면 품번·규격도 정리.
+        txtJpCd.Text = "";
+        txtUnit.Text = "";
     }
 
     /// <summary>품명 도움(F1/Enter) — 품명이 비었으면 바로 조회. 선택 없음 → 품번·규격 비우고 품명 재포커스.</summary>
@@ -253,8 +250,8 @@ public partial class frmSTOCKTT05 : Form
                 txtJpNm.Focus(); txtJpNm.SelectAll();
                 return;
             }
-            txtJpCd.Text = r.JpCd;
             txtJpNm.Text = r.JpNm;
+            txtJpCd.Text = r.JpCd;
             txtUnit.Text = r.Unit;
             // 선택 즉시 조회.
             ProSearch();
