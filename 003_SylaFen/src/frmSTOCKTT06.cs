@@ -218,7 +218,7 @@ public class frmSTOCKTT06 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -233,8 +233,8 @@ public class frmSTOCKTT06 : Form
             CustSearchResult? r = CustSearchHelper.Search(hint, "매입처", owner: this);
             // If the picker is cancelled, the current supplier fields are kept and no search runs.
             if (r == null) return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             ProSearch();
         }
         catch (Exception ex)
