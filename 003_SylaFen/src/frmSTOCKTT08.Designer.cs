@@ -149,7 +149,7 @@ public class frmSTOCKTT08 : Form
             case Keys.F1: e.SuppressKeyPress = true; e.Handled = true; DoCustSearch(); break;
         }
     }
-    private void txtCust_TextChanged(object? sender, EventArgs e) { if (txtCust.Text.Trim().Length == 0) txtCustCd.Text = ""; }
+    private void txtCust_TextChanged(object? sender, EventArgs e) { txtCustCd.Text = ""; }
     private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
 
     private void DoCustSearch()
@@ -160,7 +160,7 @@ public class frmSTOCKTT08 : Form
         {
             var res = CustSearchHelper.Search(keyword, "매입처", "", this, null, null, null, false);
             if (res == null) { txtCustCd.Text = ""; txtCust.Focus(); txtCust.SelectAll(); return; }
-            txtCustCd.Text = res.CustCd; txtCust.Text = res.Sangho;
+            txtCust.Text = res.Sangho; txtCustCd.Text = res.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT08.DoCustSearch", ex); }
     }
@@ -174,7 +174,7 @@ public class frmSTOCKTT08 : Form
             case Keys.F1: e.SuppressKeyPress = true; e.Handled = true; DoJpSearchSt(); break;
         }
     }
-    private void txtStJpNm_TextChanged(object? sender, EventArgs e) { if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = ""; }
+    private void txtStJpNm_TextChanged(object? sender, EventArgs e) { txtStJpCd.Text = ""; }
 
     private void DoJpSearchSt()
     {
@@ -184,7 +184,7 @@ public class frmSTOCKTT08 : Form
         {
             var res = JepumSearchHelper.SearchAll(keyword, this);
             if (res == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-            txtStJpCd.Text = res.JpCd; txtStJpNm.Text = res.JpNm;
+            txtStJpNm.Text = res.JpNm; txtStJpCd.Text = res.JpCd;
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT08.DoJpSearchSt", ex); }
