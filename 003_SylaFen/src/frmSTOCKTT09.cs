@@ -280,9 +280,9 @@ public class frmSTOCKTT09 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the hidden code, so a stale supplier code is not sent with
+        // Changing the name also clears the hidden code, so a stale supplier code is not sent with
         // the next search.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -302,8 +302,8 @@ public class frmSTOCKTT09 : Form
             var hit = CustSearchHelper.Search(q, "매입처", "", this);
             // A cancelled lookup leaves both the name and code boxes as they were.
             if (hit == null) return;
-            txtCustCd.Text = hit.CustCd;
             txtCustNm.Text = hit.Sangho;
+            txtCustCd.Text = hit.CustCd;
             // Focus moves on to the product name box so the filters can be filled in with the
             // keyboard.
             txtStJpNm.Focus();
@@ -333,7 +333,7 @@ public class frmSTOCKTT09 : Form
 
     private void txtStJpNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+        txtStJpCd.Text = "";
     }
 
     private void DoJpSearchSt()
@@ -356,8 +356,8 @@ public class frmSTOCKTT09 : Form
                 txtStJpNm.SelectAll();
                 return;
             }
-            txtStJpCd.Text = hit.JpCd;
             txtStJpNm.Text = hit.JpNm;
+            txtStJpCd.Text = hit.JpCd;
             // A picked product starts the search right away.
             ProSearch();
         }
