@@ -218,7 +218,7 @@ namespace SylaFen
 
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
 
         private void DoJpSearchSt()
@@ -233,8 +233,8 @@ namespace SylaFen
                 // When the lookup is cancelled or finds nothing the code is cleared and the name
                 // is selected for retyping, and no search is run.
                 if (res == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-                txtStJpCd.Text = res.JpCd;
                 txtStJpNm.Text = res.JpNm;
+                txtStJpCd.Text = res.JpCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT10.DoJpSearchSt", ex); }
