@@ -195,11 +195,11 @@ namespace SylaFen
         { if (e.KeyCode == Keys.Enter) { e.SuppressKeyPress = true; DoJpSearchSt(); } }
 
         /// <summary>
-        /// Emptying the name also clears the code, since the read-only code box cannot be edited by
+        /// Changing the name also clears the code, since the read-only code box cannot be edited by
         /// hand.
         /// </summary>
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
-        { if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = ""; }
+        { txtStJpCd.Text = ""; }
 
         private void DoJpSearchSt()
         {
@@ -212,7 +212,7 @@ namespace SylaFen
                 // A cancelled or empty lookup clears the code and returns focus to the name for
                 // retyping, without searching.
                 if (result == null) { txtStJpCd.Text = ""; txtStJpNm.Focus(); txtStJpNm.SelectAll(); return; }
-                txtStJpCd.Text = result.JpCd; txtStJpNm.Text = result.JpNm;
+                txtStJpNm.Text = result.JpNm; txtStJpCd.Text = result.JpCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmSTOCKTT11.DoJpSearchSt", ex); }
