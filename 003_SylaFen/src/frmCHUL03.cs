@@ -181,9 +181,9 @@ public class frmCHUL03 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the code, so a search never filters by a supplier whose
+        // Any change of the name clears the code, so a search never filters by a supplier whose
         // name is no longer shown.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -224,10 +224,10 @@ public class frmCHUL03 : Form
             // A null result means the pick was cancelled, so the current code and name stay as
             // they were.
             if (picked == null) return;
-            txtCustCd.Text = picked.CustCd;
             txtCustNm.Text = picked.Sangho;
-            // Setting the name raises TextChanged, but the name is not empty, so the code just
-            // assigned is kept.
+            txtCustCd.Text = picked.CustCd;
+            // Setting the name raises TextChanged, which clears the code, so the name is set
+            // first and the code after it.
             ProSearch();
         }
         catch (Exception ex) { ErrorLogger.Log("frmCHUL03.DoCustSearch", ex); }
