@@ -174,19 +174,17 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
     }
 
     /// <summary>
-    /// Clearing the name also clears the code, so a stale code cannot keep filtering the search
-    /// after the name is erased.
+    /// Any change of the name clears the code, so a stale code cannot keep filtering the search
+    /// after the name is changed.
     /// </summary>
     private void txtStCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtStCustNm.Text.Trim().Length == 0)
-            txtStCustCd.Text = "";
+        txtStCustCd.Text = "";
     }
 
     private void txtEdCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (txtEdCustNm.Text.Trim().Length == 0)
-            txtEdCustCd.Text = "";
+        txtEdCustCd.Text = "";
     }
 
     private void btnPickStCust_Click(object? sender, EventArgs e) => DoCustSearch(true);
@@ -209,14 +207,14 @@ GROUP BY name_010 ORDER BY MIN(code_010) ASC").AsList();
             var result = CustSearchHelper.Search(kw, "매출처", "", this);
             if (result == null) return;
 
-            cdTb.Text  = result.CustCd;
             nmTb.Text  = result.Sangho;
+            cdTb.Text  = result.CustCd;
 
             // 시작을 고르면 종료도 동일하게
             if (isStart)
             {
-                txtEdCustCd.Text = result.CustCd;
                 txtEdCustNm.Text = result.Sangho;
+                txtEdCustCd.Text = result.CustCd;
             }
         }
         catch (Exception ex)
