@@ -156,9 +156,9 @@ namespace SylaFen
 
         private void txtStJepum_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the hidden code, so that the product filter is dropped
+            // Any change of the name clears the hidden code, so that the product filter is dropped
             // rather than left on a code the user can no longer see.
-            if (txtStJepum.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            txtStJpCd.Text = "";
         }
 
         private void btnPickJepum_Click(object sender, EventArgs e) => DoJepumSearch();
@@ -174,8 +174,8 @@ namespace SylaFen
                 // A null result means the picker was cancelled, and the current code and name are
                 // kept.
                 if (sel == null) return;
-                txtStJpCd.Text = sel.JpCd;
                 txtStJepum.Text = sel.JpNm;
+                txtStJpCd.Text = sel.JpCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmCHUL08.DoJepumSearch", ex); }
         }
@@ -188,9 +188,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the customer name clears the customer code for the same reason, so the
+            // Any change of the customer name clears the customer code for the same reason, so the
             // filter cannot remain on an invisible code.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -203,8 +203,8 @@ namespace SylaFen
             {
                 var sel = CustSearchHelper.Search(key, "매출처", "", this);
                 if (sel == null) return;
-                txtCustCd.Text = sel.CustCd;
                 txtCustNm.Text = sel.Sangho;
+                txtCustCd.Text = sel.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmCHUL08.DoCustSearch", ex); }
         }
