@@ -239,9 +239,9 @@ public partial class frmCHUL10 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the name also clears the read-only code box. Otherwise the filters would keep
+        // Any change of the name clears the read-only code box. Otherwise the filters would keep
         // using the code of a customer no longer shown.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -263,8 +263,8 @@ public partial class frmCHUL10 : Form
             // A null result means the popup was closed without a choice. The current customer and
             // grids are left unchanged.
             if (res is null) return;
-            txtCustCd.Text = res.CustCd;
             txtCustNm.Text = res.Sangho;
+            txtCustCd.Text = res.CustCd;
             // A new customer narrows the rounds and slips, so both are reloaded in that order.
             RefreshChasu();
             LoadVouchers();
