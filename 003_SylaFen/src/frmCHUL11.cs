@@ -145,10 +145,9 @@ public partial class frmCHUL11 : Form
     // ===========================================================
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        // Emptying the supplier name also clears the code, so the next search covers all
-        // suppliers.
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        // Any change of the supplier name also clears the code, so the next search does not
+        // filter by a supplier no longer shown.
+        txtCustCd.Text = "";
     }
 
     private void txtCustNm_KeyDown(object? sender, KeyEventArgs e)
@@ -198,8 +197,8 @@ public partial class frmCHUL11 : Form
             // A null result leaves the current code and name unchanged.
             if (res is null) return;
 
-            txtCustCd.Text = res.CustCd;
             txtCustNm.Text = res.Sangho;
+            txtCustCd.Text = res.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log($"{nameof(frmCHUL11)}.{nameof(DoCustSearch)}", ex); }
     }
