@@ -232,10 +232,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the hidden code, so the customer filter is dropped and
+            // Any change of the name clears the hidden code, so the customer filter is dropped and
             // an old code cannot stay in use.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -249,8 +248,8 @@ namespace SylaFen
             {
                 var r = CustSearchHelper.Search(kw, "매출처", "", this);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 // The rounds are refreshed before the search so the list matches the newly chosen
                 // customer.
                 RefreshChasu();   // 매출처 변경 시 차수 재조회
