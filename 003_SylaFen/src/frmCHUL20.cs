@@ -161,12 +161,12 @@ namespace SylaFen
         }
 
         /// <summary>
-        /// Clearing the customer name also clears the hidden code, so an old code cannot keep
-        /// filtering a search after the name is erased.
+        /// Any change of the customer name clears the hidden code, so an old code cannot keep
+        /// filtering a search after the name is changed.
         /// </summary>
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            if ((txtCustNm.Text ?? "").Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object? sender, EventArgs e) => DoCustSearch();
@@ -183,8 +183,8 @@ namespace SylaFen
             {
                 var r = CustSearchHelper.Search(kw, "매출처", "", this);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
             }
             catch (Exception ex) { ErrorLogger.Log("frmCHUL20.DoCustSearch", ex); }
         }
