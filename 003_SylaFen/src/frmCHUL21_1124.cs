@@ -245,9 +245,9 @@ public class frmCHUL21_1124 : Form
 
     private void txtCust_TextChanged(object sender, EventArgs e)
     {
-        // The code box is read-only and filled only by a customer search. Clearing the name clears
-        // the code too, so a stale code cannot filter rounds or printing.
-        if (S(txtCust.Text).Length == 0) txtCustCd.Text = "";
+        // The code box is read-only and filled only by a customer search. Any change of the name
+        // clears the code too, so a stale code cannot filter rounds or printing.
+        txtCustCd.Text = "";
     }
 
     private void DoCustSearch()
@@ -259,8 +259,8 @@ public class frmCHUL21_1124 : Form
         // A cancelled lookup returns null and leaves both the name and the code as they were.
         if (res == null) return;
 
-        txtCustCd.Text = S(res.CustCd);
         txtCust.Text = S(res.Sangho);
+        txtCustCd.Text = S(res.CustCd);
 
         // The round list depends on the customer, so it is rebuilt before the new search.
         ReloadChasu();
