@@ -179,7 +179,7 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -192,8 +192,8 @@ namespace SylaFen
             {
                 var result = CustSearchHelper.Search(key, "매출처", "", this);
                 if (result == null) return;
-                txtCustCd.Text = result.CustCd;
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
                 RefreshChasu();
                 ProSearch();
             }
