@@ -646,15 +646,12 @@ public class frmCHUL23 : Form
 	}
 
 	/// <summary>
-	/// Clearing the customer name also drops the selected customer code, so searches stop filtering
+	/// Any change of the customer name drops the selected customer code, so searches stop filtering
 	/// by the old customer.
 	/// </summary>
 	private void txtCustNm_TextChanged(object sender, EventArgs e)
 	{
-		if (txtCustNm.Text.Trim().Length == 0)
-		{
-			txtCustCd.Text = "";
-		}
+		txtCustCd.Text = "";
 	}
 
 	private void btnPickCust_Click(object sender, EventArgs e)
@@ -677,8 +674,8 @@ public class frmCHUL23 : Form
 			CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매출처", "", this);
 			if (custSearchResult != null)
 			{
-				txtCustCd.Text = custSearchResult.CustCd;
 				txtCustNm.Text = custSearchResult.Sangho;
+				txtCustCd.Text = custSearchResult.CustCd;
 				RefreshChasu();
 				ProSearch();
 			}
