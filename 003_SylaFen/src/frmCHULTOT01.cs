@@ -188,14 +188,12 @@ namespace SylaFen
         // ════════════════════════════════════════════════════════════
         private void txtStCust_TextChanged(object? sender, EventArgs e)
         {
-            if (txtStCust.Text.Trim().Length == 0)
-                txtStCode.Text = "";
+            txtStCode.Text = "";
         }
 
         private void txtEdCust_TextChanged(object? sender, EventArgs e)
         {
-            if (txtEdCust.Text.Trim().Length == 0)
-                txtEdCode.Text = "";
+            txtEdCode.Text = "";
         }
 
         private void txtStCust_KeyDown(object? sender, KeyEventArgs e)
@@ -258,15 +256,15 @@ namespace SylaFen
                 // again.
                 if (isStart)
                 {
-                    txtStCode.Text = picked.CustCd;
                     txtStCust.Text = picked.Sangho;
-                    txtEdCode.Text = picked.CustCd;
+                    txtStCode.Text = picked.CustCd;
                     txtEdCust.Text = picked.Sangho;
+                    txtEdCode.Text = picked.CustCd;
                 }
                 else
                 {
-                    txtEdCode.Text = picked.CustCd;
                     txtEdCust.Text = picked.Sangho;
+                    txtEdCode.Text = picked.CustCd;
                 }
             }
             catch (Exception ex)
