@@ -162,10 +162,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so the customer filter drops out of the next
-            // search.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Any change of the name clears the code, so the old customer filter drops out of the
+            // next search.
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e)
@@ -190,8 +189,8 @@ namespace SylaFen
                     this, null, null, null, false);
                 if (r == null)
                     return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 // Picking a customer runs the summary immediately with that customer filter.
                 ProSearch();
             }
