@@ -202,13 +202,12 @@ public partial class frmDELI003 : Form
     }
 
     /// <summary>
-    /// Clearing the name also clears the code, so the customer filter cannot remain after the
-    /// visible name has been removed.
+    /// Any change of the name clears the code, so the customer filter cannot remain after the
+    /// visible name has been changed.
     /// </summary>
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -223,8 +222,8 @@ public partial class frmDELI003 : Form
             var res = CustSearchHelper.Search(sKw, "매출처", "", this, null, null, null, false);
             // A null result, meaning nothing chosen, keeps the current code and name unchanged.
             if (res == null) return;
-            txtCustCd.Text = res.CustCd;
             txtCustNm.Text = res.Sangho;
+            txtCustCd.Text = res.CustCd;
         }
         catch (Exception ex) { ErrorLogger.Log("frmDELI003.DoCustSearch", ex); }
     }
