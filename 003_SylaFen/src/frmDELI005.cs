@@ -215,10 +215,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a blank name can never filter by a stale
+            // Any change of the name clears the code, so a changed name can never filter by a stale
             // customer.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) => DoCustSearch();
@@ -236,8 +235,8 @@ namespace SylaFen
             {
                 var r = CustSearchHelper.Search(key, "매출처", "", this);
                 if (r == null) return;
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 // Picking a customer reloads batches, because the batch list is filtered by
                 // customer.
                 RefreshChasu(); // 매출처 지정 시 WJ120 차수도 반영
