@@ -213,10 +213,9 @@ namespace SylaFen
         // ====================================================
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the supplier code, so an empty name always means
-            // searching all suppliers.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Any change of the name clears the supplier code, so a changed name never searches
+            // by the old supplier, and an empty name always means searching all suppliers.
+            txtCustCd.Text = "";
         }
 
         private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -261,8 +260,8 @@ namespace SylaFen
                 // A cancelled lookup returns null and leaves the current code and name untouched;
                 // on a hit the search runs straight away.
                 if (hit == null) return;
-                txtCustCd.Text = hit.CustCd;
                 txtCustNm.Text = hit.Sangho;
+                txtCustCd.Text = hit.CustCd;
                 ProSearch();
             }
             catch (Exception ex)
