@@ -170,10 +170,9 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a blank name never searches with a
+            // Any change of the name clears the code, so a changed name never searches with a
             // leftover supplier code.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            txtCustCd.Text = "";
         }
 
         private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -201,8 +200,8 @@ namespace SylaFen
                 // A null result means the picker was cancelled; the current code and name are
                 // kept.
                 if (result == null) return;
-                txtCustCd.Text = result.CustCd;
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
                 ProSearch();
             }
             catch (Exception ex) { ErrorLogger.Log("frmDELI007.DoCustSearch", ex); }
