@@ -120,11 +120,10 @@ public partial class frmDN0020
         }
     }
 
-    // 매입처명 비우면 매입처코드도 비움
+    // 매입처명이 바뀌면 매입처코드도 비움
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        if (txtCustNm.Text.Trim().Length == 0)
-            txtCustCd.Text = "";
+        txtCustCd.Text = "";
     }
 
     // Enter → 조회
@@ -170,8 +169,8 @@ public partial class frmDN0020
             CustSearchResult r = CustSearchHelper.Search(kw, "매입처", "", this);
             if (r == null) return;
 
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
 
             // The popup can return a result with no customer code. In that case the name stays
             // filled but no search runs.
