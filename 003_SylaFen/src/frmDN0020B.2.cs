@@ -457,9 +457,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // 거래처명이 비면 코드 초기화
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // 거래처명이 바뀌면 코드 초기화
+            txtCustCd.Text = "";
         }
 
         private void txtCustCd_KeyDown(object sender, KeyEventArgs e)
@@ -503,8 +502,8 @@ namespace SylaFen
                 // A null result means the dialog was cancelled. The code and name fields are left
                 // as they were.
                 if (result == null) return;    // 취소
-                txtCustCd.Text = result.CustCd;
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
                 // A result with a blank code is not a registered supplier. The search is only run
                 // when a code came back, so the filter never uses an empty supplier code this way.
                 if (string.IsNullOrWhiteSpace(result.CustCd))
