@@ -640,8 +640,8 @@ namespace SylaFen
                 {
                     txtSaUpCd.Text = row.saupcd_050?.Trim();
                     txtSaUpNm.Text = GetSaupName(conn, row.saupcd_050?.Trim());
-                    txtCode.Text   = row.cust_050?.Trim();
                     txtCust.Text   = GetCustName(conn, row.cust_050?.Trim());
+                    txtCode.Text   = row.cust_050?.Trim();
                     cboDanGB.Text  = row.slgb_050?.Trim();
                     cboIBDanGB.Text = row.ibgb_050?.Trim();
                 }
@@ -1098,8 +1098,7 @@ namespace SylaFen
 
         private void txtCust_TextChanged(object sender, EventArgs e)
         {
-            if (txtCust.Text.Trim().Length == 0)
-                txtCode.Text = "";
+            txtCode.Text = "";
         }
 
         private void DoCustSearch()
@@ -1121,8 +1120,8 @@ namespace SylaFen
                 var result = CustSearchHelper.Search(kw, "매출처", "", this);
                 if (result == null) return;
 
-                txtCode.Text = result.CustCd;
                 txtCust.Text = result.Sangho;
+                txtCode.Text = result.CustCd;
 
                 if (string.IsNullOrWhiteSpace(result.CustCd))
                     MessageBox.Show("등록된 거래처가 아닙니다.",
