@@ -426,14 +426,14 @@ namespace SylaFen
 
         private void txtStJpNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a search cannot run against a product the
-            // user has erased.
-            if (txtStJpNm.Text.Trim().Length == 0) txtStJpCd.Text = "";
+            // Any change of the name clears the code, so a search cannot run against a product the
+            // user has erased or renamed.
+            txtStJpCd.Text = "";
         }
 
         private void txtStCustNm_TextChanged(object sender, EventArgs e)
         {
-            if (txtStCustNm.Text.Trim().Length == 0) txtStCustCd.Text = "";
+            txtStCustCd.Text = "";
         }
         // 포커스(Enter) 시 기존 값 block 선택 — 바로 타이핑하여 새 입력으로 덮어쓰기 가능 (frmDN0062 패턴)
         private void txtStNm_Enter(object sender, EventArgs e)
@@ -485,8 +485,8 @@ namespace SylaFen
                 CustSearchResult res = CustSearchHelper.Search(keyword, "매출처", "", this, null, Scope.Sacd);
                 if (res == null) return;
 
-                txtStCustCd.Text = res.CustCd;
                 txtStCustNm.Text = res.Sangho;
+                txtStCustCd.Text = res.CustCd;
                 // A blank code from the helper means the name did not resolve to a registered
                 // customer, so no search runs.
                 if (string.IsNullOrWhiteSpace(res.CustCd))
@@ -567,8 +567,8 @@ namespace SylaFen
                 return;
             }
 
-            txtStJpCd.Text = res.JpCd;
             txtStJpNm.Text = res.JpNm;
+            txtStJpCd.Text = res.JpCd;
             ProSearch();    // 상품 확정 시 즉시 조회
         }
 
@@ -584,6 +584,7 @@ namespace SylaFen
                     string s = conn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C", new { C = raw });
                     nm.Text = s ?? "";
+                    cd.Text = raw;
                 }
             }
             catch { /* silent */ }
@@ -599,6 +600,7 @@ namespace SylaFen
                     string s = conn.QueryFirstOrDefault<string>(
                         "SELECT jpnm_020 FROM WJ020 WHERE jpcd_020 = @C", new { C = raw });
                     nm.Text = s ?? "";
+                    cd.Text = raw;
                 }
             }
             catch { /* silent */ }
