@@ -246,6 +246,7 @@ namespace SylaFen
                     txtCustNm.Text = conn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C",
                         new { C = cust }) ?? "";
+                    txtCustCd.Text = cust;
                     // The supplier name is filled in even when no price rows come back. The name
                     // lookup does not filter by saup_030, unlike CustExists.
                     rows = conn.Query<PriceRow>(sql.ToString(), prm).AsList();
@@ -1060,8 +1061,8 @@ namespace SylaFen
                     "", this);
                 if (result == null) return;
 
-                txtCustCd.Text = result.CustCd;
                 txtCustNm.Text = result.Sangho;
+                txtCustCd.Text = result.CustCd;
                 // The price tier is set before the code is checked, so a result without a code
                 // still changes cboDANGB.
                 SetDanGbFromCust(result.IbGb);
@@ -1117,16 +1118,13 @@ namespace SylaFen
             }
         }
 
-        // 거래처명이 지워지면 코드도 비움.
+        // 거래처명이 바뀌면 코드도 비움.
         private void txtCustNm_TextChanged(object? sender, EventArgs e)
         {
-            // Clearing the name also clears the code. That keeps ProSearch, Save and Clear-all
+            // Any change of the name clears the code. That keeps ProSearch, Save and Clear-all
             // from acting on a supplier no longer shown.
-            if (txtCustNm.Text.Trim().Length == 0)
-            {
-                // Setting the code this way does not raise Leave, so the name box stays empty.
-                txtCustCd.Text = "";
-            }
+            // Setting the code this way does not raise Leave, so the name box is left as typed.
+            txtCustCd.Text = "";
         }
 
         // 거래처명 Enter/F1 = 거래처 검색
@@ -1150,7 +1148,8 @@ namespace SylaFen
         {
             string c = txtCustCd.Text.Trim();
             // An emptied code also blanks the name. Its TextChanged then clears the code again,
-            // which is harmless because the code is already empty.
+            // which is harmless because the code is already empty. Setting the name clears the
+            // code too, so the typed code is put back after it.
             if (c.Length == 0) { txtCustNm.Text = ""; return; }
             try
             {
@@ -1159,6 +1158,7 @@ namespace SylaFen
                     txtCustNm.Text = conn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C",
                         new { C = c }) ?? "";
+                    txtCustCd.Text = c;
                 }
             }
             catch { /* 코드만 입력된 경우 그대로 통과 */ }
@@ -1183,10 +1183,7 @@ namespace SylaFen
 
         private void txtNewNm_TextChanged(object? sender, EventArgs e)
         {
-            if (txtNewNm.Text.Trim().Length == 0)
-            {
-                txtNewCd.Text = "";
-            }
+            txtNewCd.Text = "";
         }
 
         // 신규거래처 검색 — 일치하는 매입 거래처가 있을 때만 검색창을 연다.
@@ -1207,8 +1204,8 @@ namespace SylaFen
                     "", this);
                 if (result == null) return;
 
-                txtNewCd.Text = result.CustCd;
                 txtNewNm.Text = result.Sangho;
+                txtNewCd.Text = result.CustCd;
                 if (string.IsNullOrWhiteSpace(result.CustCd))
                 {
                     MessageBox.Show("등록된 거래처가 아닙니다.", "확인",
@@ -1234,6 +1231,7 @@ namespace SylaFen
                     txtNewNm.Text = conn.QueryFirstOrDefault<string>(
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C",
                         new { C = c }) ?? "";
+                    txtNewCd.Text = c;
                 }
             }
             catch { /* 코드만 입력된 경우 그대로 두고 무시 */ }
