@@ -166,6 +166,7 @@ namespace SylaFen
                     txtCustNm.Text = Dapper.SqlMapper.QueryFirstOrDefault<string>(cn,
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C",
                         new { C = custCd }) ?? "";
+                    txtCustCd.Text = custCd;
 
                     rows = Dapper.SqlMapper.Query<OrderRow>(cn, sql.ToString(),
                         new { Saup = AppGlobals.SaupCd, Cust = custCd }).AsList();
@@ -398,8 +399,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name also clears the code, so a later search asks for a customer.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Any change of the name clears the code, so a later search asks for a customer.
+            txtCustCd.Text = "";
         }
 
         // ── 매출처 '명칭' → CustSearchHelper 팝업
@@ -423,8 +424,8 @@ namespace SylaFen
                     this, null, null);
                 if (selected == null) return;
 
-                txtCustCd.Text = selected.CustCd;
                 txtCustNm.Text = selected.Sangho;
+                txtCustCd.Text = selected.CustCd;
 
                 // 거래처 확정 → 그리드 자동 조회
                 if (string.IsNullOrWhiteSpace(selected.CustCd))
@@ -477,6 +478,7 @@ namespace SylaFen
                     txtCustNm.Text = Dapper.SqlMapper.QueryFirstOrDefault<string>(cn,
                         "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C",
                         new { C = custCd }) ?? "";
+                    txtCustCd.Text = custCd;
                 }
             }
             catch { /* ignore */ }
