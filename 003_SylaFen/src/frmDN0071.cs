@@ -262,6 +262,7 @@ public class frmDN0071 : Form
                 // The supplier name lookup matches on code only, with no business key.
                 txtCustNm.Text = conn.QueryFirstOrDefault<string>(
                     "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C", new { C = cust }) ?? "";
+                txtCustCd.Text = cust;
                 rows = conn.Query<PriceRow>(sb.ToString(), prm).AsList();
             }
 
@@ -961,9 +962,9 @@ public class frmDN0071 : Form
 
     private void txtCustNm_TextChanged(object sender, EventArgs e)
     {
-        // Emptying the name also clears the code, so search, save and delete cannot run against a
+        // Any change of the name clears the code, so search, save and delete cannot run against a
         // supplier that is no longer shown.
-        if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";  // 입력 비우면 코드도 비우기
+        txtCustCd.Text = "";  // 입력 바뀌면 코드도 비우기
     }
 
     private void DoCustSearch()
@@ -984,8 +985,8 @@ public class frmDN0071 : Form
 
             var r = CustSearchHelper.Search(kw, "매입처", "", this);
             if (r == null) return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             // The popup can return a result with an empty code. That case is reported and no
             // search is run.
             if (string.IsNullOrWhiteSpace(r.CustCd))
@@ -1032,7 +1033,8 @@ public class frmDN0071 : Form
     {
         string cd = txtCustCd.Text.Trim();
         // Clearing the code clears the name. That in turn clears the code again through
-        // TextChanged, which is harmless because it is already empty.
+        // TextChanged, which is harmless because it is already empty. Setting the name clears
+        // the code too, so the typed code is put back after it.
         if (cd.Length == 0) { txtCustNm.Text = ""; return; }
         try
         {
@@ -1040,6 +1042,7 @@ public class frmDN0071 : Form
             {
                 txtCustNm.Text = conn.QueryFirstOrDefault<string>(
                     "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C", new { C = cd }) ?? "";
+                txtCustCd.Text = cd;
             }
         }
         catch { }
@@ -1056,8 +1059,8 @@ public class frmDN0071 : Form
     }
     private void txtNewNm_TextChanged(object sender, EventArgs e)
     {
-        // Clearing the copy target's name also clears its code, so the copy button sees no target.
-        if (txtNewNm.Text.Trim().Length == 0) txtNewCd.Text = "";
+        // Any change of the copy target's name clears its code, so the copy button sees no stale target.
+        txtNewCd.Text = "";
     }
     private void DoNewCustSearch()
     {
@@ -1075,8 +1078,8 @@ public class frmDN0071 : Form
 
             var r = CustSearchHelper.Search(kw, "매입처", "", this);
             if (r == null) return;
-            txtNewCd.Text = r.CustCd;
             txtNewNm.Text = r.Sangho;
+            txtNewCd.Text = r.CustCd;
             if (string.IsNullOrWhiteSpace(r.CustCd))
             {
                 MessageBox.Show("등록된 거래처가 아닙니다.", "확인", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -1098,6 +1101,7 @@ public class frmDN0071 : Form
             {
                 txtNewNm.Text = conn.QueryFirstOrDefault<string>(
                     "SELECT sangho_030 FROM WJ030 WHERE custcd_030 = @C", new { C = cd }) ?? "";
+                txtNewCd.Text = cd;
             }
         }
         catch { }
