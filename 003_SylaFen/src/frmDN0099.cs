@@ -160,9 +160,8 @@ namespace SylaFen
 
         private void txtJEPUM_TextChanged(object sender, EventArgs e)
         {
-            // 품목명을 비우면 선택값(품번) 초기화
-            if (txtJEPUM.Text.Trim().Length == 0)
-                txtJpCd.Text = "";
+            // 품목명이 바뀌면 선택값(품번) 초기화
+            txtJpCd.Text = "";
         }
 
         private void btnPickJp_Click(object sender, EventArgs e)
@@ -184,8 +183,8 @@ namespace SylaFen
                 JepumSearchResult r = JepumSearchHelper.Search(term, "", "", "", "전체", "", this, false);
                 if (r == null)
                     return;
-                txtJpCd.Text = r.JpCd ?? "";
                 txtJEPUM.Text = r.JpNm ?? "";
+                txtJpCd.Text = r.JpCd ?? "";
                 txtUNIT.Text = r.Unit ?? "";
                 txtDANWI.Text = r.Danwi ?? "";
                 // Anything but the exact text for tax-exempt, including null or blank, is treated
@@ -227,7 +226,7 @@ namespace SylaFen
         private void AddRow()
         {
             string jp = txtJpCd.Text.Trim();
-            // The product code is only filled by the search popup, and clearing the name text
+            // The product code is only filled by the search popup, and any change of the name text
             // empties it, so a typed name without a pick cannot be added.
             if (jp.Length == 0) { MessageBox.Show("상품을 먼저 입력하세요.", Text); txtJEPUM.Focus(); return; }
             decimal qty = ParseN(txtEaQty.Text);
