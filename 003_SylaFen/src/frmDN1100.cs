@@ -563,8 +563,8 @@ namespace SylaFen
 
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // 매입처명을 지우면 매입처코드도 비움
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // 매입처명이 바뀌면 매입처코드도 비움
+            txtCustCd.Text = "";
         }
 
         private void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -585,8 +585,8 @@ namespace SylaFen
                 // takes 300 ms or more. The values shown are the extra info, the slip list and the
                 // slip query, each in ms.
                 var sw = System.Diagnostics.Stopwatch.StartNew(); // 성능계측(보조정보/전표목록/조회)
-                txtCustCd.Text = r.CustCd;
                 txtCustNm.Text = r.Sangho;
+                txtCustCd.Text = r.CustCd;
                 SelectByCode(cboCenterCd, _centerMap, r.CenterCd);
                 lblCustMg.Text = (r.CustMg ?? "").Trim();
                 // Extra info from the search result is used when it is present. Otherwise it is
