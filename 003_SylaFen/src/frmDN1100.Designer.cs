@@ -589,8 +589,8 @@ namespace SylaFen
             }
             var r = DealSearchHelper.Search(ymd, this, DealListKind.Purchase);
             if (r == null) return;
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.CustNm;
+            txtCustCd.Text = r.CustCd;
             LoadCustExtra(r.CustCd);
             LoadJunList();
             _suppressJun = true;
