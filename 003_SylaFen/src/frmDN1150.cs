@@ -401,13 +401,12 @@ namespace SylaFen
             }
         }
 
-        // 거래처명 비우면 거래처코드도 초기화
+        // 거래처명이 바뀌면 거래처코드도 초기화
         void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the name clears the code too, so a stale supplier code is never saved under
-            // a blank name.
-            if (txtCustNm.Text.Trim().Length == 0)
-                txtCustCd.Text = "";
+            // Any change of the name clears the code too, so a stale supplier code is never saved
+            // under a blank or different name.
+            txtCustCd.Text = "";
         }
 
         void btnPickCust_Click(object sender, EventArgs e) { DoCustSearch(); }
@@ -432,8 +431,8 @@ namespace SylaFen
 
         void ApplyCust(CustSearchResult r)
         {
-            txtCustCd.Text = r.CustCd;
             txtCustNm.Text = r.Sangho;
+            txtCustCd.Text = r.CustCd;
             // A supplier with no price grade defaults to "A".
             cboDanGb.Text = string.IsNullOrEmpty(r.IbGb) ? "A" : r.IbGb.Trim();
             SelectByCode(cboCENTER, _centerMap, r.CenterCd);
