@@ -614,12 +614,12 @@ namespace SylaFen
             }
         }
 
-        // ---- 거래처명 수정 → 코드 초기화 (VB6 txtCustNm_Change: 입력란이 비면 코드 삭제) ----
+        // ---- 거래처명 수정 → 코드 초기화 ----
         private void txtCustNm_TextChanged(object sender, EventArgs e)
         {
-            // Any edit that leaves the name blank drops the code, so a stale code can't be saved
-            // with an empty name.
-            if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = "";
+            // Any edit of the name drops the code, so a stale code can't be saved with an empty
+            // or different name.
+            txtCustCd.Text = "";
         }
 
         // ---- 거래처 검색 ----
@@ -645,8 +645,8 @@ namespace SylaFen
                 // 단계별 소요 시간: 거래처 부가정보 / 전표 목록 / 전표 조회
                 var sw = Stopwatch.StartNew();
                 // VB6 Pro_CustSelect 순서와 동일
-                txtCustCd.Text = c.CustCd;
                 txtCustNm.Text = c.Sangho;
+                txtCustCd.Text = c.CustCd;
                 cboDanGb.Text = (c.SlGb ?? "").Trim();
                 // Must follow the customer's own grade, so the manager's fixed grade overwrites
                 // it.
