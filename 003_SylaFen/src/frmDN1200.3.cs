@@ -22,8 +22,8 @@ public partial class frmDN1200 : Form
 
         if (!ScopeOk(r.CustCd, true, true)) return;
 
-        txtCustCd.Text = r.CustCd;
         txtCustNm.Text = r.CustNm;
+        txtCustCd.Text = r.CustCd;
 
         // The customer extras must be in place before the slip list loads, because ProSearch then
         // overwrites salesperson, center and department with the values saved on the slip.
