@@ -204,13 +204,13 @@ public partial class frmDN1203 : Form
     private void PickCust()
     {
         var key = txtCustNm.Text.Trim();
-        // An empty key just returns focus. It does not clear the code; the Leave handler does
-        // that.
+        // An empty key just returns focus. It does not clear the code; the TextChanged handler
+        // does that.
         if (key.Length == 0) { txtCustNm.Focus(); return; }
         var c = CustSearchHelper.Search(key, "매출처", "중단", this, null, Scope.Sacd, null, false);
         if (c is null) return;
-        txtCustCd.Text = c.CustCd;
         txtCustNm.Text = c.Sangho;
+        txtCustCd.Text = c.CustCd;
         // Picking a customer runs the search at once. Picking a product does not.
         ProSearch();
     }
@@ -233,16 +233,16 @@ public partial class frmDN1203 : Form
         if (key.Length == 0) { txtJpCd.Text = ""; return; }
         var j = JepumSearchHelper.Search(key, "", "", "", "", "", this, false);
         if (j is null) return;
-        txtJpCd.Text = j.JpCd;
         txtJpNm.Text = j.JpNm;
+        txtJpCd.Text = j.JpCd;
     }
 
     /// <summary>
-    /// Clearing a name also clears its hidden code. Otherwise the old code would still filter the
+    /// Any change of a name also clears its hidden code. Otherwise the old code would still filter the
     /// next search.
     /// </summary>
-    private void txtCustNm_Leave(object sender, EventArgs e) { if (txtCustNm.Text.Trim().Length == 0) txtCustCd.Text = ""; }
-    private void txtJpNm_Leave(object sender, EventArgs e) { if (txtJpNm.Text.Trim().Length == 0) txtJpCd.Text = ""; }
+    private void txtCustNm_TextChanged(object sender, EventArgs e) { txtCustCd.Text = ""; }
+    private void txtJpNm_TextChanged(object sender, EventArgs e) { txtJpCd.Text = ""; }
 
     // ── 조회조건 헬퍼 ────────────────────────────────────────────────────────────────────────
 
@@ -693,10 +693,10 @@ public partial class frmDN1203 : Form
         btnSave.Click += btnSave_Click;
         btnClose.Click += btnClose_Click;
         txtCustNm.KeyDown += txtCustNm_KeyDown;
-        txtCustNm.Leave += txtCustNm_Leave;
+        txtCustNm.TextChanged += txtCustNm_TextChanged;
         btnPickCust.Click += btnPickCust_Click;
         txtJpNm.KeyDown += txtJpNm_KeyDown;
-        txtJpNm.Leave += txtJpNm_Leave;
+        txtJpNm.TextChanged += txtJpNm_TextChanged;
         btnPickJp.Click += btnPickJp_Click;
         dgv.CellEndEdit += dgv_CellEndEdit;
 
