@@ -446,13 +446,10 @@ public partial class frmDN1205 : Form
 
 	private void txtCustNm_TextChanged(object sender, EventArgs e)
 	{
-		// Clearing the name also drops the chosen customer's code and VAT setting, so a later save
+		// Any change of the name drops the chosen customer's code and VAT setting, so a later save
 		// cannot keep a stale customer.
-		if (this.txtCustNm.Text.Trim().Length == 0)
-		{
-			this.txtCustCd.Text = "";
-			this._custVat = "";
-		}
+		this.txtCustCd.Text = "";
+		this._custVat = "";
 	}
 
 	private void btnPickCust_Click(object sender, EventArgs e)
@@ -477,8 +474,8 @@ public partial class frmDN1205 : Form
 				// was.
 				return;
 			}
-			this.txtCustCd.Text = custSearchResult.CustCd;
 			this.txtCustNm.Text = custSearchResult.Sangho;
+			this.txtCustCd.Text = custSearchResult.CustCd;
 			this._custVat = (custSearchResult.CtVat ?? "").Trim();
 			this.cboDanGb.Text = (custSearchResult.SlGb ?? "").Trim();
 			frmDN1205.SelectByCode(this.cboCenterCd, this._centerMap, custSearchResult.CenterCd);
