@@ -13,7 +13,7 @@ public partial class SalesRepository
         string ym6 = ym.Length >= 6 ? ym[..6] : ym;
         // Day "00" in ymd_320 marks the carried-in opening row for a month, so this yields
         // yyyyMM00; for an end date of 20240315 it is 20240300.
-        string todayEnd = ym6 + "00".PadLeft(2, '0');
+        string openingYmd = ym6 + "00";
         // The previous month needs a full yyyyMMdd end date; a shorter or unparsable value falls
         // back to the end month itself, so both sales columns then cover the same month.
         string prevYm = ym.Length >= 8 && System.DateTime.TryParseExact(ym, "yyyyMMdd",
@@ -21,8 +21,6 @@ public partial class SalesRepository
             System.Globalization.DateTimeStyles.None, out var dt)
             ? dt.AddMonths(-1).ToString("yyyyMM")
             : ym6;
-        // This holds the six-digit month of the end date, for example 202403, not a year.
-        string curYear = ym6;
 
         string extraFilter = "";
         if (!string.IsNullOrEmpty(q.Buse)) extraFilter += " AND c.buse_030 = @B ";
@@ -79,7 +77,7 @@ public partial class SalesRepository
         await using var cn = new Microsoft.Data.SqlClient.SqlConnection(_db.GetMainConnectionString());
         var rows = await cn.QueryAsync<SaleMisuRow>(sb.ToString(), new
         {
-            S = q.Saup, GI = todayEnd, AC = ym, PM = prevYm, CM = curYear,
+            S = q.Saup, GI = openingYmd, AC = ym, PM = prevYm, CM = ym6,
             B = q.Buse, CR = q.Car, SA = q.Sacd,
         });
         return rows.AsList();
