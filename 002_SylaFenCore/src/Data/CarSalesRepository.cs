@@ -172,7 +172,7 @@ public class CarSalesRepository
 
         // Opening balance is net receivables from the start month's day-"00" row up to, but not
         // including, StartYmd. It is 0 when no rows exist.
-        decimal open_ = (await cn.ExecuteScalarAsync<decimal?>(
+        decimal opening = (await cn.ExecuteScalarAsync<decimal?>(
             "SELECT SUM(slhap_320+slbphap_320-slcash_320-slcard_320-slbank_320-slbill_320-slhalin_320) " +
             "FROM CAR320 aa INNER JOIN CAR030 bb ON bb.saup_030=@S AND aa.custcd_320=bb.custcd_030 " +
             "WHERE aa.saup_320=@S AND aa.ymd_320>=@GI AND aa.ymd_320<@ST " + flt, prm)).GetValueOrDefault();
@@ -189,7 +189,7 @@ public class CarSalesRepository
             "AND aa.ymd_320>=@ST AND aa.ymd_320<=@ED " + flt +
             "GROUP BY aa.ymd_320 ORDER BY aa.ymd_320", prm)).AsList();
 
-        return new Sale003Result { OpeningBalance = open_, Rows = r };
+        return new Sale003Result { OpeningBalance = opening, Rows = r };
     }
 
     public Sale003Result GetDailyByCust(LedgerQuery q) =>
@@ -1442,13 +1442,12 @@ public class CarSalesRepository
             "       ISNULL(SUM(ibbphap_320),0) AS bp, ISNULL(SUM(ibcash_320 + ibcard_320 + ibbank_320 + ibbill_320),0) AS pay, " +
             "       ISNULL(SUM(ibhalin_320),0) AS halin FROM CAR320 WHERE saup_320=@S AND ymd_320=@A " + fc320, prm) ?? new CarBuy001HapRow();
 
-        var daySum2 = daySum;
         // jun is the balance carried into day A, from G up to the day before. The closing balance
         // is hun = jun + buy + bp - pay - halin. For example, jun 200, buy 100, bp 0, pay 80 and
         // halin 20 give hun 200.
-        daySum2.jun = await cn.ExecuteScalarAsync<decimal?>(
+        daySum.jun = await cn.ExecuteScalarAsync<decimal?>(
             "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320),0) FROM CAR320 WHERE saup_320=@S AND ymd_320>=@G AND ymd_320<@A " + fc320, prm) ?? 0;
-        daySum2.hun = daySum2.jun + daySum2.buy + daySum2.bp - daySum2.pay - daySum2.halin;
+        daySum.hun = daySum.jun + daySum.buy + daySum.bp - daySum.pay - daySum.halin;
 
         // Month-to-date runs from after G through A. Its opening figure is the row exactly at G,
         // so G is expected to be the month's day-"00" key.
@@ -1456,12 +1455,11 @@ public class CarSalesRepository
             "SELECT ISNULL(SUM(ibamt_320),0) AS amt, ISNULL(SUM(ibvat_320),0) AS vat, ISNULL(SUM(ibhap_320),0) AS buy, " +
             "       ISNULL(SUM(ibbphap_320),0) AS bp, ISNULL(SUM(ibcash_320 + ibcard_320 + ibbank_320 + ibbill_320),0) AS pay, " +
             "       ISNULL(SUM(ibhalin_320),0) AS halin FROM CAR320 WHERE saup_320=@S AND ymd_320>@G AND ymd_320<=@A " + fc320, prm) ?? new CarBuy001HapRow();
-        var monSum2 = monSum;
-        monSum2.jun = await cn.ExecuteScalarAsync<decimal?>(
+        monSum.jun = await cn.ExecuteScalarAsync<decimal?>(
             "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320),0) FROM CAR320 WHERE saup_320=@S AND ymd_320=@G " + fc320, prm) ?? 0;
-        monSum2.hun = monSum2.jun + monSum2.buy + monSum2.bp - monSum2.pay - monSum2.halin;
+        monSum.hun = monSum.jun + monSum.buy + monSum.bp - monSum.pay - monSum.halin;
 
-        return new CarBuy001Result { Details = details.AsList(), DaySum = daySum2, MonSum = monSum2 };
+        return new CarBuy001Result { Details = details.AsList(), DaySum = daySum, MonSum = monSum };
     }
 
     public CarBuy001Result GetPurchaseDailyReport(LedgerQuery q) =>
