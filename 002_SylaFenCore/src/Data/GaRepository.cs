@@ -472,11 +472,10 @@ public class GaRepository
     {
         await using var cn = Cn();
         // The rows are sorted by class codes, not by time.
-        var rows = (await cn.QueryAsync<GaClassHistRow>(
+        return (await cn.QueryAsync<GaClassHistRow>(
             @"SELECT sort1_024 AS s1, sort2_024 AS s2, sort3_024 AS s3, chk_024 AS chk, sys_user AS suser, sys_update AS supd
                 FROM WJ024 WHERE jpcd_024 = @J ORDER BY sort1_024, sort2_024, sort3_024 ASC",
             new { J = q.JpCd })).AsList();
-        return rows;
     }
 
     public IReadOnlyList<GaClassHistRow> GetItemClassHist(GaItemQuery q) =>
