@@ -263,22 +263,22 @@ public partial class SalesRepository
 
         // A SUM over no matching rows yields NULL. It is reported as 0 so every settlement figure
         // is a number.
-        async Task<decimal> F(string sql, object prm) => (await cn.ExecuteScalarAsync<decimal?>(sql, prm)) ?? 0m;
+        async Task<decimal> SumOrZero(string sql, object prm) => (await cn.ExecuteScalarAsync<decimal?>(sql, prm)) ?? 0m;
 
-        var slAmt = await F("SELECT SUM(slhap_320 + slbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl, pSt);
-        var ibAmt = await F("SELECT SUM(ibhap_320 + ibbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED", pSt);
-        var wonga = await F("SELECT SUM(slwonhap_320 + slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl, pSt);
+        var slAmt = await SumOrZero("SELECT SUM(slhap_320 + slbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl, pSt);
+        var ibAmt = await SumOrZero("SELECT SUM(ibhap_320 + ibbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED", pSt);
+        var wonga = await SumOrZero("SELECT SUM(slwonhap_320 + slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl, pSt);
         // Card and bank receipts are not subtracted in this balance, unlike the receivable formula
         // in GetMisuTax and GetBalanceConfirm.
-        var slJango = await F("SELECT SUM(slhap_320 + slbphap_320 - slcash_320 - slbill_320 - slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl, pGi);
-        var ibJango = await F("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
-        var slHal = await F("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl, pGi);
-        var ibHal = await F("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
-        var cash = await F("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED", pGi);
+        var slJango = await SumOrZero("SELECT SUM(slhap_320 + slbphap_320 - slcash_320 - slbill_320 - slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl, pGi);
+        var ibJango = await SumOrZero("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
+        var slHal = await SumOrZero("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl, pGi);
+        var ibHal = await SumOrZero("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED", pGi);
+        var cash = await SumOrZero("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED", pGi);
         // Expenses are WJ200 codes starting with '2', minus codes 100, 200 and 290. 100 does not
         // start with '2', so excluding it changes nothing. This must stay identical to the filter
         // in expRows so the total matches the sum of the rows.
-        var jichul = await F("SELECT SUM(chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@ST AND ymd_200<=@ED AND code_200<>'100' AND code_200<>'200' AND code_200<>'290' AND SUBSTRING(code_200,1,1)='2'", pSt);
+        var jichul = await SumOrZero("SELECT SUM(chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@ST AND ymd_200<=@ED AND code_200<>'100' AND code_200<>'200' AND code_200<>'290' AND SUBSTRING(code_200,1,1)='2'", pSt);
 
         // Rows are grouped by the trimmed account name from WJ010 (gubun 'G'). Codes that share a
         // name merge into one row, and codes with no WJ010 entry drop out of the list but still

@@ -17,28 +17,28 @@ public partial class SalesRepository
         var p = new { S = q.Saup, SAUP = q.Saup, ST = q.StartYmd, ED = q.EndYmd, GI = q.GiYmd, SA = q.Sacd };
         // SUM over no rows yields NULL, so every figure built through this helper comes back as 0
         // rather than failing.
-        async Task<decimal> dfq(string sql) => (await cn.ExecuteScalarAsync<decimal?>(sql, p)) ?? 0m;
+        async Task<decimal> SumOrZero(string sql) => (await cn.ExecuteScalarAsync<decimal?>(sql, p)) ?? 0m;
         // An empty or null Sacd adds no filter. Otherwise sales rows are limited to customers
         // whose scope column matches @SA. Only the column name is interpolated; the value stays a
         // parameter.
         string scSl = string.IsNullOrEmpty(q.Sacd) ? "" : $" AND custcd_320 IN (SELECT custcd_030 FROM WJ030 WHERE saup_030=@S AND {ScopeCol.Sacd}=@SA)";
 
-        decimal slAmt = await dfq("SELECT SUM(slhap_320 + slbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl);
-        decimal ibAmt = await dfq("SELECT SUM(ibhap_320 + ibbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED");
+        decimal slAmt = await SumOrZero("SELECT SUM(slhap_320 + slbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED" + scSl);
+        decimal ibAmt = await SumOrZero("SELECT SUM(ibhap_320 + ibbphap_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@ST AND ymd_320<=@ED");
         // Opening stock value is quantity on hand on the @GI day times the product's unit price.
         // Products missing from WJ020 drop out of the inner join.
-        decimal junAmt = await dfq("SELECT SUM(s.eaibgo_310 * p.eagaa_020) FROM WJ310 s INNER JOIN WJ020 p ON p.jpcd_020 = s.jpcd_310 WHERE s.saup_310=@SAUP AND s.ymd_310=@GI");
-        decimal hunAmt = await dfq("SELECT SUM(s.eahun_310 * p.eagaa_020) FROM WJ310 s INNER JOIN WJ020 p ON p.jpcd_020 = s.jpcd_310 WHERE s.saup_310=@SAUP AND s.ymd_310>=@GI AND s.ymd_310<=@ED");
+        decimal junAmt = await SumOrZero("SELECT SUM(s.eaibgo_310 * p.eagaa_020) FROM WJ310 s INNER JOIN WJ020 p ON p.jpcd_020 = s.jpcd_310 WHERE s.saup_310=@SAUP AND s.ymd_310=@GI");
+        decimal hunAmt = await SumOrZero("SELECT SUM(s.eahun_310 * p.eagaa_020) FROM WJ310 s INNER JOIN WJ020 p ON p.jpcd_020 = s.jpcd_310 WHERE s.saup_310=@SAUP AND s.ymd_310>=@GI AND s.ymd_310<=@ED");
         // Receivable balance is billed amount minus cash, bill and discount. For example, 1000
         // billed, 600 cash, 100 bill and 50 discount leaves 250.
-        decimal slJango = await dfq("SELECT SUM(slhap_320 + slbphap_320 - slcash_320 - slbill_320 - slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl);
-        decimal ibJango = await dfq("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
-        decimal slHal = await dfq("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl);
-        decimal ibHal = await dfq("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
-        decimal cash = await dfq("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED");
+        decimal slJango = await SumOrZero("SELECT SUM(slhap_320 + slbphap_320 - slcash_320 - slbill_320 - slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl);
+        decimal ibJango = await SumOrZero("SELECT SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibbill_320 - ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
+        decimal slHal = await SumOrZero("SELECT SUM(slhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED" + scSl);
+        decimal ibHal = await SumOrZero("SELECT SUM(ibhalin_320) FROM WJ320 WHERE saup_320=@S AND ymd_320>=@GI AND ymd_320<=@ED");
+        decimal cash = await SumOrZero("SELECT SUM(ibgum_200 - chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@GI AND ymd_200<=@ED");
         // Expenses are codes starting with '2', excluding '100', '200' and '290'. The expense rows
         // below use the same code rule.
-        decimal jichul = await dfq("SELECT SUM(chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@ST AND ymd_200<=@ED AND code_200<>'100' AND code_200<>'200' AND code_200<>'290' AND SUBSTRING(code_200,1,1)='2'");
+        decimal jichul = await SumOrZero("SELECT SUM(chulgum_200) FROM WJ200 WHERE saup_200=@S AND ymd_200>=@ST AND ymd_200<=@ED AND code_200<>'100' AND code_200<>'200' AND code_200<>'290' AND SUBSTRING(code_200,1,1)='2'");
 
         // Expense rows report chulgum only; ibgum is fixed at 0 so both lists share AcctRow.
         var expRows = (await cn.QueryAsync<AcctRow>(
