@@ -1631,7 +1631,7 @@ public class CarSalesRepository
             "SELECT COUNT(*) AS TaxCnt, SUM(amt_230) AS TaxAmt, SUM(vat_230) AS TaxVat " +
             "  FROM CAR230 WHERE saup_230=@S AND ymd_230 LIKE @YM + '%'", prm) ?? new MonthlyTaxExemptSalesSummary();
 
-        var equ = await cn.QueryFirstOrDefaultAsync<MonthlyTaxExemptSalesSummary>(
+        var exempt = await cn.QueryFirstOrDefaultAsync<MonthlyTaxExemptSalesSummary>(
             "SELECT COUNT(*) AS ExemptCnt, SUM(amt_240) AS ExemptAmt " +
             "  FROM CAR240 WHERE saup_240=@S AND ymd_240 LIKE @YM + '%'", prm) ?? new MonthlyTaxExemptSalesSummary();
 
@@ -1640,8 +1640,8 @@ public class CarSalesRepository
             TaxCnt = tax.TaxCnt,
             TaxAmt = tax.TaxAmt,
             TaxVat = tax.TaxVat,
-            ExemptCnt = equ.ExemptCnt,
-            ExemptAmt = equ.ExemptAmt,
+            ExemptCnt = exempt.ExemptCnt,
+            ExemptAmt = exempt.ExemptAmt,
         };
     }
 
@@ -1664,13 +1664,13 @@ public class CarSalesRepository
 
         // vat is cast to a null decimal so the exempt row maps onto the same row shape as the
         // taxable row.
-        var equ = await cn.QueryFirstOrDefaultAsync<CarQuarterTaxExemptTotalRow>(
+        var exempt = await cn.QueryFirstOrDefaultAsync<CarQuarterTaxExemptTotalRow>(
             "SELECT '면세' AS gubun, COUNT(*) AS cnt, SUM(amt_240) AS amt, CAST(NULL AS DECIMAL(18,2)) AS vat " +
             "  FROM CAR240 WHERE saup_240=@S AND ymd_240 BETWEEN @ST AND @ED", prm);
-        var equRow = equ ?? new CarQuarterTaxExemptTotalRow { gubun = "면세" };
-        equRow.gubun = "면세";
+        var exemptRow = exempt ?? new CarQuarterTaxExemptTotalRow { gubun = "면세" };
+        exemptRow.gubun = "면세";
 
-        return new List<CarQuarterTaxExemptTotalRow> { taxRow, equRow };
+        return new List<CarQuarterTaxExemptTotalRow> { taxRow, exemptRow };
     }
 
     public IReadOnlyList<CarQuarterTaxExemptTotalRow> GetQuarterTaxExemptTotal(LedgerQuery q) =>
