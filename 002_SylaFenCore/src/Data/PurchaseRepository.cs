@@ -241,9 +241,8 @@ public class PurchaseRepository {
         var p = new { S=q.Saup, G=gi, A=ac, C=q.CustCd };
         await using var cn = new SqlConnection(_db.GetMainConnectionString());
         // 전일이월 = 시작일부터 조회일 전까지 잔액
-        var opT = await cn.ExecuteScalarAsync<decimal?>(
-            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 WHERE saup_320 = @S AND ymd_320 >= @G AND ymd_320 < @A AND custcd_320 = @C", p);
-        var ipwol = opT ?? 0m;
+        var ipwol = await cn.ExecuteScalarAsync<decimal?>(
+            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 WHERE saup_320 = @S AND ymd_320 >= @G AND ymd_320 < @A AND custcd_320 = @C", p) ?? 0m;
         // The detail rows come from WJ110 for the report date only and are not filtered by saup.
         // The totals come from WJ320.
         var details = (await cn.QueryAsync<Buy001DetailRow>(
@@ -260,9 +259,8 @@ public class PurchaseRepository {
             "       SUM(ibcash_320 + ibcard_320 + ibbank_320 + ibbill_320) AS ibgum, SUM(ibhalin_320) AS halin " +
             "  FROM WJ320 WHERE saup_320 = @S AND ymd_320 = @A AND custcd_320 = @C GROUP BY custcd_320", p) ?? new Buy001HapRow();
         // 월이월 = 시작일(@G) 행의 잔액
-        var wolP = await cn.ExecuteScalarAsync<decimal?>(
-            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 WHERE saup_320 = @S AND ymd_320 = @G AND custcd_320 = @C", p);
-        var wolIp = wolP ?? 0m;
+        var wolIp = await cn.ExecuteScalarAsync<decimal?>(
+            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 WHERE saup_320 = @S AND ymd_320 = @G AND custcd_320 = @C", p) ?? 0m;
         // 당월합 = 시작일 다음부터 조회일까지 누계
         var monSum = await cn.QueryFirstOrDefaultAsync<Buy001HapRow>(
             "SELECT SUM(ibamt_320) AS ibamt, SUM(ibvat_320) AS ibvat, SUM(ibhap_320) AS ibhap, SUM(ibbphap_320) AS bphap, " +
@@ -356,9 +354,8 @@ public class PurchaseRepository {
         if (!string.IsNullOrEmpty(q.Buse))   flt += " AND c.buse_030 = @B ";
         var p = new { S=q.Saup, G=gi, ST=st, ED=ed, C=q.CustCd, B=q.Buse };
         await using var cn = new SqlConnection(_db.GetMainConnectionString());
-        var opT = await cn.ExecuteScalarAsync<decimal?>(
-            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 t INNER JOIN WJ030 c ON c.saup_030 = t.saup_320 AND c.custcd_030 = t.custcd_320 WHERE t.saup_320 = @S AND t.ymd_320 >= @G AND t.ymd_320 < @ST " + flt, p);
-        var opening = opT ?? 0m;
+        var opening = await cn.ExecuteScalarAsync<decimal?>(
+            "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 t INNER JOIN WJ030 c ON c.saup_030 = t.saup_320 AND c.custcd_030 = t.custcd_320 WHERE t.saup_320 = @S AND t.ymd_320 >= @G AND t.ymd_320 < @ST " + flt, p) ?? 0m;
         var sb = new System.Text.StringBuilder();
         sb.Append("SELECT t.ymd_320, SUM(t.ibamt_320) AS ibamt, SUM(t.ibvat_320) AS ibvat, SUM(t.ibhap_320) AS ibhap, ");
         sb.Append("       SUM(t.ibbphap_320) AS bphap, SUM(t.ibcash_320) AS ibcash, SUM(t.ibcard_320) AS ibcard, ");
@@ -383,10 +380,9 @@ public class PurchaseRepository {
         await using var cn = new SqlConnection(_db.GetMainConnectionString());
         // The balance comes from WJ320 while the lines come from WJ110. The carry-over and the
         // lines are therefore summed from different tables.
-        var prevT = await cn.ExecuteScalarAsync<decimal?>(
+        var prev = await cn.ExecuteScalarAsync<decimal?>(
             "SELECT ISNULL(SUM(ibhap_320 + ibbphap_320 - ibcash_320 - ibcard_320 - ibbank_320 - ibbill_320 - ibhalin_320), 0) FROM WJ320 WHERE saup_320 = @S AND ymd_320 >= @G AND ymd_320 < @ST AND custcd_320 = @C",
-            new { S=q.Saup, G=gi, ST=st, C=q.CustCd });
-        var prev = prevT ?? 0m;
+            new { S=q.Saup, G=gi, ST=st, C=q.CustCd }) ?? 0m;
         var lines = (await cn.QueryAsync<BuyLedgerLine>(
             "SELECT t.ymd_110, t.junno_110, t.seq_110, t.gubun_110, t.jpcd_110, " +
             "       j.jpnm_020, j.unit_020, j.danwi_020, " +
