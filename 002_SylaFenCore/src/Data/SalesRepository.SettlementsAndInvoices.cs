@@ -63,7 +63,7 @@ public partial class SalesRepository
         Task.Run(() => GetMonthStockSettlementAsync(q)).GetAwaiter().GetResult();
 
     // ---------------------------------------------------------------
-    // 3) 일결산 재무부
+    // 일결산 재무부
     // ---------------------------------------------------------------
 
     public async Task<DaySettlementData> GetDaySettlementAsync(LedgerQuery q)
@@ -124,7 +124,7 @@ public partial class SalesRepository
         Task.Run(() => GetDaySettlementAsync(q)).GetAwaiter().GetResult();
 
     // ---------------------------------------------------------------
-    // 12) 월세금 계산서 + 계산서
+    // 월세금 계산서 + 계산서
     // ---------------------------------------------------------------
 
     public async Task<IReadOnlyList<TaxInvoiceWorkRow>> GetTaxInvoiceWorkAsync(LedgerQuery q)
@@ -156,7 +156,7 @@ public partial class SalesRepository
         Task.Run(() => GetBillWorkAsync(q)).GetAwaiter().GetResult();
 
     // ---------------------------------------------------------------
-    // 13) 월집계 계산서 조회(매출/매입)
+    // 월집계 계산서 조회(매출/매입)
     // ---------------------------------------------------------------
 
     public async Task<IReadOnlyList<InvoiceMonthlyRow>> GetTaxInvoiceMonthlyAsync(LedgerQuery q)
@@ -186,7 +186,7 @@ public partial class SalesRepository
         Task.Run(() => GetBillMonthlyAsync(q)).GetAwaiter().GetResult();
 
     // ---------------------------------------------------------------
-    // 14) 분기집계 계산서 조회(매출/매입)
+    // 분기집계 계산서 조회(매출/매입)
     // ---------------------------------------------------------------
 
     private static string BuildQuarterlySql(string sfx, bool isPurchase)
