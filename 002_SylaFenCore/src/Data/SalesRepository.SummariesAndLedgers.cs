@@ -91,7 +91,7 @@ public partial class SalesRepository
             new { S = q.Saup, ST = stMon, ED = ed, B = q.Buse, C = q.Car, SA = q.Sacd });
         // sunsale and hun are computed here rather than in SQL. The balance therefore always
         // follows the totals shown on the same line.
-        var by = new SaleMonthlyTotal
+        var monthly = new SaleMonthlyTotal
         {
             jun = mJun, sale = mSale.sale ?? 0, bpsale = mSale.bpsale ?? 0,
             sunsale = (mSale.sale ?? 0) + (mSale.bpsale ?? 0),
@@ -99,9 +99,9 @@ public partial class SalesRepository
             slkum = mKum.slkum ?? 0, halin = mKum.halin ?? 0,
         };
         // 순계 = 전월누계 + 판매 + 부가세 - 현금 - 카드 - 계좌 - 어음 - 할인
-        by.hun = by.jun + by.sale + by.bpsale - by.slcash - by.slcard - by.slbank - by.slbill - by.halin;
+        monthly.hun = monthly.jun + monthly.sale + monthly.bpsale - monthly.slcash - monthly.slcard - monthly.slbank - monthly.slbill - monthly.halin;
 
-        return new Sale002Result { Rows = rows, Monthly = by };
+        return new Sale002Result { Rows = rows, Monthly = monthly };
     }
 
     /// <summary>동기 호환(내보내기 어댑터용)</summary>
@@ -137,9 +137,9 @@ public partial class SalesRepository
         // There is one row per day across all matched customers. The customer filter narrows this
         // to a single customer.
         sql.Append(" GROUP BY t.ymd_320 ORDER BY t.ymd_320");
-        var by = (await cn.QueryAsync<Sale003DayRow>(sql.ToString(), p)).AsList();
+        var days = (await cn.QueryAsync<Sale003DayRow>(sql.ToString(), p)).AsList();
 
-        return new Sale003Result { OpeningBalance = opening, Rows = by };
+        return new Sale003Result { OpeningBalance = opening, Rows = days };
     }
 
     /// <summary>동기 호환(내보내기 어댑터용)</summary>
