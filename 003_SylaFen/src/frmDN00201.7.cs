@@ -78,6 +78,7 @@ namespace SylaFen
 			double.TryParse(s, out v);
 			return v;
 		}
+		//폼이 구성 요소 목록을 정리하도록 Dispose를 재정의합니다.
 		[System.Diagnostics.DebuggerNonUserCode()]
 		protected override void Dispose(bool disposing)
 		{

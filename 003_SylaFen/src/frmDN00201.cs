@@ -47,6 +47,7 @@ namespace SylaFen
         private TextBox[] _rYulArr;
         private TextBox[] _rPerArr;
         private TextBox[] _bperArr;
+        //Windows Form 디자이너에 필요합니다.
         private IContainer components;
         private ToolStrip _tsMain;
         private ToolStripButton _btnSearch;
