@@ -1,4 +1,3 @@
-// frmDN0019's members that its own pieces name but do not hold; written after the same members of its twin screen frmDN0020 (frmDN0020.Control.cs).
 using System;
 using System.Collections.Generic;
 using Microsoft.VisualBasic;

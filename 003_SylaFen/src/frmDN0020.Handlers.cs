@@ -1,4 +1,3 @@
-// frmDN0020's members that its own pieces name but do not hold; written after the same members of its twin screen frmDN0019 (frmDN0019.2.cs).
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
