@@ -11,7 +11,7 @@ namespace SylaFen
 {
     public partial class frmDN0019 : Form
     {
-        private void frmDN0020_Load(object sender, EventArgs e)
+        private void frmDN0019_Load(object sender, EventArgs e)
         {
             ProSetCombo();
             ApplyMenuPermission();
@@ -36,7 +36,7 @@ namespace SylaFen
         /// and the controls have their final layout. _formShown is set here so that Resize events
         /// during startup do not save settings.
         /// </summary>
-        private void frmDN0020_Shown(object sender, EventArgs e) { ApplyFont(); _formShown = true; BeginInvoke(new Action(ApplySalePriceQtyRule)); }
+        private void frmDN0019_Shown(object sender, EventArgs e) { ApplyFont(); _formShown = true; BeginInvoke(new Action(ApplySalePriceQtyRule)); }
         private void ApplySalePriceQtyRule()
         {
             try
@@ -89,14 +89,14 @@ namespace SylaFen
                 eaGa.SetBounds(80, y, 100, 24);
             }
         }
-        private void frmDN0020_FormClosed(object sender, FormClosedEventArgs e)
+        private void frmDN0019_FormClosed(object sender, FormClosedEventArgs e)
         { SaveAllSettings(); (MdiParent as frmMain)?.RemoveMenuTab("FRMDN0019"); }
         /// <summary>
         /// Settings are not saved before the first Shown or while minimized, so the minimized size
         /// is never stored as the layout.
         /// </summary>
-        private void frmDN0020_Resize(object sender, EventArgs e) { if (!_formShown) return; if (WindowState == FormWindowState.Minimized) return; SaveAllSettings(); }
-        private void frmDN0020_KeyPress(object sender, KeyPressEventArgs e)
+        private void frmDN0019_Resize(object sender, EventArgs e) { if (!_formShown) return; if (WindowState == FormWindowState.Minimized) return; SaveAllSettings(); }
+        private void frmDN0019_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Enter moves to the next field like Tab, except in the memo box, where Enter must
             // stay a newline.

@@ -187,17 +187,17 @@ public partial class frmDN0019 : System.Windows.Forms.Form
         InitializeComponent();
         InitializeComponent_Impl();
         WireGridRowNav();
-        Load    += frmDN0020_Load;
-        Shown   += frmDN0020_Shown;
-        FormClosed += frmDN0020_FormClosed;
+        Load    += frmDN0019_Load;
+        Shown   += frmDN0019_Shown;
+        FormClosed += frmDN0019_FormClosed;
         FormClosing += (s, e) =>
         {
             // Closing is cancelled when ConfirmSalePriceDiscard returns false, so unsaved
             // special-price edits can stop the form from closing.
             if (!ConfirmSalePriceDiscard("종료")) e.Cancel = true;
         };
-        Resize  += frmDN0020_Resize;
-        KeyPress += frmDN0020_KeyPress;
+        Resize  += frmDN0019_Resize;
+        KeyPress += frmDN0019_KeyPress;
         WireNavEvents();
         WireRateEvents();
         txtCust.KeyDown += txtCust_KeyDown;

@@ -268,7 +268,7 @@ namespace SylaFen
         // ================================================================
         // Load / Shown
         // ================================================================
-        private void frmDN0020_Load(object sender, EventArgs e)
+        private void frmDN0020B_Load(object sender, EventArgs e)
         {
             // Combos are filled before the saved settings are restored, so restored selections
             // have items to match.
@@ -289,7 +289,7 @@ namespace SylaFen
             });
         }
 
-        private void frmDN0020_Shown(object sender, EventArgs e)
+        private void frmDN0020B_Shown(object sender, EventArgs e)
         {
             ApplyFont();
             // Set after ApplyFont so that font-driven resizing during Shown is also not saved as a
@@ -297,7 +297,7 @@ namespace SylaFen
             _formShown = true;
         }
 
-        private void frmDN0020_FormClosed(object sender, FormClosedEventArgs e)
+        private void frmDN0020B_FormClosed(object sender, FormClosedEventArgs e)
         {
             // Settings are saved on close as well, because Resize only saves while the window is
             // not minimized.
@@ -305,7 +305,7 @@ namespace SylaFen
             (this.MdiParent as frmMain)?.RemoveMenuTab("FRMDN0020");
         }
 
-        private void frmDN0020_Resize(object? sender, EventArgs e)
+        private void frmDN0020B_Resize(object? sender, EventArgs e)
         {
             // Resize also fires while Load restores the saved layout. Saving before the form is
             // shown would overwrite the restored settings with in-between sizes, so nothing is
@@ -317,7 +317,7 @@ namespace SylaFen
             SaveAllSettings();
         }
 
-        private void frmDN0020_KeyPress(object sender, KeyPressEventArgs e)
+        private void frmDN0020B_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Enter moves focus like Tab for the whole form. Text boxes that handle Enter
             // themselves set SuppressKeyPress so this does not also move focus.

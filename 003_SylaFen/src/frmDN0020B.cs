@@ -20,14 +20,14 @@ namespace SylaFen
             // control exists before any event below is attached to it.
             InitializeComponent();
             InitializeComponent_Impl();
-            this.Load += frmDN0020_Load;
-            this.Shown += frmDN0020_Shown;
-            this.FormClosed += frmDN0020_FormClosed;
+            this.Load += frmDN0020B_Load;
+            this.Shown += frmDN0020B_Shown;
+            this.FormClosed += frmDN0020B_FormClosed;
             // Closing is cancelled when ConfirmSalePriceDiscard returns false, which keeps unsaved
             // special prices from being lost without a prompt.
             this.FormClosing += (s, e) => { if (!ConfirmSalePriceDiscard("종료")) e.Cancel = true; };
-            this.Resize += frmDN0020_Resize;
-            this.KeyPress += frmDN0020_KeyPress;
+            this.Resize += frmDN0020B_Resize;
+            this.KeyPress += frmDN0020B_KeyPress;
             WireRateEvents();
             WireNavEvents();
             // The supplier key handlers are attached after both initializers, because txtCust and
