@@ -30,10 +30,10 @@ namespace SylaFen
                     string keyword = txtSearchNm.Text.Trim();
                     // 검색어 없으면 필터로 결과가 너무 많을 수 있으니 목록형에서도 TOP 200 유지
                     // (검색어가 있으면 일치 건수만 나오므로 TOP 200이 그 결과를 자를 수 있어 제외)
-                    string where = string.IsNullOrEmpty(keyword) ? "TOP 200 " : "";
+                    string top = string.IsNullOrEmpty(keyword) ? "TOP 200 " : "";
                     // TOP 200 is applied only when the keyword is empty. With a keyword the result
                     // is bounded by the match, so no row cap is added.
-                    string sql = "SELECT " + where + "jpcd_020, jpnm_020, yakname_020, carname_020, unit_020, danwi_020, cnt_020, boxgaa_020, boxgab_020, boxgac_020, boxgad_020, boxgae_020, boxgaf_020, boxgag_020, boxgah_020, eagaa_020, eagab_020, eagac_020, eagad_020, eagae_020, eagaf_020, eagag_020, eagah_020, saup_020, custcd_020, sort1_020, stop_020 " +
+                    string sql = "SELECT " + top + "jpcd_020, jpnm_020, yakname_020, carname_020, unit_020, danwi_020, cnt_020, boxgaa_020, boxgab_020, boxgac_020, boxgad_020, boxgae_020, boxgaf_020, boxgag_020, boxgah_020, eagaa_020, eagab_020, eagac_020, eagad_020, eagae_020, eagaf_020, eagag_020, eagah_020, saup_020, custcd_020, sort1_020, stop_020 " +
                         "FROM WJ020 WHERE 1=1 ";
 
                     // Every filter value goes in as a parameter. Only fixed SQL fragments are
