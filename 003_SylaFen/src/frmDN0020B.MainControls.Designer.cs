@@ -16,45 +16,44 @@ public partial class frmDN0020B : Form
 	{
 		try
 		{
-			TextBox textBox = sender as TextBox;
-			int num = Array.IndexOf(_eaArr, textBox);
-			if (num < 0)
+			TextBox tb = sender as TextBox;
+			int idx = Array.IndexOf(_eaArr, tb);
+			if (idx < 0)
 			{
 				return;
 			}
-			decimal d = NumD(textBox.Text);
-			textBox.Text = FmtV(d, "###,###,##0");
-			if (num == 0)
+			decimal val = NumD(tb.Text);
+			tb.Text = FmtV(val, "###,###,##0");
+			if (idx == 0)
 			{
-				if (d != 0m)
+				if (val != 0m)
 				{
 					txtYula.Text = FmtV(100m, "###.#0");
 				}
 				if (NumD(txtBOXGAa.Text) == 0m)
 				{
-					txtBOXGAa.Text = FmtV(d, "###,###,##0");
+					txtBOXGAa.Text = FmtV(val, "###,###,##0");
 				}
-				string text = (txtCode1.Text ?? "").Trim();
-				if (text == "90000" || text == "")
+				string c1 = (txtCode1.Text ?? "").Trim();
+				if (c1 == "90000" || c1 == "")
 				{
-					txtEAGAh.Text = FmtV(d + Math.Round(d * 0.03m), "###,###,##0");
+					txtEAGAh.Text = FmtV(val + Math.Round(val * 0.03m), "###,###,##0");
 				}
 			}
-			else if (d != 0m)
+			else if (val != 0m)
 			{
-				decimal d2 = NumD(txtEAGAa.Text);
-				_yulArr[num].Text = FmtV((d - d2) / d * 100m, "###.#0");
-				if (NumD(_boxArr[num].Text) == 0m)
+				decimal eaGaA = NumD(txtEAGAa.Text);
+				_yulArr[idx].Text = FmtV((val - eaGaA) / val * 100m, "###.#0");
+				if (NumD(_boxArr[idx].Text) == 0m)
 				{
-					_boxArr[num].Text = FmtV(d, "###,###,##0");
+					_boxArr[idx].Text = FmtV(val, "###,###,##0");
 				}
-				_perArr[num].Text = FmtV(d - d2, "###,###,##0");
+				_perArr[idx].Text = FmtV(val - eaGaA, "###,###,##0");
 			}
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmDN0020B.EaGa_LostFocus", ex2);
+			ErrorLogger.Log("frmDN0020B.EaGa_LostFocus", ex);
 		}
 	}
 
@@ -66,16 +65,16 @@ public partial class frmDN0020B : Form
 			{
 				return;
 			}
-			TextBox textBox = sender as TextBox;
-			int num = Array.IndexOf(_perArr, textBox);
-			if (num >= 1)
+			TextBox tb = sender as TextBox;
+			int idx = Array.IndexOf(_perArr, tb);
+			if (idx >= 1)
 			{
-				decimal d = NumD(txtEAGAb.Text);
-				decimal num2 = NumD(textBox.Text);
-				if (d != 0m)
+				decimal eaGaB = NumD(txtEAGAb.Text);
+				decimal per = NumD(tb.Text);
+				if (eaGaB != 0m)
 				{
-					decimal num3 = ((num == 1) ? Math.Truncate(d * num2 / 100m) : (d * num2 / 100m));
-					_eaArr[num].Text = FmtV(d + num3, "###,###,##0");
+					decimal add = ((idx == 1) ? Math.Truncate(eaGaB * per / 100m) : (eaGaB * per / 100m));
+					_eaArr[idx].Text = FmtV(eaGaB + add, "###,###,##0");
 				}
 				e.Handled = true;
 				e.SuppressKeyPress = true;
@@ -83,8 +82,7 @@ public partial class frmDN0020B : Form
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmDN0020B.Per_KeyDown", ex2);
+			ErrorLogger.Log("frmDN0020B.Per_KeyDown", ex);
 		}
 	}
 
@@ -96,26 +94,25 @@ public partial class frmDN0020B : Form
 		}
 		try
 		{
-			decimal d = NumD(txtBOXGAa.Text);
-			txtBYula.Text = ((d != 0m) ? FmtV(d / d * 100m, "###,##0.#0") : "");
+			decimal box0 = NumD(txtBOXGAa.Text);
+			txtBYula.Text = ((box0 != 0m) ? FmtV(box0 / box0 * 100m, "###,##0.#0") : "");
 			for (int i = 1; i <= 7; i++)
 			{
-				decimal d2 = NumD(_boxArr[i].Text);
-				_byulArr[i].Text = ((d2 != 0m) ? FmtV((d2 - d) / d2 * 100m, "###,##0.#0") : "");
+				decimal box = NumD(_boxArr[i].Text);
+				_byulArr[i].Text = ((box != 0m) ? FmtV((box - box0) / box * 100m, "###,##0.#0") : "");
 			}
-			decimal d3 = NumD(txtEAGAa.Text);
-			txtYula.Text = ((d3 != 0m) ? FmtV(d3 / d3 * 100m, "###,##0.#0") : "");
+			decimal ea0 = NumD(txtEAGAa.Text);
+			txtYula.Text = ((ea0 != 0m) ? FmtV(ea0 / ea0 * 100m, "###,##0.#0") : "");
 			for (int j = 1; j <= 7; j++)
 			{
-				decimal d4 = NumD(_eaArr[j].Text);
-				_yulArr[j].Text = ((d4 != 0m) ? FmtV((d4 - d3) / d4 * 100m, "###,##0.#0") : "");
-				_perArr[j].Text = ((d4 != 0m) ? FmtV(d4 - d3, "###,###,##0") : "");
+				decimal ea = NumD(_eaArr[j].Text);
+				_yulArr[j].Text = ((ea != 0m) ? FmtV((ea - ea0) / ea * 100m, "###,##0.#0") : "");
+				_perArr[j].Text = ((ea != 0m) ? FmtV(ea - ea0, "###,###,##0") : "");
 			}
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmDN0020B.RecalcRatesOnLoad", ex2);
+			ErrorLogger.Log("frmDN0020B.RecalcRatesOnLoad", ex);
 		}
 	}
 
