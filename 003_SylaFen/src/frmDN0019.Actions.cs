@@ -19,15 +19,15 @@ namespace SylaFen
         {
             try
             {
-                string text = txtJpCd.Text.Trim();
-                if (string.IsNullOrEmpty(text))
+                string code = txtJpCd.Text.Trim();
+                if (string.IsNullOrEmpty(code))
                     return;
 
                 using (var conn = DbHelper.GetMainConnection())
                 {
                     // 거래 발생 여부 확인
                     int cnt = Dapper.SqlMapper.QueryFirstOrDefault<int>(conn,
-                        "SELECT COUNT(*) FROM WJ310 WHERE jpcd_310=@cd", new { cd = text });
+                        "SELECT COUNT(*) FROM WJ310 WHERE jpcd_310=@cd", new { cd = code });
                     // A product that appears in WJ310 is never deleted. The check has to come
                     // before the deletes because they do not look at WJ310 themselves.
                     if (cnt > 0)
@@ -43,9 +43,9 @@ namespace SylaFen
                     if (conn.State != System.Data.ConnectionState.Open) conn.Open();
                     using (var tx = conn.BeginTransaction())
                     {
-                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = text }, tx);
-                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = text }, tx);
-                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = text }, tx);
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ060 WHERE jpcd_060=@cd", new { cd = code }, tx);
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ070 WHERE jpcd_070=@cd", new { cd = code }, tx);
+                        Dapper.SqlMapper.Execute(conn, "DELETE FROM WJ020 WHERE jpcd_020=@cd", new { cd = code }, tx);
                         tx.Commit();
                     }
                 }
@@ -417,8 +417,8 @@ namespace SylaFen
             // 상단 버튼/라벨(+콤보와 동일폭 입력폼)
             Font topBtnFont = new Font(name, size, FontStyle.Bold);
             Font topInputFont = new Font(name, size, regular);
-            foreach (object obj in tsMain.Items)
-                ((ToolStripItem)obj).Font = topBtnFont;
+            foreach (ToolStripItem item in tsMain.Items)
+                item.Font = topBtnFont;
             foreach (Control control in new Control[] { lblSrch, lblSort1, lblStopS, lblCustS, txtSearchNm, cboSNm1, cboSCD1, cboStopGb, cboCustCd })
             {
                 // Changing Font can autoscale a control, so its bounds are recorded first and put
