@@ -530,7 +530,7 @@ namespace SylaFen
 
         private static string FmtV(decimal v, string mask)
         {
-            return Strings.Format((object)v, mask);
+            return Strings.Format(v, mask);
         }
 
         private static Label AddLbl(Control parent, string text, int x, int y, int w)

@@ -28,7 +28,7 @@ namespace SylaFen
                     foreach (System.Windows.Forms.DataGridViewRow row in dgvLot.Rows)
                     {
                         // An unset checkbox value is null and counts as unchecked.
-                        if (Conversions.ToBoolean(row.Cells["chk"].Value ?? (object)false))
+                        if (Conversions.ToBoolean(row.Cells["chk"].Value ?? false))
                         {
                             string code = row.Cells[0].Value?.ToString()?.Trim();
                             string jpCd = row.Tag?.ToString()?.Trim() ?? "";

@@ -356,7 +356,7 @@ public partial class frmDN0020B : Form
         SetupTabBuyPrice();
         tabBuyPrice.Text = "매입특별단가";
         tcMain.TabPages.AddRange(new TabPage[3] { tabBasic, tabDsArea, tabLot });
-        pnlLeft.Controls.Add((Control)tcMain);
+        pnlLeft.Controls.Add(tcMain);
         splitter.Dock = DockStyle.Left;
         splitter.Width = 6;
         splitter.BackColor = Color.FromArgb(200, 210, 230);
@@ -366,18 +366,18 @@ public partial class frmDN0020B : Form
         pnlDanga.Dock = DockStyle.Fill;
         dgv.Dock = DockStyle.Right;
         dgv.Width = 660;
-        pnlRight.Controls.Add((Control)pnlDanga);
-        pnlRight.Controls.Add((Control)dgv);
-        pnlRight.Controls.Add((Control)pnlSearch);
+        pnlRight.Controls.Add(pnlDanga);
+        pnlRight.Controls.Add(dgv);
+        pnlRight.Controls.Add(pnlSearch);
         stBar.BackColor = Color.FromArgb(51, 68, 100);
         lblStatus.ForeColor = Color.White;
         lblStatus.Text = "";
-        stBar.Items.Add((ToolStripItem)lblStatus);
-        Controls.Add((Control)pnlRight);
-        Controls.Add((Control)splitter);
-        Controls.Add((Control)pnlLeft);
-        Controls.Add((Control)tsMain);
-        Controls.Add((Control)stBar);
+        stBar.Items.Add(lblStatus);
+        Controls.Add(pnlRight);
+        Controls.Add(splitter);
+        Controls.Add(pnlLeft);
+        Controls.Add(tsMain);
+        Controls.Add(stBar);
         ResumeLayout(false);
         PerformLayout();
     }
