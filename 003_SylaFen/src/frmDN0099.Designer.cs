@@ -198,7 +198,7 @@ namespace SylaFen
             dgv.Columns.Add(NewCol("부가세", 90, ContentAlignment.MiddleRight));
             dgv.Columns.Add(NewCol("금액", 110, ContentAlignment.MiddleRight));
             dgv.Columns.Add(NewCol("과세", 60, ContentAlignment.MiddleCenter));
-            dgv.Columns[1].Visible = false;   // 바코드 불필요
+            dgv.Columns[G_BAR].Visible = false;   // 바코드 불필요
             dgv.DefaultCellStyle.ForeColor = Color.Black;
             foreach (DataGridViewColumn c in dgv.Columns) { c.SortMode = DataGridViewColumnSortMode.NotSortable; c.ReadOnly = true; }
 
