@@ -623,7 +623,7 @@ public class frmDN0071 : Form
                 // The status shows the actual number of deleted rows, which can differ from the
                 // earlier count if the table changed in between.
                 int n = conn.Execute(sqlDel, new { C = cust, S = AppGlobals.SaupCd });
-                lblStatus.Text = (string)("  거래처 [" + cust + "] 단가 " + n + "건 삭제");
+                lblStatus.Text = "  거래처 [" + cust + "] 단가 " + n + "건 삭제";
                 dgv.Rows.Clear();
             }
         }
