@@ -100,7 +100,7 @@ namespace SylaFen
             txtEaGa.Text  = !hasE ? "" : sample ? "0" : FmtN(_slEaGa);
             RefreshYul();
         }
-        void ShowYul(bool box)   // 출고단가(1열) 대비 수율 — Ver2.7.7 #65: 공식 (단가−출고)/단가
+        void ShowYul(bool box)   // 출고단가(1열) 대비 수율 — 공식 (단가−출고)/단가
         {
             decimal ga = box ? ParseN(txtBoxGa.Text) : ParseN(txtEaGa.Text);
             decimal ib = box ? _ibBoxGa : _ibEaGa;
@@ -143,7 +143,7 @@ namespace SylaFen
             RecalcGridRows();
         }
 
-        // #77: 원인(거래처·면세) 바뀌면 기 입력 행 부가세 재계산(행별 면세 구분 유지)
+        // 원인(거래처·면세) 바뀌면 기 입력 행 부가세 재계산(행별 면세 구분 유지)
         void RecalcGridRows()
         {
             foreach (DataGridViewRow r in dgv.Rows)
@@ -169,7 +169,7 @@ namespace SylaFen
             RecalcTotals();
         }
 
-        // Ver2.7.11 #79: 샘플·미송은 단가/부가세/합계를 0 고정
+        // 샘플·미송은 단가/부가세/합계를 0 고정
         void SplitQuoteAmount(string gub, string prodVat, decimal baseAmt, out decimal amt, out decimal vat, out decimal hap)
         {
             string g = (gub ?? "").Trim();
@@ -206,7 +206,7 @@ namespace SylaFen
             if (e.KeyCode == Keys.F3) { e.SuppressKeyPress = true; e.Handled = true; txtBoxQty.Focus(); txtBoxQty.SelectAll(); return; }
             if (e.KeyCode != Keys.Enter) return;
             e.SuppressKeyPress = true;
-            if (QtyValidator.BlockIfEmpty(this, _qtyRule, txtBoxQty, txtEaQty, txtTotQty)) return;   // #63: 수량미입력 → 다음 단계 금지
+            if (QtyValidator.BlockIfEmpty(this, _qtyRule, txtBoxQty, txtEaQty, txtTotQty)) return;   // 수량미입력 → 다음 단계 금지
             RecalcQtyFromBoxEa();
             FocusQtyNext(txtEaQty, false);           // 0·입력수량 → 다음: 박스 단가
         }
@@ -241,7 +241,7 @@ namespace SylaFen
             // before the price lookup, from the values as typed.
             decimal total = cnt * box + ea;
             ProDangaSearch(); ShowDanga();
-            // 출고/반품/폐기 부호: 다시 맞춤(단위 재검색·NEW-20으로 바뀐 뒤 — Ver2.7.11 #72)
+            // 출고/반품/폐기 부호: 다시 맞춤(단위 재검색으로 바뀐 뒤)
             if (cboGUBUN.Text == "반품" || cboGUBUN.Text == "폐기") { box = -Math.Abs(box); ea = -Math.Abs(ea); total = -Math.Abs(total); }
             else { box = Math.Abs(box); ea = Math.Abs(ea); total = Math.Abs(total); }
             txtBoxQty.Text = FmtN(box); txtEaQty.Text = FmtN(ea); txtTotQty.Text = FmtN(total);
@@ -335,7 +335,7 @@ namespace SylaFen
                 txtJEPUM.Focus();
                 return;
             }
-            // #63 Ver2.7.11: 수량칸 비우면(정기값 포함) 추가 금지 — 0과 미입력 구분 없음
+            // 수량칸 비우면(정기값 포함) 추가 금지 — 0과 미입력 구분 없음
             if (!QtyRule.HasQty(_qtyRule, ParseN(txtBoxQty.Text), ParseN(txtEaQty.Text), ParseN(txtTotQty.Text)))
             {
                 MessageBox.Show(QtyRule.QtyRequiredMsg(_qtyRule), Text);
@@ -412,7 +412,7 @@ namespace SylaFen
             txtIbHap.Text = WonInput.Fmt(h);
         }
 
-        // 거래처 바뀔 때: 파악된 전표 번호 콤보 · 다음 전표번호 자동 (전표번호=표시조각 — #61)
+        // 거래처 바뀔 때: 파악된 전표 번호 콤보 · 다음 전표번호 자동 (전표번호=표시조각)
         void ProMaxNo(int keep = 0)
         {
             string ymd = Combine();
