@@ -84,11 +84,11 @@ public partial class frmCAR2100Q
         SetTsBtn(this.btnSearch, "조회(F6)", Ic("V"), Color.FromArgb(0, 100, 180));
         SetTsBtn(this.btnNew, "입력(F7)", Ic("N"), Color.FromArgb(40, 140, 60));
         SetTsBtn(this.btnSave, "저장(F8)", Ic("S"), Color.FromArgb(20, 40, 120));
-        SetTsBtn(this.btnDelete, "삭제", Ic("D"), Color.FromArgb(190, QUOTE_LINES_PER_PAGE, QUOTE_LINES_PER_PAGE));
+        SetTsBtn(this.btnDelete, "삭제", Ic("D"), Color.FromArgb(190, 30, 30));
         SetTsBtn(this.btnPrint, "인쇄", Ic("P"), Color.FromArgb(80, 90, 120));
         SetTsBtn(this.btnExcel, "엑셀", Ic("X"), Color.FromArgb(0, 130, 80));
         SetTsBtn(this.btnSettings, "설정", Ic("I"), Color.FromArgb(90, 100, 110));
-        SetTsBtn(this.btnClose, "종료(ESC)", Ic("X"), Color.FromArgb(140, QUOTE_LINES_PER_PAGE, QUOTE_LINES_PER_PAGE));
+        SetTsBtn(this.btnClose, "종료(ESC)", Ic("X"), Color.FromArgb(140, 30, 30));
         this.tsMain.Items.AddRange(new ToolStripItem[] { this.btnSearch, this.btnNew, this.btnSave, this.btnDelete, new ToolStripSeparator(), this.btnPrint, this.btnExcel, new ToolStripSeparator(), this.btnSettings, this.btnClose });
 
         this.pnlHdr.Dock = DockStyle.Top;
@@ -312,26 +312,26 @@ public partial class frmCAR2100Q
         pnlBot.Height = 40;
         pnlBot.BackColor = Color.FromArgb(226, 232, 244);
 
-        AddLbl(pnlBot, "공급가", G_AMT, G_TOT);
+        AddLbl(pnlBot, "공급가", 12, 10);
         StyleSum(this.txtIbAmt, 68, 8, 110);
-        AddLbl(pnlBot, "부가세", 192, G_TOT);
+        AddLbl(pnlBot, "부가세", 192, 10);
         StyleSum(this.txtIbVat, 248, 8, 100);
-        AddLbl(pnlBot, "합계", 362, G_TOT);
+        AddLbl(pnlBot, "합계", 362, 10);
         StyleSum(this.txtIbHap, 405, 8, 120);
 
-        AddLbl(pnlBot, "현금", 539, G_TOT);
+        AddLbl(pnlBot, "현금", 539, 10);
         StyleMoney(this.txtCash, 582, 8, 90);
         this.txtCash.BackColor = Color.FromArgb(255, 255, 205);
 
-        AddLbl(pnlBot, "카드", 686, G_TOT);
+        AddLbl(pnlBot, "카드", 686, 10);
         StyleMoney(this.txtCard, 729, 8, 90);
         this.txtCard.BackColor = Color.FromArgb(255, 255, 205);
 
-        AddLbl(pnlBot, "은행", 833, G_TOT);
+        AddLbl(pnlBot, "은행", 833, 10);
         StyleMoney(this.txtBank, 876, 8, 90);
         this.txtBank.BackColor = Color.FromArgb(255, 255, 205);
 
-        AddLbl(pnlBot, "할인", 980, G_TOT);
+        AddLbl(pnlBot, "할인", 980, 10);
         StyleMoney(this.txtHAL, 1023, 8, 90);
         this.txtHAL.BackColor = Color.FromArgb(255, 255, 205);
 
@@ -374,7 +374,7 @@ public partial class frmCAR2100Q
         label.TextAlign = ContentAlignment.MiddleCenter;
         label.BackColor = Color.FromArgb(214, 219, 227);
         label.BorderStyle = BorderStyle.FixedSingle;
-        label.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + G_HAP, 20);
+        label.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
         parent.Controls.Add(label);
     }
 

@@ -142,7 +142,7 @@ public partial class frmCAR2100Q : System.Windows.Forms.Form
                     ReadOnly = true,
                     SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable,
                     Width = w,
-                    MinimumWidth = SylaFen.frmCAR2100Q.QUOTE_LINES_PER_PAGE,
+                    MinimumWidth = 30,
                     DefaultCellStyle = new System.Windows.Forms.DataGridViewCellStyle
                     {
                         Alignment = align,
