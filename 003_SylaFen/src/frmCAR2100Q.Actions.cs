@@ -151,21 +151,21 @@ public partial class frmCAR2100Q
             {
                 if (row.IsNewRow) continue;
 
-                var jpcd = SS(row.Cells[0].Value?.ToString());
+                var jpcd = SS(row.Cells[G_JPCD].Value?.ToString());
                 var tot = ParseN(row.Cells[G_TOT].Value?.ToString());
                 // Rows without an item code or with a zero total are not stored. They also do not
                 // advance seq, so stored seq values run 1..n with no gaps.
                 if (jpcd.Length == 0 || tot == 0) continue;
 
                 seq++;
-                var gubun = SS(row.Cells[5].Value?.ToString());
+                var gubun = SS(row.Cells[G_GUBUN].Value?.ToString());
                 // Blank type and unit are stored as these defaults, never as empty strings.
                 if (gubun.Length == 0) gubun = "매출";
-                var danwi = SS(row.Cells[6].Value?.ToString());
+                var danwi = SS(row.Cells[G_MGMTDW].Value?.ToString());
                 if (danwi.Length == 0) danwi = "EA";
-                var cnt = ParseN(row.Cells[7].Value?.ToString());
-                var boxQty = ParseN(row.Cells[8].Value?.ToString());
-                var eaQty = ParseN(row.Cells[9].Value?.ToString());
+                var cnt = ParseN(row.Cells[G_CNT].Value?.ToString());
+                var boxQty = ParseN(row.Cells[G_BOX].Value?.ToString());
+                var eaQty = ParseN(row.Cells[G_EA].Value?.ToString());
                 var sleaga = ParseN(row.Cells[G_DANGA].Value?.ToString());
                 var slBoxga = ParseN(row.Cells[G_BOXGA].Value?.ToString());
                 var amt = WonInput.Parse(row.Cells[G_AMT].Value);
@@ -364,7 +364,7 @@ VALUES (@SP,@Y,@C,@U,@C,@J,'C',@cash,@card,@bank,@hal,'견적전표수금',0,@U,
             foreach (DataGridViewRow row in dgv.Rows)
             {
                 if (row.IsNewRow) continue;
-                var jpcd = SS(row.Cells[0].Value?.ToString());
+                var jpcd = SS(row.Cells[G_JPCD].Value?.ToString());
                 if (jpcd.Length == 0) continue;
                 var ea = ParseN(row.Cells[G_DANGA].Value?.ToString());
                 // This guards against a grid with fewer columns than G_BOXGA. In that case the box
@@ -419,7 +419,7 @@ VALUES (@SP,@Y,@C,@U,@C,@J,'C',@cash,@card,@bank,@hal,'견적전표수금',0,@U,
             foreach (DataGridViewRow row in dgv.Rows)
             {
                 if (row.IsNewRow) continue;
-                var jpcd = SS(row.Cells[0].Value?.ToString());
+                var jpcd = SS(row.Cells[G_JPCD].Value?.ToString());
                 if (jpcd.Length == 0) continue;
                 // Unlike special prices, a zero each price is still written here, and the box
                 // price is always reset to 0.

@@ -292,9 +292,9 @@ public partial class frmCAR2100Q
 
         this.dgv.Columns.AddRange(col1, col2, col3, col4, col5, col6, col7, col8, col9, col10, col11, col12, col13, col14, col15, col16, col17, col18);
 
-        this.dgv.Columns[1].Visible = false;
-        this.dgv.Columns[4].Visible = false;
-        this.dgv.Columns[5].Visible = false;
+        this.dgv.Columns[G_BAR].Visible = false;
+        this.dgv.Columns[G_JPDW].Visible = false;
+        this.dgv.Columns[G_GUBUN].Visible = false;
         this.dgv.Columns[G_VATGB].Visible = false;
         this.dgv.Columns[G_MEMO].Visible = false;
 
