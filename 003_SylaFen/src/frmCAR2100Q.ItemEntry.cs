@@ -149,18 +149,18 @@ namespace SylaFen
             foreach (DataGridViewRow r in dgv.Rows)
             {
                 if (r.IsNewRow) continue;
-                // Columns 7, 8, 9 hold units per box, box quantity and EA quantity, in the order
+                // Columns G_CNT, G_BOX, G_EA hold units per box, box quantity and EA quantity, in the order
                 // AddRow writes them.
-                decimal q8 = ParseN(Conversions.ToString(r.Cells[7].Value)), q9 = ParseN(Conversions.ToString(r.Cells[8].Value)),
-                        q10 = ParseN(Conversions.ToString(r.Cells[9].Value)), tot = ParseN(Conversions.ToString(r.Cells[G_TOT].Value)),
+                decimal cnt = ParseN(Conversions.ToString(r.Cells[G_CNT].Value)), boxQty = ParseN(Conversions.ToString(r.Cells[G_BOX].Value)),
+                        eaQty = ParseN(Conversions.ToString(r.Cells[G_EA].Value)), tot = ParseN(Conversions.ToString(r.Cells[G_TOT].Value)),
                         ga = ParseN(Conversions.ToString(r.Cells[G_DANGA].Value)),
                         boxga = r.Cells.Count > G_BOXGA ? ParseN(Conversions.ToString(r.Cells[G_BOXGA].Value)) : 0;
                 // The amount is rebuilt from the quantities and prices stored in the row, so any
                 // amount edited by hand in the grid is overwritten.
-                decimal bv = _qtyRule == '3' ? tot * ga : QtyRule.CalcHap(_qtyRule, q9, q10, q8, boxga, ga);
+                decimal bv = _qtyRule == '3' ? tot * ga : QtyRule.CalcHap(_qtyRule, boxQty, eaQty, cnt, boxga, ga);
                 // Each row keeps its own VAT type, so only the customer-level VAT setting changes
                 // between recalculations.
-                SplitQuoteAmount(Conversions.ToString(r.Cells[5].Value), Conversions.ToString(r.Cells[G_VATGB].Value),
+                SplitQuoteAmount(Conversions.ToString(r.Cells[G_GUBUN].Value), Conversions.ToString(r.Cells[G_VATGB].Value),
                                  bv, out decimal a, out decimal v, out decimal h);
                 r.Cells[G_AMT].Value = WonInput.Fmt(a);
                 r.Cells[G_VAT].Value = WonInput.Fmt(v);
@@ -181,7 +181,7 @@ namespace SylaFen
         // 상품/단가 변경 시 본품·순 다시 계산(수량 입력 순서에 의존하지 않음)
         void RecalcFromEntry()
         {
-            decimal cnt = ParseN(txtCnt.Text), q9 = ParseN(txtBoxQty.Text), q10 = ParseN(txtEaQty.Text),
+            decimal cnt = ParseN(txtCnt.Text), boxQty = ParseN(txtBoxQty.Text), eaQty = ParseN(txtEaQty.Text),
                     boxga = ParseN(txtBoxGa.Text), ga = ParseN(txtEaGa.Text);
             if (_qtyRule == '3')
             {
@@ -189,7 +189,7 @@ namespace SylaFen
                 RecalcAmt(total * ga);
                 return;
             }
-            RecalcAmt(QtyRule.CalcHap(_qtyRule, q9, q10, cnt, boxga, ga));
+            RecalcAmt(QtyRule.CalcHap(_qtyRule, boxQty, eaQty, cnt, boxga, ga));
         }
 
         // ---------------- 수량칸 / 합계 ----------------

@@ -60,9 +60,9 @@ namespace SylaFen
             // These three flags come from the quantity rule and decide whether the box count,
             // total quantity and box price columns are On. The column list itself always has 12
             // entries.
-            bool paraX = QtyRule.UseBoxQty(_qtyRule);
-            bool totGa = QtyRule.UseTotQty(_qtyRule);
-            bool boxGa = QtyRule.UseBoxGa(_qtyRule);
+            bool useBoxQty = QtyRule.UseBoxQty(_qtyRule);
+            bool useTotQty = QtyRule.UseTotQty(_qtyRule);
+            bool useBoxGa = QtyRule.UseBoxGa(_qtyRule);
 
             var cols = new List<QCol>();
             // Widths are given in layout units and scaled by 1.82 into spreadsheet column widths.
@@ -73,10 +73,10 @@ namespace SylaFen
             Add("unit", "규격", 12d, false, true);
             Add("dw", "단위", 6d, false, true);
             Add("cnt", "입수", 6d, true, true);
-            Add("box", "박스수", 8d, true, paraX);
+            Add("box", "박스수", 8d, true, useBoxQty);
             Add("ea", "낱개수", 8d, true, true);
-            Add("tot", "총수량", 9d, true, totGa);
-            Add("bga", "박스가", 11d, true, boxGa);
+            Add("tot", "총수량", 9d, true, useTotQty);
+            Add("bga", "박스가", 11d, true, useBoxGa);
             Add("ega", "낱개가", 11d, true, true);
             Add("hap", "금액", 13d, true, true);
             // 참고사항을 마지막 열로
@@ -391,12 +391,12 @@ namespace SylaFen
                 {
                     // The grid's blank new-entry row is never included.
                     if (row.IsNewRow) continue;
-                    string jan = SS(Conversions.ToString(row.Cells[0].Value)), jp = SS(Conversions.ToString(row.Cells[2].Value));
-                    // A row counts as a line only when it has a barcode or an item name. Skipped
+                    string jpcd = SS(Conversions.ToString(row.Cells[G_JPCD].Value)), jpnm = SS(Conversions.ToString(row.Cells[G_JPNM].Value));
+                    // A row counts as a line only when it has an item code or an item name. Skipped
                     // rows do not use up a sequence number, so Seq stays gap-free starting at 1.
-                    if (jan.Length == 0 && jp.Length == 0) continue;
+                    if (jpcd.Length == 0 && jpnm.Length == 0) continue;
                     no++;
-                    _qLines.Add(new QuoteLine { Seq = no, Jpnm = jp, Unit = SS(Conversions.ToString(row.Cells[3].Value)), Danwi = SS(Conversions.ToString(row.Cells[6].Value)), Cnt = ParseN(Conversions.ToString(row.Cells[7].Value)), Box = ParseN(Conversions.ToString(row.Cells[8].Value)), Ea = ParseN(Conversions.ToString(row.Cells[9].Value)), Tot = ParseN(Conversions.ToString(row.Cells[G_TOT].Value)), BoxGa = ParseN(Conversions.ToString(row.Cells[G_BOXGA].Value)), Danga = ParseN(Conversions.ToString(row.Cells[G_DANGA].Value)), Amt = ParseN(Conversions.ToString(row.Cells[G_AMT].Value)), Vat = ParseN(Conversions.ToString(row.Cells[G_VAT].Value)), Hap = ParseN(Conversions.ToString(row.Cells[G_HAP].Value)), Memo = SS(Conversions.ToString(row.Cells[G_MEMO].Value)) });
+                    _qLines.Add(new QuoteLine { Seq = no, Jpnm = jpnm, Unit = SS(Conversions.ToString(row.Cells[G_UNIT].Value)), Danwi = SS(Conversions.ToString(row.Cells[G_MGMTDW].Value)), Cnt = ParseN(Conversions.ToString(row.Cells[G_CNT].Value)), Box = ParseN(Conversions.ToString(row.Cells[G_BOX].Value)), Ea = ParseN(Conversions.ToString(row.Cells[G_EA].Value)), Tot = ParseN(Conversions.ToString(row.Cells[G_TOT].Value)), BoxGa = ParseN(Conversions.ToString(row.Cells[G_BOXGA].Value)), Danga = ParseN(Conversions.ToString(row.Cells[G_DANGA].Value)), Amt = ParseN(Conversions.ToString(row.Cells[G_AMT].Value)), Vat = ParseN(Conversions.ToString(row.Cells[G_VAT].Value)), Hap = ParseN(Conversions.ToString(row.Cells[G_HAP].Value)), Memo = SS(Conversions.ToString(row.Cells[G_MEMO].Value)) });
                 }
                 _qTotAmt = _qLines.Sum(x => x.Amt); _qTotVat = _qLines.Sum(x => x.Vat); _qTotHap = _qLines.Sum(x => x.Hap);
                 return true;
