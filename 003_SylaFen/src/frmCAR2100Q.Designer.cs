@@ -301,11 +301,10 @@ public partial class frmCAR2100Q
         this.dgv.Columns[G_BOXGA].DisplayIndex = G_DANGA;
         this.dgv.DefaultCellStyle.ForeColor = Color.Black;
 
-        foreach (object obj in this.dgv.Columns)
+        foreach (DataGridViewColumn column in this.dgv.Columns)
         {
-            DataGridViewColumn dataGridViewColumn = (DataGridViewColumn)obj;
-            dataGridViewColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
-            dataGridViewColumn.ReadOnly = true;
+            column.SortMode = DataGridViewColumnSortMode.NotSortable;
+            column.ReadOnly = true;
         }
 
         pnlBot.Dock = DockStyle.Bottom;

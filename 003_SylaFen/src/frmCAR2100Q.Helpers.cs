@@ -50,13 +50,13 @@ public partial class frmCAR2100Q : Form
         try
         {
             using SqlConnection cn = DbHelper.GetMainConnection();
-            string text = cn.ExecuteScalar<string>("SELECT orgb_020 FROM WJ020 WHERE jpcd_020=@J", new
+            string orgb = cn.ExecuteScalar<string>("SELECT orgb_020 FROM WJ020 WHERE jpcd_020=@J", new
             {
                 J = jpcd.Trim()
-            }, null, null, null);
+            });
             // Only the exact stored text "시장사입" after trimming counts; a missing row gives null
             // and so false.
-            return (text ?? "").Trim() == "시장사입";
+            return (orgb ?? "").Trim() == "시장사입";
         }
         catch (Exception ex)
         {
@@ -71,14 +71,14 @@ public partial class frmCAR2100Q : Form
         {
             using Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(REG_ROOT);
             // The key is checked for null before writing; if it is null, nothing is saved.
-            if ((object)registryKey == null)
+            if (registryKey == null)
             {
                 return;
             }
-            registryKey.SetValue("FORM_LEFT", (object)base.Left, Microsoft.Win32.RegistryValueKind.DWord);
-            registryKey.SetValue("FORM_TOP", (object)base.Top, Microsoft.Win32.RegistryValueKind.DWord);
-            registryKey.SetValue("FORM_WIDTH", (object)base.Width, Microsoft.Win32.RegistryValueKind.DWord);
-            registryKey.SetValue("FORM_HEIGHT", (object)base.Height, Microsoft.Win32.RegistryValueKind.DWord);
+            registryKey.SetValue("FORM_LEFT", base.Left, Microsoft.Win32.RegistryValueKind.DWord);
+            registryKey.SetValue("FORM_TOP", base.Top, Microsoft.Win32.RegistryValueKind.DWord);
+            registryKey.SetValue("FORM_WIDTH", base.Width, Microsoft.Win32.RegistryValueKind.DWord);
+            registryKey.SetValue("FORM_HEIGHT", base.Height, Microsoft.Win32.RegistryValueKind.DWord);
         }
         catch
         {

@@ -196,7 +196,7 @@ namespace SylaFen
                 // hapIdx ≥ 1, which holds while "hap" is not the first column.
                 var tl = ws.Range(r, 1, r, hapIdx).Merge(); tl.Value = "견적합계"; tl.Style.Font.SetBold(); tl.Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Center);
                 // The total is the sum of each line's Hap (amount including VAT), not Amt.
-                var hp = ws.Cell(r, hapIdx + 1); hp.Value = (decimal)_qLines.Sum(x => x.Hap); hp.Style.Font.SetBold(); hp.Style.NumberFormat.SetFormat("#,##0"); hp.Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Right);
+                var hp = ws.Cell(r, hapIdx + 1); hp.Value = _qLines.Sum(x => x.Hap); hp.Style.Font.SetBold(); hp.Style.NumberFormat.SetFormat("#,##0"); hp.Style.Alignment.SetHorizontal(XLAlignmentHorizontalValues.Right);
                 if (NC > hapIdx + 1) { ws.Range(r, hapIdx + 2, r, NC).Merge(); }
                 ws.Range(r, 1, r, NC).Style.Fill.SetBackgroundColor(XLColor.FromArgb(0xE8, 0xEC, 0xF6));
                 var tblRg = ws.Range(tblTop, 1, r, NC); tblRg.Style.Border.OutsideBorder = XLBorderStyleValues.Medium; tblRg.Style.Border.InsideBorder = XLBorderStyleValues.Thin;
