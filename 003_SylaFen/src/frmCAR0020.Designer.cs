@@ -110,16 +110,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnSearch_Click);
+                EventHandler? handler = new(btnSearch_Click);
                 if (_btnSearch != null)
                 {
-                    _btnSearch.Click -= value2;
+                    _btnSearch.Click -= handler;
                 }
 
                 _btnSearch = value;
                 if (_btnSearch != null)
                 {
-                    _btnSearch.Click += value2;
+                    _btnSearch.Click += handler;
                 }
             }
         }
@@ -134,16 +134,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnNew_Click);
+                EventHandler? handler = new(btnNew_Click);
                 if (_btnNew != null)
                 {
-                    _btnNew.Click -= value2;
+                    _btnNew.Click -= handler;
                 }
 
                 _btnNew = value;
                 if (_btnNew != null)
                 {
-                    _btnNew.Click += value2;
+                    _btnNew.Click += handler;
                 }
             }
         }
@@ -158,16 +158,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnSave_Click);
+                EventHandler? handler = new(btnSave_Click);
                 if (_btnSave != null)
                 {
-                    _btnSave.Click -= value2;
+                    _btnSave.Click -= handler;
                 }
 
                 _btnSave = value;
                 if (_btnSave != null)
                 {
-                    _btnSave.Click += value2;
+                    _btnSave.Click += handler;
                 }
             }
         }
@@ -182,16 +182,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnDelete_Click);
+                EventHandler? handler = new(btnDelete_Click);
                 if (_btnDelete != null)
                 {
-                    _btnDelete.Click -= value2;
+                    _btnDelete.Click -= handler;
                 }
 
                 _btnDelete = value;
                 if (_btnDelete != null)
                 {
-                    _btnDelete.Click += value2;
+                    _btnDelete.Click += handler;
                 }
             }
         }
@@ -206,16 +206,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnPrint_Click);
+                EventHandler? handler = new(btnPrint_Click);
                 if (_btnPrint != null)
                 {
-                    _btnPrint.Click -= value2;
+                    _btnPrint.Click -= handler;
                 }
 
                 _btnPrint = value;
                 if (_btnPrint != null)
                 {
-                    _btnPrint.Click += value2;
+                    _btnPrint.Click += handler;
                 }
             }
         }
@@ -230,16 +230,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnExcel_Click);
+                EventHandler? handler = new(btnExcel_Click);
                 if (_btnExcel != null)
                 {
-                    _btnExcel.Click -= value2;
+                    _btnExcel.Click -= handler;
                 }
 
                 _btnExcel = value;
                 if (_btnExcel != null)
                 {
-                    _btnExcel.Click += value2;
+                    _btnExcel.Click += handler;
                 }
             }
         }
@@ -254,16 +254,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnPrintSetup_Click);
+                EventHandler? handler = new(btnPrintSetup_Click);
                 if (_btnPrintSetup != null)
                 {
-                    _btnPrintSetup.Click -= value2;
+                    _btnPrintSetup.Click -= handler;
                 }
 
                 _btnPrintSetup = value;
                 if (_btnPrintSetup != null)
                 {
-                    _btnPrintSetup.Click += value2;
+                    _btnPrintSetup.Click += handler;
                 }
             }
         }
@@ -278,16 +278,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnClose_Click);
+                EventHandler? handler = new(btnClose_Click);
                 if (_btnClose != null)
                 {
-                    _btnClose.Click -= value2;
+                    _btnClose.Click -= handler;
                 }
 
                 _btnClose = value;
                 if (_btnClose != null)
                 {
-                    _btnClose.Click += value2;
+                    _btnClose.Click += handler;
                 }
             }
         }
@@ -302,16 +302,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(cboSort1_SelectedIndexChanged);
+                EventHandler? handler = new(cboSort1_SelectedIndexChanged);
                 if (_cboSort1 != null)
                 {
-                    _cboSort1.SelectedIndexChanged -= value2;
+                    _cboSort1.SelectedIndexChanged -= handler;
                 }
 
                 _cboSort1 = value;
                 if (_cboSort1 != null)
                 {
-                    _cboSort1.SelectedIndexChanged += value2;
+                    _cboSort1.SelectedIndexChanged += handler;
                 }
             }
         }
@@ -326,16 +326,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(cboSort2_SelectedIndexChanged);
+                EventHandler? handler = new(cboSort2_SelectedIndexChanged);
                 if (_cboSort2 != null)
                 {
-                    _cboSort2.SelectedIndexChanged -= value2;
+                    _cboSort2.SelectedIndexChanged -= handler;
                 }
 
                 _cboSort2 = value;
                 if (_cboSort2 != null)
                 {
-                    _cboSort2.SelectedIndexChanged += value2;
+                    _cboSort2.SelectedIndexChanged += handler;
                 }
             }
         }
@@ -364,16 +364,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                KeyEventHandler? value2 = new(txtKey_KeyDown);
+                KeyEventHandler? handler = new(txtKey_KeyDown);
                 if (_txtKey != null)
                 {
-                    _txtKey.KeyDown -= value2;
+                    _txtKey.KeyDown -= handler;
                 }
 
                 _txtKey = value;
                 if (_txtKey != null)
                 {
-                    _txtKey.KeyDown += value2;
+                    _txtKey.KeyDown += handler;
                 }
             }
         }
@@ -402,16 +402,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(dgv_CurrentCellChanged);
+                EventHandler? handler = new(dgv_CurrentCellChanged);
                 if (_dgv != null)
                 {
-                    _dgv.CurrentCellChanged -= value2;
+                    _dgv.CurrentCellChanged -= handler;
                 }
 
                 _dgv = value;
                 if (_dgv != null)
                 {
-                    _dgv.CurrentCellChanged += value2;
+                    _dgv.CurrentCellChanged += handler;
                 }
             }
         }
@@ -426,19 +426,19 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                KeyEventHandler? value2 = new(lblPum_KeyDown);
-                EventHandler? value3 = new(lblPum_Leave);
+                KeyEventHandler? keyDownHandler = new(lblPum_KeyDown);
+                EventHandler? leaveHandler = new(lblPum_Leave);
                 if (_lblPum != null)
                 {
-                    _lblPum.KeyDown -= value2;
-                    _lblPum.Leave -= value3;
+                    _lblPum.KeyDown -= keyDownHandler;
+                    _lblPum.Leave -= leaveHandler;
                 }
 
                 _lblPum = value;
                 if (_lblPum != null)
                 {
-                    _lblPum.KeyDown += value2;
-                    _lblPum.Leave += value3;
+                    _lblPum.KeyDown += keyDownHandler;
+                    _lblPum.Leave += leaveHandler;
                 }
             }
         }
@@ -467,16 +467,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnUp_Click);
+                EventHandler? handler = new(btnUp_Click);
                 if (_btnUp != null)
                 {
-                    _btnUp.Click -= value2;
+                    _btnUp.Click -= handler;
                 }
 
                 _btnUp = value;
                 if (_btnUp != null)
                 {
-                    _btnUp.Click += value2;
+                    _btnUp.Click += handler;
                 }
             }
         }
@@ -505,16 +505,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnSet_Click);
+                EventHandler? handler = new(btnSet_Click);
                 if (_btnSet != null)
                 {
-                    _btnSet.Click -= value2;
+                    _btnSet.Click -= handler;
                 }
 
                 _btnSet = value;
                 if (_btnSet != null)
                 {
-                    _btnSet.Click += value2;
+                    _btnSet.Click += handler;
                 }
             }
         }
@@ -529,16 +529,16 @@ namespace SylaFen
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler? value2 = new(btnSaveDanga_Click);
+                EventHandler? handler = new(btnSaveDanga_Click);
                 if (_btnSaveDanga != null)
                 {
-                    _btnSaveDanga.Click -= value2;
+                    _btnSaveDanga.Click -= handler;
                 }
 
                 _btnSaveDanga = value;
                 if (_btnSaveDanga != null)
                 {
-                    _btnSaveDanga.Click += value2;
+                    _btnSaveDanga.Click += handler;
                 }
             }
         }
