@@ -1009,8 +1009,8 @@ namespace SylaFen
             pnlRight.BackColor = SaleReportHelper.PanelBg;
             SaleReportHelper.PlaceComboInline(pnlRight, "분류", 4, HY1, VY1, cboSort1, 360);
             cboSort1.Width = 120;
-            cboSort2.SetBounds(124, VY1, 120, VY1);
-            cboSort3.SetBounds(244, VY1, 120, VY1);
+            cboSort2.SetBounds(124, VY1, 120, 24);
+            cboSort3.SetBounds(244, VY1, 120, 24);
             pnlRight.Controls.AddRange(new Control[] { cboSort2, cboSort3 });
             SaleReportHelper.PlaceComboInline(pnlRight, "거래구분", 368, HY1, VY1, cboStop, 80);
             foreach (ComboBox cbo in new ComboBox[] { cboSort1, cboSort2, cboSort3, cboStop })
@@ -1067,7 +1067,7 @@ namespace SylaFen
             b.UseVisualStyleBackColor = true;
             b.Font = new Font("굴림", 9f, FontStyle.Bold);
             b.Cursor = Cursors.Hand;
-            b.SetBounds(x, y, 80, VY1);
+            b.SetBounds(x, y, 80, 24);
             parent.Controls.Add(b);
         }
     }
