@@ -407,7 +407,7 @@ namespace SylaFen
                     // site, date, supplier and customer, so numbering restarts at 1 for each such
                     // group. When no rows exist MAX is null, which gives 1.
                     if (no == 0)
-                        no = (int)(conn.ExecuteScalar<int?>("SELECT MAX(no_230) FROM CAR230 WHERE saup_230=@SA AND ymd_230=@Y AND custcd1_230=@C1 AND custcd2_230=@C2",
+                        no = (conn.ExecuteScalar<int?>("SELECT MAX(no_230) FROM CAR230 WHERE saup_230=@SA AND ymd_230=@Y AND custcd1_230=@C1 AND custcd2_230=@C2",
                             new { SA = saup, Y = ymd, C1 = c1, C2 = c2 }) ?? 0) + 1;
                     var p = new { SA = saup, Y = ymd, C1 = c1, C2 = c2, NO = no, JP = jpnm, CN = cnt, DG = dan,
                         AM = amt, VT = vat, HP = hap, GB = gubun, TC = chk,

@@ -661,10 +661,10 @@ namespace SylaFen
                 using (var k = Registry.CurrentUser.OpenSubKey(REG_ROOT))
                 {
                     if (k == null) return;
-                    int w = (int)Conversions.ToInteger(k.GetValue("FORM_WIDTH",  1300));
-                    int h = (int)Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 800));
-                    int l = (int)Conversions.ToInteger(k.GetValue("FORM_LEFT",   60));
-                    int t = (int)Conversions.ToInteger(k.GetValue("FORM_TOP",    60));
+                    int w = Conversions.ToInteger(k.GetValue("FORM_WIDTH",  1300));
+                    int h = Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 800));
+                    int l = Conversions.ToInteger(k.GetValue("FORM_LEFT",   60));
+                    int t = Conversions.ToInteger(k.GetValue("FORM_TOP",    60));
                     // The restored size is clamped to the form's minimum size. The position is not
                     // checked against the current screens.
                     this.SetBounds(l, t, Math.Max(w, this.MinimumSize.Width), Math.Max(h, this.MinimumSize.Height));
