@@ -333,7 +333,7 @@ namespace SylaFen
                 drTot.DefaultCellStyle.Font = new Font("굴림", 10, System.Drawing.FontStyle.Bold);
                 // Column 2 (규격) carries the "합계" label in this row, so only that cell gets the
                 // darker text colour.
-                drTot.Cells[2].Style.ForeColor = Color.FromArgb(20, 40, 120);
+                drTot.Cells[C_SPEC].Style.ForeColor = Color.FromArgb(20, 40, 120);
 
                 lblStatus.Text = $"  조회 완료 — 상품 {rows.Count:#,##0}건  /  {dtpSt.Value:yyyy-MM-dd}~{dtpEd.Value:yyyy-MM-dd}";
                 // This overwrites the completion message when nothing came back. The totals row of

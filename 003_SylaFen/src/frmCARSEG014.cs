@@ -209,8 +209,8 @@ namespace SylaFen
                 CarFormHelper.ColTxt("은행", 150,  true, R),
                 CarFormHelper.ColTxt("카드", 150,  true, R),
             });
-            g.Columns[0].Frozen = true;
-            g.Columns[1].Frozen = true;
+            g.Columns[C_CD].Frozen = true;
+            g.Columns[C_NM].Frozen = true;
         }
 
         protected override string BuildCondition()
@@ -327,7 +327,7 @@ namespace SylaFen
             DataGridViewRow row = dgv.Rows[ri];
             row.DefaultCellStyle.BackColor = Color.FromArgb(232, 240, 252);
             row.DefaultCellStyle.Font = new Font("굴림", 10, FontStyle.Bold);
-            row.Cells[1].Style.ForeColor = Color.FromArgb(20, 40, 120);
+            row.Cells[C_NM].Style.ForeColor = Color.FromArgb(20, 40, 120);
         }
         private static decimal D(decimal? v) { return v ?? 0; }
         /// <summary>
