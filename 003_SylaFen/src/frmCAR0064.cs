@@ -984,8 +984,8 @@ public class frmCAR0064 : Form
     {
         if (!HasRows()) return;
         dgv.EndEdit();
-        decimal bux = ParseDanga(_txtGagamBox.Text);
-        decimal eui = ParseDanga(_txtGagamEa.Text);
+        decimal boxDelta = ParseDanga(_txtGagamBox.Text);
+        decimal eaDelta = ParseDanga(_txtGagamEa.Text);
         foreach (DataGridViewRow r in dgv.Rows)
         {
             if (r.IsNewRow) continue;
@@ -993,34 +993,34 @@ public class frmCAR0064 : Form
             {
                 // Adjusted prices are clamped at 0. A price of 500 shifted by -800 becomes 0, not
                 // -300, and a row that reaches 0 is marked for deletion.
-                decimal nb = ParseDanga(r.Cells[7].Value?.ToString()) + bux;
+                decimal nb = ParseDanga(r.Cells[7].Value?.ToString()) + boxDelta;
                 r.Cells[7].Value = FmtPrice(nb < 0 ? 0 : nb);
             }
-            decimal ne = ParseDanga(r.Cells[8].Value?.ToString()) + eui;
+            decimal ne = ParseDanga(r.Cells[8].Value?.ToString()) + eaDelta;
             r.Cells[8].Value = FmtPrice(ne < 0 ? 0 : ne);
             UpdateRowMarker(r);
         }
         // These changes exist only on screen until saved; the status text reminds the user that F8
         // is needed.
-        lblStatus.Text = $"  단가가감 적용 — 박스 {FmtPrice(bux)} / 낱개 {FmtPrice(eui)}   (저장(F8) 해야 반영됩니다)";
+        lblStatus.Text = $"  단가가감 적용 — 박스 {FmtPrice(boxDelta)} / 낱개 {FmtPrice(eaDelta)}   (저장(F8) 해야 반영됩니다)";
     }
 
     private void ApplyDangaIlgwal()
     {
         if (!HasRows()) return;
         dgv.EndEdit();
-        decimal bux = ParseDanga(_txtIlgwalBox.Text);
-        decimal eui = ParseDanga(_txtIlgwalEa.Text);
+        decimal boxPrice = ParseDanga(_txtIlgwalBox.Text);
+        decimal eaPrice = ParseDanga(_txtIlgwalEa.Text);
         foreach (DataGridViewRow r in dgv.Rows)
         {
             if (r.IsNewRow) continue;
             // Without box prices the box cell is left as it was. SaveRowCore's update statement
             // also leaves the stored box price alone in that case.
-            if (_useBoxGa) r.Cells[7].Value = FmtPrice(bux);
-            r.Cells[8].Value = FmtPrice(eui);
+            if (_useBoxGa) r.Cells[7].Value = FmtPrice(boxPrice);
+            r.Cells[8].Value = FmtPrice(eaPrice);
             UpdateRowMarker(r);
         }
-        lblStatus.Text = $"  단가일괄 적용 — 박스 {FmtPrice(bux)} / 낱개 {FmtPrice(eui)}   (저장(F8) 해야 반영됩니다)";
+        lblStatus.Text = $"  단가일괄 적용 — 박스 {FmtPrice(boxPrice)} / 낱개 {FmtPrice(eaPrice)}   (저장(F8) 해야 반영됩니다)";
     }
 
     private bool HasRows()
