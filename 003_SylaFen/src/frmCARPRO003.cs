@@ -270,7 +270,7 @@ public class frmCARPRO003 : Form
             foreach (var d in rows)
             {
                 decimal amt = d.amt_120 ?? 0m;
-                decimal vay = d.vat_120 ?? 0m;
+                decimal vatAmt = d.vat_120 ?? 0m;
                 decimal hap = d.hap_120 ?? 0m;
                 decimal ibh = d.ibhap_120 ?? 0m;
                 decimal profit = hap - ibh;
@@ -310,7 +310,7 @@ public class frmCARPRO003 : Form
                     FmtN(d.slboxga_120),
                     FmtN(d.sleaga_120),
                     FmtN(amt),
-                    FmtN(vay),
+                    FmtN(vatAmt),
                     FmtN(hap),
                     FmtN(ibh),
                     FmtN(profit),
@@ -322,8 +322,8 @@ public class frmCARPRO003 : Form
                 total++;
 
                 // 누적
-                dAmt += amt; dVat += vay; dHap += hap; dWon += ibh; dPrf += profit;
-                sumAmt += amt; sumVat += vay; sumHap += hap; sumWon += ibh; sumPrf += profit;
+                dAmt += amt; dVat += vatAmt; dHap += hap; dWon += ibh; dPrf += profit;
+                sumAmt += amt; sumVat += vatAmt; sumHap += hap; sumWon += ibh; sumPrf += profit;
                 prevYmd = ymd; prevCust = custK;
             }
 

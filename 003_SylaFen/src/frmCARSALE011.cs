@@ -202,10 +202,10 @@ namespace SylaFen
                     // pieces and no boxes are counted, so the totals row below agrees with the
                     // hidden box column.
                     if (EaOnly) { box = 0; ibox = eaTot; }
-                    string g_ = (r.gubun_120 ?? "").Trim();
+                    string gubun = (r.gubun_120 ?? "").Trim();
                     // Plain sales rows leave the type column blank, so only rows of another type
                     // (such as returns) stand out.
-                    string gDisp = string.IsNullOrEmpty(g_) || g_ == "매출" ? "" : g_;
+                    string gDisp = string.IsNullOrEmpty(gubun) || gubun == "매출" ? "" : gubun;
 
                     dgv.Rows.Add(
                         (r.custcd_120  ?? "").Trim(),
