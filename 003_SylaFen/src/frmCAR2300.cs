@@ -918,13 +918,12 @@ sys_delete=@U, sys_update=CONVERT(varchar(50),CAST(GETDATE() AS datetime),20)
             // before the print and status buttons.
             int right = TaxIssueLayout.Place(pnlBottom, 2, 154, 26, 184, 26,
                 btnWebSend, btnEmailSend, btnEmailCancel, btnWebCancel) + 30;
-            int phxp = 140;
             // The fax button is wired but hidden. Its click handler still works if it is made
             // visible.
             btnFaxSend.Visible = false;
             TaxIssueLayout.Put(btnPrintPopup, "인쇄용팝업", right, 154, 26);
             TaxIssueLayout.Put(btnEmailResend, "e-mail 재발행", right, 184, 26);
-            TaxIssueLayout.Put(btnDocStatus, "문서상태확인", right + phxp + 4, 184, 26);
+            TaxIssueLayout.Put(btnDocStatus, "문서상태확인", right + TaxIssueLayout.BtnW + 4, 184, 26);
 
             pnlBottom.Controls.AddRange(new Control[] { txtYY, txtMM, txtDD, btnCalYmd, txtTypeNm, lblCode, txtJunNo,
                 txtTotHap, txtTotAmt, txtTotVat,

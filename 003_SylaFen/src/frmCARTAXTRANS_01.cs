@@ -709,7 +709,7 @@ public class frmCARTAXTRANS_01 : Form
         TaxIssueLayout.Put(btnEmailResend, "e-mail 재발행", x, 23, 24);
         // The status button sits one 140-wide button plus a 4-pixel gap to the right of the resend
         // button.
-        TaxIssueLayout.Put(btnDocStatus, "문서상태확인", x + 140 + 4, 23, 24);
+        TaxIssueLayout.Put(btnDocStatus, "문서상태확인", x + TaxIssueLayout.BtnW + 4, 23, 24);
         btnSelAll.Click += btnSelAll_Click;
         btnSelNone.Click += btnSelNone_Click;
         btnWebSend.Click += btnWebSend_Click;

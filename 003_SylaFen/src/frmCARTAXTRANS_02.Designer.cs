@@ -96,7 +96,7 @@ namespace SylaFen
             StyleBtn(btnEmailResend, "e-mail 재발행", PbColor);
             StyleBtn(btnDocStatus,   "문서상태확인",  PbColor);
             TaxIssueLayout.Put(btnEmailResend, "e-mail 재발행", x,             23, 24);
-            TaxIssueLayout.Put(btnDocStatus,   "문서상태확인", x + 140 + 4, 23, 24);
+            TaxIssueLayout.Put(btnDocStatus,   "문서상태확인", x + TaxIssueLayout.BtnW + 4, 23, 24);
 
             btnSelAll.Click += new EventHandler(this.btnSelAll_Click);
             btnSelNone.Click += new EventHandler(this.btnSelNone_Click);
