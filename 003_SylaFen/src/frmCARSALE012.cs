@@ -68,14 +68,12 @@ namespace SylaFen
 
             // 매입처 (code)
             p.Controls.Add(CarFormHelper.MakeLabel("매입처", new Point(8, 34), 56));
-            var _txtC = new TextBox { Location = new Point(68, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) };
-            txtCust = _txtC; // auto-wire KeyDown+TextChanged
+            txtCust = new TextBox { Location = new Point(68, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) }; // auto-wire KeyDown+TextChanged
             p.Controls.Add(txtCust);
 
             // 상품 (code)
             p.Controls.Add(CarFormHelper.MakeLabel("상품", new Point(250, 34), 36));
-            var _txtJ = new TextBox { Location = new Point(288, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) };
-            txtJepum = _txtJ; // auto-wire KeyDown+TextChanged
+            txtJepum = new TextBox { Location = new Point(288, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) }; // auto-wire KeyDown+TextChanged
             p.Controls.Add(txtJepum);
 
             // 주문구분 (name)
