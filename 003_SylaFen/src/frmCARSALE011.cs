@@ -202,10 +202,10 @@ namespace SylaFen
                     // pieces and no boxes are counted, so the totals row below agrees with the
                     // hidden box column.
                     if (EaOnly) { box = 0; ibox = eaTot; }
-                    string g_ = (r.gubun_120 ?? "").Trim();
+                    string gubun = (r.gubun_120 ?? "").Trim();
                     // Plain sales rows leave the type column blank, so only rows of another type
                     // (such as returns) stand out.
-                    string gDisp = string.IsNullOrEmpty(g_) || g_ == "매출" ? "" : g_;
+                    string gDisp = string.IsNullOrEmpty(gubun) || gubun == "매출" ? "" : gubun;
 
                     dgv.Rows.Add(
                         (r.custcd_120  ?? "").Trim(),
@@ -661,10 +661,10 @@ namespace SylaFen
                 using (var k = Registry.CurrentUser.OpenSubKey(REG_ROOT))
                 {
                     if (k == null) return;
-                    int w = (int)Conversions.ToInteger(k.GetValue("FORM_WIDTH",  1300));
-                    int h = (int)Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 800));
-                    int l = (int)Conversions.ToInteger(k.GetValue("FORM_LEFT",   60));
-                    int t = (int)Conversions.ToInteger(k.GetValue("FORM_TOP",    60));
+                    int w = Conversions.ToInteger(k.GetValue("FORM_WIDTH",  1300));
+                    int h = Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 800));
+                    int l = Conversions.ToInteger(k.GetValue("FORM_LEFT",   60));
+                    int t = Conversions.ToInteger(k.GetValue("FORM_TOP",    60));
                     // The restored size is clamped to the form's minimum size. The position is not
                     // checked against the current screens.
                     this.SetBounds(l, t, Math.Max(w, this.MinimumSize.Width), Math.Max(h, this.MinimumSize.Height));

@@ -68,14 +68,12 @@ namespace SylaFen
 
             // 매입처 (code)
             p.Controls.Add(CarFormHelper.MakeLabel("매입처", new Point(8, 34), 56));
-            var _txtC = new TextBox { Location = new Point(68, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) };
-            txtCust = _txtC; // auto-wire KeyDown+TextChanged
+            txtCust = new TextBox { Location = new Point(68, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) }; // auto-wire KeyDown+TextChanged
             p.Controls.Add(txtCust);
 
             // 상품 (code)
             p.Controls.Add(CarFormHelper.MakeLabel("상품", new Point(250, 34), 36));
-            var _txtJ = new TextBox { Location = new Point(288, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) };
-            txtJepum = _txtJ; // auto-wire KeyDown+TextChanged
+            txtJepum = new TextBox { Location = new Point(288, 32), Size = new Size(170, 24), Font = new Font("굴림", 10F, System.Drawing.FontStyle.Bold) }; // auto-wire KeyDown+TextChanged
             p.Controls.Add(txtJepum);
 
             // 주문구분 (name)
@@ -333,7 +331,7 @@ namespace SylaFen
                 drTot.DefaultCellStyle.Font = new Font("굴림", 10, System.Drawing.FontStyle.Bold);
                 // Column 2 (규격) carries the "합계" label in this row, so only that cell gets the
                 // darker text colour.
-                drTot.Cells[2].Style.ForeColor = Color.FromArgb(20, 40, 120);
+                drTot.Cells[C_SPEC].Style.ForeColor = Color.FromArgb(20, 40, 120);
 
                 lblStatus.Text = $"  조회 완료 — 상품 {rows.Count:#,##0}건  /  {dtpSt.Value:yyyy-MM-dd}~{dtpEd.Value:yyyy-MM-dd}";
                 // This overwrites the completion message when nothing came back. The totals row of
