@@ -22,15 +22,15 @@ namespace SylaFen
             AppConfig.Load();
 
             // 인자 /exportconn: 현재 접속정보를 conn_init.dat 로 내보내고 종료
-            var __cmd = Environment.GetCommandLineArgs();
-            int __i = Array.FindIndex(__cmd, a => string.Equals(a, "/exportconn", StringComparison.OrdinalIgnoreCase)
+            var args = Environment.GetCommandLineArgs();
+            int exportArg = Array.FindIndex(args, a => string.Equals(a, "/exportconn", StringComparison.OrdinalIgnoreCase)
                                                || string.Equals(a, "--exportconn", StringComparison.OrdinalIgnoreCase));
-            if (__i >= 0)
+            if (exportArg >= 0)
             {
-                string __out = (__i + 1 < __cmd.Length) ? __cmd[__i + 1]
+                string outPath = (exportArg + 1 < args.Length) ? args[exportArg + 1]
                              : System.IO.Path.Combine(AppContext.BaseDirectory, "conn_init.dat");
-                MessageBox.Show(AppConfig.ExportInitFile(__out)
-                    ? "접속정보를 내보냈습니다." + Environment.NewLine + __out
+                MessageBox.Show(AppConfig.ExportInitFile(outPath)
+                    ? "접속정보를 내보냈습니다." + Environment.NewLine + outPath
                     : "내보내기 실패 — Logs 폴더의 오류 기록을 확인하세요.", "SylaFen");
                 return;
             }
@@ -44,10 +44,10 @@ namespace SylaFen
             SylaFen.Update.ProtocolRegistrar.EnsureRegistered();
 
             // 업데이트 적용 직후 재시작(--updated)이면 업데이트 확인을 건너뛴다
-            bool __safe = Array.Exists(Environment.GetCommandLineArgs(),
+            bool justUpdated = Array.Exists(Environment.GetCommandLineArgs(),
                 a => string.Equals(a, "--updated", StringComparison.OrdinalIgnoreCase));
             // 개발 실행(경로에 \bin\Debug\|Release\)은 자동 업데이트 우회 — 빌드 즉시 강제종료 방지
-            if (!__safe && !IsDevRun() && SylaFen.Update.UpdateService.RunStartupCheckAndMaybeUpdate())
+            if (!justUpdated && !IsDevRun() && SylaFen.Update.UpdateService.RunStartupCheckAndMaybeUpdate())
                 return; // 업데이트로 교체·재시작됨 — 현재 프로세스는 종료
 
             // 화면 밖에 저장된 창 크기/위치 복구 — 로그인 화면보다 먼저
