@@ -254,7 +254,7 @@ public abstract class CarReportBase : Form
     private void btnExcel_Click(object s, EventArgs e) =>
         WithSumRows(() => GridReportHelper.ExcelExport(this, dgv, Text, BuildCondition()));
 
-    private DataGridView _dgvSum;              // 합계 행(고정, a77 bgSum) — 헤더 없는 별도 그리드
+    private DataGridView _dgvSum;              // 합계 행(고정, bgSum) — 헤더 없는 별도 그리드
     private bool _sumSyncing;                  // 열 폭·위치 동기화 재진입 방지
 
     /// <summary>
@@ -268,7 +268,7 @@ public abstract class CarReportBase : Form
         FitSum();
     }
 
-    // a77 합계 행: bgSum(다른 색) + 굵게, 열 폭은 목록 그리드와 1:1로 맞춰짐
+    // 합계 행: bgSum(다른 색) + 굵게, 열 폭은 목록 그리드와 1:1로 맞춰짐
     protected int AddSumRow(object[] values, Color back)
     {
         // The totals grid is created on first use, so it copies whatever columns dgv has at that
@@ -395,7 +395,7 @@ public abstract class CarReportBase : Form
         SyncSum();
     }
 
-    // a77: 인쇄·Excel 출력 시 합계 행을 목록 그리드 끝에 일시 추가 → 기본 출력 경로로 처리(재사용)
+    // 인쇄·Excel 출력 시 합계 행을 목록 그리드 끝에 일시 추가 → 기본 출력 경로로 처리(재사용)
     private void WithSumRows(Action output)
     {
         // Print and export only know dgv, so each totals row is copied onto the end of dgv for the
