@@ -562,7 +562,7 @@ namespace SylaFen
             // More than nine visible columns switches to landscape. PrintOrientationStore.Apply
             // below may still change this.
             doc.DefaultPageSettings.Landscape = dcLen > 9;
-            doc.DefaultPageSettings.Margins = new Margins(PRINT_ROWS, PRINT_ROWS, PRINT_ROWS, PRINT_ROWS);
+            doc.DefaultPageSettings.Margins = new Margins(30, 30, 30, 30);
             doc.OriginAtMargins = true;
             PrintOrientationStore.Apply(doc, owner);
             PrintOrientationStore.RegisterGrid(doc, dgvDetail, HeadersOf(cols));

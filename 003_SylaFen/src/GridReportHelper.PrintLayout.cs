@@ -9,7 +9,7 @@ namespace SylaFen
     public partial class GridReportHelper
     {
         // ── 인쇄 레이아웃 ──
-        private int _printRows = 30;
+        private int _printRows = PRINT_ROWS;
         private float _dataFontSize = 9f;
         private string _hdrLine1Full = "";
         private string _hdrLine2Full = "";

@@ -506,7 +506,7 @@ namespace SylaFen
             // A4 세로 고정 + 고정 여백
             pd.DefaultPageSettings.PaperSize = new PaperSize("A4", 827, 1169);
             pd.DefaultPageSettings.Landscape = false;
-            pd.DefaultPageSettings.Margins = new Margins(PRINT_ROWS, PRINT_ROWS, 45, 12);
+            pd.DefaultPageSettings.Margins = new Margins(30, 30, 45, 12);
             // With OriginAtMargins true, drawing coordinates start at the margin corner.
             // FixPreviewOrigin is applied on every page so the preview lines up with that origin.
             pd.OriginAtMargins = true;
