@@ -152,7 +152,7 @@ namespace SylaFen
         /// </summary>
 
         public static SaleSumPanel Place(System.Windows.Forms.Control parent, int x, int hy, int vy,
-            int w = 115)
+            int w = BoxW)
         {
             var p = new SaleSumPanel();
             string[] head = { "과세합", "면세합", "반품합", "합계" };

@@ -719,7 +719,7 @@ namespace SylaFen
                 int shift = dockMin - memEnd;
                 if (shift < 0)
                 {
-                    shift = shift >= -120 ? shift : 0;      // 겹침이 크면 밀어내지 않음
+                    shift = shift >= -MaxPush ? shift : 0;      // 겹침이 크면 밀어내지 않음
                 }
                 else if (g.header != null && anchMin <= dockMin + 2)
                 {

@@ -15,9 +15,9 @@ namespace SylaFen
     //   예외일   = FO501, NoDel=1 이면 그 날 제외
     public sealed class WebCutoffRules
     {
-        public int CutTm { get; set; } = 2200;
+        public int CutTm { get; set; } = WebCutoff.DefCutTm;
         public string NoDelWd { get; set; } = "0000000";
-        public int MaxDay { get; set; } = 7;
+        public int MaxDay { get; set; } = WebCutoff.DefMaxDay;
         public bool Exists { get; set; }                       // FO500 에 이 사업장 행이 있는지
 
         // 배송일(yyyyMMdd) → (제외 여부, 마감 시각 정수 HHmm|null=기본값)
