@@ -330,7 +330,7 @@ public partial class GridReportHelper
         {
             // Each width is the column's share of the summed raw widths, scaled to the paper
             // width; RawW keeps every share above zero even for zero-width columns.
-            wc[i] = (float)System.Math.Round((double)(printWidth * (RawW(cols[i]) / sum)));
+            wc[i] = (float)System.Math.Round(printWidth * (RawW(cols[i]) / sum));
             usedSum += wc[i];
         }
         // Each width is rounded on its own, so the sum can drift from printWidth; the last column
