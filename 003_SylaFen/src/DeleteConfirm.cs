@@ -68,9 +68,9 @@ namespace SylaFen
             private static readonly Color Red = Color.FromArgb(200, 30, 30);   // [의도] 삭제 경고 기본 색
             public DeleteConfirmForm(string text, string caption, string action = null)
             {
-                bool _act = !string.IsNullOrWhiteSpace(action);               // [의도] 동의등 → 파란 강조
-                Color accent = _act ? Color.FromArgb(30, 90, 170) : Red;
-                Color dark = _act ? Color.FromArgb(20, 55, 110) : Color.FromArgb(120, 20, 20);
+                bool hasAction = !string.IsNullOrWhiteSpace(action);               // [의도] 동의등 → 파란 강조
+                Color accent = hasAction ? Color.FromArgb(30, 90, 170) : Red;
+                Color dark = hasAction ? Color.FromArgb(20, 55, 110) : Color.FromArgb(120, 20, 20);
                 Text = string.IsNullOrWhiteSpace(caption) ? "삭제 확인" : caption;
                 Font = new System.Drawing.Font("굴림", 10F, System.Drawing.FontStyle.Bold);
                 FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -96,7 +96,7 @@ namespace SylaFen
                 // becomes "삭제 하시겠습니까?".
                 if (sp >= 0) headline = headline.Substring(sp + 2);
                 // [의도] 요구 문구에 '삭제'가 있으면 삭제 확인 문구/버튼을 쓴다.
-                bool del = !_act && headline.Contains("삭제");
+                bool del = !hasAction && headline.Contains("삭제");
 
                 // Width 420 with WordBreak measures the body as wrapped text, so height grows with
                 // line count while width stays bounded.
@@ -115,7 +115,7 @@ namespace SylaFen
 
                 var title = new Label
                 {
-                    Text = _act ? "  ⚠  " + action.Trim() + " 확인" : (del ? "  ⚠  삭제 확인" : "  ⚠  확인 — 기존 자료가 지워집니다"),
+                    Text = hasAction ? "  ⚠  " + action.Trim() + " 확인" : (del ? "  ⚠  삭제 확인" : "  ⚠  확인 — 기존 자료가 지워집니다"),
                     Dock = DockStyle.Top, Height = 34,
                     BackColor = accent, ForeColor = Color.White,
                     TextAlign = ContentAlignment.MiddleLeft, Font = new System.Drawing.Font("굴림", 11F, FontStyle.Bold)
@@ -138,9 +138,9 @@ namespace SylaFen
                 msg.SetBounds(70, 34, formW - 86, bodyH);
                 var buttonsPanel = new Panel { Dock = DockStyle.Bottom, Height = 58, BackColor = accent };
 
-                Button btnYes = new Button { Text = _act ? action.Trim() + "(&Y)" : (del ? "삭제(&Y)" : "예(&Y)"), DialogResult = DialogResult.Yes, BackColor = Color.White, ForeColor = accent, FlatStyle = FlatStyle.Flat };
+                Button btnYes = new Button { Text = hasAction ? action.Trim() + "(&Y)" : (del ? "삭제(&Y)" : "예(&Y)"), DialogResult = DialogResult.Yes, BackColor = Color.White, ForeColor = accent, FlatStyle = FlatStyle.Flat };
                 btnYes.FlatAppearance.BorderColor = Color.White;
-                Button btnNo = new Button { Text = (del || _act) ? "취소(&N)" : "아니요(&N)", DialogResult = DialogResult.No, BackColor = dark, ForeColor = Color.White, FlatStyle = FlatStyle.Flat };
+                Button btnNo = new Button { Text = (del || hasAction) ? "취소(&N)" : "아니요(&N)", DialogResult = DialogResult.No, BackColor = dark, ForeColor = Color.White, FlatStyle = FlatStyle.Flat };
                 btnNo.FlatAppearance.BorderColor = Color.White;
                 // Both 106px buttons sit around the center line with a 20px gap. For example,
                 // formW 380 gives x = 74 and x = 200.
