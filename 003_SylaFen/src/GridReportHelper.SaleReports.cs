@@ -13,10 +13,10 @@ namespace SylaFen
         public static void PrintSale011Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
             // A blank or whitespace-only custDisplay falls back to the "all products" text, so the
             // header line is never empty.
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "상품 : 전체" : custDisplay;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "상품 : 전체" : custDisplay;
             string[] delFromTitle = { "코드", "공급가", "부가세", "구분" };
             string[] printRowTotalCenterColumns = { "공급가", "부가세" };
             // Width keys must match the grid header text exactly. Columns not listed here receive
@@ -31,28 +31,28 @@ namespace SylaFen
             string[] printReportTitleCenterLabels = { "합계", GridReportHelper.LBuy("상호", isBuy) };
             // The same column names hidden in the total row also drive which title labels are
             // removed, so the two stay consistent.
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, delFromTitle, printRowTotalCenterColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, delFromTitle, printRowTotalCenterColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale011(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                              string title, string periodStr,
                                              string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "상품 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "상품 : 전체" : custDisplay;
             // The Excel remove list repeats the text and key columns that print centres or hides,
             // including the LBuy name, so the export matches in both modes.
             string[] delFromExcel = { "합계", "코드", GridReportHelper.LBuy("상호", isBuy), "구분" };
             // isBuy is passed on so the summary export resolves the same purchase-mode labels as
             // the list above.
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, isBuy);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, isBuy);
         }
 
         public static void PrintSale013Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
 
             // One array is passed as both hide lists, so the row totals and the report title hide
             // the same columns.
@@ -68,23 +68,23 @@ namespace SylaFen
             // 일자 is left aligned in non-summary rows, while other text columns keep the default
             // alignment.
             string[] printNonSummaryTextColumnsLeftAlign = { "일자" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 16.0f, false, printReportDataRow3ATextHidingBlankColumns, false, printNonSummaryTextColumnsLeftAlign);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 16.0f, false, printReportDataRow3ATextHidingBlankColumns, false, printNonSummaryTextColumnsLeftAlign);
         }
 
         public static void ExcelExportSale013(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                   string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
             string[] delFromExcel = { "일자", "코드", "상호", "품명", "규격", "단위", "구분" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale034Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
 
             // An empty array means no column is hidden in either total row. It is passed instead
             // of null, so the callee receives a list it can search.
@@ -98,25 +98,25 @@ namespace SylaFen
             string[] printReportDataRow3ATextHidingBlankColumns = { "일자", "상호", "품명", "규격", "단위" };
             // This report passes true where Sale011 and Sale013 pass false, along with a smaller
             // 15.0 value, to fit its sixteen columns.
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 15.0f, true, printReportDataRow3ATextHidingBlankColumns, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 15.0f, true, printReportDataRow3ATextHidingBlankColumns, false, null);
         }
 
         public static void ExcelExportSale034(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                   string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
             string[] delFromExcel = { "일자", "코드", "상호", "전표", "현재행", "이전행", "품명", "규격", "단위" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale009Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
             // The fallback text goes through LBuy, so in purchase mode the default label changes
             // along with the column names.
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? GridReportHelper.LBuy("매출처 : 전체", isBuy) : custDisplay;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? GridReportHelper.LBuy("매출처 : 전체", isBuy) : custDisplay;
 
             // The code column is hidden only in the row totals. The title hide list below stays
             // empty.
@@ -127,25 +127,25 @@ namespace SylaFen
                 { "합계", 4.0f }, { "일자", 8.0f }, { GridReportHelper.LBuy("상호", isBuy), 16.0f }, { "현금", 10.0f }, { "카드", 10.0f }, { "은행", 10.0f }, { "할인", 11.0f }, { GridReportHelper.LBuy("수금합", isBuy), 14.0f }, { "참고사항", 9.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "일자", GridReportHelper.LBuy("상호", isBuy), "참고사항" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale009(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                              string title, string periodStr,
                                              string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? GridReportHelper.LBuy("매출처 : 전체", isBuy) : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? GridReportHelper.LBuy("매출처 : 전체", isBuy) : custDisplay;
             string[] delFromExcel = { "일자", "코드", GridReportHelper.LBuy("상호", isBuy), "참고사항" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, isBuy);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, isBuy);
         }
 
         public static void PrintSale023Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
             // This report has no customer filter, so the second header line is always 전체.
-            string d2 = "전체";
+            string line2 = "전체";
 
             string[] printRowTotalHideColumns = new string[] { };
             string[] printReportTitleTotalHideColumns = new string[] { };
@@ -154,25 +154,25 @@ namespace SylaFen
                 { "합계", 5.0f }, { "분류명", 22.0f }, { "매출", 13.0f }, { "매입", 13.0f }, { "원가", 13.0f }, { "이익", 13.0f }, { "이익율", 10.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "분류명" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale023(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = "전체";
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = "전체";
             string[] delFromExcel = { "분류명" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale015Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
             // Only null or empty falls back to 전체 here. A whitespace-only condStr is printed as it
             // is, unlike the custDisplay reports.
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -180,23 +180,23 @@ namespace SylaFen
                 { "합계", 5.0f }, { "코드", 8.0f }, { "매출처", 24.0f }, { "전월매출", 14.0f }, { "당월매출", 14.0f }, { "신장", 14.0f }, { "신장율", 9.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "코드", "매출처" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale015(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
             string[] delFromExcel = { "코드", "매출처" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintBuy015Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -204,24 +204,24 @@ namespace SylaFen
                 { "합계", 5.0f }, { "코드", 8.0f }, { "매입처", 24.0f }, { "전월매입", 14.0f }, { "당월매입", 14.0f }, { "신장", 14.0f }, { "신장율", 9.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "코드", "매입처" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
 
         public static void ExcelExportBuy015(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
             string[] delFromExcel = { "코드", "매입처" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void Print016Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -252,23 +252,23 @@ namespace SylaFen
             // Both partner labels are listed because only one of them appears in a given grid. The
             // absent one has no effect.
             string[] printReportTitleCenterLabels = { "합계", "코드", "매출처", "매입처" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 14.0f, true, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 14.0f, true, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExport016(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                           string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
             string[] delFromExcel = { "코드", "매출처", "매입처" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale024Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -276,23 +276,23 @@ namespace SylaFen
                 { "합계", 5.0f }, { "대분류", 14.0f }, { "중분류", 14.0f }, { "매출", 12.0f }, { "매입", 12.0f }, { "원가", 12.0f }, { "이익", 12.0f }, { "이익율", 8.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "대분류", "중분류" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale024(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
             string[] delFromExcel = { "대분류", "중분류" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale025Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -300,23 +300,23 @@ namespace SylaFen
                 { "합계", 5.0f }, { "대분류", 11.5f }, { "중분류", 11.5f }, { "소분류", 11.5f }, { "매출", 11.0f }, { "매입", 11.0f }, { "원가", 11.0f }, { "이익", 11.0f }, { "이익율", 7.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", "대분류", "중분류", "소분류" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 16.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printRowTotalHideColumns, widths, 16.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale025(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr, string condStr)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회월 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(condStr) ? "전체" : condStr;
             string[] delFromExcel = { "대분류", "중분류", "소분류" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale010Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
 
             string[] printRowTotalHideColumns = { "코드" };
             string[] printReportTotalHideColumns = new string[] { };
@@ -326,23 +326,23 @@ namespace SylaFen
                 { GridReportHelper.LBuy("전월미수금", isBuy), 14.0f }, { GridReportHelper.LBuy("전월순매출", isBuy), 14.0f }, { GridReportHelper.LBuy("당월순매출", isBuy), 14.0f }, { "회전일", 5.0f }
             };
             string[] printReportTitleCenterLabels = { "합계", GridReportHelper.LBuy("상호", isBuy), "전화번호" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printReportTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printReportTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale010(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay, bool isBuy = false)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
             string[] delFromExcel = { "합계", "코드", GridReportHelper.LBuy("상호", isBuy), "전화번호" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, isBuy);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, isBuy);
         }
 
         public static void PrintSale012Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
 
             string[] printRowTotalHideColumns = { "코드" };
             string[] printReportTitleTotalHideColumns = new string[] { };
@@ -352,23 +352,23 @@ namespace SylaFen
                 { "매출수량", 7.0f }, { "매출평단가", 7.0f }, { "매출금액", 12.0f }
             };
             string[] printReportTitleCenterLabels = { "품명", "규격" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printReportTitleTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
         public static void ExcelExportSale012(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
             string[] delFromExcel = { "코드", "품명", "규격" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale042Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
 
             string[] printRowTotalHideColumns = { "코드" };
             string[] printReportTotalHideColumns = new string[] { };
@@ -377,24 +377,24 @@ namespace SylaFen
                 { "품명", 16.0f }, { "규격", 7.0f }, { "매입수량", 9.0f }, { "매출수량", 9.0f }, { "재고", 9.0f }
             };
             string[] printReportTitleCenterLabels = { "품명", "규격" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2, printRowTotalHideColumns, printReportTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2, printRowTotalHideColumns, printReportTotalHideColumns, widths, 18.0f, false, printReportTitleCenterLabels, false, null);
         }
 
 
         public static void ExcelExportSale042(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "조건 : 전체" : custDisplay;
             string[] delFromExcel = { "코드", "품명", "규격" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale029Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
 
             // 선택 appears in both hide lists and has no width entry, so the selection column never
             // takes space on the page.
@@ -405,28 +405,28 @@ namespace SylaFen
                 { "주소", 20.0f }, { "대표자", 6.0f }, { "전화번호", 8.0f }, { "휴대번호", 8.0f }, { "거래일자", 7.0f }, { "환산kg", 6.0f }
             };
             string[] printReportTitleCenterLabels = { "거래유형", "사업자번호", "차량등록번호", "상호", "우편번호", "주소", "대표자", "전화번호", "휴대번호", "거래일자" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2,
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2,
                 widthZeroCols, widthZeroCols, widths, 18.0f, true, printReportTitleCenterLabels, true, null);
         }
 
         public static void ExcelExportSale029(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
 
             string[] delFromExcel = { "거래유형", "사업자번호", "차량등록번호", "상호", "우편번호", "주소", "대표자", "전화번호", "휴대번호", "거래일자" };
             // 선택 is exported without its values, because a selection checkbox has no meaning in a
             // spreadsheet.
             string[] excelSkipValueColumns = { "선택" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, excelSkipValueColumns, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, excelSkipValueColumns, null, false);
         }
 
         public static void PrintSale030Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
 
             string[] widthZeroCols = { "선택", "SMS" };
             var widths = new Dictionary<string, float>
@@ -435,30 +435,30 @@ namespace SylaFen
                 { "상호", 13.0f }, { "우편번호", 5.0f }, { "주소", 18.0f }, { "전화번호", 7.5f }, { "휴대번호", 7.5f }, { "거래일자", 6.5f }, { "수량", 5.0f }, { "사유", 7.0f }
             };
             string[] printReportTitleCenterLabels = { "양수자유형", "업태유형", "사업자번호", "생년월일", "차량등록번호", "상호", "우편번호", "주소", "전화번호", "휴대번호", "거래일자", "사유" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2,
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2,
                 widthZeroCols, widthZeroCols, widths, 18.0f, true, printReportTitleCenterLabels, true, null);
         }
 
         public static void ExcelExportSale030(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                                  string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회년월일 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "매출처 : 전체" : custDisplay;
 
             // SMS is removed from the Excel export the same way it is hidden in print, so both
             // outputs show the same columns.
             string[] delFromExcel = { "양수자유형", "업태유형", "사업자번호", "생년월일", "차량등록번호", "상호", "우편번호", "주소", "전화번호", "휴대번호", "거래일자", "사유", "SMS" };
             string[] excelSkipValueColumns = { "선택" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, excelSkipValueColumns, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, excelSkipValueColumns, null, false);
         }
 
         public static void PrintSale033Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
             // When no filter is shown, the second header line is left empty rather than given an
             // "all" label.
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "" : custDisplay;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "" : custDisplay;
 
             string[] printRowTotalHideColumns = new string[] { };
             var widths = new Dictionary<string, float>
@@ -468,19 +468,19 @@ namespace SylaFen
             // The single-letter headers are used as they appear in the grid. Width keys and labels
             // must match them exactly.
             string[] printReportTitleCenterLabels = { "A" };
-            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, d1, d2,
+            DoPrintSaleReportCustom(owner, dgvDetail, dgvSummary, title, line1, line2,
                 printRowTotalHideColumns, printRowTotalHideColumns, widths, 20.0f, false, printReportTitleCenterLabels, true, null);
         }
 
         public static void ExcelExportSale033(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
                                               string title, string periodStr, string custDisplay)
         {
-            string d1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
-            string d2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "" : custDisplay;
+            string line1 = string.IsNullOrEmpty(periodStr) ? "" : "조회일자 : " + periodStr;
+            string line2 = string.IsNullOrEmpty(custDisplay) || custDisplay.Trim().Length == 0 ? "" : custDisplay;
             // Every lettered column is in the remove list, so the export keeps none of the
             // lettered columns.
             string[] delFromExcel = { "A", "B", "C", "D", "E" };
-            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, d1, d2, delFromExcel, null, null, false);
+            DoExcelExportSaleSummaryReport(owner, dgvDetail, dgvSummary, title, null, null, line1, line2, delFromExcel, null, null, false);
         }
 
         public static void PrintSale036Report(Form owner, DataGridView dgvDetail, DataGridView dgvSummary,
