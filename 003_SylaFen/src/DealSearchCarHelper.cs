@@ -31,10 +31,10 @@ public static class DealSearchCarHelper
 
         if (rows.Count == 0)
         {
-            string cation  = owner != null && !string.IsNullOrEmpty(owner.Text) ? owner.Text : TitleOf(unpublishedOnly);
+            string msgCaption  = owner != null && !string.IsNullOrEmpty(owner.Text) ? owner.Text : TitleOf(unpublishedOnly);
             string noDataMsg = $"해당 일자({ymd[..4]}/{ymd.Substring(4, 2)}/{ymd.Substring(6, 2)})의 {(unpublishedOnly ? "미발행 명세서가" : "명세서가")} 없습니다.";
-            if (owner != null) MessageBox.Show(owner, noDataMsg, cation, MessageBoxButtons.OK, MessageBoxIcon.Information);
-            else MessageBox.Show(noDataMsg, cation, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            if (owner != null) MessageBox.Show(owner, noDataMsg, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            else MessageBox.Show(noDataMsg, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             return null;
         }
 

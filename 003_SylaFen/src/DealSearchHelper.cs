@@ -36,10 +36,10 @@ namespace SylaFen
             {
                 // The message box takes the owner's caption when the owner has one, and otherwise
                 // falls back to the list title.
-                string cation = owner != null && !string.IsNullOrEmpty(owner.Text) ? owner.Text : caption;
+                string msgCaption = owner != null && !string.IsNullOrEmpty(owner.Text) ? owner.Text : caption;
                 string noDataMsg = $"해당 일자({ymd[..4]}/{ymd.Substring(4, 2)}/{ymd.Substring(6, 2)})의 {NothingOf(kind)} 없습니다.";
-                if (owner != null) MessageBox.Show(owner, noDataMsg, cation, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                else MessageBox.Show(noDataMsg, cation, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                if (owner != null) MessageBox.Show(owner, noDataMsg, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                else MessageBox.Show(noDataMsg, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return null;
             }
 
