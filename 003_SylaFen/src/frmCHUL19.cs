@@ -13,7 +13,7 @@ using SylaFen.Core.Models;
 namespace SylaFen;
 
 /// <summary>
-/// 피킹리스트 (CHUL19). No file of the first commit held this screen; it is the start of
+/// 피킹리스트 (CHUL19). It runs
 /// SalesService.GetDeliveryPicking / QuatafenApiClient.GetDeliveryPickingAsync (the WJ120 lines of
 /// one day and one dispatch round, 출고차수), laid out like the other shipment screens.
 /// </summary>

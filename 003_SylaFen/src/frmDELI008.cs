@@ -11,8 +11,8 @@ using Microsoft.Win32;
 namespace SylaFen;
 
 /// <summary>
-/// 배송부서 제품별 매출순이익 (DELI008). No file of the first commit held this screen; it is the
-/// start of DeliveryService.GetDeliveryProductProfit / QuatafenApiClient.GetDeliveryProductProfitAsync,
+/// 배송부서 제품별 매출순이익 (DELI008). It runs
+/// DeliveryService.GetDeliveryProductProfit / QuatafenApiClient.GetDeliveryProductProfitAsync,
 /// laid out like its sibling frmDELI002.
 /// </summary>
 public class frmDELI008 : Form

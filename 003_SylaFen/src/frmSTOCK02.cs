@@ -12,7 +12,7 @@ using SylaFen.Core.Models;
 namespace SylaFen;
 
 /// <summary>
-/// 월재고현황 (STOCK02). No file of the first commit held this screen; it is the start of
+/// 월재고현황 (STOCK02). It runs
 /// StockService.GetMonthly / QuatafenApiClient.GetMonthlyStockAsync (WJ310, opening balance of the
 /// month's "00" row plus the movements from day 01 to the as-of date), laid out like frmSTOCK01.
 /// frmSTOCKTT02 is the same screen under its own program id.
