@@ -497,13 +497,12 @@ public class frmCHUL23 : Form
 	/// </summary>
 	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 	{
-		Keys num = keyData;
-		if (num == Keys.Escape)
+		if (keyData == Keys.Escape)
 		{
 			Close();
 			return true;
 		}
-		if (num == Keys.F6)
+		if (keyData == Keys.F6)
 		{
 			ProSearch();
 			return true;
@@ -546,18 +545,18 @@ public class frmCHUL23 : Form
 		cboSort.Items.Add("");
 		try
 		{
-			using SqlConnection conn2 = DbHelper.GetMainConnection();
-			foreach (var item2 in conn2.Query<(string, string)>("SELECT code_021, name_021 FROM WJ021 WHERE saup_021=@S ORDER BY name_021 ASC, code_021 ASC", new
+			using SqlConnection conn = DbHelper.GetMainConnection();
+			foreach (var item in conn.Query<(string, string)>("SELECT code_021, name_021 FROM WJ021 WHERE saup_021=@S ORDER BY name_021 ASC, code_021 ASC", new
 			{
 				S = AppGlobals.SaupCd
 			}).AsList())
 			{
-				cboSort.Items.Add((item2.Item1 + " " + item2.Item2).Trim());
+				cboSort.Items.Add((item.Item1 + " " + item.Item2).Trim());
 			}
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
-			ErrorLogger.Log("frmCHUL23.LoadCombos.Sort", ex2);
+			ErrorLogger.Log("frmCHUL23.LoadCombos.Sort", ex);
 		}
 		cboSort.SelectedIndex = 0;
 		cboChasu.Items.Clear();
@@ -588,33 +587,33 @@ public class frmCHUL23 : Form
 	private void RefreshChasu()
 	{
 		_loadingCbo = true;
-		string text = cboChasu.Text ?? "";
+		string prevChasu = cboChasu.Text ?? "";
 		cboChasu.Items.Clear();
 		try
 		{
 			using SqlConnection conn = DbHelper.GetMainConnection();
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("SELECT DISTINCT chasu_120 FROM WJ120 WHERE ymd_120 = @YMD");
-			string text2 = CodeOf(cboBuse);
-			if (text2.Length > 0)
+			string buse = CodeOf(cboBuse);
+			if (buse.Length > 0)
 			{
 				stringBuilder.Append(" AND buse_120 = @BUSE");
 			}
-			string text3 = SS(txtCustCd.Text);
-			if (text3.Length > 0)
+			string custCd = SS(txtCustCd.Text);
+			if (custCd.Length > 0)
 			{
 				stringBuilder.Append(" AND custcd_120 = @C");
 			}
 			stringBuilder.Append(" ORDER BY chasu_120 DESC");
-			foreach (int? item in conn.Query<int?>(stringBuilder.ToString(), new
+			foreach (int? chasu in conn.Query<int?>(stringBuilder.ToString(), new
 			{
 				YMD = Ymd(),
-				BUSE = text2,
-				C = text3
+				BUSE = buse,
+				C = custCd
 			}).AsList())
 			{
 				// A null round from the database is listed as "0".
-				cboChasu.Items.Add(item.GetValueOrDefault().ToString());
+				cboChasu.Items.Add(chasu.GetValueOrDefault().ToString());
 			}
 		}
 		catch (Exception ex)
@@ -624,8 +623,8 @@ public class frmCHUL23 : Form
 		// The blank entry is added after the query even when the query fails, so the combo always
 		// has something to select.
 		cboChasu.Items.Add("");
-		int num = cboChasu.Items.IndexOf(text);
-		cboChasu.SelectedIndex = ((num >= 0) ? num : (cboChasu.Items.Count - 1));
+		int index = cboChasu.Items.IndexOf(prevChasu);
+		cboChasu.SelectedIndex = ((index >= 0) ? index : (cboChasu.Items.Count - 1));
 		_loadingCbo = false;
 	}
 
@@ -661,8 +660,8 @@ public class frmCHUL23 : Form
 
 	private void DoCustSearch()
 	{
-		string text = (txtCustNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string custNm = (txtCustNm.Text ?? "").Trim();
+		if (custNm.Length == 0)
 		{
 			txtCustNm.Focus();
 			return;
@@ -671,7 +670,7 @@ public class frmCHUL23 : Form
 		{
 			// On a pick, the round list is refreshed before searching so the rounds match the new
 			// customer.
-			CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매출처", "", this);
+			CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매출처", "", this);
 			if (custSearchResult != null)
 			{
 				txtCustNm.Text = custSearchResult.Sangho;
@@ -698,14 +697,14 @@ public class frmCHUL23 : Form
 			return;
 		}
 		e.SuppressKeyPress = true;
-		TextBox[] array = new TextBox[3] { txtYY, txtMM, txtDD };
+		TextBox[] dateBoxes = new TextBox[3] { txtYY, txtMM, txtDD };
 		// Enter moves from year to month to day; Enter on day refreshes the rounds and moves focus
 		// to the department combo.
-		int num = Array.IndexOf(array, sender);
-		if (num >= 0 && num < array.Length - 1)
+		int index = Array.IndexOf(dateBoxes, sender);
+		if (index >= 0 && index < dateBoxes.Length - 1)
 		{
-			array[num + 1].Focus();
-			array[num + 1].SelectAll();
+			dateBoxes[index + 1].Focus();
+			dateBoxes[index + 1].SelectAll();
 		}
 		else
 		{
@@ -716,15 +715,15 @@ public class frmCHUL23 : Form
 
 	public void ProSearch()
 	{
-		string text = Ymd();
-		if (!IsYmd8(text))
+		string ymd = Ymd();
+		if (!IsYmd8(ymd))
 		{
 			MessageBox.Show("조회일자를 확인하세요.", Text);
 			return;
 		}
-		string text2 = CodeOf(cboBuse);
-		string text3 = SS(txtCustCd.Text);
-		string text4 = CodeOf(cboSort);
+		string buse = CodeOf(cboBuse);
+		string custCd = SS(txtCustCd.Text);
+		string sort1 = CodeOf(cboSort);
 		try
 		{
 			base.Cursor = Cursors.WaitCursor;
@@ -733,38 +732,38 @@ public class frmCHUL23 : Form
 			LedgerQuery q = new LedgerQuery
 			{
 				Saup = AppGlobals.SaupCd,
-				Ymd = text,
-				Buse = text2,
-				CustCd = text3,
-				Sort1 = text4
+				Ymd = ymd,
+				Buse = buse,
+				CustCd = custCd,
+				Sort1 = sort1
 			};
 			// Totals come from the API when the user is logged in to it, otherwise straight from
 			// the local database. The API call is blocked on synchronously on the UI thread.
-			IReadOnlyList<ChulQtySummaryRow> readOnlyList = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetChulQtySummary(q) : QuatafenApiClient.Instance.GetChulQtySummaryAsync(q).GetAwaiter().GetResult());
-			int num = 0;
-			decimal num2 = 0m;
-			decimal num3 = 0m;
-			foreach (ChulQtySummaryRow item in readOnlyList)
+			IReadOnlyList<ChulQtySummaryRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetChulQtySummary(q) : QuatafenApiClient.Instance.GetChulQtySummaryAsync(q).GetAwaiter().GetResult());
+			int count = 0;
+			decimal boxTotal = 0m;
+			decimal eaTotal = 0m;
+			foreach (ChulQtySummaryRow item in rows)
 			{
-				num++;
+				count++;
 				// Missing quantities count as 0 in both the row and the running totals.
-				decimal valueOrDefault = item.boxqty.GetValueOrDefault(0m);
-				decimal valueOrDefault2 = item.eaqty.GetValueOrDefault(0m);
-				dgv.Rows.Add(num.ToString(), SS(item.jpcd_120), SS(item.jpnm_020), FmtQ(valueOrDefault), FmtQ(valueOrDefault2), SS(item.unit_020), "");
-				num2 += valueOrDefault;
-				num3 += valueOrDefault2;
+				decimal boxQty = item.boxqty.GetValueOrDefault(0m);
+				decimal eaQty = item.eaqty.GetValueOrDefault(0m);
+				dgv.Rows.Add(count.ToString(), SS(item.jpcd_120), SS(item.jpnm_020), FmtQ(boxQty), FmtQ(eaQty), SS(item.unit_020), "");
+				boxTotal += boxQty;
+				eaTotal += eaQty;
 			}
 			// The bold total row is added only when at least one item was returned. An empty
 			// result leaves the grid with no rows, which the print and export buttons then refuse.
-			if (num > 0)
+			if (count > 0)
 			{
-				int num4 = dgv.Rows.Add("", "", "합계", FmtQ(num2), FmtQ(num3), "", "");
-				DataGridViewCellStyle defaultCellStyle = dgv.Rows[num4].DefaultCellStyle;
-				defaultCellStyle.BackColor = Color.FromArgb(220, 226, 240);
-				defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+				int totalRow = dgv.Rows.Add("", "", "합계", FmtQ(boxTotal), FmtQ(eaTotal), "", "");
+				DataGridViewCellStyle totalStyle = dgv.Rows[totalRow].DefaultCellStyle;
+				totalStyle.BackColor = Color.FromArgb(220, 226, 240);
+				totalStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 			}
-			lblStatus.Text = $"  집계 완료 — {num:#,##0}품목  /  {text}";
-			if (num == 0)
+			lblStatus.Text = $"  집계 완료 — {count:#,##0}품목  /  {ymd}";
+			if (count == 0)
 			{
 				MessageBox.Show("조회 데이타가 없습니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
@@ -783,8 +782,8 @@ public class frmCHUL23 : Form
 
 	private void ProPrint()
 	{
-		string text = Ymd();
-		if (!IsYmd8(text))
+		string ymd = Ymd();
+		if (!IsYmd8(ymd))
 		{
 			MessageBox.Show("조회일자를 확인하세요.", Text);
 			return;
@@ -794,11 +793,11 @@ public class frmCHUL23 : Form
 			MessageBox.Show("출력할 자료가 없습니다. 먼저 조회하세요.", Text);
 			return;
 		}
-		string text2 = CodeOf(cboBuse);
-		string text3 = SS(txtCustCd.Text);
+		string buse = CodeOf(cboBuse);
+		string custCd = SS(txtCustCd.Text);
 		// A blank or non-numeric round reads as 0, so the issued-order lookup then matches only
 		// rows whose chasu_126 is 0.
-		int num = Val0(cboChasu.Text);
+		int chasu = Val0(cboChasu.Text);
 		try
 		{
 			base.Cursor = Cursors.WaitCursor;
@@ -811,21 +810,21 @@ public class frmCHUL23 : Form
 				using SqlConnection conn = DbHelper.GetMainConnection();
 				// Rows under the shared '0000' business code also count, so a print recorded under
 				// either code blocks a reprint.
-				int? num2 = conn.ExecuteScalar<int?>("SELECT print_126 FROM WJ126  WHERE saup_126 IN (@SAUP,'0000') AND ymd_126 = @Y AND buse_126 = @B AND custcd_126 = @C AND chasu_126 = @CH", new
+				int? printed = conn.ExecuteScalar<int?>("SELECT print_126 FROM WJ126  WHERE saup_126 IN (@SAUP,'0000') AND ymd_126 = @Y AND buse_126 = @B AND custcd_126 = @C AND chasu_126 = @CH", new
 				{
 					SAUP = AppGlobals.SaupCd,
-					Y = text,
-					B = text2,
-					C = text3,
-					CH = num
+					Y = ymd,
+					B = buse,
+					C = custCd,
+					CH = chasu
 				});
-				if (num2.GetValueOrDefault() >= 1)
+				if (printed.GetValueOrDefault() >= 1)
 				{
 					MessageBox.Show("이미 출고지시한 자료입니다. 다시 출력 할 수 없습니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
 				}
 			}
-			lblStatus.Text = "  출고장 출력 — 출고일 " + text;
+			lblStatus.Text = "  출고장 출력 — 출고일 " + ymd;
 			// ProPrint already returned on an empty grid, so this check only matters if the grid
 			// is emptied in the meantime.
 			if (dgv.Rows.Count > 0)
@@ -947,10 +946,10 @@ public class frmCHUL23 : Form
 		{
 			list.Add("대분류 : " + cboSort.Text.Trim());
 		}
-		string text = SS(txtCustNm.Text);
-		if (text.Length > 0)
+		string custNm = SS(txtCustNm.Text);
+		if (custNm.Length > 0)
 		{
-			list.Add("매출처 : " + text);
+			list.Add("매출처 : " + custNm);
 		}
 		return "[ " + string.Join("   ", list) + " ]";
 	}
@@ -975,8 +974,8 @@ public class frmCHUL23 : Form
 		{
 			return "";
 		}
-		int num = text.IndexOf(' ');
-		return ((num > 0) ? text.Substring(0, num) : text).Trim();
+		int space = text.IndexOf(' ');
+		return ((space > 0) ? text.Substring(0, space) : text).Trim();
 	}
 
 	private static string SS(string? s)
@@ -1015,7 +1014,7 @@ public class frmCHUL23 : Form
 	{
 		try
 		{
-			using RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmCHUL23");
+			using RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(REG_ROOT);
 			if (registryKey == null)
 			{
 				return;
@@ -1034,7 +1033,7 @@ public class frmCHUL23 : Form
 	{
 		try
 		{
-			using RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmCHUL23");
+			using RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(REG_ROOT);
 			if (registryKey != null)
 			{
 				// Saved sizes are raised to at least MinimumSize. A bad or missing value is
@@ -1256,53 +1255,53 @@ public class frmCHUL23 : Form
 		}
 		try
 		{
-			int num = -1;
-			int num2 = -1;
-			int num3 = -1;
-			int num4 = -1;
-			int num5 = -1;
+			int boxCol = -1;
+			int eaCol = -1;
+			int totCol = -1;
+			int boxPriceCol = -1;
+			int eaPriceCol = -1;
 			foreach (DataGridViewColumn column in g.Columns)
 			{
 				switch ((column.HeaderText ?? "").Trim())
 				{
 				case "박스수":
-					num = column.Index;
+					boxCol = column.Index;
 					break;
 				case "낱개수":
-					num2 = column.Index;
+					eaCol = column.Index;
 					break;
 				case "총수량":
-					num3 = column.Index;
+					totCol = column.Index;
 					break;
 				case "박스가":
-					num4 = column.Index;
+					boxPriceCol = column.Index;
 					break;
 				case "낱개가":
-					num5 = column.Index;
+					eaPriceCol = column.Index;
 					break;
 				}
 			}
 			List<(string, int[])> list = new List<(string, int[])>();
 			Dictionary<int, string> dictionary = new Dictionary<int, string>();
-			if (Adj(num, num2))
+			if (Adj(boxCol, eaCol))
 			{
-				dictionary[num] = "박스";
-				dictionary[num2] = "낱개";
-				if (Adj(num2, num3))
+				dictionary[boxCol] = "박스";
+				dictionary[eaCol] = "낱개";
+				if (Adj(eaCol, totCol))
 				{
-					list.Add(("수량", new int[3] { num, num2, num3 }));
-					dictionary[num3] = "총수량";
+					list.Add(("수량", new int[3] { boxCol, eaCol, totCol }));
+					dictionary[totCol] = "총수량";
 				}
 				else
 				{
-					list.Add(("수량", new int[2] { num, num2 }));
+					list.Add(("수량", new int[2] { boxCol, eaCol }));
 				}
 			}
-			if (Adj(num4, num5))
+			if (Adj(boxPriceCol, eaPriceCol))
 			{
-				list.Add(("단가", new int[2] { num4, num5 }));
-				dictionary[num4] = "박스";
-				dictionary[num5] = "낱개";
+				list.Add(("단가", new int[2] { boxPriceCol, eaPriceCol }));
+				dictionary[boxPriceCol] = "박스";
+				dictionary[eaPriceCol] = "낱개";
 			}
 			if (list.Count > 0)
 			{
