@@ -346,14 +346,14 @@ public class frmSTOCK40 : Form
                 // No key yet means first run; the designer size set earlier is kept.
                 if (key == null)
                     return;
-                int num1 = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_LEFT", 50));
-                int num2 = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_TOP", 50));
-                int num3 = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_WIDTH", 1080));
-                int num4 = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_HEIGHT", 800));
+                int left = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_LEFT", 50));
+                int top = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_TOP", 50));
+                int width = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_WIDTH", 1080));
+                int height = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_HEIGHT", 800));
                 // Width and height are clamped to MinimumSize so a bad stored value cannot shrink
                 // the form. Position is not checked against the screens, so a removed monitor can
                 // leave the form off-screen.
-                base.SetBounds(num1, num2, Math.Max(num3, this.MinimumSize.Width), Math.Max(num4, this.MinimumSize.Height));
+                base.SetBounds(left, top, Math.Max(width, this.MinimumSize.Width), Math.Max(height, this.MinimumSize.Height));
             }
         }
         catch

@@ -428,9 +428,9 @@ public class frmSTOCKTT40 : Form
 			using SqlConnection connection = DbHelper.GetMainConnection();
 			// Centers are read for the current business code only; a query failure is logged and
 			// leaves just the "전체" entry, so searching still works unfiltered.
-			foreach (var (arg, arg2) in connection.Query<(string, string)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='M' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
+			foreach (var (code, name) in connection.Query<(string, string)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='M' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
 			{
-				cboCenterCd.Items.Add((arg + " " + arg2).Trim());
+				cboCenterCd.Items.Add((code + " " + name).Trim());
 			}
 		}
 		catch (Exception ex)
@@ -464,12 +464,12 @@ public class frmSTOCKTT40 : Form
 		{
 			return "";
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = text.IndexOf(' ');
+		if (space <= 0)
 		{
 			return text;
 		}
-		return text.Substring(0, num);
+		return text.Substring(0, space);
 	}
 
 	private void ymd_KeyDown(object? sender, KeyEventArgs e)
@@ -524,11 +524,11 @@ public class frmSTOCKTT40 : Form
 	{
 		// The three date boxes are joined and left-padded to eight characters; single-digit months
 		// or days are zero-filled per part, so "2024" with "3" and "5" becomes "20240305".
-		string text = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string asOfYmd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Period start keeps year and month and uses day "00", e.g. "20240315" gives "20240300"; a
 		// joined value that is not exactly eight characters is passed through unchanged as both
 		// dates.
-		string periodStartYmd = ((text.Length == 8) ? (text.Substring(0, 6) + "00") : text);
+		string periodStartYmd = ((asOfYmd.Length == 8) ? (asOfYmd.Substring(0, 6) + "00") : asOfYmd);
 		string center = CodeOf(cboCenterCd);
 		try
 		{
@@ -538,12 +538,12 @@ public class frmSTOCKTT40 : Form
 			StockQtyColumns.EnsureMode(dgv, _qtyPairs, ref _qtyBoxMode);
 			dgv.SuspendLayout();
 			dgv.Rows.Clear();
-			int num = 0;
-			decimal num2 = 0m;
+			int count = 0;
+			decimal amtTotal = 0m;
 			StockQuery query = new StockQuery
 			{
 				Saup = AppGlobals.SaupCd,
-				AsOfYmd = text,
+				AsOfYmd = asOfYmd,
 				PeriodStartYmd = periodStartYmd,
 				Center = center,
 				Mode = ((cboSearch.SelectedIndex == 1) ? StockSearchMode.ByTrade : StockSearchMode.All)
@@ -557,8 +557,8 @@ public class frmSTOCKTT40 : Form
 			{
 				// Null amounts and quantities count as zero, so a row with no amount still appears
 				// and adds nothing to the total.
-				decimal valueOrDefault = item.eaamt ?? 0m;
-				decimal valueOrDefault2 = item.eahun ?? 0m;
+				decimal amt = item.eaamt ?? 0m;
+				decimal eaQty = item.eahun ?? 0m;
 				object?[] newRow = StockQtyColumns.NewRow(dgv);
 				newRow[0] = (item.jpcd ?? "").Trim();
 				newRow[1] = (item.jpnm ?? "").Trim();
@@ -567,19 +567,19 @@ public class frmSTOCKTT40 : Form
 				// The quantity goes through the first registered pair so the box-count and
 				// piece-count columns stay consistent with the mode chosen by EnsureMode;
 				// _qtyPairs must hold at least one pair before any search runs.
-				StockQtyColumns.Put(newRow, _qtyPairs[0], valueOrDefault2, item.cnt ?? 0m);
-				newRow[5] = valueOrDefault.ToString("#,##0.##");
+				StockQtyColumns.Put(newRow, _qtyPairs[0], eaQty, item.cnt ?? 0m);
+				newRow[5] = amt.ToString("#,##0.##");
 				dgv.Rows.Add(newRow);
-				num2 += valueOrDefault;
-				num++;
+				amtTotal += amt;
+				count++;
 			}
 			// The total is summed from the same decimal values shown in the amount column, not
 			// read back from the formatted grid text.
-			txtHapAmt.Text = num2.ToString("#,##0.##");
-			lblStatus.Text = $"  조회 완료 — {num:#,##0}건   /   조회일 {text}";
+			txtHapAmt.Text = amtTotal.ToString("#,##0.##");
+			lblStatus.Text = $"  조회 완료 — {count:#,##0}건   /   조회일 {asOfYmd}";
 			// The status bar is updated before the empty-result message, so a zero count is still
 			// shown after the box is dismissed.
-			if (num == 0)
+			if (count == 0)
 			{
 				MessageBox.Show("조회 데이타가 없습니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
@@ -604,18 +604,18 @@ public class frmSTOCKTT40 : Form
 	/// </summary>
 	private string BuildCond()
 	{
-		string text = $"조회일 : {txtYY.Text}-{txtMM.Text}-{txtDD.Text}";
-		string text2 = (cboCenterCd.Text ?? "").Trim();
-		if (text2.Length > 0)
+		string cond = $"조회일 : {txtYY.Text}-{txtMM.Text}-{txtDD.Text}";
+		string center = (cboCenterCd.Text ?? "").Trim();
+		if (center.Length > 0)
 		{
-			text = text + "    물류센터 : " + text2;
+			cond = cond + "    물류센터 : " + center;
 		}
-		string text3 = (cboSearch.Text ?? "").Trim();
-		if (text3.Length > 0)
+		string mode = (cboSearch.Text ?? "").Trim();
+		if (mode.Length > 0)
 		{
-			text = text + "    조회조건 : " + text3;
+			cond = cond + "    조회조건 : " + mode;
 		}
-		return text;
+		return cond;
 	}
 
 	private void btnSearch_Click(object? sender, EventArgs e)
