@@ -436,7 +436,7 @@ namespace SylaFen
                 {
                     // This check has to come before the move to the next box, because txtCustCd is
                     // the last entry and has no next box.
-                    if (sender == (object)txtCustCd) { ProSearch(); return; }
+                    if (sender == txtCustCd) { ProSearch(); return; }
                     if (i + 1 < order.Length) { order[i + 1].Focus(); order[i + 1].SelectAll(); }
                     return;
                 }

@@ -474,9 +474,9 @@ public partial class frmDELI003 : Form
         var order = new[] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
         for (int i = 0; i < order.Length; i++)
         {
-            if (sender == (object)order[i])
+            if (sender == order[i])
             {
-                if (sender == (object)txtCustCd) { ProSearch(); return; }
+                if (sender == txtCustCd) { ProSearch(); return; }
                 if (i + 1 < order.Length) { order[i + 1].Focus(); order[i + 1].SelectAll(); }
                 return;
             }

@@ -202,14 +202,14 @@ public partial class frmSTOCK05 : System.Windows.Forms.Form
 		e.SuppressKeyPress = true;
 		// Each branch moves focus but sender does not change, so at most one branch matches per
 		// key press.
-		if (sender == (object)_txtStYY) { _txtStMM.Focus(); _txtStMM.SelectAll(); }
-		if (sender == (object)_txtStMM) { _txtStDD.Focus(); _txtStDD.SelectAll(); }
-		if (sender == (object)_txtStDD) { _txtEdYY.Focus(); _txtEdYY.SelectAll(); }
-		if (sender == (object)_txtEdYY) { _txtEdMM.Focus(); _txtEdMM.SelectAll(); }
-		if (sender == (object)_txtEdMM) { _txtEdDD.Focus(); _txtEdDD.SelectAll(); }
+		if (sender == _txtStYY) { _txtStMM.Focus(); _txtStMM.SelectAll(); }
+		if (sender == _txtStMM) { _txtStDD.Focus(); _txtStDD.SelectAll(); }
+		if (sender == _txtStDD) { _txtEdYY.Focus(); _txtEdYY.SelectAll(); }
+		if (sender == _txtEdYY) { _txtEdMM.Focus(); _txtEdMM.SelectAll(); }
+		if (sender == _txtEdMM) { _txtEdDD.Focus(); _txtEdDD.SelectAll(); }
 		// The last day box hands focus to the center combo, which in turn forwards Enter to the
 		// product name.
-		if (sender == (object)_txtEdDD) _cboCenterCd.Focus();
+		if (sender == _txtEdDD) _cboCenterCd.Focus();
 	}
 
 	// Enter 이동 직후 새 컨트롤 텍스트 전체 선택
