@@ -571,7 +571,7 @@ namespace SylaFen
         private void AddLbl(Control parent, string text, int x, int y)
         {
             var l = new Label { Text = text, Font = _lblFont, AutoSize = false, ForeColor = Color.FromArgb(50, 60, 80), TextAlign = ContentAlignment.MiddleCenter, BackColor = Color.FromArgb(214, 219, 227), BorderStyle = BorderStyle.FixedSingle };
-            l.SetBounds(x, y, (int)TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
+            l.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
             parent.Controls.Add(l);
         }
         private void AddHdr(Control parent, string text, int x, int y, int w)
