@@ -101,10 +101,10 @@ public class frmTOTCHUL17 : Form
         try
         {
             using var cn = DbHelper.GetMainConnection();
-            foreach (var row in cn.Query<(string CodeXx, string NameXx)>(
+            foreach (var row in cn.Query<(string Code, string Name)>(
                 "SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='P' " +
                 "ORDER BY code_010 ASC", new { S = AppGlobals.SaupCd }).AsList())
-                cboBuse.Items.Add($"{row.CodeXx} {row.NameXx}".Trim());
+                cboBuse.Items.Add($"{row.Code} {row.Name}".Trim());
         }
         catch (Exception ex) { ErrorLogger.Log("frmTOTCHUL17.LoadCombos.buse", ex); }
         // Index 0 is the blank entry, which means all departments.
