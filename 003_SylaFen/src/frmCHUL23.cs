@@ -852,12 +852,12 @@ public class frmCHUL23 : Form
 	/// </summary>
 	private static bool ChkSep020(int gubun)
 	{
-		string text = AppGlobals.EmpCd.Trim().ToUpper();
-		if (text == "QUATAFEN" || text == "1000")
+		string empCd = AppGlobals.EmpCd.Trim().ToUpper();
+		if (empCd == "QUATAFEN" || empCd == "1000")
 		{
 			return true;
 		}
-		string text2 = gubun switch
+		string column = gubun switch
 		{
 			1 => "magam_020", 
 			2 => "junsave_020", 
@@ -867,7 +867,7 @@ public class frmCHUL23 : Form
 			6 => "segum_020", 
 			_ => "", 
 		};
-		if (text2.Length == 0)
+		if (column.Length == 0)
 		{
 			return false;
 		}
@@ -876,11 +876,11 @@ public class frmCHUL23 : Form
 			using SqlConnection conn = DbHelper.GetMainConnection();
 			// The column name is spliced into the SQL text, so it must only ever come from the
 			// fixed switch above and never from input.
-			int? num = conn.ExecuteScalar<int?>("SELECT " + text2 + " FROM SEP020 WHERE sacd_020=@C", new
+			int? permission = conn.ExecuteScalar<int?>("SELECT " + column + " FROM SEP020 WHERE sacd_020=@C", new
 			{
 				C = AppGlobals.EmpCd
 			});
-			return num.GetValueOrDefault() == 1;
+			return permission.GetValueOrDefault() == 1;
 		}
 		catch
 		{
