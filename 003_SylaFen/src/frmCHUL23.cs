@@ -592,20 +592,20 @@ public class frmCHUL23 : Form
 		try
 		{
 			using SqlConnection conn = DbHelper.GetMainConnection();
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append("SELECT DISTINCT chasu_120 FROM WJ120 WHERE ymd_120 = @YMD");
+			StringBuilder sql = new StringBuilder();
+			sql.Append("SELECT DISTINCT chasu_120 FROM WJ120 WHERE ymd_120 = @YMD");
 			string buse = CodeOf(cboBuse);
 			if (buse.Length > 0)
 			{
-				stringBuilder.Append(" AND buse_120 = @BUSE");
+				sql.Append(" AND buse_120 = @BUSE");
 			}
 			string custCd = SS(txtCustCd.Text);
 			if (custCd.Length > 0)
 			{
-				stringBuilder.Append(" AND custcd_120 = @C");
+				sql.Append(" AND custcd_120 = @C");
 			}
-			stringBuilder.Append(" ORDER BY chasu_120 DESC");
-			foreach (int? chasu in conn.Query<int?>(stringBuilder.ToString(), new
+			sql.Append(" ORDER BY chasu_120 DESC");
+			foreach (int? chasu in conn.Query<int?>(sql.ToString(), new
 			{
 				YMD = Ymd(),
 				BUSE = buse,
@@ -937,21 +937,21 @@ public class frmCHUL23 : Form
 
 	private string BuildCond()
 	{
-		List<string> list = new List<string> { $"출고일 : {txtYY.Text}-{txtMM.Text}-{txtDD.Text}" };
+		List<string> parts = new List<string> { $"출고일 : {txtYY.Text}-{txtMM.Text}-{txtDD.Text}" };
 		if (CodeOf(cboBuse).Length > 0)
 		{
-			list.Add("영업부서 : " + cboBuse.Text.Trim());
+			parts.Add("영업부서 : " + cboBuse.Text.Trim());
 		}
 		if (CodeOf(cboSort).Length > 0)
 		{
-			list.Add("대분류 : " + cboSort.Text.Trim());
+			parts.Add("대분류 : " + cboSort.Text.Trim());
 		}
 		string custNm = SS(txtCustNm.Text);
 		if (custNm.Length > 0)
 		{
-			list.Add("매출처 : " + custNm);
+			parts.Add("매출처 : " + custNm);
 		}
-		return "[ " + string.Join("   ", list) + " ]";
+		return "[ " + string.Join("   ", parts) + " ]";
 	}
 
 	/// <summary>
@@ -1281,31 +1281,31 @@ public class frmCHUL23 : Form
 					break;
 				}
 			}
-			List<(string, int[])> list = new List<(string, int[])>();
-			Dictionary<int, string> dictionary = new Dictionary<int, string>();
+			List<(string, int[])> groups = new List<(string, int[])>();
+			Dictionary<int, string> subHeaders = new Dictionary<int, string>();
 			if (Adj(boxCol, eaCol))
 			{
-				dictionary[boxCol] = "박스";
-				dictionary[eaCol] = "낱개";
+				subHeaders[boxCol] = "박스";
+				subHeaders[eaCol] = "낱개";
 				if (Adj(eaCol, totCol))
 				{
-					list.Add(("수량", new int[3] { boxCol, eaCol, totCol }));
-					dictionary[totCol] = "총수량";
+					groups.Add(("수량", new int[3] { boxCol, eaCol, totCol }));
+					subHeaders[totCol] = "총수량";
 				}
 				else
 				{
-					list.Add(("수량", new int[2] { boxCol, eaCol }));
+					groups.Add(("수량", new int[2] { boxCol, eaCol }));
 				}
 			}
 			if (Adj(boxPriceCol, eaPriceCol))
 			{
-				list.Add(("단가", new int[2] { boxPriceCol, eaPriceCol }));
-				dictionary[boxPriceCol] = "박스";
-				dictionary[eaPriceCol] = "낱개";
+				groups.Add(("단가", new int[2] { boxPriceCol, eaPriceCol }));
+				subHeaders[boxPriceCol] = "박스";
+				subHeaders[eaPriceCol] = "낱개";
 			}
-			if (list.Count > 0)
+			if (groups.Count > 0)
 			{
-				GridGroupHeader.Attach(g, list, dictionary);
+				GridGroupHeader.Attach(g, groups, subHeaders);
 			}
 		}
 		catch (Exception ex)
