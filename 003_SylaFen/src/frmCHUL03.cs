@@ -214,13 +214,13 @@ public class frmCHUL03 : Form
 
     private void DoCustSearch()
     {
-        string sarch = (txtCustNm.Text ?? "").Trim();
+        string keyword = (txtCustNm.Text ?? "").Trim();
         // An empty name does not open the search; focus goes back to the name box instead.
-        if (sarch.Length == 0) { txtCustNm.Focus(); return; }
+        if (keyword.Length == 0) { txtCustNm.Focus(); return; }
 
         try
         {
-            var picked = CustSearchHelper.Search(sarch, "매입처", "", this);
+            var picked = CustSearchHelper.Search(keyword, "매입처", "", this);
             // A null result means the pick was cancelled, so the current code and name stay as
             // they were.
             if (picked == null) return;

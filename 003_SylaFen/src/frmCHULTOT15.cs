@@ -794,15 +794,15 @@ namespace SylaFen
                     }
                 }
                 var groups = new List<(string, int[])>();
-                var aggHder = new Dictionary<int, string>();
+                var subHeaders = new Dictionary<int, string>();
                 // "박스/낱개" 2단위(세로헤더) 확인은 연속 쌍 (박스+낱개)
                 if (Adj(cBox, cEa))
                 {
-                    aggHder[cBox] = "박스"; aggHder[cEa] = "낱개";
+                    subHeaders[cBox] = "박스"; subHeaders[cEa] = "낱개";
                     if (Adj(cEa, cTot))
                     {
                         groups.Add(("수량", new[] { cBox, cEa, cTot }));  // "총수량"(Total Qty) 그룹 헤더
-                        aggHder[cTot] = "총수량";
+                        subHeaders[cTot] = "총수량";
                     }
                     else
                         groups.Add(("수량", new[] { cBox, cEa }));
@@ -810,12 +810,12 @@ namespace SylaFen
                 if (Adj(cUB, cUE))
                 {
                     groups.Add(("단가", new[] { cUB, cUE }));
-                    aggHder[cUB] = "박스"; aggHder[cUE] = "낱개";
+                    subHeaders[cUB] = "박스"; subHeaders[cUE] = "낱개";
                 }
                 // GridGroupHeader is attached only when at least one group was found. Any failure
                 // is logged and the plain headers are kept.
                 if (groups.Count > 0)
-                    GridGroupHeader.Attach(g, groups, aggHder);
+                    GridGroupHeader.Attach(g, groups, subHeaders);
             }
             catch (Exception ex) { ErrorLogger.Log("frmCHULTOT15.ApplyQtyGroupHeader", ex); }
         }
