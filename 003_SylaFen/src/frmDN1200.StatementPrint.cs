@@ -337,7 +337,7 @@ namespace SylaFen
             formFont.Dispose();
             fTitle.Dispose();
 
-            // 열 → 좌표, 좌측/우측 정렬 값 (frmDN1200.11의 ColumnX/DrawAt/DrawRight)
+            // 열 → 좌표, 좌측/우측 정렬 값 (frmDN1200.GatesAndRows의 ColumnX/DrawAt/DrawRight)
             float hin(int col) => left + col * charW;
             void hio(int col, float y, string? txt, string? key)
             {
