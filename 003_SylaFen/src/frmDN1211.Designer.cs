@@ -76,7 +76,7 @@ public partial class frmDN1211 : Form
     private StatusStrip stBar;
     private ToolStripStatusLabel lblStatus;
 
-    // 거래명세서 인쇄 상태 (frmDN1211.2.Designer.cs DoPrint/GatherPrintData/PrintPage)
+    // 거래명세서 인쇄 상태 (frmDN1211.ControlsAndPrint.Designer.cs DoPrint/GatherPrintData/PrintPage)
     private const int PRN_LINES_PER_PAGE = 15;
     private Prn1211Party _prSup, _prBuy;
     private System.Collections.Generic.List<Prn1211Line> _prLns;
