@@ -8,7 +8,7 @@ namespace SylaFen;
 
 /// <summary>
 /// frmDN1200 — 버튼/키 처리, 저장·삭제 게이트, WJ120/WJ1204 행 기록.
-/// 같은 계열 화면(frmDN1205/frmDN1211)과 같은 규칙이며, 다른 조각(.2/.5/.6/.7/.8/.10/.11)이 부른다.
+/// 같은 계열 화면(frmDN1205/frmDN1211)과 같은 규칙이다.
 /// </summary>
 public partial class frmDN1200
 {

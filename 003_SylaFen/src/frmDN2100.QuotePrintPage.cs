@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace SylaFen
 {
     /// <summary>
-    /// frmDN2100 — 다른 조각들이 쓰는 글꼴, 견적 명세 조회 행(WJ260), 견적서 인쇄 페이지(Quote_PrintPage).
+    /// frmDN2100 — 글꼴, 견적 명세 조회 행(WJ260), 견적서 인쇄 페이지(Quote_PrintPage).
     /// </summary>
     public partial class frmDN2100
     {
