@@ -26,44 +26,44 @@ public partial class frmDN1205 : Form
             txtCustNm.Focus();
             return;
         }
-        string text = GubunText();
-        if (text.Length == 0)
+        string gb = GubunText();
+        if (gb.Length == 0)
         {
             // With no kind chosen, the sign of the entered total decides it: a negative total
             // makes the line a 반품, anything else a 매출.
-            text = ((NumOf(txtHap) < 0m) ? "반품" : "매출");
+            gb = ((NumOf(txtHap) < 0m) ? "반품" : "매출");
         }
-        string text2 = txtJpCd.Text.Trim();
-        string text3 = txtJpNm.Text.Trim();
-        string text4 = txtUnit.Text.Trim();
-        string text5 = SafeDanwi(cboDanwi.Text);
-        decimal num = NumOf(txtCnt);
-        decimal num2 = NumOf(txtBoxQty);
-        decimal num3 = NumOf(txtEaQty);
-        decimal num4 = NumOf(txtTotQty);
-        decimal amt = NumOf(txtEaGa);
-        decimal amt2 = WonInput.Parse(txtAmt.Text);
-        decimal amt3 = WonInput.Parse(txtVat.Text);
-        decimal amt4 = WonInput.Parse(txtHap.Text);
+        string jpcd = txtJpCd.Text.Trim();
+        string jpnm = txtJpNm.Text.Trim();
+        string unit = txtUnit.Text.Trim();
+        string danwi = SafeDanwi(cboDanwi.Text);
+        decimal cnt = NumOf(txtCnt);
+        decimal box = NumOf(txtBoxQty);
+        decimal ea = NumOf(txtEaQty);
+        decimal tot = NumOf(txtTotQty);
+        decimal eaga = NumOf(txtEaGa);
+        decimal amt = WonInput.Parse(txtAmt.Text);
+        decimal vat = WonInput.Parse(txtVat.Text);
+        decimal hap = WonInput.Parse(txtHap.Text);
         // Lines of kind 미송 or 샘플 carry no money, so the unit price, supply, VAT and total are
         // forced to zero whatever the inputs held.
-        if (text == "미송" || text == "샘플")
+        if (gb == "미송" || gb == "샘플")
         {
+            eaga = default(decimal);
             amt = default(decimal);
-            amt2 = default(decimal);
-            amt3 = default(decimal);
-            amt4 = default(decimal);
+            vat = default(decimal);
+            hap = default(decimal);
         }
-        string text6 = ((txtVatGb.Text.Trim() == "과세") ? "과세" : "면세");
-        string text7 = txtMemo.Text.Trim();
-        dgv.Rows.Add(text2, text3, text4, text5, text, FmtN(num), FmtN(num2), FmtN(num3), FmtN(num4), FmtN2(amt), WonInput.Fmt(amt2), WonInput.Fmt(amt3), WonInput.Fmt(amt4), text6, text7);
+        string vatgb = ((txtVatGb.Text.Trim() == "과세") ? "과세" : "면세");
+        string memo = txtMemo.Text.Trim();
+        dgv.Rows.Add(jpcd, jpnm, unit, danwi, gb, FmtN(cnt), FmtN(box), FmtN(ea), FmtN(tot), FmtN2(eaga), WonInput.Fmt(amt), WonInput.Fmt(vat), WonInput.Fmt(hap), vatgb, memo);
         RecalcGridTotals();
         // A grid holding only the line just added is the first line of the slip, so the merge
         // prompt inside the save is suppressed in that case.
         bool silentMerge = VisibleRowCount() == 1;
-        if (SaveLineImmediate(text2, text5, text, num2, num3, num4, amt, amt2, amt3, amt4, text6, text7, silentMerge))
+        if (SaveLineImmediate(jpcd, danwi, gb, box, ea, tot, eaga, amt, vat, hap, vatgb, memo, silentMerge))
         {
-            SaveSpecialPrice(text2, amt);
+            SaveSpecialPrice(jpcd, eaga);
             ProNew();
             txtJpNm.Focus();
         }
@@ -78,41 +78,41 @@ public partial class frmDN1205 : Form
 
     private int VisibleRowCount()
     {
-        int num = 0;
+        int count = 0;
         foreach (DataGridViewRow row in dgv.Rows)
         {
             if (!row.IsNewRow)
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     private void RecalcGridTotals()
     {
-        decimal num = default(decimal);
-        decimal num2 = default(decimal);
-        decimal num3 = default(decimal);
+        decimal amt = default(decimal);
+        decimal vat = default(decimal);
+        decimal hap = default(decimal);
         foreach (DataGridViewRow row in dgv.Rows)
         {
             if (!row.IsNewRow)
             {
                 // Columns 10, 11 and 12 hold supply, VAT and total; only committed rows are
                 // summed, and the empty new-row placeholder is skipped.
-                num += WonInput.Parse(row.Cells[10].Value);
-                num2 += WonInput.Parse(row.Cells[11].Value);
-                num3 += WonInput.Parse(row.Cells[12].Value);
+                amt += WonInput.Parse(row.Cells[10].Value);
+                vat += WonInput.Parse(row.Cells[11].Value);
+                hap += WonInput.Parse(row.Cells[12].Value);
             }
         }
-        txtIbAmt.Text = WonInput.Fmt(num);
-        txtIbVat.Text = WonInput.Fmt(num2);
-        txtIbHap.Text = WonInput.Fmt(num3);
-        decimal num4 = ParseN(txtJunJango.Text);
-        decimal num5 = ParseN(txtCash.Text) + ParseN(txtCard.Text) + ParseN(txtBank.Text) + ParseN(txtHal.Text);
+        txtIbAmt.Text = WonInput.Fmt(amt);
+        txtIbVat.Text = WonInput.Fmt(vat);
+        txtIbHap.Text = WonInput.Fmt(hap);
+        decimal junJango = ParseN(txtJunJango.Text);
+        decimal payTot = ParseN(txtCash.Text) + ParseN(txtCard.Text) + ParseN(txtBank.Text) + ParseN(txtHal.Text);
         // The new balance is the previous balance plus this slip's total minus all payments. For
         // example, 100,000 + 55,000 − 30,000 gives 125,000.
-        txtHunJango.Text = WonInput.Fmt(num4 + num3 - num5);
+        txtHunJango.Text = WonInput.Fmt(junJango + hap - payTot);
     }
 
     private void dgv_KeyDown(object sender, KeyEventArgs e)
@@ -204,10 +204,10 @@ public partial class frmDN1205 : Form
         // paint, so the value is added to the items and the exception is suppressed.
         if (e.ColumnIndex == 4 && e.RowIndex >= 0 && dgv.Columns[4] is DataGridViewComboBoxColumn dataGridViewComboBoxColumn)
         {
-            string text = Conversions.ToString(dgv.Rows[e.RowIndex].Cells[4].Value ?? "").Trim();
-            if (text.Length > 0 && !dataGridViewComboBoxColumn.Items.Contains(text))
+            string kind = Conversions.ToString(dgv.Rows[e.RowIndex].Cells[4].Value ?? "").Trim();
+            if (kind.Length > 0 && !dataGridViewComboBoxColumn.Items.Contains(kind))
             {
-                dataGridViewComboBoxColumn.Items.Add(text);
+                dataGridViewComboBoxColumn.Items.Add(kind);
             }
         }
         e.ThrowException = false;
@@ -275,51 +275,51 @@ public partial class frmDN1205 : Form
         {
             return;
         }
-        string a = Conversions.ToString(dataGridViewRow.Cells[0].Value ?? "").Trim();
+        string jpcd = Conversions.ToString(dataGridViewRow.Cells[0].Value ?? "").Trim();
         string gubun = Conversions.ToString(dataGridViewRow.Cells[4].Value ?? "").Trim();
-        decimal num = ParseN(dataGridViewRow.Cells[5].Value);
+        decimal cnt = ParseN(dataGridViewRow.Cells[5].Value);
         // A missing or non-positive per-box count is treated as 1, so the box arithmetic below
         // never divides by zero.
-        if (num <= 0m)
+        if (cnt <= 0m)
         {
-            num = 1m;
+            cnt = 1m;
         }
         // Quantities are taken as absolute values and the sign is applied again from the kind at
         // the end, so editing a 반품 row cannot flip its sign twice.
-        decimal num2 = Math.Abs(ParseN(dataGridViewRow.Cells[6].Value));
-        decimal num3 = Math.Abs(ParseN(dataGridViewRow.Cells[7].Value));
-        decimal num4 = Math.Abs(ParseN(dataGridViewRow.Cells[8].Value));
-        decimal num5 = ParseN(dataGridViewRow.Cells[9].Value);
+        decimal box = Math.Abs(ParseN(dataGridViewRow.Cells[6].Value));
+        decimal ea = Math.Abs(ParseN(dataGridViewRow.Cells[7].Value));
+        decimal tot = Math.Abs(ParseN(dataGridViewRow.Cells[8].Value));
+        decimal eaga = ParseN(dataGridViewRow.Cells[9].Value);
         string vatGb = Conversions.ToString(dataGridViewRow.Cells[13].Value ?? "").Trim();
         switch (col)
         {
             case 4:
                 if (gubun == "샘플")
                 {
-                    num5 = default(decimal);
+                    eaga = default(decimal);
                 }
                 break;
             case 6:
             case 7:
                 // Editing boxes or units rebuilds the total. For example, 2 boxes of 12 plus 1
                 // unit gives 25.
-                num4 = num * num2 + num3;
+                tot = cnt * box + ea;
                 break;
             case 8:
                 // Editing the total splits it back into boxes and units, except for products whose
                 // origin is 시장사입, which keep the boxes and units as entered.
-                if (!IsSijangSaip(a))
+                if (!IsSijangSaip(jpcd))
                 {
-                    if (num <= 1m)
+                    if (cnt <= 1m)
                     {
-                        num2 = default(decimal);
-                        num3 = num4;
+                        box = default(decimal);
+                        ea = tot;
                     }
                     else
                     {
                         // For example, a total of 25 with 12 per box gives 2 boxes and 1 unit.
-                        num2 = Math.Floor(num4 / num);
-                        num3 = num4 % num;
+                        box = Math.Floor(tot / cnt);
+                        ea = tot % cnt;
                     }
                 }
                 break;
@@ -334,17 +334,17 @@ public partial class frmDN1205 : Form
         }
         if (gubun == "반품")
         {
-            num2 = -num2;
-            num3 = -num3;
-            num4 = -num4;
+            box = -box;
+            ea = -ea;
+            tot = -tot;
         }
-        dataGridViewRow.Cells[6].Value = FmtN(num2);
-        dataGridViewRow.Cells[7].Value = FmtN(num3);
-        dataGridViewRow.Cells[8].Value = FmtN(num4);
+        dataGridViewRow.Cells[6].Value = FmtN(box);
+        dataGridViewRow.Cells[7].Value = FmtN(ea);
+        dataGridViewRow.Cells[8].Value = FmtN(tot);
         // The money cells are always derived from the signed total quantity times the unit price,
         // so a 반품 row yields negative amounts.
-        SplitSaleAmount(gubun, vatGb, num4 * num5, out var amt, out var vat, out var hap);
-        dataGridViewRow.Cells[9].Value = FmtN2(num5);
+        SplitSaleAmount(gubun, vatGb, tot * eaga, out var amt, out var vat, out var hap);
+        dataGridViewRow.Cells[9].Value = FmtN2(eaga);
         dataGridViewRow.Cells[10].Value = WonInput.Fmt(amt);
         dataGridViewRow.Cells[11].Value = WonInput.Fmt(vat);
         dataGridViewRow.Cells[12].Value = WonInput.Fmt(hap);
@@ -361,8 +361,8 @@ public partial class frmDN1205 : Form
             using SqlConnection sqlConnection = DbHelper.GetMainConnection();
             // Any lookup failure is logged and treated as not 시장사입, which means the total gets
             // split into boxes and units.
-            string text = sqlConnection.ExecuteScalar<string>("SELECT orgb_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd });
-            return (text ?? "").Trim() == "시장사입";
+            string orgb = sqlConnection.ExecuteScalar<string>("SELECT orgb_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd });
+            return (orgb ?? "").Trim() == "시장사입";
         }
         catch (Exception ex)
         {
@@ -428,17 +428,17 @@ public partial class frmDN1205 : Form
     private static string SafeText(string s, int maxBytes)
     {
         s = s ?? "";
-        int num = 0;
+        int usedBytes = 0;
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
         foreach (char c in s)
         {
-            int num2 = ((Strings.AscW(c) > 127) ? 2 : 1);
-            if (num + num2 > maxBytes)
+            int charBytes = ((Strings.AscW(c) > 127) ? 2 : 1);
+            if (usedBytes + charBytes > maxBytes)
             {
                 break;
             }
             stringBuilder.Append(c);
-            num += num2;
+            usedBytes += charBytes;
         }
         return stringBuilder.ToString();
     }
@@ -622,48 +622,48 @@ public partial class frmDN1205 : Form
             // The grid is cleared before the file is read, so an error partway through leaves only
             // the rows read so far; nothing is saved until the user saves.
             dgv.Rows.Clear();
-            int num = 0;
-            int num2 = 0;
+            int added = 0;
+            int skipped = 0;
             using (ExcelSheet excelSheet = ExcelImportHelper.OpenFirstSheet(openFileDialog.FileName))
             {
                 // Row 1 is the header. Reading stops at an //EOR// marker in column A or at the
                 // first row with an empty product code in column I.
-                int num3 = 2;
+                int rowNo = 2;
                 while (true)
                 {
-                    if (excelSheet.Text("A" + num3).Trim() == "//EOR//")
+                    if (excelSheet.Text("A" + rowNo).Trim() == "//EOR//")
                     {
                         break;
                     }
-                    string text = excelSheet.Text("I" + num3).Trim();
-                    if (text.Length == 0)
+                    string jpcd = excelSheet.Text("I" + rowNo).Trim();
+                    if (jpcd.Length == 0)
                     {
                         break;
                     }
-                    string text2 = excelSheet.Text("M" + num3).Trim();
+                    string vatgb = excelSheet.Text("M" + rowNo).Trim();
                     // A VAT type other than 과세 or 면세 defaults to 과세.
-                    if (text2 != "과세" && text2 != "면세")
+                    if (vatgb != "과세" && vatgb != "면세")
                     {
-                        text2 = "과세";
+                        vatgb = "과세";
                     }
-                    decimal num4 = ParseN(excelSheet.Text("N" + num3));
-                    decimal eaga = ParseN(excelSheet.Text("O" + num3));
-                    string memo = "주문처리 : " + excelSheet.Text("AC" + num3).Trim() + " / 납기처리처 : " + excelSheet.Text("AE" + num3).Trim();
+                    decimal tot = ParseN(excelSheet.Text("N" + rowNo));
+                    decimal eaga = ParseN(excelSheet.Text("O" + rowNo));
+                    string memo = "주문처리 : " + excelSheet.Text("AC" + rowNo).Trim() + " / 납기처리처 : " + excelSheet.Text("AE" + rowNo).Trim();
                     // Codes that are not registered products are counted as skipped instead of
                     // aborting the import.
-                    if (AddImportedLine(dgv, text, num4, eaga, text2, memo))
+                    if (AddImportedLine(dgv, jpcd, tot, eaga, vatgb, memo))
                     {
-                        num++;
+                        added++;
                     }
                     else
                     {
-                        num2++;
+                        skipped++;
                     }
-                    num3++;
+                    rowNo++;
                 }
             }
             recalcGridTotals();
-            lblStatus.Text = $"  엑셀 {num}건 불러옴" + ((num2 > 0) ? $" (미등록상품 {num2}건 제외)" : "") + " — 저장 전";
+            lblStatus.Text = $"  엑셀 {added}건 불러옴" + ((skipped > 0) ? $" (미등록상품 {skipped}건 제외)" : "") + " — 저장 전";
         }
         catch (Exception ex)
         {
@@ -678,9 +678,9 @@ public partial class frmDN1205 : Form
 
     private static bool AddImportedLine(DataGridView dgv, string jpcd, decimal tot, decimal eaga, string vatgb, string memo)
     {
-        string a;
-        string b;
-        decimal num;
+        string jpnm;
+        string unit;
+        decimal cnt;
         using (SqlConnection sqlConnection = DbHelper.GetMainConnection())
         {
             (string JpNm, string Unit, decimal? Cnt) tuple = sqlConnection.QueryFirstOrDefault<(string, string, decimal?)>("SELECT jpnm_020, unit_020, cnt_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd });
@@ -690,40 +690,40 @@ public partial class frmDN1205 : Form
             {
                 return false;
             }
-            a = (tuple.JpNm ?? "").Trim();
-            b = (tuple.Unit ?? "").Trim();
-            num = (tuple.Cnt ?? 1m);
+            jpnm = (tuple.JpNm ?? "").Trim();
+            unit = (tuple.Unit ?? "").Trim();
+            cnt = (tuple.Cnt ?? 1m);
         }
-        if (num <= 0m)
+        if (cnt <= 0m)
         {
-            num = 1m;
+            cnt = 1m;
         }
-        string text = ((tot < 0m) ? "반품" : "매출");
+        string gubun = ((tot < 0m) ? "반품" : "매출");
         // A negative total marks a return. The boxes and units are split from its absolute value
         // and then negated. For example, −25 with 12 per box gives −2 boxes and −1 unit.
-        decimal num2 = Math.Truncate(Math.Abs(tot) / num);
-        decimal num3 = Math.Abs(tot) - num2 * num;
-        if (text == "반품")
+        decimal box = Math.Truncate(Math.Abs(tot) / cnt);
+        decimal ea = Math.Abs(tot) - box * cnt;
+        if (gubun == "반품")
         {
-            num2 = -num2;
-            num3 = -num3;
+            box = -box;
+            ea = -ea;
         }
-        decimal num4 = QtyRule.Won(tot * eaga);
-        decimal d;
-        decimal d2;
+        decimal hap = QtyRule.Won(tot * eaga);
+        decimal amt;
+        decimal vat;
         if (vatgb == "과세")
         {
             // For a taxable line the total includes VAT: supply is the total divided by 1.1 and
             // VAT is the remainder. For example, 11,000 gives 10,000 supply and 1,000 VAT.
-            d = QtyRule.Won(num4 / 1.1m);
-            d2 = num4 - d;
+            amt = QtyRule.Won(hap / 1.1m);
+            vat = hap - amt;
         }
         else
         {
-            d = num4;
-            d2 = default(decimal);
+            amt = hap;
+            vat = default(decimal);
         }
-        dgv.Rows.Add(jpcd, a, b, "EA", text, FmtN(num), FmtN(num2), FmtN(num3), FmtN(tot), FmtN2(eaga), WonInput.Fmt(d), WonInput.Fmt(d2), WonInput.Fmt(num4), vatgb, memo);
+        dgv.Rows.Add(jpcd, jpnm, unit, "EA", gubun, FmtN(cnt), FmtN(box), FmtN(ea), FmtN(tot), FmtN2(eaga), WonInput.Fmt(amt), WonInput.Fmt(vat), WonInput.Fmt(hap), vatgb, memo);
         return true;
     }
 
@@ -900,11 +900,11 @@ public partial class frmDN1205 : Form
             Y = acymd
         }) == 1)
         {
-            string text = "";
+            string closedAt = "";
             try
             {
                 using SqlConnection sqlConnection = DbHelper.GetMainConnection();
-                text = (sqlConnection.ExecuteScalar<string>("SELECT TOP 1 sys_update FROM WJ960 WHERE saup_960=@SP AND ymd_960=@Y", new
+                closedAt = (sqlConnection.ExecuteScalar<string>("SELECT TOP 1 sys_update FROM WJ960 WHERE saup_960=@SP AND ymd_960=@Y", new
                 {
                     SP = AppGlobals.SaupCd,
                     Y = acymd
@@ -913,7 +913,7 @@ public partial class frmDN1205 : Form
             catch
             {
             }
-            MessageBox.Show(text + " 시간 주문 마감되었습니다. 이후 등록이 불가합니다. 본사에 문의하세요.", Text);
+            MessageBox.Show(closedAt + " 시간 주문 마감되었습니다. 이후 등록이 불가합니다. 본사에 문의하세요.", Text);
             txtCustNm.Focus();
             return false;
         }

@@ -16,7 +16,7 @@ public partial class frmDN1205 : Form
     /// from state.idx, the method returns before adding anything, so a group is registered whole or
     /// not at all and subs stays untouched.
     /// </summary>
-    private static void hjg(string title, (string Field, string Sub)[] cols, ref HeaderGroupState state)
+    private static void AddHeaderGroup(string title, (string Field, string Sub)[] cols, ref HeaderGroupState state)
     {
         var groupIdx = new int[cols.Length];
         // All column indexes are looked up before the first write, so a miss halfway through
@@ -29,7 +29,7 @@ public partial class frmDN1205 : Form
     }
 
     /// <summary>
-    /// This is a struct, so it must be passed by ref as hjg does. A by-value copy would still share
+    /// This is a struct, so it must be passed by ref as AddHeaderGroup does. A by-value copy would still share
     /// the three collections, but any reassignment of a field would be lost.
     /// </summary>
     private struct HeaderGroupState

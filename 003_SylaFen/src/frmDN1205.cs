@@ -331,11 +331,11 @@ public partial class frmDN1205 : Form
 			this.FillCode(cn, this.cboCarCd, this._carMap, "SELECT code_010, name_010 FROM WJ010 WHERE gubun_010='C' ORDER BY code_010", noSaup: true);
 			foreach (ValueTuple<string, string> item in cn.Query<ValueTuple<string, string>>("SELECT sacd_050, sanm_050 FROM WJ050 ORDER BY sanm_050 ASC", null).AsList())
 			{
-				string text = (item.Item1 + " " + item.Item2).Trim();
-				this.cboSaCd.Items.Add(text);
+				string entry = (item.Item1 + " " + item.Item2).Trim();
+				this.cboSaCd.Items.Add(entry);
 				if (!this._saMap.ContainsKey(item.Item1))
 				{
-					this._saMap.Add(item.Item1, text);
+					this._saMap.Add(item.Item1, entry);
 				}
 			}
 			foreach (string item2 in cn.Query<string>("SELECT name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='A' ORDER BY code_010", new
@@ -359,28 +359,28 @@ public partial class frmDN1205 : Form
 
 	private void FillCode(SqlConnection cn, ComboBox cbo, Dictionary<string, string> map, string sql, bool noSaup = false)
 	{
-		object obj;
+		object prm;
 		if (!noSaup)
 		{
-			obj = new
+			prm = new
 			{
 				S = AppGlobals.SaupCd
 			};
 		}
 		else
 		{
-			obj = null;
+			prm = null;
 		}
 		// Each entry is shown as "code name", which CodeOf relies on to split the code back out.
 		// Only the first row for a duplicate code goes into the map, although every row is added
 		// to the list.
-		foreach (ValueTuple<string, string> item in cn.Query<ValueTuple<string, string>>(sql, obj).AsList())
+		foreach (ValueTuple<string, string> item in cn.Query<ValueTuple<string, string>>(sql, prm).AsList())
 		{
-			string text = (item.Item1 + " " + item.Item2).Trim();
-			cbo.Items.Add(text);
+			string entry = (item.Item1 + " " + item.Item2).Trim();
+			cbo.Items.Add(entry);
 			if (!map.ContainsKey(item.Item1))
 			{
-				map.Add(item.Item1, text);
+				map.Add(item.Item1, entry);
 			}
 		}
 	}
@@ -419,12 +419,12 @@ public partial class frmDN1205 : Form
 		{
 			return "";
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = text.IndexOf(' ');
+		if (space <= 0)
 		{
 			return text;
 		}
-		return text.Substring(0, num);
+		return text.Substring(0, space);
 	}
 
 	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -459,15 +459,15 @@ public partial class frmDN1205 : Form
 
 	private void DoCustSearch()
 	{
-		string text = (this.txtCustNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string key = (this.txtCustNm.Text ?? "").Trim();
+		if (key.Length == 0)
 		{
 			this.txtCustNm.Focus();
 			return;
 		}
 		try
 		{
-			CustSearchResult? custSearchResult = CustSearchHelper.Search(text, "매출처", "중단", this, null, this.Scope.Sacd, null, false);
+			CustSearchResult? custSearchResult = CustSearchHelper.Search(key, "매출처", "중단", this, null, this.Scope.Sacd, null, false);
 			if (custSearchResult == null)
 			{
 				// A null result means no customer was picked, and the current entry stays as it
@@ -523,23 +523,23 @@ public partial class frmDN1205 : Form
 
 	private void LoadJunList()
 	{
-		string text = this.CurAcYmd();
-		string text2 = this.txtCustCd.Text.Trim();
+		string ymd = this.CurAcYmd();
+		string cust = this.txtCustCd.Text.Trim();
 		// Rebuilding the slip-number list raises SelectedIndexChanged; the flag stops each change
 		// from running a search until the list and proposed number are set.
 		this._suppressJun = true;
 		try
 		{
 			this.cboJunNo.Items.Clear();
-			if (text2.Length != 0)
+			if (cust.Length != 0)
 			{
 				using SqlConnection cn = DbHelper.GetMainConnection();
 				// Slip numbers are cast to int so the list shows them without leading zeros.
 				foreach (int item in cn.Query<int>("SELECT CAST(junno_120 AS int) FROM WJ120 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C GROUP BY junno_120 ORDER BY junno_120", new
 				{
 					SAUP = AppGlobals.SaupCd,
-					Y = text,
-					C = text2
+					Y = ymd,
+					C = cust
 				}).AsList())
 				{
 					this.cboJunNo.Items.Add(item.ToString());
@@ -547,8 +547,8 @@ public partial class frmDN1205 : Form
 				int valueOrDefault = cn.ExecuteScalar<int?>("SELECT MAX(junno_120) FROM WJ120 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C", new
 				{
 					SAUP = AppGlobals.SaupCd,
-					Y = text,
-					C = text2
+					Y = ymd,
+					C = cust
 				}).GetValueOrDefault();
 				// Proposes the next slip number as the day's highest plus one; with no slips yet
 				// MAX is NULL, so the default 0 gives "1", and with slips 1, 2 and 5 it gives "6".
