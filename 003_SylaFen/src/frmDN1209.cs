@@ -28,8 +28,7 @@ public class frmDN1209 : Form
 
 
     /// <summary>
-    /// Column indices in the grid, in the order the columns are added. Elsewhere the same positions
-    /// are used as literal numbers, so reordering columns means updating both.
+    /// Column indices in the grid, in the order the columns are added.
     /// </summary>
     private const int CYMD = 0;
 
@@ -532,9 +531,7 @@ public class frmDN1209 : Form
     }
 
     /// <summary>
-    /// The literal column numbers here follow the C* constants (11 = CBOX, 12 = CEA, 14 = CIBEA, 16
-    /// = CSLEA, 18 = CAMT, 19 = CVAT). Edited text is first normalised to the column's number
-    /// format.
+    /// Edited text is first normalised to the column's number format.
     /// </summary>
     private void dgv_CellEndEdit(object sender, DataGridViewCellEventArgs e)
     {
@@ -544,15 +541,15 @@ public class frmDN1209 : Form
         }
         DataGridViewRow dataGridViewRow = dgv.Rows[e.RowIndex];
         int columnIndex = e.ColumnIndex;
-        if (columnIndex == 14 || columnIndex == 16)
+        if (columnIndex == CIBEA || columnIndex == CSLEA)
         {
             dataGridViewRow.Cells[columnIndex].Value = FmtN2(ColD(dataGridViewRow, columnIndex));
         }
-        else if (columnIndex == 11 || columnIndex == 12)
+        else if (columnIndex == CBOX || columnIndex == CEA)
         {
             dataGridViewRow.Cells[columnIndex].Value = FmtN(ColD(dataGridViewRow, columnIndex));
         }
-        else if (columnIndex == 18 || columnIndex == 19)
+        else if (columnIndex == CAMT || columnIndex == CVAT)
         {
             dataGridViewRow.Cells[columnIndex].Value = WonInput.Fmt(WonInput.Parse(dataGridViewRow.Cells[columnIndex].Value));
         }
@@ -561,23 +558,23 @@ public class frmDN1209 : Form
             // Only box count, piece count and the piece sale price trigger a full recalculation of
             // total quantity, supply, tax, total and margin. An edit to the purchase price is only
             // reformatted here.
-            case 11:
-            case 12:
-            case 16:
+            case CBOX:
+            case CEA:
+            case CSLEA:
                 {
                     // This is the same per-pack rule as the query, so a blank or non-positive cell
                     // counts as 1 piece per box.
-                    decimal num4 = ColD(dataGridViewRow, 10);
+                    decimal num4 = ColD(dataGridViewRow, CCNT);
                     if (num4 <= 0m)
                     {
                         num4 = 1m;
                     }
-                    decimal num5 = ColD(dataGridViewRow, 11) * num4 + ColD(dataGridViewRow, 12);
-                    decimal num6 = QtyRule.Won(num5 * ColD(dataGridViewRow, 16));
-                    decimal d = QtyRule.Won(num5 * ColD(dataGridViewRow, 14));
+                    decimal num5 = ColD(dataGridViewRow, CBOX) * num4 + ColD(dataGridViewRow, CEA);
+                    decimal num6 = QtyRule.Won(num5 * ColD(dataGridViewRow, CSLEA));
+                    decimal d = QtyRule.Won(num5 * ColD(dataGridViewRow, CIBEA));
                     decimal item;
                     decimal item2;
-                    if (SS(Conversions.ToString(dataGridViewRow.Cells[21].Value)) == "과세")
+                    if (SS(Conversions.ToString(dataGridViewRow.Cells[CVATGB].Value)) == "과세")
                     {
                         item = QtyRule.Won(num6 / 1.1m);
                         item2 = num6 - item;
@@ -588,18 +585,18 @@ public class frmDN1209 : Form
                         item2 = 0m;
                     }
                     decimal num7 = ((num6 != 0m) ? Math.Round((num6 - d) / num6 * 100m, 2) : 0m);
-                    dataGridViewRow.Cells[13].Value = FmtN(num5);
-                    dataGridViewRow.Cells[18].Value = WonInput.Fmt(item);
-                    dataGridViewRow.Cells[19].Value = WonInput.Fmt(item2);
-                    dataGridViewRow.Cells[20].Value = WonInput.Fmt(num6);
-                    dataGridViewRow.Cells[17].Value = FmtN2(num7);
+                    dataGridViewRow.Cells[CTOT].Value = FmtN(num5);
+                    dataGridViewRow.Cells[CAMT].Value = WonInput.Fmt(item);
+                    dataGridViewRow.Cells[CVAT].Value = WonInput.Fmt(item2);
+                    dataGridViewRow.Cells[CHAP].Value = WonInput.Fmt(num6);
+                    dataGridViewRow.Cells[CPRO].Value = FmtN2(num7);
                     break;
                 }
             // Editing supply or tax directly sets the total to their sum. Margin and quantity are
             // left unchanged.
-            case 18:
-            case 19:
-                dataGridViewRow.Cells[20].Value = WonInput.Fmt(WonInput.Parse(dataGridViewRow.Cells[18].Value) + WonInput.Parse(dataGridViewRow.Cells[19].Value));
+            case CAMT:
+            case CVAT:
+                dataGridViewRow.Cells[CHAP].Value = WonInput.Fmt(WonInput.Parse(dataGridViewRow.Cells[CAMT].Value) + WonInput.Parse(dataGridViewRow.Cells[CVAT].Value));
                 break;
         }
     }
@@ -655,25 +652,25 @@ public class frmDN1209 : Form
                     {
                         continue;
                     }
-                    string value = SS(Conversions.ToString(row.Cells[0].Value));
-                    string text2 = SS(Conversions.ToString(row.Cells[1].Value));
+                    string value = SS(Conversions.ToString(row.Cells[CYMD].Value));
+                    string text2 = SS(Conversions.ToString(row.Cells[CCUST].Value));
                     // Slip and sequence numbers are read back from the hidden text cells with Val.
                     // A blank cell gives 0.
-                    int num3 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[3].Value))));
-                    int num4 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[4].Value))));
-                    string text3 = SS(Conversions.ToString(row.Cells[5].Value));
+                    int num3 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CJUNNO].Value))));
+                    int num4 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CSEQ].Value))));
+                    string text3 = SS(Conversions.ToString(row.Cells[CJPCD].Value));
                     // Rows with no customer code are skipped and never updated or deleted.
                     if (text2.Length == 0)
                     {
                         continue;
                     }
-                    decimal num5 = ColD(row, 10);
-                    decimal num6 = ColD(row, 11);
-                    decimal num7 = ColD(row, 12);
-                    decimal num8 = ColD(row, 14);
-                    decimal d = ColD(row, 15);
-                    decimal d2 = ColD(row, 16);
-                    string text4 = SS(Conversions.ToString(row.Cells[21].Value));
+                    decimal num5 = ColD(row, CCNT);
+                    decimal num6 = ColD(row, CBOX);
+                    decimal num7 = ColD(row, CEA);
+                    decimal num8 = ColD(row, CIBEA);
+                    decimal d = ColD(row, CSLBOX);
+                    decimal d2 = ColD(row, CSLEA);
+                    string text4 = SS(Conversions.ToString(row.Cells[CVATGB].Value));
                     // Any tax flag other than "과세" is saved as "면세".
                     if (text4 != "과세")
                     {
@@ -1052,21 +1049,21 @@ public class frmDN1209 : Form
         }
         // Date, customer code, slip, sequence and box sale price are hidden but still hold values
         // that the save reads.
-        foreach (int num in new int[5] { 0, 1, 3, 4, 15 })
+        foreach (int num in new int[5] { CYMD, CCUST, CJUNNO, CSEQ, CSLBOX })
         {
             dgv.Columns[num].Visible = false;
         }
         // Only box count, piece count, purchase price, piece sale price, supply and tax can be
         // edited. All other columns were made read-only just above.
-        foreach (int num2 in new int[6] { 11, 12, 14, 16, 18, 19 })
+        foreach (int num2 in new int[6] { CBOX, CEA, CIBEA, CSLEA, CAMT, CVAT })
         {
             dgv.Columns[num2].ReadOnly = false;
             dgv.Columns[num2].DefaultCellStyle.BackColor = Color.White;
         }
         // Supply and tax cells use the won input handling, and CellEndEdit reformats them with
         // WonInput.
-        WonInput.AttachGrid(dgv, new int[2] { 18, 19 });
-        dgv.Columns[17].DefaultCellStyle.ForeColor = Color.FromArgb(0, 90, 30);
+        WonInput.AttachGrid(dgv, new int[2] { CAMT, CVAT });
+        dgv.Columns[CPRO].DefaultCellStyle.ForeColor = Color.FromArgb(0, 90, 30);
         stBar.BackColor = Color.FromArgb(51, 68, 100);
         stBar.SizingGrip = false;
         lblStatus.ForeColor = Color.White;
