@@ -213,11 +213,11 @@ public class frmDN1209 : Form
                 {
                     // The combo text is "code name", and BuseCode later takes the part before the
                     // first space. For a duplicate code, the map keeps the first entry.
-                    string text = ((item.code ?? "") + " " + (item.name ?? "")).Trim();
-                    cboBuse.Items.Add(text);
+                    string entry = ((item.code ?? "") + " " + (item.name ?? "")).Trim();
+                    cboBuse.Items.Add(entry);
                     if (!_buseMap.ContainsKey(item.code))
                     {
-                        _buseMap.Add(item.code, text);
+                        _buseMap.Add(item.code, entry);
                     }
                 }
                 // Order types are grouped by name so each name appears once, listed in the order
@@ -245,8 +245,8 @@ public class frmDN1209 : Form
         }
         // Takes the code before the first space. For example, "P01 Sales" gives "P01", and text
         // with no space is returned whole.
-        int num = text.IndexOf(' ');
-        return ((num > 0) ? text.Substring(0, num) : text).Trim();
+        int space = text.IndexOf(' ');
+        return ((space > 0) ? text.Substring(0, space) : text).Trim();
     }
 
     private void btnSearch_Click(object sender, EventArgs e)
@@ -280,14 +280,14 @@ public class frmDN1209 : Form
 
     private void PickCust()
     {
-        string text = txtCustNm.Text.Trim();
-        if (text.Length == 0)
+        string key = txtCustNm.Text.Trim();
+        if (key.Length == 0)
         {
             txtCustCd.Text = "";
             txtCustNm.Focus();
             return;
         }
-        CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매출처", "중단", this);
+        CustSearchResult custSearchResult = CustSearchHelper.Search(key, "매출처", "중단", this);
         if (custSearchResult != null)
         {
             txtCustCd.Text = custSearchResult.CustCd;
@@ -313,15 +313,15 @@ public class frmDN1209 : Form
 
     private void PickJp()
     {
-        string text = txtJpNm.Text.Trim();
-        if (text.Length == 0)
+        string key = txtJpNm.Text.Trim();
+        if (key.Length == 0)
         {
             // Clearing the product name also clears the product code, which removes that filter
             // from the next search.
             txtJpCd.Text = "";
             return;
         }
-        JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this);
+        JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(key, "", "", "", "", "", this);
         if (jepumSearchResult != null)
         {
             txtJpCd.Text = jepumSearchResult.JpCd;
@@ -346,8 +346,8 @@ public class frmDN1209 : Form
     {
         // An invalid date stops the search before the grid is cleared, so the rows already shown
         // remain.
-        string text = CurYmd();
-        if (!IsYmd8(text))
+        string ymd = CurYmd();
+        if (!IsYmd8(ymd))
         {
             MessageBox.Show("매출일이 잘못되었습니다.", Text);
             txtDD.Focus();
@@ -358,90 +358,90 @@ public class frmDN1209 : Form
             Cursor = Cursors.WaitCursor;
             dgv.SuspendLayout();
             dgv.Rows.Clear();
-            _searchYmd = text;
+            _searchYmd = ymd;
             // The query only ever covers one day: @ST and @ED both get the same yyyyMMdd value. A
             // per-pack count (cnt_020) that is zero or negative comes back as 1, so box-to-piece
             // conversion never multiplies by zero.
-            string text2 = "SELECT t.ymd_120 AS ymd, t.custcd_120 AS custcd, c.sangho_030 AS sangho, t.junno_120 AS junno, t.seq_120 AS seq,        t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, t.gubun_120 AS gubun,        CASE WHEN j.cnt_020 > 0 THEN j.cnt_020 ELSE 1 END AS cnt, t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, c.vat_030 AS vatgb   FROM WJ120 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120                INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120  WHERE t.saup_120=@S AND c.saup_030=@S AND t.ymd_120 BETWEEN @ST AND @ED";
-            string text3 = BuseCode();
-            string text4 = txtCustCd.Text.Trim();
-            string text5 = txtJpCd.Text.Trim();
-            string text6 = (cboOrGb.Text ?? "").Trim();
+            string sql = "SELECT t.ymd_120 AS ymd, t.custcd_120 AS custcd, c.sangho_030 AS sangho, t.junno_120 AS junno, t.seq_120 AS seq,        t.jpcd_120 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, t.gubun_120 AS gubun,        CASE WHEN j.cnt_020 > 0 THEN j.cnt_020 ELSE 1 END AS cnt, t.boxqty_120 AS boxqty, t.eaqty_120 AS eaqty, c.vat_030 AS vatgb   FROM WJ120 t INNER JOIN WJ030 c ON c.custcd_030 = t.custcd_120                INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_120  WHERE t.saup_120=@S AND c.saup_030=@S AND t.ymd_120 BETWEEN @ST AND @ED";
+            string buse = BuseCode();
+            string custKey = txtCustCd.Text.Trim();
+            string jpcdKey = txtJpCd.Text.Trim();
+            string orgb = (cboOrGb.Text ?? "").Trim();
             // Each filter is added only when its value is non-empty. An empty combo or code box
             // therefore means "all".
-            if (text3.Length > 0)
+            if (buse.Length > 0)
             {
-                text2 += " AND c.buse_030 = @buse";
+                sql += " AND c.buse_030 = @buse";
             }
-            if (text4.Length > 0)
+            if (custKey.Length > 0)
             {
-                text2 += " AND t.custcd_120 = @custcd";
+                sql += " AND t.custcd_120 = @custcd";
             }
-            if (text5.Length > 0)
+            if (jpcdKey.Length > 0)
             {
-                text2 += " AND t.jpcd_120 = @jpcd";
+                sql += " AND t.jpcd_120 = @jpcd";
             }
-            if (text6.Length > 0)
+            if (orgb.Length > 0)
             {
-                text2 += " AND j.orgb_020 = @orgb";
+                sql += " AND j.orgb_020 = @orgb";
             }
-            text2 += " ORDER BY t.ymd_120, t.custcd_120, j.jpnm_020 ASC";
-            int num = 0;
+            sql += " ORDER BY t.ymd_120, t.custcd_120, j.jpnm_020 ASC";
+            int count = 0;
             using (SqlConnection sqlConnection = DbHelper.GetMainConnection())
             {
-                foreach (EditRow item in sqlConnection.Query<EditRow>(text2, new
+                foreach (EditRow item in sqlConnection.Query<EditRow>(sql, new
                 {
                     S = AppGlobals.SaupCd,
-                    ST = text,
-                    ED = text,
-                    buse = text3,
-                    custcd = text4,
-                    jpcd = text5,
-                    orgb = text6
+                    ST = ymd,
+                    ED = ymd,
+                    buse = buse,
+                    custcd = custKey,
+                    jpcd = jpcdKey,
+                    orgb = orgb
                 }).AsList())
                 {
-                    string text7 = SS(item.custcd);
+                    string custcd = SS(item.custcd);
                     string jpcd = SS(item.jpcd);
-                    (decimal, decimal, decimal) tuple = ProDangaSearch(sqlConnection, text7, jpcd);
-                    decimal num2 = item.cnt ?? 1m;
-                    if (num2 <= 0m)
+                    (decimal, decimal, decimal) tuple = ProDangaSearch(sqlConnection, custcd, jpcd);
+                    decimal cnt = item.cnt ?? 1m;
+                    if (cnt <= 0m)
                     {
-                        num2 = 1m;
+                        cnt = 1m;
                     }
-                    decimal num3 = item.boxqty ?? 0m;
-                    decimal num4 = item.eaqty ?? 0m;
+                    decimal box = item.boxqty ?? 0m;
+                    decimal ea = item.eaqty ?? 0m;
                     // Total pieces = boxes × pieces per box + loose pieces. For example, 3 boxes ×
                     // 12 per box + 5 loose = 41.
-                    decimal num5 = num3 * num2 + num4;
+                    decimal tot = box * cnt + ea;
                     // The sale total uses the per-piece sale price (Item3), not the box price. For
                     // example, 41 pieces × 250 = 10,250 before QtyRule.Won rounding.
-                    decimal num6 = QtyRule.Won(num5 * tuple.Item3);
-                    decimal num7 = QtyRule.Won(num5 * tuple.Item1);
-                    string text8 = SS(item.vatgb);
-                    decimal item2;
-                    decimal item3;
-                    if (text8 == "과세")
+                    decimal hap = QtyRule.Won(tot * tuple.Item3);
+                    decimal ibHap = QtyRule.Won(tot * tuple.Item1);
+                    string vatgb = SS(item.vatgb);
+                    decimal amt;
+                    decimal vat;
+                    if (vatgb == "과세")
                     {
                         // For a "과세" customer the total already includes 10% tax. Supply is the
                         // total divided by 1.1 and rounded, and tax is whatever is left, so supply
                         // + tax always equals the total. For example, 11,000 gives 10,000 and
                         // 1,000.
-                        item2 = QtyRule.Won(num6 / 1.1m);
-                        item3 = num6 - item2;
+                        amt = QtyRule.Won(hap / 1.1m);
+                        vat = hap - amt;
                     }
                     else
                     {
-                        item2 = num6;
-                        item3 = 0m;
+                        amt = hap;
+                        vat = 0m;
                     }
                     // Margin percent = (sale − cost) / sale × 100, rounded to 2 places. For
                     // example, sale 11,000 and cost 8,800 give 20.00. A zero sale gives 0, which
                     // avoids dividing by zero.
-                    decimal num8 = ((num6 != 0m) ? Math.Round((num6 - num7) / num6 * 100m, 2) : 0m);
+                    decimal margin = ((hap != 0m) ? Math.Round((hap - ibHap) / hap * 100m, 2) : 0m);
                     dgv.Rows.Add(new object[22]
                     {
                         SS(item.ymd),
-                        text7,
+                        custcd,
                         SS(item.sangho),
                         ((item.junno ?? 0).ToString()),
                         ((item.seq ?? 0).ToString()),
@@ -450,24 +450,24 @@ public class frmDN1209 : Form
                         SS(item.unit),
                         SS(item.danwi),
                         SS(item.gubun),
-                        FmtN(num2),
-                        FmtN(num3),
-                        FmtN(num4),
-                        FmtN(num5),
+                        FmtN(cnt),
+                        FmtN(box),
+                        FmtN(ea),
+                        FmtN(tot),
                         FmtN2(tuple.Item1),
                         FmtN2(tuple.Item2),
                         FmtN2(tuple.Item3),
-                        FmtN2(num8),
-                        WonInput.Fmt(item2),
-                        WonInput.Fmt(item3),
-                        WonInput.Fmt(num6),
-                        text8
+                        FmtN2(margin),
+                        WonInput.Fmt(amt),
+                        WonInput.Fmt(vat),
+                        WonInput.Fmt(hap),
+                        vatgb
                     });
-                    num++;
+                    count++;
                 }
             }
             // The date shown is taken back out of the validated eight-character string.
-            lblStatus.Text = $"  조회 완료 — {num:#,##0}건  /  {text.Substring(0, 4)}-{text.Substring(4, 2)}-{text.Substring(6, 2)}";
+            lblStatus.Text = $"  조회 완료 — {count:#,##0}건  /  {ymd.Substring(0, 4)}-{ymd.Substring(4, 2)}-{ymd.Substring(6, 2)}";
         }
         catch (Exception ex)
         {
@@ -488,12 +488,12 @@ public class frmDN1209 : Form
     /// </summary>
     private static (decimal ib, decimal box, decimal ea) ProDangaSearch(SqlConnection cn, string custcd, string jpcd)
     {
-        string text = SS(cn.ExecuteScalar<string>("SELECT slgb_030 FROM WJ030 WHERE saup_030=@S AND custcd_030=@C", new { S = AppGlobals.SaupCd, C = custcd }));
-        if (text.Length == 0)
+        string slgb = SS(cn.ExecuteScalar<string>("SELECT slgb_030 FROM WJ030 WHERE saup_030=@S AND custcd_030=@C", new { S = AppGlobals.SaupCd, C = custcd }));
+        if (slgb.Length == 0)
         {
-            text = "H";
+            slgb = "H";
         }
-        decimal value = cn.ExecuteScalar<decimal?>("SELECT eagaa_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd }) ?? 0m;
+        decimal ibea = cn.ExecuteScalar<decimal?>("SELECT eagaa_020 FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd }) ?? 0m;
         // No WJ060 row yields a default tuple of two nulls, which the next lines turn into 0 so
         // the grade fallback runs.
         var (boxga, eaga) = cn.QueryFirstOrDefault<(decimal?, decimal?)>("SELECT boxga_060, eaga_060 FROM WJ060 WHERE saup_060=@S AND custcd_060=@C AND jpcd_060=@J", new
@@ -502,32 +502,32 @@ public class frmDN1209 : Form
             C = custcd,
             J = jpcd
         });
-        decimal num3 = boxga ?? 0m;
-        decimal num2 = eaga ?? 0m;
-        if (num3 == 0m)
+        decimal boxPrice = boxga ?? 0m;
+        decimal eaPrice = eaga ?? 0m;
+        if (boxPrice == 0m)
         {
-            num3 = DangaByGb(cn, jpcd, text, isBox: true);
+            boxPrice = DangaByGb(cn, jpcd, slgb, isBox: true);
         }
-        if (num2 == 0m)
+        if (eaPrice == 0m)
         {
-            num2 = DangaByGb(cn, jpcd, text, isBox: false);
+            eaPrice = DangaByGb(cn, jpcd, slgb, isBox: false);
         }
-        return (ib: value, box: num3, ea: num2);
+        return (ib: ibea, box: boxPrice, ea: eaPrice);
     }
 
     private static decimal DangaByGb(SqlConnection cn, string jpcd, string dangb, bool isBox)
     {
-        string text = SS(dangb).ToUpper();
+        string grade = SS(dangb).ToUpper();
         // Only a single letter A–H is accepted, because it is spliced into the column name. This
         // limits the SQL to sixteen fixed column names; any other grade yields a price of 0.
-        if (text.Length != 1 || text[0] < 'A' || text[0] > 'H')
+        if (grade.Length != 1 || grade[0] < 'A' || grade[0] > 'H')
         {
             return 0m;
         }
         // For example, grade "c" with isBox true reads column boxgac_020, and with isBox false
         // reads eagac_020.
-        string text2 = (isBox ? "boxga" : "eaga") + text.ToLower() + "_020";
-        return cn.ExecuteScalar<decimal?>("SELECT " + text2 + " FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd }) ?? 0m;
+        string col = (isBox ? "boxga" : "eaga") + grade.ToLower() + "_020";
+        return cn.ExecuteScalar<decimal?>("SELECT " + col + " FROM WJ020 WHERE jpcd_020=@J", new { J = jpcd }) ?? 0m;
     }
 
     /// <summary>
@@ -564,32 +564,32 @@ public class frmDN1209 : Form
                 {
                     // This is the same per-pack rule as the query, so a blank or non-positive cell
                     // counts as 1 piece per box.
-                    decimal num4 = ColD(dataGridViewRow, CCNT);
-                    if (num4 <= 0m)
+                    decimal cnt = ColD(dataGridViewRow, CCNT);
+                    if (cnt <= 0m)
                     {
-                        num4 = 1m;
+                        cnt = 1m;
                     }
-                    decimal num5 = ColD(dataGridViewRow, CBOX) * num4 + ColD(dataGridViewRow, CEA);
-                    decimal num6 = QtyRule.Won(num5 * ColD(dataGridViewRow, CSLEA));
-                    decimal d = QtyRule.Won(num5 * ColD(dataGridViewRow, CIBEA));
-                    decimal item;
-                    decimal item2;
+                    decimal tot = ColD(dataGridViewRow, CBOX) * cnt + ColD(dataGridViewRow, CEA);
+                    decimal hap = QtyRule.Won(tot * ColD(dataGridViewRow, CSLEA));
+                    decimal ibHap = QtyRule.Won(tot * ColD(dataGridViewRow, CIBEA));
+                    decimal amt;
+                    decimal vat;
                     if (SS(Conversions.ToString(dataGridViewRow.Cells[CVATGB].Value)) == "과세")
                     {
-                        item = QtyRule.Won(num6 / 1.1m);
-                        item2 = num6 - item;
+                        amt = QtyRule.Won(hap / 1.1m);
+                        vat = hap - amt;
                     }
                     else
                     {
-                        item = num6;
-                        item2 = 0m;
+                        amt = hap;
+                        vat = 0m;
                     }
-                    decimal num7 = ((num6 != 0m) ? Math.Round((num6 - d) / num6 * 100m, 2) : 0m);
-                    dataGridViewRow.Cells[CTOT].Value = FmtN(num5);
-                    dataGridViewRow.Cells[CAMT].Value = WonInput.Fmt(item);
-                    dataGridViewRow.Cells[CVAT].Value = WonInput.Fmt(item2);
-                    dataGridViewRow.Cells[CHAP].Value = WonInput.Fmt(num6);
-                    dataGridViewRow.Cells[CPRO].Value = FmtN2(num7);
+                    decimal margin = ((hap != 0m) ? Math.Round((hap - ibHap) / hap * 100m, 2) : 0m);
+                    dataGridViewRow.Cells[CTOT].Value = FmtN(tot);
+                    dataGridViewRow.Cells[CAMT].Value = WonInput.Fmt(amt);
+                    dataGridViewRow.Cells[CVAT].Value = WonInput.Fmt(vat);
+                    dataGridViewRow.Cells[CHAP].Value = WonInput.Fmt(hap);
+                    dataGridViewRow.Cells[CPRO].Value = FmtN2(margin);
                     break;
                 }
             // Editing supply or tax directly sets the total to their sum. Margin and quantity are
@@ -620,15 +620,15 @@ public class frmDN1209 : Form
 
     private int VisibleRowCount()
     {
-        int num = 0;
+        int count = 0;
         foreach (DataGridViewRow row in dgv.Rows)
         {
             if (!row.IsNewRow)
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -638,12 +638,12 @@ public class frmDN1209 : Form
     private void ProSave()
     {
         // The rebuild and the log use the validated date of the search that loaded the grid.
-        string text = _searchYmd;
+        string ymd = _searchYmd;
         try
         {
             Cursor = Cursors.WaitCursor;
-            int num = 0;
-            int num2 = 0;
+            int updated = 0;
+            int deleted = 0;
             using (SqlConnection sqlConnection = DbHelper.GetMainConnection())
             {
                 foreach (DataGridViewRow row in dgv.Rows)
@@ -652,90 +652,90 @@ public class frmDN1209 : Form
                     {
                         continue;
                     }
-                    string value = SS(Conversions.ToString(row.Cells[CYMD].Value));
-                    string text2 = SS(Conversions.ToString(row.Cells[CCUST].Value));
+                    string rowYmd = SS(Conversions.ToString(row.Cells[CYMD].Value));
+                    string custcd = SS(Conversions.ToString(row.Cells[CCUST].Value));
                     // Slip and sequence numbers are read back from the hidden text cells with Val.
                     // A blank cell gives 0.
-                    int num3 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CJUNNO].Value))));
-                    int num4 = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CSEQ].Value))));
-                    string text3 = SS(Conversions.ToString(row.Cells[CJPCD].Value));
+                    int junno = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CJUNNO].Value))));
+                    int seq = (int)Math.Round(Conversion.Val(SS(Conversions.ToString(row.Cells[CSEQ].Value))));
+                    string jpcd = SS(Conversions.ToString(row.Cells[CJPCD].Value));
                     // Rows with no customer code are skipped and never updated or deleted.
-                    if (text2.Length == 0)
+                    if (custcd.Length == 0)
                     {
                         continue;
                     }
-                    decimal num5 = ColD(row, CCNT);
-                    decimal num6 = ColD(row, CBOX);
-                    decimal num7 = ColD(row, CEA);
-                    decimal num8 = ColD(row, CIBEA);
-                    decimal d = ColD(row, CSLBOX);
-                    decimal d2 = ColD(row, CSLEA);
-                    string text4 = SS(Conversions.ToString(row.Cells[CVATGB].Value));
+                    decimal cnt = ColD(row, CCNT);
+                    decimal box = ColD(row, CBOX);
+                    decimal ea = ColD(row, CEA);
+                    decimal ibea = ColD(row, CIBEA);
+                    decimal slbox = ColD(row, CSLBOX);
+                    decimal slea = ColD(row, CSLEA);
+                    string vatgb = SS(Conversions.ToString(row.Cells[CVATGB].Value));
                     // Any tax flag other than "과세" is saved as "면세".
-                    if (text4 != "과세")
+                    if (vatgb != "과세")
                     {
-                        text4 = "면세";
+                        vatgb = "면세";
                     }
                     // Saved amounts are recomputed from quantities and prices using the same rules
                     // as the search. The supply and tax cells themselves are not read.
-                    decimal num9 = num6 * num5 + num7;
-                    decimal num10 = QtyRule.Won(num9 * d2);
-                    decimal num11 = QtyRule.Won(num9 * num8);
-                    decimal value2;
-                    decimal value4;
-                    decimal value5;
-                    decimal value6;
+                    decimal tot = box * cnt + ea;
+                    decimal hap = QtyRule.Won(tot * slea);
+                    decimal ibhap = QtyRule.Won(tot * ibea);
+                    decimal amt;
+                    decimal ibamt;
+                    decimal ibvat;
+                    decimal vat;
                     // Sale and purchase amounts are each split into supply and tax. The stored vat
                     // is the sale-side tax.
-                    if (text4 == "과세")
+                    if (vatgb == "과세")
                     {
-                        value2 = QtyRule.Won(num10 / 1.1m);
-                        decimal value3 = num10 - value2;
-                        value4 = QtyRule.Won(num11 / 1.1m);
-                        value5 = num11 - value4;
-                        value6 = value3;
+                        amt = QtyRule.Won(hap / 1.1m);
+                        decimal saleVat = hap - amt;
+                        ibamt = QtyRule.Won(ibhap / 1.1m);
+                        ibvat = ibhap - ibamt;
+                        vat = saleVat;
                     }
                     else
                     {
-                        value2 = num10;
-                        value6 = 0m;
-                        value4 = num11;
-                        value5 = 0m;
+                        amt = hap;
+                        vat = 0m;
+                        ibamt = ibhap;
+                        ibvat = 0m;
                     }
                     // A row left with both box and piece counts at zero is deleted from WJ120
                     // rather than saved with zero quantity.
-                    if (num6 != 0m || num7 != 0m)
+                    if (box != 0m || ea != 0m)
                     {
                         // The row is keyed by business, date, customer, slip number and sequence.
                         // These all come from the hidden columns 0, 1, 3 and 4, so those columns
                         // must keep their values.
                         sqlConnection.Execute("UPDATE WJ120 SET cnt_120=@cnt, boxqty_120=@box, eaqty_120=@ea, slboxga_120=@slbox, sleaga_120=@slea,  amt_120=@amt, vat_120=@vat, hap_120=@hap, ibeaga_120=@ibea, ibamt_120=@ibamt, ibvat_120=@ibvat, ibhap_120=@ibhap,  sys_user=@U, sys_update=CONVERT(varchar(50),GETDATE(),20)  WHERE saup_120=@S AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J AND seq_120=@Sq", new
                         {
-                            cnt = num5,
-                            box = num6,
-                            ea = num7,
-                            slbox = d,
-                            slea = d2,
-                            amt = value2,
-                            vat = value6,
-                            hap = num10,
-                            ibea = num8,
-                            ibamt = value4,
-                            ibvat = value5,
-                            ibhap = num11,
+                            cnt = cnt,
+                            box = box,
+                            ea = ea,
+                            slbox = slbox,
+                            slea = slea,
+                            amt = amt,
+                            vat = vat,
+                            hap = hap,
+                            ibea = ibea,
+                            ibamt = ibamt,
+                            ibvat = ibvat,
+                            ibhap = ibhap,
                             U = AppGlobals.EmpCd,
                             S = AppGlobals.SaupCd,
-                            Y = value,
-                            C = text2,
-                            J = num3,
-                            Sq = num4
+                            Y = rowYmd,
+                            C = custcd,
+                            J = junno,
+                            Sq = seq
                         });
-                        num++;
+                        updated++;
                         // The customer's piece price is remembered in WJ060 only when it is
                         // non-zero, so a cleared price never overwrites a stored one.
-                        if (d2 != 0m)
+                        if (slea != 0m)
                         {
-                            SaveWJ060(sqlConnection, text2, text3, d, d2);
+                            SaveWJ060(sqlConnection, custcd, jpcd, slbox, slea);
                         }
                     }
                     else
@@ -743,12 +743,12 @@ public class frmDN1209 : Form
                         sqlConnection.Execute("DELETE FROM WJ120 WHERE saup_120=@S AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J AND seq_120=@Sq", new
                         {
                             S = AppGlobals.SaupCd,
-                            Y = value,
-                            C = text2,
-                            J = num3,
-                            Sq = num4
+                            Y = rowYmd,
+                            C = custcd,
+                            J = junno,
+                            Sq = seq
                         });
-                        num2++;
+                        deleted++;
                     }
                 }
                 try
@@ -759,8 +759,8 @@ public class frmDN1209 : Form
                     sqlConnection.Execute("EXEC pg_WJ320_recovery @S,@ST,@ED,@U", new
                     {
                         S = AppGlobals.SaupCd,
-                        ST = text,
-                        ED = text,
+                        ST = ymd,
+                        ED = ymd,
                         U = AppGlobals.EmpCd
                     }, null, 300);
                 }
@@ -768,9 +768,9 @@ public class frmDN1209 : Form
                 {
                     ErrorLogger.Log("frmDN1209.ProSave.recovery", ex);
                 }
-                SaveLog(sqlConnection, text);
+                SaveLog(sqlConnection, ymd);
             }
-            lblStatus.Text = $"  저장 완료 — 수정 {num:#,##0}건 / 삭제 {num2:#,##0}건";
+            lblStatus.Text = $"  저장 완료 — 수정 {updated:#,##0}건 / 삭제 {deleted:#,##0}건";
             MessageBox.Show("저장 되었습니다.", Text);
             // Searching again reloads the grid from the database, so the recomputed amounts and
             // removed rows are what the user sees.
@@ -1049,16 +1049,16 @@ public class frmDN1209 : Form
         }
         // Date, customer code, slip, sequence and box sale price are hidden but still hold values
         // that the save reads.
-        foreach (int num in new int[5] { CYMD, CCUST, CJUNNO, CSEQ, CSLBOX })
+        foreach (int col in new int[5] { CYMD, CCUST, CJUNNO, CSEQ, CSLBOX })
         {
-            dgv.Columns[num].Visible = false;
+            dgv.Columns[col].Visible = false;
         }
         // Only box count, piece count, purchase price, piece sale price, supply and tax can be
         // edited. All other columns were made read-only just above.
-        foreach (int num2 in new int[6] { CBOX, CEA, CIBEA, CSLEA, CAMT, CVAT })
+        foreach (int col in new int[6] { CBOX, CEA, CIBEA, CSLEA, CAMT, CVAT })
         {
-            dgv.Columns[num2].ReadOnly = false;
-            dgv.Columns[num2].DefaultCellStyle.BackColor = Color.White;
+            dgv.Columns[col].ReadOnly = false;
+            dgv.Columns[col].DefaultCellStyle.BackColor = Color.White;
         }
         // Supply and tax cells use the won input handling, and CellEndEdit reformats them with
         // WonInput.
@@ -1170,18 +1170,18 @@ public class frmDN1209 : Form
             // the whole group.
             void G(string title, (string head, string sub)[] cols)
             {
-                int[] array = new int[cols.Length];
+                int[] groupIdx = new int[cols.Length];
                 for (int i = 0; i < cols.Length; i++)
                 {
-                    if (!idx.TryGetValue(cols[i].head, out array[i]))
+                    if (!idx.TryGetValue(cols[i].head, out groupIdx[i]))
                     {
                         return;
                     }
                 }
-                groups.Add((title, array));
+                groups.Add((title, groupIdx));
                 for (int j = 0; j < cols.Length; j++)
                 {
-                    subs[array[j]] = cols[j].sub;
+                    subs[groupIdx[j]] = cols[j].sub;
                 }
             }
         }
