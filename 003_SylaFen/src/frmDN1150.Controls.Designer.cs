@@ -412,7 +412,7 @@ namespace SylaFen
             g.GridColor = System.Drawing.Color.FromArgb(210, 215, 230);   // 연한 회색 격자
             g.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.None;
             g.EnableHeadersVisualStyles = false;
-            g.ColumnHeadersHeight = G_PREV_E;
+            g.ColumnHeadersHeight = 28;
             g.RowTemplate.Height = rowH;
             System.Windows.Forms.DataGridViewCellStyle hs = g.ColumnHeadersDefaultCellStyle;
             hs.BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
@@ -450,7 +450,7 @@ namespace SylaFen
         {
             b.Text = txt;
             b.AutoSize = false;
-            b.Size = new System.Drawing.Size(108, G_HUN_E);
+            b.Size = new System.Drawing.Size(108, 32);
             b.Image = icon;
             b.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             b.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -462,7 +462,7 @@ namespace SylaFen
 
         private static System.Drawing.Image Ic(string letter)
         {
-            var bmp = new System.Drawing.Bitmap(G_VATGB, G_VATGB);
+            var bmp = new System.Drawing.Bitmap(20, 20);
             using (var g = System.Drawing.Graphics.FromImage(bmp))
             {
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;

@@ -105,7 +105,7 @@ namespace SylaFen
             txtJpDanwi.Visible = false; pnlJp.Controls.Add(txtJpDanwi);
 
             // ── 그리드 ─────────────────────────
-            ConfigGrid(dgv, G_CNT); dgv.Dock = DockStyle.Fill;
+            ConfigGrid(dgv, 24); dgv.Dock = DockStyle.Fill;
             dgv.Columns.Add(NewCol("품번", 70, ContentAlignment.MiddleLeft));
             dgv.Columns.Add(NewCol("바코드", 90, ContentAlignment.MiddleLeft));
             dgv.Columns[1].Visible = false;

@@ -127,9 +127,9 @@ namespace SylaFen
                 // spans the rest of the box and gets a longer cut width of 66.
                 if (r < 3)
                 {
-                    DL(CutPt(cV[r], G_DANG_E),   fSn, 258,   VMid(pt0, pt1, fSn));
+                    DL(CutPt(cV[r], 30),   fSn, 258,   VMid(pt0, pt1, fSn));
                     DC(cL2[r],  fSm, 426.5f, VMid(pt0, pt1, fSm));
-                    DL(CutPt(cV2[r], G_ORBOX), fSn, 463,   VMid(pt0, pt1, fSn));
+                    DL(CutPt(cV2[r], 22), fSn, 463,   VMid(pt0, pt1, fSn));
                 }
                 else
                 {

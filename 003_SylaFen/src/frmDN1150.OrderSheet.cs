@@ -438,14 +438,14 @@ namespace SylaFen
             // added, so the sheet always has these 9 columns.
             void A(string k, string n, float xw, double w, bool nm, bool W) => c.Add(new OCol { Key = k, Name = n, PrintW = xw, XlsW = Math.Max(w, 4.0), Num = nm, Enabled = W });
             A("seq", "순번", 22, 5, false, true);
-            A("nm", "품명", 0, ib ? G_DANG_E : G_SO_E, false, true);
+            A("nm", "품명", 0, ib ? 30 : 34, false, true);
             A("unit", "규격", 78, 14, false, true);
             A("dw", "단위", 28, 7, false, true);
             A("cnt", "입수", 28, 7, true, true);
             A("box", "박스", 34, 8, true, ib);
             A("ea", "낱개", 34, 8, true, ib);
             A("tot", "총수량", ib ? 40f : 48f, ib ? 10 : 11, true, true);
-            A("memo", "비고", ib ? 110f : 130f, ib ? G_ORBOX : G_AVG_E, false, true);
+            A("memo", "비고", ib ? 110f : 130f, ib ? 22 : 26, false, true);
             return c;
         }
 

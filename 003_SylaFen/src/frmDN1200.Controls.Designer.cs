@@ -23,9 +23,8 @@ public partial class frmDN1200 : Form
 			BackColor = Color.White,
 			BorderStyle = BorderStyle.FixedSingle
 		};
-		// The width is the measured text plus 14 px, so a 40 px caption gives a 54 px label. The
-		// height comes from MEMO_MAX_BYTES rather than a fixed pixel value.
-		Lb.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, MEMO_MAX_BYTES);
+		// The width is the measured text plus 14 px, so a 40 px caption gives a 54 px label.
+		Lb.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
 		parent.Controls.Add(Lb);
 	}
 
@@ -236,9 +235,8 @@ public partial class frmDN1200 : Form
 
 	private static Image Ic(string letter)
 	{
-		// The bitmap is sized by MEMO_MAX_BYTES. The letter is always centred in a fixed 20x20
-		// area anchored at the top-left corner, whatever the bitmap size.
-		Bitmap bmp = new Bitmap(MEMO_MAX_BYTES, MEMO_MAX_BYTES);
+		// The letter is always centred in a fixed 20x20 area anchored at the top-left corner.
+		Bitmap bmp = new Bitmap(20, 20);
 		using Graphics g = Graphics.FromImage(bmp);
 		g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 		g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;

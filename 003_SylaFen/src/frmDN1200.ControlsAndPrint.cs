@@ -616,9 +616,7 @@ namespace SylaFen
             var doc = new PrintDocument();
             doc.DocumentName = "거래명세표";
             doc.DefaultPageSettings.Landscape = false;
-            // The top and bottom margins reuse MEMO_MAX_BYTES as their value, so changing that
-            // memo limit also moves the printed margins.
-            doc.DefaultPageSettings.Margins = new Margins(25, 25, MEMO_MAX_BYTES, MEMO_MAX_BYTES);
+            doc.DefaultPageSettings.Margins = new Margins(25, 25, 20, 20);
             AppGlobals.ApplyPrinter(doc, this);
             // 인쇄 시작 시 페이지 번호 초기화
             doc.BeginPrint += (_, _e) => { _prPageIdx = 0; };

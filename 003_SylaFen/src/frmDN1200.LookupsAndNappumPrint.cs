@@ -591,9 +591,9 @@ public partial class frmDN1200 : Form
             DL(Left8(_napHdr.CustAddr, 120), fontBody, 95.0f, rYd(1));
             // 행2: 배송기사(왼쪽)
             DL("배송기사", fontBold8, 26.0f, rY(2));
-            // The driver name is cut to MEMO_MAX_BYTES, while the other fields in this block use
+            // The driver name is cut to 20 points, while the other fields in this block use
             // fixed lengths or are not cut at all.
-            DL(Left8(_napHdr.EmpNm, MEMO_MAX_BYTES), fontBody, 95.0f, rYd(2));
+            DL(Left8(_napHdr.EmpNm, 20), fontBody, 95.0f, rYd(2));
             DL("배송기사 연락처", fontBold8, 279.0f, rY(2));
             DL(_napHdr.EmpTel, fontBody, 349.0f, rYd(2));
             // 행3: 차량번호(왼쪽)

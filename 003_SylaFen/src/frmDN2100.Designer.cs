@@ -309,13 +309,13 @@ public partial class frmDN2100 : Form
         // ====== Footer pnlBot ======
         pnlBot.Dock = DockStyle.Bottom; pnlBot.Height = 40;
         pnlBot.BackColor = Color.FromArgb(226, 232, 244);
-        AddLbl(pnlBot, "공급가", G_AMT, G_TOT); StyleSum(txtIbAmt, 68, 8, 110);
-        AddLbl(pnlBot, "부가세", 192, G_TOT); StyleSum(txtIbVat, 248, 8, 100);
-        AddLbl(pnlBot, "합계", 362, G_TOT); StyleSum(txtIbHap, 405, 8, 120);
-        AddLbl(pnlBot, "현금", 539, G_TOT); StyleMoney(txtCash, 582, 8, 90); txtCash.BackColor = Color.FromArgb(255, 255, 205);
-        AddLbl(pnlBot, "카드", 686, G_TOT); StyleMoney(txtCard, 729, 8, 90); txtCard.BackColor = Color.FromArgb(255, 255, 205);
-        AddLbl(pnlBot, "은행", 833, G_TOT); StyleMoney(txtBank, 876, 8, 90); txtBank.BackColor = Color.FromArgb(255, 255, 205);
-        AddLbl(pnlBot, "할인", 980, G_TOT); StyleMoney(txtHAL, 1023, 8, 90); txtHAL.BackColor = Color.FromArgb(255, 255, 205);
+        AddLbl(pnlBot, "공급가", 12, 10); StyleSum(txtIbAmt, 68, 8, 110);
+        AddLbl(pnlBot, "부가세", 192, 10); StyleSum(txtIbVat, 248, 8, 100);
+        AddLbl(pnlBot, "합계", 362, 10); StyleSum(txtIbHap, 405, 8, 120);
+        AddLbl(pnlBot, "현금", 539, 10); StyleMoney(txtCash, 582, 8, 90); txtCash.BackColor = Color.FromArgb(255, 255, 205);
+        AddLbl(pnlBot, "카드", 686, 10); StyleMoney(txtCard, 729, 8, 90); txtCard.BackColor = Color.FromArgb(255, 255, 205);
+        AddLbl(pnlBot, "은행", 833, 10); StyleMoney(txtBank, 876, 8, 90); txtBank.BackColor = Color.FromArgb(255, 255, 205);
+        AddLbl(pnlBot, "할인", 980, 10); StyleMoney(txtHAL, 1023, 8, 90); txtHAL.BackColor = Color.FromArgb(255, 255, 205);
         btnSugum.SetBounds(1064, 7, 90, 26); btnSugum.Text = "수금저장";
         btnSugum.FlatStyle = FlatStyle.Flat; btnSugum.Font = new Font("굴림", 9f, FontStyle.Bold);
         btnSugum.BackColor = Color.FromArgb(0, 120, 110); btnSugum.ForeColor = Color.White;
