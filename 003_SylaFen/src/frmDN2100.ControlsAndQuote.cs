@@ -493,9 +493,8 @@ public partial class frmDN2100 : System.Windows.Forms.Form
                 foreach (DataGridViewRow row in dgv.Rows)
                 {
                     if (row.IsNewRow) continue;
-                    // Grid cells are read by index. Indexes 0 to 9 are literal, and the rest come
-                    // from the G_ constants, so changing the grid column order has to change both.
-                    string cd = SS(Conversions.ToString(row.Cells[0].Value)); string jp = SS(Conversions.ToString(row.Cells[2].Value));
+                    // Grid cells are read by their G_ column constants.
+                    string cd = SS(Conversions.ToString(row.Cells[G_JPCD].Value)); string jp = SS(Conversions.ToString(row.Cells[G_JPNM].Value));
                     // Rows with neither a code in cell 0 nor a name in cell 2 are skipped and do
                     // not use up a sequence number. Numbering therefore stays 1, 2, 3 with no gaps
                     // from blank grid rows.
@@ -503,8 +502,8 @@ public partial class frmDN2100 : System.Windows.Forms.Form
                     seq++;
                     _qLines.Add(new QuoteLine
                     {
-                        Seq = seq, Jpnm = jp, Unit = SS(Conversions.ToString(row.Cells[3].Value)), Danwi = SS(Conversions.ToString(row.Cells[6].Value)),
-                        Cnt = ParseN(Conversions.ToString(row.Cells[7].Value)), Box = ParseN(Conversions.ToString(row.Cells[8].Value)), Ea = ParseN(Conversions.ToString(row.Cells[9].Value)),
+                        Seq = seq, Jpnm = jp, Unit = SS(Conversions.ToString(row.Cells[G_UNIT].Value)), Danwi = SS(Conversions.ToString(row.Cells[G_MGMTDW].Value)),
+                        Cnt = ParseN(Conversions.ToString(row.Cells[G_CNT].Value)), Box = ParseN(Conversions.ToString(row.Cells[G_BOX].Value)), Ea = ParseN(Conversions.ToString(row.Cells[G_EA].Value)),
                         Tot = ParseN(Conversions.ToString(row.Cells[G_TOT].Value)), BoxGa = ParseN(Conversions.ToString(row.Cells[G_BOXGA].Value)), Danga = ParseN(Conversions.ToString(row.Cells[G_DANGA].Value)),
                         Amt = ParseN(Conversions.ToString(row.Cells[G_AMT].Value)), Vat = ParseN(Conversions.ToString(row.Cells[G_VAT].Value)), Hap = ParseN(Conversions.ToString(row.Cells[G_HAP].Value)),
                         Memo = SS(Conversions.ToString(row.Cells[G_MEMO].Value))

@@ -295,9 +295,9 @@ public partial class frmDN2100 : Form
         dgv.Columns.Add(NewCol("과세", 50, ContentAlignment.MiddleCenter));
         dgv.Columns.Add(NewCol("참고사항", 140, ContentAlignment.MiddleLeft));
         dgv.Columns.Add(NewCol("박스가", 80, ContentAlignment.MiddleRight));
-        dgv.Columns[1].Visible = false;
-        dgv.Columns[4].Visible = false;
-        dgv.Columns[5].Visible = false;
+        dgv.Columns[G_BAR].Visible = false;
+        dgv.Columns[G_JPDW].Visible = false;
+        dgv.Columns[G_GUBUN].Visible = false;
         dgv.Columns[G_VATGB].Visible = false;
         dgv.Columns[G_MEMO].Visible = false;
         dgv.Columns[G_BOXGA].DisplayIndex = G_DANGA;

@@ -200,9 +200,9 @@ namespace SylaFen
             foreach (DataGridViewRow r in dgv.Rows)
             {
                 if (r.IsNewRow) continue;
-                decimal cnt = ParseN(r.Cells[7].Value?.ToString());
-                decimal bq = ParseN(r.Cells[8].Value?.ToString());
-                decimal eq = ParseN(r.Cells[9].Value?.ToString());
+                decimal cnt = ParseN(r.Cells[G_CNT].Value?.ToString());
+                decimal bq = ParseN(r.Cells[G_BOX].Value?.ToString());
+                decimal eq = ParseN(r.Cells[G_EA].Value?.ToString());
                 decimal tq = ParseN(r.Cells[G_TOT].Value?.ToString());
                 decimal ea = ParseN(r.Cells[G_DANGA].Value?.ToString());
                 // Rows with fewer cells than the box-price column are treated as having a box
@@ -211,7 +211,7 @@ namespace SylaFen
                 // Rows are recomputed with the current customer VAT setting and quantity rule, not
                 // with the ones in force when each row was added.
                 decimal hap = _qtyRule == '3' ? tq * ea : QtyRule.CalcHap(_qtyRule, bq, eq, cnt, bx, ea);
-                SplitQuoteAmount(r.Cells[5].Value?.ToString(), r.Cells[G_VATGB].Value?.ToString(),
+                SplitQuoteAmount(r.Cells[G_GUBUN].Value?.ToString(), r.Cells[G_VATGB].Value?.ToString(),
                     hap, out decimal a, out decimal vt, out decimal h);
                 r.Cells[G_AMT].Value = WonInput.Fmt(a);
                 r.Cells[G_VAT].Value = WonInput.Fmt(vt);

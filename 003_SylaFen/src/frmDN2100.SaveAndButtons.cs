@@ -132,7 +132,7 @@ public partial class frmDN2100 : Form
                 {
                     if (rw.IsNewRow)
                         continue;
-                    string jp = SS(Conversions.ToString(rw.Cells[0].Value));
+                    string jp = SS(Conversions.ToString(rw.Cells[G_JPCD].Value));
                     decimal tot = ParseN(Conversions.ToString(rw.Cells[G_TOT].Value));
                     // Rows with no product code or a total quantity of zero are not stored, so seq
                     // counts only the saved lines. A grid with only such rows saves nothing and
@@ -142,17 +142,17 @@ public partial class frmDN2100 : Form
                     // seq restarts at 1 on every save and gives the order that ProSearch reads
                     // back (ORDER BY seq_260).
                     seq++;
-                    string gubun = SS(Conversions.ToString(rw.Cells[5].Value));
+                    string gubun = SS(Conversions.ToString(rw.Cells[G_GUBUN].Value));
                     // Blank line type and unit fall back to "매출" and "EA" so the stored row always
                     // has a value.
                     if (gubun.Length == 0)
                         gubun = "매출";
-                    string danwi = SS(Conversions.ToString(rw.Cells[6].Value));
+                    string danwi = SS(Conversions.ToString(rw.Cells[G_MGMTDW].Value));
                     if (danwi.Length == 0)
                         danwi = "EA";
-                    decimal cnt = ParseN(Conversions.ToString(rw.Cells[7].Value));
-                    decimal box = ParseN(Conversions.ToString(rw.Cells[8].Value));
-                    decimal ea = ParseN(Conversions.ToString(rw.Cells[9].Value));
+                    decimal cnt = ParseN(Conversions.ToString(rw.Cells[G_CNT].Value));
+                    decimal box = ParseN(Conversions.ToString(rw.Cells[G_BOX].Value));
+                    decimal ea = ParseN(Conversions.ToString(rw.Cells[G_EA].Value));
                     decimal danga = ParseN(Conversions.ToString(rw.Cells[G_DANGA].Value));
                     decimal boxga = ParseN(Conversions.ToString(rw.Cells[G_BOXGA].Value));
                     decimal amt = WonInput.Parse(rw.Cells[G_AMT].Value);
@@ -396,7 +396,7 @@ public partial class frmDN2100 : Form
                 {
                     if (rw.IsNewRow)
                         continue;
-                    string jp = SS(Conversions.ToString(rw.Cells[0].Value));
+                    string jp = SS(Conversions.ToString(rw.Cells[G_JPCD].Value));
                     if (jp.Length == 0)
                         continue;
                     decimal ea = ParseN(Conversions.ToString(rw.Cells[G_DANGA].Value));
@@ -475,7 +475,7 @@ public partial class frmDN2100 : Form
                 {
                     if (rw.IsNewRow)
                         continue;
-                    string jp = SS(Conversions.ToString(rw.Cells[0].Value));
+                    string jp = SS(Conversions.ToString(rw.Cells[G_JPCD].Value));
                     if (jp.Length == 0)
                         continue;
                     decimal ea = ParseN(Conversions.ToString(rw.Cells[G_DANGA].Value));
