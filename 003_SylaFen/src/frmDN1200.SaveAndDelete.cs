@@ -43,7 +43,7 @@ namespace SylaFen
         string centerCd = CenterCd();
         string buseCd = BuseCd();
         string saCd = SaCdForSave();
-        int pageNo = (int)Math.Round(Conversion.Val((cboChasu.Text ?? "").Trim()));
+        int chasu = (int)Math.Round(Conversion.Val((cboChasu.Text ?? "").Trim()));
         string danGb = (cboDanGb.Text ?? "").Trim().ToUpper();
 
         var sw = Stopwatch.StartNew();
@@ -62,7 +62,7 @@ namespace SylaFen
                     _suppressJun = false;
 
                     // 기존 전표의 품목별 수량/단가 메모리 보관
-                    var existContract = new System.Collections.Generic.Dictionary<string, decimal[]>();
+                    var prevLines = new System.Collections.Generic.Dictionary<string, decimal[]>();
                     // Read the slip's current lines before the DELETE below and inside the same
                     // transaction. The quantity and price history comparison needs the values as
                     // they were before this save replaced them.
@@ -70,7 +70,7 @@ namespace SylaFen
                         cn, "SELECT jpcd_120,boxqty_120,eaqty_120,totqty_120,sleaga_120 FROM " + Tb("WJ120") +
                         " WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J",
                         new { SAUP = SaupOf("WJ120"), Y = acymd, C = custcd, J = junno }, tx))
-                        existContract[(e.jpcd ?? "").Trim()] = new[] { e.boxQty, e.eaQty, e.totQty, e.sleAga };
+                        prevLines[(e.jpcd ?? "").Trim()] = new[] { e.boxQty, e.eaQty, e.totQty, e.sleAga };
 
                     // All of the slip's lines are deleted and rewritten from the grid. A row
                     // removed from the grid therefore disappears from WJ120, and every kept row is
@@ -84,54 +84,54 @@ namespace SylaFen
                     foreach (DataGridViewRow vr in dgv.Rows)
                     {
                         if (vr.IsNewRow) continue;
-                        string c0 = Convert.ToString(vr.Cells[0].Value ?? "").Trim();
-                        if (c0.Length > 0) cdsSave.Add(c0);
+                        string code = Convert.ToString(vr.Cells[0].Value ?? "").Trim();
+                        if (code.Length > 0) cdsSave.Add(code);
                     }
                     // Unit prices for all grid codes are loaded in one query. Codes missing from
-                    // the result fall back to price 0 and pe 1 below.
+                    // the result fall back to price 0 and cnt 1 below.
                     var costBySave = LoadCostBatch(cn, tx, cdsSave);
 
                     int rno = 0;
-                    decimal ibWon = 0, ibTot = 0, ibMallTot = 0;
+                    decimal ibamt = 0, ibvat = 0, ibhap = 0;
                     foreach (DataGridViewRow vr in dgv.Rows)
                     {
                         if (vr.IsNewRow) continue;
                         rno++;
                         string jpcd = Convert.ToString(vr.Cells[0].Value ?? "").Trim();
-                        string unit = Convert.ToString(vr.Cells[3].Value ?? "").Trim();
+                        string danwi = Convert.ToString(vr.Cells[3].Value ?? "").Trim();
                         string gubun = Convert.ToString(vr.Cells[4].Value ?? "").Trim();
                         decimal box = ParseN(vr.Cells[6].Value), ea = ParseN(vr.Cells[7].Value), tot = ParseN(vr.Cells[8].Value);
-                        decimal aga = ParseN(vr.Cells[9].Value);
-                        // Column 15 is optional. A grid with fewer cells saves sleaga as 0.
-                        decimal slAga = vr.Cells.Count > 15 ? ParseN(vr.Cells[15].Value) : 0m;
-                        decimal margin = ParseN(vr.Cells[LINES_PER_PAGE].Value), sudang = ParseN(vr.Cells[11].Value), vat = ParseN(vr.Cells[12].Value);
+                        decimal eaga = ParseN(vr.Cells[9].Value);
+                        // Column 15 is optional. A grid with fewer cells saves slboxga as 0.
+                        decimal slboxga = vr.Cells.Count > 15 ? ParseN(vr.Cells[15].Value) : 0m;
+                        decimal amt = ParseN(vr.Cells[10].Value), vat = ParseN(vr.Cells[11].Value), hap = ParseN(vr.Cells[12].Value);
                         string bigo = Convert.ToString(vr.Cells[14].Value ?? "").Trim();
                         // Any text other than exactly "과세" is stored as "면세".
-                        string taxv = Convert.ToString(vr.Cells[13].Value ?? "").Trim() == "과세" ? "과세" : "면세";
+                        string vatgb = Convert.ToString(vr.Cells[13].Value ?? "").Trim() == "과세" ? "과세" : "면세";
                         // 품목코드 공란 또는 수량 0 인 행은 INSERT 없이 건너뜀
                         if (jpcd.Length == 0 || tot == 0) { rno--; continue; }   // INSERT되지 않은 행은 rno 보정
-                        // An empty type is inferred from the sign of the VAT. A negative VAT is a
+                        // An empty type is inferred from the sign of the total. A negative total is a
                         // return.
-                        if (gubun.Length == 0) gubun = vat < 0 ? "반품" : "매출";
-                        if (unit.Length == 0) unit = "EA";
-                        if (IsZeroGubun(gubun)) { margin = 0; sudang = 0; vat = 0; }   // 샘플증정 등 → 할인/수당/부가/IB 0
+                        if (gubun.Length == 0) gubun = hap < 0 ? "반품" : "매출";
+                        if (danwi.Length == 0) danwi = "EA";
+                        if (IsZeroGubun(gubun)) { amt = 0; vat = 0; hap = 0; }   // 샘플증정 등 → 공급가/부가/금액/IB 0
 
-                        decimal equPrice = 0, pe = 1;
-                        if (costBySave.TryGetValue(jpcd, out var ce)) { equPrice = ce.Item1; pe = ce.Item2; }
+                        decimal ibeaga = 0, cnt = 1;
+                        if (costBySave.TryGetValue(jpcd, out var cost)) { ibeaga = cost.Item1; cnt = cost.Item2; }
                         // CalcIb updates the three totals by reference. For zero-type rows they
                         // are forced back to 0 on the next line, after the call.
-                        CalcIb(equPrice, tot, sudang, ref ibWon, ref ibTot, ref ibMallTot);
-                        if (IsZeroGubun(gubun)) { ibWon = 0; ibTot = 0; ibMallTot = 0; }
+                        CalcIb(ibeaga, tot, vat, ref ibamt, ref ibvat, ref ibhap);
+                        if (IsZeroGubun(gubun)) { ibamt = 0; ibvat = 0; ibhap = 0; }
                         // The array holds box, ea, total quantity and sleaga_120 from the previous
                         // save. An item that is new to the slip gets zeros, so it never produces a
                         // history row.
-                        var ce2 = existContract.ContainsKey(jpcd) ? existContract[jpcd] : new[] { 0m, 0m, 0m, 0m };
+                        var old = prevLines.ContainsKey(jpcd) ? prevLines[jpcd] : new[] { 0m, 0m, 0m, 0m };
 
-                        InsertWj120(cn, tx, acymd, custcd, junno, rno, jpcd, unit, pe, box, ea, tot, equPrice, aga, margin, sudang, vat,
-                            centerCd, GubunToDb(gubun), taxv, buseCd, saCd, pageNo, danGb, ibWon, ibTot, ibMallTot, bigo, true,
-                            null, ce2[0], ce2[1], ce2[2], ce2[3], slAga);
+                        InsertWj120(cn, tx, acymd, custcd, junno, rno, jpcd, danwi, cnt, box, ea, tot, ibeaga, eaga, amt, vat, hap,
+                            centerCd, GubunToDb(gubun), vatgb, buseCd, saCd, chasu, danGb, ibamt, ibvat, ibhap, bigo, true,
+                            null, old[0], old[1], old[2], old[3], slboxga);
                         // 수량/단가 변경 시 WJ1204 이력 — 이력 실패는 메인 저장 무관
-                        if (ce2[2] != 0 && aga != 0 && (tot != ce2[2] || aga != ce2[3]))
+                        if (old[2] != 0 && eaga != 0 && (tot != old[2] || eaga != old[3]))
                         {
                             // History is written only when the old total quantity and the new
                             // price are both non-zero and either one changed. For example, old 10
@@ -140,10 +140,10 @@ namespace SylaFen
                             // with the next row.
                             try
                             {
-                                InsertWj1204(cn, tx, acymd, custcd, junno, rno, pageNo, jpcd, unit, pe, danGb,
-                                    ce2[0], ce2[1], ce2[2], ce2[3],
-                                    box, ea, tot, equPrice, aga, margin, sudang, vat, ibWon, ibTot, ibMallTot,
-                                    centerCd, GubunToDb(gubun), taxv, buseCd, saCd, bigo);
+                                InsertWj1204(cn, tx, acymd, custcd, junno, rno, chasu, jpcd, danwi, cnt, danGb,
+                                    old[0], old[1], old[2], old[3],
+                                    box, ea, tot, ibeaga, eaga, amt, vat, hap, ibamt, ibvat, ibhap,
+                                    centerCd, GubunToDb(gubun), vatgb, buseCd, saCd, bigo);
                             }
                             catch (Exception exH) { ErrorLogger.Log("frmDN1200.WJ1204", exH); }
                         }
