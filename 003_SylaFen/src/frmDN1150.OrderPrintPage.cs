@@ -87,18 +87,18 @@ namespace SylaFen
             void DR(string s, Font fn, float rxpt, float gy)
             { if (string.IsNullOrEmpty(s)) return; float w = g.MeasureString(s, fn, 100000, sf).Width; g.DrawString(s, fn, Brushes.Black, UX(rxpt) - w, gy, sf); }
             // 페이지 높이에 따른 표 배치 산출
-            float O_OUT_B;              // 외곽 테두리 하단선 (pt)
-            float O_TBL_B;              // 표 하단선 (pt)
-            int O_PER_PAGE;             // 페이지당 데이터행 수
-            float O_ROW_H;              // 데이터행 높이 (pt)
-            OrderLayout(_oPageHpt, out O_OUT_B, out O_TBL_B, out O_PER_PAGE, out O_ROW_H);
+            float frameB;               // 외곽 테두리 하단선 (pt)
+            float tblB;                 // 표 하단선 (pt)
+            int perPage;                // 페이지당 데이터행 수
+            float rowH;                 // 데이터행 높이 (pt)
+            OrderLayout(_oPageHpt, out frameB, out tblB, out perPage, out rowH);
             // Rows for this page are the slice starting at page index times rows per page; with 23
             // rows and 10 per page, page 2 (index 2) takes rows 20 to 22 only.
-            int iStart = _oPageIdx * O_PER_PAGE;
-            var rows = _oLines.Skip(iStart).Take(O_PER_PAGE).ToList();
+            int iStart = _oPageIdx * perPage;
+            var rows = _oLines.Skip(iStart).Take(perPage).ToList();
             bool isLast = _oPageIdx >= _oTotalPages - 1;
             // ---- 외곽 테두리 ----
-            RectP(14, 37, 566, O_OUT_B, pBV);
+            RectP(14, 37, 566, frameB, pBV);
             // ---- 제목 ----
             DC("발 주 서", fT, 290, UY(40));
             // ---- 발주일자 / 받는이 ----
@@ -154,16 +154,16 @@ namespace SylaFen
             float yHm = VMid(O_HDR_T, O_HDR_B, fNB);
             for (int c = 0; c < ncol; c++)
                 DC(oCols[c].Name, fNB, (bX[c] + bX[c + 1]) / 2, yHm); // 머리 가운데
-            RectP(bX[0], O_HDR_T, bX[ncol], O_TBL_B, pBV);
+            RectP(bX[0], O_HDR_T, bX[ncol], tblB, pBV);
             HL(bX[0], bX[ncol], O_HDR_B, pBV);
-            for (int c = 1; c < ncol; c++) VL(bX[c], O_HDR_T, O_TBL_B, pTn);
+            for (int c = 1; c < ncol; c++) VL(bX[c], O_HDR_T, tblB, pTn);
             // Row lines are drawn for the full per-page capacity, so a short last page still shows
             // empty ruled rows.
-            for (int i = 1; i < O_PER_PAGE; i++) HL(bX[0], bX[ncol], O_HDR_B + O_ROW_H * i, pTn);
+            for (int i = 1; i < perPage; i++) HL(bX[0], bX[ncol], O_HDR_B + rowH * i, pTn);
             for (int i = 0; i < rows.Count; i++)
             {
                 var L = rows[i];
-                float yT = O_HDR_B + O_ROW_H * i, yB = yT + O_ROW_H;
+                float yT = O_HDR_B + rowH * i, yB = yT + rowH;
                 float yN = VMid(yT, yB, fNn);
                 // 열별 정렬: 순번·단위 가운데, 문자열 왼쪽, 수치 오른쪽
                 for (int c = 0; c < ncol; c++)
@@ -185,8 +185,8 @@ namespace SylaFen
                 }
             }
             // 합계/계속 행
-            float yBot2 = O_TBL_B;
-            float yBot3 = O_TBL_B + 15;
+            float yBot2 = tblB;
+            float yBot3 = tblB + 15;
             // Only the final page gets the totals band and closing remarks below the table; other
             // pages use the same band for the continuation marker.
             if (isLast)
