@@ -136,8 +136,8 @@ public partial class frmDN1200 : Form
 		StyleNum(txtHal, 1010, 126, 47);
 		AddHdr(pnlSearch, "현미수", 1136, 25, 126);
 		StyleMoney(txtHunJango, 1136, 126, 47);
-		TextBox[] array = new TextBox[4] { txtCash, txtBank, txtCard, txtHal };
-		foreach (TextBox control in array)
+		TextBox[] payBoxes = new TextBox[4] { txtCash, txtBank, txtCard, txtHal };
+		foreach (TextBox control in payBoxes)
 		{
 			control.Enter += Money_Enter;
 			control.Leave += Money_Leave;
@@ -287,12 +287,12 @@ public partial class frmDN1200 : Form
 		_lbSlBox.Height = 24;
 		StyleNum(txtSlBoxGa, 738, 76, 169);
 		StyleNum(txtSlGa, 814, 76, 169);
-		TextBox[] array2 = new TextBox[2] { txtIbBoxGa, txtSlBoxGa };
-		foreach (TextBox obj in array2)
+		TextBox[] boxGaBoxes = new TextBox[2] { txtIbBoxGa, txtSlBoxGa };
+		foreach (TextBox box in boxGaBoxes)
 		{
-			obj.ReadOnly = true;
-			obj.TabStop = false;
-			obj.BackColor = Color.FromArgb(240, 240, 240);
+			box.ReadOnly = true;
+			box.TabStop = false;
+			box.BackColor = Color.FromArgb(240, 240, 240);
 		}
 		pnlSearch.Controls.AddRange(new Control[2] { txtIbBoxGa, txtSlBoxGa });
 		txtSlGa.ReadOnly = true;
@@ -421,11 +421,11 @@ public partial class frmDN1200 : Form
 			column.ReadOnly = true;
 		}
 		dgv.Columns[15].DisplayIndex = 9;
-		int[] array3 = new int[8] { 1, 6, 7, 8, 9, 11, 14, 15 };
-		foreach (int num2 in array3)
+		int[] editableCols = new int[8] { 1, 6, 7, 8, 9, 11, 14, 15 };
+		foreach (int col in editableCols)
 		{
-			dgv.Columns[num2].ReadOnly = false;
-			dgv.Columns[num2].DefaultCellStyle.BackColor = Color.White;
+			dgv.Columns[col].ReadOnly = false;
+			dgv.Columns[col].DefaultCellStyle.BackColor = Color.White;
 		}
 		dgv.Columns[4].ReadOnly = false;
 		stBar.BackColor = Color.FromArgb(51, 68, 100);

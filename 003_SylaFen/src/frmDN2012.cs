@@ -200,14 +200,14 @@ namespace SylaFen
             if (e.KeyCode != Keys.Return)
                 return;
             e.SuppressKeyPress = true;
-            TextBox[] array = new TextBox[6] { txtSTYY, txtSTMM, txtSTDD, txtEDYY, txtEDMM, txtEDDD };
+            TextBox[] dateBoxes = new TextBox[6] { txtSTYY, txtSTMM, txtSTDD, txtEDYY, txtEDMM, txtEDDD };
             // A sender that is not one of the six boxes gives -1, which also sends focus to the
             // department combo.
-            int num = Array.IndexOf(array, sender);
-            if (num >= 0 && num < array.Length - 1)
+            int pos = Array.IndexOf(dateBoxes, sender);
+            if (pos >= 0 && pos < dateBoxes.Length - 1)
             {
-                array[num + 1].Focus();
-                array[num + 1].SelectAll();
+                dateBoxes[pos + 1].Focus();
+                dateBoxes[pos + 1].SelectAll();
                 return;
             }
 
