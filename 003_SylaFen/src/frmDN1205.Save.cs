@@ -37,7 +37,7 @@ public partial class frmDN1205 : Form
 
         string center = CodeOf(cboCenterCd), buse = CodeOf(cboBuseCd), sa = CodeOf(cboSaCd);
         int chasu = (int)Math.Round(Microsoft.VisualBasic.Conversion.Val((cboChasu.Text ?? "").Trim()));
-        string gubun = (cboDanGb.Text ?? "").Trim().ToUpper();
+        string dangb = (cboDanGb.Text ?? "").Trim().ToUpper();
 
         try
         {
@@ -54,10 +54,10 @@ public partial class frmDN1205 : Form
             // quantities and unit price are copied into the new rows and compared against them for
             // the WJ1204 log. The key is the trimmed item code, so if an item appears twice, the
             // later row's values win.
-            foreach (var r0 in cn.Query<(string jp, decimal sj, decimal tb, decimal tq, decimal ea)>(
+            foreach (var r0 in cn.Query<(string jp, decimal box, decimal ea, decimal tot, decimal sleaga)>(
                 "SELECT jpcd_120,boxqty_120,eaqty_120,totqty_120,sleaga_120 FROM WJ120 WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J",
                 new { SAUP = AppGlobals.SaupCd, Y = vY, C = vCusCd, J = vJun }, tx))
-                prev[(r0.jp ?? "").Trim()] = new[] { r0.sj, r0.tb, r0.tq, r0.ea };
+                prev[(r0.jp ?? "").Trim()] = new[] { r0.box, r0.ea, r0.tot, r0.sleaga };
 
             // The whole slip is deleted and re-inserted, so line numbers are rebuilt from the grid
             // order on every save.
@@ -65,64 +65,64 @@ public partial class frmDN1205 : Form
                 new { SAUP = AppGlobals.SaupCd, Y = vY, C = vCusCd, J = vJun }, tx);
 
             int seq = 0;
-            decimal pInb = 0, pInbVat = 0, pGa = 0, ibga = 0, iga = 0, issga = 0;
+            decimal ibeaga = 0, cnt = 0, point = 0, ibamt = 0, ibvat = 0, ibhap = 0;
             foreach (DataGridViewRow gr in dgv.Rows)
             {
                 if (gr.IsNewRow) continue;
                 seq++;
                 string jp = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[0].Value ?? "").Trim();
-                string unit = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[3].Value ?? "").Trim();
-                string gubname = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[4].Value ?? "").Trim();
-                decimal tanbox = ParseN(gr.Cells[6].Value);
-                decimal tanboxVat = ParseN(gr.Cells[7].Value);
-                decimal totqty = ParseN(gr.Cells[8].Value);
-                decimal inb = ParseN(gr.Cells[9].Value);
-                decimal cash = WonInput.Parse(gr.Cells[10].Value);
-                decimal card = WonInput.Parse(gr.Cells[11].Value);
-                decimal misu = WonInput.Parse(gr.Cells[12].Value);
+                string danwi = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[3].Value ?? "").Trim();
+                string gubun = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[4].Value ?? "").Trim();
+                decimal box = ParseN(gr.Cells[6].Value);
+                decimal ea = ParseN(gr.Cells[7].Value);
+                decimal tot = ParseN(gr.Cells[8].Value);
+                decimal eaga = ParseN(gr.Cells[9].Value);
+                decimal amt = WonInput.Parse(gr.Cells[10].Value);
+                decimal vat = WonInput.Parse(gr.Cells[11].Value);
+                decimal hap = WonInput.Parse(gr.Cells[12].Value);
                 string memo = Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[14].Value ?? "").Trim();
                 // Rows with no item code or a zero total quantity are skipped. Undoing the
                 // increment keeps the line numbers gapless, e.g. grid rows 1, 3 and 4 are saved as
                 // 1, 2 and 3.
-                if (jp.Length == 0 || totqty == 0) { seq--; continue; }
+                if (jp.Length == 0 || tot == 0) { seq--; continue; }
 
-                // A blank type becomes a return when the unpaid amount is negative, and a sale
+                // A blank type becomes a return when the total is negative, and a sale
                 // otherwise.
-                if (gubname.Length == 0) gubname = misu < 0m ? "반품" : "매출";
-                if (unit.Length == 0) unit = "EA";
-                // A line is tax-exempt unless it has a card amount or column 13 already says
+                if (gubun.Length == 0) gubun = hap < 0m ? "반품" : "매출";
+                if (danwi.Length == 0) danwi = "EA";
+                // A line is tax-exempt unless it has a VAT amount or column 13 already says
                 // taxable.
-                string vat = (card == 0 && (Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[13].Value ?? "").Trim()) != "과세")
+                string vatgb = (vat == 0 && (Microsoft.VisualBasic.CompilerServices.Conversions.ToString(gr.Cells[13].Value ?? "").Trim()) != "과세")
                     ? "면세" : "과세";
 
-                // Deferred-delivery and sample lines carry no amount, cash, card or unpaid
-                // balance.
-                if (gubname == "미송" || gubname == "샘플")
-                { inb = 0; cash = 0; misu = 0; card = 0; }
+                // Deferred-delivery and sample lines carry no unit price, amount, VAT or
+                // total.
+                if (gubun == "미송" || gubun == "샘플")
+                { eaga = 0; amt = 0; hap = 0; vat = 0; }
 
                 // 원가/재고금액 — 상품단가 재조회
-                ReadIbGa(cn, tx, jp, out pInb, out pInbVat, out pGa);
-                CalcIb(pInb, totqty, vat == "과세", out ibga, out iga, out issga);
+                ReadIbGa(cn, tx, jp, out ibeaga, out cnt, out point);
+                CalcIb(ibeaga, tot, vatgb == "과세", out ibamt, out ibvat, out ibhap);
                 // Cost is zeroed again after CalcIb, because CalcIb recomputes it from the unit
                 // cost whatever the line type.
-                if (gubname == "미송" || gubname == "샘플") { ibga = 0; iga = 0; issga = 0; }
+                if (gubun == "미송" || gubun == "샘플") { ibamt = 0; ibvat = 0; ibhap = 0; }
 
                 // Items not on the previous slip get all-zero old values, which also keeps them
                 // out of the WJ1204 log below.
                 decimal[] pv = prev.ContainsKey(jp) ? prev[jp] : new decimal[4];
 
-                InsertWj120(cn, tx, vY, vCusCd, vJun, seq, jp, unit, pInbVat, tanbox, tanboxVat, totqty, pInb,
-                    inb, cash, card, misu, center, GubunToDb(gubname), vat, buse, sa, chasu, gubun, ibga, iga, issga,
-                    memo, true, null, pv[0], pv[1], pv[2], pv[3], 0m, pGa, 0, 0);
+                InsertWj120(cn, tx, vY, vCusCd, vJun, seq, jp, danwi, cnt, box, ea, tot, ibeaga,
+                    eaga, amt, vat, hap, center, GubunToDb(gubun), vatgb, buse, sa, chasu, dangb, ibamt, ibvat, ibhap,
+                    memo, true, null, pv[0], pv[1], pv[2], pv[3], 0m, point, 0, 0);
 
                 // 기존 행과 수량이 달라졌을 때 WJ1204 기록
-                if (pv[2] != 0m && inb != 0m)
-                    if (totqty != pv[2] || inb != pv[3])
+                if (pv[2] != 0m && eaga != 0m)
+                    if (tot != pv[2] || eaga != pv[3])
                     {
                         // A failure writing the change log is recorded and otherwise ignored, so
                         // the loop continues.
-                        try { InsertWj1204(cn, tx, vY, vCusCd, vJun, seq, chasu, jp, unit, pInbVat, gubun, pv[0], pv[1], pv[2], pv[3],
-                            tanbox, tanboxVat, totqty, pInb, inb, cash, card, misu, ibga, iga, issga, center, GubunToDb(gubname), vat, buse, sa, memo); }
+                        try { InsertWj1204(cn, tx, vY, vCusCd, vJun, seq, chasu, jp, danwi, cnt, dangb, pv[0], pv[1], pv[2], pv[3],
+                            box, ea, tot, ibeaga, eaga, amt, vat, hap, ibamt, ibvat, ibhap, center, GubunToDb(gubun), vatgb, buse, sa, memo); }
                         catch (Exception ex) { ErrorLogger.Log("frmDN1205.WJ1204", ex); }
                     }
             }
