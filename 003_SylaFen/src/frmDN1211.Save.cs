@@ -61,15 +61,15 @@ public partial class frmDN1211 : Form
 
                     // 저장 직전 기존 전표값(수량/금액) 미리 확보 — 아래 delete/insert로
                     // WJ120이 전면 재작성되므로, WJ1204 에 "정정 전(before)" 값을 기록하려면 이때 읽어둔다.
-                    var origPrice = new Dictionary<string, decimal[]>();   // jpcd -> {boxqty, eaqty, totqty, sleaga}
+                    var prevLines = new Dictionary<string, decimal[]>();   // jpcd -> {boxqty, eaqty, totqty, sleaga}
                     // These reads must come before the DELETE below and use the same transaction.
-                    // After the delete, the before values for WJ1204 and the op[] arguments no
+                    // After the delete, the before values for WJ1204 and the old[] arguments no
                     // longer exist.
                     foreach (var p in cn.Query<(string jpcd, decimal boxQty, decimal eaQty, decimal totQty, decimal sleAga)>(
                         "SELECT jpcd_120,boxqty_120,eaqty_120,totqty_120,sleaga_120 FROM WJ120 " +
                         "WHERE saup_120=@SAUP AND ymd_120=@Y AND custcd_120=@C AND junno_120=@J",
                         new { SAUP = AppGlobals.SaupCd, Y = ymd, C = custCd, J = junno }, tx))
-                        origPrice[(p.jpcd ?? "").Trim()] = new[] { p.boxQty, p.eaQty, p.totQty, p.sleAga };
+                        prevLines[(p.jpcd ?? "").Trim()] = new[] { p.boxQty, p.eaQty, p.totQty, p.sleAga };
 
                     // 기존 전표 삭제 후 전체 재삽입
                     cn.Execute(
@@ -78,102 +78,102 @@ public partial class frmDN1211 : Form
 
                     // lineNo counts only rows that are saved, so stored line numbers have no gaps.
                     int lineNo = 0;
-                    decimal purAmt1 = 0, ibga = 0, ibAmt = 0, ibSplyA = 0, ibTaxA = 0;
+                    decimal ibeaga = 0, cnt = 0, ibamt = 0, ibvat = 0, ibhap = 0;
                     foreach (DataGridViewRow row in dgv.Rows)
                     {
                         if (row.IsNewRow) continue;
                         lineNo++;
                         string jpcd = Convert.ToString(row.Cells[0].Value ?? "").Trim();
-                        string unit = Convert.ToString(row.Cells[3].Value ?? "").Trim();
+                        string danwi = Convert.ToString(row.Cells[3].Value ?? "").Trim();
                         string gubun = Convert.ToString(row.Cells[4].Value ?? "").Trim();
                         decimal box = ParseN(row.Cells[6].Value);
                         decimal ea = ParseN(row.Cells[7].Value);
-                        decimal composeEa = ParseN(row.Cells[8].Value);
-                        decimal tot = ParseN(row.Cells[9].Value);
-                        decimal supAmt = WonInput.Parse(row.Cells[10].Value);
-                        decimal taxAmt = WonInput.Parse(row.Cells[11].Value);
-                        decimal slea = WonInput.Parse(row.Cells[12].Value);
-                        string taxCls = Convert.ToString(row.Cells[14].Value ?? "").Trim();
+                        decimal tot = ParseN(row.Cells[8].Value);
+                        decimal eaga = ParseN(row.Cells[9].Value);
+                        decimal amt = WonInput.Parse(row.Cells[10].Value);
+                        decimal vat = WonInput.Parse(row.Cells[11].Value);
+                        decimal hap = WonInput.Parse(row.Cells[12].Value);
+                        string memo = Convert.ToString(row.Cells[14].Value ?? "").Trim();
 
-                        // Rows with no product code or a zero compose quantity are skipped and
+                        // Rows with no product code or a zero total quantity are skipped and
                         // their number is given back. For example, rows A, blank, B are stored as
                         // lines 1 and 2.
-                        if (jpcd.Length == 0 || composeEa == 0) { lineNo--; continue; }
+                        if (jpcd.Length == 0 || tot == 0) { lineNo--; continue; }
 
                         // A mismatch only warns. The row is still saved with the amounts as
                         // entered.
-                        if (supAmt + taxAmt != slea)
+                        if (amt + vat != hap)
                             MessageBox.Show(
                                 $"{lineNo}행 {Convert.ToString(row.Cells[1].Value ?? "").Trim()} 공급가 + 부가세 = 금액이 일치하지 않습니다." +
                                 $"{Environment.NewLine}{Environment.NewLine}저장은 됩니다. 확인 후 다시 저장 바랍니다.",
                                 Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                        // An empty type is taken from the sign of the amount: negative becomes 반품,
+                        // An empty type is taken from the sign of the total: negative becomes 반품,
                         // zero or positive becomes 매출.
-                        if (gubun.Length == 0) gubun = slea < 0 ? "반품" : "매출";
-                        if (unit.Length == 0) unit = "EA";
+                        if (gubun.Length == 0) gubun = hap < 0 ? "반품" : "매출";
+                        if (danwi.Length == 0) danwi = "EA";
                         // A row is 면세 only when its tax is zero and column 13 is not 과세. Otherwise
                         // it is 과세, even with zero tax.
-                        string code = (taxAmt == 0 && Convert.ToString(row.Cells[13].Value ?? "").Trim() != "과세") ? "면세" : "과세";
+                        string vatgb = (vat == 0 && Convert.ToString(row.Cells[13].Value ?? "").Trim() != "과세") ? "면세" : "과세";
 
                         // 금액 없는 구분 → 금액류 0
                         if (IsZeroGubun(gubun))
                         {
                             // Amounts are cleared before the IB calculation, so the row stores
                             // zero money while quantities are kept.
-                            tot = 0; supAmt = 0; taxAmt = 0; slea = 0;
+                            eaga = 0; amt = 0; vat = 0; hap = 0;
                         }
 
                         // 매입단가 조회 + IB 계산
-                        ReadIbGa(cn, tx, jpcd, ref purAmt1, ref ibga);
-                        // purAmt1, ibga and the IB totals are ref variables shared across the
+                        ReadIbGa(cn, tx, jpcd, ref ibeaga, ref cnt);
+                        // ibeaga, cnt and the IB totals are ref variables shared across the
                         // loop. Each row overwrites them through these calls.
-                        CalcIb(purAmt1, composeEa, code == "과세", ref ibAmt, ref ibSplyA, ref ibTaxA);
+                        CalcIb(ibeaga, tot, vatgb == "과세", ref ibamt, ref ibvat, ref ibhap);
 
                         if (IsZeroGubun(gubun))
                         {
-                            // IB is still computed for these types so purAmt1 and ibga are filled
+                            // IB is still computed for these types so ibeaga and cnt are filled
                             // for the insert. Only the IB amounts are zeroed.
-                            ibAmt = 0; ibSplyA = 0; ibTaxA = 0;
+                            ibamt = 0; ibvat = 0; ibhap = 0;
                         }
 
                         // Products not on the previous version get an all-zero before array.
-                        // Because op[2] is then 0, the history check below skips new products.
-                        origPrice.TryGetValue(jpcd, out var op);
-                        op ??= new decimal[4];
+                        // Because old[2] is then 0, the history check below skips new products.
+                        prevLines.TryGetValue(jpcd, out var old);
+                        old ??= new decimal[4];
 
                         InsertWj120(cn, tx,
                             ymd, custCd, junno, lineNo,
-                            jpcd, unit,
-                            ibga,
-                            box, ea, composeEa, purAmt1,
-                            tot, supAmt, taxAmt, slea, centerCd,
-                            GubunToDb(gubun), code,
+                            jpcd, danwi,
+                            cnt,
+                            box, ea, tot, ibeaga,
+                            eaga, amt, vat, hap, centerCd,
+                            GubunToDb(gubun), vatgb,
                             buseCd, saCd,
                             chasu, danGbMain,
-                            ibAmt, ibSplyA, ibTaxA, taxCls,
+                            ibamt, ibvat, ibhap, memo,
                             true,
-                            op[0], op[1], op[2], op[3]);
+                            old[0], old[1], old[2], old[3]);
 
                         // 단가 변경 이력 (WJ1204) — 기존 전표와 수량/금액이 달라진 품목만 기록.
                         //   before = 저장 직전 WJ120 값
                         //   after  = 이번에 저장하는 전표 값
-                        if (op[2] != 0 && tot != 0 && (composeEa != op[2] || tot != op[3]))
+                        if (old[2] != 0 && eaga != 0 && (tot != old[2] || eaga != old[3]))
                         {
                             // History is written only for products that existed with a nonzero
-                            // previous total quantity and still have a nonzero total, and whose
+                            // previous total quantity and still have a nonzero unit price, and whose
                             // values differ from the before values read above.
                             try
                             {
                                 InsertWj1204(cn, tx,
-                                    ymd, custCd, junno, lineNo, chasu, jpcd, unit,
-                                    ibga, danGbMain,
-                                    op[0], op[1], op[2], op[3],
-                                    box, ea, composeEa, purAmt1,
-                                    tot, supAmt, taxAmt, slea,
-                                    ibAmt, ibSplyA, ibTaxA,
-                                    centerCd, GubunToDb(gubun), code, buseCd, saCd,
-                                    taxCls);
+                                    ymd, custCd, junno, lineNo, chasu, jpcd, danwi,
+                                    cnt, danGbMain,
+                                    old[0], old[1], old[2], old[3],
+                                    box, ea, tot, ibeaga,
+                                    eaga, amt, vat, hap,
+                                    ibamt, ibvat, ibhap,
+                                    centerCd, GubunToDb(gubun), vatgb, buseCd, saCd,
+                                    memo);
                             }
                             catch (Exception wj1204Ex)
                             {
