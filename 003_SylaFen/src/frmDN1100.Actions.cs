@@ -47,8 +47,8 @@ public partial class frmDN1100
     {
         string acymd = CurAcYmd();
         if (!IsYmd8(acymd)) { MessageBox.Show("매입일이 잘못되었습니다.", Text); return false; }
-        string cktcd = txtCustCd.Text.Trim();
-        if (cktcd.Length == 0) return false;
+        string custcd = txtCustCd.Text.Trim();
+        if (custcd.Length == 0) return false;
         int junno = (int)Math.Round(Conversion.Val(cboJunNo.Text.Trim()));
         bool newJun = junno == 0;
         // An empty or zero voucher number means a new voucher: take the next number for this
@@ -56,10 +56,10 @@ public partial class frmDN1100
         // transaction, so two saves at once cannot pick the same number.
         if (junno == 0)
             junno = ScalarI("SELECT ISNULL(MAX(junno_110),0)+1 FROM WJ110 WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C",
-                new { S = SAUP, Y = acymd, C = cktcd });
+                new { S = SAUP, Y = acymd, C = custcd });
         // forDelete is false here, so only the period-close check applies; the print-count and
         // confirmed-round checks run only on delete.
-        if (!PassSaveGates(acymd, cktcd, junno, false)) return false;
+        if (!PassSaveGates(acymd, custcd, junno, false)) return false;
 
         string center = CodeOf(cboCenterCd), buse = CodeOf(cboBuseCd), sacd = CodeOf(cboSaCd);
         int chasu = (int)Math.Round(Conversion.Val(cboChasu.Text.Trim()));
@@ -73,32 +73,32 @@ public partial class frmDN1100
             using var tx = cn.BeginTransaction();
             if (newJun)
                 junno = cn.ExecuteScalar<int>("SELECT ISNULL(MAX(junno_110),0)+1 FROM WJ110 WITH (UPDLOCK, HOLDLOCK) WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C",
-                    new { S = SAUP, Y = acymd, C = cktcd }, tx);
+                    new { S = SAUP, Y = acymd, C = custcd }, tx);
             // Writing the resolved number back to the combo would otherwise fire its change
             // handler and re-run the lookup.
             _suppressJun = true; cboJunNo.Text = junno.ToString(); _suppressJun = false;  // 번호입력 재조회 루프 차단(VB 동일)
 
             // 기존 sale/kum 보존 맵 (jpcd_110 별)
-            var skMap = new Dictionary<string, decimal[]>();
+            var prevLines = new Dictionary<string, decimal[]>();
             // Reads the previous values of the four "1" columns per item code before the delete
             // wipes them; each re-inserted line copies them back, so earlier sale figures survive
             // a re-save. If one code appears twice in the voucher, the last row read wins.
-            foreach (var s in cn.Query<(string jpcd, decimal saleQty, decimal kumQty, decimal saleAmt, decimal kumAmt)>(
+            foreach (var s in cn.Query<(string jpcd, decimal box1, decimal ea1, decimal boxga1, decimal eaga1)>(
                 "SELECT jpcd_110,boxqty1_110,eaqty1_110,boxga1_110,eaga1_110 FROM WJ110 WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C AND junno_110=@J",
-                new { S = SAUP, Y = acymd, C = cktcd, J = junno }, tx))
-                skMap[(s.jpcd ?? "").Trim()] = new[] { s.saleQty, s.kumQty, s.saleAmt, s.kumAmt };
+                new { S = SAUP, Y = acymd, C = custcd, J = junno }, tx))
+                prevLines[(s.jpcd ?? "").Trim()] = new[] { s.box1, s.ea1, s.boxga1, s.eaga1 };
 
             // Delete-then-reinsert inside one transaction: any failure before Commit rolls back,
             // so the voucher never ends up half written.
             cn.Execute("DELETE FROM WJ110 WHERE saup_110=@S AND ymd_110=@Y AND custcd_110=@C AND junno_110=@J",
-                new { S = SAUP, Y = acymd, C = cktcd, J = junno }, tx);
+                new { S = SAUP, Y = acymd, C = custcd, J = junno }, tx);
 
             var jpLoadList = new List<string>();
             foreach (DataGridViewRow row in dgv.Rows)
             {
                 if (row.IsNewRow) continue;
-                string j1 = Conversions.ToString(row.Cells[0].Value ?? "").Trim();
-                if (j1.Length > 0) jpLoadList.Add(j1);
+                string code = Conversions.ToString(row.Cells[0].Value ?? "").Trim();
+                if (code.Length > 0) jpLoadList.Add(code);
             }
             // Cost prices are loaded in one query for every code in the grid, including rows
             // skipped below, so the loop does no per-row lookups.
@@ -136,27 +136,27 @@ public partial class frmDN1100
                 // zero amounts. vat is now 0, so CalcIb110 also treats their cost as tax free.
                 if (gubun == "샘플" || gubun == "증정" || gubun == "미송") { amt = 0; vat = 0; hap = 0; }
 
-                decimal ibB = 0, ibE = 0, qpc = 1;
+                decimal ibboxga = 0, ibeaga = 0, cnt = 1;
                 // An item missing from WJ020 falls back to zero cost prices and 1 per box, giving
                 // a cost total of 0.
-                if (ibGaMap.TryGetValue(jpcd, out var iv)) { ibB = iv.pibBoxga; ibE = iv.pibEaga; qpc = iv.boxCnt; }
-                CalcIb110(ibB, ibE, box, ea, vat, out decimal ibamt, out decimal ibvat, out decimal ibhap);
+                if (ibGaMap.TryGetValue(jpcd, out var iv)) { ibboxga = iv.pibBoxga; ibeaga = iv.pibEaga; cnt = iv.boxCnt; }
+                CalcIb110(ibboxga, ibeaga, box, ea, vat, out decimal ibamt, out decimal ibvat, out decimal ibhap);
 
-                decimal sb1 = box, se1 = ea, ssg1 = boxga, skg1 = eaga;
-                // For an existing item the stored sale values win over the current grid values; a
+                decimal box1 = box, ea1 = ea, boxga1 = boxga, eaga1 = eaga;
+                // For an existing item the stored original values win over the current grid values; a
                 // new item starts from its entry quantities and prices.
-                if (skMap.TryGetValue(jpcd, out var sk)) { sb1 = sk[0]; se1 = sk[1]; ssg1 = sk[2]; skg1 = sk[3]; }
+                if (prevLines.TryGetValue(jpcd, out var prev)) { box1 = prev[0]; ea1 = prev[1]; boxga1 = prev[2]; eaga1 = prev[3]; }
 
-                InsertWj110(cn, tx, acymd, cktcd, junno, seq, jpcd, danwi, qpc,
-                            box, ea, ibB, ibE, boxga, eaga, amt, vat, hap,
-                            sb1, se1, ssg1, skg1, ibamt, ibvat, ibhap,
+                InsertWj110(cn, tx, acymd, custcd, junno, seq, jpcd, danwi, cnt,
+                            box, ea, ibboxga, ibeaga, boxga, eaga, amt, vat, hap,
+                            box1, ea1, boxga1, eaga1, ibamt, ibvat, ibhap,
                             center, gubun, vatgb, buse, sacd, chasu, dangb, memo);
-                SaveSpecialPrice110(cn, tx, cktcd, jpcd, boxga, eaga, custMg);
+                SaveSpecialPrice110(cn, tx, custcd, jpcd, boxga, eaga, custMg);
             }
 
             // Runs after the line loop and before Commit, so the header row is written in the same
             // transaction as the lines.
-            UpsertWJ1101(cn, tx, acymd, cktcd, junno);
+            UpsertWJ1101(cn, tx, acymd, custcd, junno);
             tx.Commit();
 
             // These summaries and the log run after Commit and log their own failures, so the save
@@ -165,10 +165,10 @@ public partial class frmDN1100
             try
             {
                 cn.Execute("EXEC pg_WJ310_summary @S,@Y,@Ce,@U", new { S = SAUP, Y = acymd, Ce = center, U = AppGlobals.EmpCd }, commandTimeout: 300);
-                cn.Execute("EXEC pg_WJ320_summary @S,@Y,@C,@U", new { S = SAUP, Y = acymd, C = cktcd, U = AppGlobals.EmpCd }, commandTimeout: 300);
-                cn.Execute("EXEC pg_WJ030_ymd @S,'2',@C,@U", new { S = SAUP, C = cktcd, U = AppGlobals.EmpCd });
-                cn.Execute("EXEC pg_WJ120_buse @S,'2',@Y,@C,@U", new { S = SAUP, Y = acymd, C = cktcd, U = AppGlobals.EmpCd });
-                SaveLog(cn, acymd, "ProSave", cktcd, junno);
+                cn.Execute("EXEC pg_WJ320_summary @S,@Y,@C,@U", new { S = SAUP, Y = acymd, C = custcd, U = AppGlobals.EmpCd }, commandTimeout: 300);
+                cn.Execute("EXEC pg_WJ030_ymd @S,'2',@C,@U", new { S = SAUP, C = custcd, U = AppGlobals.EmpCd });
+                cn.Execute("EXEC pg_WJ120_buse @S,'2',@Y,@C,@U", new { S = SAUP, Y = acymd, C = custcd, U = AppGlobals.EmpCd });
+                SaveLog(cn, acymd, "ProSave", custcd, junno);
             }
             catch (Exception exL) { ErrorLogger.Log("frmDN1100.SaveGridCore110.proc", exL); }
             if (showStatus) lblStatus.Text = "  저장 완료";
