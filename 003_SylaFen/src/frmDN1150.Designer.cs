@@ -100,7 +100,7 @@ public partial class frmDN1150 : Form
 
     private void FillSplitCells(DataGridViewRow gr, decimal cnt)
     {
-        gr.Cells[24].Value = (cnt == 0m) ? "" : cnt.ToString("0.##");
+        gr.Cells[G_CNT].Value = (cnt == 0m) ? "" : cnt.ToString("0.##");
         int[][] pairs = new int[5][]
         {
             new int[3] { G_AVG, G_AVG_B, G_AVG_E },
@@ -313,10 +313,10 @@ public partial class frmDN1150 : Form
                 int ri = dgv.Rows.Add(SS(lr.jpcd), SS(lr.barcode), SS(lr.jpnm), SS(lr.unit), SS(lr.danwi020), SS(lr.gubun), SS(lr.danwi115), FmtN(lr.junea3), FmtN(lr.junea2), FmtN(lr.junea1), FmtN(lr.junpea), FmtN(lr.junea), FmtN(lr.hunea), FmtN(lr.dangea), FmtN(lr.soea), FmtN(orEaV), FmtN(lr.outea), YmdDash(SS(lr.outymd)), FmtN(lr.ea), YmdDash(SS(lr.inymd)), SS(lr.vatgb), SS(lr.ormemo), FmtN(orBoxV), SS(lr.outmemo));
                 DataGridViewRow r = dgv.Rows[ri];
                 FillSplitCells(r, lr.cnt.GetValueOrDefault(0m));
-                r.Cells[35].Value = FmtN(lr.outboxOnly);
-                r.Cells[36].Value = FmtN(lr.outeaOnly);
-                r.Cells[37].Value = FmtN(lr.ibboxOnly);
-                r.Cells[38].Value = FmtN(lr.ibeaOnly);
+                r.Cells[G_OUT_B].Value = FmtN(lr.outboxOnly);
+                r.Cells[G_OUT_E].Value = FmtN(lr.outeaOnly);
+                r.Cells[G_IB_B].Value = FmtN(lr.ibboxOnly);
+                r.Cells[G_IB_E].Value = FmtN(lr.ibeaOnly);
                 ApplyConfirmedLock(r);
             }
             if (rows.Count == 0)
@@ -356,13 +356,13 @@ public partial class frmDN1150 : Form
         {
             return;
         }
-        dgv.Columns[7].HeaderText = d.AddMonths(-4).ToString("MM");
-        dgv.Columns[8].HeaderText = d.AddMonths(-3).ToString("MM");
-        dgv.Columns[9].HeaderText = d.AddMonths(-2).ToString("MM");
-        dgv.Columns[11].HeaderText = "전월매출";
-        dgv.Columns[10].HeaderText = "3개월평균";
-        dgv.Columns[10].ToolTipText = d.AddMonths(-4).ToString("MM") + "·" + d.AddMonths(-3).ToString("MM") + "·" + d.AddMonths(-2).ToString("MM") + "월 매출 평균";
-        dgv.Columns[11].ToolTipText = d.AddMonths(-1).ToString("MM") + "월 매출";
+        dgv.Columns[G_M3].HeaderText = d.AddMonths(-4).ToString("MM");
+        dgv.Columns[G_M2].HeaderText = d.AddMonths(-3).ToString("MM");
+        dgv.Columns[G_M1].HeaderText = d.AddMonths(-2).ToString("MM");
+        dgv.Columns[G_PREVSALE].HeaderText = "전월매출";
+        dgv.Columns[G_AVG].HeaderText = "3개월평균";
+        dgv.Columns[G_AVG].ToolTipText = d.AddMonths(-4).ToString("MM") + "·" + d.AddMonths(-3).ToString("MM") + "·" + d.AddMonths(-2).ToString("MM") + "월 매출 평균";
+        dgv.Columns[G_PREVSALE].ToolTipText = d.AddMonths(-1).ToString("MM") + "월 매출";
         foreach (int c in new int[2] { G_AVG_B, G_AVG_E })
         {
             dgv.Columns[c].ToolTipText = dgv.Columns[G_AVG].ToolTipText;
@@ -373,10 +373,10 @@ public partial class frmDN1150 : Form
         }
         if (_hdM3 is not null)
         {
-            _hdM3.Text = dgv.Columns[7].HeaderText;
-            _hdM2.Text = dgv.Columns[8].HeaderText;
-            _hdM1.Text = dgv.Columns[9].HeaderText;
-            _hdPrev.Text = dgv.Columns[11].HeaderText;
+            _hdM3.Text = dgv.Columns[G_M3].HeaderText;
+            _hdM2.Text = dgv.Columns[G_M2].HeaderText;
+            _hdM1.Text = dgv.Columns[G_M1].HeaderText;
+            _hdPrev.Text = dgv.Columns[G_PREVSALE].HeaderText;
         }
     }
 }

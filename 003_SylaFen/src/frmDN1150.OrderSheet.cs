@@ -374,7 +374,7 @@ namespace SylaFen
                     foreach (DataGridViewRow r in dgv.Rows)
                     {
                         if (r.IsNewRow) continue;
-                        string jcd = SS(Conversions.ToString(r.Cells[0].Value));
+                        string jcd = SS(Conversions.ToString(r.Cells[G_JPCD].Value));
                         if (jcd.Length == 0) continue;
                         // Only rows with a non-empty code and a positive order quantity go onto
                         // the sheet.
@@ -392,7 +392,7 @@ namespace SylaFen
                     int seqO = 0;
                     foreach (var r in srows)
                     {
-                        string jcd = SS(Conversions.ToString(r.Cells[0].Value));
+                        string jcd = SS(Conversions.ToString(r.Cells[G_JPCD].Value));
                         decimal ea = ParseN(Conversions.ToString(r.Cells[G_OR].Value));
                         // Without box quantities, Box stays 0 and Tot equals the single-unit
                         // quantity.
@@ -400,17 +400,17 @@ namespace SylaFen
                         decimal c1;
                         // Items with no WJ020 row get a pack count of 0.
                         c1 = cnt.TryGetValue(jcd, out decimal found) ? found : 0;
-                        string db = SS(Conversions.ToString(r.Cells[4].Value));
-                        // When column 4 is empty, the unit falls back to column 6.
-                        if (db.Length == 0) db = SS(Conversions.ToString(r.Cells[6].Value));
+                        string db = SS(Conversions.ToString(r.Cells[G_DANWI020].Value));
+                        // When the G_DANWI020 cell is empty, the unit falls back to the G_DANWI cell.
+                        if (db.Length == 0) db = SS(Conversions.ToString(r.Cells[G_DANWI].Value));
                         // Sequence numbers count only the included rows, so they run 1, 2, 3 with
                         // no gaps.
                         seqO++;
                         _oLines.Add(new OrderLine
                         {
                             Seq = seqO,
-                            Jpnm = SS(Conversions.ToString(r.Cells[2].Value)),
-                            Unit = SS(Conversions.ToString(r.Cells[3].Value)),
+                            Jpnm = SS(Conversions.ToString(r.Cells[G_JPNM].Value)),
+                            Unit = SS(Conversions.ToString(r.Cells[G_UNIT].Value)),
                             Danwi = db,
                             Cnt = c1,
                             Box = bx,

@@ -188,11 +188,8 @@ namespace SylaFen
                         // number, and the lines that are saved keep their grid positions as seq.
                         seq++;
 
-                        // Item code, unit and the three quantity history cells are read by fixed
-                        // column position (0, 6, 7, 8, 9). Moving those grid columns changes what
-                        // gets saved.
-                        string jpcd = Convert.ToString(row.Cells[0].Value ?? "").Trim();
-                        string danwi = Convert.ToString(row.Cells[6].Value ?? "").Trim();
+                        string jpcd = Convert.ToString(row.Cells[G_JPCD].Value ?? "").Trim();
+                        string danwi = Convert.ToString(row.Cells[G_DANWI].Value ?? "").Trim();
                         string vatgb = Convert.ToString(row.Cells[G_VATGB].Value ?? "").Trim();
                         string ormemo = Convert.ToString(row.Cells[G_MEMO].Value ?? "").Trim();
                         string outmemo = Convert.ToString(row.Cells[G_OUTMEMO].Value ?? "").Trim();
@@ -202,9 +199,9 @@ namespace SylaFen
                             danwi = "EA";
                         }
 
-                        decimal qty7 = ParseN(Convert.ToString(row.Cells[7].Value));
-                        decimal qty8 = ParseN(Convert.ToString(row.Cells[8].Value));
-                        decimal qty9 = ParseN(Convert.ToString(row.Cells[9].Value));
+                        decimal m3 = ParseN(Convert.ToString(row.Cells[G_M3].Value));
+                        decimal m2 = ParseN(Convert.ToString(row.Cells[G_M2].Value));
+                        decimal m1 = ParseN(Convert.ToString(row.Cells[G_M1].Value));
                         decimal avg = ParseN(Convert.ToString(row.Cells[G_AVG].Value));
                         decimal prevSale = ParseN(Convert.ToString(row.Cells[G_PREVSALE].Value));
                         decimal hun = ParseN(Convert.ToString(row.Cells[G_HUN].Value));
@@ -247,9 +244,9 @@ namespace SylaFen
                             seq,
                             jp = jpcd,
                             danwi,
-                            eJ3 = qty7,
-                            eJ2 = qty8,
-                            eJ1 = qty9,
+                            eJ3 = m3,
+                            eJ2 = m2,
+                            eJ1 = m1,
                             eJp = avg,
                             eJ0 = prevSale,
                             eHun = hun,
