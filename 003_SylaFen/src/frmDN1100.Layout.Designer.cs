@@ -357,7 +357,7 @@ namespace SylaFen
 		// 달력버튼 오른쪽 끝을 x=160에 맞춤
 		private void FixCalWidth()
 		{
-			if ((object)this._btnCal == null || this._calFixing) return;
+			if (this._btnCal == null || this._calFixing) return;
 			try
 			{
 				this._calFixing = true;

@@ -321,7 +321,7 @@ namespace SylaFen
                             : 0;
 
                         dgv.Rows.Add(
-                            (object)SS(r.ymd), custcd, SS(r.sangho),
+                            SS(r.ymd), custcd, SS(r.sangho),
                             (r.junno ?? 0).ToString(), (r.seq ?? 0).ToString(),
                             jpcd, SS(r.jpnm), SS(r.unit), SS(r.danwi), SS(r.gubun),
                             FmtN(cnt), FmtN(box), FmtN(ea), FmtN(tot),

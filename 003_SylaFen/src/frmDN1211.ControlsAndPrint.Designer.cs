@@ -38,10 +38,10 @@ public partial class frmDN1211 : Form
     #endregion
 
     #region UI 필드
-    private TextBox txtCash { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtCash; [MethodImpl(MethodImplOptions.Synchronized)] set { if ((object)_txtCash != null) { _txtCash.KeyDown -= txtCash_KeyDown; } _txtCash = value; if ((object)_txtCash != null) { _txtCash.KeyDown += txtCash_KeyDown; } } }
-    private TextBox txtCard { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtCard; [MethodImpl(MethodImplOptions.Synchronized)] set { if ((object)_txtCard != null) { _txtCard.KeyDown -= txtCard_KeyDown; } _txtCard = value; if ((object)_txtCard != null) { _txtCard.KeyDown += txtCard_KeyDown; } } }
-    private TextBox txtBank { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtBank; [MethodImpl(MethodImplOptions.Synchronized)] set { if ((object)_txtBank != null) { _txtBank.KeyDown -= txtBank_KeyDown; } _txtBank = value; if ((object)_txtBank != null) { _txtBank.KeyDown += txtBank_KeyDown; } } }
-    private TextBox txtHal { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtHal; [MethodImpl(MethodImplOptions.Synchronized)] set { if ((object)_txtHal != null) { _txtHal.KeyDown -= txtHal_KeyDown; } _txtHal = value; if ((object)_txtHal != null) { _txtHal.KeyDown += txtHal_KeyDown; } } }
+    private TextBox txtCash { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtCash; [MethodImpl(MethodImplOptions.Synchronized)] set { if (_txtCash != null) { _txtCash.KeyDown -= txtCash_KeyDown; } _txtCash = value; if (_txtCash != null) { _txtCash.KeyDown += txtCash_KeyDown; } } }
+    private TextBox txtCard { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtCard; [MethodImpl(MethodImplOptions.Synchronized)] set { if (_txtCard != null) { _txtCard.KeyDown -= txtCard_KeyDown; } _txtCard = value; if (_txtCard != null) { _txtCard.KeyDown += txtCard_KeyDown; } } }
+    private TextBox txtBank { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtBank; [MethodImpl(MethodImplOptions.Synchronized)] set { if (_txtBank != null) { _txtBank.KeyDown -= txtBank_KeyDown; } _txtBank = value; if (_txtBank != null) { _txtBank.KeyDown += txtBank_KeyDown; } } }
+    private TextBox txtHal { [MethodImpl(MethodImplOptions.Synchronized)] get => _txtHal; [MethodImpl(MethodImplOptions.Synchronized)] set { if (_txtHal != null) { _txtHal.KeyDown -= txtHal_KeyDown; } _txtHal = value; if (_txtHal != null) { _txtHal.KeyDown += txtHal_KeyDown; } } }
     private ComboBox cboPrnChk { [MethodImpl(MethodImplOptions.Synchronized)] get => _cboPrnChk; [MethodImpl(MethodImplOptions.Synchronized)] set => _cboPrnChk = value; }
     private DataGridView dgv
     {
@@ -50,7 +50,7 @@ public partial class frmDN1211 : Form
         [MethodImpl(MethodImplOptions.Synchronized)]
         set
         {
-            if ((object)this._dgv != null)
+            if (this._dgv != null)
             {
                 this._dgv.KeyDown -= new KeyEventHandler(this.dgv_KeyDown);
                 this._dgv.CellEndEdit -= new DataGridViewCellEventHandler(this.dgv_CellEndEdit);
@@ -60,7 +60,7 @@ public partial class frmDN1211 : Form
             }
 
             this._dgv = value;
-            if ((object)this._dgv != null)
+            if (this._dgv != null)
             {
                 this._dgv.KeyDown += new KeyEventHandler(this.dgv_KeyDown);
                 this._dgv.CellEndEdit += new DataGridViewCellEventHandler(this.dgv_CellEndEdit);

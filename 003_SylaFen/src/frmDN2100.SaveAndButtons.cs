@@ -293,7 +293,7 @@ public partial class frmDN2100 : Form
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
             using (SqlConnection cn = DbHelper.GetMainConnection())
             {
-                int exists = cn.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ140 WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", (object)new
+                int exists = cn.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ140 WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", new
                 {
                     SP = AppGlobals.SaupCd,
                     Y = ymd,
@@ -307,7 +307,7 @@ public partial class frmDN2100 : Form
                 {
                     // posno_140 is given the customer code as well.
                     if (cash != decimal.Zero || hal != decimal.Zero)
-                        cn.Execute("INSERT INTO WJ140 (saup_140,ymd_140,posno_140,login_140,custcd_140,junno_140,dno_140,cash_140,card_140,bank_140,halin_140,memo_140,chk_140,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@C,@U,@C,@J,'C',@cash,@card,@bank,@hal,'견적전표수금',0,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", (object)new
+                        cn.Execute("INSERT INTO WJ140 (saup_140,ymd_140,posno_140,login_140,custcd_140,junno_140,dno_140,cash_140,card_140,bank_140,halin_140,memo_140,chk_140,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@C,@U,@C,@J,'C',@cash,@card,@bank,@hal,'견적전표수금',0,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
                         {
                             SP = AppGlobals.SaupCd,
                             Y = ymd,
@@ -322,7 +322,7 @@ public partial class frmDN2100 : Form
                 }
                 else if (cash != decimal.Zero || hal != decimal.Zero)
                 {
-                    cn.Execute("UPDATE WJ140 SET cash_140=@cash, card_140=@card, bank_140=@bank, halin_140=@hal, memo_140='견적전표수금', sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", (object)new
+                    cn.Execute("UPDATE WJ140 SET cash_140=@cash, card_140=@card, bank_140=@bank, halin_140=@hal, memo_140='견적전표수금', sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", new
                     {
                         SP = AppGlobals.SaupCd,
                         Y = ymd,
@@ -338,7 +338,7 @@ public partial class frmDN2100 : Form
                 }
                 else
                 {
-                    cn.Execute("DELETE FROM WJ140 WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", (object)new
+                    cn.Execute("DELETE FROM WJ140 WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", new
                     {
                         SP = AppGlobals.SaupCd,
                         Y = ymd,
@@ -350,7 +350,7 @@ public partial class frmDN2100 : Form
                 // the success message still shows. The procedure gets a 300-second timeout.
                 try
                 {
-                    cn.Execute("EXEC pg_WJ320_summary @S,@Y,@C,@U", (object)new
+                    cn.Execute("EXEC pg_WJ320_summary @S,@Y,@C,@U", new
                     {
                         S = AppGlobals.SaupCd,
                         Y = ymd,
@@ -413,7 +413,7 @@ public partial class frmDN2100 : Form
                     }
                     // 있으면 UPDATE, 없으면 INSERT.
                     // 0 이 아닌 단가만 반영.
-                    int upd = cn.Execute("UPDATE WJ060 SET eaga_060=CASE WHEN @E<>0 THEN @E ELSE eaga_060 END, boxga_060=CASE WHEN @B<>0 THEN @B ELSE boxga_060 END, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_060=@SAUP AND custcd_060=@C AND jpcd_060=@J", (object)new
+                    int upd = cn.Execute("UPDATE WJ060 SET eaga_060=CASE WHEN @E<>0 THEN @E ELSE eaga_060 END, boxga_060=CASE WHEN @B<>0 THEN @B ELSE boxga_060 END, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_060=@SAUP AND custcd_060=@C AND jpcd_060=@J", new
                     {
                         SAUP = AppGlobals.SaupCd,
                         E = ea,
@@ -425,7 +425,7 @@ public partial class frmDN2100 : Form
                     // Update first, then insert when no row matched. This runs without a
                     // transaction, so rows already saved stay saved if a later row fails.
                     if (upd <= 0)
-                        cn.Execute("INSERT INTO WJ060 (saup_060,custcd_060,jpcd_060,eaga_060,boxga_060,kgga_060,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SAUP,@C,@J,@E,@B,0,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", (object)new
+                        cn.Execute("INSERT INTO WJ060 (saup_060,custcd_060,jpcd_060,eaga_060,boxga_060,kgga_060,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SAUP,@C,@J,@E,@B,0,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
                         {
                             SAUP = AppGlobals.SaupCd,
                             C = cust,
@@ -481,7 +481,7 @@ public partial class frmDN2100 : Form
                     decimal ea = ParseN(Conversions.ToString(rw.Cells[G_DANGA].Value));
                     // Unlike special prices, this always stores the EA price, even zero, and
                     // resets the box price to zero.
-                    int upd = cn.Execute("UPDATE WJ061 SET boxga_061=0, eaga_061=@E, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_061=@SAUP AND custcd_061=@C AND jpcd_061=@J", (object)new
+                    int upd = cn.Execute("UPDATE WJ061 SET boxga_061=0, eaga_061=@E, sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_061=@SAUP AND custcd_061=@C AND jpcd_061=@J", new
                     {
                         SAUP = AppGlobals.SaupCd,
                         E = ea,
@@ -492,7 +492,7 @@ public partial class frmDN2100 : Form
                     // Each row is saved on its own, with no transaction. An error partway leaves
                     // earlier rows written.
                     if (upd <= 0)
-                        cn.Execute("INSERT INTO WJ061 (saup_061,custcd_061,jpcd_061,boxga_061,eaga_061,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SAUP,@C,@J,0,@E,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", (object)new
+                        cn.Execute("INSERT INTO WJ061 (saup_061,custcd_061,jpcd_061,boxga_061,eaga_061,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SAUP,@C,@J,0,@E,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
                         {
                             SAUP = AppGlobals.SaupCd,
                             C = cust,
