@@ -49,12 +49,12 @@ namespace SylaFen
                 string danwi = string.IsNullOrWhiteSpace(ln.danwi) ? "EA" : ln.danwi;
                 string gVat  = (ln.vatgb == "과세") ? "과세" : "면세";
 
-                decimal eaga = 0m, cduMli = 1m;
-                ReadEaga(cn, tx, ln.jpcd, slgb, out eaga, out cduMli);
-                if (cduMli <= 0) cduMli = 1m;
+                decimal eaga = 0m, packCnt = 1m;
+                ReadEaga(cn, tx, ln.jpcd, slgb, out eaga, out packCnt);
+                if (packCnt <= 0) packCnt = 1m;
                 // For example, 2 boxes × 12 per box + 3 single units gives 27 units. At a unit
                 // price of 1,000 that makes hap 27,000.
-                decimal gQty  = ln.boxQty * cduMli + ln.eaQty;     // 총수량 = 박스수×입수 + 낱개수
+                decimal gQty  = ln.boxQty * packCnt + ln.eaQty;     // 총수량 = 박스수×입수 + 낱개수
                 decimal hap   = QtyRule.Won(gQty * eaga);
                 SplitVat(hap, ci.vat, gVat, out tmpAmt, out tmpVat);
 
@@ -169,10 +169,10 @@ namespace SylaFen
                 seq++;
                 string danwi = string.IsNullOrWhiteSpace(ln.danwi) ? "EA" : ln.danwi;
                 string gVat  = (ln.vatgb == "과세") ? "과세" : "면세";
-                decimal eaga = 0m, cduMli = 1m;
-                ReadEaga(cn, tx, ln.jpcd, ibgb, out eaga, out cduMli);
-                if (cduMli <= 0) cduMli = 1m;
-                decimal gQty  = ln.boxQty * cduMli + ln.eaQty;     // 총수량 = 박스수×입수 + 낱개수
+                decimal eaga = 0m, packCnt = 1m;
+                ReadEaga(cn, tx, ln.jpcd, ibgb, out eaga, out packCnt);
+                if (packCnt <= 0) packCnt = 1m;
+                decimal gQty  = ln.boxQty * packCnt + ln.eaQty;     // 총수량 = 박스수×입수 + 낱개수
                 decimal hap   = QtyRule.Won(gQty * eaga);
                 SplitVat(hap, ci.vat, gVat, out tmpAmt, out tmpVat);
 
@@ -266,10 +266,10 @@ namespace SylaFen
         }
 
         private static void ReadEaga(SqlConnection cn, SqlTransaction tx, string jpcd,
-                                     string dangb, out decimal eaga, out decimal cduMli)
+                                     string dangb, out decimal eaga, out decimal packCnt)
         {
             eaga = 0m;
-            cduMli = 1m;
+            packCnt = 1m;
             string col;
             // Grades A to G choose the matching eaga column. Every other value, including an empty
             // one, falls back to eagah_020, which is the price the grid displays.
@@ -291,8 +291,8 @@ namespace SylaFen
                 "SELECT " + col + ", cnt_020 FROM WJ020 WHERE jpcd_020=@J",
                 new { J = jpcd }, tx);
             eaga   = row.eaga ?? 0m;
-            cduMli = row.cnt ?? 0m;       // WJ020.cnt_020 = 박스당 낱개 수량
-            if (cduMli <= 0) cduMli = 1m;
+            packCnt = row.cnt ?? 0m;       // WJ020.cnt_020 = 박스당 낱개 수량
+            if (packCnt <= 0) packCnt = 1m;
         }
 
         /// <summary>
