@@ -29,8 +29,8 @@ public partial class frmDN1205 : Form
     }
 
     /// <summary>
-    /// This is a struct, so it must be passed by ref as AddHeaderGroup does. A by-value copy would still share
-    /// the three collections, but any reassignment of a field would be lost.
+    /// This is a struct, so it must be passed by ref as AddHeaderGroup does. A by-value copy would
+    /// still share the three collections, but any reassignment of a field would be lost.
     /// </summary>
     private struct HeaderGroupState
     {
