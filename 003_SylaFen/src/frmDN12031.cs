@@ -645,7 +645,7 @@ VALUES (@SAUP,@Y,@U,'frmDN12031','일괄수정','',0,@U,CONVERT(varchar(50),GETD
         foreach (DataGridViewColumn col in dgv.Columns) { col.SortMode = DataGridViewColumnSortMode.NotSortable; col.ReadOnly = true; }
         // Date, sequence, tax flag and units-per-box are hidden but still hold the values used for
         // saving and recalculation.
-        foreach (int i in new[] { 0, 4, CVATGB, CCNT }) dgv.Columns[i].Visible = false;
+        foreach (int i in new[] { CYMD, CSEQ, CVATGB, CCNT }) dgv.Columns[i].Visible = false;
         // Everything else stays read-only; piece counts, piece prices, supply amount and VAT are
         // the always-editable cells.
         foreach (int i in new[] { CEA, CIBEA, CSLEA, CAMT, CVAT }) { dgv.Columns[i].ReadOnly = false; dgv.Columns[i].DefaultCellStyle.BackColor = Color.White; }

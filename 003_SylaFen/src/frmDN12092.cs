@@ -903,12 +903,12 @@ namespace SylaFen
             foreach (DataGridViewColumn c in dgv.Columns) { c.SortMode = DataGridViewColumnSortMode.NotSortable; c.ReadOnly = true; }
             // Date, customer code, slip number, sequence and box sale price are hidden. Save still
             // reads them from the cells.
-            foreach ( int i in new[]{0,1,3,4,15} ) dgv.Columns[i].Visible = false;
+            foreach ( int i in new[]{CYMD,CCUST,CJUNNO,CSEQ,CSLBOX} ) dgv.Columns[i].Visible = false;
             // Only box count, loose count, purchase price, loose sale price, supply amount and VAT
-            // can be edited. The indices must match the column constants above.
-            foreach ( int i in new[]{11,12,14,16,18,19} ) { dgv.Columns[i].ReadOnly = false; dgv.Columns[i].DefaultCellStyle.BackColor = Color.White; }
+            // can be edited.
+            foreach ( int i in new[]{CBOX,CEA,CIBEA,CSLEA,CAMT,CVAT} ) { dgv.Columns[i].ReadOnly = false; dgv.Columns[i].DefaultCellStyle.BackColor = Color.White; }
             WonInput.AttachGrid( dgv, new[] { CAMT, CVAT } );
-            dgv.Columns[17].DefaultCellStyle.ForeColor = Color.FromArgb(0,90,30);
+            dgv.Columns[CPRO].DefaultCellStyle.ForeColor = Color.FromArgb(0,90,30);
 
             // StatusBar
             stBar.BackColor = Color.FromArgb( 51, 68, 100 ); stBar.SizingGrip = false;
