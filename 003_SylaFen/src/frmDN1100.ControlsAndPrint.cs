@@ -295,8 +295,8 @@ namespace SylaFen
                 if (MessageBox.Show("이미 발행된 거래명세서입니다. 재발행하시겠습니까?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                     return;
             }
-            int num = AskPrintMode();
-            if (num < 0)
+            int mode = AskPrintMode();
+            if (mode < 0)
                 return;
             // Unsaved grid edits are written back first so the printed lines match the stored
             // lines; with no visible rows nothing is saved.
@@ -314,7 +314,7 @@ namespace SylaFen
             }
             // Button 0 draws the whole form on blank paper; button 1 prints only the data onto
             // pre-printed stock.
-            _prDrawForm = num == 0;
+            _prDrawForm = mode == 0;
             // A combo with no selection gives -1, which is clamped to content mode 0.
             _prContentMode = Math.Max(0, cboPrnChk.SelectedIndex);
             // Ceiling division gives the page count, so a partial last page still counts: with 25

@@ -826,14 +826,14 @@ public partial class frmDN1205 : Form
 
     private static bool ChkSep020(int gubun)
     {
-        string text = AppGlobals.EmpCd.Trim().ToUpper();
-        if (text == "QUATAFEN" || text == "1000")
+        string emp = AppGlobals.EmpCd.Trim().ToUpper();
+        if (emp == "QUATAFEN" || emp == "1000")
         {
             return true;
         }
         // Each check number selects one permission column in SEP020; a value of 1 grants the
         // exception, and a missing row, an unknown number or a query error all deny it.
-        string text3 = gubun switch
+        string col = gubun switch
         {
             1 => "magam_020",
             2 => "junsave_020",
@@ -843,7 +843,7 @@ public partial class frmDN1205 : Form
             6 => "segum_020",
             _ => null,
         };
-        if (text3 == null)
+        if (col == null)
         {
             return false;
         }
@@ -852,8 +852,8 @@ public partial class frmDN1205 : Form
             using SqlConnection sqlConnection = DbHelper.GetMainConnection();
             // The column name is joined into the SQL text, but it only ever comes from the fixed
             // list above.
-            int? num2 = sqlConnection.ExecuteScalar<int?>("SELECT " + text3 + " FROM SEP020 WHERE sacd_020=@C", new { C = AppGlobals.EmpCd });
-            return (num2 ?? 0) == 1;
+            int? granted = sqlConnection.ExecuteScalar<int?>("SELECT " + col + " FROM SEP020 WHERE sacd_020=@C", new { C = AppGlobals.EmpCd });
+            return (granted ?? 0) == 1;
         }
         catch
         {
