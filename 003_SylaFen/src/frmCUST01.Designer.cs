@@ -25,7 +25,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
     }
 
     private static int RowsFor(bool landscape) => landscape ? 35 : 50;
-    // #6 표준 SalesScope — 내 매출처 DB 레벨 스코핑
+    // 표준 SalesScope — 내 매출처 DB 레벨 스코핑
     private readonly SalesScope Scope = SalesScope.ForUser();
 
     private int  _sortCol = -1;
@@ -762,7 +762,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
                 sql += " AND stop_030 = @st ";
                 p.Add("st", stop);
             }
-            // #6 표준 스코핑 — 본인 SACD 매출처만 (DB 레벨)
+            // 표준 스코핑 — 본인 SACD 매출처만 (DB 레벨)
             if (Scope.HasSacd) { sql += " AND j." + SylaFen.Core.Data.ScopeCol.Sacd + " = @ScopeSa "; p.Add("ScopeSa", Scope.Sacd); }
             sql += " ORDER BY custcd_030 ASC";
 
@@ -1021,7 +1021,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
             + "   영업부서 : " + (string.IsNullOrEmpty(buNm) || buNm == "전체" ? "전체" : buNm)
             + "   배송부서 : " + (string.IsNullOrEmpty(carNm) || carNm == "전체" ? "전체" : carNm)
             + "   거래 : " + (string.IsNullOrEmpty(stG) ? "전체" : stG) + " ]";
-        // #6 SalesScope 안내 — 본인 권한에 따른 가시 범위 표시
+        // SalesScope 안내 — 본인 권한에 따른 가시 범위 표시
         leftInfo = Scope.AppendTo(leftInfo);
         string rightInfo = $"출력일 : {DateTime.Now:yyyy-MM-dd}   총 {dgv.Rows.Count:#,##0}건";
         g.DrawString(leftInfo, fontSmall, brGray, ML, curY + (titleBarH - 9f) / 2f);

@@ -22,7 +22,7 @@ namespace SylaFen;
 [DesignerGenerated]
 public class frmSEG012 : Form
 {
-    // ISO No.10: 폼 위치·크기 저장 키 (SOFTWARE\QUATAFEN\SETTINGS\클래스명)
+    // 폼 위치·크기 저장 키 (SOFTWARE\QUATAFEN\SETTINGS\클래스명)
     private string REG_ROOT => "SOFTWARE\\QUATAFEN\\SETTINGS\\" + GetType().Name;
 
     private bool _formShown;
@@ -59,10 +59,10 @@ public class frmSEG012 : Form
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
     {
-        // ISO No.10: 폐 시점에 위치·크기 저장
+        // 폐 시점에 위치·크기 저장
         if (WindowState != FormWindowState.Minimized)
             SaveSettings();
-        (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); // ISO No.17 후속: 탭 정리
+        (MdiParent as frmMain)?.RemoveMenuTab(AppGlobals.ProgIdOf(this)); // 탭 정리
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ public class frmSEG012 : Form
     /// </summary>
     private void Form_Resize(object? sender, EventArgs e)
     {
-        // ISO No.10: 크기 변경 시 원형 드래그에도 저장
+        // 크기 변경 시 원형 드래그에도 저장
         if (!_formShown || WindowState == FormWindowState.Minimized) return;
         SaveSettings();
     }
@@ -261,7 +261,7 @@ public class frmSEG012 : Form
         {
             Cursor = Cursors.WaitCursor;
 
-            // ISO No.19: AP Recovery — HIS411 집계 이전 diff>5 행 재구축 선행
+            // AP Recovery — HIS411 집계 이전 diff>5 행 재구축 선행
             try
             {
                 using var cnR = DbHelper.GetMainConnection();
@@ -288,7 +288,7 @@ public class frmSEG012 : Form
                 CustCd = custCd.Length > 0 ? custCd : null
             };
 
-            // ISO No.17 v20.46: 집계를 QuatafenApiClient 경유, 미로그인 시 로컬 서비스 폴백
+            // 집계를 QuatafenApiClient 경유, 미로그인 시 로컬 서비스 폴백
             IReadOnlyList<TaxExemptSalesSummaryRow> data = QuarterRows(q);
 
             var tG = new decimal[3];
@@ -415,7 +415,7 @@ public class frmSEG012 : Form
 
     private void btnClose_Click(object? sender, EventArgs e) { Close(); }
 
-    // ─── ISO No.10: 폼 설정 저장/복원 ────────────────────────
+    // ─── 폼 설정 저장/복원 ────────────────────────
     private void SaveSettings()
     {
         try
