@@ -298,7 +298,7 @@ namespace SylaFen
                 Cursor = Cursors.WaitCursor;
                 dgv.Rows.Clear();
                 lblStatus.Text = "";
-                int num = 0;
+                int count = 0;
                 IReadOnlyList<SylaFen.Core.Models.As030Row> list;
                 if (!QuatafenApiClient.Instance.IsLoggedIn)
                 {
@@ -328,10 +328,10 @@ namespace SylaFen
                         SS(item.ver_030)
                     );
                     dgv.Rows[index].Tag = SS(item.custcd_030);
-                    num++;
+                    count++;
                 }
 
-                lblStatus.Text = $"  DataCount : {num:#,##0} 건";
+                lblStatus.Text = $"  DataCount : {count:#,##0} 건";
                 if (dgv.Rows.Count > 0)
                 {
                     dgv.ClearSelection();
@@ -361,15 +361,15 @@ namespace SylaFen
                 DataGridViewRow currentRow = dgv.CurrentRow;
                 string sangho = CellStr(currentRow, C_SANGHO);
                 string catalog = CellStr(currentRow, C_CATALOG);
-                string text = CellStr(currentRow, C_SOURCE);
+                string server = CellStr(currentRow, C_SOURCE);
                 string uid = CellStr(currentRow, C_UID);
                 string password = CellStr(currentRow, C_PWD);
-                if (text.Length == 0)
+                if (server.Length == 0)
                 {
-                    text = CellStr(currentRow, C_SERVER);
+                    server = CellStr(currentRow, C_SERVER);
                 }
 
-                if (text.Length == 0 || catalog.Length == 0)
+                if (server.Length == 0 || catalog.Length == 0)
                 {
                     MessageBox.Show(
                         "서버(source) 또는 catalog 정보가 비어 있어 연결할 수 없습니다.",
@@ -387,7 +387,7 @@ namespace SylaFen
                 {
                     SqlConnectionStringBuilder sqlConnectionStringBuilder = new SqlConnectionStringBuilder
                     {
-                        DataSource = text,
+                        DataSource = server,
                         InitialCatalog = catalog,
                         UserID = uid,
                         Password = password,
@@ -543,24 +543,24 @@ namespace SylaFen
                     return;
                 int w = RegInt(regRoot, "FORM_WIDTH", Width);
                 int h = RegInt(regRoot, "FORM_HEIGHT", Height);
-                int num = RegInt(regRoot, "FORM_LEFT", 80);
-                int num2 = RegInt(regRoot, "FORM_TOP", 60);
+                int left = RegInt(regRoot, "FORM_LEFT", 80);
+                int top = RegInt(regRoot, "FORM_TOP", 60);
                 w = Math.Max(w, MinimumSize.Width);
                 h = Math.Max(h, MinimumSize.Height);
                 Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
-                if (num < 0 || num > workingArea.Width - 200)
+                if (left < 0 || left > workingArea.Width - 200)
                 {
-                    num = 80;
+                    left = 80;
                 }
 
-                if (num2 < 0 || num2 > workingArea.Height - 200)
+                if (top < 0 || top > workingArea.Height - 200)
                 {
-                    num2 = 60;
+                    top = 60;
                 }
 
-                SetBounds(num, num2, w, h);
-                int num3 = RegInt(regRoot, "FORM_STATE", 0);
-                WindowState = ((num3 != 2) ? FormWindowState.Normal : FormWindowState.Maximized);
+                SetBounds(left, top, w, h);
+                int state = RegInt(regRoot, "FORM_STATE", 0);
+                WindowState = ((state != 2) ? FormWindowState.Normal : FormWindowState.Maximized);
             }
             catch (Exception ex)
             {
