@@ -134,37 +134,37 @@ public class frmAS0018 : Form
 				{
 					return;
 				}
-				int num = RegGetInt(subKey, "FORM_LEFT", 100);
-				int num2 = RegGetInt(subKey, "FORM_TOP", 100);
-				int num3 = RegGetInt(subKey, "FORM_WIDTH", 900);
-				int num4 = RegGetInt(subKey, "FORM_HEIGHT", 650);
+				int left = RegGetInt(subKey, "FORM_LEFT", 100);
+				int top = RegGetInt(subKey, "FORM_TOP", 100);
+				int width = RegGetInt(subKey, "FORM_WIDTH", 900);
+				int height = RegGetInt(subKey, "FORM_HEIGHT", 650);
 				// Stored sizes below the form's MinimumSize of 700x500 fall back to the 900x650
 				// default rather than being clamped up to the minimum.
-				if (num3 < 700)
+				if (width < 700)
 				{
-					num3 = 900;
+					width = 900;
 				}
-				if (num4 < 500)
+				if (height < 500)
 				{
-					num4 = 650;
+					height = 650;
 				}
 				Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
 				// A left edge past the working width minus 200 pixels would leave too little of
 				// the window on screen to grab, so it falls back to 100. With a 1920-wide work
 				// area, any stored left above 1720 becomes 100.
-				if (num < 0 || num > workingArea.Width - 200)
+				if (left < 0 || left > workingArea.Width - 200)
 				{
-					num = 100;
+					left = 100;
 				}
-				if (num2 < 0 || num2 > workingArea.Height - 200)
+				if (top < 0 || top > workingArea.Height - 200)
 				{
-					num2 = 100;
+					top = 100;
 				}
 				// Bounds are applied before the window state so that a maximized window still has
 				// a sensible normal size to restore to.
-				SetBounds(num, num2, num3, num4);
-				int num5 = RegGetInt(subKey, "FORM_STATE", 0);
-				if (num5 == (int)FormWindowState.Maximized)
+				SetBounds(left, top, width, height);
+				int state = RegGetInt(subKey, "FORM_STATE", 0);
+				if (state == (int)FormWindowState.Maximized)
 				{
 					WindowState = FormWindowState.Maximized;
 				}
@@ -180,8 +180,7 @@ public class frmAS0018 : Form
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmAS0018.RestoreSettings", ex2);
+			ErrorLogger.Log("frmAS0018.RestoreSettings", ex);
 		}
 	}
 
@@ -228,8 +227,7 @@ public class frmAS0018 : Form
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmAS0018.SaveAllSettings", ex2);
+			ErrorLogger.Log("frmAS0018.SaveAllSettings", ex);
 		}
 	}
 
@@ -241,17 +239,16 @@ public class frmAS0018 : Form
 			// When signed in, the tip comes from the online service and the async call is blocked
 			// on synchronously. Otherwise it is read from the local database. The UI thread waits
 			// either way, hence the wait cursor.
-			string text = (QuatafenApiClient.Instance.IsLoggedIn ? QuatafenApiClient.Instance.GetAsLatestNoticeTipAsync().GetAwaiter().GetResult() : new AsInquiryService(new AsRepository((IDbConnectionProvider)WinFormsDbConnectionProvider.Instance)).GetLatestNoticeTip());
+			string tip = (QuatafenApiClient.Instance.IsLoggedIn ? QuatafenApiClient.Instance.GetAsLatestNoticeTipAsync().GetAwaiter().GetResult() : new AsInquiryService(new AsRepository(WinFormsDbConnectionProvider.Instance)).GetLatestNoticeTip());
 			// A null result shows as an empty box, not an error.
-			rtbTip.Text = text?.Trim() ?? "";
+			rtbTip.Text = tip?.Trim() ?? "";
 		}
 		catch (Exception ex)
 		{
-			Exception ex2 = ex;
-			ErrorLogger.Log("frmAS0018.ProSearch", ex2);
+			ErrorLogger.Log("frmAS0018.ProSearch", ex);
 			// A failed lookup is both logged and shown to the user. The previous tip text stays in
 			// the box.
-			MessageBox.Show("조회 오류: " + ex2.Message, "공지사항", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			MessageBox.Show("조회 오류: " + ex.Message, "공지사항", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 		finally
 		{
@@ -305,16 +302,16 @@ public class frmAS0018 : Form
 		}
 		// The tip text is drawn 4 points larger than the application font and kept between 9 and
 		// 30. A 12pt app font gives 16pt, a 4pt one gives 9pt.
-		float num = fontSize + 4f;
-		if (num < 9f)
+		float tipSize = fontSize + 4f;
+		if (tipSize < 9f)
 		{
-			num = 9f;
+			tipSize = 9f;
 		}
-		if (num > 30f)
+		if (tipSize > 30f)
 		{
-			num = 30f;
+			tipSize = 30f;
 		}
-		rtbTip.Font = new Font("굴림", num, FontStyle.Bold);
+		rtbTip.Font = new Font("굴림", tipSize, FontStyle.Bold);
 	}
 
 	/// <summary>
@@ -387,54 +384,54 @@ public class frmAS0018 : Form
 	{
 		// The bitmap is returned to the caller undisposed, while the Graphics and Pen used to draw
 		// it are disposed here.
-		Bitmap val = new Bitmap(16, 16);
-		Graphics val2 = Graphics.FromImage(val);
+		Bitmap bmp = new Bitmap(16, 16);
+		Graphics g = Graphics.FromImage(bmp);
 		try
 		{
-			val2.SmoothingMode = SmoothingMode.AntiAlias;
-			val2.Clear(Color.Transparent);
-			Pen val3 = new Pen(Color.White, 2f);
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.Clear(Color.Transparent);
+			Pen pen = new Pen(Color.White, 2f);
 			try
 			{
-				val2.DrawEllipse(val3, 1, 1, 9, 9);
-				val2.DrawLine(val3, 9, 9, 14, 14);
+				g.DrawEllipse(pen, 1, 1, 9, 9);
+				g.DrawLine(pen, 9, 9, 14, 14);
 			}
 			finally
 			{
-				val3?.Dispose();
+				pen?.Dispose();
 			}
 		}
 		finally
 		{
-			val2?.Dispose();
+			g?.Dispose();
 		}
-		return val;
+		return bmp;
 	}
 
 	private Image DrawIcon_Close()
 	{
-		Bitmap val = new Bitmap(16, 16);
-		Graphics val2 = Graphics.FromImage(val);
+		Bitmap bmp = new Bitmap(16, 16);
+		Graphics g = Graphics.FromImage(bmp);
 		try
 		{
-			val2.SmoothingMode = SmoothingMode.AntiAlias;
-			val2.Clear(Color.Transparent);
-			Pen val3 = new Pen(Color.White, 2f);
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.Clear(Color.Transparent);
+			Pen pen = new Pen(Color.White, 2f);
 			try
 			{
-				val2.DrawLine(val3, 3, 3, 13, 13);
-				val2.DrawLine(val3, 13, 3, 3, 13);
+				g.DrawLine(pen, 3, 3, 13, 13);
+				g.DrawLine(pen, 13, 3, 3, 13);
 			}
 			finally
 			{
-				val3?.Dispose();
+				pen?.Dispose();
 			}
 		}
 		finally
 		{
-			val2?.Dispose();
+			g?.Dispose();
 		}
-		return val;
+		return bmp;
 	}
 
 	[DebuggerNonUserCode]
