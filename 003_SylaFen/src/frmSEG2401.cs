@@ -359,15 +359,15 @@ public class frmSEG2401 : Form
     private void ProSearch()
     {
         // Both ends must pass the Ymd check; on failure Ymd has already shown its message.
-        string text = Ymd(txtYY1, txtMM1, txtDD1);
-        string text2 = Ymd(txtYY2, txtMM2, txtDD2);
-        if (text == null || text2 == null)
+        string stYmd = Ymd(txtYY1, txtMM1, txtDD1);
+        string edYmd = Ymd(txtYY2, txtMM2, txtDD2);
+        if (stYmd == null || edYmd == null)
         {
             return;
         }
-        string tag = txtCode1.Text.Trim();
-        string tag2 = txtCode2.Text.Trim();
-        if (string.IsNullOrEmpty(tag))
+        string custCd1 = txtCode1.Text.Trim();
+        string custCd2 = txtCode2.Text.Trim();
+        if (string.IsNullOrEmpty(custCd1))
         {
             MessageBox.Show("공급자(매입처)를 선택하세요.", base.Text);
             txtCust1.Focus();
@@ -384,13 +384,13 @@ public class frmSEG2401 : Form
                 // this supplier and the company's own code shown in the receiver box. The sort by
                 // date, voucher and sequence gives the grid order.
                 string sql = "SELECT t.ymd_240, t.jpnm_240, t.cnt_240, t.danga_240, t.amt_240, t.no_240, t.seq_240   FROM WJ240 t  WHERE t.saup_240=@S AND t.ymd_240>=@ST AND t.ymd_240<=@ED AND t.custcd1_240=@C1 AND t.custcd2_240=@C2  ORDER BY t.ymd_240, t.no_240, t.seq_240 ASC";
-                var param = new { S = AppGlobals.SaupCd, C1 = tag, C2 = tag2, ST = text, ED = text2 };
+                var param = new { S = AppGlobals.SaupCd, C1 = custCd1, C2 = custCd2, ST = stYmd, ED = edYmd };
                 // Voucher and sequence are read as decimals to match the column type and written
                 // as whole-number text; cell click reads them back with Val.
                 foreach (SegRow item in mainConnection.Query<SegRow>(sql, param, null, buffered: true, null, null))
                 {
-                    int num = dgv.Rows.Add();
-                    DataGridViewRow dataGridViewRow = dgv.Rows[num];
+                    int rowIndex = dgv.Rows.Add();
+                    DataGridViewRow dataGridViewRow = dgv.Rows[rowIndex];
                     dataGridViewRow.Cells[0].Value = (item.ymd_240 ?? "").Trim();
                     dataGridViewRow.Cells[1].Value = (item.jpnm_240 ?? "").Trim();
                     dataGridViewRow.Cells[2].Value = (item.cnt_240 ?? 0m).ToString("#,##0.##");
@@ -405,7 +405,7 @@ public class frmSEG2401 : Form
             // The total is rebuilt from the grid's displayed amount column, not from the database.
             // It depends on column 4 holding formatted amounts with commas, which ParseNum strips.
             ProSegumHap();
-            lblStatus.Text = $"  조회 완료 — {text}~{text2}   {dgv.Rows.Count}건";
+            lblStatus.Text = $"  조회 완료 — {stYmd}~{edYmd}   {dgv.Rows.Count}건";
         }
         catch (Exception ex)
         {
@@ -423,13 +423,13 @@ public class frmSEG2401 : Form
 
     private void ProSegumHap()
     {
-        decimal num = 0m;
+        decimal total = 0m;
         // An empty grid gives a total of "0".
         foreach (DataGridViewRow item in (IEnumerable)dgv.Rows)
         {
-            num += ParseNum(Cell(item, 4));
+            total += ParseNum(Cell(item, 4));
         }
-        txtTotAmt.Text = num.ToString("#,##0");
+        txtTotAmt.Text = total.ToString("#,##0");
     }
 
     private void txtJpnm_KeyDown(object sender, KeyEventArgs e)
@@ -486,33 +486,33 @@ public class frmSEG2401 : Form
 
     private void ProSave()
     {
-        string text = Ymd(txtYY, txtMM, txtDD);
-        if (text == null)
+        string ymd = Ymd(txtYY, txtMM, txtDD);
+        if (ymd == null)
         {
             return;
         }
-        string text2 = txtCode1.Text.Trim();
-        string text3 = txtCode2.Text.Trim();
-        if (string.IsNullOrEmpty(text2))
+        string custCd1 = txtCode1.Text.Trim();
+        string custCd2 = txtCode2.Text.Trim();
+        if (string.IsNullOrEmpty(custCd1))
         {
             MessageBox.Show("공급자(매입처)를 선택하세요.", base.Text);
             txtCust1.Focus();
             return;
         }
-        string text4 = txtJpnm.Text.Trim();
+        string jpnm = txtJpnm.Text.Trim();
         // The amount is rounded through QtyRule.Won before it is checked or saved. A line without
         // an item name, or with a zero amount, is dropped with no message.
-        decimal num = ParseNum(txtAmt.Text);
-        if (string.IsNullOrEmpty(text4) || num == 0m)
+        decimal amt = ParseNum(txtAmt.Text);
+        if (string.IsNullOrEmpty(jpnm) || amt == 0m)
         {
             return;
         }
-        decimal num2 = ParseDec(txtCnt.Text);
-        decimal num3 = ParseDec(txtDanga.Text);
-        int num4 = _editNo;
+        decimal cnt = ParseDec(txtCnt.Text);
+        decimal danga = ParseDec(txtDanga.Text);
+        int no = _editNo;
         // Sequence 1 for a new line; for an edited line, the sequence read from the hidden grid
         // column.
-        int num5 = ((_editNo != 0) ? _editSeq : 1);
+        int seq = ((_editNo != 0) ? _editSeq : 1);
         // The original date and voucher number are copied before the work starts, because
         // ProBoxClear inside the success path resets the fields.
         string origYmd = _origYmd;
@@ -530,51 +530,51 @@ public class frmSEG2401 : Form
                     // Re-dating an existing line: it is moved to the new date first, so the
                     // update-or-insert below finds it under its new key instead of inserting a
                     // copy and leaving the old row behind.
-                    if (num4 != 0 && !string.IsNullOrEmpty(origYmd) && origYmd != text)
+                    if (no != 0 && !string.IsNullOrEmpty(origYmd) && origYmd != ymd)
                     {
-                        var param = new { S = saupCd, Y = text, C1 = text2, C2 = text3, NO = num4, SQ = num5 };
-                        int num6 = num4;
-                        int num7 = num5;
+                        var param = new { S = saupCd, Y = ymd, C1 = custCd1, C2 = custCd2, NO = no, SQ = seq };
+                        int newNo = no;
+                        int newSeq = seq;
                         // If the same voucher number and sequence already exist on the target
                         // date, keeping them would collide with that row, so the moved line takes
                         // the next free voucher number on that date with sequence 1.
                         if (mainConnection.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ240 WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240=@NO AND seq_240=@SQ", param, tx) > 0)
                         {
-                            var param2 = new { S = saupCd, Y = text, C1 = text2, C2 = text3 };
+                            var param2 = new { S = saupCd, Y = ymd, C1 = custCd1, C2 = custCd2 };
                             // Voucher 999 is left out of the maximum, so a row numbered 999 never
                             // pushes new numbers past it. With numbers 1, 2 and 999 on the date,
                             // the next is 3.
-                            num6 = (mainConnection.ExecuteScalar<int?>("SELECT MAX(no_240) FROM WJ240 WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240<>999", param2, tx) ?? 0) + 1;
-                            num7 = 1;
+                            newNo = (mainConnection.ExecuteScalar<int?>("SELECT MAX(no_240) FROM WJ240 WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240<>999", param2, tx) ?? 0) + 1;
+                            newSeq = 1;
                         }
-                        var param3 = new { S = saupCd, NEWY = text, NEWNO = num6, NEWSQ = num7, OLDY = origYmd, C1 = text2, C2 = text3, NO = num4, SQ = num5 };
+                        var param3 = new { S = saupCd, NEWY = ymd, NEWNO = newNo, NEWSQ = newSeq, OLDY = origYmd, C1 = custCd1, C2 = custCd2, NO = no, SQ = seq };
                         // The old key (old date, old voucher, old sequence) locates the row; the
-                        // moved key is carried into the steps below through num4 and num5.
+                        // moved key is carried into the steps below through no and seq.
                         mainConnection.Execute("UPDATE WJ240 SET ymd_240=@NEWY, no_240=@NEWNO, seq_240=@NEWSQ  WHERE saup_240=@S AND ymd_240=@OLDY AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240=@NO AND seq_240=@SQ", param3, tx);
-                        num4 = num6;
-                        num5 = num7;
+                        no = newNo;
+                        seq = newSeq;
                     }
                     // A new line (no grid row selected) gets the next voucher number for that
                     // date, supplier and company, with sequence 1. Every save from the bottom
                     // entry boxes therefore creates its own voucher.
-                    if (num4 == 0)
+                    if (no == 0)
                     {
-                        var param4 = new { S = saupCd, C1 = text2, C2 = text3, Y = text };
-                        num4 = (mainConnection.ExecuteScalar<int?>("SELECT MAX(no_240) FROM WJ240 WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240<>999", param4, tx) ?? 0) + 1;
-                        num5 = 1;
+                        var param4 = new { S = saupCd, C1 = custCd1, C2 = custCd2, Y = ymd };
+                        no = (mainConnection.ExecuteScalar<int?>("SELECT MAX(no_240) FROM WJ240 WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240<>999", param4, tx) ?? 0) + 1;
+                        seq = 1;
                     }
                     var param5 = new
                     {
                         S = saupCd,
-                        NO = num4,
-                        SQ = num5,
-                        C1 = text2,
-                        C2 = text3,
-                        Y = text,
-                        JP = text4,
-                        CN = num2,
-                        DG = num3,
-                        AM = num,
+                        NO = no,
+                        SQ = seq,
+                        C1 = custCd1,
+                        C2 = custCd2,
+                        Y = ymd,
+                        JP = jpnm,
+                        CN = cnt,
+                        DG = danga,
+                        AM = amt,
                         B1 = txtBuseCd1.Text.Trim(),
                         B2 = txtBuseCd2.Text.Trim(),
                         U = AppGlobals.SaCD
@@ -592,7 +592,7 @@ public class frmSEG2401 : Form
                     tx.Commit();
                 }
             }
-            lblStatus.Text = $"  저장 — {text} / 매입처 {text2} / 전표 {num4}";
+            lblStatus.Text = $"  저장 — {ymd} / 매입처 {custCd1} / 전표 {no}";
             // The fields are cleared before the search runs, so the edit state cannot survive the
             // reload; the reload then shows the saved line in its sorted place.
             ProBoxClear();
@@ -630,8 +630,8 @@ public class frmSEG2401 : Form
         {
             return;
         }
-        int num = _editNo;
-        if (num == 0)
+        int no = _editNo;
+        if (no == 0)
         {
             return;
         }
@@ -650,12 +650,12 @@ public class frmSEG2401 : Form
                     Y = origYmd,
                     C1 = txtCode1.Text.Trim(),
                     C2 = txtCode2.Text.Trim(),
-                    NO = num,
+                    NO = no,
                     SQ = _editSeq
                 };
                 mainConnection.Execute(sql, param);
             }
-            lblStatus.Text = $"  삭제 — 전표 {num}";
+            lblStatus.Text = $"  삭제 — 전표 {no}";
             ProBoxClear();
             ProSearch();
         }
@@ -693,14 +693,14 @@ public class frmSEG2401 : Form
             return;
         }
         DataGridViewRow dataGridViewRow = dgv.Rows[e.RowIndex];
-        string text = Conversions.ToString(dataGridViewRow.Cells[0].Value ?? "").Trim();
+        string ymd = Conversions.ToString(dataGridViewRow.Cells[0].Value ?? "").Trim();
         // Dates are stored as 8-character yyyyMMdd text; a shorter value leaves the date boxes
         // unchanged and clears the original date, so save treats the line as new.
-        if (text.Length >= 8)
+        if (ymd.Length >= 8)
         {
-            txtYY.Text = text.Substring(0, 4);
-            txtMM.Text = text.Substring(4, 2);
-            txtDD.Text = text.Substring(6, 2);
+            txtYY.Text = ymd.Substring(0, 4);
+            txtMM.Text = ymd.Substring(4, 2);
+            txtDD.Text = ymd.Substring(6, 2);
         }
         txtJpnm.Text = Conversions.ToString(dataGridViewRow.Cells[1].Value ?? "").Trim();
         txtCnt.Text = Conversions.ToString(dataGridViewRow.Cells[2].Value ?? "").Trim();
@@ -711,7 +711,7 @@ public class frmSEG2401 : Form
         // blank cell gives 0, which marks "not editing".
         _editNo = (int)Math.Round(Conversion.Val(txtJunNo.Text.Trim()));
         _editSeq = (int)Math.Round(Conversion.Val(Cell(dataGridViewRow, 6)));
-        _origYmd = ((text.Length >= 8) ? text.Substring(0, 8) : "");
+        _origYmd = ((ymd.Length >= 8) ? ymd.Substring(0, 8) : "");
     }
 
     /// <summary>
@@ -948,8 +948,8 @@ public class frmSEG2401 : Form
         pnlTop.BackColor = SaleReportHelper.PanelBg;
         // The date-range row sits below the six party rows: 27 + 6 × 26 = 183. The panel adds the
         // 24-pixel row height and a 4-pixel margin, giving 211.
-        int num = 183;
-        pnlTop.Height = num + 24 + 4;
+        int dateY = 183;
+        pnlTop.Height = dateY + 24 + 4;
         AddTitle(pnlTop, "공 급 자 (매입처)", 2, 1, 630, Color.FromArgb(214, 219, 227), Color.FromArgb(30, 45, 90));
         AddTitle(pnlTop, "공 급 받 는 자 (자사)", 632, 1, 630, RecvBack, Color.FromArgb(30, 45, 90));
         PlaceParty(2, 27, 26, recv: false, txtTaxno1, txtName1, txtCust1, txtCode1, txtAddr1, txtUpte1, txtJong1);
@@ -966,8 +966,8 @@ public class frmSEG2401 : Form
         txtCust1.ImeMode = ImeMode.Hangul;
         // These six boxes hold data the save reads (the supplier and company department codes) but
         // are never shown.
-        TextBox[] array = new TextBox[6] { txtSeSangho1, txtBuseNm1, txtBuseCd1, txtSeSangho2, txtBuseNm2, txtBuseCd2 };
-        foreach (TextBox textBox in array)
+        TextBox[] hiddenBoxes = new TextBox[6] { txtSeSangho1, txtBuseNm1, txtBuseCd1, txtSeSangho2, txtBuseNm2, txtBuseCd2 };
+        foreach (TextBox textBox in hiddenBoxes)
         {
             textBox.Visible = false;
         }
@@ -981,25 +981,25 @@ public class frmSEG2401 : Form
             TextAlign = ContentAlignment.MiddleCenter,
             BorderStyle = BorderStyle.FixedSingle
         };
-        label3.SetBounds(2, num, PartyLblW, 24);
+        label3.SetBounds(2, dateY, PartyLblW, 24);
         pnlTop.Controls.Add(label3);
-        int num2 = 122;
-        StyleDate(txtYY1, num2, 48, num);
-        StyleDate(txtMM1, num2 + 48, 34, num);
-        StyleDate(txtDD1, num2 + 82, 34, num);
-        StyleCal(btnCal1, num2 + 116, num);
+        int dateX = 122;
+        StyleDate(txtYY1, dateX, 48, dateY);
+        StyleDate(txtMM1, dateX + 48, 34, dateY);
+        StyleDate(txtDD1, dateX + 82, 34, dateY);
+        StyleCal(btnCal1, dateX + 116, dateY);
         pnlTop.Controls.Add(new Label
         {
             Text = "~",
-            Location = new Point(num2 + 150, num),
+            Location = new Point(dateX + 150, dateY),
             Size = new Size(14, 24),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = _tbFont
         });
-        StyleDate(txtYY2, num2 + 164, 48, num);
-        StyleDate(txtMM2, num2 + 212, 34, num);
-        StyleDate(txtDD2, num2 + 246, 34, num);
-        StyleCal(btnCal2, num2 + 280, num);
+        StyleDate(txtYY2, dateX + 164, 48, dateY);
+        StyleDate(txtMM2, dateX + 212, 34, dateY);
+        StyleDate(txtDD2, dateX + 246, 34, dateY);
+        StyleCal(btnCal2, dateX + 280, dateY);
         pnlTop.Controls.AddRange(new Control[14]
         {
             txtSeSangho1, txtBuseNm1, txtBuseCd1, txtSeSangho2, txtBuseNm2, txtBuseCd2, txtYY1, txtMM1, txtDD1, btnCal1,
@@ -1111,9 +1111,9 @@ public class frmSEG2401 : Form
 
     private void PlaceParty(int x, int y0, int pitch, bool recv, TextBox taxno, TextBox name, TextBox cust, TextBox code, TextBox addr, TextBox upte, TextBox jong)
     {
-        int num = x + PartyLblW;
-        int num2 = 510;
-        (string, TextBox)[] array = new(string, TextBox)[6]
+        int boxX = x + PartyLblW;
+        int boxW = 510;
+        (string, TextBox)[] rows = new(string, TextBox)[6]
         {
             ("사업자번호", taxno),
             ("대표자", name),
@@ -1122,12 +1122,12 @@ public class frmSEG2401 : Form
             ("업태", upte),
             ("종목", jong)
         };
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < rows.Length; i++)
         {
-            int num3 = y0 + pitch * i;
+            int rowY = y0 + pitch * i;
             Label label = new Label
             {
-                Text = array[i].Item1,
+                Text = rows[i].Item1,
                 Font = _lblFont,
                 AutoSize = false,
                 ForeColor = Color.FromArgb(50, 60, 80),
@@ -1135,20 +1135,20 @@ public class frmSEG2401 : Form
                 TextAlign = ContentAlignment.MiddleCenter,
                 BorderStyle = BorderStyle.FixedSingle
             };
-            label.SetBounds(x, num3, PartyLblW, 24);
+            label.SetBounds(x, rowY, PartyLblW, 24);
             pnlTop.Controls.Add(label);
             // The trade-name row shares its width with the code box: 410 pixels for the name, then
             // 100 for the code, together the full 510.
-            if (array[i].Item2 == cust)
+            if (rows[i].Item2 == cust)
             {
-                StyleTxt(cust, num, num2 - 100, num3);
-                StyleTxt(code, num + num2 - 100, 100, num3);
+                StyleTxt(cust, boxX, boxW - 100, rowY);
+                StyleTxt(code, boxX + boxW - 100, 100, rowY);
                 code.TextAlign = HorizontalAlignment.Center;
                 code.Visible = true;
             }
             else
             {
-                StyleTxt(array[i].Item2, num, num2, num3);
+                StyleTxt(rows[i].Item2, boxX, boxW, rowY);
             }
         }
         pnlTop.Controls.AddRange(new Control[7] { taxno, name, cust, code, addr, upte, jong });
