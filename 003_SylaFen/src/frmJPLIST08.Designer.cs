@@ -178,10 +178,10 @@ public class frmJPLIST08 : Form
     {
         try
         {
-            string text = "";
+            string useKey = "";
             using (Microsoft.Data.SqlClient.SqlConnection sqlConnection = DbHelper.GetMainConnection())
             {
-                text = sqlConnection.QueryFirstOrDefault<string>("SELECT TOP 1 use_key FROM MENU021 WHERE saupgb = @saup AND EMPCD = @emp AND ProgID = @prog", new
+                useKey = sqlConnection.QueryFirstOrDefault<string>("SELECT TOP 1 use_key FROM MENU021 WHERE saupgb = @saup AND EMPCD = @emp AND ProgID = @prog", new
                 {
                     saup = AppGlobals.SaupCd,
                     emp = AppGlobals.PermEmpCd,
@@ -189,12 +189,12 @@ public class frmJPLIST08 : Form
                 });
             }
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(useKey))
             {
-                btnSearch.Visible = GetBit(text, 1);
-                btnPrint.Visible = GetBit(text, 5);
-                btnPrintSetup.Visible = GetBit(text, 5);
-                btnExcel.Visible = GetBit(text, 6);
+                btnSearch.Visible = GetBit(useKey, 1);
+                btnPrint.Visible = GetBit(useKey, 5);
+                btnPrintSetup.Visible = GetBit(useKey, 5);
+                btnExcel.Visible = GetBit(useKey, 6);
             }
         }
         catch (Exception ex)
@@ -272,20 +272,20 @@ public class frmJPLIST08 : Form
         ComboBox[] cboDans = GetCboDans();
         for (int i = 0; i <= 7; i++)
         {
-            string text = cboDans[i].Text;
-            int num = 6 + i * 2;
-            int num2 = 6 + i * 2 + 1;
-            if (string.IsNullOrEmpty(text) || text == "(없음)")
+            string dan = cboDans[i].Text;
+            int boxCol = 6 + i * 2;
+            int eaCol = 6 + i * 2 + 1;
+            if (string.IsNullOrEmpty(dan) || dan == "(없음)")
             {
-                dgv.Columns[num].Visible = false;
-                dgv.Columns[num2].Visible = false;
+                dgv.Columns[boxCol].Visible = false;
+                dgv.Columns[eaCol].Visible = false;
                 continue;
             }
 
-            dgv.Columns[num].HeaderText = "박스가" + text;
-            dgv.Columns[num2].HeaderText = "낱개가" + text;
-            dgv.Columns[num].Visible = !ProductPriceRule.HideBoxPrice;
-            dgv.Columns[num2].Visible = true;
+            dgv.Columns[boxCol].HeaderText = "박스가" + dan;
+            dgv.Columns[eaCol].HeaderText = "낱개가" + dan;
+            dgv.Columns[boxCol].Visible = !ProductPriceRule.HideBoxPrice;
+            dgv.Columns[eaCol].Visible = true;
         }
     }
 
@@ -318,23 +318,23 @@ public class frmJPLIST08 : Form
         try
         {
             dgv.Rows.Clear();
-            string[] array = new string[8];
+            string[] danCols = new string[8];
             ComboBox[] cboDans = GetCboDans();
             for (int i = 0; i <= 7; i++)
             {
                 int selectedIndex = cboDans[i].SelectedIndex;
-                int num = selectedIndex - 1;
-                if (num < 0 || num > 7)
+                int danIdx = selectedIndex - 1;
+                if (danIdx < 0 || danIdx > 7)
                 {
-                    array[i] = "";
+                    danCols[i] = "";
                 }
                 else
                 {
-                    array[i] = DAN_COLS[num];
+                    danCols[i] = DAN_COLS[danIdx];
                 }
             }
 
-            GaItemQuery q2 = new GaItemQuery
+            GaItemQuery query = new GaItemQuery
             {
                 Kw = txtSearch.Text.Trim(),
                 CustCd = txtCustCd.Text.Trim(),
@@ -344,8 +344,8 @@ public class frmJPLIST08 : Form
                 SortByCode = optSortCode.Checked
             };
             List<JpListRow> list = (QuatafenApiClient.Instance.IsLoggedIn
-                ? QuatafenApiClient.Instance.GetGaJpListAsync(q2).GetAwaiter().GetResult()
-                : new GaInquiryService(new GaRepository(WinFormsDbConnectionProvider.Instance)).GetJpList(q2).ToList());
+                ? QuatafenApiClient.Instance.GetGaJpListAsync(query).GetAwaiter().GetResult()
+                : new GaInquiryService(new GaRepository(WinFormsDbConnectionProvider.Instance)).GetJpList(query).ToList());
             if (list.Count == 0)
             {
                 MessageBox.Show("조건에 해당하는 자료가 없습니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -357,35 +357,35 @@ public class frmJPLIST08 : Form
             dgv.SuspendLayout();
             try
             {
-                int num2 = 0;
+                int rowNo = 0;
                 foreach (JpListRow item in list)
                 {
-                    num2++;
-                    object[] array2 = new object[22];
-                    array2[0] = num2;
-                    array2[1] = (item.jpcd_020 ?? "").Trim();
-                    array2[2] = (item.jpnm_020 ?? "").Trim();
-                    array2[3] = (item.unit_020 ?? "").Trim();
-                    array2[4] = (item.danwi_020 ?? "").Trim();
-                    array2[5] = FmtN(item.cnt_020);
+                    rowNo++;
+                    object[] cells = new object[22];
+                    cells[0] = rowNo;
+                    cells[1] = (item.jpcd_020 ?? "").Trim();
+                    cells[2] = (item.jpnm_020 ?? "").Trim();
+                    cells[3] = (item.unit_020 ?? "").Trim();
+                    cells[4] = (item.danwi_020 ?? "").Trim();
+                    cells[5] = FmtN(item.cnt_020);
                     for (int j = 0; j <= 7; j++)
                     {
-                        int num3 = 6 + j * 2;
-                        int num4 = 6 + j * 2 + 1;
-                        if (!string.IsNullOrEmpty(array[j]))
+                        int boxCol = 6 + j * 2;
+                        int eaCol = 6 + j * 2 + 1;
+                        if (!string.IsNullOrEmpty(danCols[j]))
                         {
-                            int num5 = Array.IndexOf(DAN_COLS, array[j]);
-                            array2[num3] = ((num5 >= 0) ? FmtN(DanVal(item, DAN_BOX_COLS[num5])) : "");
-                            array2[num4] = FmtN(DanVal(item, array[j]));
+                            int boxIdx = Array.IndexOf(DAN_COLS, danCols[j]);
+                            cells[boxCol] = ((boxIdx >= 0) ? FmtN(DanVal(item, DAN_BOX_COLS[boxIdx])) : "");
+                            cells[eaCol] = FmtN(DanVal(item, danCols[j]));
                         }
                         else
                         {
-                            array2[num3] = "";
-                            array2[num4] = "";
+                            cells[boxCol] = "";
+                            cells[eaCol] = "";
                         }
                     }
 
-                    int index = dgv.Rows.Add(array2);
+                    int index = dgv.Rows.Add(cells);
                     if ((item.stop_020 ?? "").Trim() == "중단")
                     {
                         dgv.Rows[index].DefaultCellStyle.ForeColor = Color.Red;
@@ -451,14 +451,14 @@ public class frmJPLIST08 : Form
             return value.ToString("N0");
         }
 
-        int num = Math.Max(dec, 4);
-        string text = value.ToString("N" + num).TrimEnd('0');
-        if (text.EndsWith("."))
+        int digits = Math.Max(dec, 4);
+        string s = value.ToString("N" + digits).TrimEnd('0');
+        if (s.EndsWith("."))
         {
-            text = text.TrimEnd('.');
+            s = s.TrimEnd('.');
         }
 
-        return text;
+        return s;
     }
 
     private void ProExcel()
@@ -536,13 +536,13 @@ public class frmJPLIST08 : Form
 
     private void btnPickCust_Click(object sender, EventArgs e)
     {
-        string text = txtCustCd.Text;
-        if (string.IsNullOrWhiteSpace(text))
+        string keyword = txtCustCd.Text;
+        if (string.IsNullOrWhiteSpace(keyword))
         {
-            text = txtCustNm.Text;
+            keyword = txtCustNm.Text;
         }
 
-        OpenCustPick(text);
+        OpenCustPick(keyword);
     }
 
     private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -552,8 +552,8 @@ public class frmJPLIST08 : Form
             case Keys.Return:
             {
                 e.SuppressKeyPress = true;
-                string text2 = (txtCustNm.Text ?? "").Trim();
-                if (text2.Length == 0)
+                string custNm = (txtCustNm.Text ?? "").Trim();
+                if (custNm.Length == 0)
                 {
                     txtCustNm.Focus();
                     break;
@@ -561,7 +561,7 @@ public class frmJPLIST08 : Form
 
                 try
                 {
-                    CustSearchResult custSearchResult = CustSearchHelper.Search(text2, "매입처", "중단", this);
+                    CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "중단", this);
                     if (custSearchResult == null)
                     {
                         txtCustCd.Text = "";
@@ -604,8 +604,8 @@ public class frmJPLIST08 : Form
     {
         try
         {
-            string text = (keyword ?? "").Trim();
-            if (text.Length == 0)
+            string kw = (keyword ?? "").Trim();
+            if (kw.Length == 0)
             {
                 txtCustCd.Text = "";
                 txtCustNm.Text = "";
@@ -613,7 +613,7 @@ public class frmJPLIST08 : Form
                 return;
             }
 
-            CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "중단", this);
+            CustSearchResult custSearchResult = CustSearchHelper.Search(kw, "매입처", "중단", this);
             if (custSearchResult != null)
             {
                 txtCustCd.Text = custSearchResult.CustCd;
@@ -650,8 +650,8 @@ public class frmJPLIST08 : Form
             registryKey.SetValue("FORM_WIDTH", base.Width, Microsoft.Win32.RegistryValueKind.DWord);
             registryKey.SetValue("FORM_HEIGHT", base.Height, Microsoft.Win32.RegistryValueKind.DWord);
             registryKey.SetValue("FORM_STATE", (int)base.WindowState, Microsoft.Win32.RegistryValueKind.DWord);
-            int num = dgv.Columns.Count - 1;
-            for (int i = 0; i <= num; i++)
+            int lastCol = dgv.Columns.Count - 1;
+            for (int i = 0; i <= lastCol; i++)
             {
                 registryKey.SetValue($"COL_W_{i}", dgv.Columns[i].Width, Microsoft.Win32.RegistryValueKind.DWord);
             }
@@ -678,36 +678,36 @@ public class frmJPLIST08 : Form
                 return;
             }
 
-            int val = RegGetInt(registryKey, "FORM_WIDTH", 1300);
-            int val2 = RegGetInt(registryKey, "FORM_HEIGHT", 720);
-            int num = RegGetInt(registryKey, "FORM_LEFT", 60);
-            int num2 = RegGetInt(registryKey, "FORM_TOP", 60);
-            val = Math.Max(val, MinimumSize.Width);
-            val2 = Math.Max(val2, MinimumSize.Height);
+            int width = RegGetInt(registryKey, "FORM_WIDTH", 1300);
+            int height = RegGetInt(registryKey, "FORM_HEIGHT", 720);
+            int left = RegGetInt(registryKey, "FORM_LEFT", 60);
+            int top = RegGetInt(registryKey, "FORM_TOP", 60);
+            width = Math.Max(width, MinimumSize.Width);
+            height = Math.Max(height, MinimumSize.Height);
             Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
-            if (num < 0 || num > workingArea.Width - 200)
+            if (left < 0 || left > workingArea.Width - 200)
             {
-                num = 60;
+                left = 60;
             }
 
-            if (num2 < 0 || num2 > workingArea.Height - 200)
+            if (top < 0 || top > workingArea.Height - 200)
             {
-                num2 = 60;
+                top = 60;
             }
 
-            SetBounds(num, num2, val, val2);
-            int num3 = RegGetInt(registryKey, "FORM_STATE", 0);
-            base.WindowState = ((num3 == 2) ? FormWindowState.Maximized : FormWindowState.Normal);
+            SetBounds(left, top, width, height);
+            int state = RegGetInt(registryKey, "FORM_STATE", 0);
+            base.WindowState = ((state == 2) ? FormWindowState.Maximized : FormWindowState.Normal);
             if (registryKey.GetValue("COL_W_0") != null)
             {
                 dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
-                int num4 = dgv.Columns.Count - 1;
-                for (int i = 0; i <= num4; i++)
+                int lastCol = dgv.Columns.Count - 1;
+                for (int i = 0; i <= lastCol; i++)
                 {
-                    int num5 = RegGetInt(registryKey, $"COL_W_{i}");
-                    if (num5 > 10)
+                    int colWidth = RegGetInt(registryKey, $"COL_W_{i}");
+                    if (colWidth > 10)
                     {
-                        dgv.Columns[i].Width = num5;
+                        dgv.Columns[i].Width = colWidth;
                     }
                 }
             }
@@ -790,120 +790,120 @@ public class frmJPLIST08 : Form
         pnlSearch.Padding = new Padding(0, 2, 4, 2);
         Font font = new Font("굴림", 10f, FontStyle.Bold);
         Color color = Color.FromArgb(214, 219, 227);
-        int num = 2;
-        int num2 = 24;
-        int num3 = 56;
-        int num4 = 80;
-        int num5 = 0;
-        int num6 = 130;
-        int num7 = 80;
-        int num8 = 4;
-        int num9 = 6 * (num7 + num8);
-        int num10 = 200;
-        int num11 = 60;
-        int num12 = num5 + num6;
-        int num13 = num10 + num11;
-        int num14 = num12 + num13;
-        int num15 = num14 + num9;
-        int num16 = 65;
-        Label control = new Label
+        int lblY = 2;
+        int boxY = 24;
+        int row2LblY = 56;
+        int row2BoxY = 80;
+        int searchX = 0;
+        int searchW = 130;
+        int danW = 80;
+        int danGap = 4;
+        int danAreaW = 6 * (danW + danGap);
+        int custNmW = 200;
+        int custCdW = 60;
+        int custX = searchX + searchW;
+        int custW = custNmW + custCdW;
+        int danX = custX + custW;
+        int stopX = danX + danAreaW;
+        int stopW = 65;
+        Label lblSearch = new Label
         {
             Text = "품명검색",
             AutoSize = false,
-            Size = new Size(num6, 22),
-            Location = new Point(num5, num),
+            Size = new Size(searchW, 22),
+            Location = new Point(searchX, lblY),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = font,
             BackColor = color,
             BorderStyle = BorderStyle.FixedSingle
         };
-        txtSearch.Location = new Point(num5, num2);
-        txtSearch.Size = new Size(num6, 24);
+        txtSearch.Location = new Point(searchX, boxY);
+        txtSearch.Size = new Size(searchW, 24);
         txtSearch.MaxLength = 20;
         txtSearch.Font = font;
         txtSearch.BackColor = Color.White;
-        Label value = new Label
+        Label lblDan = new Label
         {
             Text = "단가",
             AutoSize = false,
-            Size = new Size(num9, 22),
-            Location = new Point(num14, num),
+            Size = new Size(danAreaW, 22),
+            Location = new Point(danX, lblY),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = font,
             BackColor = color,
             BorderStyle = BorderStyle.FixedSingle
         };
-        ComboBox[] array = new ComboBox[8] { cboDan1, cboDan2, cboDan3, cboDan4, cboDan5, cboDan6, cboDan7, cboDan8 };
+        ComboBox[] cboDans = new ComboBox[8] { cboDan1, cboDan2, cboDan3, cboDan4, cboDan5, cboDan6, cboDan7, cboDan8 };
         for (int i = 0; i <= 7; i++)
         {
-            ref ComboBox reference = ref array[i];
-            int width = num7;
-            reference.Location = new Point(num14 + i * (width + num8), num2);
-            width = num7;
-            reference.Size = new Size(width, 24);
-            reference.DropDownStyle = ComboBoxStyle.DropDownList;
-            reference.Font = font;
-            reference.Visible = i < 6;
+            ref ComboBox cbo = ref cboDans[i];
+            int width = danW;
+            cbo.Location = new Point(danX + i * (width + danGap), boxY);
+            width = danW;
+            cbo.Size = new Size(width, 24);
+            cbo.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbo.Font = font;
+            cbo.Visible = i < 6;
         }
 
-        Label control2 = new Label
+        Label lblStopGb = new Label
         {
             Text = "거래구분",
             AutoSize = false,
-            Size = new Size(num16, 22),
-            Location = new Point(num15, num),
+            Size = new Size(stopW, 22),
+            Location = new Point(stopX, lblY),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = font,
             BackColor = color,
             BorderStyle = BorderStyle.FixedSingle
         };
-        cboStopGb.Location = new Point(num15, num2);
-        cboStopGb.Size = new Size(num16, 24);
+        cboStopGb.Location = new Point(stopX, boxY);
+        cboStopGb.Size = new Size(stopW, 24);
         cboStopGb.DropDownStyle = ComboBoxStyle.DropDownList;
         cboStopGb.Font = font;
-        int num17 = 320;
-        Label control3 = new Label
+        int codeLblW = 320;
+        Label lblCode = new Label
         {
             Text = "",
             Visible = false,
             AutoSize = false,
-            Size = new Size(num17, 22),
-            Location = new Point(num5, num3),
+            Size = new Size(codeLblW, 22),
+            Location = new Point(searchX, row2LblY),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = font,
             BackColor = color,
             BorderStyle = BorderStyle.FixedSingle
         };
-        txtStJpCd.Location = new Point(num5, num4);
+        txtStJpCd.Location = new Point(searchX, row2BoxY);
         txtStJpCd.Size = new Size(120, 22);
         txtStJpCd.Visible = false;
-        txtEdJpCd.Location = new Point(num5 + 130, num4);
+        txtEdJpCd.Location = new Point(searchX + 130, row2BoxY);
         txtEdJpCd.Size = new Size(120, 22);
         txtEdJpCd.Visible = false;
-        Label control4 = new Label
+        Label lblCust = new Label
         {
             Text = "매입처",
             AutoSize = false,
-            Size = new Size(num13, 22),
-            Location = new Point(num12, num),
+            Size = new Size(custW, 22),
+            Location = new Point(custX, lblY),
             TextAlign = ContentAlignment.MiddleCenter,
             Font = font,
             BackColor = color,
             BorderStyle = BorderStyle.FixedSingle
         };
-        txtCustNm.Location = new Point(num12, num2);
-        txtCustNm.Size = new Size(num10, 24);
+        txtCustNm.Location = new Point(custX, boxY);
+        txtCustNm.Size = new Size(custNmW, 24);
         txtCustNm.ReadOnly = false;
         txtCustNm.BackColor = Color.White;
         txtCustNm.Font = font;
         txtCustNm.TabStop = true;
-        txtCustCd.Location = new Point(num12 + num10, num2);
-        txtCustCd.Size = new Size(num11, 24);
+        txtCustCd.Location = new Point(custX + custNmW, boxY);
+        txtCustCd.Size = new Size(custCdW, 24);
         txtCustCd.MaxLength = 20;
         txtCustCd.Font = font;
         txtCustCd.BackColor = Color.White;
         btnPickCust.Text = "…";
-        btnPickCust.Location = new Point(num12 + num10 + num11, num2);
+        btnPickCust.Location = new Point(custX + custNmW + custCdW, boxY);
         btnPickCust.Size = new Size(0, 0);
         btnPickCust.Visible = false;
         btnPickCust.Font = new Font("굴림", 9f, FontStyle.Bold);
@@ -911,18 +911,18 @@ public class frmJPLIST08 : Form
         btnPickCust.BackColor = Color.FromArgb(60, 80, 120);
         btnPickCust.ForeColor = Color.White;
         optSortCode.Text = "코드";
-        optSortCode.Location = new Point(num15 + num16 + 8, num2 + 2);
+        optSortCode.Location = new Point(stopX + stopW + 8, boxY + 2);
         optSortCode.Size = new Size(56, 20);
         optSortCode.Font = new Font("굴림", 9f, FontStyle.Bold);
         optSortCode.Checked = true;
         optSortName.Text = "상품명";
-        optSortName.Location = new Point(num15 + num16 + 64, num2 + 2);
+        optSortName.Location = new Point(stopX + stopW + 64, boxY + 2);
         optSortName.Size = new Size(70, 20);
         optSortName.Font = new Font("굴림", 9f, FontStyle.Bold);
         pnlSearch.Controls.AddRange(new Control[22]
         {
-            control, txtSearch, value, cboDan1, cboDan2, cboDan3, cboDan4, cboDan5, cboDan6, cboDan7,
-            cboDan8, control2, cboStopGb, control3, txtStJpCd, txtEdJpCd, control4, txtCustNm, txtCustCd, btnPickCust,
+            lblSearch, txtSearch, lblDan, cboDan1, cboDan2, cboDan3, cboDan4, cboDan5, cboDan6, cboDan7,
+            cboDan8, lblStopGb, cboStopGb, lblCode, txtStJpCd, txtEdJpCd, lblCust, txtCustNm, txtCustCd, btnPickCust,
             optSortCode, optSortName
         });
         dgv.Dock = DockStyle.Fill;
