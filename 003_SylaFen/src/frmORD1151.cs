@@ -419,7 +419,7 @@ namespace SylaFen
 			// The current round is remembered before the items are cleared, so it can be
 			// reselected if the new date still has that round. Otherwise the selection falls back
 			// to the blank "all rounds" entry.
-			string text = cboChasu.Text ?? "";
+			string prevChasu = cboChasu.Text ?? "";
 			cboChasu.Items.Clear();
 			// The blank first item stands for all rounds. ChasuVal turns it into 0.
 			cboChasu.Items.Add("");
@@ -447,16 +447,15 @@ namespace SylaFen
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception ex2 = ex;
-					ErrorLogger.Log("frmORD1151.LoadChasu", ex2);
+					ErrorLogger.Log("frmORD1151.LoadChasu", ex);
 					ProjectData.ClearProjectError();
 				}
 			}
 			// Index 0 always exists because the blank item was just added.
 			cboChasu.SelectedIndex = 0;
-			if (text.Length > 0 && cboChasu.Items.Contains(text))
+			if (prevChasu.Length > 0 && cboChasu.Items.Contains(prevChasu))
 			{
-				cboChasu.Text = text;
+				cboChasu.Text = prevChasu;
 			}
 			_loadingCbo = false;
 		}
@@ -471,13 +470,13 @@ namespace SylaFen
 
 		private void ProSearch()
 		{
-			string text = OrderYmd();
-			if (!IsYmd8(text))
+			string ymd = OrderYmd();
+			if (!IsYmd8(ymd))
 			{
 				MessageBox.Show("주문일자를 확인하세요.", base.Text);
 				return;
 			}
-			int num = ChasuVal();
+			int chasu = ChasuVal();
 			try
 			{
 				base.Cursor = Cursors.WaitCursor;
@@ -500,17 +499,17 @@ namespace SylaFen
 				// A round value of 0 means "all rounds", so @CH is still passed but the query
 				// never references it. As a result, a round actually numbered 0 cannot be selected
 				// on its own.
-				if (num != 0)
+				if (chasu != 0)
 				{
 					stringBuilder.Append(" AND a.chasu_115 = @CH ");
 				}
 				stringBuilder.Append(" ORDER BY a.chasu_115, a.junno_115 ASC");
-				int num2 = 0;
-				decimal num3 = 0m;
-				decimal num4 = 0m;
-				decimal num5 = 0m;
-				decimal num6 = 0m;
-				string text2 = null;
+				int lineCount = 0;
+				decimal subQty = 0m;
+				decimal subHap = 0m;
+				decimal totQty = 0m;
+				decimal totHap = 0m;
+				string prevChasu = null;
 				using (IDbConnection dbConnection = DbHelper.GetMainConnection())
 				{
 					// Reading the whole result first means one sum row is inserted whenever the
@@ -518,50 +517,50 @@ namespace SylaFen
 					// ordering, a round would be split into several subtotal rows.
 					foreach (OrdLine item in dbConnection.Query<OrdLine>(stringBuilder.ToString(), new
 					{
-						Y = text,
-						CH = num
+						Y = ymd,
+						CH = chasu
 					}).AsList())
 					{
 						int? chasu_ = item.chasu_115;
-						string text3 = ((!chasu_.HasValue) ? "" : item.chasu_115.Value.ToString());
-						// text2 is null only before the first line, so no subtotal is written
+						string lineChasu = ((!chasu_.HasValue) ? "" : item.chasu_115.Value.ToString());
+						// prevChasu is null only before the first line, so no subtotal is written
 						// ahead of the first group. Lines with no round map to "" and form their
 						// own group, whose subtotal label is just "차 소계".
-						if (text2 != null && !string.Equals(text2 ?? "", text3 ?? ""))
+						if (prevChasu != null && !string.Equals(prevChasu ?? "", lineChasu ?? ""))
 						{
-							AddSumRow(text2 + "차 소계", num3, num4, false);
-							num3 = 0m;
-							num4 = 0m;
+							AddSumRow(prevChasu + "차 소계", subQty, subHap, false);
+							subQty = 0m;
+							subHap = 0m;
 						}
 						// A null quantity or amount counts as zero in the subtotal and the grand
 						// total. The line itself shows a blank for these.
-						decimal num7 = item.eaqty_115.GetValueOrDefault();
-						decimal num8 = item.hap_115.GetValueOrDefault();
-						dgv.Rows.Add(text3, SS(item.junno_115), SS(item.jpcd_115), SS(item.jpnm_020), SS(item.unit_020), SS(item.danwi_115), FmtQ(item.eaqty_115), FmtN(item.eaga_115), WonInput.Fmt(num8));
-						// Each line is added to both the running subtotal (num3/num4) and the
-						// grand total (num5/num6). Only the subtotal pair is reset at a round
+						decimal qty = item.eaqty_115.GetValueOrDefault();
+						decimal hap = item.hap_115.GetValueOrDefault();
+						dgv.Rows.Add(lineChasu, SS(item.junno_115), SS(item.jpcd_115), SS(item.jpnm_020), SS(item.unit_020), SS(item.danwi_115), FmtQ(item.eaqty_115), FmtN(item.eaga_115), WonInput.Fmt(hap));
+						// Each line is added to both the running subtotal (subQty/subHap) and the
+						// grand total (totQty/totHap). Only the subtotal pair is reset at a round
 						// boundary.
-						num3 += num7;
-						num4 += num8;
-						num5 += num7;
-						num6 += num8;
-						text2 = text3;
-						num2++;
+						subQty += qty;
+						subHap += hap;
+						totQty += qty;
+						totHap += hap;
+						prevChasu = lineChasu;
+						lineCount++;
 					}
 					// Sum rows are added only when at least one line came back, so an empty result
 					// leaves the grid fully empty. DoPrint and DoExcel rely on that when they
 					// check for zero rows.
-					if (num2 > 0)
+					if (lineCount > 0)
 					{
 						// This closes the last round's group, because the loop only emits a
 						// subtotal when the next round begins.
-						AddSumRow(text2 + "차 소계", num3, num4, false);
-						AddSumRow("합계", num5, num6, true);
+						AddSumRow(prevChasu + "차 소계", subQty, subHap, false);
+						AddSumRow("합계", totQty, totHap, true);
 					}
 				}
 				// Example status text: "  조회 완료 — 1,234건  /  주문일 20240105  /  3차".
-				lblStatus.Text = "  조회 완료 — " + num2.ToString("#,##0") + "건  /  주문일 " + text + ((num != 0) ? ("  /  " + num + "차") : "  /  전체차수");
-				if (num2 == 0)
+				lblStatus.Text = "  조회 완료 — " + lineCount.ToString("#,##0") + "건  /  주문일 " + ymd + ((chasu != 0) ? ("  /  " + chasu + "차") : "  /  전체차수");
+				if (lineCount == 0)
 				{
 					MessageBox.Show("조건에 해당하는 자료가 없습니다. 차수 확인하세요.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
@@ -569,9 +568,8 @@ namespace SylaFen
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				ErrorLogger.Log("frmORD1151.ProSearch", ex2);
-				MessageBox.Show("조회 오류: " + ex2.Message, base.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				ErrorLogger.Log("frmORD1151.ProSearch", ex);
+				MessageBox.Show("조회 오류: " + ex.Message, base.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				ProjectData.ClearProjectError();
 			}
 			finally
@@ -647,8 +645,7 @@ namespace SylaFen
 		private string BuildCond()
 		{
 			List<string> list = new List<string>();
-			List<string> list2 = list;
-			string[] obj = new string[5]
+			string[] parts = new string[5]
 			{
 				"주문일 : ",
 				txtSTYY.Text,
@@ -656,11 +653,10 @@ namespace SylaFen
 				txtSTMM.Text,
 				null
 			};
-			string text = "-" + txtSTDD.Text;
-			obj[4] = text;
-			list2.Add(string.Concat(obj));
-			int num = ChasuVal();
-			list.Add((num != 0) ? ("차수 : " + num + "차") : "차수 : 전체");
+			parts[4] = "-" + txtSTDD.Text;
+			list.Add(string.Concat(parts));
+			int chasu = ChasuVal();
+			list.Add((chasu != 0) ? ("차수 : " + chasu + "차") : "차수 : 전체");
 			return "[ " + string.Join("   ", list) + " ]";
 		}
 
@@ -677,18 +673,18 @@ namespace SylaFen
 			// This suppresses the keypress so Enter does not beep or get passed on to the text
 			// box.
 			e.SuppressKeyPress = true;
-			TextBox[] array = new TextBox[3] { txtSTYY, txtSTMM, txtSTDD };
-			int num = array.Length - 1;
-			for (int i = 0; i <= num; i++)
+			TextBox[] boxes = new TextBox[3] { txtSTYY, txtSTMM, txtSTDD };
+			int last = boxes.Length - 1;
+			for (int i = 0; i <= last; i++)
 			{
-				if (sender != (object)array[i])
+				if (sender != boxes[i])
 				{
 					continue;
 				}
-				if (i + 1 < array.Length)
+				if (i + 1 < boxes.Length)
 				{
-					array[i + 1].Focus();
-					array[i + 1].SelectAll();
+					boxes[i + 1].Focus();
+					boxes[i + 1].SelectAll();
 				}
 				else
 				{
@@ -751,20 +747,20 @@ namespace SylaFen
 		/// </summary>
 		private static string FmtQ(decimal? v)
 		{
-			decimal num = v.GetValueOrDefault();
-			if (!(num == 0m))
+			decimal d = v.GetValueOrDefault();
+			if (!(d == 0m))
 			{
-				return num.ToString("#,##0.##");
+				return d.ToString("#,##0.##");
 			}
 			return "";
 		}
 
 		private static string FmtN(decimal? v)
 		{
-			decimal num = v.GetValueOrDefault();
-			if (!(num == 0m))
+			decimal d = v.GetValueOrDefault();
+			if (!(d == 0m))
 			{
-				return num.ToString("#,##0.##");
+				return d.ToString("#,##0.##");
 			}
 			return "";
 		}
@@ -816,11 +812,11 @@ namespace SylaFen
 				using RegistryKey registryKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmORD1151");
 				if (registryKey != null)
 				{
-					int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100));
-					int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 720));
-					int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
-					int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-					SetBounds(num3, num4, Math.Max(num, base.MinimumSize.Width), Math.Max(num2, base.MinimumSize.Height));
+					int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100));
+					int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 720));
+					int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+					int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+					SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
 				}
 			}
 			catch
@@ -904,10 +900,10 @@ namespace SylaFen
 			dgv.Columns.Add(NewCol("단가", 100, ContentAlignment.MiddleRight));
 			dgv.Columns.Add(NewCol("공급가", 120, ContentAlignment.MiddleRight));
 			dgv.DefaultCellStyle.ForeColor = Color.Black;
-			foreach (DataGridViewColumn obj in dgv.Columns)
+			foreach (DataGridViewColumn col in dgv.Columns)
 			{
-				obj.SortMode = DataGridViewColumnSortMode.NotSortable;
-				obj.ReadOnly = true;
+				col.SortMode = DataGridViewColumnSortMode.NotSortable;
+				col.ReadOnly = true;
 			}
 			stBar.BackColor = Color.FromArgb(51, 68, 100);
 			stBar.SizingGrip = false;
@@ -930,7 +926,7 @@ namespace SylaFen
 
 		private void AddLbl(Control parent, string text, int x, int y)
 		{
-			Label value = new Label
+			Label lbl = new Label
 			{
 				Text = text,
 				Font = _lblFont,
@@ -940,13 +936,13 @@ namespace SylaFen
 				BackColor = Color.FromArgb(214, 219, 227),
 				BorderStyle = BorderStyle.FixedSingle
 			};
-			value.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
-			parent.Controls.Add(value);
+			lbl.SetBounds(x, y, TextRenderer.MeasureText(text, _lblFont).Width + 14, 20);
+			parent.Controls.Add(lbl);
 		}
 
 		private void AddHdr(Control parent, string text, int x, int y, int w)
 		{
-			Label value = new Label
+			Label lbl = new Label
 			{
 				Text = text,
 				Font = _lblFont,
@@ -956,8 +952,8 @@ namespace SylaFen
 				BackColor = Color.FromArgb(214, 219, 227),
 				BorderStyle = BorderStyle.FixedSingle
 			};
-			value.SetBounds(x, y, w, 22);
-			parent.Controls.Add(value);
+			lbl.SetBounds(x, y, w, 22);
+			parent.Controls.Add(lbl);
 		}
 
 		private static void StyleNum(TextBox tb, int x, int y, int w)
