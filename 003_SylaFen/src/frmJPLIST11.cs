@@ -550,11 +550,11 @@ rk.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 // The state is stored as the enum's integer: Normal 0, Minimized 1, Maximized 2.
 rk.SetValue("FORM_STATE", (int)this.WindowState, RegistryValueKind.DWord);
 int c;
-var h0 = dgv.Columns.Count - 1;
+var lastCol = dgv.Columns.Count - 1;
 c = 0;
 // Widths are stored by column position as COL_W_0…COL_W_8. Reordering or inserting columns will
 // apply the stored widths to different columns.
-while (c <= h0)
+while (c <= lastCol)
 {
 rk.SetValue("COL_W_" + c, dgv.Columns[c].Width, RegistryValueKind.DWord);
 checked { ++c; }
@@ -598,9 +598,9 @@ this.WindowState = ws == 2 ? FormWindowState.Maximized : FormWindowState.Normal;
 {
 dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 int c;
-var h0 = dgv.Columns.Count - 1;
+var lastCol = dgv.Columns.Count - 1;
 c = 0;
-while (c <= h0)
+while (c <= lastCol)
 {
 int wcol = RegGetInt(rk, "COL_W_" + c, 0);
 // 최솟값(10) 이하/0/파싱 실패는 무시 → 디자이너 기본폭 유지
