@@ -676,8 +676,7 @@ namespace SylaFen
                     Padding = new Padding(4, 0, 4, 0),
                     Font = new Font("굴림", 9f, FontStyle.Regular),
                 };
-                DataGridViewTextBoxColumn dgvCol = dataGridViewTextBoxColumn;
-                dgv.Columns.Add(dgvCol);
+                dgv.Columns.Add(dataGridViewTextBoxColumn);
             }
 
             stBar.BackColor = Color.FromArgb(51, 68, 100);

@@ -379,14 +379,13 @@ namespace SylaFen
 		/// </summary>
 		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
-			Keys keys = keyData;
-			if (keys != Keys.F6)
+			if (keyData != Keys.F6)
 			{
-				if (keys != Keys.F9)
+				if (keyData != Keys.F9)
 				{
-					if (keys != Keys.F10)
+					if (keyData != Keys.F10)
 					{
-						if (keys == Keys.Escape)
+						if (keyData == Keys.Escape)
 						{
 							Close();
 							return true;

@@ -240,9 +240,8 @@ namespace SylaFen
                 pad.FlatStyle = FlatStyle.Flat;
                 pad.BackColor = Color.FromArgb(232, 236, 244); pad.ForeColor = Color.FromArgb(30, 40, 70);
                 {
-                    Button b = pad;
-                    b.SetBounds(x + 76, y, 304 - 76, 26);
-                    b.Click += (s, e) =>
+                    pad.SetBounds(x + 76, y, 304 - 76, 26);
+                    pad.Click += (s, e) =>
                     {
                         using (PrintOffsetDialog dlg = new PrintOffsetDialog(type))
                         {
@@ -252,7 +251,7 @@ namespace SylaFen
                         // dialog can change this PC's form or paper choice.
                         RefreshPcInfo();
                     };
-                    _body.Controls.Add(b);
+                    _body.Controls.Add(pad);
 
                     Label info = new Label { AutoSize = false, TextAlign = ContentAlignment.TopLeft, Font = new Font("굴림", 9f) };
                     info.SetBounds(x + 2, y + 30, 304 - 2, 34);   // 여백보정 아래
@@ -265,22 +264,21 @@ namespace SylaFen
                         // (304 - 76) / 2 = 114: the margin button keeps 114 and the detail button
                         // takes the remaining 114 to its right.
                         int half = (304 - 76) / 2;
-                        b.Width = half;
+                        pad.Width = half;
 
                         Button detail = new Button();
                         detail.Text = "폼지 세부조정";
                         detail.FlatStyle = FlatStyle.Flat;
                         detail.BackColor = Color.FromArgb(232, 236, 244); detail.ForeColor = Color.FromArgb(30, 40, 70);
-                        Button b2 = detail;
-                        b2.SetBounds(x + 76 + half, y, 304 - 76 - half, 26);
-                        b2.Click += (s, e) =>
+                        detail.SetBounds(x + 76 + half, y, 304 - 76 - half, 26);
+                        detail.Click += (s, e) =>
                         {
                             using (StmtTuneDialog dlg = new StmtTuneDialog(this))
                             {
                                 dlg.ShowDialog(this);
                             }
                         };
-                        _body.Controls.Add(b2);
+                        _body.Controls.Add(detail);
                     }
                     // Advance one 304-wide column plus the gap for the next document type.
                     x += 304 + ColGap;
