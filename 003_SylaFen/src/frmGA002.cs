@@ -164,9 +164,9 @@ public partial class frmGA002 : Form
     {
         if (e.KeyCode != Keys.Enter) return;
         e.SuppressKeyPress = true;
-        if (sender == (object)txtYY) { txtMM.Focus(); txtMM.SelectAll(); }
-        if (sender == (object)txtMM) { txtDD.Focus(); txtDD.SelectAll(); }
-        if (sender == (object)txtDD)
+        if (sender == txtYY) { txtMM.Focus(); txtMM.SelectAll(); }
+        if (sender == txtMM) { txtDD.Focus(); txtDD.SelectAll(); }
+        if (sender == txtDD)
         {
             // Enter on the day field runs the search right away when the customer is fixed.
             // Otherwise focus moves on to the customer name.

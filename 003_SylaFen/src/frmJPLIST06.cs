@@ -551,18 +551,18 @@ namespace SylaFen
                 using RegistryKey? rk = Registry.CurrentUser.CreateSubKey(REG_ROOT);
                 if (rk == null) return;
 
-                rk.SetValue("FORM_LEFT", (int)this.Left, RegistryValueKind.DWord);
-                rk.SetValue("FORM_TOP", (int)this.Top, RegistryValueKind.DWord);
-                rk.SetValue("FORM_WIDTH", (int)this.Width, RegistryValueKind.DWord);
-                rk.SetValue("FORM_HEIGHT", (int)this.Height, RegistryValueKind.DWord);
+                rk.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+                rk.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+                rk.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+                rk.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
                 rk.SetValue("FORM_STATE", (int)this.WindowState, RegistryValueKind.DWord);
 
                 for (int i = 0; i < dgv.Columns.Count; i++)
-                    rk.SetValue($"COL_W_{i}", (int)dgv.Columns[i].Width, RegistryValueKind.DWord);
+                    rk.SetValue($"COL_W_{i}", dgv.Columns[i].Width, RegistryValueKind.DWord);
 
                 var combos = GetCboDans();
                 for (int r = 0; r < 8; r++)
-                    rk.SetValue($"DAN_SEL_{r}", (int)combos[r].SelectedIndex, RegistryValueKind.DWord);
+                    rk.SetValue($"DAN_SEL_{r}", combos[r].SelectedIndex, RegistryValueKind.DWord);
             }
             catch (Exception ex)
             {

@@ -389,11 +389,11 @@ namespace SylaFen
             var boxes = new TextBox[] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
             for (int i = 0; i < boxes.Length; i++)
             {
-                if (sender == (object)boxes[i])
+                if (sender == boxes[i])
                 {
                     // Enter in the last box, the product code, starts the search instead of moving
                     // focus.
-                    if (sender == (object)txtJpCd) { ProSearch(); break; }
+                    if (sender == txtJpCd) { ProSearch(); break; }
                     if (i + 1 < boxes.Length) { boxes[i + 1].Focus(); boxes[i + 1].SelectAll(); }
                     break;
                 }

@@ -557,10 +557,10 @@ public class frmTEAM02 : Form
                 if (key == null) return;
                 // Conversions.ToInteger accepts the DWord value or a numeric string. Any failure
                 // falls into the empty catch, and the designer size is kept.
-                int w = (int)Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_WIDTH", 1500));
-                int h = (int)Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_HEIGHT", 820));
-                int l = (int)Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_LEFT", 60));
-                int t = (int)Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_TOP", 60));
+                int w = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_WIDTH", 1500));
+                int h = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_HEIGHT", 820));
+                int l = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_LEFT", 60));
+                int t = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(key.GetValue("FORM_TOP", 60));
                 // Stored sizes below the form minimum are raised to it. The position is applied as
                 // stored, with 60,60 when no value exists.
                 SetBounds(l, t, Math.Max(w, this.MinimumSize.Width), Math.Max(h, this.MinimumSize.Height));
