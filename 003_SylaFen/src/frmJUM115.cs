@@ -277,17 +277,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnSearch_Click;
+			EventHandler handler = btnSearch_Click;
 			ToolStripButton btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click -= value2;
+				btnSearch.Click -= handler;
 			}
 			_btnSearch = value;
 			btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click += value2;
+				btnSearch.Click += handler;
 			}
 		}
 	}
@@ -302,17 +302,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnSave_Click;
+			EventHandler handler = btnSave_Click;
 			ToolStripButton btnSave = _btnSave;
 			if (btnSave != null)
 			{
-				btnSave.Click -= value2;
+				btnSave.Click -= handler;
 			}
 			_btnSave = value;
 			btnSave = _btnSave;
 			if (btnSave != null)
 			{
-				btnSave.Click += value2;
+				btnSave.Click += handler;
 			}
 		}
 	}
@@ -327,17 +327,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnDelete_Click;
+			EventHandler handler = btnDelete_Click;
 			ToolStripButton btnDelete = _btnDelete;
 			if (btnDelete != null)
 			{
-				btnDelete.Click -= value2;
+				btnDelete.Click -= handler;
 			}
 			_btnDelete = value;
 			btnDelete = _btnDelete;
 			if (btnDelete != null)
 			{
-				btnDelete.Click += value2;
+				btnDelete.Click += handler;
 			}
 		}
 	}
@@ -352,17 +352,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPrint_Click;
+			EventHandler handler = btnPrint_Click;
 			ToolStripButton btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click -= value2;
+				btnPrint.Click -= handler;
 			}
 			_btnPrint = value;
 			btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click += value2;
+				btnPrint.Click += handler;
 			}
 		}
 	}
@@ -377,17 +377,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnExcel_Click;
+			EventHandler handler = btnExcel_Click;
 			ToolStripButton btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click -= value2;
+				btnExcel.Click -= handler;
 			}
 			_btnExcel = value;
 			btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click += value2;
+				btnExcel.Click += handler;
 			}
 		}
 	}
@@ -402,17 +402,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnSettings_Click;
+			EventHandler handler = btnSettings_Click;
 			ToolStripButton btnSettings = _btnSettings;
 			if (btnSettings != null)
 			{
-				btnSettings.Click -= value2;
+				btnSettings.Click -= handler;
 			}
 			_btnSettings = value;
 			btnSettings = _btnSettings;
 			if (btnSettings != null)
 			{
-				btnSettings.Click += value2;
+				btnSettings.Click += handler;
 			}
 		}
 	}
@@ -427,17 +427,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnClose_Click;
+			EventHandler handler = btnClose_Click;
 			ToolStripButton btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click -= value2;
+				btnClose.Click -= handler;
 			}
 			_btnClose = value;
 			btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click += value2;
+				btnClose.Click += handler;
 			}
 		}
 	}
@@ -452,17 +452,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
+			KeyEventHandler keyHandler = ymd_KeyDown;
 			TextBox txtYY = _txtYY;
 			if (txtYY != null)
 			{
-				txtYY.KeyDown -= value2;
+				txtYY.KeyDown -= keyHandler;
 			}
 			_txtYY = value;
 			txtYY = _txtYY;
 			if (txtYY != null)
 			{
-				txtYY.KeyDown += value2;
+				txtYY.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -477,17 +477,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
+			KeyEventHandler keyHandler = ymd_KeyDown;
 			TextBox txtMM = _txtMM;
 			if (txtMM != null)
 			{
-				txtMM.KeyDown -= value2;
+				txtMM.KeyDown -= keyHandler;
 			}
 			_txtMM = value;
 			txtMM = _txtMM;
 			if (txtMM != null)
 			{
-				txtMM.KeyDown += value2;
+				txtMM.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -502,17 +502,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
+			KeyEventHandler keyHandler = ymd_KeyDown;
 			TextBox txtDD = _txtDD;
 			if (txtDD != null)
 			{
-				txtDD.KeyDown -= value2;
+				txtDD.KeyDown -= keyHandler;
 			}
 			_txtDD = value;
 			txtDD = _txtDD;
 			if (txtDD != null)
 			{
-				txtDD.KeyDown += value2;
+				txtDD.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -527,20 +527,20 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtCustNm_KeyDown;
-			EventHandler value3 = txtCustNm_TextChanged;
+			KeyEventHandler keyHandler = txtCustNm_KeyDown;
+			EventHandler handler = txtCustNm_TextChanged;
 			TextBox txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				txtCustNm.KeyDown -= value2;
-				txtCustNm.TextChanged -= value3;
+				txtCustNm.KeyDown -= keyHandler;
+				txtCustNm.TextChanged -= handler;
 			}
 			_txtCustNm = value;
 			txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				txtCustNm.KeyDown += value2;
-				txtCustNm.TextChanged += value3;
+				txtCustNm.KeyDown += keyHandler;
+				txtCustNm.TextChanged += handler;
 			}
 		}
 	}
@@ -569,17 +569,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPickCust_Click;
+			EventHandler handler = btnPickCust_Click;
 			Button btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				btnPickCust.Click -= value2;
+				btnPickCust.Click -= handler;
 			}
 			_btnPickCust = value;
 			btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				btnPickCust.Click += value2;
+				btnPickCust.Click += handler;
 			}
 		}
 	}
@@ -608,20 +608,20 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = cboJUNNO_SelectedIndexChanged;
-			KeyEventHandler value3 = cboJUNNO_KeyDown;
+			EventHandler handler = cboJUNNO_SelectedIndexChanged;
+			KeyEventHandler keyHandler = cboJUNNO_KeyDown;
 			ComboBox cboJUNNO = _cboJUNNO;
 			if (cboJUNNO != null)
 			{
-				cboJUNNO.SelectedIndexChanged -= value2;
-				cboJUNNO.KeyDown -= value3;
+				cboJUNNO.SelectedIndexChanged -= handler;
+				cboJUNNO.KeyDown -= keyHandler;
 			}
 			_cboJUNNO = value;
 			cboJUNNO = _cboJUNNO;
 			if (cboJUNNO != null)
 			{
-				cboJUNNO.SelectedIndexChanged += value2;
-				cboJUNNO.KeyDown += value3;
+				cboJUNNO.SelectedIndexChanged += handler;
+				cboJUNNO.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -692,17 +692,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtJEPUM_KeyDown;
+			KeyEventHandler keyHandler = txtJEPUM_KeyDown;
 			TextBox txtJEPUM = _txtJEPUM;
 			if (txtJEPUM != null)
 			{
-				txtJEPUM.KeyDown -= value2;
+				txtJEPUM.KeyDown -= keyHandler;
 			}
 			_txtJEPUM = value;
 			txtJEPUM = _txtJEPUM;
 			if (txtJEPUM != null)
 			{
-				txtJEPUM.KeyDown += value2;
+				txtJEPUM.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -717,17 +717,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPickJp_Click;
+			EventHandler handler = btnPickJp_Click;
 			Button btnPickJp = _btnPickJp;
 			if (btnPickJp != null)
 			{
-				btnPickJp.Click -= value2;
+				btnPickJp.Click -= handler;
 			}
 			_btnPickJp = value;
 			btnPickJp = _btnPickJp;
 			if (btnPickJp != null)
 			{
-				btnPickJp.Click += value2;
+				btnPickJp.Click += handler;
 			}
 		}
 	}
@@ -798,17 +798,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtSoQty_KeyDown;
+			KeyEventHandler keyHandler = txtSoQty_KeyDown;
 			TextBox txtSoQty = _txtSoQty;
 			if (txtSoQty != null)
 			{
-				txtSoQty.KeyDown -= value2;
+				txtSoQty.KeyDown -= keyHandler;
 			}
 			_txtSoQty = value;
 			txtSoQty = _txtSoQty;
 			if (txtSoQty != null)
 			{
-				txtSoQty.KeyDown += value2;
+				txtSoQty.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -823,17 +823,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtOrQty_KeyDown;
+			KeyEventHandler keyHandler = txtOrQty_KeyDown;
 			TextBox txtOrQty = _txtOrQty;
 			if (txtOrQty != null)
 			{
-				txtOrQty.KeyDown -= value2;
+				txtOrQty.KeyDown -= keyHandler;
 			}
 			_txtOrQty = value;
 			txtOrQty = _txtOrQty;
 			if (txtOrQty != null)
 			{
-				txtOrQty.KeyDown += value2;
+				txtOrQty.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -862,17 +862,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtMEMO_KeyDown;
+			KeyEventHandler keyHandler = txtMEMO_KeyDown;
 			TextBox txtMEMO = _txtMEMO;
 			if (txtMEMO != null)
 			{
-				txtMEMO.KeyDown -= value2;
+				txtMEMO.KeyDown -= keyHandler;
 			}
 			_txtMEMO = value;
 			txtMEMO = _txtMEMO;
 			if (txtMEMO != null)
 			{
-				txtMEMO.KeyDown += value2;
+				txtMEMO.KeyDown += keyHandler;
 			}
 		}
 	}
@@ -887,17 +887,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnAdd_Click;
+			EventHandler handler = btnAdd_Click;
 			Button btnAdd = _btnAdd;
 			if (btnAdd != null)
 			{
-				btnAdd.Click -= value2;
+				btnAdd.Click -= handler;
 			}
 			_btnAdd = value;
 			btnAdd = _btnAdd;
 			if (btnAdd != null)
 			{
-				btnAdd.Click += value2;
+				btnAdd.Click += handler;
 			}
 		}
 	}
@@ -912,17 +912,17 @@ public class frmJUM115 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = dgv_KeyDown;
+			KeyEventHandler keyHandler = dgv_KeyDown;
 			DataGridView dgv = _dgv;
 			if (dgv != null)
 			{
-				dgv.KeyDown -= value2;
+				dgv.KeyDown -= keyHandler;
 			}
 			_dgv = value;
 			dgv = _dgv;
 			if (dgv != null)
 			{
-				dgv.KeyDown += value2;
+				dgv.KeyDown += keyHandler;
 			}
 		}
 	}
