@@ -717,7 +717,7 @@ namespace SylaFen
             pnlSearch.BackColor = Color.FromArgb(230, 235, 248);
             pnlSearch.Padding = new Padding(0, 2, 4, 2);
 
-            Font s9 = new Font("굴림", 10f, FontStyle.Bold);
+            Font ctlFont = new Font("굴림", 10f, FontStyle.Bold);
             Color lbBack = Color.FromArgb(214, 219, 227);
             int topL = 2;
             int topC = 24;
@@ -747,14 +747,14 @@ namespace SylaFen
                 Size = new Size(wKw, 22),
                 Location = new Point(pad, topL),
                 TextAlign = ContentAlignment.MiddleCenter,
-                Font = s9,
+                Font = ctlFont,
                 BackColor = lbBack,
                 BorderStyle = BorderStyle.FixedSingle,
             };
             txtSearch.Location = new Point(pad, topC);
             txtSearch.Size = new Size(wKw, 24);
             txtSearch.MaxLength = 20;
-            txtSearch.Font = s9;
+            txtSearch.Font = ctlFont;
             txtSearch.BackColor = Color.White;
 
             var lblDan = new Label
@@ -764,7 +764,7 @@ namespace SylaFen
                 Size = new Size(wDanTot, 22),
                 Location = new Point(danStart, topL),
                 TextAlign = ContentAlignment.MiddleCenter,
-                Font = s9,
+                Font = ctlFont,
                 BackColor = lbBack,
                 BorderStyle = BorderStyle.FixedSingle,
             };
@@ -775,7 +775,7 @@ namespace SylaFen
                 danCbos[i].Location = new Point(danStart + i * (wDan + gapDan), topC);
                 danCbos[i].Size = new Size(wDan, 24);
                 danCbos[i].DropDownStyle = ComboBoxStyle.DropDownList;
-                danCbos[i].Font = s9;
+                danCbos[i].Font = ctlFont;
                 // Combos 5 to 8 are laid out past the tier label but kept hidden. Their default
                 // "(없음)" leaves their grid columns hidden.
                 danCbos[i].Visible = i < NUM_VISIBLE_DAN;
@@ -788,20 +788,20 @@ namespace SylaFen
                 Size = new Size(gb, 22),
                 Location = new Point(xGb, topL),
                 TextAlign = ContentAlignment.MiddleCenter,
-                Font = s9,
+                Font = ctlFont,
                 BackColor = lbBack,
                 BorderStyle = BorderStyle.FixedSingle,
             };
             cboStopGb.Location = new Point(xGb, topC);
             cboStopGb.Size = new Size(gb, 24);
             cboStopGb.DropDownStyle = ComboBoxStyle.DropDownList;
-            cboStopGb.Font = s9;
+            cboStopGb.Font = ctlFont;
 
             // row 2 — hidden
             int kwW = 320;
             // The code-range fields on row 2 lie below the 50 px panel and are hidden; their empty
             // text still reaches the query as StopGb-style blank filters.
-            var lblKw2 = new Label { Text = "", Visible = false, AutoSize = false, Size = new Size(kwW, 22), Location = new Point(pad, topL2), TextAlign = ContentAlignment.MiddleCenter, Font = s9, BackColor = lbBack, BorderStyle = BorderStyle.FixedSingle };
+            var lblKw2 = new Label { Text = "", Visible = false, AutoSize = false, Size = new Size(kwW, 22), Location = new Point(pad, topL2), TextAlign = ContentAlignment.MiddleCenter, Font = ctlFont, BackColor = lbBack, BorderStyle = BorderStyle.FixedSingle };
             txtStJpCd.Location = new Point(pad, topC2);
             txtStJpCd.Size = new Size(120, 22);
             txtStJpCd.Visible = false;
@@ -816,7 +816,7 @@ namespace SylaFen
                 Size = new Size(lblCd + lblCust, 22),
                 Location = new Point(custStart, topL),
                 TextAlign = ContentAlignment.MiddleCenter,
-                Font = s9,
+                Font = ctlFont,
                 BackColor = lbBack,
                 BorderStyle = BorderStyle.FixedSingle,
             };
@@ -824,13 +824,13 @@ namespace SylaFen
             txtCustNm.Size = new Size(lblCust, 24);
             txtCustNm.ReadOnly = false;
             txtCustNm.BackColor = Color.White;
-            txtCustNm.Font = s9;
+            txtCustNm.Font = ctlFont;
             txtCustNm.TabStop = true;
 
             txtCustCd.Location = new Point(custStart + lblCust, topC);
             txtCustCd.Size = new Size(lblCd, 24);
             txtCustCd.MaxLength = 20;
-            txtCustCd.Font = s9;
+            txtCustCd.Font = ctlFont;
             txtCustCd.BackColor = Color.White;
 
             btnPickCust.Text = "…";
