@@ -391,15 +391,15 @@ public class frmSEG2401 : Form
                 {
                     int rowIndex = dgv.Rows.Add();
                     DataGridViewRow dataGridViewRow = dgv.Rows[rowIndex];
-                    dataGridViewRow.Cells[0].Value = (item.ymd_240 ?? "").Trim();
-                    dataGridViewRow.Cells[1].Value = (item.jpnm_240 ?? "").Trim();
-                    dataGridViewRow.Cells[2].Value = (item.cnt_240 ?? 0m).ToString("#,##0.##");
-                    dataGridViewRow.Cells[3].Value = (item.danga_240 ?? 0m).ToString("#,##0.##");
+                    dataGridViewRow.Cells[G_YMD].Value = (item.ymd_240 ?? "").Trim();
+                    dataGridViewRow.Cells[G_JPNM].Value = (item.jpnm_240 ?? "").Trim();
+                    dataGridViewRow.Cells[G_CNT].Value = (item.cnt_240 ?? 0m).ToString("#,##0.##");
+                    dataGridViewRow.Cells[G_DANGA].Value = (item.danga_240 ?? 0m).ToString("#,##0.##");
                     // Amounts go through QtyRule.Won before display, so the grid, and the total
                     // summed from it, show the same rounded figures that save writes.
-                    dataGridViewRow.Cells[4].Value = QtyRule.Won(item.amt_240 ?? 0m).ToString("#,##0");
-                    dataGridViewRow.Cells[5].Value = (item.no_240 ?? 0m).ToString("0");
-                    dataGridViewRow.Cells[6].Value = (item.seq_240 ?? 0m).ToString("0");
+                    dataGridViewRow.Cells[G_AMT].Value = QtyRule.Won(item.amt_240 ?? 0m).ToString("#,##0");
+                    dataGridViewRow.Cells[G_NO].Value = (item.no_240 ?? 0m).ToString("0");
+                    dataGridViewRow.Cells[G_SEQ].Value = (item.seq_240 ?? 0m).ToString("0");
                 }
             }
             // The total is rebuilt from the grid's displayed amount column, not from the database.
@@ -427,7 +427,7 @@ public class frmSEG2401 : Form
         // An empty grid gives a total of "0".
         foreach (DataGridViewRow item in (IEnumerable)dgv.Rows)
         {
-            total += ParseNum(Cell(item, 4));
+            total += ParseNum(Cell(item, G_AMT));
         }
         txtTotAmt.Text = total.ToString("#,##0");
     }
@@ -693,7 +693,7 @@ public class frmSEG2401 : Form
             return;
         }
         DataGridViewRow dataGridViewRow = dgv.Rows[e.RowIndex];
-        string ymd = Conversions.ToString(dataGridViewRow.Cells[0].Value ?? "").Trim();
+        string ymd = Conversions.ToString(dataGridViewRow.Cells[G_YMD].Value ?? "").Trim();
         // Dates are stored as 8-character yyyyMMdd text; a shorter value leaves the date boxes
         // unchanged and clears the original date, so save treats the line as new.
         if (ymd.Length >= 8)
@@ -702,15 +702,15 @@ public class frmSEG2401 : Form
             txtMM.Text = ymd.Substring(4, 2);
             txtDD.Text = ymd.Substring(6, 2);
         }
-        txtJpnm.Text = Conversions.ToString(dataGridViewRow.Cells[1].Value ?? "").Trim();
-        txtCnt.Text = Conversions.ToString(dataGridViewRow.Cells[2].Value ?? "").Trim();
-        txtDanga.Text = Conversions.ToString(dataGridViewRow.Cells[3].Value ?? "").Trim();
-        txtAmt.Text = Conversions.ToString(dataGridViewRow.Cells[4].Value ?? "").Trim();
-        txtJunNo.Text = Conversions.ToString(dataGridViewRow.Cells[5].Value ?? "").Trim();
+        txtJpnm.Text = Conversions.ToString(dataGridViewRow.Cells[G_JPNM].Value ?? "").Trim();
+        txtCnt.Text = Conversions.ToString(dataGridViewRow.Cells[G_CNT].Value ?? "").Trim();
+        txtDanga.Text = Conversions.ToString(dataGridViewRow.Cells[G_DANGA].Value ?? "").Trim();
+        txtAmt.Text = Conversions.ToString(dataGridViewRow.Cells[G_AMT].Value ?? "").Trim();
+        txtJunNo.Text = Conversions.ToString(dataGridViewRow.Cells[G_NO].Value ?? "").Trim();
         // The shown voucher number is formatted "0", so Val reads it back as a whole number; a
         // blank cell gives 0, which marks "not editing".
         _editNo = (int)Math.Round(Conversion.Val(txtJunNo.Text.Trim()));
-        _editSeq = (int)Math.Round(Conversion.Val(Cell(dataGridViewRow, 6)));
+        _editSeq = (int)Math.Round(Conversion.Val(Cell(dataGridViewRow, G_SEQ)));
         _origYmd = ((ymd.Length >= 8) ? ymd.Substring(0, 8) : "");
     }
 
@@ -1024,7 +1024,7 @@ public class frmSEG2401 : Form
         // key that cell click reads back.
         dgv.CellFormatting += delegate(object s, DataGridViewCellFormattingEventArgs e)
         {
-            if (e.ColumnIndex == 0 && e.Value is string text && text.Length == 8)
+            if (e.ColumnIndex == G_YMD && e.Value is string text && text.Length == 8)
             {
                 e.Value = $"{text.Substring(0, 4)}-{text.Substring(4, 2)}-{text.Substring(6, 2)}";
                 e.FormattingApplied = true;
