@@ -171,7 +171,7 @@ namespace SylaFen
             );
             // The first column is shaded to set it apart as the mark column that double-click and
             // Space toggle.
-            dgv.Columns[0].DefaultCellStyle.BackColor = Color.FromArgb(238, 240, 246);
+            dgv.Columns[CMARK].DefaultCellStyle.BackColor = Color.FromArgb(238, 240, 246);
 
             // 하단 상태바 + 파랑 밴드
             stBar = new StatusStrip
@@ -249,7 +249,7 @@ namespace SylaFen
             // override CenterParent positioning.
             RestoreSettings();
             // Focus goes to the code column of the first row so Enter and Space act on it at once.
-            if (dgv.Rows.Count > 0) { dgv.CurrentCell = dgv.Rows[0].Cells[1]; dgv.Focus(); }
+            if (dgv.Rows.Count > 0) { dgv.CurrentCell = dgv.Rows[0].Cells[CCODE]; dgv.Focus(); }
         }
 
         private void ApplyPopupColors()
@@ -337,7 +337,7 @@ namespace SylaFen
             // A negative row index is a header double-click, which neither selects nor toggles.
             if (e.RowIndex < 0) return;
             // 더블클릭: 좌측칸은 삭제표시 토글, 그 외는 선택
-            if (e.ColumnIndex == 0) { ToggleMark(e.RowIndex); return; }
+            if (e.ColumnIndex == CMARK) { ToggleMark(e.RowIndex); return; }
             SelectAndClose(e.RowIndex);
         }
 
@@ -366,14 +366,14 @@ namespace SylaFen
             // The left cell holds either the row's sequence number or "삭제". Unmarking restores
             // rowIndex + 1, which matches FillGrid's numbering only while no rows above have been
             // removed.
-            if (Conversions.ToString(row.Cells[0].Value ?? "").Trim() == "삭제")
+            if (Conversions.ToString(row.Cells[CMARK].Value ?? "").Trim() == "삭제")
             {
-                row.Cells[0].Value = (rowIndex + 1).ToString();
+                row.Cells[CMARK].Value = (rowIndex + 1).ToString();
                 row.DefaultCellStyle.ForeColor = Color.Black;
             }
             else
             {
-                row.Cells[0].Value = "삭제";
+                row.Cells[CMARK].Value = "삭제";
                 row.DefaultCellStyle.ForeColor = Color.Red;
             }
         }
@@ -415,12 +415,12 @@ namespace SylaFen
             var rows = new List<DataGridViewRow>();
             foreach (DataGridViewRow r in dgv.Rows)
                 if (!r.IsNewRow &&
-                    Conversions.ToString(r.Cells[0].Value ?? "").Trim() == "삭제" &&
-                    Conversions.ToString(r.Cells[1].Value ?? "").Trim().Length > 0)
+                    Conversions.ToString(r.Cells[CMARK].Value ?? "").Trim() == "삭제" &&
+                    Conversions.ToString(r.Cells[CCODE].Value ?? "").Trim().Length > 0)
                     rows.Add(r);
             // 좌측 '삭제' 표시 없음 → 화면 선택행(1행만) 지정 삭제
             if (rows.Count == 0 && dgv.CurrentRow != null &&
-                Conversions.ToString(dgv.CurrentRow.Cells[1].Value ?? "").Trim().Length > 0)
+                Conversions.ToString(dgv.CurrentRow.Cells[CCODE].Value ?? "").Trim().Length > 0)
                 rows.Add(dgv.CurrentRow);
             if (rows.Count == 0)
             {
@@ -446,8 +446,8 @@ namespace SylaFen
             if (rows.Count == 1)
             {
                 var r0 = rows[0];
-                msg += "\n\n" + Conversions.ToString(r0.Cells[1].Value ?? "").Trim() + "  "
-                              + Conversions.ToString(r0.Cells[2].Value ?? "").Trim();
+                msg += "\n\n" + Conversions.ToString(r0.Cells[CCODE].Value ?? "").Trim() + "  "
+                              + Conversions.ToString(r0.Cells[CNAME].Value ?? "").Trim();
             }
             else
                 msg += $"\n\n({rows.Count}건)";
@@ -480,7 +480,7 @@ namespace SylaFen
                     using var tran = cn.BeginTransaction();        // 단일 트랜잭션
                     foreach (var r in rows)
                     {
-                        string jpcd = Conversions.ToString(r.Cells[1].Value ?? "").Trim();
+                        string jpcd = Conversions.ToString(r.Cells[CCODE].Value ?? "").Trim();
                         cn.Execute(sql, new { S = _saup, C = _custCd, J = jpcd }, transaction: tran);
                     }
                     tran.Commit();
@@ -515,8 +515,8 @@ namespace SylaFen
             for (int i = 0; i < dgv.Rows.Count; i++)
             {
                 var row = dgv.Rows[i];
-                if (Conversions.ToString(row.Cells[0].Value ?? "").Trim() != "삭제")
-                    row.Cells[0].Value = (i + 1).ToString();
+                if (Conversions.ToString(row.Cells[CMARK].Value ?? "").Trim() != "삭제")
+                    row.Cells[CMARK].Value = (i + 1).ToString();
             }
         }
 
