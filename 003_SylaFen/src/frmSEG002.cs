@@ -292,7 +292,7 @@ public class frmSEG002 : Form
                 int i = dgv.Rows.Add();
                 DataGridViewRow row = dgv.Rows[i];
                 // Data rows start unticked with an explicit false rather than null.
-                row.Cells[0].Value = false;
+                row.Cells[G_SEL].Value = false;
                 row.Cells[G_CODE].Value = (r.custcd ?? "").Trim();
                 row.Cells[G_SANGHO].Value = (r.sangho ?? "").Trim();
                 row.Cells[G_YMD].Value = (r.ymd ?? "").Trim();
@@ -359,7 +359,7 @@ public class frmSEG002 : Form
     private void SetAllChecks(bool value)
     {
         foreach (DataGridViewRow row in dgv.Rows)
-            if (!row.ReadOnly) row.Cells[0].Value = value;
+            if (!row.ReadOnly) row.Cells[G_SEL].Value = value;
     }
 
     // ─────────────────────────────── 버튼 ───────────────────────────────
