@@ -560,7 +560,7 @@ namespace SylaFen
 
                 SetBounds(left, top, w, h);
                 int state = RegInt(regRoot, "FORM_STATE", 0);
-                WindowState = ((state != 2) ? FormWindowState.Normal : FormWindowState.Maximized);
+                WindowState = ((state != (int)FormWindowState.Maximized) ? FormWindowState.Normal : FormWindowState.Maximized);
             }
             catch (Exception ex)
             {

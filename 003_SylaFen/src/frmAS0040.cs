@@ -221,7 +221,7 @@ namespace SylaFen
                 if (t < 0 || t > screen.Height - 200) t = 60;
                 SetBounds(l, t, w, h);
                 int state = RegInt(rk, "FORM_STATE", 0);
-                WindowState = state == 2 ? FormWindowState.Maximized : FormWindowState.Normal;
+                WindowState = state == (int)FormWindowState.Maximized ? FormWindowState.Maximized : FormWindowState.Normal;
             }
             catch (Exception ex) { ErrorLogger.Log("frmAS0040.RestoreSettings", ex); }
         }

@@ -1164,7 +1164,7 @@ public class frmCUST01 : global::System.Windows.Forms.Form
             SetBounds(left, top, width, height);
 
             int state = RegGetInt(rk, "FORM_STATE", 0);
-            WindowState = state == 2 ? global::System.Windows.Forms.FormWindowState.Maximized : global::System.Windows.Forms.FormWindowState.Normal;
+            WindowState = state == (int)global::System.Windows.Forms.FormWindowState.Maximized ? global::System.Windows.Forms.FormWindowState.Maximized : global::System.Windows.Forms.FormWindowState.Normal;
 
             if (rk.GetValue("COL_W_0") != null)
             {

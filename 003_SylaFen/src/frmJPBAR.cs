@@ -451,7 +451,7 @@ namespace SylaFen
                 int state = RegGetInt(rk, "FORM_STATE", 0);
                 // Only the maximized state is restored; a saved minimized state comes back as
                 // Normal.
-                WindowState = state == 2 ? FormWindowState.Maximized : FormWindowState.Normal;
+                WindowState = state == (int)FormWindowState.Maximized ? FormWindowState.Maximized : FormWindowState.Normal;
 
                 // Saved column widths are applied only if at least COL_W_0 exists. A width of 10
                 // or less is treated as unset and the designer width is kept.

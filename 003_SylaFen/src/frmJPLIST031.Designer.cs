@@ -498,7 +498,7 @@ namespace SylaFen
                     if (t < 0 || t > wa.Height - 200) t = 60;
                     this.SetBounds(l, t, w, h);
                     int s = RegGetInt(rk, "FORM_STATE", 0);
-                    this.WindowState = (s == 2) ? FormWindowState.Maximized : FormWindowState.Normal;
+                    this.WindowState = (s == (int)FormWindowState.Maximized) ? FormWindowState.Maximized : FormWindowState.Normal;
                     if (rk.GetValue("COL_W_0") != null)
                     {
                         this.dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;

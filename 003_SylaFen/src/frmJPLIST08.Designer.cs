@@ -697,7 +697,7 @@ public class frmJPLIST08 : Form
 
             SetBounds(left, top, width, height);
             int state = RegGetInt(registryKey, "FORM_STATE", 0);
-            base.WindowState = ((state == 2) ? FormWindowState.Maximized : FormWindowState.Normal);
+            base.WindowState = ((state == (int)FormWindowState.Maximized) ? FormWindowState.Maximized : FormWindowState.Normal);
             if (registryKey.GetValue("COL_W_0") != null)
             {
                 dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;

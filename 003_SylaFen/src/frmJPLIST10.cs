@@ -647,7 +647,7 @@ namespace SylaFen
                     if (tp < 0 || tp > wa.Height - 200) tp = 60;
                     SetBounds(lf, tp, wd, ht);
                     int st = RegGetInt(rk, "FORM_STATE", 0);
-                    WindowState = (st == 2) ? FormWindowState.Maximized : FormWindowState.Normal;
+                    WindowState = (st == (int)FormWindowState.Maximized) ? FormWindowState.Maximized : FormWindowState.Normal;
                     // Stored widths are applied only if the first column's width was saved. Values
                     // of 10 or below are ignored and the designed width is kept.
                     if (rk.GetValue("COL_W_0") != null)

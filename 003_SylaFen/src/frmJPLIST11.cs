@@ -591,7 +591,7 @@ ly = 60;
 this.SetBounds(lx, ly, w, h);
 int ws = RegGetInt(rk, "FORM_STATE", 0);
 // Only Maximized is restored. A stored Minimized (1) or any other value opens Normal.
-this.WindowState = ws == 2 ? FormWindowState.Maximized : FormWindowState.Normal;
+this.WindowState = ws == (int)FormWindowState.Maximized ? FormWindowState.Maximized : FormWindowState.Normal;
 
                 // 컬럼 너비 복원
                 if (rk.GetValue("COL_W_0") is not null)
