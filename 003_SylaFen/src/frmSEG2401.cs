@@ -425,7 +425,7 @@ public class frmSEG2401 : Form
     {
         decimal total = 0m;
         // An empty grid gives a total of "0".
-        foreach (DataGridViewRow item in (IEnumerable)dgv.Rows)
+        foreach (DataGridViewRow item in dgv.Rows)
         {
             total += ParseNum(Cell(item, G_AMT));
         }

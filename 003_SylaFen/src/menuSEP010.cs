@@ -366,7 +366,7 @@ namespace SylaFen
             if (empcd.Length == 0) return;
             if (IsSystemUser(empcd)) { System.Windows.Forms.MessageBox.Show("시스템 사용자는 삭제할 수 없습니다.", this.Text); return; }
             bool marked = row.Tag == null;
-            row.Tag = marked ? (object)DEL_MARK : null;
+            row.Tag = marked ? DEL_MARK : null;
             row.DefaultCellStyle.BackColor = marked ? System.Drawing.Color.FromArgb(255, 205, 205) : System.Drawing.Color.Empty;
             row.DefaultCellStyle.ForeColor = marked ? System.Drawing.Color.Firebrick : System.Drawing.Color.Empty;
             lblStatus.Text = $"  삭제 표시 {MarkedEmpCds().Count:#,##0}건";
