@@ -797,26 +797,26 @@ public class frmTaxTrans_02 : Form
 				string tranymd = (r.tranymd_240 ?? "").Trim();
 				// A row starts checked only when it has no transmit date, so "select, then send"
 				// targets the unsent rows by default.
-				row.Cells[0].Value = string.IsNullOrEmpty(tranymd);
-				row.Cells[1].Value = (r.trandoc_240 ?? "").Trim();
-				row.Cells[2].Value = (string.IsNullOrEmpty(tranymd) ? "(미전송)" : ("전송 " + tranymd));
-				row.Cells[3].Value = (r.ymd ?? "").Trim();
-				row.Cells[4].Value = (r.jpnm_240 ?? "").Trim();
+				row.Cells[G_SEL].Value = string.IsNullOrEmpty(tranymd);
+				row.Cells[G_DOC].Value = (r.trandoc_240 ?? "").Trim();
+				row.Cells[G_STATE].Value = (string.IsNullOrEmpty(tranymd) ? "(미전송)" : ("전송 " + tranymd));
+				row.Cells[G_YMD].Value = (r.ymd ?? "").Trim();
+				row.Cells[G_JPNM].Value = (r.jpnm_240 ?? "").Trim();
 				// Cell layout is a fixed contract: 1 document key, 2 status, 3 date, 4 item, 5
 				// amount, 9 email, 10 fax, 11 customer code, 12 sequence, 13 transmit number, 14
 				// kind. Every helper below reads these cells by index.
-				row.Cells[5].Value = QtyRule.Won(r.amt_240.GetValueOrDefault()).ToString("#,##0");
-				row.Cells[6].Value = (r.taxno_030 ?? "").Trim();
-				row.Cells[7].Value = (r.sangho ?? "").Trim();
-				row.Cells[8].Value = (r.name_030 ?? "").Trim();
-				row.Cells[9].Value = (r.email ?? "").Trim();
-				row.Cells[10].Value = (r.fax ?? "").Trim();
-				row.Cells[11].Value = (r.custcd2_240 ?? "").Trim();
+				row.Cells[G_AMT].Value = QtyRule.Won(r.amt_240.GetValueOrDefault()).ToString("#,##0");
+				row.Cells[G_TAXNO].Value = (r.taxno_030 ?? "").Trim();
+				row.Cells[G_SANGHO].Value = (r.sangho ?? "").Trim();
+				row.Cells[G_NAME].Value = (r.name_030 ?? "").Trim();
+				row.Cells[G_EMAIL].Value = (r.email ?? "").Trim();
+				row.Cells[G_FAX].Value = (r.fax ?? "").Trim();
+				row.Cells[G_CUST2].Value = (r.custcd2_240 ?? "").Trim();
 				// The sequence is shown with no decimals so that Val in the Mark* updates reads it
 				// back as the same integer key.
-				row.Cells[12].Value = r.no_240.GetValueOrDefault().ToString("0");
-				row.Cells[13].Value = (r.tranno_240 ?? "").Trim();
-				row.Cells[14].Value = (r.tranchk_240 ?? "").Trim();
+				row.Cells[G_NO].Value = r.no_240.GetValueOrDefault().ToString("0");
+				row.Cells[G_TRANNO].Value = (r.tranno_240 ?? "").Trim();
+				row.Cells[G_TRANCHK].Value = (r.tranchk_240 ?? "").Trim();
 			}
 			if (dgv.Rows.Count == 0)
 			{
@@ -852,7 +852,7 @@ public class frmTaxTrans_02 : Form
 	{
 		foreach (DataGridViewRow row in dgv.Rows)
 		{
-			row.Cells[0].Value = true;
+			row.Cells[G_SEL].Value = true;
 		}
 	}
 
@@ -860,7 +860,7 @@ public class frmTaxTrans_02 : Form
 	{
 		foreach (DataGridViewRow row in dgv.Rows)
 		{
-			row.Cells[0].Value = false;
+			row.Cells[G_SEL].Value = false;
 		}
 	}
 
@@ -892,7 +892,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private List<DataGridViewRow> CheckedRows()
 	{
-		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>((System.Collections.IEnumerable)dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[0].Value ?? ((object)false))).ToList();
+		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>((System.Collections.IEnumerable)dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[G_SEL].Value ?? ((object)false))).ToList();
 	}
 
 	private static string Cell(DataGridViewRow row, int idx)
@@ -906,12 +906,12 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private static string WriteYmd(DataGridViewRow row)
 	{
-		return Cell(row, 3).Replace("-", "");
+		return Cell(row, G_YMD).Replace("-", "");
 	}
 
 	private static void SetSt(DataGridViewRow row, string text)
 	{
-		row.Cells[2].Value = text;
+		row.Cells[G_STATE].Value = text;
 	}
 
 	/// <summary>
@@ -929,7 +929,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private static string PurposeType(DataGridViewRow row)
 	{
-		if (!(Cell(row, 14) == "영수"))
+		if (!(Cell(row, G_TRANCHK) == "영수"))
 		{
 			return "청구";
 		}
@@ -958,7 +958,7 @@ public class frmTaxTrans_02 : Form
 		{
 			// Document-based actions skip unregistered rows silently; the count in the
 			// confirmation reflects only the rows that remain.
-			rows = Enumerable.Where(rows, (DataGridViewRow r) => !string.IsNullOrEmpty(Cell(r, 1))).ToList();
+			rows = Enumerable.Where(rows, (DataGridViewRow r) => !string.IsNullOrEmpty(Cell(r, G_DOC))).ToList();
 			if (rows.Count == 0)
 			{
 				MessageBox.Show("선택한 행 중 웹사이트전송(등록)된 계산서가 없습니다.", ((Form)this).Text);
@@ -993,7 +993,7 @@ public class frmTaxTrans_02 : Form
 			{
 				// A row's key can be cleared by an earlier step, so it is checked again right
 				// before processing.
-				if (requireDoc && string.IsNullOrEmpty(Cell(row, 1)))
+				if (requireDoc && string.IsNullOrEmpty(Cell(row, G_DOC)))
 				{
 					continue;
 				}
@@ -1053,8 +1053,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1070,8 +1070,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1088,8 +1088,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1101,13 +1101,13 @@ public class frmTaxTrans_02 : Form
 	{
 		cn.Execute("UPDATE WJ240 SET tranemail_240=@EM, sys_delete=@U, sys_update=CONVERT(varchar(50),CAST(GETDATE() AS datetime),20) WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240=@NO", new
 		{
-			EM = Cell(row, 9),
+			EM = Cell(row, G_EMAIL),
 			U = AppGlobals.SaCD,
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1119,14 +1119,14 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("선택한 계산서를 팝빌로 전송(등록)하시겠습니까?", requireDoc: false, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			if (!string.IsNullOrEmpty(Cell(row, 1)))
+			if (!string.IsNullOrEmpty(Cell(row, G_DOC)))
 			{
 				SetSt(row, "이미 전송됨 (취소 후 재전송)");
 				RowColor(row, ok: false);
 			}
 			else
 			{
-				PopbillTaxHelper.Receiver rcv = PopbillTaxHelper.LoadReceiver(cn, AppGlobals.SaupCd, Cell(row, 11));
+				PopbillTaxHelper.Receiver rcv = PopbillTaxHelper.LoadReceiver(cn, AppGlobals.SaupCd, Cell(row, G_CUST2));
 				// A customer without a business number cannot be a receiver, so no management
 				// number is spent on it.
 				if (rcv == null || string.IsNullOrEmpty(rcv.CorpNum))
@@ -1142,18 +1142,18 @@ public class frmTaxTrans_02 : Form
 					// Built as a 면세 invoice with no tax amount ("0"), using the row date, item and
 					// amount. The SMS flag comes from optSmsOn, which stays false while its panel
 					// is hidden because optSmsOff starts checked.
-					Popbill.Taxinvoice.Taxinvoice doc = PopbillTaxHelper.Build(_sup, rcv, mgt, WriteYmd(row), "면세", PurposeType(row), Cell(row, 4), "", "", Cell(row, 5), "0", "", optSmsOn.Checked, false, "");
+					Popbill.Taxinvoice.Taxinvoice doc = PopbillTaxHelper.Build(_sup, rcv, mgt, WriteYmd(row), "면세", PurposeType(row), Cell(row, G_JPNM), "", "", Cell(row, G_AMT), "0", "", optSmsOn.Checked, false, "");
 					PopbillTaxHelper.Result r = PopbillTaxHelper.Register(_sup, doc);
 					if (r.Ok)
 					{
 						// The database is updated before the grid, so a failed update leaves the
 						// row showing unsent and counted as an error.
 						MarkSent(cn, row, mgt);
-						row.Cells[1].Value = mgt;
-						row.Cells[13].Value = mgt;
+						row.Cells[G_DOC].Value = mgt;
+						row.Cells[G_TRANNO].Value = mgt;
 						// Unchecked after success, so a second press does not include the row
 						// again.
-						row.Cells[0].Value = false;
+						row.Cells[G_SEL].Value = false;
 						SetSt(row, "전송완료 " + DateTime.Now.ToString("yyyy-MM-dd"));
 						RowColor(row, ok: true);
 					}
@@ -1175,12 +1175,12 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("전송된 계산서를 팝빌에서 삭제하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.Delete(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.Delete(_sup, Cell(row, G_DOC));
 			if (r.Ok)
 			{
 				MarkCleared(cn, row);
-				row.Cells[1].Value = "";
-				row.Cells[13].Value = "";
+				row.Cells[G_DOC].Value = "";
+				row.Cells[G_TRANNO].Value = "";
 				SetSt(row, "(미전송)");
 				RowColor(row, ok: true);
 			}
@@ -1200,7 +1200,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("이메일 발행 후에는 계산서를 수정하거나 취소(웹사이트취소)할 수 없습니다.\n발행 즉시 공급받는자에게 메일이 발송되고 국세청 전송 대상이 됩니다.\n\n선택한 {n}건을 발행하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.Issue(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.Issue(_sup, Cell(row, G_DOC));
 			if (r.Ok)
 			{
 				MarkEmail(cn, row);
@@ -1223,7 +1223,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("e-mail 재발행 하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendEmail(_sup, Cell(row, 1), Cell(row, 9));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendEmail(_sup, Cell(row, G_DOC), Cell(row, G_EMAIL));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
@@ -1238,7 +1238,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("발행취소 하시겠습니까?\n(발행취소 후 팝빌에서 문서를 삭제하여 관리번호를 반환합니다)", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			string key = Cell(row, 1);
+			string key = Cell(row, G_DOC);
 			PopbillTaxHelper.Result r = PopbillTaxHelper.CancelIssue(_sup, key);
 			if (r.Ok)
 			{
@@ -1246,8 +1246,8 @@ public class frmTaxTrans_02 : Form
 				if (d.Ok)
 				{
 					MarkCleared(cn, row);
-					row.Cells[1].Value = "";
-					row.Cells[13].Value = "";
+					row.Cells[G_DOC].Value = "";
+					row.Cells[G_TRANNO].Value = "";
 					SetSt(row, "발행취소");
 					RowColor(row, ok: true);
 				}
@@ -1255,7 +1255,7 @@ public class frmTaxTrans_02 : Form
 				{
 					MarkCancelKeepNo(cn, row);
 					// Cell 13 is left as is to match MarkCancelKeepNo, which keeps tranno_240.
-					row.Cells[1].Value = "";
+					row.Cells[G_DOC].Value = "";
 					_keepNoN++;
 					SetSt(row, "발행취소(팝빌삭제 실패) " + d.Display);
 					RowColor(row, ok: false);
@@ -1277,7 +1277,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("사이트에 등록된 계산서 상태를 확인하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			Popbill.Taxinvoice.TaxinvoiceInfo info = PopbillTaxHelper.GetInfo(_sup, Cell(row, 1));
+			Popbill.Taxinvoice.TaxinvoiceInfo info = PopbillTaxHelper.GetInfo(_sup, Cell(row, G_DOC));
 			if (info == null)
 			{
 				SetSt(row, "상태조회 실패");
@@ -1298,7 +1298,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("계산서를 팩스전송 하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendFax(_sup, Cell(row, 1), _sup.FaxNo, Cell(row, 10));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendFax(_sup, Cell(row, G_DOC), _sup.FaxNo, Cell(row, G_FAX));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
@@ -1308,7 +1308,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("계산서를 국세청에 즉시 신고하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendNts(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendNts(_sup, Cell(row, G_DOC));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
