@@ -692,13 +692,13 @@ public class frmBUY005 : Form
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
-					string item2 = (item.Item1 + " " + item.Item2).Trim();
-					cboBuseCd.Items.Add(item2);
+					string display = (item.Item1 + " " + item.Item2).Trim();
+					cboBuseCd.Items.Add(display);
 					// Duplicate display texts keep the first code, because Dictionary.Add would
 					// throw on a repeat key.
-					if (!_buseMap.ContainsKey(item2))
+					if (!_buseMap.ContainsKey(display))
 					{
-						_buseMap.Add(item2, item.Item1);
+						_buseMap.Add(display, item.Item1);
 					}
 				}
 			}
@@ -719,25 +719,25 @@ public class frmBUY005 : Form
 
 	private string GetBuseCd()
 	{
-		string value = (((Control)cboBuseCd).Text ?? "").Trim();
-		if (value.Length == 0)
+		string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		string value2;
-		if (_buseMap.TryGetValue(value, out value2))
+		string code;
+		if (_buseMap.TryGetValue(selected, out code))
 		{
-			return value2;
+			return code;
 		}
 		// The combo text is "code name"; when it is not in the map, everything before the first
 		// space is taken as the code. With no space, or a leading space, the whole text is
 		// returned.
-		int num = value.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return value;
+			return selected;
 		}
-		return value.Substring(0, num);
+		return selected.Substring(0, space);
 	}
 
 	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -803,11 +803,11 @@ public class frmBUY005 : Form
 
 	private void ProSearch()
 	{
-		string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string stYmd = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
-		string text3 = (((Control)cboVatGb).Text ?? "").Trim();
-		string text4 = (((Control)txtCustCd).Text ?? "").Trim();
+		string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
+		string custCd = (((Control)txtCustCd).Text ?? "").Trim();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
@@ -817,121 +817,121 @@ public class frmBUY005 : Form
 			var val = new LedgerQuery
 			{
 				Saup = saup,
-				StartYmd = text,
-				EndYmd = text2,
+				StartYmd = stYmd,
+				EndYmd = edYmd,
 				Buse = buseCd,
-				VatGb = text3,
-				CustCd = text4
+				VatGb = vatGb,
+				CustCd = custCd
 			};
 			// Reads through the API client when it is logged in, otherwise straight from the
 			// database through PurchaseService; both paths yield the same Rows list. The async
 			// call is blocked on with GetResult, so the UI thread waits until the rows arrive.
-			IReadOnlyList<PurchaseRow> readOnlyList = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
-			if (readOnlyList.Count == 0)
+			IReadOnlyList<PurchaseRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
+			if (rows.Count == 0)
 			{
 				((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
 				MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
-			string text5 = "";
-			string text6 = "";
+			string prevYmd = "";
+			string prevCustCd = "";
 			string custName = "";
-			decimal[] src = new decimal[3];
-			decimal[] src2 = new decimal[3];
-			decimal[] src3 = new decimal[3];
-			foreach (PurchaseRow item in readOnlyList)
+			decimal[] custSum = new decimal[3];
+			decimal[] daySum = new decimal[3];
+			decimal[] totalSum = new decimal[3];
+			foreach (PurchaseRow item in rows)
 			{
 				string ymd = item.ymd;
 				string custcd_ = item.custcd_110;
 				// Closes the supplier subtotal when either the supplier or the date changes, so
 				// one supplier's lines across two days get two subtotals. This must run before the
 				// day subtotal so that the last supplier's subtotal sits above its day's total.
-				// text6 empty means no line has been seen yet.
-				if (text6.Length > 0 && ((custcd_ ?? "") != (text6 ?? "") || (ymd ?? "") != (text5 ?? "")))
+				// prevCustCd empty means no line has been seen yet.
+				if (prevCustCd.Length > 0 && ((custcd_ ?? "") != (prevCustCd ?? "") || (ymd ?? "") != (prevYmd ?? "")))
 				{
-					AddCustSubtotal(custName, src);
-					Array.Clear(src, 0, src.Length);
+					AddCustSubtotal(custName, custSum);
+					Array.Clear(custSum, 0, custSum.Length);
 				}
 				// The day subtotal is closed only on a date change, after the supplier subtotal of
 				// that day. The rows are assumed to arrive ordered by date and then supplier;
 				// unordered input would split groups into many small subtotals.
-				if (text5.Length > 0 && (ymd ?? "") != (text5 ?? ""))
+				if (prevYmd.Length > 0 && (ymd ?? "") != (prevYmd ?? ""))
 				{
-					AddDaySubtotal(text5, src2);
-					Array.Clear(src2, 0, src2.Length);
+					AddDaySubtotal(prevYmd, daySum);
+					Array.Clear(daySum, 0, daySum.Length);
 				}
 				// The date, code and name columns are filled only on the first line of a new date
 				// or supplier, leaving repeats blank. Comparison is against the previous line, not
 				// against the current group.
-				bool flag = (ymd ?? "") != (text5 ?? "");
-				bool num = (custcd_ ?? "") != (text6 ?? "");
-				bool flag2 = (custcd_ ?? "") != (text6 ?? "");
-				string text7 = flag ? FormatYmdShort(ymd) : "";
-				string text8 = (num ? custcd_ : "");
-				string value = (flag2 ? (item.sangho_030 ?? "").Trim() : "");
-				string value2 = (item.junno_110 ?? "").Trim();
-				int? num2 = item.seq_110;
-				string text9 = num2.HasValue ? num2.Value.ToString() : "";
-				string text10 = (item.jpcd_110 ?? "").Trim();
-				string text11 = (item.jpnm_020 ?? "").Trim();
-				string text12 = (item.unit_020 ?? "").Trim();
-				string text13 = (item.danwi_020 ?? "").Trim();
-				string text14 = FmtN(item.boxqty_110);
-				string text15 = FmtN(item.eaqty_110);
-				string text16 = FmtN(item.totqty_110);
-				string text17 = FmtN(item.boxga_110);
-				string text18 = FmtN(item.ibeaga_110);
-				string text19 = FmtN(item.amt_110);
-				string text20 = FmtN(item.vat_110);
-				string text21 = FmtN(item.hap_110);
-				string text22 = (item.gubun_110 ?? "").Trim();
+				bool newYmd = (ymd ?? "") != (prevYmd ?? "");
+				bool newCustCd = (custcd_ ?? "") != (prevCustCd ?? "");
+				bool newCustNm = (custcd_ ?? "") != (prevCustCd ?? "");
+				string ymdCell = newYmd ? FormatYmdShort(ymd) : "";
+				string custCdCell = (newCustCd ? custcd_ : "");
+				string custNmCell = (newCustNm ? (item.sangho_030 ?? "").Trim() : "");
+				string junno = (item.junno_110 ?? "").Trim();
+				int? seq = item.seq_110;
+				string seqCell = seq.HasValue ? seq.Value.ToString() : "";
+				string jpcd = (item.jpcd_110 ?? "").Trim();
+				string jpnm = (item.jpnm_020 ?? "").Trim();
+				string unit = (item.unit_020 ?? "").Trim();
+				string danwi = (item.danwi_020 ?? "").Trim();
+				string boxqty = FmtN(item.boxqty_110);
+				string eaqty = FmtN(item.eaqty_110);
+				string totqty = FmtN(item.totqty_110);
+				string boxga = FmtN(item.boxga_110);
+				string eaga = FmtN(item.ibeaga_110);
+				string amt = FmtN(item.amt_110);
+				string vat = FmtN(item.vat_110);
+				string hap = FmtN(item.hap_110);
+				string gubun = (item.gubun_110 ?? "").Trim();
 				// Blank and "매입" are treated as the normal case and shown empty, so only
 				// exceptional kinds stand out.
-				string text23 = ((string.IsNullOrEmpty(text22) || text22 == "매입") ? "" : text22);
-				string text24 = (item.vatgb_110 ?? "").Trim();
+				string gubunCell = ((string.IsNullOrEmpty(gubun) || gubun == "매입") ? "" : gubun);
+				string vatgb = (item.vatgb_110 ?? "").Trim();
 				// Likewise, blank and "과세" are shown empty, so only non-taxed lines show a value.
-				string text25 = ((string.IsNullOrEmpty(text24) || text24 == "과세") ? "" : text24);
-				string text26 = (item.memo_110 ?? "").Trim();
+				string vatgbCell = ((string.IsNullOrEmpty(vatgb) || vatgb == "과세") ? "" : vatgb);
+				string memo = (item.memo_110 ?? "").Trim();
 				// The 20 values must match the 20 columns built in InitializeComponent_Impl in
 				// order; columns 3 and 4 (slip and sequence) are filled but hidden.
 				dgv.Rows.Add(new object[20]
 				{
-					text7, text8, value, value2, text9, text10, text11, text12, text13, text14,
-					text15, text16, text17, text18, text19, text20, text21, text23, text25, text26
+					ymdCell, custCdCell, custNmCell, junno, seqCell, jpcd, jpnm, unit, danwi, boxqty,
+					eaqty, totqty, boxga, eaga, amt, vat, hap, gubunCell, vatgbCell, memo
 				});
-				// Null amounts count as zero. All three accumulators get the same values: src per
-				// supplier, src2 per day, src3 for the grand total.
-				decimal valueOrDefault = item.amt_110.GetValueOrDefault();
-				decimal valueOrDefault2 = item.vat_110.GetValueOrDefault();
-				decimal valueOrDefault3 = item.hap_110.GetValueOrDefault();
-				src[0] += valueOrDefault;
-				src[1] += valueOrDefault2;
-				src[2] += valueOrDefault3;
-				src2[0] += valueOrDefault;
-				src2[1] += valueOrDefault2;
-				src2[2] += valueOrDefault3;
-				src3[0] += valueOrDefault;
-				src3[1] += valueOrDefault2;
-				src3[2] += valueOrDefault3;
+				// Null amounts count as zero. All three accumulators get the same values: custSum per
+				// supplier, daySum per day, totalSum for the grand total.
+				decimal lineAmt = item.amt_110.GetValueOrDefault();
+				decimal lineVat = item.vat_110.GetValueOrDefault();
+				decimal lineHap = item.hap_110.GetValueOrDefault();
+				custSum[0] += lineAmt;
+				custSum[1] += lineVat;
+				custSum[2] += lineHap;
+				daySum[0] += lineAmt;
+				daySum[1] += lineVat;
+				daySum[2] += lineHap;
+				totalSum[0] += lineAmt;
+				totalSum[1] += lineVat;
+				totalSum[2] += lineHap;
 				// The previous date, code and name are remembered for the group-change tests on
 				// the next line; custName is the name used in the pending supplier subtotal.
-				text5 = ymd ?? "";
-				text6 = custcd_ ?? "";
+				prevYmd = ymd ?? "";
+				prevCustCd = custcd_ ?? "";
 				custName = (item.sangho_030 ?? "").Trim();
 			}
 			// Flushes the last open groups after the loop, supplier first and then day, in the
 			// same order as inside the loop.
-			if (text6.Length > 0)
+			if (prevCustCd.Length > 0)
 			{
-				AddCustSubtotal(custName, src);
+				AddCustSubtotal(custName, custSum);
 			}
-			if (text5.Length > 0)
+			if (prevYmd.Length > 0)
 			{
-				AddDaySubtotal(text5, src2);
+				AddDaySubtotal(prevYmd, daySum);
 			}
 			// The status count covers every grid row, including subtotal and total rows, not only
 			// the purchase lines.
-			AddGrandTotal(src3);
+			AddGrandTotal(totalSum);
 			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
 		}
 		catch (Exception ex)
@@ -1010,13 +1010,13 @@ public class frmBUY005 : Form
 
 	private string BuildPeriodStr()
 	{
-		string text = ((Control)txtStYY).Text.Trim();
-		string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-		string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-		string text4 = ((Control)txtEdYY).Text.Trim();
-		string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-		string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+		string stYY = ((Control)txtStYY).Text.Trim();
+		string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
+		string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+		string edYY = ((Control)txtEdYY).Text.Trim();
+		string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
+		string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
 	/// <summary>
@@ -1025,23 +1025,23 @@ public class frmBUY005 : Form
 	/// </summary>
 	private string BuildCustDisplay()
 	{
-		string text = (((Control)txtCustNm).Text ?? "").Trim();
-		string text2 = (((Control)txtCustCd).Text ?? "").Trim();
-		string value = (((Control)cboBuseCd).Text ?? "").Trim();
-		string value2 = (((Control)cboVatGb).Text ?? "").Trim();
+		string custNm = (((Control)txtCustNm).Text ?? "").Trim();
+		string custCd = (((Control)txtCustCd).Text ?? "").Trim();
+		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
+		string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
 		List<string> list = new List<string>();
-		if (text.Length > 0)
+		if (custNm.Length > 0)
 		{
-			string item = ((text2.Length > 0) ? (text + " (" + text2 + ")") : text);
+			string item = ((custCd.Length > 0) ? (custNm + " (" + custCd + ")") : custNm);
 			list.Add(item);
 		}
-		if (value.Length > 0)
+		if (buse.Length > 0)
 		{
-			list.Add("영업부서:" + value);
+			list.Add("영업부서:" + buse);
 		}
-		if (value2.Length > 0)
+		if (vatGb.Length > 0)
 		{
-			list.Add("세:" + value2);
+			list.Add("세:" + vatGb);
 		}
 		return string.Join("   ", list);
 	}
@@ -1081,12 +1081,12 @@ public class frmBUY005 : Form
 		if (e.KeyCode == Keys.Return)
 		{
 			e.SuppressKeyPress = true;
-			TextBox[] array = new TextBox[8] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
-			int num = 0;
-			int num2 = array.Length - 1;
-			for (int i = num; i <= num2; i++)
+			TextBox[] order = new TextBox[8] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
+			int first = 0;
+			int last = order.Length - 1;
+			for (int i = first; i <= last; i++)
 			{
-				if (sender != array[i])
+				if (sender != order[i])
 				{
 					continue;
 				}
@@ -1094,10 +1094,10 @@ public class frmBUY005 : Form
 				{
 					ProSearch();
 				}
-				else if (i + 1 < array.Length)
+				else if (i + 1 < order.Length)
 				{
-					((Control)array[i + 1]).Focus();
-					((TextBoxBase)array[i + 1]).SelectAll();
+					((Control)order[i + 1]).Focus();
+					((TextBoxBase)order[i + 1]).SelectAll();
 				}
 				break;
 			}
@@ -1160,11 +1160,11 @@ public class frmBUY005 : Form
 					// Missing values fall back to 1500×800 at (60,60). Width and height are raised
 					// to the form's MinimumSize, but position is not checked against the visible
 					// screens.
-					int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
-					int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
-					int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
-					int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-					((Form)this).SetBounds(num3, num4, Math.Max(num, ((Form)this).MinimumSize.Width), Math.Max(num2, ((Form)this).MinimumSize.Height));
+					int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+					int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+					int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+					int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+					((Form)this).SetBounds(left, top, Math.Max(width, ((Form)this).MinimumSize.Width), Math.Max(height, ((Form)this).MinimumSize.Height));
 				}
 			}
 			finally
@@ -1348,27 +1348,27 @@ public class frmBUY005 : Form
 				}
 			}
 			List<(string, int[])> list = new List<(string, int[])>();
-			Dictionary<int, string> dictionary = new Dictionary<int, string>();
+			Dictionary<int, string> subHeaders = new Dictionary<int, string>();
 			if (boxIdx >= 0 && eaIdx == boxIdx + 1)
 			{
-				bool flag = totIdx == eaIdx + 1;
-				list.Add(flag ? ("수량", new int[3] { boxIdx, eaIdx, totIdx }) : ("수량", new int[2] { boxIdx, eaIdx }));
-				dictionary[boxIdx] = "박스";
-				dictionary[eaIdx] = "낱개";
-				if (flag)
+				bool withTot = totIdx == eaIdx + 1;
+				list.Add(withTot ? ("수량", new int[3] { boxIdx, eaIdx, totIdx }) : ("수량", new int[2] { boxIdx, eaIdx }));
+				subHeaders[boxIdx] = "박스";
+				subHeaders[eaIdx] = "낱개";
+				if (withTot)
 				{
-					dictionary[totIdx] = "총수량";
+					subHeaders[totIdx] = "총수량";
 				}
 			}
 			if (unitBoxIdx >= 0 && unitEaIdx == unitBoxIdx + 1)
 			{
 				list.Add(("단가", new int[2] { unitBoxIdx, unitEaIdx }));
-				dictionary[unitBoxIdx] = "박스";
-				dictionary[unitEaIdx] = "낱개";
+				subHeaders[unitBoxIdx] = "박스";
+				subHeaders[unitEaIdx] = "낱개";
 			}
 			if (list.Count > 0)
 			{
-				GridGroupHeader.Attach(g, list, dictionary);
+				GridGroupHeader.Attach(g, list, subHeaders);
 			}
 			else
 			{
@@ -1417,17 +1417,17 @@ public class frmBUY005 : Form
 			alignment = DataGridViewContentAlignment.MiddleRight;
 			break;
 		}
-		DataGridViewTextBoxColumn obj = new DataGridViewTextBoxColumn
+		DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn
 		{
 			HeaderText = text,
 			Width = width
 		};
-		((DataGridViewBand)obj).DefaultCellStyle = new DataGridViewCellStyle
+		((DataGridViewBand)col).DefaultCellStyle = new DataGridViewCellStyle
 		{
 			Alignment = alignment,
 			ForeColor = Color.Black
 		};
-		return obj;
+		return col;
 	}
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
