@@ -219,35 +219,35 @@ public class frmBUY006 : Form
             {
                 // The display text is "code name". An empty name leaves just the code, because the
                 // string is trimmed.
-                string text = (item.Item1 + " " + item.Item2).Trim();
-                ((ComboBox)cboBuseCd).Items.Add(text);
+                string buseDisplay = (item.Item1 + " " + item.Item2).Trim();
+                ((ComboBox)cboBuseCd).Items.Add(buseDisplay);
                 // The first entry wins for duplicate display strings, so the map never throws on
                 // repeated rows. The combo still lists both entries.
-                if (!_buseMap.ContainsKey(text))
+                if (!_buseMap.ContainsKey(buseDisplay))
                 {
-                    _buseMap.Add(text, item.Item1);
+                    _buseMap.Add(buseDisplay, item.Item1);
                 }
             }
-            foreach (var item2 in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+            foreach (var carItem in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
-                string text2 = (item2.Item1 + " " + item2.Item2).Trim();
-                ((ComboBox)cboCarCd).Items.Add(text2);
-                if (!_carMap.ContainsKey(text2))
+                string carDisplay = (carItem.Item1 + " " + carItem.Item2).Trim();
+                ((ComboBox)cboCarCd).Items.Add(carDisplay);
+                if (!_carMap.ContainsKey(carDisplay))
                 {
-                    _carMap.Add(text2, item2.Item1);
+                    _carMap.Add(carDisplay, carItem.Item1);
                 }
             }
             // Only names are loaded for order type. The chosen name itself is sent as the filter
             // value.
-            foreach (string item3 in SqlMapper.AsList(SqlMapper.Query<string>((IDbConnection)sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
+            foreach (string orGb in SqlMapper.AsList(SqlMapper.Query<string>((IDbConnection)sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
-                ((ComboBox)cboOrGb).Items.Add(item3);
+                ((ComboBox)cboOrGb).Items.Add(orGb);
             }
         }
         catch (Exception ex)
@@ -270,42 +270,42 @@ public class frmBUY006 : Form
 
     private string GetBuseCd()
     {
-        string text = (((Control)cboBuseCd).Text ?? "").Trim();
-        if (text.Length == 0)
+        string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+        if (selected.Length == 0)
         {
             return "";
         }
         // Known display strings map back to their stored code. Other text falls back to the part
         // before the first space. Text with no space, or a leading space, is returned whole.
-        if (_buseMap.TryGetValue(text, out string text2))
+        if (_buseMap.TryGetValue(selected, out string code))
         {
-            return text2;
+            return code;
         }
-        int num = text.IndexOf(' ');
-        if (num <= 0)
+        int space = selected.IndexOf(' ');
+        if (space <= 0)
         {
-            return text;
+            return selected;
         }
-        return text.Substring(0, num);
+        return selected.Substring(0, space);
     }
 
     private string GetCarCd()
     {
-        string text = (((Control)cboCarCd).Text ?? "").Trim();
-        if (text.Length == 0)
+        string selected = (((Control)cboCarCd).Text ?? "").Trim();
+        if (selected.Length == 0)
         {
             return "";
         }
-        if (_carMap.TryGetValue(text, out string text2))
+        if (_carMap.TryGetValue(selected, out string code))
         {
-            return text2;
+            return code;
         }
-        int num = text.IndexOf(' ');
-        if (num <= 0)
+        int space = selected.IndexOf(' ');
+        if (space <= 0)
         {
-            return text;
+            return selected;
         }
-        return text.Substring(0, num);
+        return selected.Substring(0, space);
     }
 
     private void txtCustNm_KeyDown(object? sender, KeyEventArgs e)
@@ -346,8 +346,8 @@ public class frmBUY006 : Form
     /// </summary>
     private void DoCustSearch()
     {
-        string text = (((Control)txtCustNm).Text ?? "").Trim();
-        if (text.Length == 0)
+        string custNm = (((Control)txtCustNm).Text ?? "").Trim();
+        if (custNm.Length == 0)
         {
             ((Control)txtCustNm).Focus();
             return;
@@ -355,7 +355,7 @@ public class frmBUY006 : Form
         try
         {
             // A null result, such as a cancelled dialog, leaves both boxes unchanged.
-            CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "", this);
+            CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "", this);
             if (custSearchResult != null)
             {
                 ((Control)txtCustCd).Text = custSearchResult.CustCd;
@@ -399,15 +399,15 @@ public class frmBUY006 : Form
 
     private void DoJepumSearch()
     {
-        string text = (((Control)txtJpNm).Text ?? "").Trim();
-        if (text.Length == 0)
+        string jpNm = (((Control)txtJpNm).Text ?? "").Trim();
+        if (jpNm.Length == 0)
         {
             ((Control)txtJpNm).Focus();
             return;
         }
         try
         {
-            JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this);
+            JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(jpNm, "", "", "", "", "", this);
             if (jepumSearchResult != null)
             {
                 ((Control)txtJpCd).Text = jepumSearchResult.JpCd;
@@ -424,14 +424,14 @@ public class frmBUY006 : Form
     {
         // Month and day are each left-padded to two digits before joining, so "2024" + "3" + "5"
         // becomes "20240305".
-        string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-        string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string stYmd = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buseCd = GetBuseCd();
         string carCd = GetCarCd();
-        string text3 = (((Control)cboOrGb).Text ?? "").Trim();
-        string text4 = (((Control)cboVatGb).Text ?? "").Trim();
-        string text5 = (((Control)txtCustCd).Text ?? "").Trim();
-        string text6 = (((Control)txtJpCd).Text ?? "").Trim();
+        string orGb = (((Control)cboOrGb).Text ?? "").Trim();
+        string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
+        string custCd = (((Control)txtCustCd).Text ?? "").Trim();
+        string jpCd = (((Control)txtJpCd).Text ?? "").Trim();
         string saupCd = AppGlobals.SaupCd;
         try
         {
@@ -441,14 +441,14 @@ public class frmBUY006 : Form
             LedgerQuery q = new LedgerQuery
             {
                 Saup = saupCd,
-                StartYmd = text,
-                EndYmd = text2,
+                StartYmd = stYmd,
+                EndYmd = edYmd,
                 Buse = (buseCd.Length > 0 ? buseCd : null),
                 Car = (carCd.Length > 0 ? carCd : null),
-                Orgb = (text3.Length > 0 ? text3 : null),
-                VatGb = (text4.Length > 0 ? text4 : null),
-                CustCd = (text5.Length > 0 ? text5 : null),
-                JpCd = (text6.Length > 0 ? text6 : null)
+                Orgb = (orGb.Length > 0 ? orGb : null),
+                VatGb = (vatGb.Length > 0 ? vatGb : null),
+                CustCd = (custCd.Length > 0 ? custCd : null),
+                JpCd = (jpCd.Length > 0 ? jpCd : null)
             };
             // When an API session is logged in, the ledger comes from the API. The call blocks the
             // UI thread until it completes. Otherwise the ledger is read directly from the
@@ -464,75 +464,75 @@ public class frmBUY006 : Form
                 MessageBox.Show("조회 데이터가 없습니다.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            string text7 = "";
-            string text8 = "";
+            string prevJpCd = "";
+            string prevJpNm = "";
             // Both sum arrays use this slot order: 0 box qty, 1 each qty, 2 total qty, 3 supply
             // amount, 4 VAT, 5 amount. AddSubtotal and AddGrandTotal read them in the same order.
             decimal[] sum = new decimal[6];
-            decimal[] array = new decimal[6];
+            decimal[] total = new decimal[6];
             foreach (PurchaseRow row in ledgerResult.Rows)
             {
-                string text9 = (row.jpcd_110 ?? "").Trim();
+                string jpcd = (row.jpcd_110 ?? "").Trim();
                 // A new product code closes the previous group. It only does so once a group
                 // exists, so the first row never emits an empty subtotal. This assumes rows arrive
                 // ordered by product code; an unsorted result splits one product into several
                 // subtotals.
-                if (text7.Length > 0 && text9 != text7)
+                if (prevJpCd.Length > 0 && jpcd != prevJpCd)
                 {
-                    AddSubtotal(text8, sum);
+                    AddSubtotal(prevJpNm, sum);
                     Array.Clear(sum, 0, sum.Length);
                 }
                 // The product code and name are shown only on the first row of each group. Later
                 // rows of the same product leave these two cells blank.
-                string text10 = ((text9 != text7) ? text9 : "");
-                string text11 = ((text9 != text7) ? (row.jpnm_020 ?? "").Trim() : "");
+                string jpcdCell = ((jpcd != prevJpCd) ? jpcd : "");
+                string jpnmCell = ((jpcd != prevJpCd) ? (row.jpnm_020 ?? "").Trim() : "");
                 string ymd = FormatYmdShort(row.ymd);
-                string text12 = (row.gubun_110 ?? "").Trim();
+                string gubun = (row.gubun_110 ?? "").Trim();
                 // An empty order type, or the default purchase type, is shown blank. Only
                 // exceptional types appear in the column.
-                string text13 = ((!string.IsNullOrEmpty(text12) && !(text12 == "매입")) ? text12 : "");
-                string text14 = (row.vatgb_110 ?? "").Trim();
+                string gubunCell = ((!string.IsNullOrEmpty(gubun) && !(gubun == "매입")) ? gubun : "");
+                string vatgb = (row.vatgb_110 ?? "").Trim();
                 // An empty tax type, or the default taxable value, is shown blank, so only exempt
                 // or other types stand out.
-                string text15 = ((!string.IsNullOrEmpty(text14) && !(text14 == "과세")) ? text14 : "");
+                string vatgbCell = ((!string.IsNullOrEmpty(vatgb) && !(vatgb == "과세")) ? vatgb : "");
                 // This passes 18 values in column order. The grid has 17 columns from the array
                 // plus the memo column added separately.
-                dgv.Rows.Add(text10, text11, ymd, (row.custcd_110 ?? "").Trim(), (row.sangho_030 ?? "").Trim(), (row.unit_020 ?? "").Trim(), (row.danwi_020 ?? "").Trim(), FmtN(row.boxqty_110), FmtN(row.eaqty_110), FmtN(row.totqty_110), FmtN(row.boxga_110), FmtN(row.ibeaga_110), FmtN(row.amt_110), FmtN(row.vat_110), FmtN(row.hap_110), text13, text15, (row.memo_110 ?? "").Trim());
+                dgv.Rows.Add(jpcdCell, jpnmCell, ymd, (row.custcd_110 ?? "").Trim(), (row.sangho_030 ?? "").Trim(), (row.unit_020 ?? "").Trim(), (row.danwi_020 ?? "").Trim(), FmtN(row.boxqty_110), FmtN(row.eaqty_110), FmtN(row.totqty_110), FmtN(row.boxga_110), FmtN(row.ibeaga_110), FmtN(row.amt_110), FmtN(row.vat_110), FmtN(row.hap_110), gubunCell, vatgbCell, (row.memo_110 ?? "").Trim());
                 // Null amounts and quantities count as zero in the totals. They still display as
                 // blank through FmtN.
-                decimal valueOrDefault = row.amt_110.GetValueOrDefault();
-                decimal valueOrDefault2 = row.vat_110.GetValueOrDefault();
-                decimal valueOrDefault3 = row.hap_110.GetValueOrDefault();
-                decimal valueOrDefault4 = row.boxqty_110.GetValueOrDefault();
-                decimal valueOrDefault5 = row.eaqty_110.GetValueOrDefault();
-                decimal valueOrDefault6 = row.totqty_110.GetValueOrDefault();
-                sum[0] += valueOrDefault4;
-                sum[1] += valueOrDefault5;
-                sum[2] += valueOrDefault6;
-                sum[3] += valueOrDefault;
-                sum[4] += valueOrDefault2;
-                sum[5] += valueOrDefault3;
-                array[0] += valueOrDefault4;
-                array[1] += valueOrDefault5;
-                array[2] += valueOrDefault6;
-                array[3] += valueOrDefault;
-                array[4] += valueOrDefault2;
-                array[5] += valueOrDefault3;
+                decimal lineAmt = row.amt_110.GetValueOrDefault();
+                decimal lineVat = row.vat_110.GetValueOrDefault();
+                decimal lineHap = row.hap_110.GetValueOrDefault();
+                decimal lineBoxQty = row.boxqty_110.GetValueOrDefault();
+                decimal lineEaQty = row.eaqty_110.GetValueOrDefault();
+                decimal lineTotQty = row.totqty_110.GetValueOrDefault();
+                sum[0] += lineBoxQty;
+                sum[1] += lineEaQty;
+                sum[2] += lineTotQty;
+                sum[3] += lineAmt;
+                sum[4] += lineVat;
+                sum[5] += lineHap;
+                total[0] += lineBoxQty;
+                total[1] += lineEaQty;
+                total[2] += lineTotQty;
+                total[3] += lineAmt;
+                total[4] += lineVat;
+                total[5] += lineHap;
                 // The previous code and name are updated after the row is added. The subtotal for
                 // the closing group therefore uses the last name seen for that product, not the
                 // next product's name.
-                text7 = text9;
-                text8 = (row.jpnm_020 ?? "").Trim();
+                prevJpCd = jpcd;
+                prevJpNm = (row.jpnm_020 ?? "").Trim();
             }
             // This flushes the final group, which no later code change can close. The guard only
             // skips it when the last product code is empty.
-            if (text7.Length > 0)
+            if (prevJpCd.Length > 0)
             {
-                AddSubtotal(text8, sum);
+                AddSubtotal(prevJpNm, sum);
             }
             // The grand total is accumulated separately from the per-group sums. Clearing the sums
             // at each group break does not affect it.
-            AddGrandTotal(array);
+            AddGrandTotal(total);
             ((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
         }
         catch (Exception ex)
@@ -602,48 +602,48 @@ public class frmBUY006 : Form
 
     private string BuildPeriodStr()
     {
-        string text = ((Control)txtStYY).Text.Trim();
-        string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-        string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-        string text4 = ((Control)txtEdYY).Text.Trim();
-        string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-        string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
-        return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+        string stYY = ((Control)txtStYY).Text.Trim();
+        string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
+        string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+        string edYY = ((Control)txtEdYY).Text.Trim();
+        string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
+        string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+        return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
     }
 
     private string BuildCustDisplay()
     {
         List<string> list = new List<string>();
-        string text = (((Control)txtCustNm).Text ?? "").Trim();
-        string text2 = (((Control)txtCustCd).Text ?? "").Trim();
-        string text3 = (((Control)txtJpNm).Text ?? "").Trim();
-        string text4 = (((Control)cboBuseCd).Text ?? "").Trim();
-        string text5 = (((Control)cboCarCd).Text ?? "").Trim();
-        string text6 = (((Control)cboOrGb).Text ?? "").Trim();
-        string text7 = (((Control)cboVatGb).Text ?? "").Trim();
-        if (text.Length > 0)
+        string custNm = (((Control)txtCustNm).Text ?? "").Trim();
+        string custCd = (((Control)txtCustCd).Text ?? "").Trim();
+        string jpNm = (((Control)txtJpNm).Text ?? "").Trim();
+        string buse = (((Control)cboBuseCd).Text ?? "").Trim();
+        string car = (((Control)cboCarCd).Text ?? "").Trim();
+        string orGb = (((Control)cboOrGb).Text ?? "").Trim();
+        string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
+        if (custNm.Length > 0)
         {
-            list.Add((text2.Length > 0) ? $"매입처: {text} ({text2})" : ("매입처: " + text));
+            list.Add((custCd.Length > 0) ? $"매입처: {custNm} ({custCd})" : ("매입처: " + custNm));
         }
-        if (text3.Length > 0)
+        if (jpNm.Length > 0)
         {
-            list.Add("상품: " + text3);
+            list.Add("상품: " + jpNm);
         }
-        if (text4.Length > 0)
+        if (buse.Length > 0)
         {
-            list.Add("영업부서: " + text4);
+            list.Add("영업부서: " + buse);
         }
-        if (text5.Length > 0)
+        if (car.Length > 0)
         {
-            list.Add("배송부서: " + text5);
+            list.Add("배송부서: " + car);
         }
-        if (text6.Length > 0)
+        if (orGb.Length > 0)
         {
-            list.Add("주문: " + text6);
+            list.Add("주문: " + orGb);
         }
-        if (text7.Length > 0)
+        if (vatGb.Length > 0)
         {
-            list.Add("세: " + text7);
+            list.Add("세: " + vatGb);
         }
         return string.Join("   ", list);
     }
@@ -682,19 +682,19 @@ public class frmBUY006 : Form
         e.SuppressKeyPress = true;
         // Enter moves focus along this order. Enter on a code box runs the search instead of
         // moving on.
-        TextBox[] array = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
-        for (int i = 0; i <= array.Length - 1; i++)
+        TextBox[] order = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
+        for (int i = 0; i <= order.Length - 1; i++)
         {
-            if (sender == array[i])
+            if (sender == order[i])
             {
                 if (sender == txtJpCd || sender == txtCustCd)
                 {
                     ProSearch();
                 }
-                else if (i + 1 < array.Length)
+                else if (i + 1 < order.Length)
                 {
-                    ((Control)array[i + 1]).Focus();
-                    array[i + 1].SelectAll();
+                    ((Control)order[i + 1]).Focus();
+                    order[i + 1].SelectAll();
                 }
                 break;
             }
@@ -740,11 +740,11 @@ public class frmBUY006 : Form
             {
                 // Missing values fall back to 1500x800 at (60,60). Width and height never go below
                 // MinimumSize (1400x700).
-                int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
-                int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
-                int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
-                int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-                ((Control)this).SetBounds(num3, num4, Math.Max(num, base.MinimumSize.Width), Math.Max(num2, base.MinimumSize.Height));
+                int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+                int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+                int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+                int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+                ((Control)this).SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
             }
         }
         catch
@@ -875,68 +875,68 @@ public class frmBUY006 : Form
     {
         try
         {
-            int num = -1;
-            int num2 = -1;
-            int num3 = -1;
-            int num4 = -1;
-            int num5 = -1;
+            int boxIdx = -1;
+            int eaIdx = -1;
+            int totIdx = -1;
+            int unitBoxIdx = -1;
+            int unitEaIdx = -1;
             foreach (DataGridViewColumn column in (BaseCollection)g.Columns)
             {
                 switch ((column.HeaderText ?? "").Trim())
                 {
                     case "박스수":
-                        num = ((DataGridViewBand)column).Index;
+                        boxIdx = ((DataGridViewBand)column).Index;
                         break;
                     case "낱개수":
-                        num2 = ((DataGridViewBand)column).Index;
+                        eaIdx = ((DataGridViewBand)column).Index;
                         break;
                     case "총수량":
                     case "수량":
-                        num3 = ((DataGridViewBand)column).Index;
+                        totIdx = ((DataGridViewBand)column).Index;
                         break;
                     case "박스가":
-                        num4 = ((DataGridViewBand)column).Index;
+                        unitBoxIdx = ((DataGridViewBand)column).Index;
                         break;
                     case "낱개가":
-                        num5 = ((DataGridViewBand)column).Index;
+                        unitEaIdx = ((DataGridViewBand)column).Index;
                         break;
                 }
             }
             List<(string GroupName, int[] ColIndices)> list = new List<(string, int[])>();
-            Dictionary<int, string> dictionary = new Dictionary<int, string>();
+            Dictionary<int, string> subHeaders = new Dictionary<int, string>();
             // Box and each columns are grouped only when they are adjacent, because the header
             // spans consecutive columns. Total qty joins the group only if it follows directly.
-            if (num >= 0 && num2 == num + 1)
+            if (boxIdx >= 0 && eaIdx == boxIdx + 1)
             {
-                bool flag = num3 == num2 + 1;
-                list.Add(("수량", (flag ? new int[3]
+                bool withTot = totIdx == eaIdx + 1;
+                list.Add(("수량", (withTot ? new int[3]
                 {
-                    num,
-                    num2,
-                    num3
+                    boxIdx,
+                    eaIdx,
+                    totIdx
                 } : new int[2]
                 {
-                    num,
-                    num2
+                    boxIdx,
+                    eaIdx
                 })));
-                dictionary[num] = "박스";
-                dictionary[num2] = "낱개";
-                if (flag)
+                subHeaders[boxIdx] = "박스";
+                subHeaders[eaIdx] = "낱개";
+                if (withTot)
                 {
-                    dictionary[num3] = "총수량";
+                    subHeaders[totIdx] = "총수량";
                 }
             }
             // Unit price columns are grouped only when box price is immediately followed by each
             // price.
-            if (num4 >= 0 && num5 == num4 + 1)
+            if (unitBoxIdx >= 0 && unitEaIdx == unitBoxIdx + 1)
             {
-                list.Add(("단가", new int[2] { num4, num5 }));
-                dictionary[num4] = "박스";
-                dictionary[num5] = "낱개";
+                list.Add(("단가", new int[2] { unitBoxIdx, unitEaIdx }));
+                subHeaders[unitBoxIdx] = "박스";
+                subHeaders[unitEaIdx] = "낱개";
             }
             if (list.Count > 0)
             {
-                GridGroupHeader.Attach(g, list, dictionary);
+                GridGroupHeader.Attach(g, list, subHeaders);
             }
             else
             {
@@ -978,14 +978,14 @@ public class frmBUY006 : Form
     /// </summary>
     private DataGridViewTextBoxColumn NewCol(string text, int width, System.Drawing.ContentAlignment align)
     {
-        DataGridViewContentAlignment value = DataGridViewContentAlignment.MiddleLeft;
+        DataGridViewContentAlignment alignment = DataGridViewContentAlignment.MiddleLeft;
         switch (align)
         {
             case System.Drawing.ContentAlignment.MiddleCenter:
-                value = DataGridViewContentAlignment.MiddleCenter;
+                alignment = DataGridViewContentAlignment.MiddleCenter;
                 break;
             case System.Drawing.ContentAlignment.MiddleRight:
-                value = DataGridViewContentAlignment.MiddleRight;
+                alignment = DataGridViewContentAlignment.MiddleRight;
                 break;
         }
         return new DataGridViewTextBoxColumn
@@ -994,7 +994,7 @@ public class frmBUY006 : Form
             Width = width,
             DefaultCellStyle = new DataGridViewCellStyle
             {
-                Alignment = value,
+                Alignment = alignment,
                 ForeColor = System.Drawing.Color.Black
             }
         };
