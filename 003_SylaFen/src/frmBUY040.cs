@@ -168,39 +168,39 @@ public class frmBUY040 : Form
 		_carMap.Add("", "");
 		try
 		{
-			SqlConnection val = DbHelper.GetMainConnection();
+			SqlConnection conn = DbHelper.GetMainConnection();
 			try
 			{
-				foreach (var item in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+				foreach (var item in conn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
 				{
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
 					// Combo text is "code name" trimmed; a duplicate text keeps its first code in
 					// the map, though the item is still added to the list.
-					string text = (item.code_010 + " " + item.name_010).Trim();
-					cboBuseCd.Items.Add((object)text);
-					if (!_buseMap.ContainsKey(text))
+					string buseDisplay = (item.code_010 + " " + item.name_010).Trim();
+					cboBuseCd.Items.Add((object)buseDisplay);
+					if (!_buseMap.ContainsKey(buseDisplay))
 					{
-						_buseMap.Add(text, item.code_010);
+						_buseMap.Add(buseDisplay, item.code_010);
 					}
 				}
-				foreach (var item2 in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+				foreach (var carItem in conn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
 				{
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
-					string text2 = (item2.code_010 + " " + item2.name_010).Trim();
-					cboCarCd.Items.Add((object)text2);
-					if (!_carMap.ContainsKey(text2))
+					string carDisplay = (carItem.code_010 + " " + carItem.name_010).Trim();
+					cboCarCd.Items.Add((object)carDisplay);
+					if (!_carMap.ContainsKey(carDisplay))
 					{
-						_carMap.Add(text2, item2.code_010);
+						_carMap.Add(carDisplay, carItem.code_010);
 					}
 				}
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)conn)?.Dispose();
 			}
 		}
 		catch (Exception ex)
@@ -220,40 +220,40 @@ public class frmBUY040 : Form
 	{
 		// Text from the combo is looked up in the map first; if it is missing, the code is taken
 		// as the part before the first space, or the whole text when there is no space.
-		string text = ((((Control)cboBuseCd).Text ?? "").Trim() ?? "");
-		if (text.Length == 0)
+		string selected = ((((Control)cboBuseCd).Text ?? "").Trim() ?? "");
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_buseMap.TryGetValue(text, out var value))
+		if (_buseMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return (text.Substring(0, num) ?? "");
+		return (selected.Substring(0, space) ?? "");
 	}
 
 	private string GetCarCd()
 	{
-		string text = ((((Control)cboCarCd).Text ?? "").Trim() ?? "");
-		if (text.Length == 0)
+		string selected = ((((Control)cboCarCd).Text ?? "").Trim() ?? "");
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_carMap.TryGetValue(text, out var value))
+		if (_carMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return (text.Substring(0, num) ?? "");
+		return (selected.Substring(0, space) ?? "");
 	}
 
 	private void ProSearch()
@@ -261,9 +261,9 @@ public class frmBUY040 : Form
 		// The date text is YYYYMMDD with left zero padding to eight characters; the period runs
 		// from this date back to day "00" of the same month, e.g. 20240315 gives the range
 		// 20240300 to 20240315, so every row of that month up to the chosen day is summed.
-		string text = (((Control)txtYY).Text.Trim() + ((Control)txtMM).Text.Trim().PadLeft(2, '0') + ((Control)txtDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string ymd = (((Control)txtYY).Text.Trim() + ((Control)txtMM).Text.Trim().PadLeft(2, '0') + ((Control)txtDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Day "00" sorts before any real day, so BETWEEN takes in the first of the month as well.
-		string val = (Strings.Mid(text, 1, 6) + "00").PadLeft(8, '0');
+		string startYmd = (Strings.Mid(ymd, 1, 6) + "00").PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string carCd = GetCarCd();
 		StringBuilder stringBuilder = new StringBuilder();
@@ -308,33 +308,33 @@ public class frmBUY040 : Form
 			SqlConnection mainConnection = DbHelper.GetMainConnection();
 			try
 			{
-				List<MisuRow> list = mainConnection.Query<MisuRow>(stringBuilder.ToString(), new
+				List<MisuRow> rows = mainConnection.Query<MisuRow>(stringBuilder.ToString(), new
 				{
 					S = AppGlobals.SaupCd,
-					GI = val,
-					AC = text,
+					GI = startYmd,
+					AC = ymd,
 					B = buseCd,
 					CR = carCd
 				}).AsList();
 				// An empty result returns early; the finally block still resumes layout and resets
 				// the cursor.
-				if (list.Count == 0)
+				if (rows.Count == 0)
 				{
 					((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
 					MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text);
 					return;
 				}
-				decimal num = default(decimal);
-				foreach (MisuRow item in list)
+				decimal total = default(decimal);
+				foreach (MisuRow item in rows)
 				{
 					// A null sum counts as zero, both in the row and in the grand total.
-					decimal valueOrDefault = item.hunmisu.GetValueOrDefault(0m);
-					dgv.Rows.Add((item.custcd ?? "").Trim(), (item.sangho ?? "").Trim(), (item.telno1 ?? "").Trim(), FmtN(valueOrDefault));
-					num += valueOrDefault;
+					decimal hunmisu = item.hunmisu.GetValueOrDefault(0m);
+					dgv.Rows.Add((item.custcd ?? "").Trim(), (item.sangho ?? "").Trim(), (item.telno1 ?? "").Trim(), FmtN(hunmisu));
+					total += hunmisu;
 				}
 				// The total grid always holds exactly one row after a successful search, which is
 				// why row 0 is styled below.
-				dgvHap.Rows.Add(FmtN(num));
+				dgvHap.Rows.Add(FmtN(total));
 				((DataGridViewCell)dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell).Value = "합계";
 				DataGridViewCellStyle defaultCellStyle = ((DataGridViewBand)dgvHap.Rows[0]).DefaultCellStyle;
 				defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
@@ -374,30 +374,30 @@ public class frmBUY040 : Form
 
 	private string BuildPeriodStr()
 	{
-		string text = ((Control)txtYY).Text.Trim();
+		string yy = ((Control)txtYY).Text.Trim();
 		// Month and day are padded to two digits for the printed period, e.g. 2024-03-05.
-		string text2 = ((Control)txtMM).Text.Trim().PadLeft(2, '0');
-		string text3 = ((Control)txtDD).Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3}";
+		string mm = ((Control)txtMM).Text.Trim().PadLeft(2, '0');
+		string dd = ((Control)txtDD).Text.Trim().PadLeft(2, '0');
+		return $"{yy}-{mm}-{dd}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string text = (((Control)cboBuseCd).Text ?? "").Trim();
-		string text2 = (((Control)cboCarCd).Text ?? "").Trim();
-		string text3 = (((Control)cboSearch).Text ?? "").Trim();
-		if (text.Length > 0)
+		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
+		string car = (((Control)cboCarCd).Text ?? "").Trim();
+		string searchOpt = (((Control)cboSearch).Text ?? "").Trim();
+		if (buse.Length > 0)
 		{
-			list.Add("영업부서:" + text);
+			list.Add("영업부서:" + buse);
 		}
-		if (text2.Length > 0)
+		if (car.Length > 0)
 		{
-			list.Add("배송:" + text2);
+			list.Add("배송:" + car);
 		}
-		if (text3.Length > 0)
+		if (searchOpt.Length > 0)
 		{
-			list.Add("미지급조건:" + text3);
+			list.Add("미지급조건:" + searchOpt);
 		}
 		// Only filled options appear in the report heading, separated by three spaces.
 		return string.Join("   ", list);
@@ -437,22 +437,22 @@ public class frmBUY040 : Form
 		e.SuppressKeyPress = true;
 		// Enter moves focus from year to month to day and selects the text there; on the day box
 		// it stays put.
-		TextBox[] array = new TextBox[3] { txtYY, txtMM, txtDD };
-		int num = 0;
-		int num2 = array.Length - 1;
+		TextBox[] order = new TextBox[3] { txtYY, txtMM, txtDD };
+		int i = 0;
+		int last = order.Length - 1;
 		while (true)
 		{
-			if (num <= num2)
+			if (i <= last)
 			{
-				if (s != (object)array[num])
+				if (s != (object)order[i])
 				{
-					num++;
+					i++;
 					continue;
 				}
-				if (num + 1 < array.Length)
+				if (i + 1 < order.Length)
 				{
-					((Control)array[num + 1]).Focus();
-					((TextBoxBase)array[num + 1]).SelectAll();
+					((Control)order[i + 1]).Focus();
+					((TextBoxBase)order[i + 1]).SelectAll();
 				}
 			}
 			break;
@@ -475,21 +475,21 @@ public class frmBUY040 : Form
 		try
 		{
 			// CreateSubKey can return null, in which case nothing is saved.
-			RegistryKey val = Registry.CurrentUser.CreateSubKey(REG_ROOT);
-			if (val == null)
+			RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(REG_ROOT);
+			if (registryKey == null)
 			{
 				return;
 			}
 			try
 			{
-				val.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				val.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				val.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				val.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)registryKey)?.Dispose();
 			}
 		}
 		catch
@@ -501,18 +501,18 @@ public class frmBUY040 : Form
 	{
 		try
 		{
-			RegistryKey val = Registry.CurrentUser.OpenSubKey(REG_ROOT);
-			if (val == null)
+			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(REG_ROOT);
+			if (registryKey == null)
 			{
 				return;
 			}
 			try
 			{
-				((Form)this).SetBounds(Conversions.ToInteger(val.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(val.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(val.GetValue("FORM_WIDTH", 1100)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(val.GetValue("FORM_HEIGHT", 800)), ((Form)this).MinimumSize.Height));
+				((Form)this).SetBounds(Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800)), ((Form)this).MinimumSize.Height));
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)registryKey)?.Dispose();
 			}
 		}
 		catch
@@ -588,11 +588,11 @@ public class frmBUY040 : Form
 		dgvHap.AllowUserToResizeRows = false;
 		((Control)dgvHap).SetBounds(558, 1, 282, 46);
 		dgvHap.Columns.Add(NewCol("미지급금", 218, ContentAlignment.MiddleRight));
-		foreach (DataGridViewColumn item2 in (BaseCollection)dgvHap.Columns)
+		foreach (DataGridViewColumn col in (BaseCollection)dgvHap.Columns)
 		{
-			item2.SortMode = DataGridViewColumnSortMode.NotSortable;
-			item2.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-			((DataGridViewBand)item2).Resizable = DataGridViewTriState.False;
+			col.SortMode = DataGridViewColumnSortMode.NotSortable;
+			col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			((DataGridViewBand)col).Resizable = DataGridViewTriState.False;
 		}
 		((Control)dgvHap).Anchor = AnchorStyles.Top | AnchorStyles.Right;
 		((Control)pnlSearch).Resize += delegate
@@ -610,9 +610,9 @@ public class frmBUY040 : Form
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
 		// Programmatic sort mode shows no header click sorting, so the row order from the query
 		// stays as it is.
-		foreach (object item3 in (BaseCollection)dgv.Columns)
+		foreach (object col in (BaseCollection)dgv.Columns)
 		{
-			((DataGridViewColumn)item3).SortMode = DataGridViewColumnSortMode.Programmatic;
+			((DataGridViewColumn)col).SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
 		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
