@@ -739,27 +739,27 @@ public class frmPBS003 : Form
 					// The display text is the code and the name joined by a space and trimmed, so
 					// an entry with an empty name shows only its code. Only the first of two
 					// identical display texts goes into the map, though both appear in the list.
-					string text = (item.CD + " " + item.NM).Trim();
-					cboBuseCd.Items.Add(text);
-					if (!_buseMap.ContainsKey(text))
+					string buseDisplay = (item.CD + " " + item.NM).Trim();
+					cboBuseCd.Items.Add(buseDisplay);
+					if (!_buseMap.ContainsKey(buseDisplay))
 					{
-						_buseMap.Add(text, item.CD);
+						_buseMap.Add(buseDisplay, item.CD);
 					}
 				}
-				foreach (var item2 in mainConnection.Query<(string CD, string NM)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
+				foreach (var carItem in mainConnection.Query<(string CD, string NM)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
 				{
-					string text2 = (item2.CD + " " + item2.NM).Trim();
-					cboCarCd.Items.Add(text2);
-					if (!_carMap.ContainsKey(text2))
+					string carDisplay = (carItem.CD + " " + carItem.NM).Trim();
+					cboCarCd.Items.Add(carDisplay);
+					if (!_carMap.ContainsKey(carDisplay))
 					{
-						_carMap.Add(text2, item2.CD);
+						_carMap.Add(carDisplay, carItem.CD);
 					}
 				}
 				cboOrGb.Items.Clear();
 				cboOrGb.Items.Add("");
-				foreach (string item3 in mainConnection.Query<string>("SELECT name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
+				foreach (string orGb in mainConnection.Query<string>("SELECT name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
 				{
-					cboOrGb.Items.Add(item3);
+					cboOrGb.Items.Add(orGb);
 				}
 			}
 		}
@@ -784,40 +784,40 @@ public class frmPBS003 : Form
 	/// </summary>
 	private string GetBuseCd()
 	{
-		string text = (cboBuseCd.Text ?? "").Trim();
-		if (text.Length == 0)
+		string selected = (cboBuseCd.Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_buseMap.TryGetValue(text, out string value))
+		if (_buseMap.TryGetValue(selected, out string code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num > 0)
+		int space = selected.IndexOf(' ');
+		if (space > 0)
 		{
-			return text.Substring(0, num);
+			return selected.Substring(0, space);
 		}
-		return text;
+		return selected;
 	}
 
 	private string GetCarCd()
 	{
-		string text = (cboCarCd.Text ?? "").Trim();
-		if (text.Length == 0)
+		string selected = (cboCarCd.Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_carMap.TryGetValue(text, out string value))
+		if (_carMap.TryGetValue(selected, out string code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num > 0)
+		int space = selected.IndexOf(' ');
+		if (space > 0)
 		{
-			return text.Substring(0, num);
+			return selected.Substring(0, space);
 		}
-		return text;
+		return selected;
 	}
 
 	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -856,8 +856,8 @@ public class frmPBS003 : Form
 	/// </summary>
 	private void DoCustSearch()
 	{
-		string text = (txtCustNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string custNm = (txtCustNm.Text ?? "").Trim();
+		if (custNm.Length == 0)
 		{
 			txtCustNm.Focus();
 			return;
@@ -866,7 +866,7 @@ public class frmPBS003 : Form
 		{
 			// The search helper returns null when nothing is chosen; in that case both boxes keep
 			// what the user typed.
-			CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "", this, null, null, null, false);
+			CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "", this, null, null, null, false);
 			if (custSearchResult == null)
 			{
 				return;
@@ -912,15 +912,15 @@ public class frmPBS003 : Form
 
 	private void DoJpSearch()
 	{
-		string text = (txtJpNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string jpNm = (txtJpNm.Text ?? "").Trim();
+		if (jpNm.Length == 0)
 		{
 			txtJpNm.Focus();
 			return;
 		}
 		try
 		{
-			JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this, false);
+			JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(jpNm, "", "", "", "", "", this, false);
 			if (jepumSearchResult == null)
 			{
 				return;
@@ -944,10 +944,10 @@ public class frmPBS003 : Form
 		// Enter moves focus through this fixed order of fields; on the last field, the product
 		// code, Enter runs the search instead of moving on. Changing the order changes both the
 		// tab path and which field triggers the search.
-		TextBox[] array = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
-		for (int i = 0; i <= array.Length - 1; i++)
+		TextBox[] order = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
+		for (int i = 0; i <= order.Length - 1; i++)
 		{
-			if (sender != array[i])
+			if (sender != order[i])
 			{
 				continue;
 			}
@@ -955,10 +955,10 @@ public class frmPBS003 : Form
 			{
 				ProSearch();
 			}
-			else if (i + 1 < array.Length)
+			else if (i + 1 < order.Length)
 			{
-				array[i + 1].Focus();
-				array[i + 1].SelectAll();
+				order[i + 1].Focus();
+				order[i + 1].SelectAll();
 			}
 			break;
 		}
@@ -982,16 +982,16 @@ public class frmPBS003 : Form
 		// Year, month and day texts are joined into one yyyyMMdd string with no date validation;
 		// month and day are left-padded to two digits, so "2024" + "3" + "5" becomes
 		// "20240305".
-		string text = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string text2 = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string text3 = txtCustCd.Text.Trim();
-		string text4 = txtJpCd.Text.Trim();
+		string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string custCd = txtCustCd.Text.Trim();
+		string jpCd = txtJpCd.Text.Trim();
 		string buseCd = GetBuseCd();
 		string carCd = GetCarCd();
 		// Order type is sent as the displayed name, because cboOrGb is filled with name_010 only
 		// and keeps no code map.
-		string text5 = (cboOrGb.Text ?? "").Trim();
-		string text6 = (cboVatGb.Text ?? "").Trim();
+		string orGb = (cboOrGb.Text ?? "").Trim();
+		string vatGb = (cboVatGb.Text ?? "").Trim();
 		string saupCd = AppGlobals.SaupCd;
 		try
 		{
@@ -1000,23 +1000,23 @@ public class frmPBS003 : Form
 			dgv.Rows.Clear();
 			dgvHap.SuspendLayout();
 			dgvHap.Rows.Clear();
-			decimal num = default(decimal);
-			decimal num2 = default(decimal);
-			decimal num3 = default(decimal);
-			decimal num4 = default(decimal);
+			decimal ibQtySum = default(decimal);
+			decimal ibHapSum = default(decimal);
+			decimal slQtySum = default(decimal);
+			decimal slHapSum = default(decimal);
 			// Empty filters are passed as null rather than empty strings, so each blank filter
 			// means no restriction on that field.
 			LedgerQuery ledgerQuery = new LedgerQuery
 			{
 				Saup = saupCd,
-				StartYmd = text,
-				EndYmd = text2,
-				CustCd = ((text3.Length > 0) ? text3 : null),
-				JpCd = ((text4.Length > 0) ? text4 : null),
+				StartYmd = stYmd,
+				EndYmd = edYmd,
+				CustCd = ((custCd.Length > 0) ? custCd : null),
+				JpCd = ((jpCd.Length > 0) ? jpCd : null),
 				Buse = ((buseCd.Length > 0) ? buseCd : null),
 				Car = ((carCd.Length > 0) ? carCd : null),
-				Orgb = ((text5.Length > 0) ? text5 : null),
-				VatGb = ((text6.Length > 0) ? text6 : null)
+				Orgb = ((orGb.Length > 0) ? orGb : null),
+				VatGb = ((vatGb.Length > 0) ? vatGb : null)
 			};
 			IReadOnlyList<ProductBuySaleRow> rows;
 			// Without an API login the summary is read straight from the database through the
@@ -1040,29 +1040,29 @@ public class frmPBS003 : Form
 			}
 			foreach (ProductBuySaleRow item in rows)
 			{
-				decimal valueOrDefault = item.ibqty.GetValueOrDefault();
-				decimal valueOrDefault2 = item.ibhap.GetValueOrDefault();
-				decimal valueOrDefault3 = item.slqty.GetValueOrDefault();
-				decimal valueOrDefault4 = item.slhap.GetValueOrDefault();
+				decimal ibqty = item.ibqty.GetValueOrDefault();
+				decimal ibhap = item.ibhap.GetValueOrDefault();
+				decimal slqty = item.slqty.GetValueOrDefault();
+				decimal slhap = item.slhap.GetValueOrDefault();
 				// Purchase average unit price is the purchase amount divided by the purchase
 				// quantity, rounded to a whole number with banker's rounding (decimal.Round
 				// default): 12,500 / 3 gives 4,167. When the quantity is zero the amount itself is
 				// shown instead of dividing, so a row with 12,500 of purchases and no quantity
 				// shows 12,500 as its average.
-				decimal num5 = ((valueOrDefault != 0m) ? decimal.Round(valueOrDefault2 / valueOrDefault, 0) : valueOrDefault2);
+				decimal ibDanga = ((ibqty != 0m) ? decimal.Round(ibhap / ibqty, 0) : ibhap);
 				// Sales average follows the same rule as the purchase average: 9,000 / 4 gives
 				// 2,250, and a zero sales quantity makes the average equal the sales amount.
-				decimal num6 = ((valueOrDefault3 != 0m) ? decimal.Round(valueOrDefault4 / valueOrDefault3, 0) : valueOrDefault4);
-				dgv.Rows.Add((item.jpcd ?? "").Trim(), (item.jpnm ?? "").Trim(), (item.unit ?? "").Trim(), FmtN(valueOrDefault), FmtN(num5), FmtN(valueOrDefault2), FmtN(valueOrDefault3), FmtN(num6), FmtN(valueOrDefault4));
-				num += valueOrDefault;
-				num2 += valueOrDefault2;
-				num3 += valueOrDefault3;
-				num4 += valueOrDefault4;
+				decimal slDanga = ((slqty != 0m) ? decimal.Round(slhap / slqty, 0) : slhap);
+				dgv.Rows.Add((item.jpcd ?? "").Trim(), (item.jpnm ?? "").Trim(), (item.unit ?? "").Trim(), FmtN(ibqty), FmtN(ibDanga), FmtN(ibhap), FmtN(slqty), FmtN(slDanga), FmtN(slhap));
+				ibQtySum += ibqty;
+				ibHapSum += ibhap;
+				slQtySum += slqty;
+				slHapSum += slhap;
 			}
 			// Only quantities and amounts are summed into the total row; no grand average is
 			// computed here, and the four totals must stay in the same order as the four dgvHap
 			// columns.
-			dgvHap.Rows.Add(FmtN(num), FmtN(num2), FmtN(num3), FmtN(num4));
+			dgvHap.Rows.Add(FmtN(ibQtySum), FmtN(ibHapSum), FmtN(slQtySum), FmtN(slHapSum));
 			dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell.Value = "합계";
 			// Row 0 is styled because dgvHap was cleared at the start of the search and receives
 			// exactly one row, so row 0 and the last row are the same row.
@@ -1070,7 +1070,7 @@ public class frmPBS003 : Form
 			defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
 			defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 			defaultCellStyle.ForeColor = Color.Black;
-			lblStatus.Text = $"  조회 완료 — 상품 {dgv.Rows.Count:#,##0}건 / 기간 {text}~{text2}";
+			lblStatus.Text = $"  조회 완료 — 상품 {dgv.Rows.Count:#,##0}건 / 기간 {stYmd}~{edYmd}";
 		}
 		catch (Exception ex)
 		{
@@ -1123,17 +1123,17 @@ public class frmPBS003 : Form
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string text = (txtCustNm.Text ?? "").Trim();
-		string text2 = (txtCustCd.Text ?? "").Trim();
-		string text3 = (txtJpNm.Text ?? "").Trim();
-		string text4 = (txtJpCd.Text ?? "").Trim();
-		if (text.Length > 0)
+		string custNm = (txtCustNm.Text ?? "").Trim();
+		string custCd = (txtCustCd.Text ?? "").Trim();
+		string jpNm = (txtJpNm.Text ?? "").Trim();
+		string jpCd = (txtJpCd.Text ?? "").Trim();
+		if (custNm.Length > 0)
 		{
-			list.Add((text2.Length > 0) ? $"매입처 : {text} ({text2})" : ("매입처 : " + text));
+			list.Add((custCd.Length > 0) ? $"매입처 : {custNm} ({custCd})" : ("매입처 : " + custNm));
 		}
-		if (text3.Length > 0)
+		if (jpNm.Length > 0)
 		{
-			list.Add((text4.Length > 0) ? $"상품 : {text3} ({text4})" : ("상품 : " + text3));
+			list.Add((jpCd.Length > 0) ? $"상품 : {jpNm} ({jpCd})" : ("상품 : " + jpNm));
 		}
 		if (cboBuseCd.Text.Trim().Length > 0)
 		{
