@@ -132,9 +132,9 @@ public class frmSALE012 : Form
 	{
 		DateTime now = DateTime.Now;
 		// The default period runs from the first day of the current month to today.
-		DateTime val = new DateTime(now.Year, now.Month, 1);
-		_txtStYY.Text = val.ToString("yyyy");
-		_txtStMM.Text = val.ToString("MM");
+		DateTime monthStart = new DateTime(now.Year, now.Month, 1);
+		_txtStYY.Text = monthStart.ToString("yyyy");
+		_txtStMM.Text = monthStart.ToString("MM");
 		_txtStDD.Text = "01";
 		_txtEdYY.Text = now.ToString("yyyy");
 		_txtEdMM.Text = now.ToString("MM");
@@ -194,23 +194,23 @@ public class frmSALE012 : Form
 
 	private string GetBuseCd()
 	{
-		string text = (_cboBuseCd.Text ?? "").Trim();
-		if (text.Length == 0) return "";
+		string selected = (_cboBuseCd.Text ?? "").Trim();
+		if (selected.Length == 0) return "";
 		// A text not in the map falls back to the part before the first space, matching the "code
 		// name" display format. For example, "P01 영업1팀" gives "P01", and a text with no space is
 		// returned whole.
-		if (_buseMap.TryGetValue(text, out var value)) return value;
-		int num = text.IndexOf(' ');
-		return (num > 0) ? text.Substring(0, num) : text;
+		if (_buseMap.TryGetValue(selected, out var code)) return code;
+		int space = selected.IndexOf(' ');
+		return (space > 0) ? selected.Substring(0, space) : selected;
 	}
 
 	private string GetCarCd()
 	{
-		string text = (_cboCarCd.Text ?? "").Trim();
-		if (text.Length == 0) return "";
-		if (_carMap.TryGetValue(text, out var value)) return value;
-		int num = text.IndexOf(' ');
-		return (num > 0) ? text.Substring(0, num) : text;
+		string selected = (_cboCarCd.Text ?? "").Trim();
+		if (selected.Length == 0) return "";
+		if (_carMap.TryGetValue(selected, out var code)) return code;
+		int space = selected.IndexOf(' ');
+		return (space > 0) ? selected.Substring(0, space) : selected;
 	}
 
 	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -242,8 +242,8 @@ public class frmSALE012 : Form
 
 	private void DoCustSearch()
 	{
-		string text = (_txtCustNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string custNm = (_txtCustNm.Text ?? "").Trim();
+		if (custNm.Length == 0)
 		{
 			_txtCustNm.Focus();
 			return;
@@ -252,7 +252,7 @@ public class frmSALE012 : Form
 		{
 			// A null result means nothing was picked, and the current name and code are left
 			// unchanged.
-			CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "", this);
+			CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "", this);
 			if (custSearchResult != null)
 			{
 				_txtCustCd.Text = custSearchResult.CustCd;
@@ -293,15 +293,15 @@ public class frmSALE012 : Form
 
 	private void DoJepumSearch()
 	{
-		string text = (_txtJpNm.Text ?? "").Trim();
-		if (text.Length == 0)
+		string jpNm = (_txtJpNm.Text ?? "").Trim();
+		if (jpNm.Length == 0)
 		{
 			_txtJpNm.Focus();
 			return;
 		}
 		try
 		{
-			JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this);
+			JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(jpNm, "", "", "", "", "", this);
 			if (jepumSearchResult != null)
 			{
 				_txtJpCd.Text = jepumSearchResult.JpCd;
@@ -320,11 +320,11 @@ public class frmSALE012 : Form
 		string startYmd = (_txtStYY.Text.Trim() + _txtStMM.Text.Trim().PadLeft(2, '0') + _txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string endYmd = (_txtEdYY.Text.Trim() + _txtEdMM.Text.Trim().PadLeft(2, '0') + _txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
-		string text = GetCarCd();
-		string text2 = (_cboOrGb.Text ?? "").Trim();
+		string carCd = GetCarCd();
+		string orGb = (_cboOrGb.Text ?? "").Trim();
 		string vatGb = (_cboVatGb.Text ?? "").Trim();
-		string text3 = (_txtCustCd.Text ?? "").Trim();
-		string text4 = (_txtJpCd.Text ?? "").Trim();
+		string custCd = (_txtCustCd.Text ?? "").Trim();
+		string jpCd = (_txtJpCd.Text ?? "").Trim();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
@@ -338,11 +338,11 @@ public class frmSALE012 : Form
 				StartYmd = startYmd,
 				EndYmd = endYmd,
 				Buse = ((buseCd.Length > 0) ? buseCd : null),
-				Car = ((text.Length > 0) ? text : null),
-				Orgb = ((text2.Length > 0) ? text2 : null),
+				Car = ((carCd.Length > 0) ? carCd : null),
+				Orgb = ((orGb.Length > 0) ? orGb : null),
 				VatGb = ((vatGb.Length > 0) ? vatGb : null),
-				CustCd = ((text3.Length > 0) ? text3 : null),
-				JpCd = ((text4.Length > 0) ? text4 : null)
+				CustCd = ((custCd.Length > 0) ? custCd : null),
+				JpCd = ((jpCd.Length > 0) ? jpCd : null)
 			};
 			// Sacd comes from the per-user scope and also decides which data source is used below.
 			query.Sacd = Scope.Sacd;
@@ -351,46 +351,46 @@ public class frmSALE012 : Form
 			// Sacd. Otherwise the local service reads the database directly. Task.Run keeps the
 			// async call off the UI synchronization context, so blocking on GetResult here cannot
 			// deadlock the UI thread.
-			IReadOnlyList<ProductBuySaleRow> list = (QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd)
+			IReadOnlyList<ProductBuySaleRow> rows = (QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd)
 				? Task.Run(() => QuatafenApiClient.Instance.GetProductBuySaleAsync(query)).GetAwaiter().GetResult()
 				: new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance)).GetProductBuySaleSummary(query);
 			txtSumIb.Text = "";
 			txtSumSl.Text = "";
 			// With no rows, the grid and the total boxes stay empty. The finally block still
 			// resumes layout and restores the cursor.
-			if (list.Count == 0)
+			if (rows.Count == 0)
 			{
 				lblStatus.Text = "  조회 결과 없음";
 				MessageBox.Show("조회 데이터가 없습니다.", Text);
 				return;
 			}
-			decimal num = 0m;
-			decimal num2 = 0m;
-			decimal num3 = 0m;
-			decimal num4 = 0m;
-			foreach (ProductBuySaleRow item in list)
+			decimal ibQtySum = 0m;
+			decimal ibHapSum = 0m;
+			decimal slQtySum = 0m;
+			decimal slHapSum = 0m;
+			foreach (ProductBuySaleRow item in rows)
 			{
-				decimal num5 = item.ibqty ?? decimal.Zero;
-				decimal num6 = item.ibhap ?? decimal.Zero;
-				decimal num7 = item.slqty ?? decimal.Zero;
+				decimal ibqty = item.ibqty ?? decimal.Zero;
+				decimal ibhap = item.ibhap ?? decimal.Zero;
+				decimal slqty = item.slqty ?? decimal.Zero;
 				decimal slhap = item.slhap ?? decimal.Zero;
 				// The average unit price is rounded to a whole number, and a zero quantity gives
 				// zero instead of a divide error. For example, an amount of 10,500 over a quantity
 				// of 4 gives 2,625.
-				decimal num8 = (num5 == decimal.Zero) ? decimal.Zero : decimal.Round(num6 / num5, 0);
-				decimal num9 = (num7 == decimal.Zero) ? decimal.Zero : decimal.Round(slhap / num7, 0);
-				_dgv.Rows.Add((item.jpcd ?? "").Trim(), (item.jpnm ?? "").Trim(), (item.unit ?? "").Trim(), FmtN(num5), FmtN(num8), FmtN(num6), FmtN(num7), FmtN(num9), FmtN(slhap));
-				num += num5;
-				num2 += num6;
-				num3 += num7;
-				num4 += slhap;
+				decimal ibDanga = (ibqty == decimal.Zero) ? decimal.Zero : decimal.Round(ibhap / ibqty, 0);
+				decimal slDanga = (slqty == decimal.Zero) ? decimal.Zero : decimal.Round(slhap / slqty, 0);
+				_dgv.Rows.Add((item.jpcd ?? "").Trim(), (item.jpnm ?? "").Trim(), (item.unit ?? "").Trim(), FmtN(ibqty), FmtN(ibDanga), FmtN(ibhap), FmtN(slqty), FmtN(slDanga), FmtN(slhap));
+				ibQtySum += ibqty;
+				ibHapSum += ibhap;
+				slQtySum += slqty;
+				slHapSum += slhap;
 			}
 			// The total row sums only quantities and amounts. The average-price columns stay blank
 			// because an average of averages would be meaningless.
-			int num10 = _dgv.Rows.Add("", "[합계]", "", FmtN(num), "", FmtN(num2), FmtN(num3), "", FmtN(num4));
-			txtSumIb.Text = FmtN(num2);
-			txtSumSl.Text = FmtN(num4);
-			DataGridViewCellStyle defaultCellStyle = _dgv.Rows[num10].DefaultCellStyle;
+			int totalRow = _dgv.Rows.Add("", "[합계]", "", FmtN(ibQtySum), "", FmtN(ibHapSum), FmtN(slQtySum), "", FmtN(slHapSum));
+			txtSumIb.Text = FmtN(ibHapSum);
+			txtSumSl.Text = FmtN(slHapSum);
+			DataGridViewCellStyle defaultCellStyle = _dgv.Rows[totalRow].DefaultCellStyle;
 			defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
 			defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 			defaultCellStyle.ForeColor = Color.Black;
@@ -434,32 +434,32 @@ public class frmSALE012 : Form
 
 	private string BuildPeriodStr()
 	{
-		string text = _txtStYY.Text.Trim();
-		string text2 = _txtStMM.Text.Trim().PadLeft(2, '0');
-		string text3 = _txtStDD.Text.Trim().PadLeft(2, '0');
-		string text4 = _txtEdYY.Text.Trim();
-		string text5 = _txtEdMM.Text.Trim().PadLeft(2, '0');
-		string text6 = _txtEdDD.Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+		string stYY = _txtStYY.Text.Trim();
+		string stMM = _txtStMM.Text.Trim().PadLeft(2, '0');
+		string stDD = _txtStDD.Text.Trim().PadLeft(2, '0');
+		string edYY = _txtEdYY.Text.Trim();
+		string edMM = _txtEdMM.Text.Trim().PadLeft(2, '0');
+		string edDD = _txtEdDD.Text.Trim().PadLeft(2, '0');
+		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string text = (_txtCustNm.Text ?? "").Trim();
-		string text2 = (_txtCustCd.Text ?? "").Trim();
-		string text3 = (_txtJpNm.Text ?? "").Trim();
-		string text4 = (_cboBuseCd.Text ?? "").Trim();
-		string text5 = (_cboCarCd.Text ?? "").Trim();
-		string text6 = (_cboOrGb.Text ?? "").Trim();
-		string text7 = (_cboVatGb.Text ?? "").Trim();
+		string custNm = (_txtCustNm.Text ?? "").Trim();
+		string custCd = (_txtCustCd.Text ?? "").Trim();
+		string jpNm = (_txtJpNm.Text ?? "").Trim();
+		string buse = (_cboBuseCd.Text ?? "").Trim();
+		string car = (_cboCarCd.Text ?? "").Trim();
+		string orGb = (_cboOrGb.Text ?? "").Trim();
+		string vatGb = (_cboVatGb.Text ?? "").Trim();
 		// The supplier code appears in parentheses only after a lookup has filled it in.
-		if (text.Length > 0) list.Add((text2.Length > 0) ? $"매입처:{text}({text2})" : ("매입처:" + text));
-		if (text3.Length > 0) list.Add("상품:" + text3);
-		if (text4.Length > 0) list.Add("영업부서:" + text4);
-		if (text5.Length > 0) list.Add("배송부서:" + text5);
-		if (text6.Length > 0) list.Add("주문:" + text6);
-		if (text7.Length > 0) list.Add("세:" + text7);
+		if (custNm.Length > 0) list.Add((custCd.Length > 0) ? $"매입처:{custNm}({custCd})" : ("매입처:" + custNm));
+		if (jpNm.Length > 0) list.Add("상품:" + jpNm);
+		if (buse.Length > 0) list.Add("영업부서:" + buse);
+		if (car.Length > 0) list.Add("배송부서:" + car);
+		if (orGb.Length > 0) list.Add("주문:" + orGb);
+		if (vatGb.Length > 0) list.Add("세:" + vatGb);
 		// Scope.AppendTo adds the user-scope text after the filter list, so printed and exported
 		// headers show the scope as well.
 		return Scope.AppendTo(string.Join("   ", list));
@@ -496,10 +496,10 @@ public class frmSALE012 : Form
 		e.SuppressKeyPress = true;
 		// Enter moves focus through this fixed order. On the two code boxes it also runs a search
 		// first. The last box has no next box, so focus stays there.
-		TextBox[] array = new TextBox[10] { _txtStYY, _txtStMM, _txtStDD, _txtEdYY, _txtEdMM, _txtEdDD, _txtCustNm, _txtCustCd, _txtJpNm, _txtJpCd };
-		for (int i = 0; i < array.Length; i++)
+		TextBox[] order = new TextBox[10] { _txtStYY, _txtStMM, _txtStDD, _txtEdYY, _txtEdMM, _txtEdDD, _txtCustNm, _txtCustCd, _txtJpNm, _txtJpCd };
+		for (int i = 0; i < order.Length; i++)
 		{
-			if (s != array[i]) continue;
+			if (s != order[i]) continue;
 			if (s == _txtCustCd)
 			{
 				ProSearch();
@@ -508,10 +508,10 @@ public class frmSALE012 : Form
 			{
 				ProSearch();
 			}
-			if (i + 1 < array.Length)
+			if (i + 1 < order.Length)
 			{
-				array[i + 1].Focus();
-				array[i + 1].SelectAll();
+				order[i + 1].Focus();
+				order[i + 1].SelectAll();
 			}
 			break;
 		}
