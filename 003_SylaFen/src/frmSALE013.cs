@@ -177,23 +177,23 @@ public class frmSALE013 : Form
 				S = AppGlobals.SaupCd
 			}).AsList())
 			{
-				string text = (row.code_010 + " " + row.name_010).Trim();
-				cboBuseCd.Items.Add(text);
-				if (!_buseMap.ContainsKey(text))
+				string buseDisplay = (row.code_010 + " " + row.name_010).Trim();
+				cboBuseCd.Items.Add(buseDisplay);
+				if (!_buseMap.ContainsKey(buseDisplay))
 				{
-					_buseMap.Add(text, row.code_010);
+					_buseMap.Add(buseDisplay, row.code_010);
 				}
 			}
-			foreach (var row2 in cn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+			foreach (var carRow in cn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
 			{
 				S = AppGlobals.SaupCd
 			}).AsList())
 			{
-				string text2 = (row2.code_010 + " " + row2.name_010).Trim();
-				cboCarCd.Items.Add(text2);
-				if (!_carMap.ContainsKey(text2))
+				string carDisplay = (carRow.code_010 + " " + carRow.name_010).Trim();
+				cboCarCd.Items.Add(carDisplay);
+				if (!_carMap.ContainsKey(carDisplay))
 				{
-					_carMap.Add(text2, row2.code_010);
+					_carMap.Add(carDisplay, carRow.code_010);
 				}
 			}
 		}
@@ -220,21 +220,21 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string GetBuseCd()
 	{
-		string text = (((Control)cboBuseCd).Text ?? "").Trim();
-		if (text.Length == 0)
+		string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_buseMap.TryGetValue(text, out var value))
+		if (_buseMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return text.Substring(0, num);
+		return selected.Substring(0, space);
 	}
 
 	/// <summary>
@@ -242,21 +242,21 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string GetCarCd()
 	{
-		string text = (((Control)cboCarCd).Text ?? "").Trim();
-		if (text.Length == 0)
+		string selected = (((Control)cboCarCd).Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_carMap.TryGetValue(text, out var value))
+		if (_carMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return text.Substring(0, num);
+		return selected.Substring(0, space);
 	}
 
 	private void ProSearch()
@@ -265,8 +265,8 @@ public class frmSALE013 : Form
 		// digits first, so "2025"+"3"+"01" gives "20250301".
 		string st = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string ed = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string text = GetBuseCd();
-		string text2 = GetCarCd();
+		string buseCd = GetBuseCd();
+		string carCd = GetCarCd();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
@@ -280,8 +280,8 @@ public class frmSALE013 : Form
 				Saup = saup,
 				StartYmd = st,
 				EndYmd = ed,
-				Buse = ((text.Length > 0) ? text.Trim() : null),
-				Car = ((text2.Length > 0) ? text2.Trim() : null),
+				Buse = ((buseCd.Length > 0) ? buseCd.Trim() : null),
+				Car = ((carCd.Length > 0) ? carCd.Trim() : null),
 				CostFilter = cboSearch.SelectedIndex
 			};
 			// Scope may narrow or veto the query for the current user. When it returns false the
@@ -294,42 +294,41 @@ public class frmSALE013 : Form
 			// The API path is taken only when logged in, the scope has no SACD restriction and no
 			// delivery department is chosen. Any of those conditions sends the query to the local
 			// SalesService instead. The call blocks the UI thread until the async result arrives.
-			IReadOnlyList<Sale013Row> readOnlyList = ((QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd && text2.Length == 0) ? QuatafenApiClient.Instance.GetBelowCostAsync(q).GetAwaiter().GetResult() : new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance)).GetBelowCost(q));
-			IReadOnlyList<Sale013Row> readOnlyList2 = readOnlyList;
-			if (readOnlyList2.Count == 0)
+			IReadOnlyList<Sale013Row> rows = ((QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd && carCd.Length == 0) ? QuatafenApiClient.Instance.GetBelowCostAsync(q).GetAwaiter().GetResult() : new SalesService(new SalesRepository(WinFormsDbConnectionProvider.Instance)).GetBelowCost(q));
+			if (rows.Count == 0)
 			{
 				lblStatus.Text = "  조회 결과 없음";
 				MessageBox.Show("조회 데이터가 없습니다.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
-			decimal num = 0m;
-			decimal num2 = 0m;
-			decimal num3 = 0m;
-			foreach (Sale013Row item in readOnlyList2)
+			decimal amtSum = 0m;
+			decimal vatSum = 0m;
+			decimal hapSum = 0m;
+			foreach (Sale013Row item in rows)
 			{
-				string text3 = (item.gubun_120 ?? "").Trim();
+				string gubun = (item.gubun_120 ?? "").Trim();
 				// A blank kind or the plain sales kind "매출" shows as an empty cell, so only the
 				// unusual kinds stand out in the last column.
-				string item2 = (string.IsNullOrEmpty(text3) || text3 == "매출") ? "" : text3;
-				dgv.Rows.Add(FormatYmdShort(item.ymd), (item.custcd_120 ?? "").Trim(), (item.sangho_030 ?? "").Trim(), (item.jpcd_120 ?? "").Trim(), (item.jpnm_020 ?? "").Trim(), (item.unit_020 ?? "").Trim(), (item.danwi_020 ?? "").Trim(), FmtN(item.totqty_120), FmtN(item.ibeaga_120), FmtN(item.sleaga_120), FmtN(item.amt_120), FmtN(item.vat_120), FmtN(item.hap_120), item2);
+				string gubunCell = (string.IsNullOrEmpty(gubun) || gubun == "매출") ? "" : gubun;
+				dgv.Rows.Add(FormatYmdShort(item.ymd), (item.custcd_120 ?? "").Trim(), (item.sangho_030 ?? "").Trim(), (item.jpcd_120 ?? "").Trim(), (item.jpnm_020 ?? "").Trim(), (item.unit_020 ?? "").Trim(), (item.danwi_020 ?? "").Trim(), FmtN(item.totqty_120), FmtN(item.ibeaga_120), FmtN(item.sleaga_120), FmtN(item.amt_120), FmtN(item.vat_120), FmtN(item.hap_120), gubunCell);
 				// Null amounts count as zero in the totals. FmtN also shows zero as blank, so a
 				// blank cell and a zero add the same amount.
-				num += item.amt_120 ?? 0m;
-				num2 += item.vat_120 ?? 0m;
-				num3 += item.hap_120 ?? 0m;
+				amtSum += item.amt_120 ?? 0m;
+				vatSum += item.vat_120 ?? 0m;
+				hapSum += item.hap_120 ?? 0m;
 			}
 			// This subtotal row gets the same three sums as the grand total row below it. The
 			// results are not grouped, so both rows always match.
-			int num4 = dgv.Rows.Add("", "", "", "", "", "", "소계", "", "", "", FmtN(num), FmtN(num2), FmtN(num3), "");
-			DataGridViewCellStyle defaultCellStyle = dgv.Rows[num4].DefaultCellStyle;
-			defaultCellStyle.BackColor = Color.FromArgb(245, 250, 240);
-			defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
-			defaultCellStyle.ForeColor = Color.Black;
-			int num5 = dgv.Rows.Add("", "", "", "", "", "", "합계", "", "", "", FmtN(num), FmtN(num2), FmtN(num3), "");
-			DataGridViewCellStyle defaultCellStyle2 = dgv.Rows[num5].DefaultCellStyle;
-			defaultCellStyle2.BackColor = Color.FromArgb(255, 245, 220);
-			defaultCellStyle2.Font = new Font("굴림", 10f, FontStyle.Bold);
-			defaultCellStyle2.ForeColor = Color.Black;
+			int subtotalRow = dgv.Rows.Add("", "", "", "", "", "", "소계", "", "", "", FmtN(amtSum), FmtN(vatSum), FmtN(hapSum), "");
+			DataGridViewCellStyle subtotalStyle = dgv.Rows[subtotalRow].DefaultCellStyle;
+			subtotalStyle.BackColor = Color.FromArgb(245, 250, 240);
+			subtotalStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
+			subtotalStyle.ForeColor = Color.Black;
+			int totalRow = dgv.Rows.Add("", "", "", "", "", "", "합계", "", "", "", FmtN(amtSum), FmtN(vatSum), FmtN(hapSum), "");
+			DataGridViewCellStyle totalStyle = dgv.Rows[totalRow].DefaultCellStyle;
+			totalStyle.BackColor = Color.FromArgb(255, 245, 220);
+			totalStyle.Font = new Font("굴림", 10f, FontStyle.Bold);
+			totalStyle.ForeColor = Color.Black;
 			// The two summary rows are left out of the count. For example, 10 data rows plus 2
 			// summary rows report 10.
 			lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count - 2:#,##0}건";
@@ -386,32 +385,32 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string BuildPeriodStr()
 	{
-		string text = ((Control)txtStYY).Text.Trim();
-		string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-		string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-		string text4 = ((Control)txtEdYY).Text.Trim();
-		string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-		string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+		string stYY = ((Control)txtStYY).Text.Trim();
+		string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
+		string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+		string edYY = ((Control)txtEdYY).Text.Trim();
+		string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
+		string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string text = (((Control)cboBuseCd).Text ?? "").Trim();
-		string text2 = (((Control)cboCarCd).Text ?? "").Trim();
-		string text3 = (((Control)cboSearch).Text ?? "").Trim();
-		if (text.Length > 0)
+		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
+		string car = (((Control)cboCarCd).Text ?? "").Trim();
+		string searchOpt = (((Control)cboSearch).Text ?? "").Trim();
+		if (buse.Length > 0)
 		{
-			list.Add("영업부서:" + text);
+			list.Add("영업부서:" + buse);
 		}
-		if (text2.Length > 0)
+		if (car.Length > 0)
 		{
-			list.Add("배송부서:" + text2);
+			list.Add("배송부서:" + car);
 		}
-		if (text3.Length > 0)
+		if (searchOpt.Length > 0)
 		{
-			list.Add("조건:" + text3);
+			list.Add("조건:" + searchOpt);
 		}
 		// The display texts are used as they appear, not the codes. Scope may add its own
 		// restriction text.
@@ -454,15 +453,15 @@ public class frmSALE013 : Form
 			return;
 		}
 		e.SuppressKeyPress = true;
-		TextBox[] array = new TextBox[6] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD };
-		for (int i = 0; i <= array.Length - 1; i++)
+		TextBox[] order = new TextBox[6] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD };
+		for (int i = 0; i <= order.Length - 1; i++)
 		{
-			if (sender == array[i])
+			if (sender == order[i])
 			{
-				if (i + 1 < array.Length)
+				if (i + 1 < order.Length)
 				{
-					((Control)array[i + 1]).Focus();
-					((TextBoxBase)array[i + 1]).SelectAll();
+					((Control)order[i + 1]).Focus();
+					((TextBoxBase)order[i + 1]).SelectAll();
 				}
 				break;
 			}
@@ -507,13 +506,13 @@ public class frmSALE013 : Form
 			using RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmSALE013");
 			if (registryKey != null)
 			{
-				int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
-				int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+				int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+				int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
 				int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
 				int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
 				// Stored sizes smaller than MinimumSize are raised to it. The position is not
 				// checked against the visible screens.
-				SetBounds(left, top, Math.Max(num, base.MinimumSize.Width), Math.Max(num2, base.MinimumSize.Height));
+				SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
 			}
 		}
 		catch
