@@ -274,15 +274,15 @@ public class frmBUY005 : Form
 			TextBox txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				((Control)txtStYY).KeyDown -= value2;
-				((Control)txtStYY).Enter -= value3;
+				txtStYY.KeyDown -= value2;
+				txtStYY.Enter -= value3;
 			}
 			_txtStYY = value;
 			txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				((Control)txtStYY).KeyDown += value2;
-				((Control)txtStYY).Enter += value3;
+				txtStYY.KeyDown += value2;
+				txtStYY.Enter += value3;
 			}
 		}
 	}
@@ -302,15 +302,15 @@ public class frmBUY005 : Form
 			TextBox txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				((Control)txtStMM).KeyDown -= value2;
-				((Control)txtStMM).Enter -= value3;
+				txtStMM.KeyDown -= value2;
+				txtStMM.Enter -= value3;
 			}
 			_txtStMM = value;
 			txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				((Control)txtStMM).KeyDown += value2;
-				((Control)txtStMM).Enter += value3;
+				txtStMM.KeyDown += value2;
+				txtStMM.Enter += value3;
 			}
 		}
 	}
@@ -330,15 +330,15 @@ public class frmBUY005 : Form
 			TextBox txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				((Control)txtStDD).KeyDown -= value2;
-				((Control)txtStDD).Enter -= value3;
+				txtStDD.KeyDown -= value2;
+				txtStDD.Enter -= value3;
 			}
 			_txtStDD = value;
 			txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				((Control)txtStDD).KeyDown += value2;
-				((Control)txtStDD).Enter += value3;
+				txtStDD.KeyDown += value2;
+				txtStDD.Enter += value3;
 			}
 		}
 	}
@@ -358,15 +358,15 @@ public class frmBUY005 : Form
 			TextBox txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				((Control)txtEdYY).KeyDown -= value2;
-				((Control)txtEdYY).Enter -= value3;
+				txtEdYY.KeyDown -= value2;
+				txtEdYY.Enter -= value3;
 			}
 			_txtEdYY = value;
 			txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				((Control)txtEdYY).KeyDown += value2;
-				((Control)txtEdYY).Enter += value3;
+				txtEdYY.KeyDown += value2;
+				txtEdYY.Enter += value3;
 			}
 		}
 	}
@@ -386,15 +386,15 @@ public class frmBUY005 : Form
 			TextBox txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				((Control)txtEdMM).KeyDown -= value2;
-				((Control)txtEdMM).Enter -= value3;
+				txtEdMM.KeyDown -= value2;
+				txtEdMM.Enter -= value3;
 			}
 			_txtEdMM = value;
 			txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				((Control)txtEdMM).KeyDown += value2;
-				((Control)txtEdMM).Enter += value3;
+				txtEdMM.KeyDown += value2;
+				txtEdMM.Enter += value3;
 			}
 		}
 	}
@@ -414,15 +414,15 @@ public class frmBUY005 : Form
 			TextBox txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				((Control)txtEdDD).KeyDown -= value2;
-				((Control)txtEdDD).Enter -= value3;
+				txtEdDD.KeyDown -= value2;
+				txtEdDD.Enter -= value3;
 			}
 			_txtEdDD = value;
 			txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				((Control)txtEdDD).KeyDown += value2;
-				((Control)txtEdDD).Enter += value3;
+				txtEdDD.KeyDown += value2;
+				txtEdDD.Enter += value3;
 			}
 		}
 	}
@@ -499,17 +499,17 @@ public class frmBUY005 : Form
 			TextBox txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				((Control)txtCustNm).KeyDown -= value2;
-				((Control)txtCustNm).TextChanged -= value3;
-				((Control)txtCustNm).Enter -= value4;
+				txtCustNm.KeyDown -= value2;
+				txtCustNm.TextChanged -= value3;
+				txtCustNm.Enter -= value4;
 			}
 			_txtCustNm = value;
 			txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				((Control)txtCustNm).KeyDown += value2;
-				((Control)txtCustNm).TextChanged += value3;
-				((Control)txtCustNm).Enter += value4;
+				txtCustNm.KeyDown += value2;
+				txtCustNm.TextChanged += value3;
+				txtCustNm.Enter += value4;
 			}
 		}
 	}
@@ -529,15 +529,15 @@ public class frmBUY005 : Form
 			TextBox txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				((Control)txtCustCd).KeyDown -= value2;
-				((Control)txtCustCd).Enter -= value3;
+				txtCustCd.KeyDown -= value2;
+				txtCustCd.Enter -= value3;
 			}
 			_txtCustCd = value;
 			txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				((Control)txtCustCd).KeyDown += value2;
-				((Control)txtCustCd).Enter += value3;
+				txtCustCd.KeyDown += value2;
+				txtCustCd.Enter += value3;
 			}
 		}
 	}
@@ -556,13 +556,13 @@ public class frmBUY005 : Form
 			Button btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				((Control)btnPickCust).Click -= value2;
+				btnPickCust.Click -= value2;
 			}
 			_btnPickCust = value;
 			btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				((Control)btnPickCust).Click += value2;
+				btnPickCust.Click += value2;
 			}
 		}
 	}
@@ -583,10 +583,10 @@ public class frmBUY005 : Form
 
 	public frmBUY005()
 	{
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Control)this).Resize += new EventHandler(Form_Resize);
-		((Form)this).Load += new EventHandler(Form_Load);
-		((Form)this).Shown += new EventHandler(Form_Shown);
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
+		this.Load += new EventHandler(Form_Load);
+		this.Shown += new EventHandler(Form_Shown);
 		// InitializeComponent is empty; all controls are built in InitializeComponent_Impl.
 		// Assigning them through the properties is what attaches their event handlers.
 		InitializeComponent();
@@ -607,7 +607,7 @@ public class frmBUY005 : Form
 	private void Form_Shown(object sender, EventArgs e)
 	{
 		_formShown = true;
-		((Control)txtCustNm).Focus();
+		txtCustNm.Focus();
 	}
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
@@ -624,7 +624,7 @@ public class frmBUY005 : Form
 		// Size and position are saved on every resize only after the form has been shown, so the
 		// restore in Load and the layout during construction do not overwrite the saved values.
 		// Minimized bounds are never stored.
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -639,7 +639,7 @@ public class frmBUY005 : Form
 		{
 			if (val == Keys.Escape)
 			{
-				((Form)this).Close();
+				this.Close();
 				return true;
 			}
 			if (val == Keys.F6)
@@ -668,12 +668,12 @@ public class frmBUY005 : Form
 	{
 		DateTime now = DateTime.Now;
 		DateTime dateTime = new DateTime(now.Year, now.Month, 1);
-		((Control)txtStYY).Text = dateTime.ToString("yyyy");
-		((Control)txtStMM).Text = dateTime.ToString("MM");
-		((Control)txtStDD).Text = "01";
-		((Control)txtEdYY).Text = now.ToString("yyyy");
-		((Control)txtEdMM).Text = now.ToString("MM");
-		((Control)txtEdDD).Text = now.ToString("dd");
+		txtStYY.Text = dateTime.ToString("yyyy");
+		txtStMM.Text = dateTime.ToString("MM");
+		txtStDD.Text = "01";
+		txtEdYY.Text = now.ToString("yyyy");
+		txtEdMM.Text = now.ToString("MM");
+		txtEdDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
@@ -713,13 +713,13 @@ public class frmBUY005 : Form
 		ComboBox.ObjectCollection items = cboVatGb.Items;
 		object[] items2 = new string[3] { "", "과세", "면세" };
 		items.AddRange(items2);
-		((ListControl)cboBuseCd).SelectedIndex = 0;
-		((ListControl)cboVatGb).SelectedIndex = 0;
+		cboBuseCd.SelectedIndex = 0;
+		cboVatGb.SelectedIndex = 0;
 	}
 
 	private string GetBuseCd()
 	{
-		string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+		string selected = (cboBuseCd.Text ?? "").Trim();
 		if (selected.Length == 0)
 		{
 			return "";
@@ -763,9 +763,9 @@ public class frmBUY005 : Form
 	{
 		// Clearing the supplier name also clears the code, so the search no longer filters by a
 		// supplier whose name was erased.
-		if (((Control)txtCustNm).Text.Trim().Length == 0)
+		if (txtCustNm.Text.Trim().Length == 0)
 		{
-			((Control)txtCustCd).Text = "";
+			txtCustCd.Text = "";
 		}
 	}
 
@@ -780,10 +780,10 @@ public class frmBUY005 : Form
 	/// </summary>
 	private void DoCustSearch()
 	{
-		string keyword = (((Control)txtCustNm).Text ?? "").Trim();
+		string keyword = (txtCustNm.Text ?? "").Trim();
 		if (keyword.Length == 0)
 		{
-			((Control)txtCustNm).Focus();
+			txtCustNm.Focus();
 			return;
 		}
 		try
@@ -791,8 +791,8 @@ public class frmBUY005 : Form
 			CustSearchResult custSearchResult = CustSearchHelper.Search(keyword, "매입처", "", this);
 			if (custSearchResult != null)
 			{
-				((Control)txtCustCd).Text = custSearchResult.CustCd;
-				((Control)txtCustNm).Text = custSearchResult.Sangho;
+				txtCustCd.Text = custSearchResult.CustCd;
+				txtCustNm.Text = custSearchResult.Sangho;
 			}
 		}
 		catch (Exception ex)
@@ -803,16 +803,16 @@ public class frmBUY005 : Form
 
 	private void ProSearch()
 	{
-		string stYmd = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string edYmd = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
-		string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
-		string custCd = (((Control)txtCustCd).Text ?? "").Trim();
+		string vatGb = (cboVatGb.Text ?? "").Trim();
+		string custCd = (txtCustCd.Text ?? "").Trim();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
 			this.Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			dgv.SuspendLayout();
 			dgv.Rows.Clear();
 			var val = new LedgerQuery
 			{
@@ -829,8 +829,8 @@ public class frmBUY005 : Form
 			IReadOnlyList<PurchaseRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
 			if (rows.Count == 0)
 			{
-				((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
-				MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				lblStatus.Text = "  조회 결과 없음";
+				MessageBox.Show("조회 데이터가 없습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
 			string prevYmd = "";
@@ -932,16 +932,16 @@ public class frmBUY005 : Form
 			// The status count covers every grid row, including subtotal and total rows, not only
 			// the purchase lines.
 			AddGrandTotal(totalSum);
-			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+			lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
 		}
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmBUY005.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
+			dgv.ResumeLayout();
 			this.Cursor = Cursors.Default;
 		}
 	}
@@ -1005,17 +1005,17 @@ public class frmBUY005 : Form
 
 	private string BuildCond()
 	{
-		return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   세구분: {((Control)cboVatGb).Text}   매입처: {((Control)txtCustNm).Text} ]";
+		return $"[ 기간: {txtStYY.Text}-{txtStMM.Text}-{txtStDD.Text} ~ {txtEdYY.Text}-{txtEdMM.Text}-{txtEdDD.Text}   영업부서: {cboBuseCd.Text}   세구분: {cboVatGb.Text}   매입처: {txtCustNm.Text} ]";
 	}
 
 	private string BuildPeriodStr()
 	{
-		string stYY = ((Control)txtStYY).Text.Trim();
-		string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-		string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-		string edYY = ((Control)txtEdYY).Text.Trim();
-		string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-		string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		string stYY = txtStYY.Text.Trim();
+		string stMM = txtStMM.Text.Trim().PadLeft(2, '0');
+		string stDD = txtStDD.Text.Trim().PadLeft(2, '0');
+		string edYY = txtEdYY.Text.Trim();
+		string edMM = txtEdMM.Text.Trim().PadLeft(2, '0');
+		string edDD = txtEdDD.Text.Trim().PadLeft(2, '0');
 		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
@@ -1025,10 +1025,10 @@ public class frmBUY005 : Form
 	/// </summary>
 	private string BuildCustDisplay()
 	{
-		string custNm = (((Control)txtCustNm).Text ?? "").Trim();
-		string custCd = (((Control)txtCustCd).Text ?? "").Trim();
-		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
-		string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
+		string custNm = (txtCustNm.Text ?? "").Trim();
+		string custCd = (txtCustCd.Text ?? "").Trim();
+		string buse = (cboBuseCd.Text ?? "").Trim();
+		string vatGb = (cboVatGb.Text ?? "").Trim();
 		List<string> list = new List<string>();
 		if (custNm.Length > 0)
 		{
@@ -1068,7 +1068,7 @@ public class frmBUY005 : Form
 
 	private void btnClose_Click(object sender, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	/// <summary>
@@ -1109,9 +1109,9 @@ public class frmBUY005 : Form
 		TextBox tb = sender as TextBox;
 		if (tb != null)
 		{
-			((Control)this).BeginInvoke((Action)delegate
+			this.BeginInvoke((Action)delegate
 			{
-				((TextBoxBase)tb).SelectAll();
+				tb.SelectAll();
 			});
 		}
 	}
@@ -1130,10 +1130,10 @@ public class frmBUY005 : Form
 				{
 					return;
 				}
-				registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 			finally
 			{
@@ -1164,7 +1164,7 @@ public class frmBUY005 : Form
 					int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
 					int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
 					int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-					((Form)this).SetBounds(left, top, Math.Max(width, ((Form)this).MinimumSize.Width), Math.Max(height, ((Form)this).MinimumSize.Height));
+					this.SetBounds(left, top, Math.Max(width, this.MinimumSize.Width), Math.Max(height, this.MinimumSize.Height));
 				}
 			}
 			finally
@@ -1226,23 +1226,23 @@ public class frmBUY005 : Form
 		dgv = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Form)this).Text = "일자별매입원장";
-		((Control)this).Tag = "FRMBUY005";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-		((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1400, 700);
-		((Form)this).KeyPreview = true;
+		this.SuspendLayout();
+		this.Text = "일자별매입원장";
+		this.Tag = "FRMBUY005";
+		this.BackColor = Color.FromArgb(240, 242, 248);
+		this.AutoScaleMode = AutoScaleMode.None;
+		this.MinimumSize = new Size(1400, 700);
+		this.KeyPreview = true;
 		((Control)this).Size = new Size(1500, 800);
-		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+		tsMain.BackColor = Color.FromArgb(51, 68, 100);
+		tsMain.GripStyle = ToolStripGripStyle.Hidden;
+		tsMain.Renderer = (ToolStripRenderer)new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		tsMain.Items.AddRange(new ToolStripItem[7]
 		{
 			(ToolStripItem)btnSearch,
 			(ToolStripItem)new ToolStripSeparator(),
@@ -1252,9 +1252,9 @@ public class frmBUY005 : Form
 			(ToolStripItem)new ToolStripSeparator(),
 			(ToolStripItem)btnClose
 		});
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).Height = 48;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.Height = 48;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
 		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
@@ -1262,27 +1262,27 @@ public class frmBUY005 : Form
 		SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 462, 1, 23, cboVatGb, 70);
 		SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 532, 1, 23, txtCustNm, txtCustCd, btnPickCust);
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("일자", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("코드", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("상호", 200, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("전표", 80, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("순번", 45, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품번", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품명", 200, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("규격", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("단위", 45, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스수", 55, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개수", 55, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("총수량", 60, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스가", 75, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개가", 75, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("공급가", 95, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("부가세", 85, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("금액", 100, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("구분", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("과세", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
+		dgv.Dock = DockStyle.Fill;
+		dgv.Columns.Add(NewCol("일자", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("코드", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("상호", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("전표", 80, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("순번", 45, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("품번", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("품명", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("규격", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("단위", 45, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("박스수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("낱개수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("총수량", 60, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("박스가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("낱개가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("공급가", 95, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("부가세", 85, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("금액", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("구분", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("과세", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
 		((DataGridViewBand)dgv.Columns[3]).Visible = false;
 		((DataGridViewBand)dgv.Columns[4]).Visible = false;
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
@@ -1292,22 +1292,22 @@ public class frmBUY005 : Form
 			// subtotal rows away from the lines they sum.
 			column.SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
-		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
-		((ToolStripItem)lblStatus).ForeColor = Color.White;
-		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.ForeColor = Color.White;
+		lblStatus.Font = new Font("굴림", 10f, FontStyle.Bold);
+		lblStatus.AutoSize = true;
 		lblStatus.Spring = true;
-		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
-		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-		((Control)this).Controls.Add((Control)dgv);
-		((Control)this).Controls.Add((Control)pnlSearch);
-		((Control)this).Controls.Add((Control)tsMain);
-		((Control)this).Controls.Add((Control)stBar);
+		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
+		stBar.Items.Add(lblStatus);
+		this.Controls.Add((Control)dgv);
+		this.Controls.Add((Control)pnlSearch);
+		this.Controls.Add((Control)tsMain);
+		this.Controls.Add((Control)stBar);
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	/// <summary>
@@ -1330,20 +1330,20 @@ public class frmBUY005 : Form
 				switch (key)
 				{
 				case "박스수":
-					boxIdx = ((DataGridViewBand)column).Index;
+					boxIdx = column.Index;
 					break;
 				case "낱개수":
-					eaIdx = ((DataGridViewBand)column).Index;
+					eaIdx = column.Index;
 					break;
 				case "총수량":
 				case "수량":
-					totIdx = ((DataGridViewBand)column).Index;
+					totIdx = column.Index;
 					break;
 				case "박스가":
-					unitBoxIdx = ((DataGridViewBand)column).Index;
+					unitBoxIdx = column.Index;
 					break;
 				case "낱개가":
-					unitEaIdx = ((DataGridViewBand)column).Index;
+					unitEaIdx = column.Index;
 					break;
 				}
 			}
@@ -1391,7 +1391,7 @@ public class frmBUY005 : Form
 		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		g.MultiSelect = false;
 		g.ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
 		g.GridColor = Color.FromArgb(210, 215, 230);
 		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		g.EnableHeadersVisualStyles = false;
@@ -1422,7 +1422,7 @@ public class frmBUY005 : Form
 			HeaderText = text,
 			Width = width
 		};
-		((DataGridViewBand)col).DefaultCellStyle = new DataGridViewCellStyle
+		col.DefaultCellStyle = new DataGridViewCellStyle
 		{
 			Alignment = alignment,
 			ForeColor = Color.Black
@@ -1432,12 +1432,12 @@ public class frmBUY005 : Form
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 }
