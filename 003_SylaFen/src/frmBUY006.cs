@@ -134,7 +134,7 @@ public class frmBUY006 : Form
     private void Form_Shown(object? sender, EventArgs e)
     {
         _formShown = true;
-        ((Control)txtCustNm).Focus();
+        txtCustNm.Focus();
     }
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
@@ -175,7 +175,7 @@ public class frmBUY006 : Form
                 GridReportHelper.ExcelExportBuy006((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
                 return true;
             case Keys.Escape:
-                ((Form)this).Close();
+                this.Close();
                 return true;
             default:
                 return base.ProcessCmdKey(ref msg, keyData);
@@ -187,32 +187,32 @@ public class frmBUY006 : Form
         DateTime now = DateTime.Now;
         // The default range runs from the first of the current month to today.
         DateTime dateTime = new DateTime(now.Year, now.Month, 1);
-        ((Control)txtStYY).Text = dateTime.ToString("yyyy");
-        ((Control)txtStMM).Text = dateTime.ToString("MM");
-        ((Control)txtStDD).Text = "01";
-        ((Control)txtEdYY).Text = now.ToString("yyyy");
-        ((Control)txtEdMM).Text = now.ToString("MM");
-        ((Control)txtEdDD).Text = now.ToString("dd");
+        txtStYY.Text = dateTime.ToString("yyyy");
+        txtStMM.Text = dateTime.ToString("MM");
+        txtStDD.Text = "01";
+        txtEdYY.Text = now.ToString("yyyy");
+        txtEdMM.Text = now.ToString("MM");
+        txtEdDD.Text = now.ToString("dd");
     }
 
     private void LoadCombos()
     {
-        ((ComboBox)cboBuseCd).Items.Clear();
+        cboBuseCd.Items.Clear();
         _buseMap.Clear();
-        ((ComboBox)cboBuseCd).Items.Add("");
+        cboBuseCd.Items.Add("");
         // The blank entry maps to an empty code, meaning no filter. Index 0 is selected at the
         // end.
         _buseMap.Add("", "");
-        ((ComboBox)cboCarCd).Items.Clear();
+        cboCarCd.Items.Clear();
         _carMap.Clear();
-        ((ComboBox)cboCarCd).Items.Add("");
+        cboCarCd.Items.Add("");
         _carMap.Add("", "");
-        ((ComboBox)cboOrGb).Items.Clear();
-        ((ComboBox)cboOrGb).Items.Add("");
+        cboOrGb.Items.Clear();
+        cboOrGb.Items.Add("");
         try
         {
             using SqlConnection sqlConnection = DbHelper.GetMainConnection();
-            foreach (var item in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+            foreach (var item in SqlMapper.AsList(SqlMapper.Query<(string, string)>(sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
@@ -220,7 +220,7 @@ public class frmBUY006 : Form
                 // The display text is "code name". An empty name leaves just the code, because the
                 // string is trimmed.
                 string buseDisplay = (item.Item1 + " " + item.Item2).Trim();
-                ((ComboBox)cboBuseCd).Items.Add(buseDisplay);
+                cboBuseCd.Items.Add(buseDisplay);
                 // The first entry wins for duplicate display strings, so the map never throws on
                 // repeated rows. The combo still lists both entries.
                 if (!_buseMap.ContainsKey(buseDisplay))
@@ -228,13 +228,13 @@ public class frmBUY006 : Form
                     _buseMap.Add(buseDisplay, item.Item1);
                 }
             }
-            foreach (var carItem in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+            foreach (var carItem in SqlMapper.AsList(SqlMapper.Query<(string, string)>(sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
                 string carDisplay = (carItem.Item1 + " " + carItem.Item2).Trim();
-                ((ComboBox)cboCarCd).Items.Add(carDisplay);
+                cboCarCd.Items.Add(carDisplay);
                 if (!_carMap.ContainsKey(carDisplay))
                 {
                     _carMap.Add(carDisplay, carItem.Item1);
@@ -242,12 +242,12 @@ public class frmBUY006 : Form
             }
             // Only names are loaded for order type. The chosen name itself is sent as the filter
             // value.
-            foreach (string orGb in SqlMapper.AsList(SqlMapper.Query<string>((IDbConnection)sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
+            foreach (string orGb in SqlMapper.AsList(SqlMapper.Query<string>(sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
-                ((ComboBox)cboOrGb).Items.Add(orGb);
+                cboOrGb.Items.Add(orGb);
             }
         }
         catch (Exception ex)
@@ -256,21 +256,21 @@ public class frmBUY006 : Form
             // and the selection below still run.
             ErrorLogger.Log("frmBUY006.LoadCombos", ex);
         }
-        ((ComboBox)cboVatGb).Items.Clear();
-        ComboBox.ObjectCollection items = ((ComboBox)cboVatGb).Items;
+        cboVatGb.Items.Clear();
+        ComboBox.ObjectCollection items = cboVatGb.Items;
         // Tax type has fixed choices (blank, taxable, exempt), so it never depends on the
         // database.
         object[] items2 = new string[3] { "", "과세", "면세" };
         items.AddRange(items2);
-        ((ListControl)cboBuseCd).SelectedIndex = 0;
-        ((ListControl)cboCarCd).SelectedIndex = 0;
-        ((ListControl)cboOrGb).SelectedIndex = 0;
-        ((ListControl)cboVatGb).SelectedIndex = 0;
+        cboBuseCd.SelectedIndex = 0;
+        cboCarCd.SelectedIndex = 0;
+        cboOrGb.SelectedIndex = 0;
+        cboVatGb.SelectedIndex = 0;
     }
 
     private string GetBuseCd()
     {
-        string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+        string selected = (cboBuseCd.Text ?? "").Trim();
         if (selected.Length == 0)
         {
             return "";
@@ -291,7 +291,7 @@ public class frmBUY006 : Form
 
     private string GetCarCd()
     {
-        string selected = (((Control)cboCarCd).Text ?? "").Trim();
+        string selected = (cboCarCd.Text ?? "").Trim();
         if (selected.Length == 0)
         {
             return "";
@@ -330,9 +330,9 @@ public class frmBUY006 : Form
     /// </summary>
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (((Control)txtCustNm).Text.Trim().Length == 0)
+        if (txtCustNm.Text.Trim().Length == 0)
         {
-            ((Control)txtCustCd).Text = "";
+            txtCustCd.Text = "";
         }
     }
 
@@ -346,10 +346,10 @@ public class frmBUY006 : Form
     /// </summary>
     private void DoCustSearch()
     {
-        string custNm = (((Control)txtCustNm).Text ?? "").Trim();
+        string custNm = (txtCustNm.Text ?? "").Trim();
         if (custNm.Length == 0)
         {
-            ((Control)txtCustNm).Focus();
+            txtCustNm.Focus();
             return;
         }
         try
@@ -358,8 +358,8 @@ public class frmBUY006 : Form
             CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "", this);
             if (custSearchResult != null)
             {
-                ((Control)txtCustCd).Text = custSearchResult.CustCd;
-                ((Control)txtCustNm).Text = custSearchResult.Sangho;
+                txtCustCd.Text = custSearchResult.CustCd;
+                txtCustNm.Text = custSearchResult.Sangho;
             }
         }
         catch (Exception ex)
@@ -386,9 +386,9 @@ public class frmBUY006 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (((Control)txtJpNm).Text.Trim().Length == 0)
+        if (txtJpNm.Text.Trim().Length == 0)
         {
-            ((Control)txtJpCd).Text = "";
+            txtJpCd.Text = "";
         }
     }
 
@@ -399,10 +399,10 @@ public class frmBUY006 : Form
 
     private void DoJepumSearch()
     {
-        string jpNm = (((Control)txtJpNm).Text ?? "").Trim();
+        string jpNm = (txtJpNm.Text ?? "").Trim();
         if (jpNm.Length == 0)
         {
-            ((Control)txtJpNm).Focus();
+            txtJpNm.Focus();
             return;
         }
         try
@@ -410,8 +410,8 @@ public class frmBUY006 : Form
             JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(jpNm, "", "", "", "", "", this);
             if (jepumSearchResult != null)
             {
-                ((Control)txtJpCd).Text = jepumSearchResult.JpCd;
-                ((Control)txtJpNm).Text = jepumSearchResult.JpNm;
+                txtJpCd.Text = jepumSearchResult.JpCd;
+                txtJpNm.Text = jepumSearchResult.JpNm;
             }
         }
         catch (Exception ex)
@@ -424,19 +424,19 @@ public class frmBUY006 : Form
     {
         // Month and day are each left-padded to two digits before joining, so "2024" + "3" + "5"
         // becomes "20240305".
-        string stYmd = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-        string edYmd = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buseCd = GetBuseCd();
         string carCd = GetCarCd();
-        string orGb = (((Control)cboOrGb).Text ?? "").Trim();
-        string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
-        string custCd = (((Control)txtCustCd).Text ?? "").Trim();
-        string jpCd = (((Control)txtJpCd).Text ?? "").Trim();
+        string orGb = (cboOrGb.Text ?? "").Trim();
+        string vatGb = (cboVatGb.Text ?? "").Trim();
+        string custCd = (txtCustCd.Text ?? "").Trim();
+        string jpCd = (txtJpCd.Text ?? "").Trim();
         string saupCd = AppGlobals.SaupCd;
         try
         {
             Cursor = Cursors.WaitCursor;
-            ((Control)dgv).SuspendLayout();
+            dgv.SuspendLayout();
             dgv.Rows.Clear();
             LedgerQuery q = new LedgerQuery
             {
@@ -460,7 +460,7 @@ public class frmBUY006 : Form
             // and restores the cursor.
             if (ledgerResult.Rows.Count == 0)
             {
-                ((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
+                lblStatus.Text = "  조회 결과 없음";
                 MessageBox.Show("조회 데이터가 없습니다.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
@@ -533,7 +533,7 @@ public class frmBUY006 : Form
             // The grand total is accumulated separately from the per-group sums. Clearing the sums
             // at each group break does not affect it.
             AddGrandTotal(total);
-            ((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+            lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
         }
         catch (Exception ex)
         {
@@ -542,7 +542,7 @@ public class frmBUY006 : Form
         }
         finally
         {
-            ((Control)dgv).ResumeLayout();
+            dgv.ResumeLayout();
             Cursor = Cursors.Default;
         }
     }
@@ -597,30 +597,30 @@ public class frmBUY006 : Form
 
     private string BuildCond()
     {
-        return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   매입처: {((Control)txtCustNm).Text}   상품: {((Control)txtJpNm).Text} ]";
+        return $"[ 기간: {txtStYY.Text}-{txtStMM.Text}-{txtStDD.Text} ~ {txtEdYY.Text}-{txtEdMM.Text}-{txtEdDD.Text}   영업부서: {cboBuseCd.Text}   매입처: {txtCustNm.Text}   상품: {txtJpNm.Text} ]";
     }
 
     private string BuildPeriodStr()
     {
-        string stYY = ((Control)txtStYY).Text.Trim();
-        string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-        string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-        string edYY = ((Control)txtEdYY).Text.Trim();
-        string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-        string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+        string stYY = txtStYY.Text.Trim();
+        string stMM = txtStMM.Text.Trim().PadLeft(2, '0');
+        string stDD = txtStDD.Text.Trim().PadLeft(2, '0');
+        string edYY = txtEdYY.Text.Trim();
+        string edMM = txtEdMM.Text.Trim().PadLeft(2, '0');
+        string edDD = txtEdDD.Text.Trim().PadLeft(2, '0');
         return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
     }
 
     private string BuildCustDisplay()
     {
         List<string> list = new List<string>();
-        string custNm = (((Control)txtCustNm).Text ?? "").Trim();
-        string custCd = (((Control)txtCustCd).Text ?? "").Trim();
-        string jpNm = (((Control)txtJpNm).Text ?? "").Trim();
-        string buse = (((Control)cboBuseCd).Text ?? "").Trim();
-        string car = (((Control)cboCarCd).Text ?? "").Trim();
-        string orGb = (((Control)cboOrGb).Text ?? "").Trim();
-        string vatGb = (((Control)cboVatGb).Text ?? "").Trim();
+        string custNm = (txtCustNm.Text ?? "").Trim();
+        string custCd = (txtCustCd.Text ?? "").Trim();
+        string jpNm = (txtJpNm.Text ?? "").Trim();
+        string buse = (cboBuseCd.Text ?? "").Trim();
+        string car = (cboCarCd.Text ?? "").Trim();
+        string orGb = (cboOrGb.Text ?? "").Trim();
+        string vatGb = (cboVatGb.Text ?? "").Trim();
         if (custNm.Length > 0)
         {
             list.Add((custCd.Length > 0) ? $"매입처: {custNm} ({custCd})" : ("매입처: " + custNm));
@@ -670,7 +670,7 @@ public class frmBUY006 : Form
 
     private void btnClose_Click(object? sender, EventArgs e)
     {
-        ((Form)this).Close();
+        this.Close();
     }
 
     private void ymd_KeyDown(object? sender, KeyEventArgs e)
@@ -705,7 +705,7 @@ public class frmBUY006 : Form
     {
         if (sender is TextBox tb)
         {
-            ((Control)this).BeginInvoke((Action)delegate
+            this.BeginInvoke((Action)delegate
             {
                 tb.SelectAll();
             });
@@ -720,10 +720,10 @@ public class frmBUY006 : Form
             using RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY006");
             if (registryKey != null)
             {
-                registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
             }
         }
         catch
@@ -744,7 +744,7 @@ public class frmBUY006 : Form
                 int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
                 int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
                 int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-                ((Control)this).SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
+                this.SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
             }
         }
         catch
@@ -782,29 +782,29 @@ public class frmBUY006 : Form
         dgv = new DataGridView();
         stBar = new StatusStrip();
         lblStatus = new ToolStripStatusLabel();
-        ((Control)this).SuspendLayout();
-        ((Control)this).Text = "상품별매입원장";
-        ((Control)this).Tag = (object)"FRMBUY006";
-        ((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-        ((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
-        ((Form)this).MinimumSize = new Size(1400, 700);
-        ((Form)this).KeyPreview = true;
+        this.SuspendLayout();
+        this.Text = "상품별매입원장";
+        this.Tag = (object)"FRMBUY006";
+        this.BackColor = Color.FromArgb(240, 242, 248);
+        this.AutoScaleMode = AutoScaleMode.None;
+        this.MinimumSize = new Size(1400, 700);
+        this.KeyPreview = true;
         ((Control)this).Size = new Size(1500, 800);
-        ((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-        ((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-        ((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+        tsMain.BackColor = Color.FromArgb(51, 68, 100);
+        tsMain.GripStyle = ToolStripGripStyle.Hidden;
+        tsMain.Renderer = (ToolStripRenderer)new DarkRenderer();
         SetTsBtn(btnSearch, "조회(F6)", System.Drawing.Color.FromArgb(0, 100, 180));
         SetTsBtn(btnPrint, "인쇄(F9)", System.Drawing.Color.FromArgb(80, 90, 120));
         SetTsBtn(btnExcel, "엑셀(F10)", System.Drawing.Color.FromArgb(0, 130, 80));
         SetTsBtn(btnPrintSetup, "설정(F12)", System.Drawing.Color.FromArgb(80, 90, 120));
         SetTsBtn(btnClose, "종료(ESC)", System.Drawing.Color.FromArgb(180, 60, 60));
-        ToolStripItemCollection items = ((ToolStrip)tsMain).Items;
+        ToolStripItemCollection items = tsMain.Items;
         // The toolbar order here differs from the F-key order: print, setup, then Excel.
         ToolStripItem[] items2 = new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose };
         items.AddRange(items2);
-        ((Control)pnlSearch).Dock = DockStyle.Top;
-        ((Control)pnlSearch).Height = 96;
-        ((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+        pnlSearch.Dock = DockStyle.Top;
+        pnlSearch.Height = 96;
+        pnlSearch.BackColor = SaleReportHelper.PanelBg;
         SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
         cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
         SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
@@ -817,7 +817,7 @@ public class frmBUY006 : Form
         SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 0, 49, 71, txtCustNm, txtCustCd, btnPickCust, 200, 60);
         SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 260, 49, 71, txtJpNm, txtJpCd, btnPickJp, 200, 60);
         ConfigGrid(dgv);
-        ((Control)dgv).Dock = DockStyle.Fill;
+        dgv.Dock = DockStyle.Fill;
         DataGridView dataGridView = dgv;
         DataGridViewColumn[] columns = new DataGridViewColumn[17]
         {
@@ -851,24 +851,24 @@ public class frmBUY006 : Form
             // subtotal rows away from their groups.
             column.SortMode = DataGridViewColumnSortMode.Programmatic;
         }
-        ((ToolStrip)stBar).BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
+        stBar.BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
         stBar.SizingGrip = false;
-        ((ToolStripItem)lblStatus).ForeColor = System.Drawing.Color.White;
-        ((ToolStripItem)lblStatus).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-        ((ToolStripItem)lblStatus).AutoSize = true;
+        lblStatus.ForeColor = System.Drawing.Color.White;
+        lblStatus.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        lblStatus.AutoSize = true;
         lblStatus.Spring = true;
-        ((ToolStripItem)lblStatus).TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        ((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-        ((Control)this).Controls.Add((Control)(object)dgv);
-        ((Control)this).Controls.Add((Control)(object)pnlSearch);
-        ((Control)this).Controls.Add((Control)(object)tsMain);
-        ((Control)this).Controls.Add((Control)(object)stBar);
+        lblStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+        stBar.Items.Add(lblStatus);
+        this.Controls.Add(dgv);
+        this.Controls.Add(pnlSearch);
+        this.Controls.Add(tsMain);
+        this.Controls.Add(stBar);
         // Each date triple gets shared input formatting. This runs after the boxes are placed on
         // the panel.
         DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
         DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-        ((Control)this).ResumeLayout(false);
-        ((Control)this).PerformLayout();
+        this.ResumeLayout(false);
+        this.PerformLayout();
     }
 
     private static void ApplyGridGroupHeader(DataGridView g)
@@ -885,20 +885,20 @@ public class frmBUY006 : Form
                 switch ((column.HeaderText ?? "").Trim())
                 {
                     case "박스수":
-                        boxIdx = ((DataGridViewBand)column).Index;
+                        boxIdx = column.Index;
                         break;
                     case "낱개수":
-                        eaIdx = ((DataGridViewBand)column).Index;
+                        eaIdx = column.Index;
                         break;
                     case "총수량":
                     case "수량":
-                        totIdx = ((DataGridViewBand)column).Index;
+                        totIdx = column.Index;
                         break;
                     case "박스가":
-                        unitBoxIdx = ((DataGridViewBand)column).Index;
+                        unitBoxIdx = column.Index;
                         break;
                     case "낱개가":
-                        unitEaIdx = ((DataGridViewBand)column).Index;
+                        unitEaIdx = column.Index;
                         break;
                 }
             }
@@ -959,7 +959,7 @@ public class frmBUY006 : Form
         g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
         g.MultiSelect = false;
         g.ReadOnly = true;
-        ((Control)g).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        g.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
         g.GridColor = System.Drawing.Color.FromArgb(210, 215, 230);
         g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
         g.EnableHeadersVisualStyles = false;
@@ -1005,13 +1005,13 @@ public class frmBUY006 : Form
     /// </summary>
     private void SetTsBtn(ToolStripButton btn, string txt, System.Drawing.Color bg)
     {
-        ((ToolStripItem)btn).Text = txt;
-        ((ToolStripItem)btn).AutoSize = false;
-        ((ToolStripItem)btn).Size = new Size(110, 36);
-        ((ToolStripItem)btn).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-        ((ToolStripItem)btn).ForeColor = System.Drawing.Color.White;
-        ((ToolStripItem)btn).BackColor = bg;
-        ((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+        btn.Text = txt;
+        btn.AutoSize = false;
+        btn.Size = new Size(110, 36);
+        btn.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        btn.ForeColor = System.Drawing.Color.White;
+        btn.BackColor = bg;
+        btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
     }
 
     [DebuggerNonUserCode]
