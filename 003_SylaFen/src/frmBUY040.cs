@@ -82,10 +82,10 @@ public class frmBUY040 : Form
 		_carMap = new Dictionary<string, string>();
 		InitializeComponent();
 		InitializeComponent_Impl();
-		((Form)this).Load += Form_Load;
-		((Form)this).Shown += Form_Shown;
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Form)this).Resize += new EventHandler(Form_Resize);
+		this.Load += Form_Load;
+		this.Shown += Form_Shown;
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
 	}
 
 	private void Form_Load(object sender, EventArgs e)
@@ -104,14 +104,14 @@ public class frmBUY040 : Form
 	{
 		if (WindowState != FormWindowState.Minimized)
 			SaveSettings();
-		((((Form)this).MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
+		((this.MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
 	}
 
 	private void Form_Resize(object sender, EventArgs e)
 	{
 		// Size is saved only after the form is first shown and not while minimized, so the restore
 		// step and minimized bounds never overwrite saved values.
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -140,7 +140,7 @@ public class frmBUY040 : Form
 		}
 		if (keyData == Keys.Escape)
 		{
-			((Form)this).Close();
+			this.Close();
 			return true;
 		}
 		return base.ProcessCmdKey(ref msg, keyData);
@@ -149,9 +149,9 @@ public class frmBUY040 : Form
 	private void InitDate()
 	{
 		DateTime now = DateTime.Now;
-		((Control)txtYY).Text = now.ToString("yyyy");
-		((Control)txtMM).Text = now.ToString("MM");
-		((Control)txtDD).Text = now.ToString("dd");
+		txtYY.Text = now.ToString("yyyy");
+		txtMM.Text = now.ToString("MM");
+		txtDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
@@ -211,16 +211,16 @@ public class frmBUY040 : Form
 		ComboBox.ObjectCollection items = cboSearch.Items;
 		object[] items2 = new string[2] { "", "미지급" };
 		items.AddRange(items2);
-		((ListControl)cboBuseCd).SelectedIndex = 0;
-		((ListControl)cboCarCd).SelectedIndex = 0;
-		((ListControl)cboSearch).SelectedIndex = 1;
+		cboBuseCd.SelectedIndex = 0;
+		cboCarCd.SelectedIndex = 0;
+		cboSearch.SelectedIndex = 1;
 	}
 
 	private string GetBuseCd()
 	{
 		// Text from the combo is looked up in the map first; if it is missing, the code is taken
 		// as the part before the first space, or the whole text when there is no space.
-		string selected = ((((Control)cboBuseCd).Text ?? "").Trim() ?? "");
+		string selected = ((cboBuseCd.Text ?? "").Trim() ?? "");
 		if (selected.Length == 0)
 		{
 			return "";
@@ -239,7 +239,7 @@ public class frmBUY040 : Form
 
 	private string GetCarCd()
 	{
-		string selected = ((((Control)cboCarCd).Text ?? "").Trim() ?? "");
+		string selected = ((cboCarCd.Text ?? "").Trim() ?? "");
 		if (selected.Length == 0)
 		{
 			return "";
@@ -261,7 +261,7 @@ public class frmBUY040 : Form
 		// The date text is YYYYMMDD with left zero padding to eight characters; the period runs
 		// from this date back to day "00" of the same month, e.g. 20240315 gives the range
 		// 20240300 to 20240315, so every row of that month up to the chosen day is summed.
-		string ymd = (((Control)txtYY).Text.Trim() + ((Control)txtMM).Text.Trim().PadLeft(2, '0') + ((Control)txtDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Day "00" sorts before any real day, so BETWEEN takes in the first of the month as well.
 		string startYmd = (Strings.Mid(ymd, 1, 6) + "00").PadLeft(8, '0');
 		string buseCd = GetBuseCd();
@@ -289,7 +289,7 @@ public class frmBUY040 : Form
 		stringBuilder.Append(") aa GROUP BY custcd, sangho, busecd, telno1 ");
 		// Index 1 is the "unpaid" option; with it, suppliers whose summed balance nets to zero are
 		// dropped, while index 0 keeps them.
-		if (((ListControl)cboSearch).SelectedIndex == 1)
+		if (cboSearch.SelectedIndex == 1)
 		{
 			stringBuilder.Append(" HAVING SUM(hunmisu) <> 0 ");
 		}
@@ -298,12 +298,12 @@ public class frmBUY040 : Form
 		stringBuilder.Append(" ORDER BY busecd, custcd ASC");
 		try
 		{
-			((Control)this).Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			this.Cursor = Cursors.WaitCursor;
+			dgv.SuspendLayout();
 			// Both grids are cleared before the query, so on no results or an error the old
 			// figures never stay on screen.
 			dgv.Rows.Clear();
-			((Control)dgvHap).SuspendLayout();
+			dgvHap.SuspendLayout();
 			dgvHap.Rows.Clear();
 			SqlConnection mainConnection = DbHelper.GetMainConnection();
 			try
@@ -320,8 +320,8 @@ public class frmBUY040 : Form
 				// the cursor.
 				if (rows.Count == 0)
 				{
-					((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
-					MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text);
+					lblStatus.Text = "  조회 결과 없음";
+					MessageBox.Show("조회 데이터가 없습니다.", this.Text);
 					return;
 				}
 				decimal total = default(decimal);
@@ -340,7 +340,7 @@ public class frmBUY040 : Form
 				defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
 				defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 				defaultCellStyle.ForeColor = Color.Black;
-				((ToolStripItem)lblStatus).Text = $"  조회 완료 — 매입처 {dgv.Rows.Count:#,##0}곳";
+				lblStatus.Text = $"  조회 완료 — 매입처 {dgv.Rows.Count:#,##0}곳";
 			}
 			finally
 			{
@@ -350,13 +350,13 @@ public class frmBUY040 : Form
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmBUY040.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
-			((Control)dgvHap).ResumeLayout();
-			((Control)this).Cursor = Cursors.Default;
+			dgv.ResumeLayout();
+			dgvHap.ResumeLayout();
+			this.Cursor = Cursors.Default;
 		}
 	}
 
@@ -374,19 +374,19 @@ public class frmBUY040 : Form
 
 	private string BuildPeriodStr()
 	{
-		string yy = ((Control)txtYY).Text.Trim();
+		string yy = txtYY.Text.Trim();
 		// Month and day are padded to two digits for the printed period, e.g. 2024-03-05.
-		string mm = ((Control)txtMM).Text.Trim().PadLeft(2, '0');
-		string dd = ((Control)txtDD).Text.Trim().PadLeft(2, '0');
+		string mm = txtMM.Text.Trim().PadLeft(2, '0');
+		string dd = txtDD.Text.Trim().PadLeft(2, '0');
 		return $"{yy}-{mm}-{dd}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
-		string car = (((Control)cboCarCd).Text ?? "").Trim();
-		string searchOpt = (((Control)cboSearch).Text ?? "").Trim();
+		string buse = (cboBuseCd.Text ?? "").Trim();
+		string car = (cboCarCd.Text ?? "").Trim();
+		string searchOpt = (cboSearch.Text ?? "").Trim();
 		if (buse.Length > 0)
 		{
 			list.Add("영업부서:" + buse);
@@ -425,7 +425,7 @@ public class frmBUY040 : Form
 
 	private void btnClose_Click(object s, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	private void ymd_KeyDown(object s, KeyEventArgs e)
@@ -463,9 +463,9 @@ public class frmBUY040 : Form
 	{
 		if ((object)(s as TextBox) is TextBox tb)
 		{
-			((Control)this).BeginInvoke((Action)delegate
+			this.BeginInvoke((Action)delegate
 			{
-				((TextBoxBase)tb).SelectAll();
+				tb.SelectAll();
 			});
 		}
 	}
@@ -482,10 +482,10 @@ public class frmBUY040 : Form
 			}
 			try
 			{
-				registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 			finally
 			{
@@ -508,7 +508,7 @@ public class frmBUY040 : Form
 			}
 			try
 			{
-				((Form)this).SetBounds(Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800)), ((Form)this).MinimumSize.Height));
+				this.SetBounds(Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100)), this.MinimumSize.Width), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800)), this.MinimumSize.Height));
 			}
 			finally
 			{
@@ -540,35 +540,35 @@ public class frmBUY040 : Form
 		dgvHap = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Control)this).Text = "미지급현황(세무용)";
-		((Control)this).Tag = (object)"FRMBUY040";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-		((Form)this).AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1000, 700);
-		((Form)this).KeyPreview = true;
+		this.SuspendLayout();
+		this.Text = "미지급현황(세무용)";
+		this.Tag = (object)"FRMBUY040";
+		this.BackColor = Color.FromArgb(240, 242, 248);
+		this.AutoScaleMode = AutoScaleMode.None;
+		this.MinimumSize = new Size(1000, 700);
+		this.KeyPreview = true;
 		((Control)this).Size = new Size(1100, 800);
-		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)(object)new DarkRenderer();
+		tsMain.BackColor = Color.FromArgb(51, 68, 100);
+		tsMain.GripStyle = ToolStripGripStyle.Hidden;
+		tsMain.Renderer = (ToolStripRenderer)(object)new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		tsMain.Items.AddRange(new ToolStripItem[7]
 		{
-			(ToolStripItem)(object)btnSearch,
+			btnSearch,
 			(ToolStripItem)new ToolStripSeparator(),
-			(ToolStripItem)(object)btnPrint,
-			(ToolStripItem)(object)btnPrintSetup,
-			(ToolStripItem)(object)btnExcel,
+			btnPrint,
+			btnPrintSetup,
+			btnExcel,
 			(ToolStripItem)new ToolStripSeparator(),
-			(ToolStripItem)(object)btnClose
+			btnClose
 		});
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).Height = 48;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.Height = 48;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		// Controls are placed inline on the search panel by horizontal offset, and the total grid
 		// starts at 558 to the right of them.
 		SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자", 0, 1, 23, txtYY, txtMM, txtDD, btnDatePick);
@@ -579,30 +579,30 @@ public class frmBUY040 : Form
 		cboSearch.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "미지급조건", 420, 1, 23, cboSearch, 134);
 		ConfigGrid(dgvHap);
-		((Control)dgvHap).Dock = DockStyle.None;
+		dgvHap.Dock = DockStyle.None;
 		dgvHap.ScrollBars = ScrollBars.None;
 		dgvHap.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
 		dgvHap.ColumnHeadersHeight = 22;
 		dgvHap.RowTemplate.Height = 22;
 		dgvHap.RowHeadersWidth = 60;
 		dgvHap.AllowUserToResizeRows = false;
-		((Control)dgvHap).SetBounds(558, 1, 282, 46);
+		dgvHap.SetBounds(558, 1, 282, 46);
 		dgvHap.Columns.Add(NewCol("미지급금", 218, ContentAlignment.MiddleRight));
 		foreach (DataGridViewColumn col in (BaseCollection)dgvHap.Columns)
 		{
 			col.SortMode = DataGridViewColumnSortMode.NotSortable;
 			col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-			((DataGridViewBand)col).Resizable = DataGridViewTriState.False;
+			col.Resizable = DataGridViewTriState.False;
 		}
-		((Control)dgvHap).Anchor = AnchorStyles.Top | AnchorStyles.Right;
-		((Control)pnlSearch).Resize += delegate
+		dgvHap.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+		pnlSearch.Resize += delegate
 		{
-			((Control)dgvHap).Left = Math.Max(0, ((Control)pnlSearch).ClientSize.Width - ((Control)dgvHap).Width - 2);
+			dgvHap.Left = Math.Max(0, pnlSearch.ClientSize.Width - dgvHap.Width - 2);
 		};
-		((Control)pnlSearch).Controls.Add((Control)(object)dgvHap);
+		pnlSearch.Controls.Add(dgvHap);
 		dgvHap.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
+		dgv.Dock = DockStyle.Fill;
 		dgv.Columns.Add(NewCol("코드", 70, ContentAlignment.MiddleLeft));
 		dgv.Columns.Add(NewCol("상호", 300, ContentAlignment.MiddleLeft));
 		dgv.Columns.Add(NewCol("전화번호", 140, ContentAlignment.MiddleCenter));
@@ -614,21 +614,21 @@ public class frmBUY040 : Form
 		{
 			((DataGridViewColumn)col).SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
-		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
-		((ToolStripItem)lblStatus).ForeColor = Color.White;
-		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.ForeColor = Color.White;
+		lblStatus.Font = new Font("굴림", 10f, FontStyle.Bold);
+		lblStatus.AutoSize = true;
 		lblStatus.Spring = true;
-		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
-		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-		((Control)this).Controls.Add((Control)(object)dgv);
-		((Control)this).Controls.Add((Control)(object)pnlSearch);
-		((Control)this).Controls.Add((Control)(object)tsMain);
-		((Control)this).Controls.Add((Control)(object)stBar);
+		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
+		stBar.Items.Add(lblStatus);
+		this.Controls.Add(dgv);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		DateInputFormatter.Attach(txtYY, txtMM, txtDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	private void ConfigGrid(DataGridView g)
@@ -641,7 +641,7 @@ public class frmBUY040 : Form
 		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		g.MultiSelect = false;
 		g.ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
 		g.GridColor = Color.FromArgb(210, 215, 230);
 		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		g.EnableHeadersVisualStyles = false;
@@ -682,13 +682,13 @@ public class frmBUY040 : Form
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 
 	[DebuggerNonUserCode]
@@ -736,12 +736,12 @@ public class frmBUY040 : Form
 			// one, so each event fires once.
 			if (_btnSearch != null)
 			{
-				((ToolStripItem)_btnSearch).Click -= btnSearch_Click;
+				_btnSearch.Click -= btnSearch_Click;
 			}
 			_btnSearch = value;
 			if (_btnSearch != null)
 			{
-				((ToolStripItem)_btnSearch).Click += btnSearch_Click;
+				_btnSearch.Click += btnSearch_Click;
 			}
 		}
 	}
@@ -756,12 +756,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnPrint != null)
 			{
-				((ToolStripItem)_btnPrint).Click -= btnPrint_Click;
+				_btnPrint.Click -= btnPrint_Click;
 			}
 			_btnPrint = value;
 			if (_btnPrint != null)
 			{
-				((ToolStripItem)_btnPrint).Click += btnPrint_Click;
+				_btnPrint.Click += btnPrint_Click;
 			}
 		}
 	}
@@ -776,12 +776,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnExcel != null)
 			{
-				((ToolStripItem)_btnExcel).Click -= btnExcel_Click;
+				_btnExcel.Click -= btnExcel_Click;
 			}
 			_btnExcel = value;
 			if (_btnExcel != null)
 			{
-				((ToolStripItem)_btnExcel).Click += btnExcel_Click;
+				_btnExcel.Click += btnExcel_Click;
 			}
 		}
 	}
@@ -796,12 +796,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnPrintSetup != null)
 			{
-				((ToolStripItem)_btnPrintSetup).Click -= btnPrintSetup_Click;
+				_btnPrintSetup.Click -= btnPrintSetup_Click;
 			}
 			_btnPrintSetup = value;
 			if (_btnPrintSetup != null)
 			{
-				((ToolStripItem)_btnPrintSetup).Click += btnPrintSetup_Click;
+				_btnPrintSetup.Click += btnPrintSetup_Click;
 			}
 		}
 	}
@@ -816,12 +816,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnClose != null)
 			{
-				((ToolStripItem)_btnClose).Click -= btnClose_Click;
+				_btnClose.Click -= btnClose_Click;
 			}
 			_btnClose = value;
 			if (_btnClose != null)
 			{
-				((ToolStripItem)_btnClose).Click += btnClose_Click;
+				_btnClose.Click += btnClose_Click;
 			}
 		}
 	}
@@ -836,14 +836,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtYY != null)
 			{
-				((Control)_txtYY).KeyDown -= ymd_KeyDown;
-				((Control)_txtYY).Enter -= txt_Enter;
+				_txtYY.KeyDown -= ymd_KeyDown;
+				_txtYY.Enter -= txt_Enter;
 			}
 			_txtYY = value;
 			if (_txtYY != null)
 			{
-				((Control)_txtYY).KeyDown += ymd_KeyDown;
-				((Control)_txtYY).Enter += txt_Enter;
+				_txtYY.KeyDown += ymd_KeyDown;
+				_txtYY.Enter += txt_Enter;
 			}
 		}
 	}
@@ -858,14 +858,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtMM != null)
 			{
-				((Control)_txtMM).KeyDown -= ymd_KeyDown;
-				((Control)_txtMM).Enter -= txt_Enter;
+				_txtMM.KeyDown -= ymd_KeyDown;
+				_txtMM.Enter -= txt_Enter;
 			}
 			_txtMM = value;
 			if (_txtMM != null)
 			{
-				((Control)_txtMM).KeyDown += ymd_KeyDown;
-				((Control)_txtMM).Enter += txt_Enter;
+				_txtMM.KeyDown += ymd_KeyDown;
+				_txtMM.Enter += txt_Enter;
 			}
 		}
 	}
@@ -880,14 +880,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtDD != null)
 			{
-				((Control)_txtDD).KeyDown -= ymd_KeyDown;
-				((Control)_txtDD).Enter -= txt_Enter;
+				_txtDD.KeyDown -= ymd_KeyDown;
+				_txtDD.Enter -= txt_Enter;
 			}
 			_txtDD = value;
 			if (_txtDD != null)
 			{
-				((Control)_txtDD).KeyDown += ymd_KeyDown;
-				((Control)_txtDD).Enter += txt_Enter;
+				_txtDD.KeyDown += ymd_KeyDown;
+				_txtDD.Enter += txt_Enter;
 			}
 		}
 	}
