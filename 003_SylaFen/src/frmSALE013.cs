@@ -148,12 +148,12 @@ public class frmSALE013 : Form
 		// The default range runs from the first of the current month up to today.
 		DateTime now = DateTime.Now;
 		DateTime dateTime = new DateTime(now.Year, now.Month, 1);
-		((Control)txtStYY).Text = dateTime.ToString("yyyy");
-		((Control)txtStMM).Text = dateTime.ToString("MM");
-		((Control)txtStDD).Text = "01";
-		((Control)txtEdYY).Text = now.ToString("yyyy");
-		((Control)txtEdMM).Text = now.ToString("MM");
-		((Control)txtEdDD).Text = now.ToString("dd");
+		txtStYY.Text = dateTime.ToString("yyyy");
+		txtStMM.Text = dateTime.ToString("MM");
+		txtStDD.Text = "01";
+		txtEdYY.Text = now.ToString("yyyy");
+		txtEdMM.Text = now.ToString("MM");
+		txtEdDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
@@ -220,7 +220,7 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string GetBuseCd()
 	{
-		string selected = (((Control)cboBuseCd).Text ?? "").Trim();
+		string selected = (cboBuseCd.Text ?? "").Trim();
 		if (selected.Length == 0)
 		{
 			return "";
@@ -242,7 +242,7 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string GetCarCd()
 	{
-		string selected = (((Control)cboCarCd).Text ?? "").Trim();
+		string selected = (cboCarCd.Text ?? "").Trim();
 		if (selected.Length == 0)
 		{
 			return "";
@@ -263,15 +263,15 @@ public class frmSALE013 : Form
 	{
 		// Dates are sent as concatenated "yyyyMMdd" strings. Month and day are padded to two
 		// digits first, so "2025"+"3"+"01" gives "20250301".
-		string st = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string ed = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string st = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string ed = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string carCd = GetCarCd();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
 			base.Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			dgv.SuspendLayout();
 			// Rows are cleared before the query runs. A failed or empty search therefore leaves an
 			// empty grid rather than the previous results.
 			dgv.Rows.Clear();
@@ -340,7 +340,7 @@ public class frmSALE013 : Form
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
+			dgv.ResumeLayout();
 			base.Cursor = Cursors.Default;
 		}
 	}
@@ -385,21 +385,21 @@ public class frmSALE013 : Form
 	/// </summary>
 	private string BuildPeriodStr()
 	{
-		string stYY = ((Control)txtStYY).Text.Trim();
-		string stMM = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-		string stDD = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-		string edYY = ((Control)txtEdYY).Text.Trim();
-		string edMM = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-		string edDD = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		string stYY = txtStYY.Text.Trim();
+		string stMM = txtStMM.Text.Trim().PadLeft(2, '0');
+		string stDD = txtStDD.Text.Trim().PadLeft(2, '0');
+		string edYY = txtEdYY.Text.Trim();
+		string edMM = txtEdMM.Text.Trim().PadLeft(2, '0');
+		string edDD = txtEdDD.Text.Trim().PadLeft(2, '0');
 		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string buse = (((Control)cboBuseCd).Text ?? "").Trim();
-		string car = (((Control)cboCarCd).Text ?? "").Trim();
-		string searchOpt = (((Control)cboSearch).Text ?? "").Trim();
+		string buse = (cboBuseCd.Text ?? "").Trim();
+		string car = (cboCarCd.Text ?? "").Trim();
+		string searchOpt = (cboSearch.Text ?? "").Trim();
 		if (buse.Length > 0)
 		{
 			list.Add("영업부서:" + buse);
@@ -476,7 +476,7 @@ public class frmSALE013 : Form
 			// gave focus would clear the selection.
 			BeginInvoke(new Action(delegate
 			{
-				((TextBoxBase)tb).SelectAll();
+				tb.SelectAll();
 			}));
 		}
 	}
@@ -543,25 +543,25 @@ public class frmSALE013 : Form
 		dgv = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Form)this).Text = "원가이하매출";
-		((Control)this).Tag = "FRMSALE013";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-		((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1400, 700);
-		((Form)this).KeyPreview = true;
+		this.SuspendLayout();
+		this.Text = "원가이하매출";
+		this.Tag = "FRMSALE013";
+		this.BackColor = Color.FromArgb(240, 242, 248);
+		this.AutoScaleMode = AutoScaleMode.None;
+		this.MinimumSize = new Size(1400, 700);
+		this.KeyPreview = true;
 		((Control)this).Size = new Size(1500, 800);
 		tsMain.BackColor = Color.FromArgb(51, 68, 100);
 		tsMain.GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = new DarkRenderer();
+		tsMain.Renderer = new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		tsMain.Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
 		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
@@ -572,9 +572,9 @@ public class frmSALE013 : Form
 		SaleReportHelper.HideDeptInline(this, () => Scope, pnlSearch, cboBuseCd, cboCarCd);
 		cboSearch.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "조회조건", 596, 1, 23, cboSearch, 134);
-		((Control)pnlSearch).Height = 48;
+		pnlSearch.Height = 48;
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
+		dgv.Dock = DockStyle.Fill;
 		dgv.Columns.Add(NewCol("일자", 55, ContentAlignment.MiddleCenter));
 		dgv.Columns.Add(NewCol("코드", 65, ContentAlignment.MiddleLeft));
 		dgv.Columns.Add(NewCol("상호", 180, ContentAlignment.MiddleLeft));
@@ -604,15 +604,15 @@ public class frmSALE013 : Form
 		lblStatus.Spring = true;
 		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
 		stBar.Items.Add(lblStatus);
-		((Control)this).Controls.Add(dgv);
-		((Control)this).Controls.Add(pnlSearch);
-		((Control)this).Controls.Add(tsMain);
-		((Control)this).Controls.Add(stBar);
+		this.Controls.Add(dgv);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		// Attached after the date boxes exist.
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	private void ConfigGrid(DataGridView g)
@@ -625,7 +625,7 @@ public class frmSALE013 : Form
 		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		g.MultiSelect = false;
 		g.ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
 		g.GridColor = Color.FromArgb(210, 215, 230);
 		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		g.EnableHeadersVisualStyles = false;
@@ -661,13 +661,13 @@ public class frmSALE013 : Form
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 
 	[System.Diagnostics.DebuggerNonUserCode]
