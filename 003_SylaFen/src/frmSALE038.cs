@@ -498,7 +498,7 @@ public class frmSALE038 : Form
 	private void Form_Shown(object? sender, EventArgs e)
 	{
 		_formShown = true;
-		((Control)txtStYY).Focus();
+		txtStYY.Focus();
 	}
 
 	private void Form_FormClosed(object? sender, FormClosedEventArgs e)
@@ -547,23 +547,23 @@ public class frmSALE038 : Form
 	private void InitDateInputs()
 	{
 		DateTime now = DateTime.Now;
-		((Control)txtStYY).Text = now.ToString("yyyy");
-		((Control)txtStMM).Text = now.ToString("MM");
-		((Control)txtStDD).Text = now.ToString("dd");
-		((Control)txtEdYY).Text = now.ToString("yyyy");
-		((Control)txtEdMM).Text = now.ToString("MM");
-		((Control)txtEdDD).Text = now.ToString("dd");
+		txtStYY.Text = now.ToString("yyyy");
+		txtStMM.Text = now.ToString("MM");
+		txtStDD.Text = now.ToString("dd");
+		txtEdYY.Text = now.ToString("yyyy");
+		txtEdMM.Text = now.ToString("MM");
+		txtEdDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
 	{
-		((ComboBox)cboBuseCd).Items.Clear();
+		cboBuseCd.Items.Clear();
 		_buseMap.Clear();
-		((ComboBox)cboBuseCd).Items.Add("");
+		cboBuseCd.Items.Add("");
 		_buseMap.Add("", "");
-		((ComboBox)cboCarCd).Items.Clear();
+		cboCarCd.Items.Clear();
 		_carMap.Clear();
-		((ComboBox)cboCarCd).Items.Add("");
+		cboCarCd.Items.Add("");
 		_carMap.Add("", "");
 		try
 		{
@@ -578,7 +578,7 @@ public class frmSALE038 : Form
 				// The display text is "code name", trimmed. If the name is empty, the text is the
 				// code alone.
 				string disp = (item.Item1 + " " + item.Item2).Trim();
-				((ComboBox)cboBuseCd).Items.Add(disp);
+				cboBuseCd.Items.Add(disp);
 				// If two rows give the same display text, the first code wins in the map, though
 				// both entries still appear in the combo.
 				if (!_buseMap.ContainsKey(disp))
@@ -592,7 +592,7 @@ public class frmSALE038 : Form
 			}).AsList())
 			{
 				string disp2 = (item2.Item1 + " " + item2.Item2).Trim();
-				((ComboBox)cboCarCd).Items.Add(disp2);
+				cboCarCd.Items.Add(disp2);
 				if (!_carMap.ContainsKey(disp2))
 				{
 					_carMap.Add(disp2, item2.Item1);
@@ -605,12 +605,12 @@ public class frmSALE038 : Form
 			// entry, so the form still opens.
 			ErrorLogger.Log("frmSALE038.LoadCombos", ex);
 		}
-		((ComboBox)cboBuseCd).SelectedIndex = 0;
-		((ComboBox)cboCarCd).SelectedIndex = 0;
-		((ComboBox)cboSearch).Items.Clear();
-		((ComboBox)cboSearch).Items.Add("");
-		((ComboBox)cboSearch).Items.Add("매출발생");
-		((ComboBox)cboSearch).SelectedIndex = 0;
+		cboBuseCd.SelectedIndex = 0;
+		cboCarCd.SelectedIndex = 0;
+		cboSearch.Items.Clear();
+		cboSearch.Items.Add("");
+		cboSearch.Items.Add("매출발생");
+		cboSearch.SelectedIndex = 0;
 	}
 
 	/// <summary>
@@ -620,7 +620,7 @@ public class frmSALE038 : Form
 	/// </summary>
 	private string CodeOf(ComboBox cbo, Dictionary<string, string> map)
 	{
-		string txt = (((Control)cbo).Text ?? "").Trim();
+		string txt = (cbo.Text ?? "").Trim();
 		if (txt.Length == 0)
 		{
 			return "";
@@ -655,7 +655,7 @@ public class frmSALE038 : Form
 		// onlySale drives the client-side row filter, while BuyOccurredOnly is sent with the
 		// query. Both come from cboSearch index 1 today, but any new option at index 2 or above
 		// would set BuyOccurredOnly without onlySale.
-		bool onlySale = ((ComboBox)cboSearch).SelectedIndex == 1;
+		bool onlySale = cboSearch.SelectedIndex == 1;
 		var q = new LedgerQuery
 		{
 			Saup = AppGlobals.SaupCd,
@@ -663,7 +663,7 @@ public class frmSALE038 : Form
 			EndYmd = ed,
 			Buse = ((buse.Length > 0) ? buse : null),
 			Car = ((car.Length > 0) ? car : null),
-			BuyOccurredOnly = (((ComboBox)cboSearch).SelectedIndex != 0)
+			BuyOccurredOnly = (cboSearch.SelectedIndex != 0)
 		};
 		// Scope.Apply may refuse the query, and it then returns false. The grids are left
 		// untouched in that case, so the previous results stay on screen.
@@ -674,10 +674,10 @@ public class frmSALE038 : Form
 		try
 		{
 			Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
-			((DataGridView)dgv).Rows.Clear();
-			((Control)dgvHap).SuspendLayout();
-			((DataGridView)dgvHap).Rows.Clear();
+			dgv.SuspendLayout();
+			dgv.Rows.Clear();
+			dgvHap.SuspendLayout();
+			dgvHap.Rows.Clear();
 			// The totals are decimal so that summed amounts keep their fractional parts exactly;
 			// FmtN shows up to two decimals.
 			decimal tJun = 0m;
@@ -715,7 +715,7 @@ public class frmSALE038 : Form
 				bool show = onlySale ? (sale != 0m || bp != 0m || cash != 0m || card != 0m || bank != 0m || bill != 0m || halin != 0m) : (jun != 0m || sale != 0m || bp != 0m || cash != 0m || card != 0m || bank != 0m || bill != 0m || halin != 0m || hun != 0m);
 				if (show)
 				{
-					((DataGridView)dgv).Rows.Add((r.custcd ?? "").Trim(), (r.sangho ?? "").Trim(), FmtN(jun), FmtN(sale), FmtN(bp), FmtN(sun), FmtN(cash), FmtN(card), FmtN(bank), FmtN(kum), FmtN(halin), FmtN(hun));
+					dgv.Rows.Add((r.custcd ?? "").Trim(), (r.sangho ?? "").Trim(), FmtN(jun), FmtN(sale), FmtN(bp), FmtN(sun), FmtN(cash), FmtN(card), FmtN(bank), FmtN(kum), FmtN(halin), FmtN(hun));
 					tJun += jun;
 					tSale += sale;
 					tBpsale += bp;
@@ -737,7 +737,7 @@ public class frmSALE038 : Form
 			// re-summed here, so it need not equal the daily row even when both cover the same
 			// month.
 			AddHapRow("월계", m.jun, m.sale, m.bpsale, m.sunsale, m.slcash, m.slcard, m.slbank, m.slkum, m.halin, m.hun, Color.FromArgb(232, 240, 252));
-			((ToolStripItem)lblStatus).Text = $"  조회 완료 — 매출처 {rows:#,##0}곳  /  {st}~{ed}";
+			lblStatus.Text = $"  조회 완료 — 매출처 {rows:#,##0}곳  /  {st}~{ed}";
 			MessageBox.Show("조회 되었습니다.", Text);
 		}
 		catch (Exception ex)
@@ -747,8 +747,8 @@ public class frmSALE038 : Form
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
-			((Control)dgvHap).ResumeLayout();
+			dgv.ResumeLayout();
+			dgvHap.ResumeLayout();
 			Cursor = Cursors.Default;
 		}
 	}
@@ -757,8 +757,8 @@ public class frmSALE038 : Form
 	{
 		// The eleven values must stay in the same order as the dgvHap columns, which start with
 		// the label column 구분.
-		int idx = ((DataGridView)dgvHap).Rows.Add(label, FmtN(jun), FmtN(sale), FmtN(bp), FmtN(sun), FmtN(cash), FmtN(card), FmtN(bank), FmtN(kum), FmtN(halin), FmtN(hun));
-		DataGridViewCellStyle st = ((DataGridViewBand)((DataGridView)dgvHap).Rows[idx]).DefaultCellStyle;
+		int idx = dgvHap.Rows.Add(label, FmtN(jun), FmtN(sale), FmtN(bp), FmtN(sun), FmtN(cash), FmtN(card), FmtN(bank), FmtN(kum), FmtN(halin), FmtN(hun));
+		DataGridViewCellStyle st = ((DataGridViewBand)dgvHap.Rows[idx]).DefaultCellStyle;
 		st.BackColor = bg;
 		st.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 		st.ForeColor = Color.Black;
@@ -801,7 +801,7 @@ public class frmSALE038 : Form
 
 	private void DoPrint()
 	{
-		if (((DataGridView)dgv).Rows.Count == 0)
+		if (dgv.Rows.Count == 0)
 		{
 			MessageBox.Show("인쇄할 자료가 없습니다.", Text);
 		}
@@ -813,7 +813,7 @@ public class frmSALE038 : Form
 
 	private void DoExcel()
 	{
-		if (((DataGridView)dgv).Rows.Count == 0)
+		if (dgv.Rows.Count == 0)
 		{
 			MessageBox.Show("내보낼 자료가 없습니다.", Text);
 		}
@@ -845,7 +845,7 @@ public class frmSALE038 : Form
 				}
 				else
 				{
-					((Control)cboBuseCd).Focus();
+					cboBuseCd.Focus();
 				}
 				break;
 			}
@@ -867,26 +867,26 @@ public class frmSALE038 : Form
 
 	private string StYmd()
 	{
-		return ((Control)txtStYY).Text.Trim().PadLeft(4, '0') + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
+		return txtStYY.Text.Trim().PadLeft(4, '0') + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0');
 	}
 
 	private string EdYmd()
 	{
-		return ((Control)txtEdYY).Text.Trim().PadLeft(4, '0') + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
+		return txtEdYY.Text.Trim().PadLeft(4, '0') + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0');
 	}
 
 	private string BuildCondStr()
 	{
 		List<string> p = new List<string>();
 		p.Add("조회구간 : " + StYmd() + " ~ " + EdYmd());
-		string t = (((Control)cboBuseCd).Text ?? "").Trim();
+		string t = (cboBuseCd.Text ?? "").Trim();
 		p.Add((t.Length > 0) ? ("영업부서 : " + t) : "영업부서 : 전체");
-		string c = (((Control)cboCarCd).Text ?? "").Trim();
+		string c = (cboCarCd.Text ?? "").Trim();
 		if (c.Length > 0)
 		{
 			p.Add("배송부서 : " + c);
 		}
-		string s = (((Control)cboSearch).Text ?? "").Trim();
+		string s = (cboSearch.Text ?? "").Trim();
 		if (s.Length > 0)
 		{
 			p.Add("조건 : " + s);
@@ -982,120 +982,120 @@ public class frmSALE038 : Form
 		dgvHap = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Form)this).Text = "매출집계";
-		((Control)this).Tag = "FRMSALE038";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
+		this.SuspendLayout();
+		this.Text = "매출집계";
+		this.Tag = "FRMSALE038";
+		this.BackColor = Color.FromArgb(240, 242, 248);
 		// Scaling is off because every size and position in this layout is fixed in pixels.
 		base.AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1200, 660);
-		((Form)this).KeyPreview = true;
-		((Form)this).Size = new Size(1500, 800);
-		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = new DarkRenderer();
+		this.MinimumSize = new Size(1200, 660);
+		this.KeyPreview = true;
+		this.Size = new Size(1500, 800);
+		tsMain.BackColor = Color.FromArgb(51, 68, 100);
+		tsMain.GripStyle = ToolStripGripStyle.Hidden;
+		tsMain.Renderer = new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).Height = 48;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		tsMain.Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.Height = 48;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		// The numbers are x, y and height offsets on the 48-pixel search panel. Each combo sits
 		// 134 pixels to the right of the previous one, matching its 134-pixel width.
 		SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매출기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
-		((ComboBox)cboBuseCd).DropDownStyle = ComboBoxStyle.DropDownList;
+		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
-		((ComboBox)cboCarCd).DropDownStyle = ComboBoxStyle.DropDownList;
+		cboCarCd.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "배송부서", 462, 1, 23, cboCarCd, 134);
-		((ComboBox)cboSearch).DropDownStyle = ComboBoxStyle.DropDownList;
+		cboSearch.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "조회조건", 596, 1, 23, cboSearch, 134);
 		ConfigGrid(dgvHap);
-		((Control)dgvHap).Dock = DockStyle.Top;
-		((Control)dgvHap).Height = 86;
-		((DataGridView)dgvHap).Columns.Add(NewCol("구분", 90, ContentAlignment.MiddleCenter));
-		((DataGridView)dgvHap).Columns.Add(NewCol("전미수", 120, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("매출", 120, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("반품", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("순매출", 120, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("현금", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("카드", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("은행", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("수금합", 120, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("할인", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgvHap).Columns.Add(NewCol("현미수", 130, ContentAlignment.MiddleRight));
+		dgvHap.Dock = DockStyle.Top;
+		dgvHap.Height = 86;
+		dgvHap.Columns.Add(NewCol("구분", 90, ContentAlignment.MiddleCenter));
+		dgvHap.Columns.Add(NewCol("전미수", 120, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("매출", 120, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("반품", 110, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("순매출", 120, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("현금", 110, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("카드", 110, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("은행", 110, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("수금합", 120, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("할인", 110, ContentAlignment.MiddleRight));
+		dgvHap.Columns.Add(NewCol("현미수", 130, ContentAlignment.MiddleRight));
 		// Sorting is disabled so the daily row always stays above the monthly row. In dgv, sorting
 		// these text cells would order the numbers as strings.
-		foreach (DataGridViewColumn c in ((DataGridView)dgvHap).Columns)
+		foreach (DataGridViewColumn c in dgvHap.Columns)
 		{
-			((DataGridViewColumn)c).SortMode = DataGridViewColumnSortMode.NotSortable;
+			c.SortMode = DataGridViewColumnSortMode.NotSortable;
 		}
-		((DataGridView)dgvHap).DefaultCellStyle.ForeColor = Color.Black;
-		((DataGridView)dgvHap).AlternatingRowsDefaultCellStyle.BackColor = Color.White;
+		dgvHap.DefaultCellStyle.ForeColor = Color.Black;
+		dgvHap.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
-		((DataGridView)dgv).Columns.Add(NewCol("코드", 90, ContentAlignment.MiddleLeft));
-		((DataGridView)dgv).Columns.Add(NewCol("상호", 220, ContentAlignment.MiddleLeft));
-		((DataGridView)dgv).Columns.Add(NewCol("전미수", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("매출", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("반품", 100, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("순매출", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("현금", 100, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("카드", 100, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("은행", 100, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("수금합", 110, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("할인", 100, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).Columns.Add(NewCol("현미수", 120, ContentAlignment.MiddleRight));
-		((DataGridView)dgv).DefaultCellStyle.ForeColor = Color.Black;
-		foreach (DataGridViewColumn c2 in ((DataGridView)dgv).Columns)
+		dgv.Dock = DockStyle.Fill;
+		dgv.Columns.Add(NewCol("코드", 90, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("상호", 220, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("전미수", 110, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("매출", 110, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("반품", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("순매출", 110, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("현금", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("카드", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("은행", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("수금합", 110, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("할인", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("현미수", 120, ContentAlignment.MiddleRight));
+		dgv.DefaultCellStyle.ForeColor = Color.Black;
+		foreach (DataGridViewColumn c2 in dgv.Columns)
 		{
-			((DataGridViewColumn)c2).SortMode = DataGridViewColumnSortMode.NotSortable;
-			((DataGridViewBand)c2).ReadOnly = true;
+			c2.SortMode = DataGridViewColumnSortMode.NotSortable;
+			c2.ReadOnly = true;
 		}
-		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
-		((ToolStripItem)lblStatus).ForeColor = Color.White;
-		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.ForeColor = Color.White;
+		lblStatus.Font = new Font("굴림", 10f, FontStyle.Bold);
+		lblStatus.AutoSize = true;
 		lblStatus.Spring = true;
-		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
-		((ToolStrip)stBar).Items.Add(lblStatus);
-		((Control)this).Controls.Add(dgv);
-		((Control)this).Controls.Add(dgvHap);
-		((Control)this).Controls.Add(pnlSearch);
-		((Control)this).Controls.Add(tsMain);
-		((Control)this).Controls.Add(stBar);
+		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
+		stBar.Items.Add(lblStatus);
+		this.Controls.Add(dgv);
+		this.Controls.Add(dgvHap);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		// The formatter is attached after the boxes exist and are placed on the panel.
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	private void ConfigGrid(DataGridView g)
 	{
-		((DataGridView)g).BackgroundColor = Color.White;
-		((DataGridView)g).BorderStyle = BorderStyle.None;
-		((DataGridView)g).RowHeadersVisible = false;
-		((DataGridView)g).AllowUserToAddRows = false;
-		((DataGridView)g).AllowUserToDeleteRows = false;
-		((DataGridView)g).SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-		((DataGridView)g).MultiSelect = false;
-		((DataGridView)g).ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((DataGridView)g).GridColor = Color.FromArgb(210, 215, 230);
-		((DataGridView)g).AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
-		((DataGridView)g).EnableHeadersVisualStyles = false;
-		((DataGridView)g).ColumnHeadersHeight = 28;
-		((DataGridView)g).RowTemplate.Height = 24;
-		DataGridViewCellStyle st = ((DataGridView)g).ColumnHeadersDefaultCellStyle;
+		g.BackgroundColor = Color.White;
+		g.BorderStyle = BorderStyle.None;
+		g.RowHeadersVisible = false;
+		g.AllowUserToAddRows = false;
+		g.AllowUserToDeleteRows = false;
+		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+		g.MultiSelect = false;
+		g.ReadOnly = true;
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.GridColor = Color.FromArgb(210, 215, 230);
+		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
+		g.EnableHeadersVisualStyles = false;
+		g.ColumnHeadersHeight = 28;
+		g.RowTemplate.Height = 24;
+		DataGridViewCellStyle st = g.ColumnHeadersDefaultCellStyle;
 		st.BackColor = Color.FromArgb(51, 68, 100);
 		st.ForeColor = Color.White;
 		st.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 		st.Alignment = DataGridViewContentAlignment.MiddleCenter;
-		((DataGridView)g).AlternatingRowsDefaultCellStyle.BackColor = Color.FromArgb(248, 250, 253);
+		g.AlternatingRowsDefaultCellStyle.BackColor = Color.FromArgb(248, 250, 253);
 	}
 
 	private DataGridViewTextBoxColumn NewCol(string text, int width, ContentAlignment align)
@@ -1114,7 +1114,7 @@ public class frmSALE038 : Form
 		DataGridViewTextBoxColumn dataGridViewTextBoxColumn = new DataGridViewTextBoxColumn();
 		dataGridViewTextBoxColumn.HeaderText = text;
 		dataGridViewTextBoxColumn.Width = width;
-		((DataGridViewBand)dataGridViewTextBoxColumn).DefaultCellStyle = new DataGridViewCellStyle
+		dataGridViewTextBoxColumn.DefaultCellStyle = new DataGridViewCellStyle
 		{
 			Alignment = ga,
 			ForeColor = Color.Black
@@ -1124,13 +1124,13 @@ public class frmSALE038 : Form
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 
 	[DebuggerNonUserCode]
