@@ -624,10 +624,10 @@ public class frmTaxTrans_02 : Form
 	{
 		InitializeComponent();
 		InitializeComponent_Impl();
-		((Form)this).Load += new EventHandler(Form_Load);
-		((Form)this).Shown += new EventHandler(Form_Shown);
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Form)this).Resize += new EventHandler(Form_Resize);
+		this.Load += new EventHandler(Form_Load);
+		this.Shown += new EventHandler(Form_Shown);
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
 	}
 
 	/// <summary>
@@ -638,8 +638,8 @@ public class frmTaxTrans_02 : Form
 	{
 		RestoreSettings();
 		DateTime now = DateTime.Now;
-		((Control)txtYY).Text = now.ToString("yyyy");
-		((Control)txtMM).Text = now.ToString("MM");
+		txtYY.Text = now.ToString("yyyy");
+		txtMM.Text = now.ToString("MM");
 		LoadCombos();
 	}
 
@@ -650,7 +650,7 @@ public class frmTaxTrans_02 : Form
 	private void Form_Shown(object sender, EventArgs e)
 	{
 		_formShown = true;
-		((Control)txtYY).Focus();
+		txtYY.Focus();
 	}
 
 	/// <summary>
@@ -661,7 +661,7 @@ public class frmTaxTrans_02 : Form
 	{
 		if (WindowState != FormWindowState.Minimized)
 			SaveSettings();
-		(((Form)this).MdiParent as frmMain)?.RemoveMenuTab("FRMTAXTRANS_02");
+		(this.MdiParent as frmMain)?.RemoveMenuTab("FRMTAXTRANS_02");
 	}
 
 	/// <summary>
@@ -670,7 +670,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private void Form_Resize(object sender, EventArgs e)
 	{
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -697,7 +697,7 @@ public class frmTaxTrans_02 : Form
 			AppGlobals.ShowPrinterSetupDialog(this);
 			return true;
 		case Keys.Escape:
-			((Form)this).Close();
+			this.Close();
 			return true;
 		default:
 			return base.ProcessCmdKey(ref msg, keyData);
@@ -733,7 +733,7 @@ public class frmTaxTrans_02 : Form
 		{
 			cbo.Items.Add(new ComboItem((r.Code ?? "").Trim(), (r.Name ?? "").Trim()));
 		}
-		((ListControl)cbo).SelectedIndex = 0;
+		cbo.SelectedIndex = 0;
 	}
 
 	/// <summary>
@@ -762,12 +762,12 @@ public class frmTaxTrans_02 : Form
 	{
 		// Val yields 0 for non-numeric text, so bad input fails the range check below instead of
 		// throwing.
-		int yy = (int)Math.Round(Conversion.Val(((Control)txtYY).Text.Trim()));
-		int mm = (int)Math.Round(Conversion.Val(((Control)txtMM).Text.Trim()));
+		int yy = (int)Math.Round(Conversion.Val(txtYY.Text.Trim()));
+		int mm = (int)Math.Round(Conversion.Val(txtMM.Text.Trim()));
 		if (yy < 1900 || mm < 1 || mm > 12)
 		{
-			MessageBox.Show("작성월을 확인하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-			((Control)txtYY).Focus();
+			MessageBox.Show("작성월을 확인하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			txtYY.Focus();
 			return;
 		}
 		// For example, 2024 and 3 give "202403", matched against the first six characters of
@@ -775,8 +775,8 @@ public class frmTaxTrans_02 : Form
 		string ym = $"{yy:0000}{mm:00}";
 		try
 		{
-			((Form)this).Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			this.Cursor = Cursors.WaitCursor;
+			dgv.SuspendLayout();
 			dgv.Rows.Clear();
 			var p = new
 			{
@@ -820,19 +820,19 @@ public class frmTaxTrans_02 : Form
 			}
 			if (dgv.Rows.Count == 0)
 			{
-				MessageBox.Show("조회 데이타가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show("조회 데이타가 없습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
-			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {ym}   {dgv.Rows.Count}건";
+			lblStatus.Text = $"  조회 완료 — {ym}   {dgv.Rows.Count}건";
 		}
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmTaxTrans_02.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
-			((Form)this).Cursor = Cursors.Default;
+			dgv.ResumeLayout();
+			this.Cursor = Cursors.Default;
 		}
 	}
 
@@ -876,12 +876,12 @@ public class frmTaxTrans_02 : Form
 		}
 		if (_sup == null || string.IsNullOrEmpty(_sup.CorpNum))
 		{
-			MessageBox.Show("자사 사업자번호가 없습니다. 자사정보(WJ000)를 확인하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show("자사 사업자번호가 없습니다. 자사정보(WJ000)를 확인하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return false;
 		}
 		if (!_sup.Configured)
 		{
-			MessageBox.Show("팝빌 연동정보(아이디/비밀번호/인증키)가 등록되지 않았습니다. 전산관리자에게 문의하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show("팝빌 연동정보(아이디/비밀번호/인증키)가 등록되지 않았습니다. 전산관리자에게 문의하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return false;
 		}
 		return true;
@@ -951,7 +951,7 @@ public class frmTaxTrans_02 : Form
 		List<DataGridViewRow> rows = CheckedRows();
 		if (rows.Count == 0)
 		{
-			MessageBox.Show("선택된 행이 없습니다.", ((Form)this).Text);
+			MessageBox.Show("선택된 행이 없습니다.", this.Text);
 			return;
 		}
 		if (requireDoc)
@@ -961,7 +961,7 @@ public class frmTaxTrans_02 : Form
 			rows = Enumerable.Where(rows, (DataGridViewRow r) => !string.IsNullOrEmpty(Cell(r, G_DOC))).ToList();
 			if (rows.Count == 0)
 			{
-				MessageBox.Show("선택한 행 중 웹사이트전송(등록)된 계산서가 없습니다.", ((Form)this).Text);
+				MessageBox.Show("선택한 행 중 웹사이트전송(등록)된 계산서가 없습니다.", this.Text);
 				return;
 			}
 		}
@@ -971,12 +971,12 @@ public class frmTaxTrans_02 : Form
 		{
 			// Irreversible actions use the warning form, where No is the default button, so
 			// pressing Enter does not proceed.
-			if (MessageBox.Show(msg, ((Form)this).Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+			if (MessageBox.Show(msg, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
 			{
 				return;
 			}
 		}
-		else if (MessageBox.Show(msg, ((Form)this).Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+		else if (MessageBox.Show(msg, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 		{
 			return;
 		}
@@ -987,7 +987,7 @@ public class frmTaxTrans_02 : Form
 		int fail = 0;
 		try
 		{
-			((Form)this).Cursor = Cursors.WaitCursor;
+			this.Cursor = Cursors.WaitCursor;
 			using SqlConnection cn = DbHelper.GetMainConnection();
 			foreach (DataGridViewRow row in rows)
 			{
@@ -1025,13 +1025,13 @@ public class frmTaxTrans_02 : Form
 		}
 		finally
 		{
-			((Form)this).Cursor = Cursors.Default;
+			this.Cursor = Cursors.Default;
 		}
-		((ToolStripItem)lblStatus).Text = $"  처리 완료 — 성공 {ok}  실패 {fail}";
-		MessageBox.Show($"작업 완료 — 성공 {ok}건, 실패 {fail}건.{Environment.NewLine}오류건은 전송확인 메세지를 확인 후 다시 시도하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		lblStatus.Text = $"  처리 완료 — 성공 {ok}  실패 {fail}";
+		MessageBox.Show($"작업 완료 — 성공 {ok}건, 실패 {fail}건.{Environment.NewLine}오류건은 전송확인 메세지를 확인 후 다시 시도하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		if (_keepNoN > 0)
 		{
-			MessageBox.Show($"발행취소는 되었으나 팝빌 문서 삭제에 실패한 건이 {_keepNoN}건 있습니다.{Environment.NewLine}해당 관리번호는 팝빌에 남아 있어 재사용하지 않도록 전송번호를 유지했습니다.{Environment.NewLine}재전송 시 새 관리번호로 등록됩니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show($"발행취소는 되었으나 팝빌 문서 삭제에 실패한 건이 {_keepNoN}건 있습니다.{Environment.NewLine}해당 관리번호는 팝빌에 남아 있어 재사용하지 않도록 전송번호를 유지했습니다.{Environment.NewLine}재전송 시 새 관리번호로 등록됩니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
 	}
 
@@ -1328,7 +1328,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private string BuildCond()
 	{
-		return "작성월 " + ((Control)txtYY).Text + "-" + ((Control)txtMM).Text + " (면세)";
+		return "작성월 " + txtYY.Text + "-" + txtMM.Text + " (면세)";
 	}
 
 	private void btnSearch_Click(object sender, EventArgs e)
@@ -1353,7 +1353,7 @@ public class frmTaxTrans_02 : Form
 
 	private void btnClose_Click(object sender, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	/// <summary>
@@ -1367,10 +1367,10 @@ public class frmTaxTrans_02 : Form
 			using RegistryKey k = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmTaxTrans_02");
 			if (k != null)
 			{
-				k.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				k.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				k.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				k.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				k.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				k.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				k.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				k.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 		}
 		catch
@@ -1389,7 +1389,7 @@ public class frmTaxTrans_02 : Form
 			using RegistryKey k = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmTaxTrans_02");
 			if (k != null)
 			{
-				((Form)this).SetBounds(Conversions.ToInteger(k.GetValue("FORM_LEFT", 40)), Conversions.ToInteger(k.GetValue("FORM_TOP", 40)), Math.Max(Conversions.ToInteger(k.GetValue("FORM_WIDTH", 1290)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 720)), ((Form)this).MinimumSize.Height));
+				this.SetBounds(Conversions.ToInteger(k.GetValue("FORM_LEFT", 40)), Conversions.ToInteger(k.GetValue("FORM_TOP", 40)), Math.Max(Conversions.ToInteger(k.GetValue("FORM_WIDTH", 1290)), this.MinimumSize.Width), Math.Max(Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 720)), this.MinimumSize.Height));
 			}
 		}
 		catch
@@ -1676,16 +1676,16 @@ public class frmTaxTrans_02 : Form
 
 	private static void SetTsBtn(ToolStripButton b, string txt, Image icon, Color bg)
 	{
-		((ToolStripItem)b).Text = txt;
-		((ToolStripItem)b).AutoSize = false;
-		((ToolStripItem)b).Size = new Size(104, 32);
-		((ToolStripItem)b).Image = icon;
-		((ToolStripItem)b).ImageAlign = ContentAlignment.MiddleLeft;
-		((ToolStripItem)b).TextAlign = ContentAlignment.MiddleRight;
-		((ToolStripItem)b).BackColor = bg;
-		((ToolStripItem)b).ForeColor = Color.White;
-		((ToolStripItem)b).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-		((ToolStripItem)b).Padding = new System.Windows.Forms.Padding(4, 0, 8, 0);
+		b.Text = txt;
+		b.AutoSize = false;
+		b.Size = new Size(104, 32);
+		b.Image = icon;
+		b.ImageAlign = ContentAlignment.MiddleLeft;
+		b.TextAlign = ContentAlignment.MiddleRight;
+		b.BackColor = bg;
+		b.ForeColor = Color.White;
+		b.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+		b.Padding = new System.Windows.Forms.Padding(4, 0, 8, 0);
 	}
 
 	/// <summary>
