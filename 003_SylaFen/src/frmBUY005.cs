@@ -144,17 +144,17 @@ public class frmBUY005 : Form
 		{
 			// The handler is moved from the old button to the new one on every assignment, so
 			// replacing the control never leaves two subscriptions.
-			EventHandler value2 = btnSearch_Click;
+			EventHandler clickHandler = btnSearch_Click;
 			ToolStripButton btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click -= value2;
+				btnSearch.Click -= clickHandler;
 			}
 			_btnSearch = value;
 			btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click += value2;
+				btnSearch.Click += clickHandler;
 			}
 		}
 	}
@@ -169,17 +169,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPrint_Click;
+			EventHandler clickHandler = btnPrint_Click;
 			ToolStripButton btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click -= value2;
+				btnPrint.Click -= clickHandler;
 			}
 			_btnPrint = value;
 			btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click += value2;
+				btnPrint.Click += clickHandler;
 			}
 		}
 	}
@@ -194,17 +194,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnExcel_Click;
+			EventHandler clickHandler = btnExcel_Click;
 			ToolStripButton btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click -= value2;
+				btnExcel.Click -= clickHandler;
 			}
 			_btnExcel = value;
 			btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click += value2;
+				btnExcel.Click += clickHandler;
 			}
 		}
 	}
@@ -219,17 +219,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPrintSetup_Click;
+			EventHandler clickHandler = btnPrintSetup_Click;
 			ToolStripButton btnPrintSetup = _btnPrintSetup;
 			if (btnPrintSetup != null)
 			{
-				btnPrintSetup.Click -= value2;
+				btnPrintSetup.Click -= clickHandler;
 			}
 			_btnPrintSetup = value;
 			btnPrintSetup = _btnPrintSetup;
 			if (btnPrintSetup != null)
 			{
-				btnPrintSetup.Click += value2;
+				btnPrintSetup.Click += clickHandler;
 			}
 		}
 	}
@@ -244,17 +244,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnClose_Click;
+			EventHandler clickHandler = btnClose_Click;
 			ToolStripButton btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click -= value2;
+				btnClose.Click -= clickHandler;
 			}
 			_btnClose = value;
 			btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click += value2;
+				btnClose.Click += clickHandler;
 			}
 		}
 	}
@@ -269,20 +269,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				txtStYY.KeyDown -= value2;
-				txtStYY.Enter -= value3;
+				txtStYY.KeyDown -= keyDownHandler;
+				txtStYY.Enter -= enterHandler;
 			}
 			_txtStYY = value;
 			txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				txtStYY.KeyDown += value2;
-				txtStYY.Enter += value3;
+				txtStYY.KeyDown += keyDownHandler;
+				txtStYY.Enter += enterHandler;
 			}
 		}
 	}
@@ -297,20 +297,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				txtStMM.KeyDown -= value2;
-				txtStMM.Enter -= value3;
+				txtStMM.KeyDown -= keyDownHandler;
+				txtStMM.Enter -= enterHandler;
 			}
 			_txtStMM = value;
 			txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				txtStMM.KeyDown += value2;
-				txtStMM.Enter += value3;
+				txtStMM.KeyDown += keyDownHandler;
+				txtStMM.Enter += enterHandler;
 			}
 		}
 	}
@@ -325,20 +325,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				txtStDD.KeyDown -= value2;
-				txtStDD.Enter -= value3;
+				txtStDD.KeyDown -= keyDownHandler;
+				txtStDD.Enter -= enterHandler;
 			}
 			_txtStDD = value;
 			txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				txtStDD.KeyDown += value2;
-				txtStDD.Enter += value3;
+				txtStDD.KeyDown += keyDownHandler;
+				txtStDD.Enter += enterHandler;
 			}
 		}
 	}
@@ -353,20 +353,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				txtEdYY.KeyDown -= value2;
-				txtEdYY.Enter -= value3;
+				txtEdYY.KeyDown -= keyDownHandler;
+				txtEdYY.Enter -= enterHandler;
 			}
 			_txtEdYY = value;
 			txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				txtEdYY.KeyDown += value2;
-				txtEdYY.Enter += value3;
+				txtEdYY.KeyDown += keyDownHandler;
+				txtEdYY.Enter += enterHandler;
 			}
 		}
 	}
@@ -381,20 +381,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				txtEdMM.KeyDown -= value2;
-				txtEdMM.Enter -= value3;
+				txtEdMM.KeyDown -= keyDownHandler;
+				txtEdMM.Enter -= enterHandler;
 			}
 			_txtEdMM = value;
 			txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				txtEdMM.KeyDown += value2;
-				txtEdMM.Enter += value3;
+				txtEdMM.KeyDown += keyDownHandler;
+				txtEdMM.Enter += enterHandler;
 			}
 		}
 	}
@@ -409,20 +409,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				txtEdDD.KeyDown -= value2;
-				txtEdDD.Enter -= value3;
+				txtEdDD.KeyDown -= keyDownHandler;
+				txtEdDD.Enter -= enterHandler;
 			}
 			_txtEdDD = value;
 			txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				txtEdDD.KeyDown += value2;
-				txtEdDD.Enter += value3;
+				txtEdDD.KeyDown += keyDownHandler;
+				txtEdDD.Enter += enterHandler;
 			}
 		}
 	}
@@ -493,23 +493,23 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtCustNm_KeyDown;
-			EventHandler value3 = txtCustNm_TextChanged;
-			EventHandler value4 = txt_Enter;
+			KeyEventHandler keyDownHandler = txtCustNm_KeyDown;
+			EventHandler textChangedHandler = txtCustNm_TextChanged;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				txtCustNm.KeyDown -= value2;
-				txtCustNm.TextChanged -= value3;
-				txtCustNm.Enter -= value4;
+				txtCustNm.KeyDown -= keyDownHandler;
+				txtCustNm.TextChanged -= textChangedHandler;
+				txtCustNm.Enter -= enterHandler;
 			}
 			_txtCustNm = value;
 			txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				txtCustNm.KeyDown += value2;
-				txtCustNm.TextChanged += value3;
-				txtCustNm.Enter += value4;
+				txtCustNm.KeyDown += keyDownHandler;
+				txtCustNm.TextChanged += textChangedHandler;
+				txtCustNm.Enter += enterHandler;
 			}
 		}
 	}
@@ -524,20 +524,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				txtCustCd.KeyDown -= value2;
-				txtCustCd.Enter -= value3;
+				txtCustCd.KeyDown -= keyDownHandler;
+				txtCustCd.Enter -= enterHandler;
 			}
 			_txtCustCd = value;
 			txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				txtCustCd.KeyDown += value2;
-				txtCustCd.Enter += value3;
+				txtCustCd.KeyDown += keyDownHandler;
+				txtCustCd.Enter += enterHandler;
 			}
 		}
 	}
@@ -552,17 +552,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPickCust_Click;
+			EventHandler clickHandler = btnPickCust_Click;
 			Button btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				btnPickCust.Click -= value2;
+				btnPickCust.Click -= clickHandler;
 			}
 			_btnPickCust = value;
 			btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				btnPickCust.Click += value2;
+				btnPickCust.Click += clickHandler;
 			}
 		}
 	}
