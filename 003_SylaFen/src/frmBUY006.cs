@@ -784,7 +784,7 @@ public class frmBUY006 : Form
         lblStatus = new ToolStripStatusLabel();
         this.SuspendLayout();
         this.Text = "상품별매입원장";
-        this.Tag = (object)"FRMBUY006";
+        this.Tag = "FRMBUY006";
         this.BackColor = Color.FromArgb(240, 242, 248);
         this.AutoScaleMode = AutoScaleMode.None;
         this.MinimumSize = new Size(1400, 700);

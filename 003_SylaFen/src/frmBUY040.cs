@@ -179,7 +179,7 @@ public class frmBUY040 : Form
 					// Combo text is "code name" trimmed; a duplicate text keeps its first code in
 					// the map, though the item is still added to the list.
 					string buseDisplay = (item.code_010 + " " + item.name_010).Trim();
-					cboBuseCd.Items.Add((object)buseDisplay);
+					cboBuseCd.Items.Add(buseDisplay);
 					if (!_buseMap.ContainsKey(buseDisplay))
 					{
 						_buseMap.Add(buseDisplay, item.code_010);
@@ -191,7 +191,7 @@ public class frmBUY040 : Form
 				}).AsList())
 				{
 					string carDisplay = (carItem.code_010 + " " + carItem.name_010).Trim();
-					cboCarCd.Items.Add((object)carDisplay);
+					cboCarCd.Items.Add(carDisplay);
 					if (!_carMap.ContainsKey(carDisplay))
 					{
 						_carMap.Add(carDisplay, carItem.code_010);
@@ -461,7 +461,7 @@ public class frmBUY040 : Form
 
 	private void txt_Enter(object s, EventArgs e)
 	{
-		if ((object)(s as TextBox) is TextBox tb)
+		if (s is TextBox tb)
 		{
 			this.BeginInvoke((Action)delegate
 			{
@@ -542,7 +542,7 @@ public class frmBUY040 : Form
 		lblStatus = new ToolStripStatusLabel();
 		this.SuspendLayout();
 		this.Text = "미지급현황(세무용)";
-		this.Tag = (object)"FRMBUY040";
+		this.Tag = "FRMBUY040";
 		this.BackColor = Color.FromArgb(240, 242, 248);
 		this.AutoScaleMode = AutoScaleMode.None;
 		this.MinimumSize = new Size(1000, 700);
@@ -550,7 +550,7 @@ public class frmBUY040 : Form
 		((Control)this).Size = new Size(1100, 800);
 		tsMain.BackColor = Color.FromArgb(51, 68, 100);
 		tsMain.GripStyle = ToolStripGripStyle.Hidden;
-		tsMain.Renderer = (ToolStripRenderer)(object)new DarkRenderer();
+		tsMain.Renderer = new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
