@@ -1011,10 +1011,10 @@ public class frmTaxTrans_02 : Form
 						ok++;
 					}
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					ErrorLogger.Log("frmTaxTrans_02.RunRows", ex2);
-					SetSt(row, "오류: " + ex2.Message);
+					ErrorLogger.Log("frmTaxTrans_02.RunRows", ex);
+					SetSt(row, "오류: " + ex.Message);
 					RowColor(row, ok: false);
 					fail++;
 				}
@@ -1316,9 +1316,9 @@ public class frmTaxTrans_02 : Form
 
 	private static decimal ParseNum(object v)
 	{
-		if (decimal.TryParse(Conversions.ToString(v ?? "").Replace(",", "").Trim(), out var n2))
+		if (decimal.TryParse(Conversions.ToString(v ?? "").Replace(",", "").Trim(), out var n))
 		{
-			return QtyRule.Won(n2);
+			return QtyRule.Won(n);
 		}
 		return 0m;
 	}
