@@ -632,25 +632,24 @@ public class frmBUY005 : Form
 
 	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 	{
-		Keys val = keyData;
 		// Keys are compared as enum values; Escape and F6 both fall under F6, F9 prints, F10
 		// exports. F12 is shown on the setup button but is not handled here.
-		if (val <= Keys.F6)
+		if (keyData <= Keys.F6)
 		{
-			if (val == Keys.Escape)
+			if (keyData == Keys.Escape)
 			{
 				this.Close();
 				return true;
 			}
-			if (val == Keys.F6)
+			if (keyData == Keys.F6)
 			{
 				ProSearch();
 				return true;
 			}
 		}
-		else if (val != Keys.F9)
+		else if (keyData != Keys.F9)
 		{
-			if (val == Keys.F10)
+			if (keyData == Keys.F10)
 			{
 				GridReportHelper.ExcelExportBuy005(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
 				return true;
@@ -814,7 +813,7 @@ public class frmBUY005 : Form
 			this.Cursor = Cursors.WaitCursor;
 			dgv.SuspendLayout();
 			dgv.Rows.Clear();
-			var val = new LedgerQuery
+			var q = new LedgerQuery
 			{
 				Saup = saup,
 				StartYmd = stYmd,
@@ -826,7 +825,7 @@ public class frmBUY005 : Form
 			// Reads through the API client when it is logged in, otherwise straight from the
 			// database through PurchaseService; both paths yield the same Rows list. The async
 			// call is blocked on with GetResult, so the UI thread waits until the rows arrive.
-			IReadOnlyList<PurchaseRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
+			IReadOnlyList<PurchaseRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(q) : QuatafenApiClient.Instance.GetPurchasesAsync(q).GetAwaiter().GetResult()).Rows;
 			if (rows.Count == 0)
 			{
 				lblStatus.Text = "  조회 결과 없음";
