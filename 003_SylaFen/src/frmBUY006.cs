@@ -169,10 +169,10 @@ public class frmBUY006 : Form
                 ProSearch();
                 return true;
             case Keys.F9:
-                GridReportHelper.PrintBuy006Report((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                GridReportHelper.PrintBuy006Report(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
                 return true;
             case Keys.F10:
-                GridReportHelper.ExcelExportBuy006((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                GridReportHelper.ExcelExportBuy006(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
                 return true;
             case Keys.Escape:
                 this.Close();
@@ -665,7 +665,7 @@ public class frmBUY006 : Form
 
     private void btnPrintSetup_Click(object? sender, EventArgs e)
     {
-        AppGlobals.ShowPrinterSetupDialog((Form)this);
+        AppGlobals.ShowPrinterSetupDialog(this);
     }
 
     private void btnClose_Click(object? sender, EventArgs e)
