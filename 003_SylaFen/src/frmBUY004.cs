@@ -217,21 +217,21 @@ namespace SylaFen
                 dgv.Rows.Clear();
                 dgvHap.Rows.Clear();
 
-                var _ln = new SylaFen.Core.Models.LedgerQuery { Saup = saup, StartYmd = stDate, EndYmd = edDate, CustCd = custCd };
+                var q = new SylaFen.Core.Models.LedgerQuery { Saup = saup, StartYmd = stDate, EndYmd = edDate, CustCd = custCd };
                 // The data comes from the API client when it is logged in, and otherwise from the
                 // local purchase service. Both receive the same query, and both must return the
                 // opening balance and the lines. The async call is blocked on the UI thread, so
                 // the form is unresponsive until it returns.
-                BuyLedgerData _buy = QuatafenApiClient.Instance.IsLoggedIn ? QuatafenApiClient.Instance.GetBuyLedgerAsync(_ln).GetAwaiter().GetResult() : new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetBuyLedger(_ln);
+                BuyLedgerData ledger = QuatafenApiClient.Instance.IsLoggedIn ? QuatafenApiClient.Instance.GetBuyLedgerAsync(q).GetAwaiter().GetResult() : new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetBuyLedger(q);
                 // The opening balance seeds the running balance. It must be set before any line is
                 // added, or every balance shown further down will be off.
-                rB = _buy.PrevBalance;
+                rB = ledger.PrevBalance;
 
                 // ① 기초 잔액 행 (이월잔액)
                 AddInitialRow(rB);
 
                 // ② 일자별 소계 그룹화
-                var groupedByDate = (from d in _buy.Lines
+                var groupedByDate = (from d in ledger.Lines
                     group d by d.ymd_110 into g
                     orderby g.Key
                     select g).ToList();

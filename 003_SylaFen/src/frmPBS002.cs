@@ -461,7 +461,7 @@ namespace SylaFen
 
                 decimal bBalance = 0, sumSale = 0, sumPurch = 0, sumCollect = 0, sumPay = 0;
 
-                var _q = new SylaFen.Core.Models.LedgerQuery {
+                var q = new SylaFen.Core.Models.LedgerQuery {
                     Saup = saupCd, GiYmd = giljaZero, StartYmd = stDate, EndYmd = edDate,
                     CustCd = custCd.Length > 0 ? custCd : null,
                 };
@@ -469,10 +469,10 @@ namespace SylaFen
                 // database; both return the same ledger shape, so the rest of the method does not
                 // care which source answered. The API call is blocked on synchronously, so the UI
                 // thread waits for the result.
-                var _d = QuatafenApiClient.Instance.IsLoggedIn
-                    ? QuatafenApiClient.Instance.GetSalesPurchaseLedgerAsync(_q).GetAwaiter().GetResult()
-                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetSalesPurchaseLedger(_q);
-                decimal baseSale = _d.BaseSale, basePurch = _d.BasePurchase;
+                var ledger = QuatafenApiClient.Instance.IsLoggedIn
+                    ? QuatafenApiClient.Instance.GetSalesPurchaseLedgerAsync(q).GetAwaiter().GetResult()
+                    : new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance)).GetSalesPurchaseLedger(q);
+                decimal baseSale = ledger.BaseSale, basePurch = ledger.BasePurchase;
                 // The opening balance is base sales minus base purchases. For example, a base sale
                 // of 1,000,000 and a base purchase of 400,000 give an opening balance of 600,000.
                 bBalance = baseSale - basePurch;
@@ -481,7 +481,7 @@ namespace SylaFen
                 // cell lands in 구분.
                 if (bBalance != 0) dgv.Rows.Add("", "", "", "", "", "", "", "", "", FmtN(baseSale), FmtN(basePurch), FmtN(bBalance), "기초");
 
-                var rows = _d.Rows;
+                var rows = ledger.Rows;
                 // Nothing to show only when there are no rows and no opening balance. A nonzero
                 // opening balance with no movements still shows its single row and skips the
                 // message.
@@ -520,10 +520,10 @@ namespace SylaFen
                 // cell and Rows[0] are the same row. The header text stays hidden because
                 // ConfigGrid turns row headers off.
                 dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell.Value = "합계";
-                var _hs = dgvHap.Rows[0].DefaultCellStyle;
-                _hs.BackColor = Color.FromArgb(255, 245, 220);
-                _hs.Font      = AppFontManager.GridRowFont(FontStyle.Bold);
-                _hs.ForeColor = Color.Black;
+                var hapStyle = dgvHap.Rows[0].DefaultCellStyle;
+                hapStyle.BackColor = Color.FromArgb(255, 245, 220);
+                hapStyle.Font      = AppFontManager.GridRowFont(FontStyle.Bold);
+                hapStyle.ForeColor = Color.Black;
 
                 // The count includes the opening-balance row when one was added.
                 lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}건 / 거래처 [{custCd}] / 기간 {stDate}~{edDate}";
