@@ -484,8 +484,8 @@ public class frmSALE011 : Form
 			foreach (Form mc in main.MdiChildren)
 			{
 				if (!(mc is frmSALE007 _f)) continue;
-				string _progId = (mc.Tag ?? "").ToString().Trim();
-				if (string.Equals(_progId, LedgerProgId, StringComparison.OrdinalIgnoreCase))
+				string progId = (mc.Tag ?? "").ToString().Trim();
+				if (string.Equals(progId, LedgerProgId, StringComparison.OrdinalIgnoreCase))
 				{
 					frm007 = _f;
 					break;

@@ -304,7 +304,7 @@ public class frmSALE018 : Form
             for (int k = 0; k < 12; k++)
                 _dgv.Columns[2 + k].HeaderText = yms[k].Substring(0, 4) + "-" + yms[k].Substring(4, 2);
 
-            var q0 = new SylaFen.Core.Models.LedgerQuery
+            var q = new SylaFen.Core.Models.LedgerQuery
             {
                 Saup      = AppGlobals.SaupCd,
                 StartYmd  = yms[0],
@@ -313,7 +313,7 @@ public class frmSALE018 : Form
                 CustCd    = cust.Length > 0 ? cust : null,
             };
             // 영업사원 관할 권한 범위를 조건에 싣는다 — 실을 수 없으면 조회하지 않는다
-            if (!Scope.Apply(q0, this, Text)) { return; }
+            if (!Scope.Apply(q, this, Text)) { return; }
 
             // API 로그인 상태이고 관할 제한이 없으면 API로, 그 외에는 DB 서비스로 조회
             IReadOnlyList<SylaFen.Core.Models.AnnualSaleRow> rowsAnnual;
@@ -321,11 +321,11 @@ public class frmSALE018 : Form
             // other case goes to the database service. The call blocks the UI thread until it
             // returns, and the wait cursor marks that.
             if (QuatafenApiClient.Instance.IsLoggedIn && !Scope.HasSacd)
-                rowsAnnual = QuatafenApiClient.Instance.GetSaleAnnualAsync(q0).GetAwaiter().GetResult();
+                rowsAnnual = QuatafenApiClient.Instance.GetSaleAnnualAsync(q).GetAwaiter().GetResult();
             else
             {
-                var _salesSvcA = new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance));
-                rowsAnnual = _salesSvcA.GetAnnual(q0);
+                var salesSvc = new SylaFen.Core.Services.SalesService(new SylaFen.Core.Data.SalesRepository(WinFormsDbConnectionProvider.Instance));
+                rowsAnnual = salesSvc.GetAnnual(q);
             }
             var rows = rowsAnnual;
 
