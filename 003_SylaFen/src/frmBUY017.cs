@@ -13,7 +13,7 @@ namespace SylaFen
 {
     /// <summary>frmBUY017 과세면세매입집계 — 상세조회. 매입월 전2개월 비교.
     /// 영업부서/매입처 조건 — 조건 패널 오버라이드. R/O.
-    /// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: PurchaseService.GetTaxExemptSummary /
+    /// 조회 (PurchaseService.GetTaxExemptSummary /
     /// QuatafenApiClient.GetTaxExemptSummaryAsync), 매출쪽 frmSALE017 과 같은 배치.</summary>
     [Microsoft.VisualBasic.CompilerServices.DesignerGenerated]
     public class frmBUY017 : CarReportBase

@@ -1,4 +1,4 @@
-// frmSALE006 — 상품별매출원장(품번별전표). 첫 커밋에 없던 화면: frmGA006·frmSAWON006 의 기반 (PARTS.md 규칙 2),
+// frmSALE006 — 상품별매출원장(품번별전표). frmGA006·frmSAWON006 의 기반,
 // 조회는 SalesService.GetProductLedger, 출력은 GridReportHelper.PrintSale006Report / ExcelExportSale006.
 using Dapper;
 using Microsoft.Data.SqlClient;

@@ -5,7 +5,7 @@ using SylaFen.Core.Services;
 namespace SylaFen;
 
 /// <summary>
-/// 월매출 신장 조회. 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesService.GetMonthlyGrowth /
+/// 월매출 신장 조회 (SalesService.GetMonthlyGrowth /
 /// QuatafenApiClient.GetSaleMonthlyGrowthAsync) = 매입쪽 frmBUY015 상속.
 ///  - 매출 조회, 담당 거래처 범위(Scope), 보고서 GridReportHelper.PrintSale015Report / ExcelExportSale015 만 다름
 /// </summary>

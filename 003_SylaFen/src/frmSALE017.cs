@@ -5,7 +5,7 @@ using SylaFen.Core.Services;
 namespace SylaFen;
 
 /// <summary>frmSALE017 과세면세매출집계 — 상세조회. 매출월 전2개월 비교.
-/// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesService.GetTaxExemptSummary /
+/// 조회 (SalesService.GetTaxExemptSummary /
 /// QuatafenApiClient.GetSaleTaxExemptSummaryAsync) = 차량용 frmCARSALE017 상속.
 /// 사업장, 담당 거래처 범위(Scope), 매출처 검색, 집계 조회만 다름.</summary>
 public class frmSALE017 : frmCARSALE017

@@ -9,7 +9,7 @@ using SylaFen.Core.Services;
 namespace SylaFen;
 
 /// <summary>년간매출매입현황 — 기준월 이하 최근 N개월의 월별 매입·매출·차액.
-/// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesService.GetAnnualSalePurchase /
+/// 조회 (SalesService.GetAnnualSalePurchase /
 /// QuatafenApiClient.GetSaleAnnualSalePurchaseAsync), 차량용 frmCARSALE021 과 같은 화면에
 /// 본 사업장·담당 범위(SalesScope)로 조회한다.</summary>
 public class frmSALE021 : frmCARSALE021

@@ -6,7 +6,7 @@ namespace SylaFen
 {
     /// <summary>
     /// frmSALE026.cs — 년간품목매출현황
-    /// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesService.GetAnnualByProduct /
+    /// 조회 (SalesService.GetAnnualByProduct /
     /// QuatafenApiClient.GetSaleAnnualByProductAsync), 차량용 frmCARSALE026 과 같은 화면에
     /// 본 사업장·담당 범위(SalesScope)로 조회한다.
     /// </summary>

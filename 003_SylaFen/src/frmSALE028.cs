@@ -6,7 +6,7 @@ namespace SylaFen;
 
 /// <summary>
 /// 매출일보(일일매출조회).
-/// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesDailyReportService.GetForCustomerAsync, 매출처 일보)
+/// 조회 (SalesDailyReportService.GetForCustomerAsync, 매출처 일보)
 /// = 차량용 frmCARSALE028 상속. 사업장, 담당 거래처 범위(Scope), 매출처 검색, 일보 조회만 다름.
 /// </summary>
 public class frmSALE028 : frmCARSALE028

@@ -3,7 +3,7 @@ namespace SylaFen
     using SylaFen.Core.Models;
 
     /// <summary>월결산서 — 월 매출·매출원가·영업경비·이익과 미수/미지급/현금 잔고.
-    /// 첫 커밋에 없던 화면 (PARTS.md 규칙 3: SalesService.GetMonthSettlement /
+    /// 조회 (SalesService.GetMonthSettlement /
     /// QuatafenApiClient.GetMonthSettlementAsync), 재고 기준 frmSALE032 와 같은 화면에서
     /// 재고 행 없이 매출 전표의 원가로 결산한다.</summary>
     public class frmSALE031 : frmSALE032
