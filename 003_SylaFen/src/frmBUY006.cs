@@ -845,7 +845,7 @@ public class frmBUY006 : Form
         ((DataGridViewBand)dgv.Columns[6]).Visible = false;
         ((DataGridViewBand)dgv.Columns[16]).Visible = false;
         dgv.DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
-        foreach (DataGridViewColumn column in (BaseCollection)dgv.Columns)
+        foreach (DataGridViewColumn column in dgv.Columns)
         {
             // Programmatic sort mode disables header-click sorting. Sorting would scatter the
             // subtotal rows away from their groups.
@@ -880,7 +880,7 @@ public class frmBUY006 : Form
             int totIdx = -1;
             int unitBoxIdx = -1;
             int unitEaIdx = -1;
-            foreach (DataGridViewColumn column in (BaseCollection)g.Columns)
+            foreach (DataGridViewColumn column in g.Columns)
             {
                 switch ((column.HeaderText ?? "").Trim())
                 {

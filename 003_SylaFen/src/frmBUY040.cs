@@ -588,7 +588,7 @@ public class frmBUY040 : Form
 		dgvHap.AllowUserToResizeRows = false;
 		dgvHap.SetBounds(558, 1, 282, 46);
 		dgvHap.Columns.Add(NewCol("미지급금", 218, ContentAlignment.MiddleRight));
-		foreach (DataGridViewColumn col in (BaseCollection)dgvHap.Columns)
+		foreach (DataGridViewColumn col in dgvHap.Columns)
 		{
 			col.SortMode = DataGridViewColumnSortMode.NotSortable;
 			col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
@@ -610,7 +610,7 @@ public class frmBUY040 : Form
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
 		// Programmatic sort mode shows no header click sorting, so the row order from the query
 		// stays as it is.
-		foreach (object col in (BaseCollection)dgv.Columns)
+		foreach (object col in dgv.Columns)
 		{
 			((DataGridViewColumn)col).SortMode = DataGridViewColumnSortMode.Programmatic;
 		}

@@ -892,7 +892,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private List<DataGridViewRow> CheckedRows()
 	{
-		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>((System.Collections.IEnumerable)dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[G_SEL].Value ?? ((object)false))).ToList();
+		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>(dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[G_SEL].Value ?? ((object)false))).ToList();
 	}
 
 	private static string Cell(DataGridViewRow row, int idx)
