@@ -1095,8 +1095,8 @@ public class frmBUY005 : Form
 				}
 				else if (i + 1 < order.Length)
 				{
-					((Control)order[i + 1]).Focus();
-					((TextBoxBase)order[i + 1]).SelectAll();
+					order[i + 1].Focus();
+					order[i + 1].SelectAll();
 				}
 				break;
 			}
@@ -1282,8 +1282,8 @@ public class frmBUY005 : Form
 		dgv.Columns.Add(NewCol("구분", 55, ContentAlignment.MiddleCenter));
 		dgv.Columns.Add(NewCol("과세", 55, ContentAlignment.MiddleCenter));
 		dgv.Columns.Add(NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
-		((DataGridViewBand)dgv.Columns[3]).Visible = false;
-		((DataGridViewBand)dgv.Columns[4]).Visible = false;
+		dgv.Columns[3].Visible = false;
+		dgv.Columns[4].Visible = false;
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
 		foreach (DataGridViewColumn column in dgv.Columns)
 		{
@@ -1299,10 +1299,10 @@ public class frmBUY005 : Form
 		lblStatus.Spring = true;
 		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
 		stBar.Items.Add(lblStatus);
-		this.Controls.Add((Control)dgv);
-		this.Controls.Add((Control)pnlSearch);
-		this.Controls.Add((Control)tsMain);
-		this.Controls.Add((Control)stBar);
+		this.Controls.Add(dgv);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
 		this.ResumeLayout(false);

@@ -693,7 +693,7 @@ public class frmBUY006 : Form
                 }
                 else if (i + 1 < order.Length)
                 {
-                    ((Control)order[i + 1]).Focus();
+                    order[i + 1].Focus();
                     order[i + 1].SelectAll();
                 }
                 break;
@@ -841,9 +841,9 @@ public class frmBUY006 : Form
         };
         dataGridView.Columns.AddRange(columns);
         dgv.Columns.Add(NewCol("참고사항", 120, System.Drawing.ContentAlignment.MiddleLeft));
-        ((DataGridViewBand)dgv.Columns[3]).Visible = false;
-        ((DataGridViewBand)dgv.Columns[6]).Visible = false;
-        ((DataGridViewBand)dgv.Columns[16]).Visible = false;
+        dgv.Columns[3].Visible = false;
+        dgv.Columns[6].Visible = false;
+        dgv.Columns[16].Visible = false;
         dgv.DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
         foreach (DataGridViewColumn column in dgv.Columns)
         {

@@ -335,8 +335,8 @@ public class frmBUY040 : Form
 				// The total grid always holds exactly one row after a successful search, which is
 				// why row 0 is styled below.
 				dgvHap.Rows.Add(FmtN(total));
-				((DataGridViewCell)dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell).Value = "합계";
-				DataGridViewCellStyle defaultCellStyle = ((DataGridViewBand)dgvHap.Rows[0]).DefaultCellStyle;
+				dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell.Value = "합계";
+				DataGridViewCellStyle defaultCellStyle = dgvHap.Rows[0].DefaultCellStyle;
 				defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
 				defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 				defaultCellStyle.ForeColor = Color.Black;
@@ -451,8 +451,8 @@ public class frmBUY040 : Form
 				}
 				if (i + 1 < order.Length)
 				{
-					((Control)order[i + 1]).Focus();
-					((TextBoxBase)order[i + 1]).SelectAll();
+					order[i + 1].Focus();
+					order[i + 1].SelectAll();
 				}
 			}
 			break;

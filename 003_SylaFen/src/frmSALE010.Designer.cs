@@ -269,7 +269,7 @@ namespace SylaFen
                 });
 
                 DataGridViewRow hapRow = dgvHap.Rows[dgvHap.Rows.Count - 1];
-                ((DataGridViewCell)hapRow.HeaderCell).Value = "합계";
+                hapRow.HeaderCell.Value = "합계";
                 DataGridViewCellStyle hapStyle = hapRow.DefaultCellStyle;
                 hapStyle.BackColor = Color.FromArgb(255, 245, 220);
                 hapStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);

@@ -460,8 +460,8 @@ public class frmSALE013 : Form
 			{
 				if (i + 1 < order.Length)
 				{
-					((Control)order[i + 1]).Focus();
-					((TextBoxBase)order[i + 1]).SelectAll();
+					order[i + 1].Focus();
+					order[i + 1].SelectAll();
 				}
 				break;
 			}

@@ -758,7 +758,7 @@ public class frmSALE038 : Form
 		// The eleven values must stay in the same order as the dgvHap columns, which start with
 		// the label column 구분.
 		int idx = dgvHap.Rows.Add(label, FmtN(jun), FmtN(sale), FmtN(bp), FmtN(sun), FmtN(cash), FmtN(card), FmtN(bank), FmtN(kum), FmtN(halin), FmtN(hun));
-		DataGridViewCellStyle st = ((DataGridViewBand)dgvHap.Rows[idx]).DefaultCellStyle;
+		DataGridViewCellStyle st = dgvHap.Rows[idx].DefaultCellStyle;
 		st.BackColor = bg;
 		st.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 		st.ForeColor = Color.Black;
@@ -840,7 +840,7 @@ public class frmSALE038 : Form
 			{
 				if (i + 1 < seq.Length)
 				{
-					((Control)seq[i + 1]).Focus();
+					seq[i + 1].Focus();
 					seq[i + 1].SelectAll();
 				}
 				else
