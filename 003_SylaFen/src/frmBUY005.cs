@@ -709,9 +709,7 @@ public class frmBUY005 : Form
 			ErrorLogger.Log("frmBUY005.LoadCombos", ex);
 		}
 		cboVatGb.Items.Clear();
-		ComboBox.ObjectCollection items = cboVatGb.Items;
-		object[] items2 = new string[3] { "", "과세", "면세" };
-		items.AddRange(items2);
+		cboVatGb.Items.AddRange(new string[3] { "", "과세", "면세" });
 		cboBuseCd.SelectedIndex = 0;
 		cboVatGb.SelectedIndex = 0;
 	}

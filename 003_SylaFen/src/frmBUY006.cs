@@ -257,11 +257,9 @@ public class frmBUY006 : Form
             ErrorLogger.Log("frmBUY006.LoadCombos", ex);
         }
         cboVatGb.Items.Clear();
-        ComboBox.ObjectCollection items = cboVatGb.Items;
         // Tax type has fixed choices (blank, taxable, exempt), so it never depends on the
         // database.
-        object[] items2 = new string[3] { "", "과세", "면세" };
-        items.AddRange(items2);
+        cboVatGb.Items.AddRange(new string[3] { "", "과세", "면세" });
         cboBuseCd.SelectedIndex = 0;
         cboCarCd.SelectedIndex = 0;
         cboOrGb.SelectedIndex = 0;
@@ -798,10 +796,8 @@ public class frmBUY006 : Form
         SetTsBtn(btnExcel, "엑셀(F10)", System.Drawing.Color.FromArgb(0, 130, 80));
         SetTsBtn(btnPrintSetup, "설정(F12)", System.Drawing.Color.FromArgb(80, 90, 120));
         SetTsBtn(btnClose, "종료(ESC)", System.Drawing.Color.FromArgb(180, 60, 60));
-        ToolStripItemCollection items = tsMain.Items;
         // The toolbar order here differs from the F-key order: print, setup, then Excel.
-        ToolStripItem[] items2 = new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose };
-        items.AddRange(items2);
+        tsMain.Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
         pnlSearch.Dock = DockStyle.Top;
         pnlSearch.Height = 96;
         pnlSearch.BackColor = SaleReportHelper.PanelBg;

@@ -208,9 +208,7 @@ public class frmBUY040 : Form
 			ErrorLogger.Log("frmBUY040.LoadCombos", ex);
 		}
 		cboSearch.Items.Clear();
-		ComboBox.ObjectCollection items = cboSearch.Items;
-		object[] items2 = new string[2] { "", "미지급" };
-		items.AddRange(items2);
+		cboSearch.Items.AddRange(new string[2] { "", "미지급" });
 		cboBuseCd.SelectedIndex = 0;
 		cboCarCd.SelectedIndex = 0;
 		cboSearch.SelectedIndex = 1;

@@ -769,8 +769,7 @@ public class frmPBS003 : Form
 		}
 		cboVatGb.Items.Clear();
 		// The tax-status choices are fixed and sent as their displayed text.
-		object[] items = new string[3] { "", "과세", "면세" };
-		cboVatGb.Items.AddRange(items);
+		cboVatGb.Items.AddRange(new string[3] { "", "과세", "면세" });
 		cboBuseCd.SelectedIndex = 0;
 		cboCarCd.SelectedIndex = 0;
 		cboOrGb.SelectedIndex = 0;
