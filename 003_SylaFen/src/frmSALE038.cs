@@ -586,16 +586,16 @@ public class frmSALE038 : Form
 					_buseMap.Add(disp, item.Item1);
 				}
 			}
-			foreach (var item2 in conn.Query<(string, string)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='C' ORDER BY code_010", new
+			foreach (var carItem in conn.Query<(string, string)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010=@S AND gubun_010='C' ORDER BY code_010", new
 			{
 				S = AppGlobals.SaupCd
 			}).AsList())
 			{
-				string disp2 = (item2.Item1 + " " + item2.Item2).Trim();
-				cboCarCd.Items.Add(disp2);
-				if (!_carMap.ContainsKey(disp2))
+				string carDisp = (carItem.Item1 + " " + carItem.Item2).Trim();
+				cboCarCd.Items.Add(carDisp);
+				if (!_carMap.ContainsKey(carDisp))
 				{
-					_carMap.Add(disp2, item2.Item1);
+					_carMap.Add(carDisp, carItem.Item1);
 				}
 			}
 		}
@@ -1111,15 +1111,15 @@ public class frmSALE038 : Form
 			ga = DataGridViewContentAlignment.MiddleRight;
 			break;
 		}
-		DataGridViewTextBoxColumn dataGridViewTextBoxColumn = new DataGridViewTextBoxColumn();
-		dataGridViewTextBoxColumn.HeaderText = text;
-		dataGridViewTextBoxColumn.Width = width;
-		dataGridViewTextBoxColumn.DefaultCellStyle = new DataGridViewCellStyle
+		DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn();
+		col.HeaderText = text;
+		col.Width = width;
+		col.DefaultCellStyle = new DataGridViewCellStyle
 		{
 			Alignment = ga,
 			ForeColor = Color.Black
 		};
-		return dataGridViewTextBoxColumn;
+		return col;
 	}
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
