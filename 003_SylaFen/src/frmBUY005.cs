@@ -144,17 +144,17 @@ public class frmBUY005 : Form
 		{
 			// The handler is moved from the old button to the new one on every assignment, so
 			// replacing the control never leaves two subscriptions.
-			EventHandler value2 = btnSearch_Click;
+			EventHandler clickHandler = btnSearch_Click;
 			ToolStripButton btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click -= value2;
+				btnSearch.Click -= clickHandler;
 			}
 			_btnSearch = value;
 			btnSearch = _btnSearch;
 			if (btnSearch != null)
 			{
-				btnSearch.Click += value2;
+				btnSearch.Click += clickHandler;
 			}
 		}
 	}
@@ -169,17 +169,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPrint_Click;
+			EventHandler clickHandler = btnPrint_Click;
 			ToolStripButton btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click -= value2;
+				btnPrint.Click -= clickHandler;
 			}
 			_btnPrint = value;
 			btnPrint = _btnPrint;
 			if (btnPrint != null)
 			{
-				btnPrint.Click += value2;
+				btnPrint.Click += clickHandler;
 			}
 		}
 	}
@@ -194,17 +194,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnExcel_Click;
+			EventHandler clickHandler = btnExcel_Click;
 			ToolStripButton btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click -= value2;
+				btnExcel.Click -= clickHandler;
 			}
 			_btnExcel = value;
 			btnExcel = _btnExcel;
 			if (btnExcel != null)
 			{
-				btnExcel.Click += value2;
+				btnExcel.Click += clickHandler;
 			}
 		}
 	}
@@ -219,17 +219,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPrintSetup_Click;
+			EventHandler clickHandler = btnPrintSetup_Click;
 			ToolStripButton btnPrintSetup = _btnPrintSetup;
 			if (btnPrintSetup != null)
 			{
-				btnPrintSetup.Click -= value2;
+				btnPrintSetup.Click -= clickHandler;
 			}
 			_btnPrintSetup = value;
 			btnPrintSetup = _btnPrintSetup;
 			if (btnPrintSetup != null)
 			{
-				btnPrintSetup.Click += value2;
+				btnPrintSetup.Click += clickHandler;
 			}
 		}
 	}
@@ -244,17 +244,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnClose_Click;
+			EventHandler clickHandler = btnClose_Click;
 			ToolStripButton btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click -= value2;
+				btnClose.Click -= clickHandler;
 			}
 			_btnClose = value;
 			btnClose = _btnClose;
 			if (btnClose != null)
 			{
-				btnClose.Click += value2;
+				btnClose.Click += clickHandler;
 			}
 		}
 	}
@@ -269,20 +269,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				((Control)txtStYY).KeyDown -= value2;
-				((Control)txtStYY).Enter -= value3;
+				txtStYY.KeyDown -= keyDownHandler;
+				txtStYY.Enter -= enterHandler;
 			}
 			_txtStYY = value;
 			txtStYY = _txtStYY;
 			if (txtStYY != null)
 			{
-				((Control)txtStYY).KeyDown += value2;
-				((Control)txtStYY).Enter += value3;
+				txtStYY.KeyDown += keyDownHandler;
+				txtStYY.Enter += enterHandler;
 			}
 		}
 	}
@@ -297,20 +297,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				((Control)txtStMM).KeyDown -= value2;
-				((Control)txtStMM).Enter -= value3;
+				txtStMM.KeyDown -= keyDownHandler;
+				txtStMM.Enter -= enterHandler;
 			}
 			_txtStMM = value;
 			txtStMM = _txtStMM;
 			if (txtStMM != null)
 			{
-				((Control)txtStMM).KeyDown += value2;
-				((Control)txtStMM).Enter += value3;
+				txtStMM.KeyDown += keyDownHandler;
+				txtStMM.Enter += enterHandler;
 			}
 		}
 	}
@@ -325,20 +325,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				((Control)txtStDD).KeyDown -= value2;
-				((Control)txtStDD).Enter -= value3;
+				txtStDD.KeyDown -= keyDownHandler;
+				txtStDD.Enter -= enterHandler;
 			}
 			_txtStDD = value;
 			txtStDD = _txtStDD;
 			if (txtStDD != null)
 			{
-				((Control)txtStDD).KeyDown += value2;
-				((Control)txtStDD).Enter += value3;
+				txtStDD.KeyDown += keyDownHandler;
+				txtStDD.Enter += enterHandler;
 			}
 		}
 	}
@@ -353,20 +353,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				((Control)txtEdYY).KeyDown -= value2;
-				((Control)txtEdYY).Enter -= value3;
+				txtEdYY.KeyDown -= keyDownHandler;
+				txtEdYY.Enter -= enterHandler;
 			}
 			_txtEdYY = value;
 			txtEdYY = _txtEdYY;
 			if (txtEdYY != null)
 			{
-				((Control)txtEdYY).KeyDown += value2;
-				((Control)txtEdYY).Enter += value3;
+				txtEdYY.KeyDown += keyDownHandler;
+				txtEdYY.Enter += enterHandler;
 			}
 		}
 	}
@@ -381,20 +381,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				((Control)txtEdMM).KeyDown -= value2;
-				((Control)txtEdMM).Enter -= value3;
+				txtEdMM.KeyDown -= keyDownHandler;
+				txtEdMM.Enter -= enterHandler;
 			}
 			_txtEdMM = value;
 			txtEdMM = _txtEdMM;
 			if (txtEdMM != null)
 			{
-				((Control)txtEdMM).KeyDown += value2;
-				((Control)txtEdMM).Enter += value3;
+				txtEdMM.KeyDown += keyDownHandler;
+				txtEdMM.Enter += enterHandler;
 			}
 		}
 	}
@@ -409,20 +409,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				((Control)txtEdDD).KeyDown -= value2;
-				((Control)txtEdDD).Enter -= value3;
+				txtEdDD.KeyDown -= keyDownHandler;
+				txtEdDD.Enter -= enterHandler;
 			}
 			_txtEdDD = value;
 			txtEdDD = _txtEdDD;
 			if (txtEdDD != null)
 			{
-				((Control)txtEdDD).KeyDown += value2;
-				((Control)txtEdDD).Enter += value3;
+				txtEdDD.KeyDown += keyDownHandler;
+				txtEdDD.Enter += enterHandler;
 			}
 		}
 	}
@@ -493,23 +493,23 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = txtCustNm_KeyDown;
-			EventHandler value3 = txtCustNm_TextChanged;
-			EventHandler value4 = txt_Enter;
+			KeyEventHandler keyDownHandler = txtCustNm_KeyDown;
+			EventHandler textChangedHandler = txtCustNm_TextChanged;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				((Control)txtCustNm).KeyDown -= value2;
-				((Control)txtCustNm).TextChanged -= value3;
-				((Control)txtCustNm).Enter -= value4;
+				txtCustNm.KeyDown -= keyDownHandler;
+				txtCustNm.TextChanged -= textChangedHandler;
+				txtCustNm.Enter -= enterHandler;
 			}
 			_txtCustNm = value;
 			txtCustNm = _txtCustNm;
 			if (txtCustNm != null)
 			{
-				((Control)txtCustNm).KeyDown += value2;
-				((Control)txtCustNm).TextChanged += value3;
-				((Control)txtCustNm).Enter += value4;
+				txtCustNm.KeyDown += keyDownHandler;
+				txtCustNm.TextChanged += textChangedHandler;
+				txtCustNm.Enter += enterHandler;
 			}
 		}
 	}
@@ -524,20 +524,20 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			KeyEventHandler value2 = ymd_KeyDown;
-			EventHandler value3 = txt_Enter;
+			KeyEventHandler keyDownHandler = ymd_KeyDown;
+			EventHandler enterHandler = txt_Enter;
 			TextBox txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				((Control)txtCustCd).KeyDown -= value2;
-				((Control)txtCustCd).Enter -= value3;
+				txtCustCd.KeyDown -= keyDownHandler;
+				txtCustCd.Enter -= enterHandler;
 			}
 			_txtCustCd = value;
 			txtCustCd = _txtCustCd;
 			if (txtCustCd != null)
 			{
-				((Control)txtCustCd).KeyDown += value2;
-				((Control)txtCustCd).Enter += value3;
+				txtCustCd.KeyDown += keyDownHandler;
+				txtCustCd.Enter += enterHandler;
 			}
 		}
 	}
@@ -552,17 +552,17 @@ public class frmBUY005 : Form
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		set
 		{
-			EventHandler value2 = btnPickCust_Click;
+			EventHandler clickHandler = btnPickCust_Click;
 			Button btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				((Control)btnPickCust).Click -= value2;
+				btnPickCust.Click -= clickHandler;
 			}
 			_btnPickCust = value;
 			btnPickCust = _btnPickCust;
 			if (btnPickCust != null)
 			{
-				((Control)btnPickCust).Click += value2;
+				btnPickCust.Click += clickHandler;
 			}
 		}
 	}
@@ -583,10 +583,10 @@ public class frmBUY005 : Form
 
 	public frmBUY005()
 	{
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Control)this).Resize += new EventHandler(Form_Resize);
-		((Form)this).Load += new EventHandler(Form_Load);
-		((Form)this).Shown += new EventHandler(Form_Shown);
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
+		this.Load += new EventHandler(Form_Load);
+		this.Shown += new EventHandler(Form_Shown);
 		// InitializeComponent is empty; all controls are built in InitializeComponent_Impl.
 		// Assigning them through the properties is what attaches their event handlers.
 		InitializeComponent();
@@ -607,7 +607,7 @@ public class frmBUY005 : Form
 	private void Form_Shown(object sender, EventArgs e)
 	{
 		_formShown = true;
-		((Control)txtCustNm).Focus();
+		txtCustNm.Focus();
 	}
 
 	private void Form_FormClosed(object sender, FormClosedEventArgs e)
@@ -624,7 +624,7 @@ public class frmBUY005 : Form
 		// Size and position are saved on every resize only after the form has been shown, so the
 		// restore in Load and the layout during construction do not overwrite the saved values.
 		// Minimized bounds are never stored.
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -632,25 +632,24 @@ public class frmBUY005 : Form
 
 	protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 	{
-		Keys val = keyData;
 		// Keys are compared as enum values; Escape and F6 both fall under F6, F9 prints, F10
 		// exports. F12 is shown on the setup button but is not handled here.
-		if (val <= Keys.F6)
+		if (keyData <= Keys.F6)
 		{
-			if (val == Keys.Escape)
+			if (keyData == Keys.Escape)
 			{
-				((Form)this).Close();
+				this.Close();
 				return true;
 			}
-			if (val == Keys.F6)
+			if (keyData == Keys.F6)
 			{
 				ProSearch();
 				return true;
 			}
 		}
-		else if (val != Keys.F9)
+		else if (keyData != Keys.F9)
 		{
-			if (val == Keys.F10)
+			if (keyData == Keys.F10)
 			{
 				GridReportHelper.ExcelExportBuy005(this, dgv, null, "일자별매입원장", BuildPeriodStr(), BuildCustDisplay());
 				return true;
@@ -668,12 +667,12 @@ public class frmBUY005 : Form
 	{
 		DateTime now = DateTime.Now;
 		DateTime dateTime = new DateTime(now.Year, now.Month, 1);
-		((Control)txtStYY).Text = dateTime.ToString("yyyy");
-		((Control)txtStMM).Text = dateTime.ToString("MM");
-		((Control)txtStDD).Text = "01";
-		((Control)txtEdYY).Text = now.ToString("yyyy");
-		((Control)txtEdMM).Text = now.ToString("MM");
-		((Control)txtEdDD).Text = now.ToString("dd");
+		txtStYY.Text = dateTime.ToString("yyyy");
+		txtStMM.Text = dateTime.ToString("MM");
+		txtStDD.Text = "01";
+		txtEdYY.Text = now.ToString("yyyy");
+		txtEdMM.Text = now.ToString("MM");
+		txtEdDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
@@ -692,13 +691,13 @@ public class frmBUY005 : Form
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
-					string item2 = (item.Item1 + " " + item.Item2).Trim();
-					cboBuseCd.Items.Add(item2);
+					string display = (item.Item1 + " " + item.Item2).Trim();
+					cboBuseCd.Items.Add(display);
 					// Duplicate display texts keep the first code, because Dictionary.Add would
 					// throw on a repeat key.
-					if (!_buseMap.ContainsKey(item2))
+					if (!_buseMap.ContainsKey(display))
 					{
-						_buseMap.Add(item2, item.Item1);
+						_buseMap.Add(display, item.Item1);
 					}
 				}
 			}
@@ -710,34 +709,32 @@ public class frmBUY005 : Form
 			ErrorLogger.Log("frmBUY005.LoadCombos", ex);
 		}
 		cboVatGb.Items.Clear();
-		ComboBox.ObjectCollection items = cboVatGb.Items;
-		object[] items2 = new string[3] { "", "과세", "면세" };
-		items.AddRange(items2);
-		((ListControl)cboBuseCd).SelectedIndex = 0;
-		((ListControl)cboVatGb).SelectedIndex = 0;
+		cboVatGb.Items.AddRange(new string[3] { "", "과세", "면세" });
+		cboBuseCd.SelectedIndex = 0;
+		cboVatGb.SelectedIndex = 0;
 	}
 
 	private string GetBuseCd()
 	{
-		string value = (((Control)cboBuseCd).Text ?? "").Trim();
-		if (value.Length == 0)
+		string selected = (cboBuseCd.Text ?? "").Trim();
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		string value2;
-		if (_buseMap.TryGetValue(value, out value2))
+		string code;
+		if (_buseMap.TryGetValue(selected, out code))
 		{
-			return value2;
+			return code;
 		}
 		// The combo text is "code name"; when it is not in the map, everything before the first
 		// space is taken as the code. With no space, or a leading space, the whole text is
 		// returned.
-		int num = value.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return value;
+			return selected;
 		}
-		return value.Substring(0, num);
+		return selected.Substring(0, space);
 	}
 
 	private void txtCustNm_KeyDown(object sender, KeyEventArgs e)
@@ -763,9 +760,9 @@ public class frmBUY005 : Form
 	{
 		// Clearing the supplier name also clears the code, so the search no longer filters by a
 		// supplier whose name was erased.
-		if (((Control)txtCustNm).Text.Trim().Length == 0)
+		if (txtCustNm.Text.Trim().Length == 0)
 		{
-			((Control)txtCustCd).Text = "";
+			txtCustCd.Text = "";
 		}
 	}
 
@@ -780,10 +777,10 @@ public class frmBUY005 : Form
 	/// </summary>
 	private void DoCustSearch()
 	{
-		string keyword = (((Control)txtCustNm).Text ?? "").Trim();
+		string keyword = (txtCustNm.Text ?? "").Trim();
 		if (keyword.Length == 0)
 		{
-			((Control)txtCustNm).Focus();
+			txtCustNm.Focus();
 			return;
 		}
 		try
@@ -791,8 +788,8 @@ public class frmBUY005 : Form
 			CustSearchResult custSearchResult = CustSearchHelper.Search(keyword, "매입처", "", this);
 			if (custSearchResult != null)
 			{
-				((Control)txtCustCd).Text = custSearchResult.CustCd;
-				((Control)txtCustNm).Text = custSearchResult.Sangho;
+				txtCustCd.Text = custSearchResult.CustCd;
+				txtCustNm.Text = custSearchResult.Sangho;
 			}
 		}
 		catch (Exception ex)
@@ -803,145 +800,145 @@ public class frmBUY005 : Form
 
 	private void ProSearch()
 	{
-		string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-		string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		string buseCd = GetBuseCd();
-		string text3 = (((Control)cboVatGb).Text ?? "").Trim();
-		string text4 = (((Control)txtCustCd).Text ?? "").Trim();
+		string vatGb = (cboVatGb.Text ?? "").Trim();
+		string custCd = (txtCustCd.Text ?? "").Trim();
 		string saup = AppGlobals.SaupCd;
 		try
 		{
 			this.Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			dgv.SuspendLayout();
 			dgv.Rows.Clear();
-			var val = new LedgerQuery
+			var q = new LedgerQuery
 			{
 				Saup = saup,
-				StartYmd = text,
-				EndYmd = text2,
+				StartYmd = stYmd,
+				EndYmd = edYmd,
 				Buse = buseCd,
-				VatGb = text3,
-				CustCd = text4
+				VatGb = vatGb,
+				CustCd = custCd
 			};
 			// Reads through the API client when it is logged in, otherwise straight from the
 			// database through PurchaseService; both paths yield the same Rows list. The async
 			// call is blocked on with GetResult, so the UI thread waits until the rows arrive.
-			IReadOnlyList<PurchaseRow> readOnlyList = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(val) : QuatafenApiClient.Instance.GetPurchasesAsync(val).GetAwaiter().GetResult()).Rows;
-			if (readOnlyList.Count == 0)
+			IReadOnlyList<PurchaseRow> rows = ((!QuatafenApiClient.Instance.IsLoggedIn) ? new PurchaseService(new PurchaseRepository(WinFormsDbConnectionProvider.Instance)).GetPurchases(q) : QuatafenApiClient.Instance.GetPurchasesAsync(q).GetAwaiter().GetResult()).Rows;
+			if (rows.Count == 0)
 			{
-				((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
-				MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				lblStatus.Text = "  조회 결과 없음";
+				MessageBox.Show("조회 데이터가 없습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
-			string text5 = "";
-			string text6 = "";
+			string prevYmd = "";
+			string prevCustCd = "";
 			string custName = "";
-			decimal[] src = new decimal[3];
-			decimal[] src2 = new decimal[3];
-			decimal[] src3 = new decimal[3];
-			foreach (PurchaseRow item in readOnlyList)
+			decimal[] custSum = new decimal[3];
+			decimal[] daySum = new decimal[3];
+			decimal[] totalSum = new decimal[3];
+			foreach (PurchaseRow item in rows)
 			{
 				string ymd = item.ymd;
 				string custcd_ = item.custcd_110;
 				// Closes the supplier subtotal when either the supplier or the date changes, so
 				// one supplier's lines across two days get two subtotals. This must run before the
 				// day subtotal so that the last supplier's subtotal sits above its day's total.
-				// text6 empty means no line has been seen yet.
-				if (text6.Length > 0 && ((custcd_ ?? "") != (text6 ?? "") || (ymd ?? "") != (text5 ?? "")))
+				// prevCustCd empty means no line has been seen yet.
+				if (prevCustCd.Length > 0 && ((custcd_ ?? "") != (prevCustCd ?? "") || (ymd ?? "") != (prevYmd ?? "")))
 				{
-					AddCustSubtotal(custName, src);
-					Array.Clear(src, 0, src.Length);
+					AddCustSubtotal(custName, custSum);
+					Array.Clear(custSum, 0, custSum.Length);
 				}
 				// The day subtotal is closed only on a date change, after the supplier subtotal of
 				// that day. The rows are assumed to arrive ordered by date and then supplier;
 				// unordered input would split groups into many small subtotals.
-				if (text5.Length > 0 && (ymd ?? "") != (text5 ?? ""))
+				if (prevYmd.Length > 0 && (ymd ?? "") != (prevYmd ?? ""))
 				{
-					AddDaySubtotal(text5, src2);
-					Array.Clear(src2, 0, src2.Length);
+					AddDaySubtotal(prevYmd, daySum);
+					Array.Clear(daySum, 0, daySum.Length);
 				}
 				// The date, code and name columns are filled only on the first line of a new date
 				// or supplier, leaving repeats blank. Comparison is against the previous line, not
 				// against the current group.
-				bool flag = (ymd ?? "") != (text5 ?? "");
-				bool num = (custcd_ ?? "") != (text6 ?? "");
-				bool flag2 = (custcd_ ?? "") != (text6 ?? "");
-				string text7 = flag ? FormatYmdShort(ymd) : "";
-				string text8 = (num ? custcd_ : "");
-				string value = (flag2 ? (item.sangho_030 ?? "").Trim() : "");
-				string value2 = (item.junno_110 ?? "").Trim();
-				int? num2 = item.seq_110;
-				string text9 = num2.HasValue ? num2.Value.ToString() : "";
-				string text10 = (item.jpcd_110 ?? "").Trim();
-				string text11 = (item.jpnm_020 ?? "").Trim();
-				string text12 = (item.unit_020 ?? "").Trim();
-				string text13 = (item.danwi_020 ?? "").Trim();
-				string text14 = FmtN(item.boxqty_110);
-				string text15 = FmtN(item.eaqty_110);
-				string text16 = FmtN(item.totqty_110);
-				string text17 = FmtN(item.boxga_110);
-				string text18 = FmtN(item.ibeaga_110);
-				string text19 = FmtN(item.amt_110);
-				string text20 = FmtN(item.vat_110);
-				string text21 = FmtN(item.hap_110);
-				string text22 = (item.gubun_110 ?? "").Trim();
+				bool newYmd = (ymd ?? "") != (prevYmd ?? "");
+				bool newCustCd = (custcd_ ?? "") != (prevCustCd ?? "");
+				bool newCustNm = (custcd_ ?? "") != (prevCustCd ?? "");
+				string ymdCell = newYmd ? FormatYmdShort(ymd) : "";
+				string custCdCell = (newCustCd ? custcd_ : "");
+				string custNmCell = (newCustNm ? (item.sangho_030 ?? "").Trim() : "");
+				string junno = (item.junno_110 ?? "").Trim();
+				int? seq = item.seq_110;
+				string seqCell = seq.HasValue ? seq.Value.ToString() : "";
+				string jpcd = (item.jpcd_110 ?? "").Trim();
+				string jpnm = (item.jpnm_020 ?? "").Trim();
+				string unit = (item.unit_020 ?? "").Trim();
+				string danwi = (item.danwi_020 ?? "").Trim();
+				string boxqty = FmtN(item.boxqty_110);
+				string eaqty = FmtN(item.eaqty_110);
+				string totqty = FmtN(item.totqty_110);
+				string boxga = FmtN(item.boxga_110);
+				string eaga = FmtN(item.ibeaga_110);
+				string amt = FmtN(item.amt_110);
+				string vat = FmtN(item.vat_110);
+				string hap = FmtN(item.hap_110);
+				string gubun = (item.gubun_110 ?? "").Trim();
 				// Blank and "매입" are treated as the normal case and shown empty, so only
 				// exceptional kinds stand out.
-				string text23 = ((string.IsNullOrEmpty(text22) || text22 == "매입") ? "" : text22);
-				string text24 = (item.vatgb_110 ?? "").Trim();
+				string gubunCell = ((string.IsNullOrEmpty(gubun) || gubun == "매입") ? "" : gubun);
+				string vatgb = (item.vatgb_110 ?? "").Trim();
 				// Likewise, blank and "과세" are shown empty, so only non-taxed lines show a value.
-				string text25 = ((string.IsNullOrEmpty(text24) || text24 == "과세") ? "" : text24);
-				string text26 = (item.memo_110 ?? "").Trim();
+				string vatgbCell = ((string.IsNullOrEmpty(vatgb) || vatgb == "과세") ? "" : vatgb);
+				string memo = (item.memo_110 ?? "").Trim();
 				// The 20 values must match the 20 columns built in InitializeComponent_Impl in
 				// order; columns 3 and 4 (slip and sequence) are filled but hidden.
 				dgv.Rows.Add(new object[20]
 				{
-					text7, text8, value, value2, text9, text10, text11, text12, text13, text14,
-					text15, text16, text17, text18, text19, text20, text21, text23, text25, text26
+					ymdCell, custCdCell, custNmCell, junno, seqCell, jpcd, jpnm, unit, danwi, boxqty,
+					eaqty, totqty, boxga, eaga, amt, vat, hap, gubunCell, vatgbCell, memo
 				});
-				// Null amounts count as zero. All three accumulators get the same values: src per
-				// supplier, src2 per day, src3 for the grand total.
-				decimal valueOrDefault = item.amt_110.GetValueOrDefault();
-				decimal valueOrDefault2 = item.vat_110.GetValueOrDefault();
-				decimal valueOrDefault3 = item.hap_110.GetValueOrDefault();
-				src[0] += valueOrDefault;
-				src[1] += valueOrDefault2;
-				src[2] += valueOrDefault3;
-				src2[0] += valueOrDefault;
-				src2[1] += valueOrDefault2;
-				src2[2] += valueOrDefault3;
-				src3[0] += valueOrDefault;
-				src3[1] += valueOrDefault2;
-				src3[2] += valueOrDefault3;
+				// Null amounts count as zero. All three accumulators get the same values: custSum per
+				// supplier, daySum per day, totalSum for the grand total.
+				decimal lineAmt = item.amt_110.GetValueOrDefault();
+				decimal lineVat = item.vat_110.GetValueOrDefault();
+				decimal lineHap = item.hap_110.GetValueOrDefault();
+				custSum[0] += lineAmt;
+				custSum[1] += lineVat;
+				custSum[2] += lineHap;
+				daySum[0] += lineAmt;
+				daySum[1] += lineVat;
+				daySum[2] += lineHap;
+				totalSum[0] += lineAmt;
+				totalSum[1] += lineVat;
+				totalSum[2] += lineHap;
 				// The previous date, code and name are remembered for the group-change tests on
 				// the next line; custName is the name used in the pending supplier subtotal.
-				text5 = ymd ?? "";
-				text6 = custcd_ ?? "";
+				prevYmd = ymd ?? "";
+				prevCustCd = custcd_ ?? "";
 				custName = (item.sangho_030 ?? "").Trim();
 			}
 			// Flushes the last open groups after the loop, supplier first and then day, in the
 			// same order as inside the loop.
-			if (text6.Length > 0)
+			if (prevCustCd.Length > 0)
 			{
-				AddCustSubtotal(custName, src);
+				AddCustSubtotal(custName, custSum);
 			}
-			if (text5.Length > 0)
+			if (prevYmd.Length > 0)
 			{
-				AddDaySubtotal(text5, src2);
+				AddDaySubtotal(prevYmd, daySum);
 			}
 			// The status count covers every grid row, including subtotal and total rows, not only
 			// the purchase lines.
-			AddGrandTotal(src3);
-			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+			AddGrandTotal(totalSum);
+			lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
 		}
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmBUY005.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
+			dgv.ResumeLayout();
 			this.Cursor = Cursors.Default;
 		}
 	}
@@ -1005,18 +1002,18 @@ public class frmBUY005 : Form
 
 	private string BuildCond()
 	{
-		return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   세구분: {((Control)cboVatGb).Text}   매입처: {((Control)txtCustNm).Text} ]";
+		return $"[ 기간: {txtStYY.Text}-{txtStMM.Text}-{txtStDD.Text} ~ {txtEdYY.Text}-{txtEdMM.Text}-{txtEdDD.Text}   영업부서: {cboBuseCd.Text}   세구분: {cboVatGb.Text}   매입처: {txtCustNm.Text} ]";
 	}
 
 	private string BuildPeriodStr()
 	{
-		string text = ((Control)txtStYY).Text.Trim();
-		string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-		string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-		string text4 = ((Control)txtEdYY).Text.Trim();
-		string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-		string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+		string stYY = txtStYY.Text.Trim();
+		string stMM = txtStMM.Text.Trim().PadLeft(2, '0');
+		string stDD = txtStDD.Text.Trim().PadLeft(2, '0');
+		string edYY = txtEdYY.Text.Trim();
+		string edMM = txtEdMM.Text.Trim().PadLeft(2, '0');
+		string edDD = txtEdDD.Text.Trim().PadLeft(2, '0');
+		return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
 	}
 
 	/// <summary>
@@ -1025,23 +1022,23 @@ public class frmBUY005 : Form
 	/// </summary>
 	private string BuildCustDisplay()
 	{
-		string text = (((Control)txtCustNm).Text ?? "").Trim();
-		string text2 = (((Control)txtCustCd).Text ?? "").Trim();
-		string value = (((Control)cboBuseCd).Text ?? "").Trim();
-		string value2 = (((Control)cboVatGb).Text ?? "").Trim();
+		string custNm = (txtCustNm.Text ?? "").Trim();
+		string custCd = (txtCustCd.Text ?? "").Trim();
+		string buse = (cboBuseCd.Text ?? "").Trim();
+		string vatGb = (cboVatGb.Text ?? "").Trim();
 		List<string> list = new List<string>();
-		if (text.Length > 0)
+		if (custNm.Length > 0)
 		{
-			string item = ((text2.Length > 0) ? (text + " (" + text2 + ")") : text);
+			string item = ((custCd.Length > 0) ? (custNm + " (" + custCd + ")") : custNm);
 			list.Add(item);
 		}
-		if (value.Length > 0)
+		if (buse.Length > 0)
 		{
-			list.Add("영업부서:" + value);
+			list.Add("영업부서:" + buse);
 		}
-		if (value2.Length > 0)
+		if (vatGb.Length > 0)
 		{
-			list.Add("세:" + value2);
+			list.Add("세:" + vatGb);
 		}
 		return string.Join("   ", list);
 	}
@@ -1068,7 +1065,7 @@ public class frmBUY005 : Form
 
 	private void btnClose_Click(object sender, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	/// <summary>
@@ -1081,12 +1078,12 @@ public class frmBUY005 : Form
 		if (e.KeyCode == Keys.Return)
 		{
 			e.SuppressKeyPress = true;
-			TextBox[] array = new TextBox[8] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
-			int num = 0;
-			int num2 = array.Length - 1;
-			for (int i = num; i <= num2; i++)
+			TextBox[] order = new TextBox[8] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd };
+			int first = 0;
+			int last = order.Length - 1;
+			for (int i = first; i <= last; i++)
 			{
-				if (sender != array[i])
+				if (sender != order[i])
 				{
 					continue;
 				}
@@ -1094,10 +1091,10 @@ public class frmBUY005 : Form
 				{
 					ProSearch();
 				}
-				else if (i + 1 < array.Length)
+				else if (i + 1 < order.Length)
 				{
-					((Control)array[i + 1]).Focus();
-					((TextBoxBase)array[i + 1]).SelectAll();
+					order[i + 1].Focus();
+					order[i + 1].SelectAll();
 				}
 				break;
 			}
@@ -1109,9 +1106,9 @@ public class frmBUY005 : Form
 		TextBox tb = sender as TextBox;
 		if (tb != null)
 		{
-			((Control)this).BeginInvoke((Action)delegate
+			this.BeginInvoke((Action)delegate
 			{
-				((TextBoxBase)tb).SelectAll();
+				tb.SelectAll();
 			});
 		}
 	}
@@ -1130,10 +1127,10 @@ public class frmBUY005 : Form
 				{
 					return;
 				}
-				registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 			finally
 			{
@@ -1160,11 +1157,11 @@ public class frmBUY005 : Form
 					// Missing values fall back to 1500×800 at (60,60). Width and height are raised
 					// to the form's MinimumSize, but position is not checked against the visible
 					// screens.
-					int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
-					int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
-					int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
-					int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-					((Form)this).SetBounds(num3, num4, Math.Max(num, ((Form)this).MinimumSize.Width), Math.Max(num2, ((Form)this).MinimumSize.Height));
+					int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+					int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+					int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+					int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+					this.SetBounds(left, top, Math.Max(width, this.MinimumSize.Width), Math.Max(height, this.MinimumSize.Height));
 				}
 			}
 			finally
@@ -1226,23 +1223,23 @@ public class frmBUY005 : Form
 		dgv = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Form)this).Text = "일자별매입원장";
-		((Control)this).Tag = "FRMBUY005";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-		((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1400, 700);
-		((Form)this).KeyPreview = true;
+		this.SuspendLayout();
+		this.Text = "일자별매입원장";
+		this.Tag = "FRMBUY005";
+		this.BackColor = Color.FromArgb(240, 242, 248);
+		this.AutoScaleMode = AutoScaleMode.None;
+		this.MinimumSize = new Size(1400, 700);
+		this.KeyPreview = true;
 		((Control)this).Size = new Size(1500, 800);
-		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+		tsMain.BackColor = Color.FromArgb(51, 68, 100);
+		tsMain.GripStyle = ToolStripGripStyle.Hidden;
+		tsMain.Renderer = (ToolStripRenderer)new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		tsMain.Items.AddRange(new ToolStripItem[7]
 		{
 			(ToolStripItem)btnSearch,
 			(ToolStripItem)new ToolStripSeparator(),
@@ -1252,9 +1249,9 @@ public class frmBUY005 : Form
 			(ToolStripItem)new ToolStripSeparator(),
 			(ToolStripItem)btnClose
 		});
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).Height = 48;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.Height = 48;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
 		cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
@@ -1262,29 +1259,29 @@ public class frmBUY005 : Form
 		SaleReportHelper.PlaceComboInline(pnlSearch, "과세", 462, 1, 23, cboVatGb, 70);
 		SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 532, 1, 23, txtCustNm, txtCustCd, btnPickCust);
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("일자", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("코드", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("상호", 200, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("전표", 80, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("순번", 45, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품번", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("품명", 200, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("규격", 70, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("단위", 45, ContentAlignment.MiddleLeft));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스수", 55, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개수", 55, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("총수량", 60, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("박스가", 75, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("낱개가", 75, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("공급가", 95, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("부가세", 85, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("금액", 100, ContentAlignment.MiddleRight));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("구분", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("과세", 55, ContentAlignment.MiddleCenter));
-		dgv.Columns.Add((DataGridViewColumn)(object)NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
-		((DataGridViewBand)dgv.Columns[3]).Visible = false;
-		((DataGridViewBand)dgv.Columns[4]).Visible = false;
+		dgv.Dock = DockStyle.Fill;
+		dgv.Columns.Add(NewCol("일자", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("코드", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("상호", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("전표", 80, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("순번", 45, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("품번", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("품명", 200, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("규격", 70, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("단위", 45, ContentAlignment.MiddleLeft));
+		dgv.Columns.Add(NewCol("박스수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("낱개수", 55, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("총수량", 60, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("박스가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("낱개가", 75, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("공급가", 95, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("부가세", 85, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("금액", 100, ContentAlignment.MiddleRight));
+		dgv.Columns.Add(NewCol("구분", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("과세", 55, ContentAlignment.MiddleCenter));
+		dgv.Columns.Add(NewCol("참고사항", 120, ContentAlignment.MiddleLeft));
+		dgv.Columns[3].Visible = false;
+		dgv.Columns[4].Visible = false;
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
 		foreach (DataGridViewColumn column in dgv.Columns)
 		{
@@ -1292,22 +1289,22 @@ public class frmBUY005 : Form
 			// subtotal rows away from the lines they sum.
 			column.SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
-		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
-		((ToolStripItem)lblStatus).ForeColor = Color.White;
-		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.ForeColor = Color.White;
+		lblStatus.Font = new Font("굴림", 10f, FontStyle.Bold);
+		lblStatus.AutoSize = true;
 		lblStatus.Spring = true;
-		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
-		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-		((Control)this).Controls.Add((Control)dgv);
-		((Control)this).Controls.Add((Control)pnlSearch);
-		((Control)this).Controls.Add((Control)tsMain);
-		((Control)this).Controls.Add((Control)stBar);
+		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
+		stBar.Items.Add(lblStatus);
+		this.Controls.Add(dgv);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
 		DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	/// <summary>
@@ -1330,45 +1327,45 @@ public class frmBUY005 : Form
 				switch (key)
 				{
 				case "박스수":
-					boxIdx = ((DataGridViewBand)column).Index;
+					boxIdx = column.Index;
 					break;
 				case "낱개수":
-					eaIdx = ((DataGridViewBand)column).Index;
+					eaIdx = column.Index;
 					break;
 				case "총수량":
 				case "수량":
-					totIdx = ((DataGridViewBand)column).Index;
+					totIdx = column.Index;
 					break;
 				case "박스가":
-					unitBoxIdx = ((DataGridViewBand)column).Index;
+					unitBoxIdx = column.Index;
 					break;
 				case "낱개가":
-					unitEaIdx = ((DataGridViewBand)column).Index;
+					unitEaIdx = column.Index;
 					break;
 				}
 			}
 			List<(string, int[])> list = new List<(string, int[])>();
-			Dictionary<int, string> dictionary = new Dictionary<int, string>();
+			Dictionary<int, string> subHeaders = new Dictionary<int, string>();
 			if (boxIdx >= 0 && eaIdx == boxIdx + 1)
 			{
-				bool flag = totIdx == eaIdx + 1;
-				list.Add(flag ? ("수량", new int[3] { boxIdx, eaIdx, totIdx }) : ("수량", new int[2] { boxIdx, eaIdx }));
-				dictionary[boxIdx] = "박스";
-				dictionary[eaIdx] = "낱개";
-				if (flag)
+				bool withTot = totIdx == eaIdx + 1;
+				list.Add(withTot ? ("수량", new int[3] { boxIdx, eaIdx, totIdx }) : ("수량", new int[2] { boxIdx, eaIdx }));
+				subHeaders[boxIdx] = "박스";
+				subHeaders[eaIdx] = "낱개";
+				if (withTot)
 				{
-					dictionary[totIdx] = "총수량";
+					subHeaders[totIdx] = "총수량";
 				}
 			}
 			if (unitBoxIdx >= 0 && unitEaIdx == unitBoxIdx + 1)
 			{
 				list.Add(("단가", new int[2] { unitBoxIdx, unitEaIdx }));
-				dictionary[unitBoxIdx] = "박스";
-				dictionary[unitEaIdx] = "낱개";
+				subHeaders[unitBoxIdx] = "박스";
+				subHeaders[unitEaIdx] = "낱개";
 			}
 			if (list.Count > 0)
 			{
-				GridGroupHeader.Attach(g, list, dictionary);
+				GridGroupHeader.Attach(g, list, subHeaders);
 			}
 			else
 			{
@@ -1391,7 +1388,7 @@ public class frmBUY005 : Form
 		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		g.MultiSelect = false;
 		g.ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
 		g.GridColor = Color.FromArgb(210, 215, 230);
 		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		g.EnableHeadersVisualStyles = false;
@@ -1417,27 +1414,27 @@ public class frmBUY005 : Form
 			alignment = DataGridViewContentAlignment.MiddleRight;
 			break;
 		}
-		DataGridViewTextBoxColumn obj = new DataGridViewTextBoxColumn
+		DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn
 		{
 			HeaderText = text,
 			Width = width
 		};
-		((DataGridViewBand)obj).DefaultCellStyle = new DataGridViewCellStyle
+		col.DefaultCellStyle = new DataGridViewCellStyle
 		{
 			Alignment = alignment,
 			ForeColor = Color.Black
 		};
-		return obj;
+		return col;
 	}
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 }

@@ -134,7 +134,7 @@ public class frmBUY006 : Form
     private void Form_Shown(object? sender, EventArgs e)
     {
         _formShown = true;
-        ((Control)txtCustNm).Focus();
+        txtCustNm.Focus();
     }
 
     private void Form_FormClosed(object? sender, FormClosedEventArgs e)
@@ -169,13 +169,13 @@ public class frmBUY006 : Form
                 ProSearch();
                 return true;
             case Keys.F9:
-                GridReportHelper.PrintBuy006Report((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                GridReportHelper.PrintBuy006Report(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
                 return true;
             case Keys.F10:
-                GridReportHelper.ExcelExportBuy006((Form)this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
+                GridReportHelper.ExcelExportBuy006(this, dgv, null, "상품별매입원장", BuildPeriodStr(), BuildCustDisplay());
                 return true;
             case Keys.Escape:
-                ((Form)this).Close();
+                this.Close();
                 return true;
             default:
                 return base.ProcessCmdKey(ref msg, keyData);
@@ -187,67 +187,67 @@ public class frmBUY006 : Form
         DateTime now = DateTime.Now;
         // The default range runs from the first of the current month to today.
         DateTime dateTime = new DateTime(now.Year, now.Month, 1);
-        ((Control)txtStYY).Text = dateTime.ToString("yyyy");
-        ((Control)txtStMM).Text = dateTime.ToString("MM");
-        ((Control)txtStDD).Text = "01";
-        ((Control)txtEdYY).Text = now.ToString("yyyy");
-        ((Control)txtEdMM).Text = now.ToString("MM");
-        ((Control)txtEdDD).Text = now.ToString("dd");
+        txtStYY.Text = dateTime.ToString("yyyy");
+        txtStMM.Text = dateTime.ToString("MM");
+        txtStDD.Text = "01";
+        txtEdYY.Text = now.ToString("yyyy");
+        txtEdMM.Text = now.ToString("MM");
+        txtEdDD.Text = now.ToString("dd");
     }
 
     private void LoadCombos()
     {
-        ((ComboBox)cboBuseCd).Items.Clear();
+        cboBuseCd.Items.Clear();
         _buseMap.Clear();
-        ((ComboBox)cboBuseCd).Items.Add("");
+        cboBuseCd.Items.Add("");
         // The blank entry maps to an empty code, meaning no filter. Index 0 is selected at the
         // end.
         _buseMap.Add("", "");
-        ((ComboBox)cboCarCd).Items.Clear();
+        cboCarCd.Items.Clear();
         _carMap.Clear();
-        ((ComboBox)cboCarCd).Items.Add("");
+        cboCarCd.Items.Add("");
         _carMap.Add("", "");
-        ((ComboBox)cboOrGb).Items.Clear();
-        ((ComboBox)cboOrGb).Items.Add("");
+        cboOrGb.Items.Clear();
+        cboOrGb.Items.Add("");
         try
         {
             using SqlConnection sqlConnection = DbHelper.GetMainConnection();
-            foreach (var item in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+            foreach (var item in SqlMapper.AsList(SqlMapper.Query<(string, string)>(sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
                 // The display text is "code name". An empty name leaves just the code, because the
                 // string is trimmed.
-                string text = (item.Item1 + " " + item.Item2).Trim();
-                ((ComboBox)cboBuseCd).Items.Add(text);
+                string buseDisplay = (item.Item1 + " " + item.Item2).Trim();
+                cboBuseCd.Items.Add(buseDisplay);
                 // The first entry wins for duplicate display strings, so the map never throws on
                 // repeated rows. The combo still lists both entries.
-                if (!_buseMap.ContainsKey(text))
+                if (!_buseMap.ContainsKey(buseDisplay))
                 {
-                    _buseMap.Add(text, item.Item1);
+                    _buseMap.Add(buseDisplay, item.Item1);
                 }
             }
-            foreach (var item2 in SqlMapper.AsList(SqlMapper.Query<(string, string)>((IDbConnection)sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+            foreach (var carItem in SqlMapper.AsList(SqlMapper.Query<(string, string)>(sqlConnection, "SELECT code_010, name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
-                string text2 = (item2.Item1 + " " + item2.Item2).Trim();
-                ((ComboBox)cboCarCd).Items.Add(text2);
-                if (!_carMap.ContainsKey(text2))
+                string carDisplay = (carItem.Item1 + " " + carItem.Item2).Trim();
+                cboCarCd.Items.Add(carDisplay);
+                if (!_carMap.ContainsKey(carDisplay))
                 {
-                    _carMap.Add(text2, item2.Item1);
+                    _carMap.Add(carDisplay, carItem.Item1);
                 }
             }
             // Only names are loaded for order type. The chosen name itself is sent as the filter
             // value.
-            foreach (string item3 in SqlMapper.AsList(SqlMapper.Query<string>((IDbConnection)sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
+            foreach (string orGb in SqlMapper.AsList(SqlMapper.Query<string>(sqlConnection, "SELECT name_010 FROM WJ010 " + " WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new
             {
                 S = AppGlobals.SaupCd
             }, null, buffered: true, null, null)))
             {
-                ((ComboBox)cboOrGb).Items.Add(item3);
+                cboOrGb.Items.Add(orGb);
             }
         }
         catch (Exception ex)
@@ -256,56 +256,54 @@ public class frmBUY006 : Form
             // and the selection below still run.
             ErrorLogger.Log("frmBUY006.LoadCombos", ex);
         }
-        ((ComboBox)cboVatGb).Items.Clear();
-        ComboBox.ObjectCollection items = ((ComboBox)cboVatGb).Items;
+        cboVatGb.Items.Clear();
         // Tax type has fixed choices (blank, taxable, exempt), so it never depends on the
         // database.
-        object[] items2 = new string[3] { "", "과세", "면세" };
-        items.AddRange(items2);
-        ((ListControl)cboBuseCd).SelectedIndex = 0;
-        ((ListControl)cboCarCd).SelectedIndex = 0;
-        ((ListControl)cboOrGb).SelectedIndex = 0;
-        ((ListControl)cboVatGb).SelectedIndex = 0;
+        cboVatGb.Items.AddRange(new string[3] { "", "과세", "면세" });
+        cboBuseCd.SelectedIndex = 0;
+        cboCarCd.SelectedIndex = 0;
+        cboOrGb.SelectedIndex = 0;
+        cboVatGb.SelectedIndex = 0;
     }
 
     private string GetBuseCd()
     {
-        string text = (((Control)cboBuseCd).Text ?? "").Trim();
-        if (text.Length == 0)
+        string selected = (cboBuseCd.Text ?? "").Trim();
+        if (selected.Length == 0)
         {
             return "";
         }
         // Known display strings map back to their stored code. Other text falls back to the part
         // before the first space. Text with no space, or a leading space, is returned whole.
-        if (_buseMap.TryGetValue(text, out string text2))
+        if (_buseMap.TryGetValue(selected, out string code))
         {
-            return text2;
+            return code;
         }
-        int num = text.IndexOf(' ');
-        if (num <= 0)
+        int space = selected.IndexOf(' ');
+        if (space <= 0)
         {
-            return text;
+            return selected;
         }
-        return text.Substring(0, num);
+        return selected.Substring(0, space);
     }
 
     private string GetCarCd()
     {
-        string text = (((Control)cboCarCd).Text ?? "").Trim();
-        if (text.Length == 0)
+        string selected = (cboCarCd.Text ?? "").Trim();
+        if (selected.Length == 0)
         {
             return "";
         }
-        if (_carMap.TryGetValue(text, out string text2))
+        if (_carMap.TryGetValue(selected, out string code))
         {
-            return text2;
+            return code;
         }
-        int num = text.IndexOf(' ');
-        if (num <= 0)
+        int space = selected.IndexOf(' ');
+        if (space <= 0)
         {
-            return text;
+            return selected;
         }
-        return text.Substring(0, num);
+        return selected.Substring(0, space);
     }
 
     private void txtCustNm_KeyDown(object? sender, KeyEventArgs e)
@@ -330,9 +328,9 @@ public class frmBUY006 : Form
     /// </summary>
     private void txtCustNm_TextChanged(object? sender, EventArgs e)
     {
-        if (((Control)txtCustNm).Text.Trim().Length == 0)
+        if (txtCustNm.Text.Trim().Length == 0)
         {
-            ((Control)txtCustCd).Text = "";
+            txtCustCd.Text = "";
         }
     }
 
@@ -346,20 +344,20 @@ public class frmBUY006 : Form
     /// </summary>
     private void DoCustSearch()
     {
-        string text = (((Control)txtCustNm).Text ?? "").Trim();
-        if (text.Length == 0)
+        string custNm = (txtCustNm.Text ?? "").Trim();
+        if (custNm.Length == 0)
         {
-            ((Control)txtCustNm).Focus();
+            txtCustNm.Focus();
             return;
         }
         try
         {
             // A null result, such as a cancelled dialog, leaves both boxes unchanged.
-            CustSearchResult custSearchResult = CustSearchHelper.Search(text, "매입처", "", this);
+            CustSearchResult custSearchResult = CustSearchHelper.Search(custNm, "매입처", "", this);
             if (custSearchResult != null)
             {
-                ((Control)txtCustCd).Text = custSearchResult.CustCd;
-                ((Control)txtCustNm).Text = custSearchResult.Sangho;
+                txtCustCd.Text = custSearchResult.CustCd;
+                txtCustNm.Text = custSearchResult.Sangho;
             }
         }
         catch (Exception ex)
@@ -386,9 +384,9 @@ public class frmBUY006 : Form
 
     private void txtJpNm_TextChanged(object? sender, EventArgs e)
     {
-        if (((Control)txtJpNm).Text.Trim().Length == 0)
+        if (txtJpNm.Text.Trim().Length == 0)
         {
-            ((Control)txtJpCd).Text = "";
+            txtJpCd.Text = "";
         }
     }
 
@@ -399,19 +397,19 @@ public class frmBUY006 : Form
 
     private void DoJepumSearch()
     {
-        string text = (((Control)txtJpNm).Text ?? "").Trim();
-        if (text.Length == 0)
+        string jpNm = (txtJpNm.Text ?? "").Trim();
+        if (jpNm.Length == 0)
         {
-            ((Control)txtJpNm).Focus();
+            txtJpNm.Focus();
             return;
         }
         try
         {
-            JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(text, "", "", "", "", "", this);
+            JepumSearchResult jepumSearchResult = JepumSearchHelper.Search(jpNm, "", "", "", "", "", this);
             if (jepumSearchResult != null)
             {
-                ((Control)txtJpCd).Text = jepumSearchResult.JpCd;
-                ((Control)txtJpNm).Text = jepumSearchResult.JpNm;
+                txtJpCd.Text = jepumSearchResult.JpCd;
+                txtJpNm.Text = jepumSearchResult.JpNm;
             }
         }
         catch (Exception ex)
@@ -424,31 +422,31 @@ public class frmBUY006 : Form
     {
         // Month and day are each left-padded to two digits before joining, so "2024" + "3" + "5"
         // becomes "20240305".
-        string text = (((Control)txtStYY).Text.Trim() + ((Control)txtStMM).Text.Trim().PadLeft(2, '0') + ((Control)txtStDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
-        string text2 = (((Control)txtEdYY).Text.Trim() + ((Control)txtEdMM).Text.Trim().PadLeft(2, '0') + ((Control)txtEdDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string stYmd = (txtStYY.Text.Trim() + txtStMM.Text.Trim().PadLeft(2, '0') + txtStDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+        string edYmd = (txtEdYY.Text.Trim() + txtEdMM.Text.Trim().PadLeft(2, '0') + txtEdDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
         string buseCd = GetBuseCd();
         string carCd = GetCarCd();
-        string text3 = (((Control)cboOrGb).Text ?? "").Trim();
-        string text4 = (((Control)cboVatGb).Text ?? "").Trim();
-        string text5 = (((Control)txtCustCd).Text ?? "").Trim();
-        string text6 = (((Control)txtJpCd).Text ?? "").Trim();
+        string orGb = (cboOrGb.Text ?? "").Trim();
+        string vatGb = (cboVatGb.Text ?? "").Trim();
+        string custCd = (txtCustCd.Text ?? "").Trim();
+        string jpCd = (txtJpCd.Text ?? "").Trim();
         string saupCd = AppGlobals.SaupCd;
         try
         {
             Cursor = Cursors.WaitCursor;
-            ((Control)dgv).SuspendLayout();
+            dgv.SuspendLayout();
             dgv.Rows.Clear();
             LedgerQuery q = new LedgerQuery
             {
                 Saup = saupCd,
-                StartYmd = text,
-                EndYmd = text2,
+                StartYmd = stYmd,
+                EndYmd = edYmd,
                 Buse = (buseCd.Length > 0 ? buseCd : null),
                 Car = (carCd.Length > 0 ? carCd : null),
-                Orgb = (text3.Length > 0 ? text3 : null),
-                VatGb = (text4.Length > 0 ? text4 : null),
-                CustCd = (text5.Length > 0 ? text5 : null),
-                JpCd = (text6.Length > 0 ? text6 : null)
+                Orgb = (orGb.Length > 0 ? orGb : null),
+                VatGb = (vatGb.Length > 0 ? vatGb : null),
+                CustCd = (custCd.Length > 0 ? custCd : null),
+                JpCd = (jpCd.Length > 0 ? jpCd : null)
             };
             // When an API session is logged in, the ledger comes from the API. The call blocks the
             // UI thread until it completes. Otherwise the ledger is read directly from the
@@ -460,80 +458,80 @@ public class frmBUY006 : Form
             // and restores the cursor.
             if (ledgerResult.Rows.Count == 0)
             {
-                ((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
+                lblStatus.Text = "  조회 결과 없음";
                 MessageBox.Show("조회 데이터가 없습니다.", base.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            string text7 = "";
-            string text8 = "";
+            string prevJpCd = "";
+            string prevJpNm = "";
             // Both sum arrays use this slot order: 0 box qty, 1 each qty, 2 total qty, 3 supply
             // amount, 4 VAT, 5 amount. AddSubtotal and AddGrandTotal read them in the same order.
             decimal[] sum = new decimal[6];
-            decimal[] array = new decimal[6];
+            decimal[] total = new decimal[6];
             foreach (PurchaseRow row in ledgerResult.Rows)
             {
-                string text9 = (row.jpcd_110 ?? "").Trim();
+                string jpcd = (row.jpcd_110 ?? "").Trim();
                 // A new product code closes the previous group. It only does so once a group
                 // exists, so the first row never emits an empty subtotal. This assumes rows arrive
                 // ordered by product code; an unsorted result splits one product into several
                 // subtotals.
-                if (text7.Length > 0 && text9 != text7)
+                if (prevJpCd.Length > 0 && jpcd != prevJpCd)
                 {
-                    AddSubtotal(text8, sum);
+                    AddSubtotal(prevJpNm, sum);
                     Array.Clear(sum, 0, sum.Length);
                 }
                 // The product code and name are shown only on the first row of each group. Later
                 // rows of the same product leave these two cells blank.
-                string text10 = ((text9 != text7) ? text9 : "");
-                string text11 = ((text9 != text7) ? (row.jpnm_020 ?? "").Trim() : "");
+                string jpcdCell = ((jpcd != prevJpCd) ? jpcd : "");
+                string jpnmCell = ((jpcd != prevJpCd) ? (row.jpnm_020 ?? "").Trim() : "");
                 string ymd = FormatYmdShort(row.ymd);
-                string text12 = (row.gubun_110 ?? "").Trim();
+                string gubun = (row.gubun_110 ?? "").Trim();
                 // An empty order type, or the default purchase type, is shown blank. Only
                 // exceptional types appear in the column.
-                string text13 = ((!string.IsNullOrEmpty(text12) && !(text12 == "매입")) ? text12 : "");
-                string text14 = (row.vatgb_110 ?? "").Trim();
+                string gubunCell = ((!string.IsNullOrEmpty(gubun) && !(gubun == "매입")) ? gubun : "");
+                string vatgb = (row.vatgb_110 ?? "").Trim();
                 // An empty tax type, or the default taxable value, is shown blank, so only exempt
                 // or other types stand out.
-                string text15 = ((!string.IsNullOrEmpty(text14) && !(text14 == "과세")) ? text14 : "");
+                string vatgbCell = ((!string.IsNullOrEmpty(vatgb) && !(vatgb == "과세")) ? vatgb : "");
                 // This passes 18 values in column order. The grid has 17 columns from the array
                 // plus the memo column added separately.
-                dgv.Rows.Add(text10, text11, ymd, (row.custcd_110 ?? "").Trim(), (row.sangho_030 ?? "").Trim(), (row.unit_020 ?? "").Trim(), (row.danwi_020 ?? "").Trim(), FmtN(row.boxqty_110), FmtN(row.eaqty_110), FmtN(row.totqty_110), FmtN(row.boxga_110), FmtN(row.ibeaga_110), FmtN(row.amt_110), FmtN(row.vat_110), FmtN(row.hap_110), text13, text15, (row.memo_110 ?? "").Trim());
+                dgv.Rows.Add(jpcdCell, jpnmCell, ymd, (row.custcd_110 ?? "").Trim(), (row.sangho_030 ?? "").Trim(), (row.unit_020 ?? "").Trim(), (row.danwi_020 ?? "").Trim(), FmtN(row.boxqty_110), FmtN(row.eaqty_110), FmtN(row.totqty_110), FmtN(row.boxga_110), FmtN(row.ibeaga_110), FmtN(row.amt_110), FmtN(row.vat_110), FmtN(row.hap_110), gubunCell, vatgbCell, (row.memo_110 ?? "").Trim());
                 // Null amounts and quantities count as zero in the totals. They still display as
                 // blank through FmtN.
-                decimal valueOrDefault = row.amt_110.GetValueOrDefault();
-                decimal valueOrDefault2 = row.vat_110.GetValueOrDefault();
-                decimal valueOrDefault3 = row.hap_110.GetValueOrDefault();
-                decimal valueOrDefault4 = row.boxqty_110.GetValueOrDefault();
-                decimal valueOrDefault5 = row.eaqty_110.GetValueOrDefault();
-                decimal valueOrDefault6 = row.totqty_110.GetValueOrDefault();
-                sum[0] += valueOrDefault4;
-                sum[1] += valueOrDefault5;
-                sum[2] += valueOrDefault6;
-                sum[3] += valueOrDefault;
-                sum[4] += valueOrDefault2;
-                sum[5] += valueOrDefault3;
-                array[0] += valueOrDefault4;
-                array[1] += valueOrDefault5;
-                array[2] += valueOrDefault6;
-                array[3] += valueOrDefault;
-                array[4] += valueOrDefault2;
-                array[5] += valueOrDefault3;
+                decimal lineAmt = row.amt_110.GetValueOrDefault();
+                decimal lineVat = row.vat_110.GetValueOrDefault();
+                decimal lineHap = row.hap_110.GetValueOrDefault();
+                decimal lineBoxQty = row.boxqty_110.GetValueOrDefault();
+                decimal lineEaQty = row.eaqty_110.GetValueOrDefault();
+                decimal lineTotQty = row.totqty_110.GetValueOrDefault();
+                sum[0] += lineBoxQty;
+                sum[1] += lineEaQty;
+                sum[2] += lineTotQty;
+                sum[3] += lineAmt;
+                sum[4] += lineVat;
+                sum[5] += lineHap;
+                total[0] += lineBoxQty;
+                total[1] += lineEaQty;
+                total[2] += lineTotQty;
+                total[3] += lineAmt;
+                total[4] += lineVat;
+                total[5] += lineHap;
                 // The previous code and name are updated after the row is added. The subtotal for
                 // the closing group therefore uses the last name seen for that product, not the
                 // next product's name.
-                text7 = text9;
-                text8 = (row.jpnm_020 ?? "").Trim();
+                prevJpCd = jpcd;
+                prevJpNm = (row.jpnm_020 ?? "").Trim();
             }
             // This flushes the final group, which no later code change can close. The guard only
             // skips it when the last product code is empty.
-            if (text7.Length > 0)
+            if (prevJpCd.Length > 0)
             {
-                AddSubtotal(text8, sum);
+                AddSubtotal(prevJpNm, sum);
             }
             // The grand total is accumulated separately from the per-group sums. Clearing the sums
             // at each group break does not affect it.
-            AddGrandTotal(array);
-            ((ToolStripItem)lblStatus).Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
+            AddGrandTotal(total);
+            lblStatus.Text = $"  조회 완료 — {dgv.Rows.Count:#,##0}행";
         }
         catch (Exception ex)
         {
@@ -542,7 +540,7 @@ public class frmBUY006 : Form
         }
         finally
         {
-            ((Control)dgv).ResumeLayout();
+            dgv.ResumeLayout();
             Cursor = Cursors.Default;
         }
     }
@@ -597,53 +595,53 @@ public class frmBUY006 : Form
 
     private string BuildCond()
     {
-        return $"[ 기간: {((Control)txtStYY).Text}-{((Control)txtStMM).Text}-{((Control)txtStDD).Text} ~ {((Control)txtEdYY).Text}-{((Control)txtEdMM).Text}-{((Control)txtEdDD).Text}   영업부서: {((Control)cboBuseCd).Text}   매입처: {((Control)txtCustNm).Text}   상품: {((Control)txtJpNm).Text} ]";
+        return $"[ 기간: {txtStYY.Text}-{txtStMM.Text}-{txtStDD.Text} ~ {txtEdYY.Text}-{txtEdMM.Text}-{txtEdDD.Text}   영업부서: {cboBuseCd.Text}   매입처: {txtCustNm.Text}   상품: {txtJpNm.Text} ]";
     }
 
     private string BuildPeriodStr()
     {
-        string text = ((Control)txtStYY).Text.Trim();
-        string text2 = ((Control)txtStMM).Text.Trim().PadLeft(2, '0');
-        string text3 = ((Control)txtStDD).Text.Trim().PadLeft(2, '0');
-        string text4 = ((Control)txtEdYY).Text.Trim();
-        string text5 = ((Control)txtEdMM).Text.Trim().PadLeft(2, '0');
-        string text6 = ((Control)txtEdDD).Text.Trim().PadLeft(2, '0');
-        return $"{text}-{text2}-{text3} ~ {text4}-{text5}-{text6}";
+        string stYY = txtStYY.Text.Trim();
+        string stMM = txtStMM.Text.Trim().PadLeft(2, '0');
+        string stDD = txtStDD.Text.Trim().PadLeft(2, '0');
+        string edYY = txtEdYY.Text.Trim();
+        string edMM = txtEdMM.Text.Trim().PadLeft(2, '0');
+        string edDD = txtEdDD.Text.Trim().PadLeft(2, '0');
+        return $"{stYY}-{stMM}-{stDD} ~ {edYY}-{edMM}-{edDD}";
     }
 
     private string BuildCustDisplay()
     {
         List<string> list = new List<string>();
-        string text = (((Control)txtCustNm).Text ?? "").Trim();
-        string text2 = (((Control)txtCustCd).Text ?? "").Trim();
-        string text3 = (((Control)txtJpNm).Text ?? "").Trim();
-        string text4 = (((Control)cboBuseCd).Text ?? "").Trim();
-        string text5 = (((Control)cboCarCd).Text ?? "").Trim();
-        string text6 = (((Control)cboOrGb).Text ?? "").Trim();
-        string text7 = (((Control)cboVatGb).Text ?? "").Trim();
-        if (text.Length > 0)
+        string custNm = (txtCustNm.Text ?? "").Trim();
+        string custCd = (txtCustCd.Text ?? "").Trim();
+        string jpNm = (txtJpNm.Text ?? "").Trim();
+        string buse = (cboBuseCd.Text ?? "").Trim();
+        string car = (cboCarCd.Text ?? "").Trim();
+        string orGb = (cboOrGb.Text ?? "").Trim();
+        string vatGb = (cboVatGb.Text ?? "").Trim();
+        if (custNm.Length > 0)
         {
-            list.Add((text2.Length > 0) ? $"매입처: {text} ({text2})" : ("매입처: " + text));
+            list.Add((custCd.Length > 0) ? $"매입처: {custNm} ({custCd})" : ("매입처: " + custNm));
         }
-        if (text3.Length > 0)
+        if (jpNm.Length > 0)
         {
-            list.Add("상품: " + text3);
+            list.Add("상품: " + jpNm);
         }
-        if (text4.Length > 0)
+        if (buse.Length > 0)
         {
-            list.Add("영업부서: " + text4);
+            list.Add("영업부서: " + buse);
         }
-        if (text5.Length > 0)
+        if (car.Length > 0)
         {
-            list.Add("배송부서: " + text5);
+            list.Add("배송부서: " + car);
         }
-        if (text6.Length > 0)
+        if (orGb.Length > 0)
         {
-            list.Add("주문: " + text6);
+            list.Add("주문: " + orGb);
         }
-        if (text7.Length > 0)
+        if (vatGb.Length > 0)
         {
-            list.Add("세: " + text7);
+            list.Add("세: " + vatGb);
         }
         return string.Join("   ", list);
     }
@@ -665,12 +663,12 @@ public class frmBUY006 : Form
 
     private void btnPrintSetup_Click(object? sender, EventArgs e)
     {
-        AppGlobals.ShowPrinterSetupDialog((Form)this);
+        AppGlobals.ShowPrinterSetupDialog(this);
     }
 
     private void btnClose_Click(object? sender, EventArgs e)
     {
-        ((Form)this).Close();
+        this.Close();
     }
 
     private void ymd_KeyDown(object? sender, KeyEventArgs e)
@@ -682,19 +680,19 @@ public class frmBUY006 : Form
         e.SuppressKeyPress = true;
         // Enter moves focus along this order. Enter on a code box runs the search instead of
         // moving on.
-        TextBox[] array = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
-        for (int i = 0; i <= array.Length - 1; i++)
+        TextBox[] order = new TextBox[10] { txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, txtCustNm, txtCustCd, txtJpNm, txtJpCd };
+        for (int i = 0; i <= order.Length - 1; i++)
         {
-            if (sender == array[i])
+            if (sender == order[i])
             {
                 if (sender == txtJpCd || sender == txtCustCd)
                 {
                     ProSearch();
                 }
-                else if (i + 1 < array.Length)
+                else if (i + 1 < order.Length)
                 {
-                    ((Control)array[i + 1]).Focus();
-                    array[i + 1].SelectAll();
+                    order[i + 1].Focus();
+                    order[i + 1].SelectAll();
                 }
                 break;
             }
@@ -705,7 +703,7 @@ public class frmBUY006 : Form
     {
         if (sender is TextBox tb)
         {
-            ((Control)this).BeginInvoke((Action)delegate
+            this.BeginInvoke((Action)delegate
             {
                 tb.SelectAll();
             });
@@ -720,10 +718,10 @@ public class frmBUY006 : Form
             using RegistryKey registryKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmBUY006");
             if (registryKey != null)
             {
-                registryKey.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-                registryKey.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+                registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
             }
         }
         catch
@@ -740,11 +738,11 @@ public class frmBUY006 : Form
             {
                 // Missing values fall back to 1500x800 at (60,60). Width and height never go below
                 // MinimumSize (1400x700).
-                int num = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
-                int num2 = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
-                int num3 = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
-                int num4 = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
-                ((Control)this).SetBounds(num3, num4, Math.Max(num, base.MinimumSize.Width), Math.Max(num2, base.MinimumSize.Height));
+                int width = Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1500));
+                int height = Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800));
+                int left = Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60));
+                int top = Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60));
+                this.SetBounds(left, top, Math.Max(width, base.MinimumSize.Width), Math.Max(height, base.MinimumSize.Height));
             }
         }
         catch
@@ -782,29 +780,27 @@ public class frmBUY006 : Form
         dgv = new DataGridView();
         stBar = new StatusStrip();
         lblStatus = new ToolStripStatusLabel();
-        ((Control)this).SuspendLayout();
-        ((Control)this).Text = "상품별매입원장";
-        ((Control)this).Tag = (object)"FRMBUY006";
-        ((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-        ((ContainerControl)this).AutoScaleMode = AutoScaleMode.None;
-        ((Form)this).MinimumSize = new Size(1400, 700);
-        ((Form)this).KeyPreview = true;
+        this.SuspendLayout();
+        this.Text = "상품별매입원장";
+        this.Tag = "FRMBUY006";
+        this.BackColor = Color.FromArgb(240, 242, 248);
+        this.AutoScaleMode = AutoScaleMode.None;
+        this.MinimumSize = new Size(1400, 700);
+        this.KeyPreview = true;
         ((Control)this).Size = new Size(1500, 800);
-        ((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-        ((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-        ((ToolStrip)tsMain).Renderer = (ToolStripRenderer)new DarkRenderer();
+        tsMain.BackColor = Color.FromArgb(51, 68, 100);
+        tsMain.GripStyle = ToolStripGripStyle.Hidden;
+        tsMain.Renderer = (ToolStripRenderer)new DarkRenderer();
         SetTsBtn(btnSearch, "조회(F6)", System.Drawing.Color.FromArgb(0, 100, 180));
         SetTsBtn(btnPrint, "인쇄(F9)", System.Drawing.Color.FromArgb(80, 90, 120));
         SetTsBtn(btnExcel, "엑셀(F10)", System.Drawing.Color.FromArgb(0, 130, 80));
         SetTsBtn(btnPrintSetup, "설정(F12)", System.Drawing.Color.FromArgb(80, 90, 120));
         SetTsBtn(btnClose, "종료(ESC)", System.Drawing.Color.FromArgb(180, 60, 60));
-        ToolStripItemCollection items = ((ToolStrip)tsMain).Items;
         // The toolbar order here differs from the F-key order: print, setup, then Excel.
-        ToolStripItem[] items2 = new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose };
-        items.AddRange(items2);
-        ((Control)pnlSearch).Dock = DockStyle.Top;
-        ((Control)pnlSearch).Height = 96;
-        ((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+        tsMain.Items.AddRange(new ToolStripItem[7] { btnSearch, new ToolStripSeparator(), btnPrint, btnPrintSetup, btnExcel, new ToolStripSeparator(), btnClose });
+        pnlSearch.Dock = DockStyle.Top;
+        pnlSearch.Height = 96;
+        pnlSearch.BackColor = SaleReportHelper.PanelBg;
         SaleReportHelper.PlaceDateRangeInline(pnlSearch, "매입기간", 0, 1, 23, txtStYY, txtStMM, txtStDD, txtEdYY, txtEdMM, txtEdDD, btnStPick, btnEdPick);
         cboBuseCd.DropDownStyle = ComboBoxStyle.DropDownList;
         SaleReportHelper.PlaceComboInline(pnlSearch, "영업부서", 328, 1, 23, cboBuseCd, 134);
@@ -817,7 +813,7 @@ public class frmBUY006 : Form
         SaleReportHelper.PlaceCustInline(pnlSearch, "매입처", 0, 49, 71, txtCustNm, txtCustCd, btnPickCust, 200, 60);
         SaleReportHelper.PlaceCustInline(pnlSearch, "상품", 260, 49, 71, txtJpNm, txtJpCd, btnPickJp, 200, 60);
         ConfigGrid(dgv);
-        ((Control)dgv).Dock = DockStyle.Fill;
+        dgv.Dock = DockStyle.Fill;
         DataGridView dataGridView = dgv;
         DataGridViewColumn[] columns = new DataGridViewColumn[17]
         {
@@ -841,102 +837,102 @@ public class frmBUY006 : Form
         };
         dataGridView.Columns.AddRange(columns);
         dgv.Columns.Add(NewCol("참고사항", 120, System.Drawing.ContentAlignment.MiddleLeft));
-        ((DataGridViewBand)dgv.Columns[3]).Visible = false;
-        ((DataGridViewBand)dgv.Columns[6]).Visible = false;
-        ((DataGridViewBand)dgv.Columns[16]).Visible = false;
+        dgv.Columns[3].Visible = false;
+        dgv.Columns[6].Visible = false;
+        dgv.Columns[16].Visible = false;
         dgv.DefaultCellStyle.ForeColor = System.Drawing.Color.Black;
-        foreach (DataGridViewColumn column in (BaseCollection)dgv.Columns)
+        foreach (DataGridViewColumn column in dgv.Columns)
         {
             // Programmatic sort mode disables header-click sorting. Sorting would scatter the
             // subtotal rows away from their groups.
             column.SortMode = DataGridViewColumnSortMode.Programmatic;
         }
-        ((ToolStrip)stBar).BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
+        stBar.BackColor = System.Drawing.Color.FromArgb(51, 68, 100);
         stBar.SizingGrip = false;
-        ((ToolStripItem)lblStatus).ForeColor = System.Drawing.Color.White;
-        ((ToolStripItem)lblStatus).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-        ((ToolStripItem)lblStatus).AutoSize = true;
+        lblStatus.ForeColor = System.Drawing.Color.White;
+        lblStatus.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        lblStatus.AutoSize = true;
         lblStatus.Spring = true;
-        ((ToolStripItem)lblStatus).TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-        ((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-        ((Control)this).Controls.Add((Control)(object)dgv);
-        ((Control)this).Controls.Add((Control)(object)pnlSearch);
-        ((Control)this).Controls.Add((Control)(object)tsMain);
-        ((Control)this).Controls.Add((Control)(object)stBar);
+        lblStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+        stBar.Items.Add(lblStatus);
+        this.Controls.Add(dgv);
+        this.Controls.Add(pnlSearch);
+        this.Controls.Add(tsMain);
+        this.Controls.Add(stBar);
         // Each date triple gets shared input formatting. This runs after the boxes are placed on
         // the panel.
         DateInputFormatter.Attach(txtStYY, txtStMM, txtStDD);
         DateInputFormatter.Attach(txtEdYY, txtEdMM, txtEdDD);
-        ((Control)this).ResumeLayout(false);
-        ((Control)this).PerformLayout();
+        this.ResumeLayout(false);
+        this.PerformLayout();
     }
 
     private static void ApplyGridGroupHeader(DataGridView g)
     {
         try
         {
-            int num = -1;
-            int num2 = -1;
-            int num3 = -1;
-            int num4 = -1;
-            int num5 = -1;
-            foreach (DataGridViewColumn column in (BaseCollection)g.Columns)
+            int boxIdx = -1;
+            int eaIdx = -1;
+            int totIdx = -1;
+            int unitBoxIdx = -1;
+            int unitEaIdx = -1;
+            foreach (DataGridViewColumn column in g.Columns)
             {
                 switch ((column.HeaderText ?? "").Trim())
                 {
                     case "박스수":
-                        num = ((DataGridViewBand)column).Index;
+                        boxIdx = column.Index;
                         break;
                     case "낱개수":
-                        num2 = ((DataGridViewBand)column).Index;
+                        eaIdx = column.Index;
                         break;
                     case "총수량":
                     case "수량":
-                        num3 = ((DataGridViewBand)column).Index;
+                        totIdx = column.Index;
                         break;
                     case "박스가":
-                        num4 = ((DataGridViewBand)column).Index;
+                        unitBoxIdx = column.Index;
                         break;
                     case "낱개가":
-                        num5 = ((DataGridViewBand)column).Index;
+                        unitEaIdx = column.Index;
                         break;
                 }
             }
             List<(string GroupName, int[] ColIndices)> list = new List<(string, int[])>();
-            Dictionary<int, string> dictionary = new Dictionary<int, string>();
+            Dictionary<int, string> subHeaders = new Dictionary<int, string>();
             // Box and each columns are grouped only when they are adjacent, because the header
             // spans consecutive columns. Total qty joins the group only if it follows directly.
-            if (num >= 0 && num2 == num + 1)
+            if (boxIdx >= 0 && eaIdx == boxIdx + 1)
             {
-                bool flag = num3 == num2 + 1;
-                list.Add(("수량", (flag ? new int[3]
+                bool withTot = totIdx == eaIdx + 1;
+                list.Add(("수량", (withTot ? new int[3]
                 {
-                    num,
-                    num2,
-                    num3
+                    boxIdx,
+                    eaIdx,
+                    totIdx
                 } : new int[2]
                 {
-                    num,
-                    num2
+                    boxIdx,
+                    eaIdx
                 })));
-                dictionary[num] = "박스";
-                dictionary[num2] = "낱개";
-                if (flag)
+                subHeaders[boxIdx] = "박스";
+                subHeaders[eaIdx] = "낱개";
+                if (withTot)
                 {
-                    dictionary[num3] = "총수량";
+                    subHeaders[totIdx] = "총수량";
                 }
             }
             // Unit price columns are grouped only when box price is immediately followed by each
             // price.
-            if (num4 >= 0 && num5 == num4 + 1)
+            if (unitBoxIdx >= 0 && unitEaIdx == unitBoxIdx + 1)
             {
-                list.Add(("단가", new int[2] { num4, num5 }));
-                dictionary[num4] = "박스";
-                dictionary[num5] = "낱개";
+                list.Add(("단가", new int[2] { unitBoxIdx, unitEaIdx }));
+                subHeaders[unitBoxIdx] = "박스";
+                subHeaders[unitEaIdx] = "낱개";
             }
             if (list.Count > 0)
             {
-                GridGroupHeader.Attach(g, list, dictionary);
+                GridGroupHeader.Attach(g, list, subHeaders);
             }
             else
             {
@@ -959,7 +955,7 @@ public class frmBUY006 : Form
         g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
         g.MultiSelect = false;
         g.ReadOnly = true;
-        ((Control)g).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        g.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
         g.GridColor = System.Drawing.Color.FromArgb(210, 215, 230);
         g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
         g.EnableHeadersVisualStyles = false;
@@ -978,14 +974,14 @@ public class frmBUY006 : Form
     /// </summary>
     private DataGridViewTextBoxColumn NewCol(string text, int width, System.Drawing.ContentAlignment align)
     {
-        DataGridViewContentAlignment value = DataGridViewContentAlignment.MiddleLeft;
+        DataGridViewContentAlignment alignment = DataGridViewContentAlignment.MiddleLeft;
         switch (align)
         {
             case System.Drawing.ContentAlignment.MiddleCenter:
-                value = DataGridViewContentAlignment.MiddleCenter;
+                alignment = DataGridViewContentAlignment.MiddleCenter;
                 break;
             case System.Drawing.ContentAlignment.MiddleRight:
-                value = DataGridViewContentAlignment.MiddleRight;
+                alignment = DataGridViewContentAlignment.MiddleRight;
                 break;
         }
         return new DataGridViewTextBoxColumn
@@ -994,7 +990,7 @@ public class frmBUY006 : Form
             Width = width,
             DefaultCellStyle = new DataGridViewCellStyle
             {
-                Alignment = value,
+                Alignment = alignment,
                 ForeColor = System.Drawing.Color.Black
             }
         };
@@ -1005,13 +1001,13 @@ public class frmBUY006 : Form
     /// </summary>
     private void SetTsBtn(ToolStripButton btn, string txt, System.Drawing.Color bg)
     {
-        ((ToolStripItem)btn).Text = txt;
-        ((ToolStripItem)btn).AutoSize = false;
-        ((ToolStripItem)btn).Size = new Size(110, 36);
-        ((ToolStripItem)btn).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-        ((ToolStripItem)btn).ForeColor = System.Drawing.Color.White;
-        ((ToolStripItem)btn).BackColor = bg;
-        ((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+        btn.Text = txt;
+        btn.AutoSize = false;
+        btn.Size = new Size(110, 36);
+        btn.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+        btn.ForeColor = System.Drawing.Color.White;
+        btn.BackColor = bg;
+        btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
     }
 
     [DebuggerNonUserCode]

@@ -82,10 +82,10 @@ public class frmBUY040 : Form
 		_carMap = new Dictionary<string, string>();
 		InitializeComponent();
 		InitializeComponent_Impl();
-		((Form)this).Load += Form_Load;
-		((Form)this).Shown += Form_Shown;
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Form)this).Resize += new EventHandler(Form_Resize);
+		this.Load += Form_Load;
+		this.Shown += Form_Shown;
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
 	}
 
 	private void Form_Load(object sender, EventArgs e)
@@ -104,14 +104,14 @@ public class frmBUY040 : Form
 	{
 		if (WindowState != FormWindowState.Minimized)
 			SaveSettings();
-		((((Form)this).MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
+		((this.MdiParent as frmMain) ?? null)?.RemoveMenuTab("FRMBUY040");
 	}
 
 	private void Form_Resize(object sender, EventArgs e)
 	{
 		// Size is saved only after the form is first shown and not while minimized, so the restore
 		// step and minimized bounds never overwrite saved values.
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -140,7 +140,7 @@ public class frmBUY040 : Form
 		}
 		if (keyData == Keys.Escape)
 		{
-			((Form)this).Close();
+			this.Close();
 			return true;
 		}
 		return base.ProcessCmdKey(ref msg, keyData);
@@ -149,9 +149,9 @@ public class frmBUY040 : Form
 	private void InitDate()
 	{
 		DateTime now = DateTime.Now;
-		((Control)txtYY).Text = now.ToString("yyyy");
-		((Control)txtMM).Text = now.ToString("MM");
-		((Control)txtDD).Text = now.ToString("dd");
+		txtYY.Text = now.ToString("yyyy");
+		txtMM.Text = now.ToString("MM");
+		txtDD.Text = now.ToString("dd");
 	}
 
 	private void LoadCombos()
@@ -168,39 +168,39 @@ public class frmBUY040 : Form
 		_carMap.Add("", "");
 		try
 		{
-			SqlConnection val = DbHelper.GetMainConnection();
+			SqlConnection conn = DbHelper.GetMainConnection();
 			try
 			{
-				foreach (var item in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
+				foreach (var item in conn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'P' ORDER BY code_010", new
 				{
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
 					// Combo text is "code name" trimmed; a duplicate text keeps its first code in
 					// the map, though the item is still added to the list.
-					string text = (item.code_010 + " " + item.name_010).Trim();
-					cboBuseCd.Items.Add((object)text);
-					if (!_buseMap.ContainsKey(text))
+					string buseDisplay = (item.code_010 + " " + item.name_010).Trim();
+					cboBuseCd.Items.Add(buseDisplay);
+					if (!_buseMap.ContainsKey(buseDisplay))
 					{
-						_buseMap.Add(text, item.code_010);
+						_buseMap.Add(buseDisplay, item.code_010);
 					}
 				}
-				foreach (var item2 in val.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
+				foreach (var carItem in conn.Query<(string code_010, string name_010)>("SELECT code_010, name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'C' ORDER BY code_010", new
 				{
 					S = AppGlobals.SaupCd
 				}).AsList())
 				{
-					string text2 = (item2.code_010 + " " + item2.name_010).Trim();
-					cboCarCd.Items.Add((object)text2);
-					if (!_carMap.ContainsKey(text2))
+					string carDisplay = (carItem.code_010 + " " + carItem.name_010).Trim();
+					cboCarCd.Items.Add(carDisplay);
+					if (!_carMap.ContainsKey(carDisplay))
 					{
-						_carMap.Add(text2, item2.code_010);
+						_carMap.Add(carDisplay, carItem.code_010);
 					}
 				}
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)conn)?.Dispose();
 			}
 		}
 		catch (Exception ex)
@@ -208,52 +208,50 @@ public class frmBUY040 : Form
 			ErrorLogger.Log("frmBUY040.LoadCombos", ex);
 		}
 		cboSearch.Items.Clear();
-		ComboBox.ObjectCollection items = cboSearch.Items;
-		object[] items2 = new string[2] { "", "미지급" };
-		items.AddRange(items2);
-		((ListControl)cboBuseCd).SelectedIndex = 0;
-		((ListControl)cboCarCd).SelectedIndex = 0;
-		((ListControl)cboSearch).SelectedIndex = 1;
+		cboSearch.Items.AddRange(new string[2] { "", "미지급" });
+		cboBuseCd.SelectedIndex = 0;
+		cboCarCd.SelectedIndex = 0;
+		cboSearch.SelectedIndex = 1;
 	}
 
 	private string GetBuseCd()
 	{
 		// Text from the combo is looked up in the map first; if it is missing, the code is taken
 		// as the part before the first space, or the whole text when there is no space.
-		string text = ((((Control)cboBuseCd).Text ?? "").Trim() ?? "");
-		if (text.Length == 0)
+		string selected = ((cboBuseCd.Text ?? "").Trim() ?? "");
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_buseMap.TryGetValue(text, out var value))
+		if (_buseMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return (text.Substring(0, num) ?? "");
+		return (selected.Substring(0, space) ?? "");
 	}
 
 	private string GetCarCd()
 	{
-		string text = ((((Control)cboCarCd).Text ?? "").Trim() ?? "");
-		if (text.Length == 0)
+		string selected = ((cboCarCd.Text ?? "").Trim() ?? "");
+		if (selected.Length == 0)
 		{
 			return "";
 		}
-		if (_carMap.TryGetValue(text, out var value))
+		if (_carMap.TryGetValue(selected, out var code))
 		{
-			return value;
+			return code;
 		}
-		int num = text.IndexOf(' ');
-		if (num <= 0)
+		int space = selected.IndexOf(' ');
+		if (space <= 0)
 		{
-			return text;
+			return selected;
 		}
-		return (text.Substring(0, num) ?? "");
+		return (selected.Substring(0, space) ?? "");
 	}
 
 	private void ProSearch()
@@ -261,9 +259,9 @@ public class frmBUY040 : Form
 		// The date text is YYYYMMDD with left zero padding to eight characters; the period runs
 		// from this date back to day "00" of the same month, e.g. 20240315 gives the range
 		// 20240300 to 20240315, so every row of that month up to the chosen day is summed.
-		string text = (((Control)txtYY).Text.Trim() + ((Control)txtMM).Text.Trim().PadLeft(2, '0') + ((Control)txtDD).Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
+		string ymd = (txtYY.Text.Trim() + txtMM.Text.Trim().PadLeft(2, '0') + txtDD.Text.Trim().PadLeft(2, '0')).PadLeft(8, '0');
 		// Day "00" sorts before any real day, so BETWEEN takes in the first of the month as well.
-		string val = (Strings.Mid(text, 1, 6) + "00").PadLeft(8, '0');
+		string startYmd = (Strings.Mid(ymd, 1, 6) + "00").PadLeft(8, '0');
 		string buseCd = GetBuseCd();
 		string carCd = GetCarCd();
 		StringBuilder stringBuilder = new StringBuilder();
@@ -289,7 +287,7 @@ public class frmBUY040 : Form
 		stringBuilder.Append(") aa GROUP BY custcd, sangho, busecd, telno1 ");
 		// Index 1 is the "unpaid" option; with it, suppliers whose summed balance nets to zero are
 		// dropped, while index 0 keeps them.
-		if (((ListControl)cboSearch).SelectedIndex == 1)
+		if (cboSearch.SelectedIndex == 1)
 		{
 			stringBuilder.Append(" HAVING SUM(hunmisu) <> 0 ");
 		}
@@ -298,49 +296,49 @@ public class frmBUY040 : Form
 		stringBuilder.Append(" ORDER BY busecd, custcd ASC");
 		try
 		{
-			((Control)this).Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			this.Cursor = Cursors.WaitCursor;
+			dgv.SuspendLayout();
 			// Both grids are cleared before the query, so on no results or an error the old
 			// figures never stay on screen.
 			dgv.Rows.Clear();
-			((Control)dgvHap).SuspendLayout();
+			dgvHap.SuspendLayout();
 			dgvHap.Rows.Clear();
 			SqlConnection mainConnection = DbHelper.GetMainConnection();
 			try
 			{
-				List<MisuRow> list = mainConnection.Query<MisuRow>(stringBuilder.ToString(), new
+				List<MisuRow> rows = mainConnection.Query<MisuRow>(stringBuilder.ToString(), new
 				{
 					S = AppGlobals.SaupCd,
-					GI = val,
-					AC = text,
+					GI = startYmd,
+					AC = ymd,
 					B = buseCd,
 					CR = carCd
 				}).AsList();
 				// An empty result returns early; the finally block still resumes layout and resets
 				// the cursor.
-				if (list.Count == 0)
+				if (rows.Count == 0)
 				{
-					((ToolStripItem)lblStatus).Text = "  조회 결과 없음";
-					MessageBox.Show("조회 데이터가 없습니다.", ((Form)this).Text);
+					lblStatus.Text = "  조회 결과 없음";
+					MessageBox.Show("조회 데이터가 없습니다.", this.Text);
 					return;
 				}
-				decimal num = default(decimal);
-				foreach (MisuRow item in list)
+				decimal total = default(decimal);
+				foreach (MisuRow item in rows)
 				{
 					// A null sum counts as zero, both in the row and in the grand total.
-					decimal valueOrDefault = item.hunmisu.GetValueOrDefault(0m);
-					dgv.Rows.Add((item.custcd ?? "").Trim(), (item.sangho ?? "").Trim(), (item.telno1 ?? "").Trim(), FmtN(valueOrDefault));
-					num += valueOrDefault;
+					decimal hunmisu = item.hunmisu.GetValueOrDefault(0m);
+					dgv.Rows.Add((item.custcd ?? "").Trim(), (item.sangho ?? "").Trim(), (item.telno1 ?? "").Trim(), FmtN(hunmisu));
+					total += hunmisu;
 				}
 				// The total grid always holds exactly one row after a successful search, which is
 				// why row 0 is styled below.
-				dgvHap.Rows.Add(FmtN(num));
-				((DataGridViewCell)dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell).Value = "합계";
-				DataGridViewCellStyle defaultCellStyle = ((DataGridViewBand)dgvHap.Rows[0]).DefaultCellStyle;
+				dgvHap.Rows.Add(FmtN(total));
+				dgvHap.Rows[dgvHap.Rows.Count - 1].HeaderCell.Value = "합계";
+				DataGridViewCellStyle defaultCellStyle = dgvHap.Rows[0].DefaultCellStyle;
 				defaultCellStyle.BackColor = Color.FromArgb(255, 245, 220);
 				defaultCellStyle.Font = AppFontManager.GridRowFont(FontStyle.Bold);
 				defaultCellStyle.ForeColor = Color.Black;
-				((ToolStripItem)lblStatus).Text = $"  조회 완료 — 매입처 {dgv.Rows.Count:#,##0}곳";
+				lblStatus.Text = $"  조회 완료 — 매입처 {dgv.Rows.Count:#,##0}곳";
 			}
 			finally
 			{
@@ -350,13 +348,13 @@ public class frmBUY040 : Form
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmBUY040.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
-			((Control)dgvHap).ResumeLayout();
-			((Control)this).Cursor = Cursors.Default;
+			dgv.ResumeLayout();
+			dgvHap.ResumeLayout();
+			this.Cursor = Cursors.Default;
 		}
 	}
 
@@ -374,30 +372,30 @@ public class frmBUY040 : Form
 
 	private string BuildPeriodStr()
 	{
-		string text = ((Control)txtYY).Text.Trim();
+		string yy = txtYY.Text.Trim();
 		// Month and day are padded to two digits for the printed period, e.g. 2024-03-05.
-		string text2 = ((Control)txtMM).Text.Trim().PadLeft(2, '0');
-		string text3 = ((Control)txtDD).Text.Trim().PadLeft(2, '0');
-		return $"{text}-{text2}-{text3}";
+		string mm = txtMM.Text.Trim().PadLeft(2, '0');
+		string dd = txtDD.Text.Trim().PadLeft(2, '0');
+		return $"{yy}-{mm}-{dd}";
 	}
 
 	private string BuildOptStr()
 	{
 		List<string> list = new List<string>();
-		string text = (((Control)cboBuseCd).Text ?? "").Trim();
-		string text2 = (((Control)cboCarCd).Text ?? "").Trim();
-		string text3 = (((Control)cboSearch).Text ?? "").Trim();
-		if (text.Length > 0)
+		string buse = (cboBuseCd.Text ?? "").Trim();
+		string car = (cboCarCd.Text ?? "").Trim();
+		string searchOpt = (cboSearch.Text ?? "").Trim();
+		if (buse.Length > 0)
 		{
-			list.Add("영업부서:" + text);
+			list.Add("영업부서:" + buse);
 		}
-		if (text2.Length > 0)
+		if (car.Length > 0)
 		{
-			list.Add("배송:" + text2);
+			list.Add("배송:" + car);
 		}
-		if (text3.Length > 0)
+		if (searchOpt.Length > 0)
 		{
-			list.Add("미지급조건:" + text3);
+			list.Add("미지급조건:" + searchOpt);
 		}
 		// Only filled options appear in the report heading, separated by three spaces.
 		return string.Join("   ", list);
@@ -425,7 +423,7 @@ public class frmBUY040 : Form
 
 	private void btnClose_Click(object s, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	private void ymd_KeyDown(object s, KeyEventArgs e)
@@ -437,22 +435,22 @@ public class frmBUY040 : Form
 		e.SuppressKeyPress = true;
 		// Enter moves focus from year to month to day and selects the text there; on the day box
 		// it stays put.
-		TextBox[] array = new TextBox[3] { txtYY, txtMM, txtDD };
-		int num = 0;
-		int num2 = array.Length - 1;
+		TextBox[] order = new TextBox[3] { txtYY, txtMM, txtDD };
+		int i = 0;
+		int last = order.Length - 1;
 		while (true)
 		{
-			if (num <= num2)
+			if (i <= last)
 			{
-				if (s != (object)array[num])
+				if (s != (object)order[i])
 				{
-					num++;
+					i++;
 					continue;
 				}
-				if (num + 1 < array.Length)
+				if (i + 1 < order.Length)
 				{
-					((Control)array[num + 1]).Focus();
-					((TextBoxBase)array[num + 1]).SelectAll();
+					order[i + 1].Focus();
+					order[i + 1].SelectAll();
 				}
 			}
 			break;
@@ -461,11 +459,11 @@ public class frmBUY040 : Form
 
 	private void txt_Enter(object s, EventArgs e)
 	{
-		if ((object)(s as TextBox) is TextBox tb)
+		if (s is TextBox tb)
 		{
-			((Control)this).BeginInvoke((Action)delegate
+			this.BeginInvoke((Action)delegate
 			{
-				((TextBoxBase)tb).SelectAll();
+				tb.SelectAll();
 			});
 		}
 	}
@@ -475,21 +473,21 @@ public class frmBUY040 : Form
 		try
 		{
 			// CreateSubKey can return null, in which case nothing is saved.
-			RegistryKey val = Registry.CurrentUser.CreateSubKey(REG_ROOT);
-			if (val == null)
+			RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(REG_ROOT);
+			if (registryKey == null)
 			{
 				return;
 			}
 			try
 			{
-				val.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				val.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				val.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				val.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				registryKey.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)registryKey)?.Dispose();
 			}
 		}
 		catch
@@ -501,18 +499,18 @@ public class frmBUY040 : Form
 	{
 		try
 		{
-			RegistryKey val = Registry.CurrentUser.OpenSubKey(REG_ROOT);
-			if (val == null)
+			RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(REG_ROOT);
+			if (registryKey == null)
 			{
 				return;
 			}
 			try
 			{
-				((Form)this).SetBounds(Conversions.ToInteger(val.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(val.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(val.GetValue("FORM_WIDTH", 1100)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(val.GetValue("FORM_HEIGHT", 800)), ((Form)this).MinimumSize.Height));
+				this.SetBounds(Conversions.ToInteger(registryKey.GetValue("FORM_LEFT", 60)), Conversions.ToInteger(registryKey.GetValue("FORM_TOP", 60)), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_WIDTH", 1100)), this.MinimumSize.Width), Math.Max(Conversions.ToInteger(registryKey.GetValue("FORM_HEIGHT", 800)), this.MinimumSize.Height));
 			}
 			finally
 			{
-				((IDisposable)val)?.Dispose();
+				((IDisposable)registryKey)?.Dispose();
 			}
 		}
 		catch
@@ -540,35 +538,35 @@ public class frmBUY040 : Form
 		dgvHap = new DataGridView();
 		stBar = new StatusStrip();
 		lblStatus = new ToolStripStatusLabel();
-		((Control)this).SuspendLayout();
-		((Control)this).Text = "미지급현황(세무용)";
-		((Control)this).Tag = (object)"FRMBUY040";
-		((Control)this).BackColor = Color.FromArgb(240, 242, 248);
-		((Form)this).AutoScaleMode = AutoScaleMode.None;
-		((Form)this).MinimumSize = new Size(1000, 700);
-		((Form)this).KeyPreview = true;
+		this.SuspendLayout();
+		this.Text = "미지급현황(세무용)";
+		this.Tag = "FRMBUY040";
+		this.BackColor = Color.FromArgb(240, 242, 248);
+		this.AutoScaleMode = AutoScaleMode.None;
+		this.MinimumSize = new Size(1000, 700);
+		this.KeyPreview = true;
 		((Control)this).Size = new Size(1100, 800);
-		((ToolStrip)tsMain).BackColor = Color.FromArgb(51, 68, 100);
-		((ToolStrip)tsMain).GripStyle = ToolStripGripStyle.Hidden;
-		((ToolStrip)tsMain).Renderer = (ToolStripRenderer)(object)new DarkRenderer();
+		tsMain.BackColor = Color.FromArgb(51, 68, 100);
+		tsMain.GripStyle = ToolStripGripStyle.Hidden;
+		tsMain.Renderer = new DarkRenderer();
 		SetTsBtn(btnSearch, "조회(F6)", Color.FromArgb(0, 100, 180));
 		SetTsBtn(btnPrint, "인쇄(F9)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnExcel, "엑셀(F10)", Color.FromArgb(0, 130, 80));
 		SetTsBtn(btnPrintSetup, "설정(F12)", Color.FromArgb(80, 90, 120));
 		SetTsBtn(btnClose, "종료(ESC)", Color.FromArgb(180, 60, 60));
-		((ToolStrip)tsMain).Items.AddRange(new ToolStripItem[7]
+		tsMain.Items.AddRange(new ToolStripItem[7]
 		{
-			(ToolStripItem)(object)btnSearch,
+			btnSearch,
 			(ToolStripItem)new ToolStripSeparator(),
-			(ToolStripItem)(object)btnPrint,
-			(ToolStripItem)(object)btnPrintSetup,
-			(ToolStripItem)(object)btnExcel,
+			btnPrint,
+			btnPrintSetup,
+			btnExcel,
 			(ToolStripItem)new ToolStripSeparator(),
-			(ToolStripItem)(object)btnClose
+			btnClose
 		});
-		((Control)pnlSearch).Dock = DockStyle.Top;
-		((Control)pnlSearch).Height = 48;
-		((Control)pnlSearch).BackColor = SaleReportHelper.PanelBg;
+		pnlSearch.Dock = DockStyle.Top;
+		pnlSearch.Height = 48;
+		pnlSearch.BackColor = SaleReportHelper.PanelBg;
 		// Controls are placed inline on the search panel by horizontal offset, and the total grid
 		// starts at 558 to the right of them.
 		SaleReportHelper.PlaceDateInline(pnlSearch, "조회일자", 0, 1, 23, txtYY, txtMM, txtDD, btnDatePick);
@@ -579,30 +577,30 @@ public class frmBUY040 : Form
 		cboSearch.DropDownStyle = ComboBoxStyle.DropDownList;
 		SaleReportHelper.PlaceComboInline(pnlSearch, "미지급조건", 420, 1, 23, cboSearch, 134);
 		ConfigGrid(dgvHap);
-		((Control)dgvHap).Dock = DockStyle.None;
+		dgvHap.Dock = DockStyle.None;
 		dgvHap.ScrollBars = ScrollBars.None;
 		dgvHap.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
 		dgvHap.ColumnHeadersHeight = 22;
 		dgvHap.RowTemplate.Height = 22;
 		dgvHap.RowHeadersWidth = 60;
 		dgvHap.AllowUserToResizeRows = false;
-		((Control)dgvHap).SetBounds(558, 1, 282, 46);
+		dgvHap.SetBounds(558, 1, 282, 46);
 		dgvHap.Columns.Add(NewCol("미지급금", 218, ContentAlignment.MiddleRight));
-		foreach (DataGridViewColumn item2 in (BaseCollection)dgvHap.Columns)
+		foreach (DataGridViewColumn col in dgvHap.Columns)
 		{
-			item2.SortMode = DataGridViewColumnSortMode.NotSortable;
-			item2.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-			((DataGridViewBand)item2).Resizable = DataGridViewTriState.False;
+			col.SortMode = DataGridViewColumnSortMode.NotSortable;
+			col.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			col.Resizable = DataGridViewTriState.False;
 		}
-		((Control)dgvHap).Anchor = AnchorStyles.Top | AnchorStyles.Right;
-		((Control)pnlSearch).Resize += delegate
+		dgvHap.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+		pnlSearch.Resize += delegate
 		{
-			((Control)dgvHap).Left = Math.Max(0, ((Control)pnlSearch).ClientSize.Width - ((Control)dgvHap).Width - 2);
+			dgvHap.Left = Math.Max(0, pnlSearch.ClientSize.Width - dgvHap.Width - 2);
 		};
-		((Control)pnlSearch).Controls.Add((Control)(object)dgvHap);
+		pnlSearch.Controls.Add(dgvHap);
 		dgvHap.AlternatingRowsDefaultCellStyle.BackColor = Color.White;
 		ConfigGrid(dgv);
-		((Control)dgv).Dock = DockStyle.Fill;
+		dgv.Dock = DockStyle.Fill;
 		dgv.Columns.Add(NewCol("코드", 70, ContentAlignment.MiddleLeft));
 		dgv.Columns.Add(NewCol("상호", 300, ContentAlignment.MiddleLeft));
 		dgv.Columns.Add(NewCol("전화번호", 140, ContentAlignment.MiddleCenter));
@@ -610,25 +608,25 @@ public class frmBUY040 : Form
 		dgv.DefaultCellStyle.ForeColor = Color.Black;
 		// Programmatic sort mode shows no header click sorting, so the row order from the query
 		// stays as it is.
-		foreach (object item3 in (BaseCollection)dgv.Columns)
+		foreach (object col in dgv.Columns)
 		{
-			((DataGridViewColumn)item3).SortMode = DataGridViewColumnSortMode.Programmatic;
+			((DataGridViewColumn)col).SortMode = DataGridViewColumnSortMode.Programmatic;
 		}
-		((ToolStrip)stBar).BackColor = Color.FromArgb(51, 68, 100);
+		stBar.BackColor = Color.FromArgb(51, 68, 100);
 		stBar.SizingGrip = false;
-		((ToolStripItem)lblStatus).ForeColor = Color.White;
-		((ToolStripItem)lblStatus).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)lblStatus).AutoSize = true;
+		lblStatus.ForeColor = Color.White;
+		lblStatus.Font = new Font("굴림", 10f, FontStyle.Bold);
+		lblStatus.AutoSize = true;
 		lblStatus.Spring = true;
-		((ToolStripItem)lblStatus).TextAlign = ContentAlignment.MiddleLeft;
-		((ToolStrip)stBar).Items.Add((ToolStripItem)(object)lblStatus);
-		((Control)this).Controls.Add((Control)(object)dgv);
-		((Control)this).Controls.Add((Control)(object)pnlSearch);
-		((Control)this).Controls.Add((Control)(object)tsMain);
-		((Control)this).Controls.Add((Control)(object)stBar);
+		lblStatus.TextAlign = ContentAlignment.MiddleLeft;
+		stBar.Items.Add(lblStatus);
+		this.Controls.Add(dgv);
+		this.Controls.Add(pnlSearch);
+		this.Controls.Add(tsMain);
+		this.Controls.Add(stBar);
 		DateInputFormatter.Attach(txtYY, txtMM, txtDD);
-		((Control)this).ResumeLayout(false);
-		((Control)this).PerformLayout();
+		this.ResumeLayout(false);
+		this.PerformLayout();
 	}
 
 	private void ConfigGrid(DataGridView g)
@@ -641,7 +639,7 @@ public class frmBUY040 : Form
 		g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		g.MultiSelect = false;
 		g.ReadOnly = true;
-		((Control)g).Font = new Font("굴림", 10f, FontStyle.Bold);
+		g.Font = new Font("굴림", 10f, FontStyle.Bold);
 		g.GridColor = Color.FromArgb(210, 215, 230);
 		g.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 		g.EnableHeadersVisualStyles = false;
@@ -682,13 +680,13 @@ public class frmBUY040 : Form
 
 	private void SetTsBtn(ToolStripButton btn, string txt, Color bg)
 	{
-		((ToolStripItem)btn).Text = txt;
-		((ToolStripItem)btn).AutoSize = false;
-		((ToolStripItem)btn).Size = new Size(110, 36);
-		((ToolStripItem)btn).Font = new Font("굴림", 10f, FontStyle.Bold);
-		((ToolStripItem)btn).ForeColor = Color.White;
-		((ToolStripItem)btn).BackColor = bg;
-		((ToolStripItem)btn).DisplayStyle = ToolStripItemDisplayStyle.Text;
+		btn.Text = txt;
+		btn.AutoSize = false;
+		btn.Size = new Size(110, 36);
+		btn.Font = new Font("굴림", 10f, FontStyle.Bold);
+		btn.ForeColor = Color.White;
+		btn.BackColor = bg;
+		btn.DisplayStyle = ToolStripItemDisplayStyle.Text;
 	}
 
 	[DebuggerNonUserCode]
@@ -736,12 +734,12 @@ public class frmBUY040 : Form
 			// one, so each event fires once.
 			if (_btnSearch != null)
 			{
-				((ToolStripItem)_btnSearch).Click -= btnSearch_Click;
+				_btnSearch.Click -= btnSearch_Click;
 			}
 			_btnSearch = value;
 			if (_btnSearch != null)
 			{
-				((ToolStripItem)_btnSearch).Click += btnSearch_Click;
+				_btnSearch.Click += btnSearch_Click;
 			}
 		}
 	}
@@ -756,12 +754,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnPrint != null)
 			{
-				((ToolStripItem)_btnPrint).Click -= btnPrint_Click;
+				_btnPrint.Click -= btnPrint_Click;
 			}
 			_btnPrint = value;
 			if (_btnPrint != null)
 			{
-				((ToolStripItem)_btnPrint).Click += btnPrint_Click;
+				_btnPrint.Click += btnPrint_Click;
 			}
 		}
 	}
@@ -776,12 +774,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnExcel != null)
 			{
-				((ToolStripItem)_btnExcel).Click -= btnExcel_Click;
+				_btnExcel.Click -= btnExcel_Click;
 			}
 			_btnExcel = value;
 			if (_btnExcel != null)
 			{
-				((ToolStripItem)_btnExcel).Click += btnExcel_Click;
+				_btnExcel.Click += btnExcel_Click;
 			}
 		}
 	}
@@ -796,12 +794,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnPrintSetup != null)
 			{
-				((ToolStripItem)_btnPrintSetup).Click -= btnPrintSetup_Click;
+				_btnPrintSetup.Click -= btnPrintSetup_Click;
 			}
 			_btnPrintSetup = value;
 			if (_btnPrintSetup != null)
 			{
-				((ToolStripItem)_btnPrintSetup).Click += btnPrintSetup_Click;
+				_btnPrintSetup.Click += btnPrintSetup_Click;
 			}
 		}
 	}
@@ -816,12 +814,12 @@ public class frmBUY040 : Form
 		{
 			if (_btnClose != null)
 			{
-				((ToolStripItem)_btnClose).Click -= btnClose_Click;
+				_btnClose.Click -= btnClose_Click;
 			}
 			_btnClose = value;
 			if (_btnClose != null)
 			{
-				((ToolStripItem)_btnClose).Click += btnClose_Click;
+				_btnClose.Click += btnClose_Click;
 			}
 		}
 	}
@@ -836,14 +834,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtYY != null)
 			{
-				((Control)_txtYY).KeyDown -= ymd_KeyDown;
-				((Control)_txtYY).Enter -= txt_Enter;
+				_txtYY.KeyDown -= ymd_KeyDown;
+				_txtYY.Enter -= txt_Enter;
 			}
 			_txtYY = value;
 			if (_txtYY != null)
 			{
-				((Control)_txtYY).KeyDown += ymd_KeyDown;
-				((Control)_txtYY).Enter += txt_Enter;
+				_txtYY.KeyDown += ymd_KeyDown;
+				_txtYY.Enter += txt_Enter;
 			}
 		}
 	}
@@ -858,14 +856,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtMM != null)
 			{
-				((Control)_txtMM).KeyDown -= ymd_KeyDown;
-				((Control)_txtMM).Enter -= txt_Enter;
+				_txtMM.KeyDown -= ymd_KeyDown;
+				_txtMM.Enter -= txt_Enter;
 			}
 			_txtMM = value;
 			if (_txtMM != null)
 			{
-				((Control)_txtMM).KeyDown += ymd_KeyDown;
-				((Control)_txtMM).Enter += txt_Enter;
+				_txtMM.KeyDown += ymd_KeyDown;
+				_txtMM.Enter += txt_Enter;
 			}
 		}
 	}
@@ -880,14 +878,14 @@ public class frmBUY040 : Form
 		{
 			if (_txtDD != null)
 			{
-				((Control)_txtDD).KeyDown -= ymd_KeyDown;
-				((Control)_txtDD).Enter -= txt_Enter;
+				_txtDD.KeyDown -= ymd_KeyDown;
+				_txtDD.Enter -= txt_Enter;
 			}
 			_txtDD = value;
 			if (_txtDD != null)
 			{
-				((Control)_txtDD).KeyDown += ymd_KeyDown;
-				((Control)_txtDD).Enter += txt_Enter;
+				_txtDD.KeyDown += ymd_KeyDown;
+				_txtDD.Enter += txt_Enter;
 			}
 		}
 	}

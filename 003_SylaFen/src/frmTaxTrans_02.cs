@@ -624,10 +624,10 @@ public class frmTaxTrans_02 : Form
 	{
 		InitializeComponent();
 		InitializeComponent_Impl();
-		((Form)this).Load += new EventHandler(Form_Load);
-		((Form)this).Shown += new EventHandler(Form_Shown);
-		((Form)this).FormClosed += new FormClosedEventHandler(Form_FormClosed);
-		((Form)this).Resize += new EventHandler(Form_Resize);
+		this.Load += new EventHandler(Form_Load);
+		this.Shown += new EventHandler(Form_Shown);
+		this.FormClosed += new FormClosedEventHandler(Form_FormClosed);
+		this.Resize += new EventHandler(Form_Resize);
 	}
 
 	/// <summary>
@@ -638,8 +638,8 @@ public class frmTaxTrans_02 : Form
 	{
 		RestoreSettings();
 		DateTime now = DateTime.Now;
-		((Control)txtYY).Text = now.ToString("yyyy");
-		((Control)txtMM).Text = now.ToString("MM");
+		txtYY.Text = now.ToString("yyyy");
+		txtMM.Text = now.ToString("MM");
 		LoadCombos();
 	}
 
@@ -650,7 +650,7 @@ public class frmTaxTrans_02 : Form
 	private void Form_Shown(object sender, EventArgs e)
 	{
 		_formShown = true;
-		((Control)txtYY).Focus();
+		txtYY.Focus();
 	}
 
 	/// <summary>
@@ -661,7 +661,7 @@ public class frmTaxTrans_02 : Form
 	{
 		if (WindowState != FormWindowState.Minimized)
 			SaveSettings();
-		(((Form)this).MdiParent as frmMain)?.RemoveMenuTab("FRMTAXTRANS_02");
+		(this.MdiParent as frmMain)?.RemoveMenuTab("FRMTAXTRANS_02");
 	}
 
 	/// <summary>
@@ -670,7 +670,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private void Form_Resize(object sender, EventArgs e)
 	{
-		if (_formShown && ((Form)this).WindowState != FormWindowState.Minimized)
+		if (_formShown && this.WindowState != FormWindowState.Minimized)
 		{
 			SaveSettings();
 		}
@@ -697,7 +697,7 @@ public class frmTaxTrans_02 : Form
 			AppGlobals.ShowPrinterSetupDialog(this);
 			return true;
 		case Keys.Escape:
-			((Form)this).Close();
+			this.Close();
 			return true;
 		default:
 			return base.ProcessCmdKey(ref msg, keyData);
@@ -733,7 +733,7 @@ public class frmTaxTrans_02 : Form
 		{
 			cbo.Items.Add(new ComboItem((r.Code ?? "").Trim(), (r.Name ?? "").Trim()));
 		}
-		((ListControl)cbo).SelectedIndex = 0;
+		cbo.SelectedIndex = 0;
 	}
 
 	/// <summary>
@@ -762,12 +762,12 @@ public class frmTaxTrans_02 : Form
 	{
 		// Val yields 0 for non-numeric text, so bad input fails the range check below instead of
 		// throwing.
-		int yy = (int)Math.Round(Conversion.Val(((Control)txtYY).Text.Trim()));
-		int mm = (int)Math.Round(Conversion.Val(((Control)txtMM).Text.Trim()));
+		int yy = (int)Math.Round(Conversion.Val(txtYY.Text.Trim()));
+		int mm = (int)Math.Round(Conversion.Val(txtMM.Text.Trim()));
 		if (yy < 1900 || mm < 1 || mm > 12)
 		{
-			MessageBox.Show("작성월을 확인하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-			((Control)txtYY).Focus();
+			MessageBox.Show("작성월을 확인하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			txtYY.Focus();
 			return;
 		}
 		// For example, 2024 and 3 give "202403", matched against the first six characters of
@@ -775,8 +775,8 @@ public class frmTaxTrans_02 : Form
 		string ym = $"{yy:0000}{mm:00}";
 		try
 		{
-			((Form)this).Cursor = Cursors.WaitCursor;
-			((Control)dgv).SuspendLayout();
+			this.Cursor = Cursors.WaitCursor;
+			dgv.SuspendLayout();
 			dgv.Rows.Clear();
 			var p = new
 			{
@@ -797,42 +797,42 @@ public class frmTaxTrans_02 : Form
 				string tranymd = (r.tranymd_240 ?? "").Trim();
 				// A row starts checked only when it has no transmit date, so "select, then send"
 				// targets the unsent rows by default.
-				row.Cells[0].Value = string.IsNullOrEmpty(tranymd);
-				row.Cells[1].Value = (r.trandoc_240 ?? "").Trim();
-				row.Cells[2].Value = (string.IsNullOrEmpty(tranymd) ? "(미전송)" : ("전송 " + tranymd));
-				row.Cells[3].Value = (r.ymd ?? "").Trim();
-				row.Cells[4].Value = (r.jpnm_240 ?? "").Trim();
+				row.Cells[G_SEL].Value = string.IsNullOrEmpty(tranymd);
+				row.Cells[G_DOC].Value = (r.trandoc_240 ?? "").Trim();
+				row.Cells[G_STATE].Value = (string.IsNullOrEmpty(tranymd) ? "(미전송)" : ("전송 " + tranymd));
+				row.Cells[G_YMD].Value = (r.ymd ?? "").Trim();
+				row.Cells[G_JPNM].Value = (r.jpnm_240 ?? "").Trim();
 				// Cell layout is a fixed contract: 1 document key, 2 status, 3 date, 4 item, 5
 				// amount, 9 email, 10 fax, 11 customer code, 12 sequence, 13 transmit number, 14
 				// kind. Every helper below reads these cells by index.
-				row.Cells[5].Value = QtyRule.Won(r.amt_240.GetValueOrDefault()).ToString("#,##0");
-				row.Cells[6].Value = (r.taxno_030 ?? "").Trim();
-				row.Cells[7].Value = (r.sangho ?? "").Trim();
-				row.Cells[8].Value = (r.name_030 ?? "").Trim();
-				row.Cells[9].Value = (r.email ?? "").Trim();
-				row.Cells[10].Value = (r.fax ?? "").Trim();
-				row.Cells[11].Value = (r.custcd2_240 ?? "").Trim();
+				row.Cells[G_AMT].Value = QtyRule.Won(r.amt_240.GetValueOrDefault()).ToString("#,##0");
+				row.Cells[G_TAXNO].Value = (r.taxno_030 ?? "").Trim();
+				row.Cells[G_SANGHO].Value = (r.sangho ?? "").Trim();
+				row.Cells[G_NAME].Value = (r.name_030 ?? "").Trim();
+				row.Cells[G_EMAIL].Value = (r.email ?? "").Trim();
+				row.Cells[G_FAX].Value = (r.fax ?? "").Trim();
+				row.Cells[G_CUST2].Value = (r.custcd2_240 ?? "").Trim();
 				// The sequence is shown with no decimals so that Val in the Mark* updates reads it
 				// back as the same integer key.
-				row.Cells[12].Value = r.no_240.GetValueOrDefault().ToString("0");
-				row.Cells[13].Value = (r.tranno_240 ?? "").Trim();
-				row.Cells[14].Value = (r.tranchk_240 ?? "").Trim();
+				row.Cells[G_NO].Value = r.no_240.GetValueOrDefault().ToString("0");
+				row.Cells[G_TRANNO].Value = (r.tranno_240 ?? "").Trim();
+				row.Cells[G_TRANCHK].Value = (r.tranchk_240 ?? "").Trim();
 			}
 			if (dgv.Rows.Count == 0)
 			{
-				MessageBox.Show("조회 데이타가 없습니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show("조회 데이타가 없습니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
-			((ToolStripItem)lblStatus).Text = $"  조회 완료 — {ym}   {dgv.Rows.Count}건";
+			lblStatus.Text = $"  조회 완료 — {ym}   {dgv.Rows.Count}건";
 		}
 		catch (Exception ex)
 		{
 			ErrorLogger.Log("frmTaxTrans_02.ProSearch", ex);
-			MessageBox.Show("조회 오류: " + ex.Message, ((Form)this).Text);
+			MessageBox.Show("조회 오류: " + ex.Message, this.Text);
 		}
 		finally
 		{
-			((Control)dgv).ResumeLayout();
-			((Form)this).Cursor = Cursors.Default;
+			dgv.ResumeLayout();
+			this.Cursor = Cursors.Default;
 		}
 	}
 
@@ -852,7 +852,7 @@ public class frmTaxTrans_02 : Form
 	{
 		foreach (DataGridViewRow row in dgv.Rows)
 		{
-			row.Cells[0].Value = true;
+			row.Cells[G_SEL].Value = true;
 		}
 	}
 
@@ -860,7 +860,7 @@ public class frmTaxTrans_02 : Form
 	{
 		foreach (DataGridViewRow row in dgv.Rows)
 		{
-			row.Cells[0].Value = false;
+			row.Cells[G_SEL].Value = false;
 		}
 	}
 
@@ -876,12 +876,12 @@ public class frmTaxTrans_02 : Form
 		}
 		if (_sup == null || string.IsNullOrEmpty(_sup.CorpNum))
 		{
-			MessageBox.Show("자사 사업자번호가 없습니다. 자사정보(WJ000)를 확인하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show("자사 사업자번호가 없습니다. 자사정보(WJ000)를 확인하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return false;
 		}
 		if (!_sup.Configured)
 		{
-			MessageBox.Show("팝빌 연동정보(아이디/비밀번호/인증키)가 등록되지 않았습니다. 전산관리자에게 문의하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show("팝빌 연동정보(아이디/비밀번호/인증키)가 등록되지 않았습니다. 전산관리자에게 문의하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return false;
 		}
 		return true;
@@ -892,7 +892,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private List<DataGridViewRow> CheckedRows()
 	{
-		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>((System.Collections.IEnumerable)dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[0].Value ?? ((object)false))).ToList();
+		return Enumerable.Where(Enumerable.Cast<DataGridViewRow>(dgv.Rows), (DataGridViewRow r) => Conversions.ToBoolean(r.Cells[G_SEL].Value ?? ((object)false))).ToList();
 	}
 
 	private static string Cell(DataGridViewRow row, int idx)
@@ -906,12 +906,12 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private static string WriteYmd(DataGridViewRow row)
 	{
-		return Cell(row, 3).Replace("-", "");
+		return Cell(row, G_YMD).Replace("-", "");
 	}
 
 	private static void SetSt(DataGridViewRow row, string text)
 	{
-		row.Cells[2].Value = text;
+		row.Cells[G_STATE].Value = text;
 	}
 
 	/// <summary>
@@ -929,7 +929,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private static string PurposeType(DataGridViewRow row)
 	{
-		if (!(Cell(row, 14) == "영수"))
+		if (!(Cell(row, G_TRANCHK) == "영수"))
 		{
 			return "청구";
 		}
@@ -951,17 +951,17 @@ public class frmTaxTrans_02 : Form
 		List<DataGridViewRow> rows = CheckedRows();
 		if (rows.Count == 0)
 		{
-			MessageBox.Show("선택된 행이 없습니다.", ((Form)this).Text);
+			MessageBox.Show("선택된 행이 없습니다.", this.Text);
 			return;
 		}
 		if (requireDoc)
 		{
 			// Document-based actions skip unregistered rows silently; the count in the
 			// confirmation reflects only the rows that remain.
-			rows = Enumerable.Where(rows, (DataGridViewRow r) => !string.IsNullOrEmpty(Cell(r, 1))).ToList();
+			rows = Enumerable.Where(rows, (DataGridViewRow r) => !string.IsNullOrEmpty(Cell(r, G_DOC))).ToList();
 			if (rows.Count == 0)
 			{
-				MessageBox.Show("선택한 행 중 웹사이트전송(등록)된 계산서가 없습니다.", ((Form)this).Text);
+				MessageBox.Show("선택한 행 중 웹사이트전송(등록)된 계산서가 없습니다.", this.Text);
 				return;
 			}
 		}
@@ -971,12 +971,12 @@ public class frmTaxTrans_02 : Form
 		{
 			// Irreversible actions use the warning form, where No is the default button, so
 			// pressing Enter does not proceed.
-			if (MessageBox.Show(msg, ((Form)this).Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+			if (MessageBox.Show(msg, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
 			{
 				return;
 			}
 		}
-		else if (MessageBox.Show(msg, ((Form)this).Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+		else if (MessageBox.Show(msg, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 		{
 			return;
 		}
@@ -987,13 +987,13 @@ public class frmTaxTrans_02 : Form
 		int fail = 0;
 		try
 		{
-			((Form)this).Cursor = Cursors.WaitCursor;
+			this.Cursor = Cursors.WaitCursor;
 			using SqlConnection cn = DbHelper.GetMainConnection();
 			foreach (DataGridViewRow row in rows)
 			{
 				// A row's key can be cleared by an earlier step, so it is checked again right
 				// before processing.
-				if (requireDoc && string.IsNullOrEmpty(Cell(row, 1)))
+				if (requireDoc && string.IsNullOrEmpty(Cell(row, G_DOC)))
 				{
 					continue;
 				}
@@ -1011,10 +1011,10 @@ public class frmTaxTrans_02 : Form
 						ok++;
 					}
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					ErrorLogger.Log("frmTaxTrans_02.RunRows", ex2);
-					SetSt(row, "오류: " + ex2.Message);
+					ErrorLogger.Log("frmTaxTrans_02.RunRows", ex);
+					SetSt(row, "오류: " + ex.Message);
 					RowColor(row, ok: false);
 					fail++;
 				}
@@ -1025,13 +1025,13 @@ public class frmTaxTrans_02 : Form
 		}
 		finally
 		{
-			((Form)this).Cursor = Cursors.Default;
+			this.Cursor = Cursors.Default;
 		}
-		((ToolStripItem)lblStatus).Text = $"  처리 완료 — 성공 {ok}  실패 {fail}";
-		MessageBox.Show($"작업 완료 — 성공 {ok}건, 실패 {fail}건.{Environment.NewLine}오류건은 전송확인 메세지를 확인 후 다시 시도하세요.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		lblStatus.Text = $"  처리 완료 — 성공 {ok}  실패 {fail}";
+		MessageBox.Show($"작업 완료 — 성공 {ok}건, 실패 {fail}건.{Environment.NewLine}오류건은 전송확인 메세지를 확인 후 다시 시도하세요.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		if (_keepNoN > 0)
 		{
-			MessageBox.Show($"발행취소는 되었으나 팝빌 문서 삭제에 실패한 건이 {_keepNoN}건 있습니다.{Environment.NewLine}해당 관리번호는 팝빌에 남아 있어 재사용하지 않도록 전송번호를 유지했습니다.{Environment.NewLine}재전송 시 새 관리번호로 등록됩니다.", ((Form)this).Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			MessageBox.Show($"발행취소는 되었으나 팝빌 문서 삭제에 실패한 건이 {_keepNoN}건 있습니다.{Environment.NewLine}해당 관리번호는 팝빌에 남아 있어 재사용하지 않도록 전송번호를 유지했습니다.{Environment.NewLine}재전송 시 새 관리번호로 등록됩니다.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
 	}
 
@@ -1053,8 +1053,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1070,8 +1070,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1088,8 +1088,8 @@ public class frmTaxTrans_02 : Form
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1101,13 +1101,13 @@ public class frmTaxTrans_02 : Form
 	{
 		cn.Execute("UPDATE WJ240 SET tranemail_240=@EM, sys_delete=@U, sys_update=CONVERT(varchar(50),CAST(GETDATE() AS datetime),20) WHERE saup_240=@S AND ymd_240=@Y AND custcd1_240=@C1 AND custcd2_240=@C2 AND no_240=@NO", new
 		{
-			EM = Cell(row, 9),
+			EM = Cell(row, G_EMAIL),
 			U = AppGlobals.SaCD,
 			S = AppGlobals.SaupCd,
 			Y = WriteYmd(row),
 			C1 = AppGlobals.SaupCd,
-			C2 = Cell(row, 11),
-			NO = (int)Math.Round(Conversion.Val(Cell(row, 12)))
+			C2 = Cell(row, G_CUST2),
+			NO = (int)Math.Round(Conversion.Val(Cell(row, G_NO)))
 		});
 	}
 
@@ -1119,14 +1119,14 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("선택한 계산서를 팝빌로 전송(등록)하시겠습니까?", requireDoc: false, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			if (!string.IsNullOrEmpty(Cell(row, 1)))
+			if (!string.IsNullOrEmpty(Cell(row, G_DOC)))
 			{
 				SetSt(row, "이미 전송됨 (취소 후 재전송)");
 				RowColor(row, ok: false);
 			}
 			else
 			{
-				PopbillTaxHelper.Receiver rcv = PopbillTaxHelper.LoadReceiver(cn, AppGlobals.SaupCd, Cell(row, 11));
+				PopbillTaxHelper.Receiver rcv = PopbillTaxHelper.LoadReceiver(cn, AppGlobals.SaupCd, Cell(row, G_CUST2));
 				// A customer without a business number cannot be a receiver, so no management
 				// number is spent on it.
 				if (rcv == null || string.IsNullOrEmpty(rcv.CorpNum))
@@ -1142,18 +1142,18 @@ public class frmTaxTrans_02 : Form
 					// Built as a 면세 invoice with no tax amount ("0"), using the row date, item and
 					// amount. The SMS flag comes from optSmsOn, which stays false while its panel
 					// is hidden because optSmsOff starts checked.
-					Popbill.Taxinvoice.Taxinvoice doc = PopbillTaxHelper.Build(_sup, rcv, mgt, WriteYmd(row), "면세", PurposeType(row), Cell(row, 4), "", "", Cell(row, 5), "0", "", optSmsOn.Checked, false, "");
+					Popbill.Taxinvoice.Taxinvoice doc = PopbillTaxHelper.Build(_sup, rcv, mgt, WriteYmd(row), "면세", PurposeType(row), Cell(row, G_JPNM), "", "", Cell(row, G_AMT), "0", "", optSmsOn.Checked, false, "");
 					PopbillTaxHelper.Result r = PopbillTaxHelper.Register(_sup, doc);
 					if (r.Ok)
 					{
 						// The database is updated before the grid, so a failed update leaves the
 						// row showing unsent and counted as an error.
 						MarkSent(cn, row, mgt);
-						row.Cells[1].Value = mgt;
-						row.Cells[13].Value = mgt;
+						row.Cells[G_DOC].Value = mgt;
+						row.Cells[G_TRANNO].Value = mgt;
 						// Unchecked after success, so a second press does not include the row
 						// again.
-						row.Cells[0].Value = false;
+						row.Cells[G_SEL].Value = false;
 						SetSt(row, "전송완료 " + DateTime.Now.ToString("yyyy-MM-dd"));
 						RowColor(row, ok: true);
 					}
@@ -1175,12 +1175,12 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("전송된 계산서를 팝빌에서 삭제하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.Delete(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.Delete(_sup, Cell(row, G_DOC));
 			if (r.Ok)
 			{
 				MarkCleared(cn, row);
-				row.Cells[1].Value = "";
-				row.Cells[13].Value = "";
+				row.Cells[G_DOC].Value = "";
+				row.Cells[G_TRANNO].Value = "";
 				SetSt(row, "(미전송)");
 				RowColor(row, ok: true);
 			}
@@ -1200,7 +1200,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("이메일 발행 후에는 계산서를 수정하거나 취소(웹사이트취소)할 수 없습니다.\n발행 즉시 공급받는자에게 메일이 발송되고 국세청 전송 대상이 됩니다.\n\n선택한 {n}건을 발행하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.Issue(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.Issue(_sup, Cell(row, G_DOC));
 			if (r.Ok)
 			{
 				MarkEmail(cn, row);
@@ -1223,7 +1223,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("e-mail 재발행 하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendEmail(_sup, Cell(row, 1), Cell(row, 9));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendEmail(_sup, Cell(row, G_DOC), Cell(row, G_EMAIL));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
@@ -1238,7 +1238,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("발행취소 하시겠습니까?\n(발행취소 후 팝빌에서 문서를 삭제하여 관리번호를 반환합니다)", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			string key = Cell(row, 1);
+			string key = Cell(row, G_DOC);
 			PopbillTaxHelper.Result r = PopbillTaxHelper.CancelIssue(_sup, key);
 			if (r.Ok)
 			{
@@ -1246,8 +1246,8 @@ public class frmTaxTrans_02 : Form
 				if (d.Ok)
 				{
 					MarkCleared(cn, row);
-					row.Cells[1].Value = "";
-					row.Cells[13].Value = "";
+					row.Cells[G_DOC].Value = "";
+					row.Cells[G_TRANNO].Value = "";
 					SetSt(row, "발행취소");
 					RowColor(row, ok: true);
 				}
@@ -1255,7 +1255,7 @@ public class frmTaxTrans_02 : Form
 				{
 					MarkCancelKeepNo(cn, row);
 					// Cell 13 is left as is to match MarkCancelKeepNo, which keeps tranno_240.
-					row.Cells[1].Value = "";
+					row.Cells[G_DOC].Value = "";
 					_keepNoN++;
 					SetSt(row, "발행취소(팝빌삭제 실패) " + d.Display);
 					RowColor(row, ok: false);
@@ -1277,7 +1277,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("사이트에 등록된 계산서 상태를 확인하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			Popbill.Taxinvoice.TaxinvoiceInfo info = PopbillTaxHelper.GetInfo(_sup, Cell(row, 1));
+			Popbill.Taxinvoice.TaxinvoiceInfo info = PopbillTaxHelper.GetInfo(_sup, Cell(row, G_DOC));
 			if (info == null)
 			{
 				SetSt(row, "상태조회 실패");
@@ -1298,7 +1298,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("계산서를 팩스전송 하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendFax(_sup, Cell(row, 1), _sup.FaxNo, Cell(row, 10));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendFax(_sup, Cell(row, G_DOC), _sup.FaxNo, Cell(row, G_FAX));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
@@ -1308,7 +1308,7 @@ public class frmTaxTrans_02 : Form
 	{
 		RunRows("계산서를 국세청에 즉시 신고하시겠습니까?", requireDoc: true, delegate(SqlConnection cn, DataGridViewRow row)
 		{
-			PopbillTaxHelper.Result r = PopbillTaxHelper.SendNts(_sup, Cell(row, 1));
+			PopbillTaxHelper.Result r = PopbillTaxHelper.SendNts(_sup, Cell(row, G_DOC));
 			SetSt(row, r.Display);
 			RowColor(row, r.Ok);
 		});
@@ -1316,9 +1316,9 @@ public class frmTaxTrans_02 : Form
 
 	private static decimal ParseNum(object v)
 	{
-		if (decimal.TryParse(Conversions.ToString(v ?? "").Replace(",", "").Trim(), out var n2))
+		if (decimal.TryParse(Conversions.ToString(v ?? "").Replace(",", "").Trim(), out var n))
 		{
-			return QtyRule.Won(n2);
+			return QtyRule.Won(n);
 		}
 		return 0m;
 	}
@@ -1328,7 +1328,7 @@ public class frmTaxTrans_02 : Form
 	/// </summary>
 	private string BuildCond()
 	{
-		return "작성월 " + ((Control)txtYY).Text + "-" + ((Control)txtMM).Text + " (면세)";
+		return "작성월 " + txtYY.Text + "-" + txtMM.Text + " (면세)";
 	}
 
 	private void btnSearch_Click(object sender, EventArgs e)
@@ -1353,7 +1353,7 @@ public class frmTaxTrans_02 : Form
 
 	private void btnClose_Click(object sender, EventArgs e)
 	{
-		((Form)this).Close();
+		this.Close();
 	}
 
 	/// <summary>
@@ -1367,10 +1367,10 @@ public class frmTaxTrans_02 : Form
 			using RegistryKey k = Registry.CurrentUser.CreateSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmTaxTrans_02");
 			if (k != null)
 			{
-				k.SetValue("FORM_LEFT", ((Form)this).Left, RegistryValueKind.DWord);
-				k.SetValue("FORM_TOP", ((Form)this).Top, RegistryValueKind.DWord);
-				k.SetValue("FORM_WIDTH", ((Form)this).Width, RegistryValueKind.DWord);
-				k.SetValue("FORM_HEIGHT", ((Form)this).Height, RegistryValueKind.DWord);
+				k.SetValue("FORM_LEFT", this.Left, RegistryValueKind.DWord);
+				k.SetValue("FORM_TOP", this.Top, RegistryValueKind.DWord);
+				k.SetValue("FORM_WIDTH", this.Width, RegistryValueKind.DWord);
+				k.SetValue("FORM_HEIGHT", this.Height, RegistryValueKind.DWord);
 			}
 		}
 		catch
@@ -1389,7 +1389,7 @@ public class frmTaxTrans_02 : Form
 			using RegistryKey k = Registry.CurrentUser.OpenSubKey("SOFTWARE\\QUATAFEN\\SETTINGS\\frmTaxTrans_02");
 			if (k != null)
 			{
-				((Form)this).SetBounds(Conversions.ToInteger(k.GetValue("FORM_LEFT", 40)), Conversions.ToInteger(k.GetValue("FORM_TOP", 40)), Math.Max(Conversions.ToInteger(k.GetValue("FORM_WIDTH", 1290)), ((Form)this).MinimumSize.Width), Math.Max(Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 720)), ((Form)this).MinimumSize.Height));
+				this.SetBounds(Conversions.ToInteger(k.GetValue("FORM_LEFT", 40)), Conversions.ToInteger(k.GetValue("FORM_TOP", 40)), Math.Max(Conversions.ToInteger(k.GetValue("FORM_WIDTH", 1290)), this.MinimumSize.Width), Math.Max(Conversions.ToInteger(k.GetValue("FORM_HEIGHT", 720)), this.MinimumSize.Height));
 			}
 		}
 		catch
@@ -1676,16 +1676,16 @@ public class frmTaxTrans_02 : Form
 
 	private static void SetTsBtn(ToolStripButton b, string txt, Image icon, Color bg)
 	{
-		((ToolStripItem)b).Text = txt;
-		((ToolStripItem)b).AutoSize = false;
-		((ToolStripItem)b).Size = new Size(104, 32);
-		((ToolStripItem)b).Image = icon;
-		((ToolStripItem)b).ImageAlign = ContentAlignment.MiddleLeft;
-		((ToolStripItem)b).TextAlign = ContentAlignment.MiddleRight;
-		((ToolStripItem)b).BackColor = bg;
-		((ToolStripItem)b).ForeColor = Color.White;
-		((ToolStripItem)b).Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
-		((ToolStripItem)b).Padding = new System.Windows.Forms.Padding(4, 0, 8, 0);
+		b.Text = txt;
+		b.AutoSize = false;
+		b.Size = new Size(104, 32);
+		b.Image = icon;
+		b.ImageAlign = ContentAlignment.MiddleLeft;
+		b.TextAlign = ContentAlignment.MiddleRight;
+		b.BackColor = bg;
+		b.ForeColor = Color.White;
+		b.Font = new System.Drawing.Font("굴림", 10f, System.Drawing.FontStyle.Bold);
+		b.Padding = new System.Windows.Forms.Padding(4, 0, 8, 0);
 	}
 
 	/// <summary>
