@@ -1,5 +1,5 @@
 -- SylaFen database schema for the SQL Server stand-in (stubs/SqlClient): one plain CREATE TABLE
--- per table the code reads or writes, with the columns the code names. Sections by part (shared/PARTS.md),
+-- per table the code reads or writes, with the columns the code names. Sections by screen family,
 -- each table once, in the section of the part that first needed it; at the end, the views of the production
 -- database that the code reads. SQLite runs this file as it is (no T-SQL rewrite).
 

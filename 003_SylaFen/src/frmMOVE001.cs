@@ -12,8 +12,7 @@ using SylaFen.Core.Models;
 namespace SylaFen;
 
 /// <summary>
-/// 이동원장(제품) (MOVE001). No file of the first commit held the move screens; this one is the
-/// start of MoveService.GetMoveLedger / QuatafenApiClient.GetMoveLedgerAsync, laid out like the
+/// 이동원장(제품) (MOVE001). Runs MoveService.GetMoveLedger / QuatafenApiClient.GetMoveLedgerAsync, laid out like the
 /// delivery and stock report screens. frmMOVE002 and frmMOVE003 show the by-location ledger and
 /// the product summary of the same WJ160 rows through Fetch.
 /// </summary>
