@@ -1151,6 +1151,7 @@ namespace SylaFen
             if (DeleteConfirm.Show("[" + txtJpNm.Text.Trim() + "] 상품의 실사/확정 자료를 삭제하시겠습니까?", Text,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
             string ymd = CurYmd();
+            if (!PassMagamGate(ymd)) return;   // 정산마감 차단
             string center = CodeOf(cboCenterCd);
             int junno = (int)Math.Round(Microsoft.VisualBasic.Conversion.Val((cboJunNo.Text ?? "").Trim()));
             try
@@ -1203,6 +1204,8 @@ namespace SylaFen
             if (MessageBox.Show(ym.Substring(0, 4) + "-" + ym.Substring(4, 2) + "월 실사자료 전체를 재고에 확정 반영합니다." + Environment.NewLine +
                 "(WJ190 재작성 + 재고 실사보정) 진행하시겠습니까?", Text,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes) return;
+            // The whole month is rewritten, so every day of it must pass the period-close check.
+            for (int d = 1; d <= 31; d++) if (!PassMagamGate(ym + d.ToString("00"))) return;   // 정산마감 차단
 
             // "yyyymm00" is the key of the month-opening row in WJ310/WJ190. "01" and "31" bound
             // the month passed to the procedures, whatever the month's real length.

@@ -39,6 +39,24 @@ public class StockCountTests : Dn1Test
     }
 
     [Fact]
+    public void ClosedDay_RefusesTheProductDeleteAndTheMonthsConfirm()
+    {
+        TestDb.Exec("INSERT INTO WJ970 (ymd_970, magam_970) VALUES ('20240315', 1)");
+        AppGlobals.EmpCd = "2001";                              // an employee without the closing right
+        var f = Searched<frmDN1800>("txtYY", "txtDD");
+        Set(f, "lblJpCd", "P1"); Set(f, "txtJpNm", "사과");
+        using var yes = new System.Windows.Forms.Timer { Interval = 50 };   // answers the delete question
+        yes.Tick += (_, _) => Application.OpenForms.Cast<Form>().Where(d => d.Modal && d.GetType().Name == "DeleteConfirmForm").ToList().ForEach(d => d.DialogResult = DialogResult.Yes);
+        yes.Start();
+
+        Assert.Contains(Press(f, "btnDelJp"), t => t.Contains("정산마감 되었습니다"));
+        Set(f, "txtDD", "20");                                  // another day of the month
+        Assert.Contains(Press(f, "btnConfirm"), t => t.Contains("정산마감 되었습니다"));
+        Assert.Equal(2, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ180 WHERE ymd_180='20240315'"));
+        Assert.Equal(0, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ190"));
+    }
+
+    [Fact]
     public void OtherCountScreens_ShowTheSameSlip()
     {
         Assert.Equal(2, Rows(Get<DataGridView>(Searched<frmDN1801>("txtEdYY", "txtEdDD"), "dgv")).Count);
