@@ -529,6 +529,8 @@ namespace SylaFen
         // [⚠ 단가 전체삭제] — 거래처(사업장)의 특별단가를 두 번 확인받은 뒤 전부 삭제.
         private void btnClearAll_Click(object? sender, EventArgs e)
         {
+            // Clearing deletes, so it needs the delete permission that shows the Delete button.
+            if (!btnDelete.Available) return;
             string cust = txtCustCd.Text.Trim();
             if (cust.Length == 0) return;
 
@@ -807,6 +809,8 @@ namespace SylaFen
         // --- 입력 패널 ↔ 그리드 ---
         private void CommitProduct()
         {
+            // The commit saves at once, so it needs the save permission that shows the Save button.
+            if (!btnSave.Available) return;
             string jpcd = (lblJPCD.Text ?? "").Trim();
             if (jpcd.Length == 0)
             {

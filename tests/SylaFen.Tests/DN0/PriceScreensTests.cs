@@ -103,6 +103,23 @@ public class PriceScreensTests : IDisposable
         Assert.Equal(1100, TestDb.Scalar<int>("SELECT eaga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
     }
 
+    [Fact]
+    public void Dn0070_WithoutSaveAndDeleteRights_PricesAreNeitherClearedNorSaved()
+    {
+        TestDb.Exec("INSERT INTO WJ070 (saup_070, custcd_070, jpcd_070, boxga_070, eaga_070) VALUES ('0001', 'V1', 'P1', 30000, 3000)");
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', '2001', '홍길동', 'pw')");
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001', '2001', funcgb, unitgb, progid, '110011' FROM MENU020 WHERE progid = 'FRMDN0070'");
+        var f = SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login("2001", "pw"), "FRMDN0070");
+        using var boxes = new DN1.BoxAnswerer();                        // questions answered Yes/OK
+        Dn0.Set(f, "txtCustCd", "V1");
+        TestDb.Call(f, "ProSearch");
+        Dn0.Set(f, "lblJPCD", "P1"); Dn0.Set(f, "txtJEPUM", "사과"); Dn0.Set(f, "txtBOXGA", ""); Dn0.Set(f, "txtEAGA", "");
+        TestDb.Call(f, "CommitProduct");                                 // Enter in 낱개가 with both prices cleared
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+        Dn0.F<Button>(f, "btnClearAll").PerformClick();
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ070 WHERE custcd_070='V1'"));
+    }
+
     [Fact] public void Dn0070_SupplierSpecialPricesAreListedAndSaved() => SupplierPrices("FRMDN0070", "WJ070");
 
     [Fact] public void Dn0071_SupplierProductListIsListedAndSaved() => SupplierPrices("FRMDN0071", "WJ071");
