@@ -722,10 +722,10 @@ namespace SylaFen
             {
                 decimal boxga = ParseDec(txtBOXGA.Text);
                 decimal eaga = ParseDec(txtEAGA.Text);
-                // Here the prices are written back with N0, so a fraction is rounded. For example,
-                // 1440.5 becomes "1,441", unlike FmtN in ProSearch.
-                r.Cells[5].Value = boxga == 0 ? "" : boxga.ToString("N0");
-                r.Cells[6].Value = eaga == 0 ? "" : eaga.ToString("N0");
+                // The prices are written back with FmtN as in ProSearch, so a fraction is kept. For
+                // example, 1440.5 stays "1,440.5".
+                r.Cells[5].Value = FmtN(boxga);
+                r.Cells[6].Value = FmtN(eaga);
                 UpdateRowMarker(r);
                 // The panel is refreshed from the formatted cell so both show the same text. For
                 // example, "1440" typed into the panel shows back as "1,440".
@@ -838,8 +838,8 @@ namespace SylaFen
                 foreach (DataGridViewRow r in dgv.Rows)
                 {
                     if ((r.Cells[1].Value?.ToString() ?? "") != (jpcd ?? "")) continue;
-                    r.Cells[5].Value = boxga == 0 ? "" : boxga.ToString("N0");
-                    r.Cells[6].Value = eaga == 0 ? "" : eaga.ToString("N0");
+                    r.Cells[5].Value = FmtN(boxga);
+                    r.Cells[6].Value = FmtN(eaga);
                     r.Tag = jpcd;
                     UpdateRowMarker(r);
                     // The grid is searched by product code, not by row Tag. A product already
@@ -862,8 +862,8 @@ namespace SylaFen
                 // display position.
                 int idx = dgv.Rows.Add(
                     dgv.Rows.Count + 1, jpcd, jpnm, unit, danwi,
-                    (boxga == 0 ? "" : boxga.ToString("N0")),
-                    (eaga == 0 ? "" : eaga.ToString("N0")));
+                    FmtN(boxga),
+                    FmtN(eaga));
                 dgv.Rows[idx].Tag = jpcd;
                 UpdateRowMarker(dgv.Rows[idx]);
 
@@ -979,8 +979,8 @@ namespace SylaFen
                 // The panel starts with the supplier's current special price when one exists.
                 // Otherwise it starts with the product's price for the chosen tier.
                 ProDangaSearch(jpcd, out boxga, out eaga);
-                txtBOXGA.Text = boxga == 0 ? "" : boxga.ToString("N0");
-                txtEAGA.Text = eaga == 0 ? "" : eaga.ToString("N0");
+                txtBOXGA.Text = FmtN(boxga);
+                txtEAGA.Text = FmtN(eaga);
 
                 // 사용자 재확인용 포커스: 박스가 텍스트 (Enter 로 낱개가 이동)
                 txtBOXGA.Focus();

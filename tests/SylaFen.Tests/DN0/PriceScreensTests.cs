@@ -104,6 +104,24 @@ public class PriceScreensTests : IDisposable
     }
 
     [Fact]
+    public void Dn0070_FractionalPricesKeepTheirCentsWhenTheirRowIsSelectedAndSaved()
+    {
+        TestDb.Exec("INSERT INTO WJ070 (saup_070, custcd_070, jpcd_070, boxga_070, eaga_070) VALUES ('0001', 'V1', 'P1', 1440.5, 144.25)");
+        var f = Dn0.Open("FRMDN0070");
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtCustCd", "V1");
+        TestDb.Call(f, "ProSearch");
+        var g = Dn0.F<DataGridView>(f, "dgv");
+        g.CurrentCell = g.Rows[0].Cells[2];                             // the row's prices fill the panel
+        Dn0.F<TextBox>(f, "txtBOXGA").Focus();
+        Dn0.F<TextBox>(f, "txtEAGA").Focus();                           // leaving 박스가 writes the panel back
+        TestDb.Call(f, "ProSave");
+        Assert.Equal(1440.5m, TestDb.Scalar<decimal>("SELECT boxga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+        TestDb.Call(f, "CommitProduct");                                 // Enter in 낱개가 saves the row at once
+        Assert.Equal(144.25m, TestDb.Scalar<decimal>("SELECT eaga_070 FROM WJ070 WHERE custcd_070='V1' AND jpcd_070='P1'"));
+    }
+
+    [Fact]
     public void Dn0070_WithoutSaveAndDeleteRights_PricesAreNeitherClearedNorSaved()
     {
         TestDb.Exec("INSERT INTO WJ070 (saup_070, custcd_070, jpcd_070, boxga_070, eaga_070) VALUES ('0001', 'V1', 'P1', 30000, 3000)");
