@@ -564,6 +564,8 @@ public class frmDN0071 : Form
 
     private void btnClearAll_Click(object sender, EventArgs e)
     {
+        // Clearing deletes, so it needs the delete permission that shows the Delete button.
+        if (!btnDelete.Available) return;
         string cust = txtCustCd.Text.Trim();
         // With no supplier code, the clear-all button does nothing and shows no message.
         if (cust.Length == 0) return;
@@ -758,11 +760,10 @@ public class frmDN0071 : Form
             DataGridViewRow row = dgv.CurrentRow;
             decimal boxga = ParseDec(txtBOXGA.Text);
             decimal eaga  = ParseDec(txtEAGA.Text);
-            // Prices written back from the panel use N0, so any fraction is rounded for display.
-            // The rounded text is what ProSave parses and stores. An entry of 0 or unparsable text
-            // leaves the cell blank.
-            row.Cells[5].Value = (boxga == 0m) ? "" : boxga.ToString("N0");
-            row.Cells[6].Value = (eaga  == 0m) ? "" : eaga.ToString("N0");
+            // Prices written back from the panel use FmtN as in ProSearch, so a fraction is kept for
+            // ProSave to parse and store. An entry of 0 or unparsable text leaves the cell blank.
+            row.Cells[5].Value = FmtN(boxga);
+            row.Cells[6].Value = FmtN(eaga);
             UpdateRowMarker(row);
             // The panel is refilled from the cell so it shows the same formatted value. _syncing
             // is still set, so the Leave handlers do not re-enter.
@@ -862,8 +863,8 @@ public class frmDN0071 : Form
             // position.
             int i = dgv.Rows.Add(dgv.Rows.Count + 1,
                                  jp, jem, unit, danwi,
-                                 boxga == 0m ? "" : boxga.ToString("N0"),
-                                 eaga  == 0m ? "" : eaga.ToString("N0"));
+                                 FmtN(boxga),
+                                 FmtN(eaga));
             dgv.Rows[i].Tag = jp;
             // Marks a row with no default prices as '삭제' right away, so the user sees it will be
             // removed unless prices are entered.

@@ -138,6 +138,26 @@ public class PriceScreensTests : IDisposable
         Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ070 WHERE custcd_070='V1'"));
     }
 
+    [Fact]
+    public void Dn0071_FractionalPricesKeepTheirCents_AndClearingAllNeedsTheDeleteRight()
+    {
+        TestDb.Exec("INSERT INTO WJ071 (saup_071, custcd_071, jpcd_071, boxga_071, eaga_071) VALUES ('0001', 'V1', 'P1', 1440.5, 144.25)");
+        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', '2001', '홍길동', 'pw')");
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001', '2001', funcgb, unitgb, progid, '111011' FROM MENU020 WHERE progid = 'FRMDN0071'");
+        var f = SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login("2001", "pw"), "FRMDN0071");
+        using var boxes = new DN1.BoxAnswerer();                        // questions answered Yes/OK
+        Dn0.Set(f, "txtCustCd", "V1");
+        TestDb.Call(f, "ProSearch");
+        var g = Dn0.F<DataGridView>(f, "dgv");
+        g.CurrentCell = g.Rows[0].Cells[2];                             // the row's prices fill the panel
+        Dn0.F<TextBox>(f, "txtBOXGA").Focus();
+        Dn0.F<TextBox>(f, "txtEAGA").Focus();                           // leaving 박스가 writes the panel back
+        TestDb.Call(f, "ProSave");
+        Assert.Equal(1440.5m, TestDb.Scalar<decimal>("SELECT boxga_071 FROM WJ071 WHERE custcd_071='V1' AND jpcd_071='P1'"));
+        Dn0.F<Button>(f, "btnClearAll").PerformClick();
+        Assert.Equal(1, TestDb.Scalar<int>("SELECT COUNT(*) FROM WJ071 WHERE custcd_071='V1'"));
+    }
+
     [Fact] public void Dn0070_SupplierSpecialPricesAreListedAndSaved() => SupplierPrices("FRMDN0070", "WJ070");
 
     [Fact] public void Dn0071_SupplierProductListIsListedAndSaved() => SupplierPrices("FRMDN0071", "WJ071");
