@@ -1529,7 +1529,7 @@ public sealed class QuatafenApiClient
         static string E(string? s) => Uri.EscapeDataString(s ?? "");
         var url = $"{BaseUrl}/api/stock/bycenter" +
                   $"?asOfYmd={E(q.AsOfYmd)}&periodStartYmd={E(q.PeriodStartYmd)}&center={E(q.Center)}" +
-                  $"&startJpCd={E(q.StartJpCd)}&endJpCd={E(q.EndJpCd)}&sort1={E(q.Sort1)}&sort2={E(q.Sort2)}&sort3={E(q.Sort3)}&lot={E(q.Lot)}";
+                  $"&startJpCd={E(q.StartJpCd)}&endJpCd={E(q.EndJpCd)}&sort1={E(q.Sort1)}&sort2={E(q.Sort2)}&sort3={E(q.Sort3)}&lot={E(q.Lot)}&mode={(int)q.Mode}";
         return GetAsync<CenterStockResult>(url);
     }
 

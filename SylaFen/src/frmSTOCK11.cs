@@ -386,7 +386,7 @@ namespace SylaFen
                 {
                     Saup = AppGlobals.SaupCd, AsOfYmd = ymd, PeriodStartYmd = periodStart,
                     Center = loc, StartJpCd = jpStart, EndJpCd = jpEnd, Sort1 = s1, Sort2 = s2, Sort3 = s3,
-                    Lot = lot
+                    Lot = lot, Mode = cboSearch.SelectedIndex == 1 ? StockSearchMode.InventoryOnly : StockSearchMode.InOutHasStock
                 };
                 IReadOnlyList<CenterStockRow> rows;
                 // When the API client is logged in, the data comes from it, blocking the UI thread

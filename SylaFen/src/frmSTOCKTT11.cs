@@ -283,6 +283,7 @@ namespace SylaFen
                     Sort2 = sort2,
                     Sort3 = sort3,
                     Lot = lot,
+                    Mode = cboSearch.SelectedIndex == 1 ? StockSearchMode.InventoryOnly : StockSearchMode.InOutHasStock,
                 };
                 // In mode A the API client is tried with a local service call as the other path.
                 // Otherwise only the local service is used. Both take the same query.

@@ -680,6 +680,9 @@ public class StockRepository
         if (!string.IsNullOrEmpty(q.Sort2)) sql.Append("   AND j.sort2_020 = @S2 ");
         if (!string.IsNullOrEmpty(q.Sort3)) sql.Append("   AND j.sort3_020 = @S3 ");
         if (!string.IsNullOrEmpty(q.Lot)) sql.Append("   AND j.lot_020 = @LOT ");
+        // InventoryOnly ("거래재고") keeps the items that moved on AC, with their stock in every centre.
+        if (q.Mode == StockSearchMode.InventoryOnly)
+            sql.Append("   AND t.jpcd_310 IN (SELECT m.jpcd_310 FROM WJ310 m WHERE m.saup_310 = @SAUP AND m.ymd_310 = @AC AND (m.eaibgo_310 <> 0 OR m.eamvibgo_310 <> 0 OR m.eaibbp_310 <> 0 OR m.easale_310 <> 0 OR m.easlbp_310 <> 0 OR m.eamvchulgo_310 <> 0 OR m.easilsa_310 <> 0)) ");
         sql.Append(" GROUP BY t.center_310, t.jpcd_310, j.jpnm_020, j.unit_020, j.danwi_020, j.cnt_020 ");
         // Centres where an item's closing quantity nets to zero are dropped.
         sql.Append(" HAVING SUM(t.eahun_310) <> 0 ");

@@ -121,4 +121,21 @@ public class ChulStockScreenTests : IDisposable
 
         Assert.Contains(AllCells(f), c => c == "배");
     }
+
+    /// <summary>센터별재고현황: 조회조건 거래재고 leaves out a product in stock that did not move on the day.</summary>
+    [Theory]
+    [InlineData("FRMSTOCK11")]
+    [InlineData("FRMSTOCKTT11")]
+    public void CenterStock_TradedStock_LeavesOutProductsThatDidNotMove(string progId)
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, unit_020, danwi_020, cnt_020) VALUES ('P4','Melon','1kg','EA',1)");
+        TestDb.Exec("INSERT INTO WJ310 (saup_310, ymd_310, center_310, jpcd_310, eaibgo_310) VALUES ('0001','20260100','01','P4',5)");
+        var f = Open(progId);
+        using var boxes = new MessageBoxCatcher();
+        ChulStockData.Pick(f, "cboSearch=거래재고");
+        ChulStockData.Search(f);
+
+        Assert.Contains(AllCells(f), c => c == "사과");
+        Assert.DoesNotContain(AllCells(f), c => c == "Melon");
+    }
 }
