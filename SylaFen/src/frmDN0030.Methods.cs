@@ -25,6 +25,8 @@ public partial class frmDN0030
                     "SELECT MAX(custcd_030) FROM WJ030 WHERE saup_030=@saup AND SUBSTRING(custcd_030,1,1)<>'P' AND SUBSTRING(custcd_030,1,1)<>'S'", new { saup = WorkSaup });
                 int no = int.TryParse(mx, out int v0) ? int.Parse(mx) + 1 : 1;       // 최대코드+1 (P/S 코드 제외)
                 txtCustCd.Text = no.ToString("0000");
+                Func<string, bool> taken = c => autoConn0.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ030 WHERE saup_030=@saup AND custcd_030=@c", new { saup = WorkSaup, c }) > 0;
+                if (taken(txtCustCd.Text)) txtCustCd.Text = CodeInputRule.NextFreeCode("", null, mx, taken);   // 최대코드가 숫자가 아니어서 이미 있는 코드가 나오면 다음 빈 코드로
             }
             { string cPre = txtCustCd.Text.Trim();                                  // 입력한 거래처코드가 이미 있으면(수정) 자릿수 검사 제외
               if (cPre.Length > 0)
