@@ -37,6 +37,7 @@ namespace SylaFen
                         string numPart = maxCode.Substring(1);
                         if (long.TryParse(numPart, out long num))
                             txtJpCd.Text = prefix + (num + 1).ToString(new string('0', maxCode.Length - 1));
+                        else txtJpCd.Text = CodeInputRule.NextFreeCode("", null, maxCode, c => conn.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ020 WHERE jpcd_020=@cd", new { cd = c }) > 0);
                     }
                     else
                         txtJpCd.Text = "10001";

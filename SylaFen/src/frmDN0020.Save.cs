@@ -40,7 +40,8 @@ namespace SylaFen
                         {
                             // Splits the code into a one-character prefix and a numeric remainder
                             // and keeps the remainder's width. Example: "A0099" gives "A0100"; a
-                            // remainder like "X99" that doesn't parse leaves the code box empty.
+                            // remainder like "B0001" that doesn't parse has its trailing number
+                            // raised instead ("AB0001" gives "AB0002").
                             string prefix = maxCd.Substring(0, 1);
                             string numPart = maxCd.Substring(1);
                             if (long.TryParse(numPart, out long num))
@@ -50,6 +51,7 @@ namespace SylaFen
                                 // fits; "A999" becomes "A1000", one character longer.
                                 txtJpCd.Text = prefix + num.ToString(new string('0', maxCd.Length - 1));
                             }
+                            else txtJpCd.Text = CodeInputRule.NextFreeCode("", null, maxCd, c => cn.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ020 WHERE jpcd_020=@cd", new { cd = c }) > 0);
                         }
                         else
                         {

@@ -39,8 +39,8 @@ namespace SylaFen
                             // number. For example, "A0099" becomes "A0100".
                             string head = code.Substring(0, 1);
                             string digits = code.Substring(1);
-                            // If the part after the prefix is not numeric, the code box stays
-                            // empty and the checks below run on an empty code.
+                            // If the part after the prefix is not numeric ("AB0001"), the code's
+                            // own trailing number is raised instead, as a new item gets it.
                             if (long.TryParse(digits, out long num))
                             {
                                 num++;
@@ -49,6 +49,7 @@ namespace SylaFen
                                 // "A10000".
                                 txtJpCd.Text = head + num.ToString(new string('0', code.Length - 1));
                             }
+                            else txtJpCd.Text = CodeInputRule.NextFreeCode("", null, code, c => connection.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ020 WHERE jpcd_020=@cd", new { cd = c }) > 0);
                         }
                         else
                         {

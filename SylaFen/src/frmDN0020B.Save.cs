@@ -26,9 +26,9 @@ namespace SylaFen
 				{
 					// With no typed code, the next code is the highest existing one plus one. The
 					// first character is kept as a prefix and the rest is incremented with its
-					// width kept, so "A0099" becomes "A0100". A maximum that is one character long
-					// or has a non-numeric tail leaves the box empty and the save goes on with an
-					// empty code. An empty table starts at "10001".
+					// width kept, so "A0099" becomes "A0100". A maximum with a non-numeric tail
+					// ("AB0001") has its trailing number raised instead. A maximum one character
+					// long, or an empty table, starts at "10001".
 					var maxCd = conn.QueryFirstOrDefault<string>("SELECT TOP 1 jpcd_020 FROM WJ020 ORDER BY LEN(jpcd_020) DESC, jpcd_020 DESC");
 					if (!string.IsNullOrEmpty(maxCd) && maxCd.Length > 1)
 					{
@@ -40,6 +40,7 @@ namespace SylaFen
 							number++;
 							txtJpCd.Text = prefix + number.ToString(new string('0', maxCd.Length - 1));
 						}
+						else txtJpCd.Text = CodeInputRule.NextFreeCode("", null, maxCd, c => conn.ExecuteScalar<int>("SELECT COUNT(*) FROM WJ020 WHERE jpcd_020=@cd", new { cd = c }) > 0);
 					}
 					else
 						txtJpCd.Text = "10001";

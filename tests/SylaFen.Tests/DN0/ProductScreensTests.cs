@@ -80,6 +80,22 @@ public class ProductScreensTests : IDisposable
 
     [Theory]
     [InlineData("FRMDN0020")]
+    [InlineData("FRMDN0020B")]
+    [InlineData("FRMDN0019")]
+    public void SaveWithoutACodeWhileTheWidestCodeHasTwoLetters_GetsTheNextCodeNotABlankOne(string progId)
+    {
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, cnt_020, stop_020) VALUES ('AB0001', '배', 1, '거래')");
+        var f = Dn0.Open(progId);
+        using var boxes = new MessageBoxCatcher();
+        Dn0.Set(f, "txtJpCd", "");
+        Dn0.Set(f, "txtJPNM", "배추");
+        TestDb.Call(f, "ProSave");
+
+        Assert.Equal("AB0002", TestDb.Scalar<string>("SELECT jpcd_020 FROM WJ020 WHERE jpnm_020='배추'"));
+    }
+
+    [Theory]
+    [InlineData("FRMDN0020")]
     [InlineData("FRMDN0019")]
     public void ANewSpecialPriceKeepsItsBoxPrice(string progId)
     {
