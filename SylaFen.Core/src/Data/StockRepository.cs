@@ -531,13 +531,13 @@ public class StockRepository
         sql.Append("       t.jpcd_310 AS jpcd, j.jpnm_020 AS jpnm, j.unit_020 AS unit, j.danwi_020 AS danwi, ");
         sql.Append("       j.cnt_020 AS cnt, j.eagaa_020 AS eaga, ");
         sql.Append("       SUM(CASE WHEN t.ymd_310 BETWEEN @ST AND @ED THEN t.easale_310 + t.easlbp_310 ELSE 0 END) AS sale, ");
-        sql.Append("       SUM(t.eahun_310) AS eahun, ISNULL(o.orqty, 0) AS orqty, ");
+        sql.Append("       SUM(CASE WHEN t.ymd_310 >= @GI THEN t.eahun_310 ELSE 0 END) AS eahun, ISNULL(o.orqty, 0) AS orqty, ");
         // bu is sales in [ST, ED], minus closing stock, minus that open order quantity. A positive
         // value is the shortfall shown as a reorder suggestion. For example, sale 120, stock 30
         // and ordered 50 give bu 40.
         sql.Append("       (SUM(CASE WHEN t.ymd_310 BETWEEN @ST AND @ED THEN t.easale_310 + t.easlbp_310 ELSE 0 END) ");
-        sql.Append("        - SUM(t.eahun_310) - ISNULL(o.orqty, 0)) AS bu, ");
-        sql.Append("       (SUM(t.eahun_310) * j.eagaa_020) AS amt ");
+        sql.Append("        - SUM(CASE WHEN t.ymd_310 >= @GI THEN t.eahun_310 ELSE 0 END) - ISNULL(o.orqty, 0)) AS bu, ");
+        sql.Append("       (SUM(CASE WHEN t.ymd_310 >= @GI THEN t.eahun_310 ELSE 0 END) * j.eagaa_020) AS amt ");
         sql.Append("  FROM WJ310 t ");
         sql.Append("       INNER JOIN WJ020 j ON j.jpcd_020 = t.jpcd_310 ");
         sql.Append("       LEFT JOIN WJ030 c ON c.custcd_030 = j.custcd_020 AND c.saup_030 = @S ");
@@ -550,10 +550,9 @@ public class StockRepository
         // never contribute.
         sql.Append("                    WHERE saup_115 = @S AND RTRIM(outymd_115) > @ED AND RTRIM(outymd_115) <> '' ");
         sql.Append("                    GROUP BY jpcd_115 ) o ON o.jpcd_115 = t.jpcd_310 ");
-        // Stock is summed from the month's "00" day (GI) while sales use ST..ED. A PeriodStartYmd
-        // before GI therefore adds sales rows dated before GI only if they fall inside the WHERE
-        // range, which here starts at GI.
-        sql.Append(" WHERE t.saup_310 = @SAUP AND t.ymd_310 BETWEEN @GI AND @ED ");
+        // Stock is summed from the month's "00" day (GI) while sales use ST..ED. The rows read span
+        // both ranges, so a PeriodStartYmd before GI still counts the sales dated before GI.
+        sql.Append(" WHERE t.saup_310 = @SAUP AND (t.ymd_310 BETWEEN @GI AND @ED OR t.ymd_310 BETWEEN @ST AND @ED) ");
         // Items marked discontinued (중단) are never suggested.
         sql.Append("   AND j.stop_020 <> '중단' ");
         if (!string.IsNullOrEmpty(q.Center)) sql.Append("   AND t.center_310 = @C ");
@@ -576,7 +575,7 @@ public class StockRepository
         // Limits the result to items with a positive shortfall. The expression must stay identical
         // to the bu column, because HAVING cannot reference the alias.
         if (q.Mode == StockSearchMode.InventoryOnly)
-            sql.Append(" HAVING (SUM(CASE WHEN t.ymd_310 BETWEEN @ST AND @ED THEN t.easale_310 + t.easlbp_310 ELSE 0 END) - SUM(t.eahun_310) - ISNULL(o.orqty, 0)) > 0 ");
+            sql.Append(" HAVING (SUM(CASE WHEN t.ymd_310 BETWEEN @ST AND @ED THEN t.easale_310 + t.easlbp_310 ELSE 0 END) - SUM(CASE WHEN t.ymd_310 >= @GI THEN t.eahun_310 ELSE 0 END) - ISNULL(o.orqty, 0)) > 0 ");
         sql.Append(" ORDER BY j.custcd_020 ASC, j.jpnm_020 ASC");
 
         await using var cn = new SqlConnection(_db.GetMainConnectionString());

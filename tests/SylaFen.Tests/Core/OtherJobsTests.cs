@@ -57,6 +57,22 @@ public class OtherJobsTests
     }
 
     [Fact]
+    public void Procurement_SalesPeriodFromAnEarlierMonth_CountsThatMonthsSalesButNotItsStock()
+    {
+        TestDb.Exec(@"INSERT INTO WJ310 (saup_310, center_310, jpcd_310, ymd_310, eaibgo_310, eaibbp_310, easale_310, easlbp_310) VALUES
+            ('0001','M1','P1','20240220',0,0,10,0),
+            ('0001','M1','P1','20240300',5,0,0,0),
+            ('0001','M1','P1','20240310',0,0,2,0)");
+
+        var r = new StockService(new StockRepository(Db)).GetProcurement(new StockQuery { Saup = "0001", PeriodStartYmd = "20240201", AsOfYmd = "20240315", Mode = StockSearchMode.All });
+
+        var p1 = Assert.Single(r.Rows);
+        Assert.Equal(12, p1.sale);                                     // February's 10 and March's 2
+        Assert.Equal(3, p1.eahun);                                     // stock from March's opening only
+        Assert.Equal(9, p1.bu);
+    }
+
+    [Fact]
     public void DailySalesPreview_CarriesBothBalances_AndEmptyDayLeavesSumsNull()
     {
         TestDb.Exec(@"INSERT INTO WJ320 (saup_320, custcd_320, ymd_320, slamt_320, slvat_320, slhap_320, slbphap_320, slcash_320, slcard_320, slbank_320, slbill_320, slhalin_320, ibhap_320) VALUES
