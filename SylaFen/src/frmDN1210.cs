@@ -61,14 +61,13 @@ namespace SylaFen
                     decimal saEaga = eagaa;
                     decimal saAmt = QtyRule.Won(saEaga * L.Tot), vat, hap;
                     if (!vatN) { vat = Fix(saAmt / 11m); hap = saAmt - vat; } else { vat = saAmt; hap = 0; }
-                    totHap += saAmt;
                     // When the line has no type, the sign of the sale amount decides it: negative
                     // becomes 반품, otherwise 매출.
                     string gubun = L.Gubun.Length == 0 ? (saAmt < 0 ? "반품" : "매출") : L.Gubun;
-                    // totHap was already increased before this line, so sample and 미송 lines still
-                    // count toward the header sale total even though their own stored amounts are
-                    // zeroed.
+                    // Sample and 미송 lines are stored with zero amounts, and totHap is increased
+                    // after this line, so they add nothing to the header sale total either.
                     if (gubun == "샘플" || gubun == "미송") { vat = 0; hap = 0; saAmt = 0; }
+                    totHap += saAmt;
                     var danwi = L.Danwi.Length == 0 ? "EA" : L.Danwi;
                     cn.Execute(@"INSERT INTO WJ120 (saup_120,ymd_120,posno_120,login_120,custcd_120,junno_120,dno_120,seq_120,
  jpcd_120,danwi_120,cnt_120,boxqty_120,eaqty_120,ibeaga_120,sleaga_120,
