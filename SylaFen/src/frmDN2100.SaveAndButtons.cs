@@ -301,12 +301,11 @@ public partial class frmDN2100 : Form
                     J = junNo
                 });
                 // Payments are keyed by customer code, not by the name that quote lines use. If no
-                // row exists, one is inserted only when cash or discount is non-zero. Card or bank
-                // amounts alone are not saved.
+                // row exists, one is inserted only when cash, card, bank or discount is non-zero.
                 if (exists <= 0)
                 {
                     // posno_140 is given the customer code as well.
-                    if (cash != decimal.Zero || hal != decimal.Zero)
+                    if (cash != decimal.Zero || card != decimal.Zero || bank != decimal.Zero || hal != decimal.Zero)
                         cn.Execute("INSERT INTO WJ140 (saup_140,ymd_140,posno_140,login_140,custcd_140,junno_140,dno_140,cash_140,card_140,bank_140,halin_140,memo_140,chk_140,sys_user,sys_insert,sys_update,sys_delete) VALUES (@SP,@Y,@C,@U,@C,@J,'C',@cash,@card,@bank,@hal,'견적전표수금',0,@U,CONVERT(varchar(50),GETDATE(),20),CONVERT(varchar(50),GETDATE(),20),@U)", new
                         {
                             SP = AppGlobals.SaupCd,
@@ -320,7 +319,7 @@ public partial class frmDN2100 : Form
                             hal = hal
                         }, null, null);
                 }
-                else if (cash != decimal.Zero || hal != decimal.Zero)
+                else if (cash != decimal.Zero || card != decimal.Zero || bank != decimal.Zero || hal != decimal.Zero)
                 {
                     cn.Execute("UPDATE WJ140 SET cash_140=@cash, card_140=@card, bank_140=@bank, halin_140=@hal, memo_140='견적전표수금', sys_delete=@U, sys_update=CONVERT(varchar(50),GETDATE(),20) WHERE saup_140=@SP AND ymd_140=@Y AND custcd_140=@C AND junno_140=@J", new
                     {

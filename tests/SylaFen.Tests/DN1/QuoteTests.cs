@@ -44,6 +44,24 @@ public class QuoteTests : Dn1Test
     }
 
     [Fact]
+    public void QuotePayment_CardOnly_IsSavedOverTheExistingRowOrAsANewOne()
+    {
+        TestDb.Exec("INSERT INTO WJ140 (saup_140, ymd_140, custcd_140, junno_140, cash_140, card_140, bank_140, halin_140) VALUES ('0001','20240315','C1',1,500,0,0,0)");
+        var f = Open<frmDN2100>();
+        SetDate(f, "txtYY", "txtMM", "txtDD", "20240315");
+        Set(f, "cboJUNNO", "1");
+        foreach (var cust in new[] { "C1", "C2" })
+        {
+            Set(f, "cboCode", cust);
+            Set(f, "txtCard", "300");
+            using var boxes = new MessageBoxCatcher();
+            TestDb.Call(f, "btnSugum_Click", f, EventArgs.Empty);          // the payment panel is hidden, so its button is not pressed
+        }
+
+        Assert.Equal(600m, TestDb.Scalar<decimal>("SELECT SUM(card_140) FROM WJ140"));               // C1's row kept with the card amount, C2's added
+    }
+
+    [Fact]
     public void QuoteLedger_ListsThePeriodsLines()
     {
         var f = Open<frmDN2102>();
