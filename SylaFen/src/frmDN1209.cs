@@ -676,29 +676,25 @@ public class frmDN1209 : Form
                     {
                         vatgb = "면세";
                     }
-                    // Saved amounts are recomputed from quantities and prices using the same rules
-                    // as the search. The supply and tax cells themselves are not read.
+                    // Sale amounts are read from the supply, tax and total cells, which the search
+                    // and CellEndEdit fill from quantities and prices and the user may edit by
+                    // hand. Purchase amounts are recomputed using the same rules as the search.
                     decimal tot = box * cnt + ea;
-                    decimal hap = QtyRule.Won(tot * slea);
+                    decimal hap = WonInput.Parse(row.Cells[CHAP].Value);
                     decimal ibhap = QtyRule.Won(tot * ibea);
-                    decimal amt;
+                    decimal amt = WonInput.Parse(row.Cells[CAMT].Value);
                     decimal ibamt;
                     decimal ibvat;
-                    decimal vat;
-                    // Sale and purchase amounts are each split into supply and tax. The stored vat
-                    // is the sale-side tax.
+                    decimal vat = WonInput.Parse(row.Cells[CVAT].Value);
+                    // The purchase amount is split into supply and tax. The stored vat is the
+                    // sale-side tax.
                     if (vatgb == "과세")
                     {
-                        amt = QtyRule.Won(hap / 1.1m);
-                        decimal saleVat = hap - amt;
                         ibamt = QtyRule.Won(ibhap / 1.1m);
                         ibvat = ibhap - ibamt;
-                        vat = saleVat;
                     }
                     else
                     {
-                        amt = hap;
-                        vat = 0m;
                         ibamt = ibhap;
                         ibvat = 0m;
                     }

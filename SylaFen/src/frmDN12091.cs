@@ -448,8 +448,8 @@ namespace SylaFen
                     break;
                 }
                 // Editing supply or VAT directly only rebuilds the total from their sum; quantity,
-                // unit price and margin are left as they are, and the save step recomputes amounts
-                // from quantity × unit price, discarding these direct edits.
+                // unit price and margin are left as they are, and the save step stores these
+                // direct edits.
                 case CAMT:    // 공급가 직접 변경 → 금액 재계산
                 case CVAT:    // 부가세 직접 변경 → 금액 재계산
                     row.Cells[CHAP].Value = WonInput.Fmt(WonInput.Parse(row.Cells[CAMT].Value)
@@ -522,19 +522,18 @@ namespace SylaFen
                         if (vatGb != "과세") vatGb = "면세";
 
                         decimal tot  = box * cnt + ea;    // 낱개 기준 총수량
-                        decimal hap  = QtyRule.Won(tot * shsEa);   // 금액 — 낱개가 기준
+                        // Supply, tax and total are read from their cells, which the search and
+                        // CellEndEdit fill from quantity and price and the user may edit by hand.
+                        decimal hap  = WonInput.Parse(row.Cells[CHAP].Value);
                         decimal cost = QtyRule.Won(tot * ibea);    // 이익율 분모 — 매입단가 기준
-                        decimal amt, vat, ibamt, ibvat;       // 공급가/세액만 분리, 금액=공급가+세액
+                        decimal amt = WonInput.Parse(row.Cells[CAMT].Value), vat = WonInput.Parse(row.Cells[CVAT].Value), ibamt, ibvat;
                         if (vatGb == "과세")
                         {
-                            amt   = QtyRule.Won(hap / 1.1m);
-                            vat   = hap - amt;
-                            // Purchase cost is split into supply and VAT with the same 1.1 rule as
-                            // the sale amount.
+                            // Purchase cost is split into supply and VAT with the 1.1 rule.
                             ibamt = QtyRule.Won(cost / 1.1m);
                             ibvat = cost - ibamt;
                         }
-                        else { amt = hap; vat = 0; ibamt = cost; ibvat = 0; }
+                        else { ibamt = cost; ibvat = 0; }
 
                         // A row with both box and piece quantity at zero is deleted from WJ120
                         // instead of updated.

@@ -78,6 +78,27 @@ public class SlipEditTests : Dn1Test
         => Assert.Equal(new[] { "P1" }, Search<frmDN12091>("B1").Select(r => r[5]).Distinct());
 
     [Fact]
+    public void DepartmentAndSupplierEdit_SaveTheSupplyTypedIntoItsCell()
+    {
+        Form? f = null;
+        Search<frmDN1209>(more: x => { Pick(x, "cboBuse", "10"); f = x; });
+        TypeSupplyAndSave(f!);
+        Assert.Equal(777m, TestDb.Scalar<decimal>("SELECT hap_120 FROM WJ120 WHERE custcd_120='C2'"));
+
+        Search<frmDN12091>("B1", x => f = x);
+        TypeSupplyAndSave(f!);
+        Assert.Equal(777m, TestDb.Scalar<decimal>("SELECT hap_120 FROM WJ120 WHERE custcd_120='C1' AND jpcd_120='P1' AND ymd_120='20240315'"));
+    }
+
+    private static void TypeSupplyAndSave(Form f)
+    {
+        var g = Get<DataGridView>(f, "dgv");
+        g.Rows[0].Cells[18].Value = "777";                                  // tax free, so the total follows
+        TestDb.Call(f, "dgv_CellEndEdit", g, new DataGridViewCellEventArgs(18, 0));
+        Press(f, "btnSave");
+    }
+
+    [Fact]
     public void CompanyAEdit_NeedsACustomerAndListsItsLinesOfTheDay()
     {
         var f = Open<frmDN12092>();
