@@ -269,7 +269,7 @@ public class frmCHUL21_1124 : Form
 
     // ═══════════════════════════════════════════════════════════════
     //  조회 / 출력  (VB Pro_Search / Pro_Print)
-    //   - 조회: 매출일 + 부서, gubun='매출'
+    //   - 조회: 매출일 + 부서·분류·매출처·차수, gubun='매출'
     //   - 출고지시(출력): 그리드 출력 후 출고지시(확정) 표시. 재출력 방지 가드
     // ═══════════════════════════════════════════════════════════════
     private void ProSearch()
@@ -278,6 +278,9 @@ public class frmCHUL21_1124 : Form
         if (!IsYmd8(ymd)) { MessageBox.Show("매출일자를 확인하세요.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information); return; }
 
         string buse = CodeOf(cboBuse);
+        string sort = CodeOf(cboSort);
+        string custCd = S(txtCustCd.Text);
+        string chasu = S(cboChasu.Text);
 
         try
         {
@@ -298,6 +301,10 @@ public class frmCHUL21_1124 : Form
             // The search filters by the customer's department in WJ030, while the round list
             // filters by buse_120 on the sales line itself.
             if (buse.Length > 0) sb.Append(" AND c.buse_030 = @BUSE ");
+            if (sort.Length > 0) sb.Append(" AND j.sort1_020 = @SORT ");
+            if (custCd.Length > 0) sb.Append(" AND t.custcd_120 = @CUST ");
+            // A null round is listed as "0", so it matches round 0 here too.
+            if (chasu.Length > 0) sb.Append(" AND ISNULL(t.chasu_120, 0) = @CH ");
             sb.Append(" AND t.gubun_120 = N'매출' ");
             sb.Append(" ORDER BY t.custcd_120 ASC, t.jpcd_120 ASC");
 
@@ -308,7 +315,7 @@ public class frmCHUL21_1124 : Form
             using (var conn = DbHelper.GetMainConnection())
             {
                 var rows = conn.Query<DeliverLine>(sb.ToString(),
-                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse });
+                    new { S = AppGlobals.SaupCd, Y = ymd, BUSE = buse, SORT = sort, CUST = custCd, CH = ValI(chasu) });
 
                 foreach (var r in rows)
                 {

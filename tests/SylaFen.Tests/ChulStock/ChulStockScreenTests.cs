@@ -105,6 +105,27 @@ public class ChulStockScreenTests : IDisposable
         Assert.DoesNotContain(boxes.Texts, t => t.Contains("오류"));
     }
 
+    /// <summary>배송장(FRMCHUL21_1124): a customer, round or category picked narrows the grid to it, as the printed
+    /// heading says; the day's Kiwi line (of another customer, round 1, or no category) drops out.</summary>
+    [Theory]
+    [InlineData("INSERT INTO WJ030 (saup_030, custcd_030, sangho_030, buse_030, custgb_030) VALUES ('0001','C2','마바상회','B1','매출처');" +
+        "INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, gubun_120, eaqty_120, chasu_120) VALUES ('0001','20260105','C2','P3','매출',1,0)", "txtCust=가나상회;txtCustCd=C1")]
+    [InlineData("INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, gubun_120, eaqty_120, chasu_120) VALUES ('0001','20260105','C1','P3','매출',1,1)", "cboChasu=0")]
+    [InlineData("INSERT INTO WJ021 (code_021, name_021) VALUES ('D1','과일');UPDATE WJ020 SET sort1_020='D1' WHERE jpcd_020 IN ('P1','P2');" +
+        "INSERT INTO WJ120 (saup_120, ymd_120, custcd_120, jpcd_120, gubun_120, eaqty_120, chasu_120) VALUES ('0001','20260105','C1','P3','매출',1,0)", "cboSort=D1")]
+    public void DeliverySheet_PickedFilter_NarrowsTheSearch(string rows, string pick)
+    {
+        foreach (var sql in rows.Split(';')) TestDb.Exec(sql);
+        var f = Open("FRMCHUL21_1124");
+        using var boxes = new MessageBoxCatcher();
+        TestDb.Call(f, "ymd_KeyDown", TestDb.Field<TextBox>(f, "txtDD"), new KeyEventArgs(Keys.Enter));
+        ChulStockData.Pick(f, pick);
+        ChulStockData.Search(f);
+
+        Assert.Contains(AllCells(f), c => c == "사과");
+        Assert.DoesNotContain(AllCells(f), c => c == "Kiwi");
+    }
+
     /// <summary>실사과부족현황: a product picked with Enter and then another name typed over it no longer filters by the picked product.</summary>
     [Theory]
     [InlineData("FRMSTOCK03")]
