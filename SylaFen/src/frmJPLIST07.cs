@@ -69,9 +69,9 @@ namespace SylaFen
         private void frmJPLIST07_Load(object sender, EventArgs e)
         {
             ApplyMenuPermission();
-            RestoreSettings();
             LoadCboStopGb();
             LoadCboDan();
+            RestoreSettings();
         }
 
         private void frmJPLIST07_Shown(object sender, EventArgs e)

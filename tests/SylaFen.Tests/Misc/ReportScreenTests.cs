@@ -68,6 +68,22 @@ public class ReportScreenTests : IDisposable
         Assert.Contains(MiscUi.Rows(g), r => string.Join("|", r).Contains(expected));
     }
 
+    /// <summary>상품단가5: the price grade chosen in a combo is saved on closing and chosen again when the screen opens.</summary>
+    [Fact]
+    public void PriceList5_ReopenedScreen_KeepsTheChosenGrade()
+    {
+        var main = MiscUi.Login();
+        var f = MiscUi.Open(main, "FRMJPLIST07");
+        MiscUi.Get<ComboBox>(f, "cboDan1").SelectedItem = "H";
+        f.Close();
+        try
+        {
+            var g = MiscUi.Open(main, "FRMJPLIST07");
+            Assert.Equal("H", MiscUi.Get<ComboBox>(g, "cboDan1").Text);
+        }
+        finally { Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\QUATAFEN\SETTINGS\frmJPLIST07", false); }
+    }
+
     [Fact]
     public void EmployeeLedger_ShowsOnlyTheSignedInEmployeesCustomers()
     {
