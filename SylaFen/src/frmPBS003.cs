@@ -730,6 +730,8 @@ public class frmPBS003 : Form
 		_carMap.Clear();
 		cboCarCd.Items.Add("");
 		_carMap.Add("", "");
+		cboOrGb.Items.Clear();
+		cboOrGb.Items.Add("");
 		try
 		{
 			using (SqlConnection mainConnection = DbHelper.GetMainConnection())
@@ -755,8 +757,6 @@ public class frmPBS003 : Form
 						_carMap.Add(carDisplay, carItem.CD);
 					}
 				}
-				cboOrGb.Items.Clear();
-				cboOrGb.Items.Add("");
 				foreach (string orGb in mainConnection.Query<string>("SELECT name_010 FROM WJ010 WHERE saup_010 = @S AND gubun_010 = 'O' ORDER BY code_010", new { S = AppGlobals.SaupCd }).AsList())
 				{
 					cboOrGb.Items.Add(orGb);
