@@ -229,8 +229,8 @@ public class frmJPLIST02 : Form
                         no,
                         r.jpcd_020,    // 품번
                         r.jpnm_020,    // 품명
-                        r.unit_020,    // 단위
-                        r.danwi_020,   // 규격
+                        r.unit_020,    // 규격
+                        r.danwi_020,   // 단위
                         FmtN(r.cnt_020, 0),   // 입수
                         chkA ? FmtN(r.boxgaa_020, 0) : "",  // 박스가A
                         chkA ? FmtN(r.eagaa_020, 0)  : "",  // 낱개가A
@@ -331,8 +331,8 @@ public class frmJPLIST02 : Form
     {
         public string? jpcd_020 { get; set; }    // 품번
         public string? jpnm_020 { get; set; }    // 품명
-        public string? unit_020 { get; set; }    // 단위
-        public string? danwi_020 { get; set; }   // 규격
+        public string? unit_020 { get; set; }    // 규격
+        public string? danwi_020 { get; set; }   // 단위
         public decimal? cnt_020 { get; set; }    // 입수
         // 낱개가 A~H
         public decimal? eagaa_020 { get; set; }
