@@ -497,6 +497,10 @@ namespace SylaFen
                     // The "0000" format pads to at least four digits but never truncates, so 10000
                     // stays "10000".
                     txtCustCd.Text = seq.ToString("0000");
+                    // A highest code that isn't a number ("K2") reads as 0, so the proposal may be a
+                    // code already in use; the next free code is proposed instead.
+                    Func<string, bool> taken = c => cn.ExecuteScalar<int>("SELECT COUNT(*) FROM CAR030 WHERE saup_030=@S AND custcd_030=@C", new { S = AppGlobals.CarSaupCD, C = c }) > 0;
+                    if (taken(txtCustCd.Text)) txtCustCd.Text = CodeInputRule.NextFreeCode("", null, txtCustCd.Text, taken);
                 }
             }
             catch { txtCustCd.Text = ""; }

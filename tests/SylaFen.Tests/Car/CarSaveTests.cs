@@ -261,6 +261,17 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void Customer_NewWhileTheHighestCodeHasALetter_ProposesAFreeCode()
+    {
+        TestDb.Exec("INSERT INTO CAR030 (saup_030, custcd_030, sangho_030, custgb_030) VALUES ('C001','0001','숫자가게','매출처')");
+        var f = new frmCAR0030();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        TestDb.Call(f, "ProNew");
+        Assert.Equal("0002", Get<TextBox>(f, "txtCustCd").Text);
+    }
+
+    [Fact]
     public void Customer_SavesForTheSeededAdministrator_WithTheSeedsPriceGrades()
     {
         Assert.NotNull(Start.LoginTests.Login("QUATAFEN", "admin", "0000").main);
