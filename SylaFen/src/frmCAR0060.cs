@@ -821,8 +821,8 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 decimal e = ParseDec(txtEAGA.Text);
 
                 if (_useBoxGa)
-                    row.Cells[5].Value = (b == 0) ? "" : b.ToString("N0");
-                row.Cells[6].Value  = (e == 0) ? "" : e.ToString("N0");
+                    row.Cells[5].Value = FmtN(b);
+                row.Cells[6].Value  = FmtN(e);
 
                 UpdateRowMarker(row);
 
@@ -988,8 +988,8 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                 // The prices are prefilled from the customer's contract price, or from WJ020 when
                 // it has none, so Enter keeps an existing price.
                 ProDangaSearch(jpcd, ref boxga, ref eaga);
-                txtBOXGA.Text = boxga == 0 ? "" : boxga.ToString("N0");
-                txtEAGA.Text  = eaga  == 0 ? "" : eaga.ToString("N0");
+                txtBOXGA.Text = FmtN(boxga);
+                txtEAGA.Text  = FmtN(eaga);
 
                 if (_useBoxGa)
                 {
@@ -1046,8 +1046,8 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                     // With box prices off, the box cell is left untouched, matching the UPDATE
                     // that skips boxga_060.
                     if (_useBoxGa)
-                        r.Cells[5].Value = boxga == 0 ? "" : boxga.ToString("N0");
-                    r.Cells[6].Value  = eaga  == 0 ? "" : eaga.ToString("N0");
+                        r.Cells[5].Value = FmtN(boxga);
+                    r.Cells[6].Value  = FmtN(eaga);
                     r.Tag = jpcd;
                     UpdateRowMarker(r);
                     // Moving the current cell here runs CurrentCellChanged, which reloads the
@@ -1083,8 +1083,8 @@ VALUES (@Saup, @Cust, @Jp, @Boxga, @Eaga, @User,
                     jpnm,
                     txtUNIT.Text.Trim(),
                     txtDANWI.Text.Trim(),
-                    boxga == 0 ? "" : boxga.ToString("N0"),
-                    eaga  == 0 ? "" : eaga.ToString("N0")
+                    FmtN(boxga),
+                    FmtN(eaga)
                 });
                 dgv.Rows[idx].Tag = jpcd;
                 UpdateRowMarker(dgv.Rows[idx]);

@@ -706,11 +706,11 @@ namespace SylaFen
                 var row = dgv.CurrentRow;
                 decimal b = ParseDec(txtBOXGA.Text);
                 decimal g = ParseDec(txtEAGA.Text);
-                // Panel prices are written back with no decimal places, and zero becomes an empty
-                // cell. The text boxes are then refilled from the cells, so they show exactly what
-                // will be saved.
-                row.Cells[5].Value = (b == 0 ? "" : b.ToString("N0"));
-                row.Cells[6].Value = (g == 0 ? "" : g.ToString("N0"));
+                // Panel prices are written back with FmtN as in ProSearch, so a fraction is kept,
+                // and zero becomes an empty cell. The text boxes are then refilled from the cells,
+                // so they show exactly what will be saved.
+                row.Cells[5].Value = FmtN(b);
+                row.Cells[6].Value = FmtN(g);
                 UpdateRowMarker(row);
                 txtBOXGA.Text = row.Cells[5].Value?.ToString();
                 txtEAGA.Text  = row.Cells[6].Value?.ToString();
@@ -798,8 +798,8 @@ namespace SylaFen
                 // InitializeComponent_Impl.
                 int newRow = dgv.Rows.Add(
                     dgv.Rows.Count + 1, jpcd, jpnm, unit, danwi,
-                    boxga == 0 ? "" : boxga.ToString("N0"),
-                    eaga == 0 ? "" : eaga.ToString("N0"));
+                    FmtN(boxga),
+                    FmtN(eaga));
                 // The Tag holds the code as given, matching what ProSearch stores. Save and delete
                 // read the code from cell 1, not from this Tag.
                 dgv.Rows[newRow].Tag = jpcd;

@@ -340,6 +340,37 @@ public class CarSaveTests : IDisposable
     }
 
     [Fact]
+    public void ContractPrices_FractionalPricesKeepTheirCentsWhenTheyPassThroughTheGrid()
+    {
+        AppGlobals.LogSaleGb = "";                                      // the product's price column H
+        TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, stop_020, eagah_020) VALUES ('P1','사과','',144.25)");
+        TestDb.Exec("INSERT INTO CAR060 (saup_060, custcd_060, jpcd_060, boxga_060, eaga_060) VALUES ('C001','K1','P1',0,144.25)");
+        var f = new frmCAR0060();
+        f.Show();
+        TestDb.Until(() => f.Visible);
+        Get<TextBox>(f, "txtCustCd").Text = "K1";
+        TestDb.Call(f, "ProSearch");
+        var dgv = Get<DataGridView>(f, "dgv");
+        dgv.CurrentCell = dgv.Rows[0].Cells[2];                         // the row's prices fill the panel
+        TestDb.Call(f, "txtEAGA_Leave", f, EventArgs.Empty);             // leaving 낱개가 writes the panel back
+        using (new YesAnswerer()) Get<ToolStripButton>(f, "btnSave").PerformClick();
+        Assert.Equal(144.25m, TestDb.Scalar<decimal>("SELECT eaga_060 FROM CAR060 WHERE custcd_060='K1' AND jpcd_060='P1'"));
+        Get<Control>(f, "lblJPCD").Text = "P1"; Get<TextBox>(f, "txtEAGA").Text = "2.5";
+        TestDb.Call(f, "CommitProduct");                                 // Enter in 낱개가 saves the row at once
+        Assert.Equal(2.5m, TestDb.Scalar<decimal>("SELECT eaga_060 FROM CAR060 WHERE custcd_060='K1' AND jpcd_060='P1'"));
+
+        var g = new frmCAR0061();                                        // 매출상품목록: a product added by its name
+        g.Show();
+        TestDb.Until(() => g.Visible);
+        Get<TextBox>(g, "txtCustCd").Text = "K1";
+        TestDb.Call(g, "ProSearch");
+        Get<TextBox>(g, "txtJEPUM").Text = "사과";
+        TestDb.Call(g, "AddRowFromJepum");
+        using (new YesAnswerer()) Get<ToolStripButton>(g, "btnSave").PerformClick();
+        Assert.Equal(144.25m, TestDb.Scalar<decimal>("SELECT eaga_061 FROM CAR061 WHERE custcd_061='K1' AND jpcd_061='P1'"));
+    }
+
+    [Fact]
     public void Quote_CostOfALineIsSplitIntoNetAndVat_OnlyWhenTheSaleLineCarriesVat()
     {
         TestDb.Exec("INSERT INTO WJ020 (jpcd_020, jpnm_020, boxgaa_020, eagaa_020) VALUES ('P1','사과',10001,0), ('P2','쌀',5000,0)");
