@@ -6,11 +6,12 @@ public class MasterScreensTests : IDisposable
     public MasterScreensTests() => TestDb.Fresh();
     public void Dispose() => Dn0.CloseAll();
 
-    /// <summary>The screen as a branch employee (not the head office's account) opens it after logging in.</summary>
-    private static Form OpenAsEmployee(string empCd, string progId)
+    /// <summary>The screen as a branch employee (not the head office's account) opens it after logging in,
+    /// with the button rights of <paramref name="useKey"/> when one is given.</summary>
+    internal static Form OpenAsEmployee(string empCd, string progId, string? useKey = null)
     {
         TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', @empCd, '홍길동', 'pw')", new { empCd });
-        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid) SELECT '0001', @empCd, funcgb, unitgb, progid FROM MENU020 WHERE progid = @progId", new { empCd, progId });
+        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001', @empCd, funcgb, unitgb, progid, @useKey FROM MENU020 WHERE progid = @progId", new { empCd, progId, useKey });
         return SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login(empCd, "pw"), progId);
     }
 

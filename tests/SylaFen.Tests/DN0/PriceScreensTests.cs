@@ -125,9 +125,7 @@ public class PriceScreensTests : IDisposable
     public void Dn0070_WithoutSaveAndDeleteRights_PricesAreNeitherClearedNorSaved()
     {
         TestDb.Exec("INSERT INTO WJ070 (saup_070, custcd_070, jpcd_070, boxga_070, eaga_070) VALUES ('0001', 'V1', 'P1', 30000, 3000)");
-        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', '2001', '홍길동', 'pw')");
-        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001', '2001', funcgb, unitgb, progid, '110011' FROM MENU020 WHERE progid = 'FRMDN0070'");
-        var f = SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login("2001", "pw"), "FRMDN0070");
+        var f = MasterScreensTests.OpenAsEmployee("2001", "FRMDN0070", "110011");
         using var boxes = new DN1.BoxAnswerer();                        // questions answered Yes/OK
         Dn0.Set(f, "txtCustCd", "V1");
         TestDb.Call(f, "ProSearch");
@@ -142,9 +140,7 @@ public class PriceScreensTests : IDisposable
     public void Dn0071_FractionalPricesKeepTheirCents_AndClearingAllNeedsTheDeleteRight()
     {
         TestDb.Exec("INSERT INTO WJ071 (saup_071, custcd_071, jpcd_071, boxga_071, eaga_071) VALUES ('0001', 'V1', 'P1', 1440.5, 144.25)");
-        TestDb.Exec("INSERT INTO SEP010 (saupgb, empcd, empnm, password) VALUES ('0001', '2001', '홍길동', 'pw')");
-        TestDb.Exec("INSERT INTO MENU021 (saupgb, empcd, funcgb, unitgb, progid, use_key) SELECT '0001', '2001', funcgb, unitgb, progid, '111011' FROM MENU020 WHERE progid = 'FRMDN0071'");
-        var f = SaleBuy.SaleBuy.Open(SaleBuy.SaleBuy.Login("2001", "pw"), "FRMDN0071");
+        var f = MasterScreensTests.OpenAsEmployee("2001", "FRMDN0071", "111011");
         using var boxes = new DN1.BoxAnswerer();                        // questions answered Yes/OK
         Dn0.Set(f, "txtCustCd", "V1");
         TestDb.Call(f, "ProSearch");
